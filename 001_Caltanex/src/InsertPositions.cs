@@ -1,0 +1,8 @@
+namespace Caltanex
+{
+    public enum InsertPositions
+    {
+        Before = 1,
+        After
+    }
+}

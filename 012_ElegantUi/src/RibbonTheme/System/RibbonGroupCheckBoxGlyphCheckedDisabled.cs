@@ -1,0 +1,24 @@
+using System;
+using System.Windows.Forms;
+using System.Windows.Forms.VisualStyles;
+using System.Drawing;
+
+namespace Elegant.Ui.RibbonTheme.System
+{
+    /// <summary>
+    /// Checked and disabled check-box state.
+    /// </summary>
+    [SerializableAttribute]
+    public class RibbonGroupCheckBoxGlyphCheckedDisabled : RibbonGroupCheckBoxGlyphBase
+    {
+        protected override void RenderNonThemed(Graphics g, Rectangle bounds)
+        {
+            CheckBoxRenderer.DrawCheckBox(g, bounds.Location, CheckBoxState.CheckedDisabled);
+        }
+
+        protected override UxThemeState ThemeState
+        {
+            get { return UxThemeState.CBCheckedDisabled; }
+        }
+    }
+}

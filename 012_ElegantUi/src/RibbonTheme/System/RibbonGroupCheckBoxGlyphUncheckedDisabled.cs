@@ -1,0 +1,23 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Elegant.Ui.RibbonTheme.System
+{
+	/// <summary>
+	/// RibbonGroupCheckBoxSkin in UncheckedDisabled state.
+	/// </summary>
+	[global::System.Serializable()]
+	public class RibbonGroupCheckBoxGlyphUncheckedDisabled : RibbonGroupCheckBoxGlyphBase
+	{
+		protected override void RenderNonThemed(Graphics g, Rectangle bounds)
+		{
+			CheckBoxRenderer.DrawCheckBox(g, bounds.Location, global::System.Windows.Forms.VisualStyles.CheckBoxState.UncheckedDisabled);
+		}
+
+		protected override UxThemeState ThemeState
+		{
+			// This combines the Unchecked and Disabled flags.
+			get { return UxThemeState.Unchecked | UxThemeState.Disabled; }
+		}
+	}
+}

@@ -1,0 +1,165 @@
+using System;
+using Base;
+using System.Net.Http.Formatting;
+using ChannelManagement;
+using System.Configuration;
+using System.IO;
+using System.ServiceModel;
+using System.Xml;
+using CRSSyncAdapter;
+using DatabaseHandlers.DatabaseInterface;
+using DatabaseHandlers.SQLServerHandler;
+using SdlDatabaseHandler;
+using LordaliaServer;
+using BelraBex;
+using System.Data.Common;
+using System.Web.Http;
+using System.Web.Http.SelfHost;
+using JalvaVel;
+using SBase;
+
+namespace WEBHOST
+{
+  /// <summary>
+  /// Console host: optionally updates the database, optionally opens the WCF service on a moved
+  /// port, then serves Web API until Enter is pressed.
+  /// </summary>
+  internal class Program
+  {
+    static ServiceHost mWCFHost;
+    public static bool  WCFHosted = false;
+    static void Main(string[] args)
+    {
+      try
+      {
+        var baseUrl = "";
+        if (SdlCache.IsLordaliaDevelopmentPC())
+        {
+          baseUrl = "http://localhost:8523";
+        }
+        else
+        {
+          if (args.Length == 0)
+          {
+            Utils.WriteLog("No startup parameters received !", Utils.LogType.Fatal);
+            return;
+          }
+          baseUrl = args[0];
+        }
+
+        if (Utils.IsHostedByLordalia())
+        {
+          var venueID = getVenueID(baseUrl);
+          if (venueID > 0)
+            BelraBex.DBScripts.UpdateDBScripts(venueID);
+        }
+
+        var scripts = new SdlDBScripts();
+        scripts.DoMetaUpdate();
+
+        // check if WCF must be started...
+        try
+        {
+          // The presence of old.host in the base directory is what turns on WCF hosting.
+          if (File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + "old.host"))
+          {
+            // get the new WCF port...
+            int newPort = getNewPort();
+            if (newPort > 0)
+            {
+              //----------------------------------------
+              // modify the app.config file and start...
+              //----------------------------------------
+              
+              var doc = new XmlDocument();
+              doc.XmlResolver = null;
+              doc.Load(System.AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
+              var pageList = doc.GetElementsByTagName("baseAddresses");
+              if (pageList != null)
+              {
+                // When two or more base addresses exist, the first is dropped and the next one is
+                // rewritten with the new port.
+                if (pageList[0].ChildNodes.Count > 1)
+                  pageList[0].RemoveChild(pageList[0].ChildNodes[0]);
+                pageList[0].ChildNodes[0].Attributes.GetNamedItem("baseAddress").Value = "http://localhost:" + newPort.ToString() + "/LordaliaServer";
+              }
+              doc.Save(System.AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
+
+              // Reloads the edited section so the ServiceHost picks up the new address rather than
+              // the cached one.
+              ConfigurationManager.RefreshSection("system.serviceModel");
+              mWCFHost = new ServiceHost(typeof(LordaliaServer.LordaliaServer));
+              mWCFHost.Open();
+              WCFHosted = true;
+            }
+          }
+        }
+        // we ignore exceptions here, because in this case WCF will not be started...
+        catch(Exception)
+        {
+        }
+
+        SdlCache sdlCacheLoad = new SdlCache();
+
+        var config = new HttpSelfHostConfiguration(baseUrl);
+
+        config.Formatters.XmlFormatter.SupportedMediaTypes.Clear();
+        
+        // Int32.MaxValue, the largest message size this setting accepts.
+        config.MaxReceivedMessageSize = 2147483647;
+
+        config.Routes.MapHttpRoute("DefaultApiRoute", "LordaliaServer/{controller}/{action}/{id}", new { controller = "WEB", id = System.Web.Http.RouteParameter.Optional });
+
+
+        using (var server = new HttpSelfHostServer(config))
+        {
+          server.OpenAsync().Wait();
+          Console.WriteLine($"Web Server running on {baseUrl}/LordaliaServer/WEB/");
+          Console.WriteLine("Press Enter to quit.");
+          Console.ReadLine();
+        }
+      }
+      catch(Exception e)
+      {
+        Utils.WriteLog(e, Utils.LogType.Fatal);
+      }
+    }
+
+    static int getVenueID(string pHostAddress)
+    {
+      try
+      {
+        pHostAddress = pHostAddress.Replace("http://", "");
+        // Keeps the text after the first colon; a trailing path would make the conversion fail,
+        // and the method then returns -1.
+        pHostAddress = pHostAddress.Substring(pHostAddress.IndexOf(":") + 1);
+        return Convert.ToInt32(pHostAddress);
+      }
+      catch (Exception e)
+      {
+        Utils.WriteLog(e, Utils.LogType.Fatal);
+        return -1;
+      }
+    }
+
+    static int getNewPort()
+    {
+      try
+      {
+        using (StreamReader sr = new StreamReader(System.AppDomain.CurrentDomain.BaseDirectory + "old.host"))
+        {
+          var portSt = sr.ReadLine();
+          // An empty, blank, missing or unparseable first line yields 0, which leaves WCF
+          // unstarted.
+          if ((portSt != null) && (portSt.Trim() != ""))
+            return Convert.ToInt32(portSt);
+        }
+      }
+      catch
+      {
+        // ignore...
+      }
+      return 0;
+    }
+  }
+}
