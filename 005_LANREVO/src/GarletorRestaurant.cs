@@ -1,6 +1,7 @@
 using System;
 using System.Data.SqlClient;
 using System.Collections;
+using GarletorDB = LANREVO.SdlDB; // GarletorDB is the later name of LANREVO's SdlDB
 
 
 namespace LANREVO

@@ -435,7 +435,7 @@ namespace LANREVO
                     lSaveNeeded = !SdlAccount.CheckIfAccountExists(mBookedByName, -1, this.mVenueID);
                 }
 
-                if (!lSaveNeeded)
+                if (lSaveNeeded)
                 {
                     // The new account is tied to the venue only, with ChannelID -1.
                     SdlAccount lAccount = new SdlAccount()

@@ -21,23 +21,8 @@ namespace LANREVO
     /// Data-access class for one booking, with static helpers for invoice checks, group payment,
     /// resend flags, availability bundling and guest-name checks.
     /// </summary>
-    [Serializable]
-    public class SdlReservation
+    public partial class SdlReservation
     {
-        /// <summary>
-        /// These auto-properties keep their own values; the m-prefixed fields below are separate
-        /// storage that these properties never read or write.
-        /// </summary>
-        public int AccountID { get; set; }
-        public bool ChargeMasterRoom { get; set; }
-        public int ProductTypeID { get; set; }
-        public bool WebUpdated { get; set; }
-        public int Row_ReservationID { get; set; }
-        public int VenueID { get; set; }
-        public DateTime DateArrival { get; set; }
-        public DateTime DateDeparture { get; set; }
-        public bool IsActive { get; set; }
-
         #region Properties
 
         /// <summary>

@@ -73,12 +73,6 @@ namespace LANREVO
         private float mDepositPerc;
         private bool mSurveyUploaded;
         private bool mSurveyManualControl;
-        public String ReservationStatus { get; set; }
-        private List<AddOn> mAddOns;
-        private string mReservationText1;
-        private string mReservationText2;
-        private string mReservationText3;
-        private string mReservationText4;
         public List<AddOn> AddOns
         {
             get { return mAddOns; }
@@ -120,66 +114,6 @@ namespace LANREVO
             set { mSurveyManualControl = value; }
         }
         public string VCSReference { set { mVCSReference = value; } }
-        private int mHeld_UserID;
-        private string mReferral;
-        private int mCRS_GlobalGroupID;
-        private int mRow_ReservationID;
-        private int mReservationID;
-        private int mVenueID;
-        private int mProductID;
-        private int mChannelID;
-        private int mGroupFolio;
-        private string mPayByName;
-        private string mBookedByName;
-        private string mBookedByTell;
-        private string mBookedByEmail;
-        private string mBookedByContactPerson;
-        private int mPayByID;
-        private string mRemarks;
-        private string mWebResNumber;
-        private string mRoomReservationID;
-        private string mRateName;
-        private int mRateNameID;
-        private string mVoucher;
-        private string mSourceCode;
-        private string mMarketCode;
-        private DateTime mDateArrival;
-        private DateTime mDateDeparture;
-        private string mLocalGroundHandler;
-        private string mInternationalGroundHandler;
-        private DateTime mCancelAmendedDate;
-        private int mCancelAmendedUserID;
-        private int mProductTypeID;
-        private string mProductTypeName;
-        private string mCreatedBy;
-        private DateTime mCreatedOn;
-        private string mGroupName;
-        private string mTimeArive;
-        private string mTimeDepart;
-        private int mCRS_GroupID;
-        private DateTime mUploadedBookingCom;
-        private string mBookingComMarketCode;
-        private ArrayList mRateDetails;
-        private List<SdlAccount.AccountInfo> mAccountInfos;
-        private bool mIsActive;
-        private int mCRSContactID;
-        private int mPMSContactID;
-        private bool mChargeMasterRoom;
-        private decimal mPayment1Amount;
-        private DateTime mPayment1BankDate;
-        private string mPayment1Type;
-        private decimal mPayment2Amount;
-        private DateTime mPayment2BankDate;
-        private string mPayment2Type;
-        private string mCancelReason;
-        private string mCancelUser;
-        private int mFromVenueID;
-        private int mFromChannelID;
-        private int mAccountID;
-        private string mVCSReference;
-        private string mConfirmation;
-        private string mHotelCode;
-        private DateTime mLastModified;
         public decimal OnlineAccommodationTotal
         {
             get
