@@ -126,7 +126,7 @@ namespace Daldefen.QRCode.Models
             // encrypted path.
             var version = 2; // Codes without a version in the url are treated as version 2
             // Parse the version from the url
-            var urlPatternMatch = Regex.Match(input, @"http:\/\/([\d]+)\.codes\.example");
+            var urlPatternMatch = Regex.Match(input, @"http:\/\/([\d]+)\.scan\.example");
             if (urlPatternMatch.Success)
             {
                 // int.Parse throws on digits beyond Int32 range, so a scanned string with an

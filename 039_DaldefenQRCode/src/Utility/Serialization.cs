@@ -453,6 +453,8 @@ namespace Daldefen.QRCode.Utility
 			var billItemNames = string.Join("|", billItems.Select(b => b.Name.ToLower()));
 			using (var outputStream = new MemoryStream())
 			{
+				// The zlib header that DeserializeEncryptedCode skips before inflating.
+				outputStream.Write(new byte[] { 0x78, 0x9C }, 0, 2);
 				using (var zip = new DeflateStream(outputStream, CompressionMode.Compress, true))
 				{
 					using (var inputStream = new MemoryStream(Encoding.UTF8.GetBytes(billItemNames)))
