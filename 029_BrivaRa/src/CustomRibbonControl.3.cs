@@ -3,7 +3,6 @@
 using System;
 using System.Windows.Forms;
 using Elegant.Ui;
-using Elegant.Ui.Ribbon;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Enums;

@@ -8,6 +8,7 @@ namespace BrivaRa
     using System.IO;
 
     using Elegant.Ui;
+    using Button = Elegant.Ui.Button;
     
     using SuhCalndr;
     using JalvaVel;
