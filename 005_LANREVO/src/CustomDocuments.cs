@@ -189,7 +189,7 @@ namespace LANREVO
             pParameters[2].Value = pUserName;
 
             pReportExecutionService.Credentials = System.Net.CredentialCache.DefaultCredentials;
-            pReportExecutionService.Url = AppSettings.Get("ReportExecutionURL", "http://internal.lordalia.example//ReportServer_LORDALIA/ReportExecution2005.asmx");
+            pReportExecutionService.Url = AppSettings.Get("ReportExecutionURL", "http://127.0.0.1:8545/ReportServer_LORDALIA/ReportExecution2005.asmx");
             string historyID = null;
             string deviceInfo = string.Empty;
             string encoding = string.Empty;

@@ -16,7 +16,7 @@ namespace LANREVO.SMSService
     {
         public NuxSMSWebService()
         {
-            Url = AppSettings.Get("LANREVO_SMSService_NuxSMSWebService", "http://127.0.0.1/SmsWS/SMSService.asmx");
+            Url = AppSettings.Get("LANREVO_SMSService_NuxSMSWebService", "http://127.0.0.1:8544/SmsWS/SMSService.asmx");
         }
 
         [SoapDocumentMethod("http://tempuri.org/SendSMS", RequestNamespace = "http://tempuri.org/", ResponseNamespace = "http://tempuri.org/",
