@@ -1,0 +1,108 @@
+using System;
+using System.Data;
+using System.Linq;
+using LANREVO;
+using Xunit;
+
+namespace Enterprise.Tests.LANREVO
+{
+    /// <summary>The booking engine's reservation jobs against the CRS database (SQL Server stand-in).</summary>
+    public class CrsReservationTests : IClassFixture<CrsDatabase>
+    {
+        const int Channel = 9001, RoomType = 10, RateName = 3;
+        readonly CrsDatabase mDb;
+
+        public CrsReservationTests(CrsDatabase db)
+        {
+            mDb = db;
+        }
+
+        static SdlReservation NewReservation(int venue, int room, DateTime arrival, int nights)
+        {
+            var res = new SdlReservation
+            {
+                VenueID = venue, ChannelID = Channel, ProductID = room, ProductTypeID = RoomType, RateNameID = RateName, DateArrival = arrival,
+                DateDeparture = arrival.AddDays(nights), Adults = 2, ReservationStatusID = Row_ReservationStatus.Confirmed, WebResNumber = "W" + venue,
+                Remarks = "Late arrival", BookedByName = ""
+            };
+            res.addContact(new SdlContact { FirstName = "Ann", LastName = "Smith", Email = "ann@guest.example", VenueID = venue });
+            return res;
+        }
+
+        [Fact]
+        public void ReservationIsSavedAndLoadedBack()
+        {
+            int venue = mDb.NewVenue();
+            CrsDatabase.AddVenue(venue, Channel, RoomType, 101);
+            var res = NewReservation(venue, 101, DateTime.Today.AddDays(3), 2);
+
+            Assert.True(res.save());
+
+            var back = new SdlReservation();
+            Assert.True(back.load(res.Row_ReservationID));
+            Assert.Equal(new object[] { venue, 101, DateTime.Today.AddDays(3), DateTime.Today.AddDays(5), (short)2, "Late arrival", "W" + venue },
+                new object[] { back.VenueID, back.ProductID, back.DateArrival, back.DateDeparture, back.Adults, back.Remarks, back.WebResNumber });
+            var guest = Assert.Single(back.Contacts);
+            Assert.Equal("Ann Smith", guest.getDisplayName());
+            Assert.Equal(guest.Row_ContactID, back.CRSContactID);
+        }
+
+        [Fact]
+        public void FreeRoomsAreBundledIntoRunsOfOneCount()
+        {
+            int venue = mDb.NewVenue();
+            DateTime start = DateTime.Today.AddDays(10);
+            CrsDatabase.AddVenue(venue, Channel, RoomType, 201, 202);
+            Assert.True(NewReservation(venue, 201, start.AddDays(2), 2).save());
+
+            var days = new SdlReservation.availStruct { VenueID = venue, ProductTypeID = RoomType, DateArrival = start, DateDeparture = start.AddDays(5) };
+            var runs = SdlReservation.bundleAvailability(days, Channel, 400);
+
+            Assert.Equal(new[] { (start, start.AddDays(1), 2), (start.AddDays(2), start.AddDays(3), 1), (start.AddDays(4), start.AddDays(5), 2) },
+                runs.Select(r => (r.StartDate, r.EndDate, r.TypeCount)));
+        }
+
+        [Fact]
+        public void AccommodationIsChargedAndPaymentBalancesIt()
+        {
+            int venue = mDb.NewVenue();
+            DateTime arrival = new DateTime(DateTime.Today.Year + 1, 3, 10);
+            CrsDatabase.AddVenue(venue, Channel, RoomType, 301);
+            CrsDatabase.AddUnitRate(venue, Channel, RateName, RoomType, arrival, 500);
+            var res = NewReservation(venue, 301, arrival, 2);
+            res.SetRateValues(RateName);
+            Assert.Equal(500m, res.PricePerDayUnit);
+            Assert.True(res.save());
+
+            Assert.True(SdlTransaction.ChargeAccommodation(res, true, false, true, venue, Channel, 1, 0, 15, "", "", 0, 0, 0, 0, "R", out string msg));
+            Assert.Equal("", msg);
+            SdlTransaction.CalcReservationBalance(res.Row_ReservationID, out decimal guest, out decimal account);
+            Assert.Equal((1000m, 0m), (guest, account));
+
+            var payment = new SdlTransaction { Row_ReservationID = res.Row_ReservationID, VenueID = venue, ChannelID = Channel, PaymentTypeID = 1, Amount = 1000, Comments = "Cash" };
+            Assert.True(payment.Save(0));
+            var back = new SdlReservation();
+            back.load(res.Row_ReservationID);
+            Assert.Equal((0m, 0m), (back.BalanceGuest, back.BalanceCompany));
+        }
+
+        [Fact]
+        public void StatusReportListsChargesAndPaymentsPerReservation()
+        {
+            int venue = mDb.NewVenue();
+            CrsDatabase.AddVenue(venue, Channel, RoomType, 401, 402);
+            var inHouse = NewReservation(venue, 401, DateTime.Today, 1);
+            inHouse.ReservationStatusID = Row_ReservationStatus.InHouse;
+            Assert.True(inHouse.save());
+            Assert.True(NewReservation(venue, 402, DateTime.Today, 1).save());
+            Assert.True(new SdlTransaction { Row_ReservationID = inHouse.Row_ReservationID, VenueID = venue, PaymentTypeID = 1, Amount = 250 }.Save(0));
+
+            DataTable report = LiteReports.ReservationsByStatus(venue, Row_ReservationStatus.InHouse).Tables[0];
+
+            DataRow row = Assert.Single(report.Rows.Cast<DataRow>());
+            Assert.Equal(inHouse.Row_ReservationID, Convert.ToInt32(row["Row_ReservationID"]));
+            Assert.Equal("Ann Smith", row["Guest"]);
+            Assert.Equal(-250m, Convert.ToDecimal(row["TransPayGuest"]));
+        }
+    }
+}
