@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Resources;
 
-namespace Caltanex
+namespace HTMLAPI
 {
 	/// <summary>
 	/// Declares the MSHTML interop interfaces
@@ -17,7 +17,7 @@ namespace Caltanex
 		/// variant it fills, so callers get null when nothing is written to the out value and must
 		/// cast the result themselves.
 		/// </summary>
-		internal static object GetAttributeValue ( HTMLAPI.IHTMLElement e, string Attribute )
+		internal static object GetAttributeValue ( IHTMLElement e, string Attribute )
 		{
 			// Starts as null so the method still returns a defined value if the call leaves the
 			// out parameter untouched.

@@ -3,6 +3,10 @@ namespace Caltanex
     public enum InsertPositions
     {
         Before = 1,
-        After
+        After,
+        BeforeBeginning,
+        AfterBeginning,
+        BeforeEnd,
+        AfterEnd
     }
 }

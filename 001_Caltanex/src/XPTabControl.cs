@@ -12,7 +12,7 @@ namespace Caltanex
 	[DefaultEvent("SelectedIndexChanged")]
 	[DefaultProperty("SelectedTab")]
 	[ToolboxBitmap(typeof(XPTabControl), "XPTabControl.bmp")]
-	public class XPTabControl : ContainerControl
+	public partial class XPTabControl : ContainerControl
 	{
 		/// <summary>
 		/// The add and remove accessors lock on the instance, so subscribing from several threads
