@@ -214,13 +214,13 @@ namespace Caltanex.Forms{
 			dgConflicts.BindingContext[dgConflicts.DataSource, dgConflicts.DataMember].EndCurrentEdit();
 
 			foreach (DataRow drowConflicts in dsConflicts.Conflicts.Rows){
-				// A row is unresolved when both flags are unset or both are false. Such rows are
-				// marked, and the dialog stays open.
-				if ((drowConflicts["AcceptYours"] == System.DBNull.Value && drowConflicts["AcceptTheirs"] == System.DBNull.Value) || (!Convert.ToBoolean(drowConflicts["AcceptYours"]) && !Convert.ToBoolean(drowConflicts["AcceptTheirs"]))){
+				// A row is unresolved when both flags are unset or both are false; a flag still unset
+				// beside a ticked one counts as false. Such rows are marked, and the dialog stays open.
+				if ((drowConflicts["AcceptYours"] == System.DBNull.Value && drowConflicts["AcceptTheirs"] == System.DBNull.Value) || (!Common.ReturnBool(drowConflicts["AcceptYours"]) && !Common.ReturnBool(drowConflicts["AcceptTheirs"]))){
 					Conflicts = true;
 					drowConflicts.RowError = "You must select whether to use your change or the other user's change.";
 				}
-				else if (Convert.ToBoolean(drowConflicts["AcceptYours"])) AllMine = true;
+				else if (Common.ReturnBool(drowConflicts["AcceptYours"])) AllMine = true;
 			}
 			if (Conflicts) return;
 			// OK means at least one row keeps your change. If every row keeps theirs, the result
