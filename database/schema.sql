@@ -714,7 +714,7 @@ CREATE TABLE SdCreditNotes (
 );
 
 CREATE TABLE SdCustomDocuments (
-    DocumentId int NULL,
+    DocumentId int IDENTITY(1,1) PRIMARY KEY,
     VenueId int NULL,
     ChannelId int NULL,
     Name nvarchar(255) NULL,
@@ -2624,13 +2624,15 @@ CREATE TABLE SxInvoiceTransaction (
 );
 
 CREATE TABLE SxLevyTax (
-    TaxID int NULL,
-    LevyID int NULL
+    LinkID int NULL,
+    LevyID int NULL,
+    TaxID int NULL
 );
 
 CREATE TABLE SxProductTypeTax (
-    TaxID int NULL,
-    ProductTypeID int NULL
+    LinkID int NULL,
+    ProductTypeID int NULL,
+    TaxID int NULL
 );
 
 CREATE TABLE SxRateCodes (
@@ -2642,9 +2644,10 @@ CREATE TABLE SxRateCodes (
 );
 
 CREATE TABLE SxRateNameLevy (
+    LinkID int NULL,
+    RateNameID int NULL,
     LevyID int NULL,
-    IncludedInPrice bit NULL,
-    RateNameID int NULL
+    IncludedInPrice bit NULL
 );
 
 CREATE TABLE SxReservationBillAccounts (
@@ -2671,13 +2674,13 @@ CREATE TABLE SxRoomTypeFacilities (
 );
 
 CREATE TABLE SxTransactionRecipeProducts (
-    SellingPrice decimal(18,2) NULL,
+    LinkID int NULL,
     TransactionID int NULL,
+    RecipeID int NULL,
     ProductID int NULL,
     CostPrice decimal(18,2) NULL,
-    RecipeID int NULL,
-    QuantitySold decimal(18,4) NULL,
-    LinkID int NULL
+    SellingPrice decimal(18,2) NULL,
+    QuantitySold decimal(18,4) NULL
 );
 
 CREATE TABLE SxUserAppSecurity (

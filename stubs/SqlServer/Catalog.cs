@@ -9,6 +9,7 @@ namespace SqlServerStandIn
     sealed class Catalog
     {
         readonly Dictionary<string, List<(string Name, SqlType Type)>> tables = new(StringComparer.OrdinalIgnoreCase);
+        readonly Dictionary<string, string> identities = new(StringComparer.OrdinalIgnoreCase);
         readonly Catalog parent;
         public Catalog(Catalog parent = null) { this.parent = parent; }
 
@@ -17,7 +18,18 @@ namespace SqlServerStandIn
         // a session's catalog holds its #temp tables; other tables are changed in the database's catalog
         Catalog Owner(string table) => parent != null && !table.StartsWith("#") ? parent : this;
 
-        public void SetTable(string table, List<(string, SqlType)> cols) { var o = Owner(table); lock (o.tables) o.tables[table] = cols; }
+        public void SetTable(string table, List<(string, SqlType)> cols, string identity = null)
+        {
+            var o = Owner(table);
+            lock (o.tables) { o.tables[table] = cols; if (identity != null) o.identities[table] = identity; else o.identities.Remove(table); }
+        }
+
+        /// <summary>The IDENTITY column of a table, or null.</summary>
+        public string Identity(string table)
+        {
+            lock (tables) if (identities.TryGetValue(table, out var i)) return i;
+            return parent?.Identity(table);
+        }
         public void DropTable(string table) { var o = Owner(table); lock (o.tables) o.tables.Remove(table); }
 
         public void SetColumn(string table, string col, SqlType type)

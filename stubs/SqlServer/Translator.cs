@@ -216,6 +216,7 @@ namespace SqlServerStandIn
             Top(t);
             var n = new SqlNode();
             t = Shape(t, n);
+            n.Ddl?.Invoke(cat); // later statements of the batch see the new table's types
             if (n.Types == null && t.Count > 0 && t[0].Is("SELECT")) Items(t, 0, t.Count, out n.Types, out n.Names);
             int ret = FindTop(t, 0, t.Count, "RETURNING");
             if (ret >= 0 && target != null) { n.Types = new(); n.Names = new(); foreach (var (a, e) in Lexer.Split(t, ret + 1, t.Count)) { n.Names.Add(t[e - 1].S); n.Types.Add(cat.Column(target, t[e - 1].S)); } }
@@ -474,6 +475,14 @@ namespace SqlServerStandIn
                 {
                     if (!t[1].Is("INTO")) t.Insert(1, W("INTO"));
                     int p = 2; while (p + 2 < t.Count && t[p + 1].Is(".") && t[p + 2].IsName) p += 2;
+                    // no column list: SQL Server fills the columns but the IDENTITY one
+                    if (p + 1 < t.Count && (t[p + 1].Is("VALUES") || t[p + 1].Is("SELECT")) && cat.Identity(t[p].S) is string id)
+                    {
+                        var list = new List<Tok> { new Tok(TT.Sym, "(") };
+                        foreach (var c in cat.Columns(t[p].S).Where(c => !c.Name.Equals(id, StringComparison.OrdinalIgnoreCase)))
+                        { if (list.Count > 1) list.Add(new Tok(TT.Sym, ",")); list.Add(new Tok(TT.QName, c.Name)); }
+                        list.Add(new Tok(TT.Sym, ")")); t.InsertRange(p + 1, list);
+                    }
                     if (p + 1 < t.Count && t[p + 1].Is("("))
                     {
                         int m = Lexer.Match(t, p + 1);
@@ -636,7 +645,7 @@ namespace SqlServerStandIn
                 string decl = t[p].S.ToLowerInvariant() switch { "money" or "smallmoney" or "numeric" => "decimal", var s2 => s2 };
                 defs.Add("\"" + col + "\" " + decl + (type.IsString ? " COLLATE NOCASE " : " ") + Lexer.Emit(rest));
             }
-            n.Ddl = c => c.SetTable(name, cols);
+            n.Ddl = c => c.SetTable(name, cols, identity);
             var sql = "CREATE " + (temp ? "TEMP " : "") + "TABLE \"" + name + "\" (" + string.Join(", ", defs) + ")";
             return new List<Tok> { new Tok(TT.Sym, sql) };
         }
