@@ -237,7 +237,7 @@ namespace SqlServerStandIn
                 }
                 w.ColMetadata(cols);
                 foreach (var o in sent) w.Row(cols, o);
-                w.Done(rpc ? 0xFF : 0xFD, TokenWriter.DoneMore | (nocount ? 0 : TokenWriter.DoneCount) | (tx != null ? TokenWriter.DoneInXact : 0), 0xC1, rows.Count);
+                w.Done(rpc ? 0xFF : 0xFD, TokenWriter.DoneMore | (nocount ? 0 : TokenWriter.DoneCount) | (tx != null ? TokenWriter.DoneInXact : 0), s.CurCmd == 0 ? 0xC1 : s.CurCmd, rows.Count);
                 return rows;
             }
             catch (SqliteException e) { throw Map(e, s.Sql); }
