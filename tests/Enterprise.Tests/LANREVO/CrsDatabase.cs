@@ -1,38 +1,36 @@
 using System;
 using System.Data.SqlClient;
-using System.Diagnostics;
-using System.IO;
+using System.Configuration;
 using System.Linq;
-using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
+using Enterprise.Tests.SqlServer;
 using LANREVO;
 
 namespace Enterprise.Tests.LANREVO
 {
     /// <summary>
-    /// The CRS database of App.config: the SQL Server stand-in on 127.0.0.1:14330, started here (and stopped
-    /// at the end) when nothing listens there yet. Helpers put the rows a test needs; each test uses its own venue.
+    /// The CRS database: a SQL Server stand-in (SqlServerFixture) to which the LANREVO settings CRS, IXVIZO and
+    /// Logs are pointed. Helpers put the rows a test needs; each test uses its own venue.
     /// </summary>
     public sealed class CrsDatabase : IDisposable
     {
-        Process mServer;
+        readonly SqlServerFixture mServer = new SqlServerFixture();
         static int mNextVenue = 7000;
 
         public CrsDatabase()
         {
-            if (Listening()) return;
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "database", "schema.sql"))) dir = Path.GetDirectoryName(dir.TrimEnd('/'));
-            mServer = Process.Start(new ProcessStartInfo("dotnet", "stubs/SqlServer/bin/Debug/SqlServer.dll --port 14330")
-            { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true });
-            for (int i = 0; i < 100 && !Listening(); i++) Thread.Sleep(100);
+            foreach (string name in new[] { "CRS", "IXVIZO", "Logs" })
+            {
+                ConnectionStringSettings setting = ConfigurationManager.ConnectionStrings[name];
+                foreach (string field in new[] { "readOnly", "_bReadOnly" })
+                    typeof(ConfigurationElement).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance)?.SetValue(setting, false);
+                setting.ConnectionString = mServer.ConnectionString;
+            }
+            Exec("INSERT INTO SdChannels (ChannelID,Name,ShowMultipleVenues,IsLiteChannel) VALUES (@p0,'Own website',0,1)", Channel);
         }
 
-        static bool Listening()
-        {
-            try { using (new TcpClient("127.0.0.1", 14330)) return true; }
-            catch (SocketException) { return false; }
-        }
+        public const int Channel = 9001;
 
         public int NewVenue() => Interlocked.Increment(ref mNextVenue);
 
@@ -48,11 +46,10 @@ namespace Enterprise.Tests.LANREVO
             }
         }
 
-        /// <summary>A venue with tax, one channel, and rooms of one room type linked to that channel.</summary>
+        /// <summary>A venue with tax, the channel, and rooms of one room type linked to that channel.</summary>
         public static void AddVenue(int pVenueID, int pChannelID, int pProductTypeID, params int[] pRooms)
         {
             Exec("INSERT INTO SdVenues (VenueID,Name,Email,CRSLITECurrencySymbol,UseTax,TaxPercentage) VALUES (@p0,@p1,@p2,'R',1,15)", pVenueID, "Venue " + pVenueID, "desk@venue.example");
-            Exec("INSERT INTO SdChannels (ChannelID,Name,ShowMultipleVenues,IsLiteChannel) VALUES (@p0,'Own website',0,1)", pChannelID);
             Exec("INSERT INTO SdVenueChannels (VenueID,ChannelID,CommissionPerc,CommAmount,CurrencySymbol) VALUES (@p0,@p1,10,0,'R')", pVenueID, pChannelID);
             Exec("INSERT INTO SdRoomTypes (VenueID,ProductTypeID,ProductTypeName) VALUES (@p0,@p1,'Double')", pVenueID, pProductTypeID);
             foreach (int room in pRooms)
@@ -72,11 +69,6 @@ namespace Enterprise.Tests.LANREVO
                 pVenueID, pChannelID, pRateNameID, pProductTypeID, (byte)pMonth.Month, (short)pMonth.Year, zeros, days);
         }
 
-        public void Dispose()
-        {
-            if (mServer == null) return;
-            mServer.Kill();
-            mServer.WaitForExit(5000);
-        }
+        public void Dispose() => mServer.Dispose();
     }
 }

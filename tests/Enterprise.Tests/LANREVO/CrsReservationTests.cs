@@ -9,7 +9,7 @@ namespace Enterprise.Tests.LANREVO
     /// <summary>The booking engine's reservation jobs against the CRS database (SQL Server stand-in).</summary>
     public class CrsReservationTests : IClassFixture<CrsDatabase>
     {
-        const int Channel = 9001, RoomType = 10, RateName = 3;
+        const int Channel = CrsDatabase.Channel, RoomType = 10, RateName = 3;
         readonly CrsDatabase mDb;
 
         public CrsReservationTests(CrsDatabase db)
