@@ -11,9 +11,7 @@ using LordaliaSA.LordaliaDataLib.SystemTables;
 using LordaliaSA.DataLib.SystemTables;
 using JalvaVel.LordaliaWCF;
 using JalvaVel;
-using JalvaVel.SdlResultCode;
 using JalvaVel.SdlDB;
-using JalvaVel.SdlXLS;
 using System.Xml.Serialization;
 
 namespace DorraVan

@@ -6,7 +6,7 @@ using sharpPDF;
 using sharpPDF.Exceptions;
 using sharpPDF.Enumerators;
 using JalvaVel;
-using JalvaVel.SemperWCF;
+using JalvaVel.LordaliaWCF;
 
 namespace DorraVan
 {

@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using JalvaVel.SemperWCF;
-using JalvaVel.TransClassLib;
+using JalvaVel.LordaliaWCF;
 using JalvaVel;
 using Microsoft.Office.Interop.Word;
 using sharpPDF;

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using JalvaVel;
-using JalvaVel.SemperCache;
-using JalvaVel.SemperDB;
-using JalvaVel.SemperDocument;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Enums;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Enums;
 using Microsoft.Office.Interop.Word;
 using SDLReports;
 

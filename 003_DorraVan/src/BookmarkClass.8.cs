@@ -1,5 +1,5 @@
 using JalvaVel;
-using JalvaVel.SemperWCF;
+using JalvaVel.LordaliaWCF;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -451,9 +451,9 @@ namespace DorraVan
         /// when the order has no lines. The order number goes through SdlDB.SQLString before it is
         /// put into the query.
         /// </summary>
-        private List<JalvaVel.SemperWCF.Structs.PurchaseOrderDetailsStruct> getProductsList(string pOrderNo)
+        private List<JalvaVel.LordaliaWCF.Structs.PurchaseOrderDetailsStruct> getProductsList(string pOrderNo)
         {
-            List<JalvaVel.SemperWCF.Structs.PurchaseOrderDetailsStruct> retVal = new List<JalvaVel.SemperWCF.Structs.PurchaseOrderDetailsStruct>();
+            List<JalvaVel.LordaliaWCF.Structs.PurchaseOrderDetailsStruct> retVal = new List<JalvaVel.LordaliaWCF.Structs.PurchaseOrderDetailsStruct>();
 
             string strSQL = string.Empty;
             // The column order here must match the dr[0]..dr[4] indexes read below.
@@ -462,10 +462,10 @@ namespace DorraVan
             DataTable dtblProducts = SdlDB.GetDataSetTable(SdlDB.DBServer.GetDataSet1(strSQL));
             if (dtblProducts.Rows.Count > 0)
             {
-                JalvaVel.SemperWCF.Structs.PurchaseOrderDetailsStruct mPurDetail;
+                JalvaVel.LordaliaWCF.Structs.PurchaseOrderDetailsStruct mPurDetail;
                 foreach (DataRow dr in dtblProducts.Rows)
                 {
-                    mPurDetail = new JalvaVel.SemperWCF.Structs.PurchaseOrderDetailsStruct();
+                    mPurDetail = new JalvaVel.LordaliaWCF.Structs.PurchaseOrderDetailsStruct();
                     mPurDetail.ProductID = SdlDB.SQLGetId(dr[0]);
                     mPurDetail.Remarks = SdlDB.SQLGetString(dr[1]);
                     mPurDetail.UnitsOrdered = SdlDB.SQLGetDecimal(dr[2]);
@@ -484,13 +484,13 @@ namespace DorraVan
         /// and ConfProForma share one flag, as do Invoice and ConfInvoice. Any other type returns
         /// false.
         /// </summary>
-        public bool mayShowPackageDetails(JalvaVel.SemperWCF.Enums.HTMLDocType pMayShowPackageDetails)
+        public bool mayShowPackageDetails(JalvaVel.LordaliaWCF.Enums.HTMLDocType pMayShowPackageDetails)
         {
-            if ((pMayShowPackageDetails == JalvaVel.SemperWCF.Enums.HTMLDocType.DepositForm && this.mActiveVenue.DepositPackage)
-                || ((pMayShowPackageDetails == JalvaVel.SemperWCF.Enums.HTMLDocType.ProForma || pMayShowPackageDetails == JalvaVel.SemperWCF.Enums.HTMLDocType.ConfProForma) && this.mActiveVenue.ProFormaPackage)
-                || (pMayShowPackageDetails == JalvaVel.SemperWCF.Enums.HTMLDocType.Quotation && this.mActiveVenue.QuotationPackage)
-                || ((pMayShowPackageDetails == JalvaVel.SemperWCF.Enums.HTMLDocType.Invoice || pMayShowPackageDetails == JalvaVel.SemperWCF.Enums.HTMLDocType.ConfInvoice) && this.mActiveVenue.InvoicePackage)
-                || (pMayShowPackageDetails == JalvaVel.SemperWCF.Enums.HTMLDocType.WaitList && this.mActiveVenue.WaitlistPackage)) return true;
+            if ((pMayShowPackageDetails == JalvaVel.LordaliaWCF.Enums.HTMLDocType.DepositForm && this.mActiveVenue.DepositPackage)
+                || ((pMayShowPackageDetails == JalvaVel.LordaliaWCF.Enums.HTMLDocType.ProForma || pMayShowPackageDetails == JalvaVel.LordaliaWCF.Enums.HTMLDocType.ConfProForma) && this.mActiveVenue.ProFormaPackage)
+                || (pMayShowPackageDetails == JalvaVel.LordaliaWCF.Enums.HTMLDocType.Quotation && this.mActiveVenue.QuotationPackage)
+                || ((pMayShowPackageDetails == JalvaVel.LordaliaWCF.Enums.HTMLDocType.Invoice || pMayShowPackageDetails == JalvaVel.LordaliaWCF.Enums.HTMLDocType.ConfInvoice) && this.mActiveVenue.InvoicePackage)
+                || (pMayShowPackageDetails == JalvaVel.LordaliaWCF.Enums.HTMLDocType.WaitList && this.mActiveVenue.WaitlistPackage)) return true;
 
             return false;
         }
@@ -499,13 +499,13 @@ namespace DorraVan
         /// Banking details follow the same mapping from document type to venue flag as package
         /// details.
         /// </summary>
-        public bool mayShowBankingDetails(JalvaVel.SemperWCF.Enums.HTMLDocType pHTMLDocType)
+        public bool mayShowBankingDetails(JalvaVel.LordaliaWCF.Enums.HTMLDocType pHTMLDocType)
         {
-            if ((pHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.DepositForm && this.mActiveVenue.DepositBanking)
-                || ((pHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.ProForma || pHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.ConfProForma) && this.mActiveVenue.ProFormaBanking)
-                || (pHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.Quotation && this.mActiveVenue.QuotationBanking)
-                || ((pHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.Invoice || pHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.ConfInvoice) && this.mActiveVenue.InvoiceBanking)
-                || (pHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.WaitList && this.mActiveVenue.WaitlistBanking)) return true;
+            if ((pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.DepositForm && this.mActiveVenue.DepositBanking)
+                || ((pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.ProForma || pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.ConfProForma) && this.mActiveVenue.ProFormaBanking)
+                || (pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.Quotation && this.mActiveVenue.QuotationBanking)
+                || ((pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.Invoice || pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.ConfInvoice) && this.mActiveVenue.InvoiceBanking)
+                || (pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.WaitList && this.mActiveVenue.WaitlistBanking)) return true;
 
             return false;
         }
@@ -514,13 +514,13 @@ namespace DorraVan
         /// The cancellation policy follows the same mapping from document type to venue flag as
         /// package details.
         /// </summary>
-        public bool mayShowCancellationPolicy(JalvaVel.SemperWCF.Enums.HTMLDocType pHTMLDocType)
+        public bool mayShowCancellationPolicy(JalvaVel.LordaliaWCF.Enums.HTMLDocType pHTMLDocType)
         {
-            if ((pHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.DepositForm && this.mActiveVenue.DepositCancel)
-                || ((pHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.ProForma || pHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.ConfProForma) && this.mActiveVenue.ProFormaCancel)
-                || (pHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.Quotation && this.mActiveVenue.QuotationCancel)
-                || ((pHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.Invoice || pHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.ConfInvoice) && this.mActiveVenue.InvoiceCancel)
-                || (pHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.WaitList && this.mActiveVenue.WaitlistCancel)) return true;
+            if ((pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.DepositForm && this.mActiveVenue.DepositCancel)
+                || ((pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.ProForma || pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.ConfProForma) && this.mActiveVenue.ProFormaCancel)
+                || (pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.Quotation && this.mActiveVenue.QuotationCancel)
+                || ((pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.Invoice || pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.ConfInvoice) && this.mActiveVenue.InvoiceCancel)
+                || (pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.WaitList && this.mActiveVenue.WaitlistCancel)) return true;
 
             return false;
         }

@@ -8,8 +8,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.ComponentModel;
 using JalvaVel;
-using JalvaVel.SemperWCF;
-using SemperWCF = JalvaVel.SemperWCF;
+using JalvaVel.LordaliaWCF;
+using SemperWCF = JalvaVel.LordaliaWCF;
 
 using ClosedXML.Excel;
 
@@ -51,12 +51,12 @@ namespace DorraVan
         /// Filled by ImportProducts with the products that were saved. The list is recreated on
         /// every call.
         /// </summary>
-        public List<JalvaVel.SemperWCF.BrameviaProduct> AddedProducts { get; set; }
+        public List<JalvaVel.LordaliaWCF.BrameviaProduct> AddedProducts { get; set; }
         /// <summary>
         /// Filled by ImportProducts with rows whose name matched a cached product. Each entry is
         /// the freshly built object from the sheet, not the cached product.
         /// </summary>
-        public List<JalvaVel.SemperWCF.BrameviaProduct> ExistingProducts { get; set; }
+        public List<JalvaVel.LordaliaWCF.BrameviaProduct> ExistingProducts { get; set; }
 
         /// <summary>
         /// Builds the temp file name and a workbook with one sheet named after the report. If any
@@ -532,11 +532,11 @@ namespace DorraVan
                             // Measurement types other than these three keep the amount as entered.
                             switch (prod.MeasurementTypeID)
                             {
-                                case (int)JalvaVel.SemperWCF.Enums.MeasurementTypes.Count:
+                                case (int)JalvaVel.LordaliaWCF.Enums.MeasurementTypes.Count:
                                     // Count products drop the fraction: 3.7 is stored as 3.
                                     decim = (int)decim;
                                     break;
-                                case (int)JalvaVel.SemperWCF.Enums.MeasurementTypes.Weight:
+                                case (int)JalvaVel.LordaliaWCF.Enums.MeasurementTypes.Weight:
                                     // Bulk weight is entered in a larger unit and scaled by
                                     // 1,000,000: 2.5 becomes 2,500,000. Other weighed items count
                                     // units times their SalesQuantity: 2 units of 500 gives 1,000.
@@ -546,7 +546,7 @@ namespace DorraVan
                                     else if (prod.SalesQuantity > 0)
                                         decim = (decim * prod.SalesQuantity);
                                     break;
-                                case (int)JalvaVel.SemperWCF.Enums.MeasurementTypes.Volume:
+                                case (int)JalvaVel.LordaliaWCF.Enums.MeasurementTypes.Volume:
                                     // Bulk volume is scaled by 1,000: 1.5 becomes 1,500. Other
                                     // items count units times SalesQuantity: 2 units of 750 gives
                                     // 1,500.
@@ -608,7 +608,7 @@ namespace DorraVan
                     // The schedule is completed after the loop, whatever happened to individual
                     // rows. The activity is logged only if completion succeeds.
                     if (SdlDB.DBServer.CompleteStockTakeSchedule(pStockTakeScheduleID, SdlCache.ActiveUserID))
-                        SdlDB.DBServer.AddActivity("User completed stock take #" + pStockTakeScheduleID, JalvaVel.SemperWCF.Enums.ActivityCategory.StockTake, -1, SdlCache.ActiveUserID);
+                        SdlDB.DBServer.AddActivity("User completed stock take #" + pStockTakeScheduleID, JalvaVel.LordaliaWCF.Enums.ActivityCategory.StockTake, -1, SdlCache.ActiveUserID);
                 }
             }
             catch (Exception ex)

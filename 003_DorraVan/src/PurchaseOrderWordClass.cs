@@ -9,8 +9,8 @@ using System.Collections.Generic;
 using Microsoft.Office.Interop.Word;
 
 using JalvaVel;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Structs;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Structs;
 
 namespace DorraVan
 {

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using JalvaVel;
 using System.IO;
-using JalvaVel.SemperWCF;
+using JalvaVel.LordaliaWCF;
 
 namespace DorraVan
 {
@@ -72,7 +72,7 @@ namespace DorraVan
                 if (SdlDB.DBServer.SaveAttachment(ref att))
                 {
                     SdlDB.DBServer.AddActivity("User added an attachment to a reservation",
-                                            JalvaVel.SemperWCF.Enums.ActivityCategory.Reservation,
+                                            JalvaVel.LordaliaWCF.Enums.ActivityCategory.Reservation,
                                             mRes.ReservationID,
                                             SdlCache.ActiveUserID);
                     MessageBox.Show(this, "Document was successfully attached to reservation (Folio " +

@@ -14,12 +14,12 @@ namespace DorraVan
         #region Private Members
 
         private string mFileName = "";
-        private List<JalvaVel.SemperWCF.BrameviaTransaction.sTransDispInfo> mTrans;
-        private JalvaVel.SemperWCF.BrameviaReservation mRes = null;
-        private JalvaVel.SemperWCF.BrameviaReservation[] mVenues = null;
-        private JalvaVel.SemperWCF.BrameviaReservation[] mAccom = null;
-        private List<JalvaVel.SemperWCF.BrameviaReservation> mReses;
-        private JalvaVel.SemperWCF.SdlContact mContact = null;
+        private List<JalvaVel.LordaliaWCF.BrameviaTransaction.sTransDispInfo> mTrans;
+        private JalvaVel.LordaliaWCF.BrameviaReservation mRes = null;
+        private JalvaVel.LordaliaWCF.BrameviaReservation[] mVenues = null;
+        private JalvaVel.LordaliaWCF.BrameviaReservation[] mAccom = null;
+        private List<JalvaVel.LordaliaWCF.BrameviaReservation> mReses;
+        private JalvaVel.LordaliaWCF.SdlContact mContact = null;
         private ConfReports mRep;
 
         private List<mergeStruct> mWordArray = new List<mergeStruct>();
@@ -27,7 +27,7 @@ namespace DorraVan
         private Word.ApplicationClass mWordApp;
 
         private int mReportProductID = -1;
-        private JalvaVel.SemperWCF.SdlVenueInfo mActiveVenue = null;
+        private JalvaVel.LordaliaWCF.SdlVenueInfo mActiveVenue = null;
         private List<ConferenceSetupTypeStruct> mConferenceSetupTypes = null;
 
         #endregion
@@ -71,7 +71,7 @@ namespace DorraVan
         /// inactive or pRes is null, it returns early and leaves every field at its default, with
         /// no merge.
         /// </summary>
-        public SulConferenceReports(string pFileName, ConfReports pRep, JalvaVel.SemperWCF.BrameviaReservation pRes, JalvaVel.SemperWCF.BrameviaReservation[] pVenues, JalvaVel.SemperWCF.BrameviaReservation[] pAccom, List<JalvaVel.SemperWCF.BrameviaTransaction> pTrans)
+        public SulConferenceReports(string pFileName, ConfReports pRep, JalvaVel.LordaliaWCF.BrameviaReservation pRes, JalvaVel.LordaliaWCF.BrameviaReservation[] pVenues, JalvaVel.LordaliaWCF.BrameviaReservation[] pAccom, List<JalvaVel.LordaliaWCF.BrameviaTransaction> pTrans)
         {
             if (!SdlDB.Active) return;
 
@@ -90,17 +90,17 @@ namespace DorraVan
             // document type.
             if (SdlDB.CurrentApp == SdlDB.SemperModule.Conferences)
             {
-                JalvaVel.SemperWCF.ConfTransactionLayout _layout = SdlDB.DBServer.LoadConfTransactionLayout(JalvaVel.SemperWCF.Enums.TransactionViewConsts.TaxInvoice, mRes, pTrans, JalvaVel.SemperWCF.Enums.HTMLDocType.WebConfirmation, true);
+                JalvaVel.LordaliaWCF.ConfTransactionLayout _layout = SdlDB.DBServer.LoadConfTransactionLayout(JalvaVel.LordaliaWCF.Enums.TransactionViewConsts.TaxInvoice, mRes, pTrans, JalvaVel.LordaliaWCF.Enums.HTMLDocType.WebConfirmation, true);
                 mTrans = _layout.Transactions;
             }
             else
             {
-                JalvaVel.SemperWCF.BrameviaTransactionLayout _layout = SdlDB.DBServer.LoadTransactionLayout(JalvaVel.SemperWCF.Enums.TransactionViewConsts.TaxInvoice, mRes, pTrans, JalvaVel.SemperWCF.Enums.HTMLDocType.WebConfirmation, true);
+                JalvaVel.LordaliaWCF.BrameviaTransactionLayout _layout = SdlDB.DBServer.LoadTransactionLayout(JalvaVel.LordaliaWCF.Enums.TransactionViewConsts.TaxInvoice, mRes, pTrans, JalvaVel.LordaliaWCF.Enums.HTMLDocType.WebConfirmation, true);
                 mTrans = _layout.Transactions;
             }
             // mReses lists venue reservations first and then accommodation ones. Either array may
             // be null and is then skipped.
-            mReses = new List<JalvaVel.SemperWCF.BrameviaReservation>();
+            mReses = new List<JalvaVel.LordaliaWCF.BrameviaReservation>();
             if (mVenues != null)
             {
                 for (int i = 0; i < mVenues.Length; i++)

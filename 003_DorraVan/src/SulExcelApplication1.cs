@@ -10,9 +10,9 @@ using System.Windows.Forms;
 using Microsoft.Office.Interop.Excel;
 
 using JalvaVel;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Structs;
-using JalvaVel.SemperWCF.Enums;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Structs;
+using JalvaVel.LordaliaWCF.Enums;
 
 using sharpPDF;
 

@@ -2,8 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using JalvaVel;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Enums;
+using JalvaVel.LordaliaWCF;
+using Enums = JalvaVel.LordaliaWCF.Enums;
+using JalvaVel.LordaliaWCF.Enums;
 using System.IO;
 using System.Net;
 

@@ -10,7 +10,7 @@ namespace DorraVan
     {
         #region Private Members
 
-        private JalvaVel.SemperWCF.SdlVenueInfo mActiveVenue;
+        private JalvaVel.LordaliaWCF.SdlVenueInfo mActiveVenue;
 
         private string mDocName;
         private bool mIsGuest;
@@ -20,10 +20,10 @@ namespace DorraVan
         private Word.ApplicationClass mWordApp;
 
         private int mInvoiceID;
-        private List<JalvaVel.SemperWCF.BrameviaTransaction.sTransDispInfo> mTrans;
-        private JalvaVel.SemperWCF.BrameviaReservation mRes;
-        private List<JalvaVel.SemperWCF.BrameviaReservation> mReses;
-        JalvaVel.SemperWCF.Enums.HTMLDocType mHTMLDocType;
+        private List<JalvaVel.LordaliaWCF.BrameviaTransaction.sTransDispInfo> mTrans;
+        private JalvaVel.LordaliaWCF.BrameviaReservation mRes;
+        private List<JalvaVel.LordaliaWCF.BrameviaReservation> mReses;
+        JalvaVel.LordaliaWCF.Enums.HTMLDocType mHTMLDocType;
 
         private int mReportProductID;
 
@@ -42,18 +42,18 @@ namespace DorraVan
         {
             int mTemplateID = mActiveVenue.WordInvoiceTemplate;
 
-            if (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.WebRequest ||
-                mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.WebRequestApproval)
+            if (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.WebRequest ||
+                mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.WebRequestApproval)
                 mTemplateID = mActiveVenue.WordProformaTemplate;
-            else if (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.WebConfirmation ||
-                mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.Confirmation)
+            else if (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.WebConfirmation ||
+                mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.Confirmation)
                 mTemplateID = mActiveVenue.WordInvoiceTemplate;
-            else if (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.TaxDeposit)
+            else if (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.TaxDeposit)
                 mTemplateID = mActiveVenue.WordDepositTemplate;
-            else if (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.Quotation ||
-                mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.QuoteScreen)
+            else if (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.Quotation ||
+                mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.QuoteScreen)
                 mTemplateID = mActiveVenue.WordQuotationTemplate;
-            else if (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.Waitlist)
+            else if (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.Waitlist)
                 mTemplateID = mActiveVenue.WordWaitlistTemplate;
 
             return mTemplateID;
@@ -63,7 +63,7 @@ namespace DorraVan
         /// name and opens that copy, so the master template is never edited. Returns the path of
         /// the copy.
         /// </summary>
-        private string Open(JalvaVel.SemperWCF.SdlContact pContact)
+        private string Open(JalvaVel.LordaliaWCF.SdlContact pContact)
         {
 
             object oMissing = System.Reflection.Missing.Value;
@@ -382,13 +382,13 @@ namespace DorraVan
         /// </summary>
         private bool mayShowBankingDetails()
         {
-            if ((mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.TaxDeposit && mActiveVenue.DepositBanking) ||
-                (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.WebRequest && mActiveVenue.ProFormaBanking) ||
-                (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.WebRequestApproval && mActiveVenue.ProFormaBanking) ||
-                (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.QuoteScreen && mActiveVenue.QuotationBanking) ||
-                (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.WebConfirmation && mActiveVenue.InvoiceBanking) ||
-                (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.Confirmation && mActiveVenue.InvoiceBanking) ||
-                (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.Waitlist && mActiveVenue.WaitlistBanking))
+            if ((mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.TaxDeposit && mActiveVenue.DepositBanking) ||
+                (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.WebRequest && mActiveVenue.ProFormaBanking) ||
+                (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.WebRequestApproval && mActiveVenue.ProFormaBanking) ||
+                (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.QuoteScreen && mActiveVenue.QuotationBanking) ||
+                (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.WebConfirmation && mActiveVenue.InvoiceBanking) ||
+                (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.Confirmation && mActiveVenue.InvoiceBanking) ||
+                (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.Waitlist && mActiveVenue.WaitlistBanking))
             {
                 return true;
             }
@@ -401,13 +401,13 @@ namespace DorraVan
         /// </summary>
         private bool mayShowCancellationPolicy()
         {
-            if ((mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.TaxDeposit && mActiveVenue.DepositCancel) ||
-                (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.WebRequest && mActiveVenue.ProFormaCancel) ||
-                (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.WebRequestApproval && mActiveVenue.ProFormaCancel) ||
-                (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.QuoteScreen && mActiveVenue.QuotationCancel) ||
-                (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.WebConfirmation && mActiveVenue.InvoiceCancel) ||
-                (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.Confirmation && mActiveVenue.InvoiceCancel) ||
-                (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.Waitlist && mActiveVenue.WaitlistCancel))
+            if ((mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.TaxDeposit && mActiveVenue.DepositCancel) ||
+                (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.WebRequest && mActiveVenue.ProFormaCancel) ||
+                (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.WebRequestApproval && mActiveVenue.ProFormaCancel) ||
+                (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.QuoteScreen && mActiveVenue.QuotationCancel) ||
+                (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.WebConfirmation && mActiveVenue.InvoiceCancel) ||
+                (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.Confirmation && mActiveVenue.InvoiceCancel) ||
+                (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.Waitlist && mActiveVenue.WaitlistCancel))
             {
                 return true;
             }
@@ -419,13 +419,13 @@ namespace DorraVan
         /// </summary>
         private bool mayShowPackageDetails()
         {
-            if ((mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.TaxDeposit && mActiveVenue.DepositPackage) ||
-                (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.WebRequest && mActiveVenue.ProFormaPackage) ||
-                (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.WebRequestApproval && mActiveVenue.ProFormaPackage) ||
-                (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.QuoteScreen && mActiveVenue.QuotationPackage) ||
-                (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.WebConfirmation && mActiveVenue.InvoicePackage) ||
-                (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.Confirmation && mActiveVenue.InvoicePackage) ||
-                (mHTMLDocType == JalvaVel.SemperWCF.Enums.HTMLDocType.Waitlist && mActiveVenue.WaitlistPackage))
+            if ((mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.TaxDeposit && mActiveVenue.DepositPackage) ||
+                (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.WebRequest && mActiveVenue.ProFormaPackage) ||
+                (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.WebRequestApproval && mActiveVenue.ProFormaPackage) ||
+                (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.QuoteScreen && mActiveVenue.QuotationPackage) ||
+                (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.WebConfirmation && mActiveVenue.InvoicePackage) ||
+                (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.Confirmation && mActiveVenue.InvoicePackage) ||
+                (mHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.Waitlist && mActiveVenue.WaitlistPackage))
             {
                 return true;
             }
@@ -438,10 +438,10 @@ namespace DorraVan
         /// label is empty, when the postal country contains "UNSPECIFIED", or when the birth date
         /// is unknown.
         /// </summary>
-        private string getResInfo(JalvaVel.SemperWCF.BrameviaReservation pRes)
+        private string getResInfo(JalvaVel.LordaliaWCF.BrameviaReservation pRes)
         {
             if (pRes == null) return "";
-            JalvaVel.SemperWCF.SdlContact p = JalvaVel.SdlCache.GetReservationMainContact(pRes);
+            JalvaVel.LordaliaWCF.SdlContact p = JalvaVel.SdlCache.GetReservationMainContact(pRes);
             if (p == null) return "";
             string _res =
                 (string.IsNullOrEmpty(mActiveVenue.ReservationText2)

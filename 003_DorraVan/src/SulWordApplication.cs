@@ -7,11 +7,11 @@ using System.Windows.Forms ;
 using System.Runtime.InteropServices;
 using SWord = Microsoft.Office.Interop.Word;
 
-using SP = JalvaVel.SemperWCF ;
+using SP = JalvaVel.LordaliaWCF ;
 using SC = JalvaVel.SdlCache ;
 using SD = JalvaVel.SdlDB ;
-using ST = JalvaVel.SemperWCF.Structs ;
-using SE = JalvaVel.SemperWCF.Enums;
+using ST = JalvaVel.LordaliaWCF.Structs ;
+using SE = JalvaVel.LordaliaWCF.Enums;
 
 using HTMLDocs;
 

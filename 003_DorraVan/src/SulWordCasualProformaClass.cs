@@ -6,7 +6,8 @@ using System.Reflection;
 using System.IO;
 using Word = Microsoft.Office.Interop.Word;
 using JalvaVel;
-using JalvaVel.SemperWCF;
+using JalvaVel.LordaliaWCF;
+using Enums = JalvaVel.LordaliaWCF.Enums;
 
 namespace DorraVan
 {

@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
-using JalvaVel.SemperWCF;
+using JalvaVel.LordaliaWCF;
+using Enums = JalvaVel.LordaliaWCF.Enums;
 using System.IO;
 using System.Windows.Forms;
-using JalvaVel.SemperWCF.Enums;
+using JalvaVel.LordaliaWCF.Enums;
 using System.Threading;
 using JalvaVel.SdlDB;
 
@@ -105,7 +106,7 @@ namespace DorraVan
                 return;
 
             mIsEmail = pIsEmail;
-            JalvaVel.SemperWCF.Structs.BillAccount bill = new JalvaVel.SemperWCF.Structs.BillAccount();
+            JalvaVel.LordaliaWCF.Structs.BillAccount bill = new JalvaVel.LordaliaWCF.Structs.BillAccount();
             bill.AccountID = pAccount == null ? -1 : pAccount.accountID;
             bill.ContactID = pAccount == null ? pContactID : -1;
             bill.DisplayText = "";

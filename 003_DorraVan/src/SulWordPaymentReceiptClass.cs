@@ -1,5 +1,5 @@
 using System;
-using JalvaVel.SemperWCF;
+using JalvaVel.LordaliaWCF;
 using System.IO;
 using System.Collections.Generic;
 using Excel = Microsoft.Office.Interop.Excel;

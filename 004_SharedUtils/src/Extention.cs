@@ -1,8 +1,7 @@
 using System.Windows.Forms;
 using JalvaVel;
-using JalvaVel.General;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Enums;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Enums;
 namespace SharedUtils
 {
     public static class Extention

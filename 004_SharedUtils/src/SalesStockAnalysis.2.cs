@@ -6,8 +6,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using DorraVan;
 using JalvaVel;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Structs;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Structs;
 
 namespace SharedUtils
 {

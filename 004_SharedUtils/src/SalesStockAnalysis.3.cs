@@ -4,7 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using JalvaVel;
-using JalvaVel.SemperWCF.Structs;
+using JalvaVel.LordaliaWCF.Structs;
 
 namespace SharedUtils
 {

@@ -8,9 +8,9 @@ using System.Linq;
 using System.Windows.Forms;
 
 using JalvaVel;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Enums;
-using JalvaVel.SemperWCF.Structs;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Enums;
+using JalvaVel.LordaliaWCF.Structs;
 #endregion
 
 namespace SharedUtils

@@ -5,8 +5,8 @@ using System.Data;
 
 using JalvaVel;
 using DorraVan;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Enums;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Enums;
 
 namespace SharedUtils
 {

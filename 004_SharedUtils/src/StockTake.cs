@@ -5,9 +5,10 @@ using System.Linq;
 using System.Windows.Forms;
 
 using JalvaVel;
-using JalvaVel.SemperWCF;
+using JalvaVel.LordaliaWCF;
+using SemperWCF = JalvaVel.LordaliaWCF;
 using DorraVan;
-using JalvaVel.SemperWCF.Enums;
+using JalvaVel.LordaliaWCF.Enums;
 
 namespace SharedUtils
 {
@@ -382,7 +383,7 @@ namespace SharedUtils
                         }
                         break;
                     case SemperWCF.Enums.MeasurementTypes.Size:
-                        foreach (JalvaVel.SemperWCF.ProductWeight pProductWeight in SdlCache.ProductWeights)
+                        foreach (JalvaVel.LordaliaWCF.ProductWeight pProductWeight in SdlCache.ProductWeights)
                         {
                             if (pProduct.SalesQuantity == pProductWeight.AmountInMG)
                             {
@@ -401,13 +402,13 @@ namespace SharedUtils
                         pClosedXML.setCellValue(pRowIndex, 5, pSmallUnitsProduct.Name);
                         switch (pSmallUnitsProduct.MeasurementTypeID)
                         {
-                            case (int)JalvaVel.SemperWCF.Enums.MeasurementTypes.Volume:
+                            case (int)JalvaVel.LordaliaWCF.Enums.MeasurementTypes.Volume:
                                 // Small-unit volumes are shown in ml as stored; sizes are divided
                                 // by 1000 before showing as grams. For example a stored size of
                                 // 2500 shows as "2.5 gram".
                                 if (pSmallUnitsProduct.SalesQuantity > 0) pClosedXML.setCellValue(pRowIndex, 6, pSmallUnitsProduct.SalesQuantity.ToString("0.##") + " ml");
                                 break;
-                            case (int)JalvaVel.SemperWCF.Enums.MeasurementTypes.Size:
+                            case (int)JalvaVel.LordaliaWCF.Enums.MeasurementTypes.Size:
                                 if (pSmallUnitsProduct.SalesQuantity > 0) pClosedXML.setCellValue(pRowIndex, 6, (pSmallUnitsProduct.SalesQuantity / 1000).ToString("0.##") + " gram");
                                 break;
                         }

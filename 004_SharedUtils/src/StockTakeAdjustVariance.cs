@@ -5,9 +5,8 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using JalvaVel;
-using JalvaVel.General;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Enums;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Enums;
 using Exception = System.Exception;
 
 namespace SharedUtils

@@ -8,8 +8,8 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using JalvaVel;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Enums;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Enums;
 
 namespace SharedUtils
 {

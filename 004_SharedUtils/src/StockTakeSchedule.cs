@@ -7,8 +7,8 @@ namespace SharedUtils
     using System.Drawing;
     using System.Windows.Forms;
     using JalvaVel;
-    using JalvaVel.SemperWCF;
-    using JalvaVel.SemperWCF.Structs;
+    using JalvaVel.LordaliaWCF;
+    using JalvaVel.LordaliaWCF.Structs;
 
     public partial class StockTakeSchedule : FormTemplate
     {
@@ -77,7 +77,7 @@ namespace SharedUtils
         /// Returns the highest active ScheduleID for the schedule's area and date, or -1 when no
         /// row comes back.
         /// </summary>
-        private int getThisScheduleID(JalvaVel.SemperWCF.StockTakeSchedule pSchedule)
+        private int getThisScheduleID(JalvaVel.LordaliaWCF.StockTakeSchedule pSchedule)
         {
             int lScheduleID = -1;
             // ScheduledDateTime must equal the parameter exactly, so a stored time of day has to

@@ -5,9 +5,9 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using JalvaVel;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Enums;
-using JalvaVel.SemperWCF.Structs;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Enums;
+using JalvaVel.LordaliaWCF.Structs;
 using DorraVan;
 using System.Linq;
 

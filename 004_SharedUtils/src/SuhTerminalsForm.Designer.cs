@@ -165,7 +165,7 @@ namespace SharedUtils
         }
         #endregion
 
-        private JalvaVel.SemperWCF.BrameviaTerminal mPosTerminal;
+        private JalvaVel.LordaliaWCF.BrameviaTerminal mPosTerminal;
         private System.Windows.Forms.TextBox NameTextBox;
         private System.Windows.Forms.Label NameLabel;
         private System.Windows.Forms.TextBox NumberTextBox;

@@ -6,7 +6,7 @@ using System.Data;
 using DorraVan;
 
 using JalvaVel;
-using JalvaVel.SemperWCF;
+using JalvaVel.LordaliaWCF;
 
 namespace SharedUtils
 {

@@ -9,8 +9,7 @@ using System.Data.OleDb;
 
 //Semper
 using JalvaVel;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperUtils;
+using JalvaVel.LordaliaWCF;
 
 namespace SharedUtils
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
+using Enums = JalvaVel.LordaliaWCF.Enums;
 
 namespace SharedUtils 
 {

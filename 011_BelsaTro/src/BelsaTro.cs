@@ -5,7 +5,7 @@ using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Windows.Forms;
 using JalvaVel;
-using JalvaVel.SemperWCF;
+using JalvaVel.LordaliaWCF;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
 

@@ -7,7 +7,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Windows.Forms;
 using JalvaVel;
-using JalvaVel.SemperWCF;
+using JalvaVel.LordaliaWCF;
 
 #endregion
 

@@ -11,11 +11,11 @@ using System.IO;
 using System.Data.SqlTypes;
 
 using CM = JalvaVel.SdlCache;
-using E = JalvaVel.SemperWCF.Enums;
+using E = JalvaVel.LordaliaWCF.Enums;
 
 using JalvaVel;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Structs;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Structs;
 
 
 using CRS = LANREVO;
@@ -74,7 +74,7 @@ namespace ShCRSInterface
                 {
                     this.writeLog("Polling Webserver", null);
 
-                    JalvaVel.SemperWCF.SdlVenueInfo venueInfo = JalvaVel.SdlDB.DBServer.GetActiveVenue();
+                    JalvaVel.LordaliaWCF.SdlVenueInfo venueInfo = JalvaVel.SdlDB.DBServer.GetActiveVenue();
 
                     this.downloadReservationsNew(venueInfo);
 

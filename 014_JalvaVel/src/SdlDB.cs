@@ -38,6 +38,7 @@ using JalvaVel.LANBERIX;
 using JalvaVel.GuestAPI;
 
 using JalvaVel.LordaliaWCF;
+using Enums = JalvaVel.LordaliaWCF.Enums;
 
 
 namespace JalvaVel

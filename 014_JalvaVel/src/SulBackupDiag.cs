@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using JalvaVel.SemperWCF.Enums;
+using JalvaVel.LordaliaWCF.Enums;
 
 namespace JalvaVel
 {

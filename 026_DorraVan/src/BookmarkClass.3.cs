@@ -2,7 +2,7 @@ using Microsoft.Office.Interop.Word;
 using JalvaVel;
 using System;
 using System.Collections.Generic;
-using JalvaVel.SemperWCF;
+using JalvaVel.LordaliaWCF;
 
 
 namespace DorraVan

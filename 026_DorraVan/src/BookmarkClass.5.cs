@@ -5,8 +5,8 @@ using System.Data;
 using Microsoft.Office.Interop.Word;
 
 using JalvaVel;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Enums;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Enums;
 
 namespace DorraVan
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Office.Interop.Word;
 using JalvaVel.LordaliaWCF;
-using JalvaVel.LordaliaWCF.Helpers;
 using SulConferenceReports;
 
 using Application = Microsoft.Office.Interop.Word.Application;

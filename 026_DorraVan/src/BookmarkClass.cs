@@ -7,16 +7,16 @@ namespace DorraVan
     public partial class BookmarkClass
     {
 
-        private JalvaVel.SemperWCF.BrameviaReservation mRes;
+        private JalvaVel.LordaliaWCF.BrameviaReservation mRes;
 
         public Microsoft.Office.Interop.Word.Application LoadStatementBookMarks(Microsoft.Office.Interop.Word.Application pWordApp,
                                                                                                                   decimal pBalance, 
                                                                                                                   decimal pUnAllocated,
-                                                                                                                  JalvaVel.SemperWCF.BrameviaDebtor pDebtor,
+                                                                                                                  JalvaVel.LordaliaWCF.BrameviaDebtor pDebtor,
                                                                                                                   SulWordStatementClass.StatementType pStatementType,
                                                                                                                   DateTime pStartDate, 
                                                                                                                   DateTime pEndDate, 
-                                                                                                                  JalvaVel.SemperWCF.BrameviaReservation pRes,
+                                                                                                                  JalvaVel.LordaliaWCF.BrameviaReservation pRes,
                                                                                                                   int pAccountID, 
                                                                                                                   int pContactID)
         
@@ -75,7 +75,7 @@ namespace DorraVan
                                 pDebtor.DebtorInvoices = pDebtor.DebtorInvoices.OrderBy(I => I.mInvoiceID).ToList();
                                 for (int Inv = 0; Inv < pDebtor.DebtorInvoices.Count; Inv++)
                                 {
-                                    JalvaVel.SemperWCF.Structs.DebtorInvoice invoice = pDebtor.DebtorInvoices[Inv];
+                                    JalvaVel.LordaliaWCF.Structs.DebtorInvoice invoice = pDebtor.DebtorInvoices[Inv];
                                     // Only account debtors without a reservation get the
                                     // balance-based check. mayNotShow with invoice.balance can
                                     // drop invoices by their outstanding amount before the date
@@ -96,7 +96,7 @@ namespace DorraVan
                                         decimal allocAdjustment = 0;
                                         if (pDebtor.PaymentAllocations != null)
                                         {
-                                            foreach (JalvaVel.SemperWCF.Structs.DebtorTrans alloc in pDebtor.PaymentAllocations)
+                                            foreach (JalvaVel.LordaliaWCF.Structs.DebtorTrans alloc in pDebtor.PaymentAllocations)
                                             {
                                                 // The sum runs over every allocation matched by
                                                 // invoice ID, whatever the allocation date, so the
@@ -149,7 +149,7 @@ namespace DorraVan
 
                                         if (pDebtor.PaymentAllocations != null)
                                         {
-                                            foreach (JalvaVel.SemperWCF.Structs.DebtorTrans alloc in pDebtor.PaymentAllocations)
+                                            foreach (JalvaVel.LordaliaWCF.Structs.DebtorTrans alloc in pDebtor.PaymentAllocations)
                                             {
                                                 if (alloc.mInvoiceID != invoice.mInvoiceID) continue;
                                                 Balance = Balance + alloc.mAmount;
@@ -186,7 +186,7 @@ namespace DorraVan
                                 {
                                     for (int Tran = 0; Tran < pDebtor.DebtorPayments.Count; Tran++)
                                     {
-                                        JalvaVel.SemperWCF.Structs.DebtorTrans tran = pDebtor.DebtorPayments[Tran];
+                                        JalvaVel.LordaliaWCF.Structs.DebtorTrans tran = pDebtor.DebtorPayments[Tran];
                                         decimal allocAdjustment = 0;
                                         if (pDebtor.PaymentAllocations != null)
                                         {
@@ -243,7 +243,7 @@ namespace DorraVan
                                 {
                                     for (int Tran = 0; Tran < pDebtor.DebtorExpenses.Count; Tran++)
                                     {
-                                        JalvaVel.SemperWCF.Structs.DebtorTrans tran = pDebtor.DebtorExpenses[Tran];
+                                        JalvaVel.LordaliaWCF.Structs.DebtorTrans tran = pDebtor.DebtorExpenses[Tran];
                                         decimal allocAdjustment = 0;
                                         if (pDebtor.PaymentAllocations != null)
                                         {
@@ -307,7 +307,7 @@ namespace DorraVan
                                 {
                                     for (int Inv = 0; Inv < pDebtor.DebtorInvoices.Count; Inv++)
                                     {
-                                        JalvaVel.SemperWCF.Structs.DebtorInvoice invoice = pDebtor.DebtorInvoices[Inv];
+                                        JalvaVel.LordaliaWCF.Structs.DebtorInvoice invoice = pDebtor.DebtorInvoices[Inv];
                                         // This is reset for each invoice, so the invoice line is
                                         // written once, just before its first matching payment or
                                         // expense. An invoice with no matching allocations in the
@@ -317,7 +317,7 @@ namespace DorraVan
                                         {
                                             for (int Tran = 0; Tran < pDebtor.DebtorPayments.Count; Tran++)
                                             {
-                                                JalvaVel.SemperWCF.Structs.DebtorTrans tran = pDebtor.DebtorPayments[Tran];
+                                                JalvaVel.LordaliaWCF.Structs.DebtorTrans tran = pDebtor.DebtorPayments[Tran];
                                                 decimal allocAdjustment = 0;
                                                 if (pDebtor.PaymentAllocations != null)
                                                 {
@@ -382,7 +382,7 @@ namespace DorraVan
                                                 {
                                                     for (int Alloc = 0; Alloc < pDebtor.PaymentAllocations.Count; Alloc++)
                                                     {
-                                                        JalvaVel.SemperWCF.Structs.DebtorTrans alloc = pDebtor.PaymentAllocations[Alloc];
+                                                        JalvaVel.LordaliaWCF.Structs.DebtorTrans alloc = pDebtor.PaymentAllocations[Alloc];
                                                         if ((alloc.mTransactionID == tran.mTransactionID) &&
                                                              (invoice.mInvoiceID == alloc.mInvoiceID))
                                                         {
@@ -410,7 +410,7 @@ namespace DorraVan
                                         {
                                             for (int Tran = 0; Tran < pDebtor.DebtorExpenses.Count; Tran++)
                                             {
-                                                JalvaVel.SemperWCF.Structs.DebtorTrans tran = pDebtor.DebtorExpenses[Tran];
+                                                JalvaVel.LordaliaWCF.Structs.DebtorTrans tran = pDebtor.DebtorExpenses[Tran];
                                                 decimal allocAdjustment = 0;
                                                 if (pDebtor.PaymentAllocations != null)
                                                 {
@@ -470,7 +470,7 @@ namespace DorraVan
                                                 {
                                                     for (int Alloc = 0; Alloc < pDebtor.PaymentAllocations.Count; Alloc++)
                                                     {
-                                                        JalvaVel.SemperWCF.Structs.DebtorTrans alloc = pDebtor.PaymentAllocations[Alloc];
+                                                        JalvaVel.LordaliaWCF.Structs.DebtorTrans alloc = pDebtor.PaymentAllocations[Alloc];
                                                         if ((alloc.mTransactionID == tran.mTransactionID) &&
                                                              (invoice.mInvoiceID == alloc.mInvoiceID))
                                                         {
@@ -498,7 +498,7 @@ namespace DorraVan
                                 {
                                     for (int Tran = 0; Tran < pDebtor.DebtorCommisionsPaid.Count; Tran++)
                                     {
-                                        JalvaVel.SemperWCF.Structs.DebtorCommTrans tran = pDebtor.DebtorCommisionsPaid[Tran];
+                                        JalvaVel.LordaliaWCF.Structs.DebtorCommTrans tran = pDebtor.DebtorCommisionsPaid[Tran];
                                         // Only commissions marked paid are listed, and they are
                                         // filtered on mDatePaid. The row itself shows mDate, which
                                         // is the date printed in the first column.

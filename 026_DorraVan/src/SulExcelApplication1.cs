@@ -4,12 +4,11 @@ using System.IO;
 using System.Drawing;
 
 using JalvaVel;
-using JalvaVel.Utility;
 
 using Microsoft.Office.Interop.Excel;
 using ClosedXML.Excel;
 
-using JalvaVel.SemperWCF;
+using JalvaVel.LordaliaWCF;
 
 using HorizontalAlignment = System.Windows.Forms.HorizontalAlignment;
 

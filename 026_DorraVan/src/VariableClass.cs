@@ -1,7 +1,8 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using JalvaVel.SemperWCF;
+using JalvaVel.LordaliaWCF;
+using Enums = JalvaVel.LordaliaWCF.Enums;
 using JalvaVel;
 
 namespace DorraVan

@@ -26,13 +26,13 @@ namespace MiraLor
         private Elegant.Ui.Label labelLPONumber;
         private Elegant.Ui.Label labelIsPrivilaged;
         private System.Windows.Forms.Button buttonValidate;
-        public JalvaVel.SemperWCF.BrameviaPosTab PosTab = null;
+        public JalvaVel.LordaliaWCF.BrameviaPosTab PosTab = null;
 
         KeyValuePair<bool, string> mValidated = new KeyValuePair<bool,string>(false, "");
 
         private System.ComponentModel.IContainer components = null;
 
-        public BuyerDetails(JalvaVel.SemperWCF.BrameviaPosTab pPosTab)
+        public BuyerDetails(JalvaVel.LordaliaWCF.BrameviaPosTab pPosTab)
         {
             InitializeComponent();
 

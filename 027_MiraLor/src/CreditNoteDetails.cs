@@ -3,10 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using JalvaVel.SemperWCF;
-using JalvaVel.SdlCommon;
-using JalvaVel.SdlNewAccComp;
-using JalvaVel.GetCompletionList;
+using JalvaVel.LordaliaWCF;
 
 namespace MiraLor
 {

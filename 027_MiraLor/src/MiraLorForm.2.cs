@@ -18,7 +18,6 @@ using SulUtils.Infrastructure.Logging;
 using SulUtils;
 using SulUtils.Infrastructure.Mail;
 using MiraLorAutomation;
-using JalvaVel.BlResources;
 
 using NLog;
 

@@ -1,7 +1,7 @@
 using JalvaVel;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Enums;
-using JalvaVel.SemperWCF.Structs;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Enums;
+using JalvaVel.LordaliaWCF.Structs;
 using DorraVan;
 using System;
 using System.Collections.Generic;
@@ -441,7 +441,7 @@ namespace MiraLor
             lUpdateHeldByUserThread.Start();
         }
 
-        private int createTable(string pName, int pCovers, int pResID, List<JalvaVel.SemperWCF.Structs.ReservationProductDetails> pProdSelectedList,
+        private int createTable(string pName, int pCovers, int pResID, List<JalvaVel.LordaliaWCF.Structs.ReservationProductDetails> pProdSelectedList,
             int pContactID, int pAccountID, PosTableType pTableType, RoomTag pRemoteResRoomTag = new RoomTag())
         {
             List<RoomTag> lRooms = new List<RoomTag>();

@@ -1,9 +1,9 @@
 using SulUtilities.Classes;
 using JalvaVel;
 using SharedUtils;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Enums;
-using JalvaVel.SemperWCF.Structs;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Enums;
+using JalvaVel.LordaliaWCF.Structs;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -8,10 +8,11 @@ using System.Linq;
 using System.ServiceModel;
 using System.Windows.Forms;
 using JalvaVel;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Structs;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Structs;
 using SmartWebService.Enumerations;
-using TransactionTypes = JalvaVel.SemperWCF.Enums.TransactionTypes;
+using TransactionTypes = JalvaVel.LordaliaWCF.Enums.TransactionTypes;
+using RemoteResTypeEnum = JalvaVel.LordaliaWCF.Enums.RemoteResTypeEnum;
 using TransOptions = MiraLor.MiraLorTransactionOptionsForm.TransOptions;
 
 #endregion

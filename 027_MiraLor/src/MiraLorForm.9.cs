@@ -6,8 +6,9 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using JalvaVel;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Structs;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Structs;
+using Structs = JalvaVel.LordaliaWCF.Structs;
 using SharedUtils;
 using SulUtils;
 using MiraLor.Properties;
@@ -49,7 +50,7 @@ namespace MiraLor
                     }
 
                     if (mPOSRateRules != null && mPOSRateRules.Count > 0) {
-                        JalvaVel.SemperWCF.BrameviaPosTab posTab = new JalvaVel.SemperWCF.BrameviaPosTab();
+                        JalvaVel.LordaliaWCF.BrameviaPosTab posTab = new JalvaVel.LordaliaWCF.BrameviaPosTab();
                         JalvaVel.SdlDB.DBServer.LoadPosTab1(ref posTab, mSelectedPosTabID);
 
                         int roomAllocation = mResID;
@@ -71,7 +72,7 @@ namespace MiraLor
                             }
                         }
 
-                        List<JalvaVel.SemperWCF.BrameviaTerminal> resTerm = SdlCache.Terminals.Where(T => T.TermNo == SdlCache.ActiveTerminal.TerminalNo).ToList();
+                        List<JalvaVel.LordaliaWCF.BrameviaTerminal> resTerm = SdlCache.Terminals.Where(T => T.TermNo == SdlCache.ActiveTerminal.TerminalNo).ToList();
 
                         // Rule IDs 2 and 4 are taken out of the list and handled here as product
                         // charges. The rules left in mPOSRateRules afterwards are sent to the
@@ -103,7 +104,7 @@ namespace MiraLor
                                     pText += "\n\n" + dummyRateRules[i].Description;
 
                                     int wCountToCharge = iDummiesShouldBeCharged - RateRulesTabDetails.CountFreeProducts;
-                                    JalvaVel.SemperWCF.BrameviaProductType pType = JalvaVel.SdlCache.GetProductType(dummyRateRules[i].ProductTypeID);
+                                    JalvaVel.LordaliaWCF.BrameviaProductType pType = JalvaVel.SdlCache.GetProductType(dummyRateRules[i].ProductTypeID);
                                     if (pType != null) {
                                         int storageArea = (pType.StorageAreas.Count > 0) ? pType.StorageAreas[0] :
                                                           (JalvaVel.SdlCache.StorageAreas.Count > 0) ? JalvaVel.SdlCache.StorageAreas[0].AreaID : -1;
@@ -187,13 +188,13 @@ namespace MiraLor
                                         // used first, keyed on the rule's ProductTypeID. The
                                         // product type's own storage areas come next, and the
                                         // first cached storage area is the last fallback.
-                                        List<JalvaVel.SemperWCF.Structs.CategoryStoragePrinter> filteredRrules = resTerm[0].CategoryStoragePrinterList.Where(C => C.CategoryID == dummyRateRules[i].ProductTypeID).ToList();
+                                        List<JalvaVel.LordaliaWCF.Structs.CategoryStoragePrinter> filteredRrules = resTerm[0].CategoryStoragePrinterList.Where(C => C.CategoryID == dummyRateRules[i].ProductTypeID).ToList();
                                         if (filteredRrules != null && filteredRrules.Count > 0) {
                                             wStorageArea = filteredRrules[0].StorageAreaID;
                                         }
                                     }
                                     if (wStorageArea <= 0) {
-                                        JalvaVel.SemperWCF.BrameviaProductType pType = JalvaVel.SdlCache.GetProductType(dummyRateRules[i].ProductTypeID);
+                                        JalvaVel.LordaliaWCF.BrameviaProductType pType = JalvaVel.SdlCache.GetProductType(dummyRateRules[i].ProductTypeID);
                                         // A rule whose product type cannot be resolved is skipped.
                                         // Its description has already been added to the summary
                                         // text.
@@ -282,7 +283,7 @@ namespace MiraLor
         }
 
         private void editTranPayment(int pTransactionID, int pPaymentTypeID) {
-            JalvaVel.SemperWCF.BrameviaTransaction tran = new JalvaVel.SemperWCF.BrameviaTransaction();
+            JalvaVel.LordaliaWCF.BrameviaTransaction tran = new JalvaVel.LordaliaWCF.BrameviaTransaction();
             JalvaVel.SdlDB.DBServer.LoadTransaction1(ref tran, pTransactionID);
             // The payment type description is stored in Comments. The old Comments text is
             // therefore taken as the old payment type in the activity log.
@@ -290,7 +291,7 @@ namespace MiraLor
             tran.Comments = SdlCache.GetPaymentTypeDescription(pPaymentTypeID); ;
             string activity = "User changed payment type from " + oldPayType + " to " + tran.Comments;
             tran.PaymentTypeID = pPaymentTypeID;
-            SdlDB.DBServer.UpdateID(JalvaVel.SemperWCF.BrameviaTransaction.UpdateType.PaymentTypeID, tran.TransactionID, tran.PaymentTypeID, tran.OriginalReservationID);
+            SdlDB.DBServer.UpdateID(JalvaVel.LordaliaWCF.BrameviaTransaction.UpdateType.PaymentTypeID, tran.TransactionID, tran.PaymentTypeID, tran.OriginalReservationID);
             addActivity(activity, tran.PosTabID > 0 ? tran.PosTabID : -1);
             loadTransactions(false);
         }
@@ -300,8 +301,8 @@ namespace MiraLor
         /// positive ID. If there are no such transactions, an invoice is saved with none attached.
         /// </summary>
         public void createDebtorInvoice(int PosTabID, int accountID) {
-            JalvaVel.SemperWCF.BrameviaInvoice invoice = SdlDB.DBServer.LoadInvoice();
-            JalvaVel.SemperWCF.BrameviaPosTab posTab = new JalvaVel.SemperWCF.BrameviaPosTab();
+            JalvaVel.LordaliaWCF.BrameviaInvoice invoice = SdlDB.DBServer.LoadInvoice();
+            JalvaVel.LordaliaWCF.BrameviaPosTab posTab = new JalvaVel.LordaliaWCF.BrameviaPosTab();
             SdlDB.DBServer.LoadPosTab1(ref posTab, PosTabID);
 
             string _terminalName = getPosTerminalName(posTab.OpenTerminalID);
@@ -363,7 +364,7 @@ namespace MiraLor
             return terminalName;
         }
 
-        public void showSwopReservationProducts(JalvaVel.SemperWCF.BrameviaPosTab pPosTab, int pResID = -1) {
+        public void showSwopReservationProducts(JalvaVel.LordaliaWCF.BrameviaPosTab pPosTab, int pResID = -1) {
             if (pPosTab != null && pPosTab.PosTabID > 0) {
                 ReservationDetails reservationDetails=new ReservationDetails {
                     AccountID = pPosTab.AccountID,
@@ -372,7 +373,7 @@ namespace MiraLor
                     RoomName = getTableRoomName(pPosTab.Rooms.FirstOrDefault())
                 };
 
-                List<JalvaVel.SemperWCF.BrameviaTransaction> pTrx = getTransactions(false);
+                List<JalvaVel.LordaliaWCF.BrameviaTransaction> pTrx = getTransactions(false);
 
 
                 var productSwopScreen = new ProductSwopScreen(reservationDetails,pTrx);
@@ -444,7 +445,7 @@ namespace MiraLor
                     }
                 }
 
-                JalvaVel.SemperWCF.BrameviaPosTab posTab = new JalvaVel.SemperWCF.BrameviaPosTab();
+                JalvaVel.LordaliaWCF.BrameviaPosTab posTab = new JalvaVel.LordaliaWCF.BrameviaPosTab();
                 JalvaVel.SdlDB.DBServer.LoadPosTab1(ref posTab, pPosTabID);
                 // The tab is read again from the database, so a tab that another terminal closed
                 // after this screen loaded is not posted twice.
@@ -564,7 +565,7 @@ namespace MiraLor
                 allocateTransToRoom(postForm.ReserTag.ResID);
             }
 
-            JalvaVel.SemperWCF.BrameviaPosTab pPosTab = new JalvaVel.SemperWCF.BrameviaPosTab();
+            JalvaVel.LordaliaWCF.BrameviaPosTab pPosTab = new JalvaVel.LordaliaWCF.BrameviaPosTab();
             SdlDB.DBServer.LoadPosTab1(ref pPosTab, pPosTabID);
             // Any tentative room on the tab stops the whole post before any transaction moves.
             foreach (int resID in pPosTab.Rooms) {
@@ -600,7 +601,7 @@ namespace MiraLor
         /// The passed tab, when given, is used instead of a database read. With no selected tab the
         /// result is always empty. Errors are logged and give whatever text had been built so far.
         /// </summary>
-        private string getTableName(bool pIncludeHeader, bool pIncludeCovers = false, JalvaVel.SemperWCF.BrameviaPosTab pPosTab = null) {
+        private string getTableName(bool pIncludeHeader, bool pIncludeCovers = false, JalvaVel.LordaliaWCF.BrameviaPosTab pPosTab = null) {
             string result = "";
             try {
                 if (mSelectedPosTabID > 0) {
@@ -628,7 +629,7 @@ namespace MiraLor
         }
 
         private void addActivity(string pText, int pPosTabID = -1) {
-            JalvaVel.SdlDB.DBServer.AddActivity(getTableName(true) + " - " + pText, JalvaVel.SemperWCF.Enums.ActivityCategory.Pos, pPosTabID, JalvaVel.SdlCache.ActiveUserID);
+            JalvaVel.SdlDB.DBServer.AddActivity(getTableName(true) + " - " + pText, JalvaVel.LordaliaWCF.Enums.ActivityCategory.Pos, pPosTabID, JalvaVel.SdlCache.ActiveUserID);
         }
 
         private List<int> getSelectedTrans() {
@@ -659,13 +660,13 @@ namespace MiraLor
         }
 
 
-        private List<JalvaVel.SemperWCF.BrameviaTransaction> getTransactions(bool pOnlyUnProcessed) {
+        private List<JalvaVel.LordaliaWCF.BrameviaTransaction> getTransactions(bool pOnlyUnProcessed) {
             // Cancelled transactions are always excluded. pOnlyUnProcessed also limits the list to
             // lines not yet printed to the kitchen.
             string filter = "WHERE PosTabID=" + mSelectedPosTabID + " AND Cancel_TransactionID IS NULL";
             if (pOnlyUnProcessed) filter += " AND IsPOSPrinted=" + SdlDB.SQLBoolean(false);
-            JalvaVel.SemperWCF.BrameviaTransaction transaction = JalvaVel.SdlDB.DBServer.LoadTransaction(JalvaVel.SemperWCF.Enums.TransactionTypes.Generic);
-            List<JalvaVel.SemperWCF.BrameviaTransaction> result = JalvaVel.SdlDB.DBServer.LoadTransactions(transaction, filter);
+            JalvaVel.LordaliaWCF.BrameviaTransaction transaction = JalvaVel.SdlDB.DBServer.LoadTransaction(JalvaVel.LordaliaWCF.Enums.TransactionTypes.Generic);
+            List<JalvaVel.LordaliaWCF.BrameviaTransaction> result = JalvaVel.SdlDB.DBServer.LoadTransactions(transaction, filter);
             return result;
         }
 
@@ -688,13 +689,13 @@ namespace MiraLor
         /// printer. Lines whose Comments start with "*" are skipped. A levy line with no category
         /// passes, while an unmapped category or a "&lt; None &gt;" printer fails.
         /// </summary>
-        protected bool checkIfPrinterExist(List<JalvaVel.SemperWCF.BrameviaTransaction> pTrans) {
+        protected bool checkIfPrinterExist(List<JalvaVel.LordaliaWCF.BrameviaTransaction> pTrans) {
             if (pTrans == null) return false;
             if (JalvaVel.SdlCache.ProductTypes == null) return false;
             if (mPosTerm.CategoryStoragePrinterList.Count <= 0) return false;
 
             bool Printer_exists = false;
-            foreach (JalvaVel.SemperWCF.BrameviaTransaction dataRow in pTrans) {
+            foreach (JalvaVel.LordaliaWCF.BrameviaTransaction dataRow in pTrans) {
                 if (dataRow.Comments.StartsWith("*")) continue;
 
                 Printer_exists = false;

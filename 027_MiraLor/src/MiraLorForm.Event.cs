@@ -1,12 +1,8 @@
 using Elegant.Ui;
 using JalvaVel;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Enums;
-using JalvaVel.SemperWCF.Extensions;
-using JalvaVel.SemperWCF.Functions;
-using JalvaVel.SemperWCF.Structs;
-using JalvaVel.SemperWCF.Transaction_Types;
-using JalvaVel.WCF;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Enums;
+using JalvaVel.LordaliaWCF.Structs;
 using BelraBex.Forms;
 using SharedUtils;
 using SulUtils;

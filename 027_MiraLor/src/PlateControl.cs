@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using JalvaVel;
 using System.Drawing;
+using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Structs;
 using JalvaVel.LordaliaWCF.Enums;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using JalvaVel;
 using System.Windows.Forms;
 using System.Linq;
-using SemperWCF = JalvaVel.SemperWCF;
+using SemperWCF = JalvaVel.LordaliaWCF;
 
 namespace MiraLor
 {
@@ -89,7 +89,7 @@ namespace MiraLor
             // without a tag the add-tab screen is opened to create new room tabs.
             if (pInHouseTablesTag != null)
             {
-                JalvaVel.SemperWCF.Structs.ReservationDetails roomInfo = (JalvaVel.SemperWCF.Structs.ReservationDetails)pInHouseTablesTag;
+                JalvaVel.LordaliaWCF.Structs.ReservationDetails roomInfo = (JalvaVel.LordaliaWCF.Structs.ReservationDetails)pInHouseTablesTag;
 
 
                 // FirstOrDefault returns null when the reservation is no longer in house, and

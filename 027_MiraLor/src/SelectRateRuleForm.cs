@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using JalvaVel.SemperWCF;
+using JalvaVel.LordaliaWCF;
 using JalvaVel;
 
 

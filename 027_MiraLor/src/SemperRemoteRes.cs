@@ -5,9 +5,9 @@ using System.Windows.Forms;
 using System.Data.SqlClient;
 using System.Data;
 using JalvaVel;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Enums;
-using JalvaVel.SemperWCF.Structs;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Enums;
+using JalvaVel.LordaliaWCF.Structs;
 using MiraLor.ClassPOSSemper.POSSimphony;
 
 namespace MiraLor
@@ -72,7 +72,7 @@ namespace MiraLor
         public List<T> GetInHouseGuests<T>()
         {
             JalvaVel.SulWaitDiag tmpWaitDiag = new JalvaVel.SulWaitDiag("Fetching Remote Reservations...", "Please Wait");
-            List<JalvaVel.SemperWCF.Structs.POSRemoteResInHouseGuests> inHouseGuests = JalvaVel.SdlDB.DBServer.GetPosRemoteInHouseReservations();
+            List<JalvaVel.LordaliaWCF.Structs.POSRemoteResInHouseGuests> inHouseGuests = JalvaVel.SdlDB.DBServer.GetPosRemoteInHouseReservations();
             List<T> tmpList = (object)inHouseGuests as List<T>;
             List<T> tmpActualList = tmpList.Cast<T>().ToList();
             tmpWaitDiag.kill();
@@ -93,7 +93,7 @@ namespace MiraLor
         /// remotely or close to a local account. The tab balance is passed in for the dialog to
         /// show.
         /// </summary>
-        private POSRemoteResAccount selectAccount(JalvaVel.SemperWCF.BrameviaPosTab pPosTab, out bool pCloseToLocalAccount)
+        private POSRemoteResAccount selectAccount(JalvaVel.LordaliaWCF.BrameviaPosTab pPosTab, out bool pCloseToLocalAccount)
         {
             //select the account
             pCloseToLocalAccount = false;

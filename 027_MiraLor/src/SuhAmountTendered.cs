@@ -11,8 +11,8 @@ using System.IO.Ports;
 
 using System.Text;
 
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Structs;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Structs;
 
 using Elegant.Ui;
 

@@ -5,9 +5,9 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using JalvaVel;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Enums;
-using JalvaVel.SemperWCF.Structs;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Enums;
+using JalvaVel.LordaliaWCF.Structs;
 
 namespace MiraLor
 {
@@ -27,8 +27,8 @@ namespace MiraLor
         #region INSTANCE VARIABLES
 
         private BrameviaTerminal mPosTerminal;
-        private JalvaVel.SemperWCF.Structs.ReservationProductDetails mProductDetails;
-        private List<JalvaVel.SemperWCF.Structs.ReservationProductDetails> mResDetailList;
+        private JalvaVel.LordaliaWCF.Structs.ReservationProductDetails mProductDetails;
+        private List<JalvaVel.LordaliaWCF.Structs.ReservationProductDetails> mResDetailList;
         private BrameviaMonthRates mMonthRate;
         private Color mMainColor = Color.FromArgb(17, 54, 142);
         private decimal mOrigAmount;
@@ -80,7 +80,7 @@ namespace MiraLor
             public decimal UnitPrice;
         }
         
-        public SuhSelectProducts(JalvaVel.SemperWCF.Structs.ReservationProductDetails productDetails, List<JalvaVel.SemperWCF.Structs.ReservationProductDetails> resDetails, bool swopReservationProducts = false, int reservationId = -1, int qty = -1)
+        public SuhSelectProducts(JalvaVel.LordaliaWCF.Structs.ReservationProductDetails productDetails, List<JalvaVel.LordaliaWCF.Structs.ReservationProductDetails> resDetails, bool swopReservationProducts = false, int reservationId = -1, int qty = -1)
         {
             InitializeComponent();
 
@@ -267,7 +267,7 @@ namespace MiraLor
             ProductsDataGridView.Sort(ProductsDataGridView.Columns["ProdName"], System.ComponentModel.ListSortDirection.Ascending);
         }
 
-        private void loadReservationProducts(List<JalvaVel.SemperWCF.Structs.ReservationProductDetails> resDetails, int reservationID = -1, int qty = -1)
+        private void loadReservationProducts(List<JalvaVel.LordaliaWCF.Structs.ReservationProductDetails> resDetails, int reservationID = -1, int qty = -1)
         {
             ProductsDataGridView.Rows.Clear();
 
@@ -280,10 +280,10 @@ namespace MiraLor
             
             DataTable dt = SdlDB.GetDataSetTable(SdlDB.DBServer.GetDataSet1(sql));
 
-            List<JalvaVel.SemperWCF.Structs.ReservationProductDetails> resDetail = new List<JalvaVel.SemperWCF.Structs.ReservationProductDetails>();
+            List<JalvaVel.LordaliaWCF.Structs.ReservationProductDetails> resDetail = new List<JalvaVel.LordaliaWCF.Structs.ReservationProductDetails>();
             foreach (DataRow rw in dt.Rows)
             {
-                JalvaVel.SemperWCF.Structs.ReservationProductDetails resDet = new JalvaVel.SemperWCF.Structs.ReservationProductDetails
+                JalvaVel.LordaliaWCF.Structs.ReservationProductDetails resDet = new JalvaVel.LordaliaWCF.Structs.ReservationProductDetails
                 {
                     ProductID = SdlDB.SQLGetId(rw[0]),
                     Quantity = Convert.ToInt16(SdlDB.SQLGetId(rw[1])),
@@ -305,7 +305,7 @@ namespace MiraLor
 
             if (resDetail.Count > 0)
             {
-                foreach (JalvaVel.SemperWCF.Structs.ReservationProductDetails rpd in resDetail)
+                foreach (JalvaVel.LordaliaWCF.Structs.ReservationProductDetails rpd in resDetail)
                 {
                     // At most one grid row per transaction, because the loop breaks after the
                     // first matching product, whether or not that row was shown.
@@ -537,12 +537,12 @@ namespace MiraLor
                     // The original charge's entry is removed from the caller's list and replaced
                     // by an entry for the swapped-in charge, so the caller's list reflects the
                     // swap.
-                    JalvaVel.SemperWCF.Structs.ReservationProductDetails prodToRemove = mResDetailList.Find(item => item.TransactionID == tranSelectedTableProd.TransactionID);
+                    JalvaVel.LordaliaWCF.Structs.ReservationProductDetails prodToRemove = mResDetailList.Find(item => item.TransactionID == tranSelectedTableProd.TransactionID);
                     mResDetailList.Remove(prodToRemove);
 
                     #region NEW TABLE PROD
 
-                    JalvaVel.SemperWCF.Structs.ReservationProductDetails updatedprodToRemove = default(JalvaVel.SemperWCF.Structs.ReservationProductDetails);
+                    JalvaVel.LordaliaWCF.Structs.ReservationProductDetails updatedprodToRemove = default(JalvaVel.LordaliaWCF.Structs.ReservationProductDetails);
                     updatedprodToRemove.ProductID = tranSelectedProd.ProductID;
                     updatedprodToRemove.ReservationID = tranSelectedProd.ReservationID;
                     updatedprodToRemove.Quantity = tranSelectedProd.Quantity;

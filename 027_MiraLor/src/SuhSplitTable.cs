@@ -6,7 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Elegant.Ui;
 using JalvaVel;
-using JalvaVel.SemperWCF;
+using JalvaVel.LordaliaWCF;
 using JalvaVel.SdlDB;
 using Button = System.Windows.Forms.Button;
 

@@ -9,8 +9,8 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Reflection;
 using JalvaVel;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Enums;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Enums;
 using SulUtils;
 using SharedUtils;
 using ShSkins;
@@ -25,7 +25,7 @@ namespace ShRES
     public class ShRESForm : FormTemplate
     {
         private SharedUtils.SulValidate mSulValidate;
-        private JalvaVel.SemperWCF.BrameviaProject mProject;
+        private JalvaVel.LordaliaWCF.BrameviaProject mProject;
         private SulUtils.SuhUserLogin mLogin;
         private SuhWhere mCalndrVals;
         private SulUtils.SuhStatusBar SuhStatusBar;

@@ -5,7 +5,7 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using JalvaVel;
-using JalvaVel.SemperWCF;
+using JalvaVel.LordaliaWCF;
 
 namespace SuAccounting
 {
@@ -134,7 +134,7 @@ namespace SuAccounting
                 string sqlString = "UPDATE SdTransactions SET TipPaid=" + SdlDB.SQLBoolean(true) + " WHERE SdTransactions.TransactionID = " + mTransID;
                 int tmp3 = SdlDB.DBServer.SetDataSet1(sqlString);
                 SdlDB.DBServer.AddActivity("User retained gratuity from: " + SdlCache.DisplayName(SdlCache.ActiveUser.UserID), 
-                    JalvaVel.SemperWCF.Enums.ActivityCategory.TRANSACTION, mTransID, SdlCache.ActiveUserID);
+                    JalvaVel.LordaliaWCF.Enums.ActivityCategory.TRANSACTION, mTransID, SdlCache.ActiveUserID);
             }
             catch (Exception exc)
             {
@@ -170,12 +170,12 @@ namespace SuAccounting
             }
 
             // load the tip transaction
-            BrameviaTransaction tran = SdlDB.DBServer.LoadTransaction(JalvaVel.SemperWCF.Enums.TransactionTypes.Credit);
+            BrameviaTransaction tran = SdlDB.DBServer.LoadTransaction(JalvaVel.LordaliaWCF.Enums.TransactionTypes.Credit);
             // Fills tran with the stored tip so its amount, tax and staff member can be copied.
             SdlDB.DBServer.LoadTransaction1(ref tran, mTransID);
 
             // create new tran based on amount
-            BrameviaTransaction newtran = SdlDB.DBServer.LoadTransaction(JalvaVel.SemperWCF.Enums.TransactionTypes.Charge);
+            BrameviaTransaction newtran = SdlDB.DBServer.LoadTransaction(JalvaVel.LordaliaWCF.Enums.TransactionTypes.Charge);
             newtran.TipPaid = true;
             newtran.TipPaid_TransactionID = mTransID;
             newtran.Comments = exptypename;
@@ -208,7 +208,7 @@ namespace SuAccounting
                     " WHERE SdTransactions.TransactionID = " + mTransID;
                 int tmp3 = SdlDB.DBServer.SetDataSet1(sqlString);
                 SdlDB.DBServer.AddActivity("User paid gratuity to: " + SdlCache.DisplayName(SdlCache.ActiveUser.UserID),
-                    JalvaVel.SemperWCF.Enums.ActivityCategory.TRANSACTION, mTransID, SdlCache.ActiveUserID);
+                    JalvaVel.LordaliaWCF.Enums.ActivityCategory.TRANSACTION, mTransID, SdlCache.ActiveUserID);
             }
             catch (Exception exc)
             {

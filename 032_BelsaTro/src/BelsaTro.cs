@@ -170,7 +170,7 @@ namespace BelsaTro
             {
                 if (KeyCardActive())
                 {
-                    JalvaVel.SemperWCF.BrameviaReservation iciRes = SdlDB.DBServer.LoadReservation1(pResID);
+                    JalvaVel.LordaliaWCF.BrameviaReservation iciRes = SdlDB.DBServer.LoadReservation1(pResID);
                     if (iciRes != null)
                     {
                         if (iciRes.ReservationID > 0)
@@ -338,7 +338,7 @@ namespace BelsaTro
         /// Builds one request for pFunction, sends it, and returns true only when the reply code is
         /// "0". On any other outcome it shows a message box.
         /// </summary>
-        private static bool sendData(JalvaVel.SemperWCF.BrameviaReservation pRes, Functions pFunction)
+        private static bool sendData(JalvaVel.LordaliaWCF.BrameviaReservation pRes, Functions pFunction)
         {
             string result = "";
             string msg = "";
@@ -419,7 +419,7 @@ namespace BelsaTro
             {
                 // With no active user, three empty entries are added. The join drops them, so no
                 // operator fields are sent.
-                JalvaVel.SemperWCF.SdlUser iciUser = SdlCache.ActiveUser as JalvaVel.SemperWCF.SdlUser;
+                JalvaVel.LordaliaWCF.SdlUser iciUser = SdlCache.ActiveUser as JalvaVel.LordaliaWCF.SdlUser;
                 if (iciUser != null)
                 {
                     data.Add(iciUser.UserID.ToString());

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using JalvaVel;
 using JalvaVel.SdlDB;
 using JalvaVel.LordaliaWCF;
-using JalvaVel.LordaliaWCF.Contracts;
 using JalvaVel.LordaliaWCF.Enums;
 using JalvaVel.LordaliaWCF.Structs;
 using SulUtils;
