@@ -7,16 +7,21 @@ using JalvaVel.LordaliaWCF.Structs;
 
 namespace JalvaVel.LordaliaWCF.Enums
 {
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum ActivityCategory
     {
-        ApplicationChange, Budget, GuestCategory, Maintenance, NightsBridge, POS, Pos, PosOperations, Posting,
-        Report, ReportAccessed, Reservation, Staff_Accounts, StockAdjustment, StockTake, StockTakeDone,
-        TRANSACTION, TransactionCancelled
+        [EnumMember] ApplicationChange, [EnumMember] Budget, [EnumMember] GuestCategory,
+        [EnumMember] Maintenance, [EnumMember] NightsBridge, [EnumMember] POS, [EnumMember] Pos,
+        [EnumMember] PosOperations, [EnumMember] Posting, [EnumMember] Report, [EnumMember] ReportAccessed,
+        [EnumMember] Reservation, [EnumMember] Staff_Accounts, [EnumMember] StockAdjustment,
+        [EnumMember] StockTake, [EnumMember] StockTakeDone, [EnumMember] TRANSACTION,
+        [EnumMember] TransactionCancelled
     }
 
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum App
     {
-        SOS = ShAppTypes.ShCSS, POS = ShAppTypes.POS
+        [EnumMember] SOS = ShAppTypes.ShCSS, [EnumMember] POS = ShAppTypes.POS
     }
 
     public static class ApplicationName
@@ -24,9 +29,10 @@ namespace JalvaVel.LordaliaWCF.Enums
         public const ShAppTypes ConferenceManager = ShAppTypes.ShCMS;
     }
 
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum BookingComReportType
     {
-        CCInvalid = 1, StayChanged = 2, NoShow = 3, Delete
+        [EnumMember] CCInvalid = 1, [EnumMember] StayChanged = 2, [EnumMember] NoShow = 3, [EnumMember] Delete
     }
 
     public static class ESIIAPP
@@ -34,20 +40,30 @@ namespace JalvaVel.LordaliaWCF.Enums
         public const ShAppTypes ESEMPER = ShAppTypes.ShCMS;
     }
 
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum ExpenseTypeConsts
     {
-        ConferenceCommission, Gratuity, PosCommission, ReservationCommission
+        [EnumMember] ConferenceCommission, [EnumMember] Gratuity, [EnumMember] PosCommission,
+        [EnumMember] ReservationCommission
     }
 
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum HTMLDocType
     {
-        CASH_SALE, CashSale, CasualInvoice, CasualProforma, ConfInvoice, ConfProForma, Confirmation,
-        DEPOSIT_PAYMENT_REQUEST, DebtorInvoice, DebtorProForma, Deposit, DepositForm, INVOICE, Invoice,
-        InvoiceStandAlone, POS, PROFORMA, Pdf, ProForma, ProFormaRes, ProFormaStandAlone, Pro_Forma, Proforma,
-        Quotation, Quote, QuoteScreen, RateCard, RateQuote, Tax, TaxDeposit, VenueQuotation, WaitList,
-        Waitlist, WaitlistAgent, WebConfirmation, WebRequest, WebRequestApproval, casualInvoice,
-        casualProforma, deposit, eMail, email, fidelioOrHSFolioInvoice, invoice, proforma, quotation,
-        unpaidInvoice, waitlist
+        [EnumMember] CASH_SALE, [EnumMember] CashSale, [EnumMember] CasualInvoice,
+        [EnumMember] CasualProforma, [EnumMember] ConfInvoice, [EnumMember] ConfProForma,
+        [EnumMember] Confirmation, [EnumMember] DEPOSIT_PAYMENT_REQUEST, [EnumMember] DebtorInvoice,
+        [EnumMember] DebtorProForma, [EnumMember] Deposit, [EnumMember] DepositForm, [EnumMember] INVOICE,
+        [EnumMember] Invoice, [EnumMember] InvoiceStandAlone, [EnumMember] POS, [EnumMember] PROFORMA,
+        [EnumMember] Pdf, [EnumMember] ProForma, [EnumMember] ProFormaRes, [EnumMember] ProFormaStandAlone,
+        [EnumMember] Pro_Forma, [EnumMember] Proforma, [EnumMember] Quotation, [EnumMember] Quote,
+        [EnumMember] QuoteScreen, [EnumMember] RateCard, [EnumMember] RateQuote, [EnumMember] Tax,
+        [EnumMember] TaxDeposit, [EnumMember] VenueQuotation, [EnumMember] WaitList, [EnumMember] Waitlist,
+        [EnumMember] WaitlistAgent, [EnumMember] WebConfirmation, [EnumMember] WebRequest,
+        [EnumMember] WebRequestApproval, [EnumMember] casualInvoice, [EnumMember] casualProforma,
+        [EnumMember] deposit, [EnumMember] eMail, [EnumMember] email, [EnumMember] fidelioOrHSFolioInvoice,
+        [EnumMember] invoice, [EnumMember] proforma, [EnumMember] quotation, [EnumMember] unpaidInvoice,
+        [EnumMember] waitlist
     }
 
     public static class InvoiceConsts
@@ -55,90 +71,120 @@ namespace JalvaVel.LordaliaWCF.Enums
         public const int HTML = 0, PDF = 1, WORD = 2, WORD_VER_6 = 3;
     }
 
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum InvoiceTypeConsts
     {
-        FOR_ACCOUNT, FOR_GROUP_GUESTS, FOR_GROUP_RESPONSIBLE, FOR_GUEST, FOR_RESPONSIBLE_PERSON
+        [EnumMember] FOR_ACCOUNT, [EnumMember] FOR_GROUP_GUESTS, [EnumMember] FOR_GROUP_RESPONSIBLE,
+        [EnumMember] FOR_GUEST, [EnumMember] FOR_RESPONSIBLE_PERSON
     }
 
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum MeasurementTypes
     {
-        Unit = 0, Units = Unit, Count = Unit, ByQuantity = Unit, Weight = 1, KG = Weight, Kilograms = Weight,
-        ByWeight = Weight, KilogramGram = Weight, Volume = 2, Litre = Volume, Litres = Volume,
-        Liters = Volume, ByVolume = Volume, LiterMilliliter = Volume, Size = 3
+        [EnumMember] Unit = 0, [EnumMember] Units = Unit, [EnumMember] Count = Unit,
+        [EnumMember] ByQuantity = Unit, [EnumMember] Weight = 1, [EnumMember] KG = Weight,
+        [EnumMember] Kilograms = Weight, [EnumMember] ByWeight = Weight, [EnumMember] KilogramGram = Weight,
+        [EnumMember] Volume = 2, [EnumMember] Litre = Volume, [EnumMember] Litres = Volume,
+        [EnumMember] Liters = Volume, [EnumMember] ByVolume = Volume, [EnumMember] LiterMilliliter = Volume,
+        [EnumMember] Size = 3
     }
 
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum NoteEntity
     {
-        Folio, POS
+        [EnumMember] Folio, [EnumMember] POS
     }
 
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum PayBayTransactionType
     {
-        Sale, Refund
+        [EnumMember] Sale, [EnumMember] Refund
     }
 
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum PosTableType
     {
-        CashSale, Closed, Delivery, Room, Sitting, TakeOut
+        [EnumMember] CashSale, [EnumMember] Closed, [EnumMember] Delivery, [EnumMember] Room,
+        [EnumMember] Sitting, [EnumMember] TakeOut
     }
 
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum ProductTypeTypes
     {
-        Accomodation, GolfCourse, Main, Product, Stock, SubCategory, cPTypeProduct
+        [EnumMember] Accomodation, [EnumMember] GolfCourse, [EnumMember] Main, [EnumMember] Product,
+        [EnumMember] Stock, [EnumMember] SubCategory, [EnumMember] cPTypeProduct
     }
 
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum RateConsts
     {
-        FoodBeverages
+        [EnumMember] FoodBeverages
     }
 
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum RateTypeConsts
     {
-        NonAccommodation, perDay, perPerson
+        [EnumMember] NonAccommodation, [EnumMember] perDay, [EnumMember] perPerson
     }
 
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum RemoteResTypeEnum
     {
-        NightsBridge, Semper
+        [EnumMember] NightsBridge, [EnumMember] Semper
     }
 
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum ReportAccountingType
     {
-        DayEnd, MonthEnd, CloseAndPost
+        [EnumMember] DayEnd, [EnumMember] MonthEnd, [EnumMember] CloseAndPost
     }
 
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum SdlExpenseTypes
     {
-        Refund = 1, Commission = 2, FullPayment
+        [EnumMember] Refund = 1, [EnumMember] Commission = 2, [EnumMember] FullPayment
     }
 
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum SdlPaymentTypes
     {
-        Cash = 1, CreditCard = 2, Cheque = 3
+        [EnumMember] Cash = 1, [EnumMember] CreditCard = 2, [EnumMember] Cheque = 3
     }
 
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum ShAppTypes
     {
-        ShTests = 0, ShBOS = 1, ShRES = 2, ShCRM = 4, ShBANK = 8, ShINT = 0x10, ShDBMaint = 0x20,
-        ShCSales = 0x40, ShCMS = 0x80, ShCSS = 0x100, ShServer = 0x200, ShNBint = 0x400, POS = 0x800,
-        ShRESTORE = 0x1000, LordaliaWeb = 0x2000, Activites = 0x4000, appMonkey = 0x8000, APP_ACCOMM = ShRES,
-        Reservations = ShRES, HotelReservations = ShRES, APP_CMS = ShCMS, Conferences = ShCMS,
-        appConferenceCentre = ShCMS, APP_REST = POS, appLordaliaPOS = POS
+        [EnumMember] ShTests = 0, [EnumMember] ShBOS = 1, [EnumMember] ShRES = 2, [EnumMember] ShCRM = 4,
+        [EnumMember] ShBANK = 8, [EnumMember] ShINT = 0x10, [EnumMember] ShDBMaint = 0x20,
+        [EnumMember] ShCSales = 0x40, [EnumMember] ShCMS = 0x80, [EnumMember] ShCSS = 0x100,
+        [EnumMember] ShServer = 0x200, [EnumMember] ShNBint = 0x400, [EnumMember] POS = 0x800,
+        [EnumMember] ShRESTORE = 0x1000, [EnumMember] LordaliaWeb = 0x2000, [EnumMember] Activites = 0x4000,
+        [EnumMember] appMonkey = 0x8000, [EnumMember] APP_ACCOMM = ShRES, [EnumMember] Reservations = ShRES,
+        [EnumMember] HotelReservations = ShRES, [EnumMember] APP_CMS = ShCMS,
+        [EnumMember] Conferences = ShCMS, [EnumMember] appConferenceCentre = ShCMS,
+        [EnumMember] APP_REST = POS, [EnumMember] appLordaliaPOS = POS
     }
 
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum TransactionTypes
     {
-        Charge, ChargeTran, Credit, DeAssignStock, Debit, Expense, Generic, None, Normal, OtherExpense,
-        POSTransaction, Product, ProductCharge, RestaurantTransaction, Sale, Standard, pos
+        [EnumMember] Charge, [EnumMember] ChargeTran, [EnumMember] Credit, [EnumMember] DeAssignStock,
+        [EnumMember] Debit, [EnumMember] Expense, [EnumMember] Generic, [EnumMember] None,
+        [EnumMember] Normal, [EnumMember] OtherExpense, [EnumMember] POSTransaction, [EnumMember] Product,
+        [EnumMember] ProductCharge, [EnumMember] RestaurantTransaction, [EnumMember] Sale,
+        [EnumMember] Standard, [EnumMember] pos
     }
 
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum TransactionViewConsts
     {
-        ACCOUNTING_PROFORMA, ALL_DISPLAY, CashierView, Debtors, GroupView, Guest, TaxInvoice
+        [EnumMember] ACCOUNTING_PROFORMA, [EnumMember] ALL_DISPLAY, [EnumMember] CashierView,
+        [EnumMember] Debtors, [EnumMember] GroupView, [EnumMember] Guest, [EnumMember] TaxInvoice
     }
 
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum WaitListTypeConsts
     {
-        OnWaitlist
+        [EnumMember] OnWaitlist
     }
 }

@@ -2,15 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
-using System.Runtime.Serialization;
 using System.ServiceModel;
 using JalvaVel.LordaliaWCF.Enums;
 using JalvaVel.LordaliaWCF.Structs;
-
-// The contract namespaces of the service's BelraBex classes, for the types here that name none themselves (enums).
-[assembly: ContractNamespace("http://schemas.datacontract.org/2004/07/BelraBex", ClrNamespace = "JalvaVel.LordaliaWCF")]
-[assembly: ContractNamespace("http://schemas.datacontract.org/2004/07/BelraBex.Structs", ClrNamespace = "JalvaVel.LordaliaWCF.Structs")]
-[assembly: ContractNamespace("http://schemas.datacontract.org/2004/07/BelraBex.Enums", ClrNamespace = "JalvaVel.LordaliaWCF.Enums")]
 
 namespace JalvaVel.LordaliaWCF
 {
@@ -35,7 +29,7 @@ namespace JalvaVel.LordaliaWCF
         [OperationContract] decimal CalculateBalanceOnGroup(int pGroupReservationFolio);
         [OperationContract] decimal CalculateChargesOnReservation(int pReservationID, bool pInclTax);
         [OperationContract] decimal CalculateExpensesOnReservation(int pReservationID, bool pInclTax);
-        [OperationContract] int CalculatePaymentsOnReservation(int pReservationID, bool pInclTax, bool pDepositsOnly);
+        [OperationContract] decimal CalculatePaymentsOnReservation(int pReservationID, bool pInclTax, bool pDepositsOnly);
         [OperationContract] decimal CalculateTaxOnCharges(int pReservationID, bool pInclTax);
         [OperationContract] decimal CalculateTaxOnExpenses(int pReservationID, bool pInclTax);
         [OperationContract] decimal CalculateTaxOnPayments(int pReservationID, bool pInclTax);
@@ -57,7 +51,7 @@ namespace JalvaVel.LordaliaWCF
         [OperationContract] bool CompleteStockTakeSchedule(int pStockTakeScheduleID, int pActiveUserID);
         [OperationContract] void CompleteStockTakeSchedule1(int pScheduleID, int pActiveUserID, DateTime pRecordedAt);
         [OperationContract] int CountReservationsOnProduct1(DateTime pDateArrival, DateTime pDateDeparture, string pWhere, string pStatusIDs, int pProductID, int pReservationID);
-        [OperationContract] int CountRows(string pContactTableName, string pWhere);
+        [OperationContract] int CountRows(string pTable, string pWhere);
         [OperationContract] void CreatePayments(BrameviaReservation pRes, int pActiveUserID);
         [OperationContract] bool CreditLimitExceeded(int pAccountID, decimal pAmount);
         [OperationContract] bool DataBaseBackup(out string pFileName, out string pStatusMessage, int pVenueID);
@@ -72,7 +66,7 @@ namespace JalvaVel.LordaliaWCF
         [OperationContract] BrameviaTransaction GenerateLevyTransaction(BrameviaTransaction pTrans);
         [OperationContract] bool GeneratePOSCreditNote(ref BrameviaInvoice pCreditInvoice, ref string pSmartPay, BrameviaPosTab pPosTab, List<int> pTranList, int pActiveUserID, string pReason);
         [OperationContract] void GetAccountContacts(SdlAccount pAccount, ref List<int> pContactIDs);
-        [OperationContract] string GetAccountName(int pOtherAccID);
+        [OperationContract] string GetAccountName(int pAccountID);
         [OperationContract] string GetAccountNumber(int pAccountID);
         [OperationContract] void GetAccountingReconBalances(ref AccountingReconStruct pReconStruct);
         [OperationContract] SdlVenueInfo GetActiveVenue();
@@ -100,7 +94,7 @@ namespace JalvaVel.LordaliaWCF
         [OperationContract] GOSWebLinkData GetGOSWebLinkData(int pReservationID, int pContactID, bool pIsRegForm);
         [OperationContract] List<BrameviaReservation> GetGroupReservations(int pGroupReservationFolio);
         [OperationContract] string GetGuestName(int pReservationID);
-        [OperationContract] int GetInvoiceIDOnReservation(int pReservationID, bool pInclTax);
+        [OperationContract] int GetInvoiceIDOnReservation(int pReservationID, bool pProForma);
         [OperationContract] int GetInvoicePrintCount(int pInvoiceID);
         [OperationContract] List<TaxInfo> GetLevyTaxInfos(int pLevyID);
         [OperationContract] List<POSNightsBridgeInHouseRoom> GetNightsBridgeGuests();
@@ -144,7 +138,7 @@ namespace JalvaVel.LordaliaWCF
         [OperationContract] void InitialisePosTab(ref BrameviaPosTab pPosTab);
         [OperationContract] void InitialiseReservation(ref BrameviaReservation pRes);
         [OperationContract] void InitialiseTransaction(ref BrameviaTransaction pTran, TransactionTypes pTransactionType);
-        [OperationContract] bool InsertAccountRates(ref BrameviaAccountRates pAccountRates, AccountRatesInfo pAgentRates);
+        [OperationContract] bool InsertAccountRates(ref BrameviaAccountRates pAccountRates, AccountRatesInfo pAgentRate);
         [OperationContract] bool IsDisableCancelRooms(int pConfResID);
         [OperationContract] bool IsInvoiced(int pTransactionID);
         [OperationContract] bool IsPackage(int pPackageID);
@@ -207,10 +201,10 @@ namespace JalvaVel.LordaliaWCF
         [OperationContract] List<BrameviaTransaction> LoadTransactions(BrameviaTransaction pTrans, string pWhereStatement);
         [OperationContract] SdlUser LoadUser(int pUserID);
         [OperationContract] SdlUser LoadUser2();
-        [OperationContract] SdlVenueInfo LoadVenueInfo(int pActiveVenueID);
-        [OperationContract] void LogOut(int pActiveUserID, ShAppTypes pCurrentApp);
+        [OperationContract] SdlVenueInfo LoadVenueInfo(int pVenueID);
+        [OperationContract] void LogOut(int pUserID, ShAppTypes pCurrentApp);
         [OperationContract] bool MayExecuteApp(int pAppFlag);
-        [OperationContract] bool MayRunApp(ShAppTypes pAppConferenceCentre);
+        [OperationContract] bool MayRunApp(ShAppTypes pApp);
         [OperationContract] void MoveInvoice(int pInvID, int pActiveUserID);
         [OperationContract] bool MustRefundReservation(int pReservationID, bool pIsNoShow);
         [OperationContract] bool NightsBridgePosApiIsOnline();
@@ -243,7 +237,7 @@ namespace JalvaVel.LordaliaWCF
         [OperationContract] bool SaveAccount(ref SdlAccount pAccount, int pActiveUserID);
         [OperationContract] void SaveAccountRates(ref BrameviaAccountRates pAccountRates);
         [OperationContract] void SaveAllRecipes(List<RecipeStruct> pRecipesList);
-        [OperationContract] bool SaveAttachment(ref SdlAttachment pAtt);
+        [OperationContract] bool SaveAttachment(ref SdlAttachment pAttachment);
         [OperationContract] bool SaveCRSInterface(ref BrameviaTransaction pTran, int pReservationID);
         [OperationContract(Name = "SaveContact_1")] bool SaveContact(ref SdlContact pContact);
         [OperationContract] bool SaveContact(ref SdlContact pContact, int pActiveUserID);
@@ -253,7 +247,7 @@ namespace JalvaVel.LordaliaWCF
         [OperationContract] DevicesDeviceExecuteInfo SaveDeviceInfo(DevicesDeviceInfo pDeviceInfo);
         [OperationContract] void SaveGoodsReceivedDetails(List<DetailsStruct> pProducts);
         [OperationContract] void SaveGoodsReceivedHeader(ref GoodsReceivedHeader pGoodsHeader, string pInvoiceNumber);
-        [OperationContract] bool SaveInvoice(ref BrameviaInvoice pInv, out string pError, int pActiveUserID);
+        [OperationContract] bool SaveInvoice(ref BrameviaInvoice pInvoice, out string pError, int pActiveUserID);
         [OperationContract] void SaveMarketCategory(ref SdlMarketCategory pMarketCategory);
         [OperationContract] bool SaveNewTransaction(ref BrameviaTransaction pTrans, int chargeTransactionID, int chargePlatedTransactionID, int pProductID, int pOrderFieldID, bool pIsPOSTran, int pOverwriteUserID);
         [OperationContract] void SaveNote(ref SdlNote pNote, int pActiveUserID);

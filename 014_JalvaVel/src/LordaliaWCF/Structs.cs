@@ -26,6 +26,13 @@ namespace JalvaVel.LordaliaWCF
         [DataMember] public string Email;
         [DataMember] public int ResID;
     }
+
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
+    public struct LevyInfo
+    {
+        [DataMember] public bool mAccomOnly;
+        [DataMember] public bool mIsActive;
+    }
 }
 
 namespace JalvaVel.LordaliaWCF.Structs

@@ -81,14 +81,18 @@ namespace JalvaVel.LordaliaWCF
             [DataMember] public List<BrameviaTransaction> mTransacts;
             [DataMember] public decimal mUnitPrice;
         }
+        [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
         public enum UpdateType
         {
-            PaymentTypeID
+            [EnumMember] PaymentTypeID
         }
+        [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
         public enum mTransType
         {
-            BarPackage, Breakfast, CateringMealPackage, EquipmentRequired, Flowers, Linen, OtherRequirements,
-            RunningOrder, Setup, SpecialInstructions, StaffRequired
+            [EnumMember] BarPackage, [EnumMember] Breakfast, [EnumMember] CateringMealPackage,
+            [EnumMember] EquipmentRequired, [EnumMember] Flowers, [EnumMember] Linen,
+            [EnumMember] OtherRequirements, [EnumMember] RunningOrder, [EnumMember] Setup,
+            [EnumMember] SpecialInstructions, [EnumMember] StaffRequired
         }
         [DataMember] public int AccountID { get; set; }
         [DataMember] public int Adults { get; set; }

@@ -49,6 +49,7 @@ namespace JalvaVel.LordaliaWCF
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
     public class SdlDBScripts
     {
+        [DataMember] public List<DBScriptInfo> Scripts { get; set; }
     }
 
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
