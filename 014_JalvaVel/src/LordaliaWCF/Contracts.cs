@@ -39,4 +39,22 @@ namespace JalvaVel.LordaliaWCF
         [DataMember] public string TakeOutContactDetails { get; set; }
         [DataMember] public int UserID { get; set; }
     }
+
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
+    public class SdlReservationStatus
+    {
+        [DataMember] public string Description { get; set; }
+    }
+
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
+    public class SellingOptions
+    {
+        [DataMember] public string Comment { get; set; }
+        [DataMember] public int CommentID { get; set; }
+        [DataMember] public int GroupID { get; set; }
+        [DataMember] public bool IsActive { get; set; }
+        [DataMember] public decimal Price { get; set; }
+        [DataMember] public int ProductID { get; set; }
+        [DataMember] public decimal Quantity { get; set; }
+    }
 }
