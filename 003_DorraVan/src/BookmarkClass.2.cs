@@ -12,7 +12,7 @@ using LordaliaSA.DataLib.SystemTables;
 using JalvaVel.LordaliaWCF;
 using JalvaVel;
 using JalvaVel.SdlResultCode;
-using JalvaVel.SdlDB;
+using static JalvaVel.SdlDB;
 using JalvaVel.SdlXLS;
 using System.Xml.Serialization;
 

@@ -5,7 +5,7 @@ using System.IO;
 using System.Windows.Forms;
 using JalvaVel.SemperWCF.Enums;
 using System.Threading;
-using JalvaVel.SdlDB;
+using static JalvaVel.SdlDB;
 
 namespace DorraVan
 {
@@ -72,7 +72,7 @@ namespace DorraVan
             mContact = JalvaVel.SdlDB.DBServer.LoadContact(-1);
             mReses = pResers;
 
-            if (JalvaVel.SdlDB.SdlDB.CurrentApp == ApplicationConsts.CONFERENCE)
+            if (JalvaVel.SdlDB.CurrentApp == ApplicationConsts.CONFERENCE)
             {
                 ConfTransactionLayout l_Layout = DBServer.LoadConfTransactionLayout(Enums.TransactionViewConsts.ACCOUNTING_PROFORMA, mRes, pTrans, Enums.HTMLDocType.INVOICE, true);
                 mTrans = l_Layout.Transactions;
@@ -94,7 +94,7 @@ namespace DorraVan
         /// </summary>
         private void initialise(int pInvoiceID, bool pIsProForma, bool pIsDepositRequest, BrameviaReservation pRes, int pContactID, SdlAccount pAccount, List<BrameviaTransaction> pTrans, List<BrameviaReservation> pReses, Enums.InvoiceTypeConsts pInvoiceType, bool pIsEmail, bool pUseGroupPax)
         {
-            if (!JalvaVel.SdlDB.SdlDB.Active)
+            if (!JalvaVel.SdlDB.Active)
                 return;
             if (pRes == null && pAccount == null)
                 return;
@@ -176,7 +176,7 @@ namespace DorraVan
                     // conference this is the first venue product of that conference.
                     mReportProductID = mRes.IsConference ? DBServer.GetFirstVenueProductIDFromConference(mRes.ReservationID) : mRes.ProductID;
 
-                    if (JalvaVel.SdlDB.SdlDB.CurrentApp == ApplicationConsts.CONFERENCE)
+                    if (JalvaVel.SdlDB.CurrentApp == ApplicationConsts.CONFERENCE)
                     {
                         ConfTransactionLayout l_Layout =  DBServer.LoadConfTransactionLayout(Enums.TransactionViewConsts.ACCOUNTING_PROFORMA, mRes, l_PostedTrans, Enums.HTMLDocType.INVOICE, true);
                         mTrans = l_Layout.Transactions;
@@ -338,7 +338,7 @@ namespace DorraVan
             if (File.Exists(FileName.ToString()))
                 File.Delete(FileName.ToString());
 
-            JalvaVel.SdlDB.SdlDB.SetFileReadonlyFalse(SdlCache.GetReportPath(mReportProductID) + strFileName);
+            JalvaVel.SdlDB.SetFileReadonlyFalse(SdlCache.GetReportPath(mReportProductID) + strFileName);
             File.Copy(SdlCache.GetReportPath(mReportProductID) + strFileName, FileName.ToString());
 
             //OPEN THE TEMP DOCUMENT INTO WORD.

@@ -4,7 +4,7 @@ using System.IO;
 using System.Collections.Generic;
 using Excel = Microsoft.Office.Interop.Excel;
 using System.Windows.Forms;
-using JalvaVel.SdlDB;
+using static JalvaVel.SdlDB;
 
 namespace DorraVan
 {
@@ -27,7 +27,7 @@ namespace DorraVan
         /// </summary>
         public SulWordPaymentReceiptClass(BrameviaTransaction pTran, bool pShowWord, bool pEmail, SdlContact pContact)
         {
-            if (!JalvaVel.SdlDB.SdlDB.Active)
+            if (!JalvaVel.SdlDB.Active)
                 return;
             doWordAppMerge(pTran, pShowWord, pEmail, pContact);
         }
@@ -76,7 +76,7 @@ namespace DorraVan
             {
                 File.Delete(FileName.ToString());
             }
-            JalvaVel.SdlDB.SdlDB.SetFileReadonlyFalse(SdlCache.GetReportPath() + strFileName);
+            JalvaVel.SdlDB.SetFileReadonlyFalse(SdlCache.GetReportPath() + strFileName);
             File.Copy(SdlCache.GetReportPath() + strFileName, FileName.ToString());
 
             //OPEN THE TEMP DOCUMENT INTO WORD.

@@ -2,7 +2,7 @@ namespace JalvaVel
 {
     public class GarletorBankTerminals
     {
-        public enum BankswitchType { Unknown, ePay, VCS, PayNow };
+        public enum BankswitchType { Unknown, ePay, VCS, PayNow, BanksWitchTypeB };
 
         public struct BankTerminalInfo
         {

@@ -24,7 +24,6 @@ using System.Management;
 
 //For SharpSSH
 
-using Tamir.SharpSsh.jsch;
 
 //For WCF (LordaliaServer)
 
@@ -42,7 +41,7 @@ using JalvaVel.LordaliaWCF;
 
 namespace JalvaVel
 {
-    public class SdlDB
+    public partial class SdlDB
     {
         #region Declares
         public const string SupportEmail = "support@vendor.example";
@@ -53,7 +52,8 @@ namespace JalvaVel
         public const string SMSUserName = "sms-user@vendor.example";
         public const string SystemOrderNumber = "LORDALIA VARIANCE";
 
-        public enum LogType { SRV, POS, CRS, RES, CMS, System, API, ACCTG, Otrum, GOA, eGuest, Apps, NBI, Debug, Payments };
+        public enum LogType { SRV, POS, CRS, RES, CMS, System, API, ACCTG, Otrum, GOA, eGuest, Apps, NBI, Debug, Payments,
+                              Error, Fatal, ErrorLog, SuhAPI, Reports, Miwa, HotelTronix, Sample, Sockets, MiraLor, Pos, Cash, vWriteExceptionToLogDatabase };
 
         public delegate void delRefreshCalender(bool products, bool bookings);
         public static event delRefreshCalender evRefreshCalender = null;
@@ -949,6 +949,10 @@ namespace JalvaVel
                         {
                             mLANBERIX.Url = val.Replace("LANBERIX=", "");
                         }
+                        if (val.StartsWith("IXVIZO="))
+                        {
+                            mIXVIZOConnectionString = val.Substring("IXVIZO=".Length);
+                        }
                         val = sr.ReadLine();
                     }
                 }
@@ -1042,6 +1046,7 @@ namespace JalvaVel
                     case LogType.Debug: logFile = logFile + @"Debug"; break;
                     case LogType.NBI: logFile = logFile + @"NBI"; break;
                     case LogType.Payments: logFile = logFile + @"PAYMENTS"; break;
+                    default: logFile = logFile + pLogType.ToString().ToUpper(); break;
                 }
 
                 logFile = logFile + @"-" + DateTime.Now.ToString("MM") + DateTime.Now.ToString("yyyy") + ".log";

@@ -1,7 +1,7 @@
 using System;
 
 using JalvaVel;
-using JalvaVel.SdlDB;
+using static JalvaVel.SdlDB;
 
 namespace BelraBex
 {

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using Word = Microsoft.Office.Interop.Word;
 using JalvaVel.LordaliaWCF;
 using JalvaVel;
-using JalvaVel.SdlDB;
+using static JalvaVel.SdlDB;
 
 namespace DorraVan
 {

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using DBServer = JalvaVel.SdlDB.DBServer;
+using static JalvaVel.SdlDB;
 
 namespace MiraLor
 {

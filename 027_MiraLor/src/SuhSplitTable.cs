@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using Elegant.Ui;
 using JalvaVel;
 using JalvaVel.SemperWCF;
-using JalvaVel.SdlDB;
+using static JalvaVel.SdlDB;
 using Button = System.Windows.Forms.Button;
 
 using Label = Elegant.Ui.Label;

@@ -356,7 +356,7 @@ namespace ShRES
                         if (File.Exists(fileName))
                         {
                             MessageBox.Show(SdlResources.getValue("strSWUpgrade"), "Semper", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                            SdlDB.killSemperApps();
+                            SdlDB.killLordaliaApps();
                             Process.Start(fileName, "/DIR=" + Application.StartupPath);
                             Application.Exit();
                             return;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using JalvaVel;
-using JalvaVel.SdlDB;
+using static JalvaVel.SdlDB;
 using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Contracts;
 using JalvaVel.LordaliaWCF.Enums;
