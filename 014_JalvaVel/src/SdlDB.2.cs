@@ -26,11 +26,11 @@ namespace JalvaVel
         // Older names of the applications CurrentApp is compared with.
         public static class enApp
         {
-            public const Enums.ShAppTypes Room = Enums.ShAppTypes.POS;
-            public const Enums.ShAppTypes Conference = Enums.ShAppTypes.Conferences;
+            public const LordaliaWCF.Enums.ShAppTypes Room = LordaliaWCF.Enums.ShAppTypes.POS;
+            public const LordaliaWCF.Enums.ShAppTypes Conference = LordaliaWCF.Enums.ShAppTypes.Conferences;
         }
-        public static class SdlApplication { public const Enums.ShAppTypes PABX = Enums.ShAppTypes.Conferences; }
-        public static class SemperModule { public const Enums.ShAppTypes Conferences = Enums.ShAppTypes.Conferences; }
+        public static class SdlApplication { public const LordaliaWCF.Enums.ShAppTypes PABX = LordaliaWCF.Enums.ShAppTypes.Conferences; }
+        public static class SemperModule { public const LordaliaWCF.Enums.ShAppTypes Conferences = LordaliaWCF.Enums.ShAppTypes.Conferences; }
 
         public struct ReservationBalance
         {
