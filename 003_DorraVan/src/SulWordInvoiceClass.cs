@@ -5,6 +5,7 @@ using System.IO;
 using System.Windows.Forms;
 using JalvaVel.SemperWCF.Enums;
 using System.Threading;
+using JalvaVel;
 using static JalvaVel.SdlDB;
 
 namespace DorraVan

@@ -4,6 +4,7 @@ using System.IO;
 using System.Collections.Generic;
 using Excel = Microsoft.Office.Interop.Excel;
 using System.Windows.Forms;
+using JalvaVel;
 using static JalvaVel.SdlDB;
 
 namespace DorraVan
