@@ -923,7 +923,7 @@ namespace JalvaVel
         private void readIXVIZOConfig()
         {
             string val = "";
-            string fn = Path.GetDirectoryName(Assembly.GetAssembly(typeof(SdlDB)).CodeBase) + "\\LordaliaIXVIZO.config";
+            string fn = Path.GetDirectoryName(new Uri(Assembly.GetAssembly(typeof(SdlDB)).CodeBase).LocalPath) + "\\LordaliaIXVIZO.config";
             fn = fn.Replace("file:\\", "");
             try
             {
