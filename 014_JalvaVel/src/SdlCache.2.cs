@@ -173,7 +173,6 @@ namespace JalvaVel
             product.Name = pName.Trim();
             product.Description = pDescription;
             product.ProductTypeID = pProductTypeID;
-            product.VenueID = ActiveVenueID;
             product.IsActive = true;
             SdlDB.DBServer.SaveProduct(ref product);
             if (product.ProductID <= 0) return -1;
@@ -281,17 +280,14 @@ namespace JalvaVel
         }
 
         /// <summary>
-        /// The taxes on an expense type: none when it is not taxable, else its product's taxes, or the
-        /// venue's default tax.
+        /// The taxes on an expense type: the venue's default tax when it is taxable, else none.
         /// </summary>
         public static List<TaxInfo> GetExpenseTaxInfos(int pExpenseTypeID)
         {
             SdlExpenseType expense = ExpenseTypes == null ? null : ExpenseTypes.FirstOrDefault(e => e.ExpenseTypeID == pExpenseTypeID);
             List<TaxInfo> taxes = new List<TaxInfo>();
             if (expense == null || !expense.IsTaxable) return taxes;
-            if (expense.ProductID > 0)
-                taxes.AddRange(SdlDB.DBServer.GetTaxInfos(GetProductTypeID(expense.ProductID), -1));
-            else if (GetTaxInfo(GetDefaultTaxID()) != null)
+            if (GetTaxInfo(GetDefaultTaxID()) != null)
                 taxes.Add(GetTaxInfo(GetDefaultTaxID()));
             return taxes;
         }
@@ -465,7 +461,7 @@ namespace JalvaVel
         public static string GetPaymentTypeDescription(int pPaymentTypeID)
         {
             SdlPaymentType p = getPaymentType(pPaymentTypeID);
-            return p == null ? "" : (string.IsNullOrEmpty(p.Description) ? p.Name : p.Description);
+            return p == null ? "" : p.Name;
         }
 
         private static SdlExpenseType getExpenseType(int pExpenseTypeID)
@@ -482,13 +478,13 @@ namespace JalvaVel
         public static string GetExpenseTypeDescription(int pExpenseTypeID)
         {
             SdlExpenseType e = getExpenseType(pExpenseTypeID);
-            return e == null ? "" : (string.IsNullOrEmpty(e.Description) ? e.Name : e.Description);
+            return e == null ? "" : e.Name;
         }
 
-        public static ReservationStatusInfo GetReservationStatus(int pReservationStatusID)
+        public static SdlReservationStatus GetReservationStatus(int pReservationStatusID)
         {
             return (ReservationStatuses == null ? null : ReservationStatuses.FirstOrDefault(x => x.ReservationStatusID == pReservationStatusID))
-                   ?? new ReservationStatusInfo { ReservationStatusID = pReservationStatusID, Code = "", Description = "" };
+                   ?? new SdlReservationStatus { ReservationStatusID = pReservationStatusID, Description = "" };
         }
 
         public static StorageArea GetStorageArea(int pAreaID)

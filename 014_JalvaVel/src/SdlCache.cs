@@ -119,24 +119,6 @@ namespace JalvaVel
             }
         }
 
-        public struct LevyInfo
-        {
-            public int mLevyID;
-            public string mName;
-            public string mDescription;
-            public double mAmount;
-            public bool mAccomOnly;
-            public bool mIsActive;
-        }
-
-        public class ReservationStatusInfo
-        {
-            public int ReservationStatusID { get; set; }
-            public string Code { get; set; }
-            public string Description { get; set; }
-            public bool IsActive { get; set; }
-        }
-
         /// <summary>
         /// A lookup table (titles, languages, ...) as ID/name elements.
         /// </summary>
@@ -173,7 +155,7 @@ namespace JalvaVel
         public static List<ProductVolume> ProductVolumes = new List<ProductVolume>();
         public static List<ProductWeight> ProductWeights = new List<ProductWeight>();
         public static List<TaxInfo> Taxes = new List<TaxInfo>();
-        public static List<ReservationStatusInfo> ReservationStatuses = new List<ReservationStatusInfo>();
+        public static List<SdlReservationStatus> ReservationStatuses = new List<SdlReservationStatus>();
         public static List<SdlAccountType> LuAccountTypes = new List<SdlAccountType>();
         public static List<SdlPaymentDevices> PaymentDevices = new List<SdlPaymentDevices>();
         public static List<string> IssueReasons = new List<string>();
@@ -229,12 +211,8 @@ namespace JalvaVel
             ProductWeights = db.LoadAllProductWeights();
             Taxes = db.LoadAllTaxes();
             LuAccountTypes = db.LoadAllAccountTypes();
-            Levies = getTable("SELECT LevyID,Name,Description,Amount,AccomOnly,IsActive FROM SdlLevies ORDER BY LevyID").Rows.Cast<DataRow>()
-                     .Select(r => new LevyInfo { mLevyID = SdlDB.SQLGetId(r[0]), mName = SdlDB.SQLGetString(r[1]), mDescription = SdlDB.SQLGetString(r[2]),
-                                                 mAmount = SdlDB.SQLGetDouble(r[3]), mAccomOnly = SdlDB.SQLGetBoolean(r[4]), mIsActive = SdlDB.SQLGetBoolean(r[5]) }).ToList();
-            ReservationStatuses = getTable("SELECT ReservationStatusID,Code,Description,IsActive FROM SdlReservationStatuses ORDER BY ReservationStatusID").Rows.Cast<DataRow>()
-                     .Select(r => new ReservationStatusInfo { ReservationStatusID = SdlDB.SQLGetId(r[0]), Code = SdlDB.SQLGetString(r[1]),
-                                                              Description = SdlDB.SQLGetString(r[2]), IsActive = SdlDB.SQLGetBoolean(r[3]) }).ToList();
+            Levies = db.LoadAllLevies();
+            ReservationStatuses = db.LoadAllReservationStatuses();
             PaymentDevices = getTable("SELECT PaymentDeviceID,ModelID FROM SdPaymentDevices").Rows.Cast<DataRow>()
                      .Select(r => new SdlPaymentDevices { PaymentDeviceID = SdlDB.SQLGetId(r[0]), ModelID = SdlDB.SQLGetId(r[1]) }).ToList();
             IssueReasons = loadStrings("SELECT Reason FROM GarletorIssueReasons WHERE IsActive=" + SdlDB.SQLBoolean(true) + " ORDER BY ReasonID");

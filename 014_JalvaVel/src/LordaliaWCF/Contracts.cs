@@ -41,7 +41,7 @@ namespace JalvaVel.LordaliaWCF
     }
 
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
-    public class SdlReservationStatus
+    public partial class SdlReservationStatus
     {
         [DataMember] public string Description { get; set; }
     }

@@ -14,7 +14,7 @@ namespace JalvaVel.LordaliaWCF
     /// the extra ones by their argument count.
     /// </summary>
     [ServiceContract]
-    public interface ILordaliaServer
+    public partial interface ILordaliaServer
     {
         [OperationContract(Name = "AddActivity_2")] void AddActivity(string pActivity, ActivityCategory pCategory);
         [OperationContract] void AddActivity(string pActivity, ActivityCategory pCategory, int pLinkID, int pActiveUserID);
@@ -149,7 +149,7 @@ namespace JalvaVel.LordaliaWCF
         [OperationContract] SdlAccount LoadAccount1();
         [OperationContract] void LoadAccount2(ref SdlAccount pAccount, int pAccountID, bool pLoadContacts);
         [OperationContract] BrameviaAccountRates LoadAllAccountRates(int pAccID);
-        [OperationContract] List<SdlAccount> LoadAllAccounts();
+        [OperationContract] List<AccountsStruct> LoadAllAccounts();
         [OperationContract] List<SdlCashDenominations> LoadAllCashDemoninations(bool pIncludeInactive);
         [OperationContract] List<SdlContactText1> LoadAllContactText1s();
         [OperationContract] List<SdlContactText2> LoadAllContactText2s();

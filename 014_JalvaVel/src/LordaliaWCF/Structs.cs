@@ -28,7 +28,7 @@ namespace JalvaVel.LordaliaWCF
     }
 
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
-    public struct LevyInfo
+    public partial struct LevyInfo
     {
         [DataMember] public bool mAccomOnly;
         [DataMember] public bool mIsActive;
@@ -48,7 +48,7 @@ namespace JalvaVel.LordaliaWCF.Structs
     }
 
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Structs")]
-    public struct AccountsStruct
+    public partial struct AccountsStruct
     {
         [DataMember] public int mAccountID;
         [DataMember] public int mAccountTypeID;

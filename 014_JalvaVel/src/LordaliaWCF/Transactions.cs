@@ -190,7 +190,7 @@ namespace JalvaVel.LordaliaWCF
     }
 
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
-    public class TaxInfo
+    public partial class TaxInfo
     {
         [DataMember] public bool mIsActive { get; set; }
         [DataMember] public double mPercentage { get; set; }

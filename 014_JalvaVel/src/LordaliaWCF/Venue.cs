@@ -8,7 +8,7 @@ using JalvaVel.LordaliaWCF.Structs;
 namespace JalvaVel.LordaliaWCF
 {
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
-    public class BrameviaCurrency
+    public partial class BrameviaCurrency
     {
         [DataMember] public decimal ExchangeRate { get; set; }
         [DataMember] public string Name { get; set; }
@@ -53,7 +53,7 @@ namespace JalvaVel.LordaliaWCF
     }
 
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
-    public class SdlExpenseType
+    public partial class SdlExpenseType
     {
         [DataMember] public int ExpenseTypeID { get; set; }
         [DataMember] public bool IsTaxable { get; set; }
@@ -102,7 +102,7 @@ namespace JalvaVel.LordaliaWCF
     }
 
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
-    public class SdlVenueInfo
+    public partial class SdlVenueInfo
     {
         [DataMember] public string AddressWorkAddress { get; set; }
         [DataMember] public string AddressWorkCity { get; set; }
