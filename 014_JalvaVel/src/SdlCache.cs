@@ -272,16 +272,11 @@ namespace JalvaVel
 
         #region Active venue
 
-        private static SdlVenueInfo venue
-        {
-            get
-            {
-                if (mActiveVenue == null) mActiveVenue = new SdlVenueInfo();
-                return mActiveVenue;
-            }
-        }
+        private static readonly SdlVenueInfo mNoVenue = new SdlVenueInfo { VenueID = -1 };
 
-        public static int ActiveVenueID { get { return mActiveVenue == null ? -1 : mActiveVenue.VenueID; } }
+        private static SdlVenueInfo venue { get { return mActiveVenue ?? mNoVenue; } }
+
+        public static int ActiveVenueID { get { return venue.VenueID; } }
         public static string ActiveVenueName { get { return venue.Name ?? ""; } }
         public static string ActiveVenueCurrencySymbol { get { return venue.CurrencySymbol ?? ""; } }
         public static int ActiveVenueDefaultRateNameID { get { return venue.DefaultRateNameID; } }

@@ -79,7 +79,16 @@ namespace JalvaVel
 
         public static OleDbConnection newConnection()
         {
-            return new OleDbConnection(ConnectionString);
+            return oleDbConnection(ConnectionString);
+        }
+
+        // Mono has no OLE DB: its OleDbConnection throws from the constructor and again from the finalizer,
+        // which ends the process, so none is made there.
+        private static OleDbConnection oleDbConnection(string pConnectionString)
+        {
+            if (Type.GetType("Mono.Runtime") != null)
+                throw new NotSupportedException("OLE DB connections are not available on this runtime.");
+            return new OleDbConnection(pConnectionString);
         }
 
         /// <summary>
@@ -89,7 +98,7 @@ namespace JalvaVel
         {
             get
             {
-                if (mIXVIZOConnection == null) mIXVIZOConnection = new OleDbConnection(mIXVIZOConnectionString);
+                if (mIXVIZOConnection == null) mIXVIZOConnection = oleDbConnection(mIXVIZOConnectionString);
                 return mIXVIZOConnection;
             }
         }

@@ -818,7 +818,8 @@ namespace JalvaVel
                     tcpBinding.Security.Transport.ClientCredentialType = TcpClientCredentialType.None;
                     tcpBinding.Security.Transport.ProtectionLevel = System.Net.Security.ProtectionLevel.None;
 
-                    tcpBinding.ReliableSession.Enabled = false;
+                    // Mono's NetTcpBinding has no reliable session (null); off is its default.
+                    if (tcpBinding.ReliableSession != null) tcpBinding.ReliableSession.Enabled = false;
 
                     tcpBinding.ReaderQuotas.MaxDepth = 1024;
                     tcpBinding.ReaderQuotas.MaxArrayLength = int.MaxValue;
@@ -835,7 +836,7 @@ namespace JalvaVel
                 }
                 foreach (OperationDescription op in cf.Endpoint.Contract.Operations)
                 {
-                    DataContractSerializerOperationBehavior dataContractBehavior = op.Behaviors[typeof(DataContractSerializerOperationBehavior)] as DataContractSerializerOperationBehavior;
+                    DataContractSerializerOperationBehavior dataContractBehavior = op.Behaviors.Find<DataContractSerializerOperationBehavior>();
                     if (dataContractBehavior != null)
                     {
                         dataContractBehavior.MaxItemsInObjectGraph = int.MaxValue;
@@ -888,7 +889,8 @@ namespace JalvaVel
                 tcpBinding.Security.Transport.ClientCredentialType = TcpClientCredentialType.None;
                 tcpBinding.Security.Transport.ProtectionLevel = System.Net.Security.ProtectionLevel.None;
 
-                tcpBinding.ReliableSession.Enabled = false;
+                // Mono's NetTcpBinding has no reliable session (null); off is its default.
+                if (tcpBinding.ReliableSession != null) tcpBinding.ReliableSession.Enabled = false;
 
                 tcpBinding.ReaderQuotas.MaxDepth = 1024;
                 tcpBinding.ReaderQuotas.MaxArrayLength = int.MaxValue;
@@ -906,7 +908,7 @@ namespace JalvaVel
 
                 foreach (OperationDescription op in cf.Endpoint.Contract.Operations)
                 {
-                    DataContractSerializerOperationBehavior dataContractBehavior = op.Behaviors[typeof(DataContractSerializerOperationBehavior)] as DataContractSerializerOperationBehavior;
+                    DataContractSerializerOperationBehavior dataContractBehavior = op.Behaviors.Find<DataContractSerializerOperationBehavior>();
                     if (dataContractBehavior != null)
                     {
                         dataContractBehavior.MaxItemsInObjectGraph = int.MaxValue;

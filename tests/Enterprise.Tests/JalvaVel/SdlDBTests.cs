@@ -1,0 +1,115 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Windows.Forms;
+using JalvaVel;
+using Xunit;
+
+namespace Enterprise.Tests.JalvaVel
+{
+    public class SdlDBTests
+    {
+        [Fact]
+        public void DesktopStartReadsTheConfigurationAndOpensTheServerChannel()
+        {
+            string cwd = Directory.GetCurrentDirectory();
+            try
+            {
+                new SdlDB(global::JalvaVel.LordaliaWCF.Enums.ShAppTypes.ShRES);
+                Assert.NotNull(SdlDB.DBServer);
+                Assert.Equal(@"Reports\", SdlDB.DefaultReportsPath);
+                Assert.Equal("http://127.0.0.1:8542/LanbeRix/LanbeRix.asmx", SdlDB.LANBERIX.Url);
+            }
+            finally { Directory.SetCurrentDirectory(cwd); }
+        }
+
+        [Fact]
+        public void ReaderHelpersGiveEmptyValuesForNulls()
+        {
+            var t = new DataTable();
+            t.Columns.Add("ID", typeof(int));
+            t.Columns.Add("Name");
+            t.Columns.Add("Amount", typeof(decimal));
+            t.Rows.Add(7, "Bay", 1.5m);
+            t.Rows.Add(DBNull.Value, DBNull.Value, DBNull.Value);
+            using (var r = t.CreateDataReader())
+            {
+                r.Read();
+                Assert.Equal(new object[] { 7, "Bay", 1.5m }, new object[] { SdlDB.SQLGetId(r, 0), SdlDB.SQLGetString(r, 1), SdlDB.SQLGetDecimal(r, 2) });
+                r.Read();
+                Assert.Equal(new object[] { -1, "", 0m }, new object[] { SdlDB.SQLGetId(r, 0), SdlDB.SQLGetString(r, 1), SdlDB.SQLGetDecimal(r, 2) });
+            }
+        }
+
+        [Fact]
+        public void SQLStringQuotesTextAndGivesNullForBlanks()
+        {
+            Assert.Equal("'O’Hara'", SdlDB.SQLString(" O'Hara "));
+            Assert.Equal("NULL", SdlDB.SQLString("  "));
+        }
+
+        [Fact]
+        public void ALaterBalanceOfAReservationReplacesTheEarlier()
+        {
+            SdlDB.addBalance(41, 100m, 0m);
+            SdlDB.addBalance(42, 5m, 5m);
+            SdlDB.addBalance(41, 80m, 20m);
+
+            var balances = GarletorDB.ReservationBalances.FindAll(b => b.ReservationID == 41);
+            Assert.Single(balances);
+            Assert.Equal(80m, balances[0].BalanceGuest);
+            Assert.Equal(20m, balances[0].BalanceCompany);
+        }
+
+        [Fact]
+        public void ConnectionComesFromSemperConfig()
+        {
+            Assert.Equal("Data Source=127.0.0.1;Initial Catalog=Lordalia0101b;Provider=SQLOLEDB.1;", SdlDB.ConnectionString);
+        }
+
+        [Fact]
+        public void ConfigReadsItsAttributesAndTerminals()
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, "<Config xmlns=\"http://tempuri.org/Config.xsd\"><AppSettings ConnectionString=\"Data Source=db1\" />" +
+                                    "<TerminalSettings TerminalName=\"Bar\" TerminalID=\"T1\" PortNumber=\"4100\" TerminalType=\"VCS\" /></Config>");
+            var config = new Config();
+            config.ReadXml(file);
+
+            Assert.Equal("Data Source=db1", config.AppSettings[0].ConnectionString);
+            Assert.True(config.AppSettings[0].IsDBServerStringNull());
+            Assert.Equal(4100, config.TerminalSettings[0].PortNumber);
+            Assert.True(config.TerminalSettings[0].IsTerminalURLNull());
+        }
+
+        [Fact]
+        public void WriteLogAppendsToTheFileOfItsType()
+        {
+            string month = DateTime.Now.ToString("MMyyyy");
+            SdlDB.WriteLog(new Exception("drawer jammed"));
+            SdlDB.WriteLog("listening on 1700", SdlDB.LogType.SuhAPI);
+
+            Assert.Contains("drawer jammed", File.ReadAllText(Path.Combine(Application.StartupPath, "Logs", "ERROR-" + month + ".log")));
+            Assert.Contains("listening on 1700", File.ReadAllText(Path.Combine(Application.StartupPath, "Logs", "SUHAPI-" + month + ".log")));
+        }
+
+        [Fact]
+        public void TextsComeFromTheLanguageResource()
+        {
+            Assert.Equal("Cancel Reservation", SdlResources.getValue("strDelRes"));
+        }
+
+        [Fact]
+        public void SupportMailIsHandedToMapi()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "mapi-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("ENTERPRISE_MAIL_DIR", dir);
+            SdlEmailMessage.SendToSupport("Disk full", "Backup failed");
+
+            var mail = File.ReadAllText(Assert.Single(Directory.GetFiles(dir)));
+            Assert.Contains("To: support@supportdesk.example", mail);
+            Assert.Contains("Subject: Lordalia Support:  - Disk full", mail);
+            Assert.Contains("Backup failed", mail);
+        }
+    }
+}
