@@ -5,6 +5,7 @@ using System.Windows.Forms.Design;
 using System.Runtime.Serialization.Formatters.Binary;
 using IXVIZO.Classes.Base;
 using IXVIZO.Classes;
+using JalvaVel;
 
 
 namespace IXVIZO.Forms

@@ -254,7 +254,7 @@ namespace MiraLor
                     {
                         // The test is inverted compared with the docket buttons: Layout 1 gets
                         // 120×80 and everything else, including Layout 0, gets 130×86.
-                        if (SdlCache.ActiveTerminal.Layout == 1)
+                        if ((int)SdlCache.ActiveTerminal.Layout == 1)
                             pButton.Size = new System.Drawing.Size(120, 80);
                         else
                             pButton.Size = new System.Drawing.Size(130, 86);
@@ -456,14 +456,14 @@ namespace MiraLor
                     // Buttons in any other parent keep 140×110.
                     if (pButton.Parent == ActionsPanel)
                     {
-                        if (SdlCache.ActiveTerminal.Layout == 1)
+                        if ((int)SdlCache.ActiveTerminal.Layout == 1)
                             pButton.Size = new System.Drawing.Size(118, 78);
                         else
                             pButton.Size = new System.Drawing.Size(125, 83);
                     }
                     else if (pButton.Parent == panelProducts)
                     {
-                        if (SdlCache.ActiveTerminal.Layout == 1)
+                        if ((int)SdlCache.ActiveTerminal.Layout == 1)
                             pButton.Size = new System.Drawing.Size(120, 80);
                         else
                             pButton.Size = new System.Drawing.Size(125, 83);
@@ -655,7 +655,7 @@ namespace MiraLor
 
                     if (pButton.Parent == panelProducts || pButton.Parent == ActionsPanel)
                     {
-                        if (SdlCache.ActiveTerminal.Layout == 1)
+                        if ((int)SdlCache.ActiveTerminal.Layout == 1)
                             pButton.Size = new System.Drawing.Size(120, 80);
                         else
                             pButton.Size = new System.Drawing.Size(130, 86);

@@ -1,6 +1,7 @@
 namespace IXVIZO.Components
 {
     using IXVIZO.Classes;
+    using JalvaVel;
     using LanteLio;
     using System;
     using System.ComponentModel;
