@@ -1,0 +1,16 @@
+// Placeholder (issue 13): the smallest declaration its callers in 028_ShRES/029_BrivaRa need to compile.
+// The screen itself is not written yet.
+
+using System;
+using System.Windows.Forms;
+using JalvaVel;
+
+namespace SuAccounting
+{
+    public class SuhAllReservations : FormTemplate
+    {
+        public enum FormType { AllReservations, VerifyRes }
+        public SuhAllReservations(FormType pType) { Text = "SuhAllReservations (not written yet)"; }
+        public SuhAllReservations(DateTime pStartDate, DateTime pEndDate) { Text = "SuhAllReservations (not written yet)"; }
+    }
+}

@@ -1,0 +1,14 @@
+// Placeholder (issue 13): the smallest declaration its callers in 028_ShRES/029_BrivaRa need to compile.
+// The screen itself is not written yet.
+
+using System;
+using System.Windows.Forms;
+using JalvaVel;
+
+namespace SulUtils
+{
+    public class SuhContactsSearch : FormTemplate
+    {
+        public SuhContactsSearch() { Text = "SuhContactsSearch (not written yet)"; }
+    }
+}

@@ -1,0 +1,14 @@
+// Placeholder (issue 13): the smallest declaration its callers in 028_ShRES/029_BrivaRa need to compile.
+// The screen itself is not written yet.
+
+using System;
+using System.Windows.Forms;
+using JalvaVel;
+
+namespace SuAccounting
+{
+    public class SuhDebtorDetails : FormTemplate
+    {
+        public SuhDebtorDetails(int pAccountID) { Text = "SuhDebtorDetails (not written yet)"; }
+    }
+}

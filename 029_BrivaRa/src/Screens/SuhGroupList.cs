@@ -1,0 +1,15 @@
+// Placeholder (issue 12): the smallest declaration its callers in 028_ShRES/029_BrivaRa need to compile.
+// The screen itself is not written yet.
+
+using System;
+using System.Windows.Forms;
+using JalvaVel;
+
+namespace ShSkins
+{
+    public class SuhGroupList : FormTemplate
+    {
+        public delegate void SuhCalndrRefreshFunc(); public static event SuhCalndrRefreshFunc callerRefreshFunc;
+        public SuhGroupList(int pReservationID) { Text = "SuhGroupList (not written yet)"; }
+    }
+}

@@ -1,0 +1,14 @@
+// Placeholder (issue 12): the smallest declaration its callers in 028_ShRES/029_BrivaRa need to compile.
+// The screen itself is not written yet.
+
+using System;
+using System.Windows.Forms;
+using JalvaVel;
+
+namespace ShSkins
+{
+    public class SuhQuote : FormTemplate
+    {
+        public SuhQuote(int pQuoteID) { Text = "SuhQuote (not written yet)"; }
+    }
+}

@@ -1,0 +1,17 @@
+// Placeholder (issue 12): the smallest declaration its callers in 028_ShRES/029_BrivaRa need to compile.
+// The screen itself is not written yet.
+
+using System;
+using System.Windows.Forms;
+using JalvaVel;
+
+namespace ShSkins
+{
+    public class SuhSearchForm : FormTemplate
+    {
+        public delegate void SuhCalndrRefreshFunc(); public static event SuhCalndrRefreshFunc callerRefreshFunc;
+        public int ReservationID = -1;
+        public SuhSearchForm() { Text = "SuhSearchForm (not written yet)"; }
+        public SuhSearchForm(bool pSelectOnly) { Text = "SuhSearchForm (not written yet)"; }
+    }
+}

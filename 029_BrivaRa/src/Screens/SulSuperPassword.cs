@@ -1,0 +1,15 @@
+// Placeholder (issue 13): the smallest declaration its callers in 028_ShRES/029_BrivaRa need to compile.
+// The screen itself is not written yet.
+
+using System;
+using System.Windows.Forms;
+using JalvaVel;
+
+namespace SulUtils
+{
+    public class SulSuperPassword : FormTemplate
+    {
+        public bool passwordAccepted = false;
+        public SulSuperPassword() { Text = "SulSuperPassword (not written yet)"; }
+    }
+}
