@@ -65,14 +65,15 @@ namespace SuhCalndr
             mToolPanel.Dock = DockStyle.Top;
             mToolPanel.Height = 30;
             mDatePicker = new DateTimePicker();
-            mDatePicker.Format = DateTimePickerFormat.Long;
-            mDatePicker.SetBounds(72, 4, 200, 22);
+            mDatePicker.Format = DateTimePickerFormat.Custom;
+            mDatePicker.CustomFormat = "ddd dd MMM yyyy";
+            mDatePicker.SetBounds(72, 4, 150, 22);
             mDatePicker.ValueChanged += new EventHandler(mDatePicker_ValueChanged);
             mViewLabel = new Label();
-            mViewLabel.SetBounds(390, 7, 300, 18);
+            mViewLabel.SetBounds(340, 7, 300, 18);
             mViewLabel.Font = new Font(Font, FontStyle.Bold);
             mToolPanel.Controls.AddRange(new Control[] { toolButton("<<", -7, 4), toolButton("<", -1, 38), mDatePicker,
-                toolButton(">", 1, 276), toolButton(">>", 7, 310), toolButton("Today", 0, 344), mViewLabel });
+                toolButton(">", 1, 226), toolButton(">>", 7, 260), toolButton("Today", 0, 294), mViewLabel });
             mScroll = new VScrollBar();
             mScroll.Dock = DockStyle.Right;
             mScroll.Scroll += new ScrollEventHandler(mScroll_Scroll);

@@ -21,7 +21,7 @@ namespace SulUtils
         {
             SizingGrip = false;
             VenueLabel.Spring = true;
-            VenueLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            VenueLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             Items.AddRange(new ToolStripItem[] { UserLabel, VenueLabel, TimeLabel });
             mClock.Interval = 30000;
             mClock.Tick += new EventHandler(mClock_Tick);

@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Enterprise.Tests.JalvaVel;
+using JalvaVel;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Enums;
+using ShRES;
+using SuhCalndr;
+using SulUtils;
+using Xunit;
+
+namespace Enterprise.Tests.RES
+{
+    /// <summary>
+    /// The RES window as the program starts it (SdlCache loaded, ShRESForm shown), on an in-test LordaliaServer:
+    /// a venue with three standard rooms and a suite, user anna, and Ann Smith in room 101 for two nights from
+    /// tomorrow.
+    /// </summary>
+    public class ResWindow : IDisposable
+    {
+        public readonly FakeServer Server = FakeServer.Install();
+        public readonly ShRESForm Form;
+
+        public ResWindow()
+        {
+            foreach (MethodInfo m in typeof(ILordaliaServer).GetMethods().Where(m => m.Name.StartsWith("LoadAll")))
+            {
+                Type type = m.ReturnType;
+                Server.Ops[m.Name] = a => Activator.CreateInstance(type);
+            }
+            Server.Ops["GetDataSet1"] = Server.Ops["GetDataSet2"] = a => { DataSet ds = new DataSet(); ds.Tables.Add(); return ds; };
+            Server.Ops["GetActiveVenue"] = a => new SdlVenueInfo { Name = "Hill Lodge", DefaultRateNameID = 1 };
+            Server.Ops["LoadAllRateNames"] = a => new List<BrameviaRateName> { new BrameviaRateName { RateNameID = 1, IsMonthRate = true, IsActive = true } };
+            Server.Ops["LoadAllUsers"] = a => new List<SdlUser> {
+                new SdlUser { UserID = 7, LoginName = "anna", LoginPassword = "Secret1", Firstname = "Anna", Lastname = "Botha", IsActive = true, IsSuperUser = true } };
+            Server.Ops["LoadAllProductTypes1"] = a => new List<BrameviaProductType> {
+                new BrameviaProductType { ProductTypeID = 2, Name = "Suite", IsAccommodation = true, IsActive = true },
+                new BrameviaProductType { ProductTypeID = 1, Name = "Standard", IsAccommodation = true, IsActive = true } };
+            Server.Ops["LoadAllProducts"] = a => new List<BrameviaProduct> {
+                new BrameviaProduct { ProductID = 21, Name = "Suite 1", ProductTypeID = 2, IsActive = true },
+                new BrameviaProduct { ProductID = 12, Name = "102", ProductTypeID = 1, IsActive = true },
+                new BrameviaProduct { ProductID = 11, Name = "101", ProductTypeID = 1, IsActive = true },
+                new BrameviaProduct { ProductID = 13, Name = "103", ProductTypeID = 1, IsActive = true } };
+            BrameviaReservation ann = new BrameviaReservation { ReservationID = 500, ProductID = 11, IsActive = true, DateArrival = DateTime.Today.AddDays(1),
+                DateDeparture = DateTime.Today.AddDays(3), Contacts = new List<SdlContact> { new SdlContact { Firstname = "Ann", Lastname = "Smith" } } };
+            Server.Ops["LoadCalendarReservations"] = a => new List<BrameviaReservation> { ann }.Where(r => r.DateArrival < (DateTime)a[1] && r.DateDeparture > (DateTime)a[0]).ToList();
+            Server.Ops["LoadProject"] = a => new BrameviaProject();
+            Server.Ops["MayRunApp"] = a => false;
+            Server.Ops["CountRows"] = a => 0;
+            Server.Ops["LoadAllNotes"] = a => null;
+            Server.Ops["LogOut"] = a => null;
+            Server.Ops["SaveUser"] = a => true;
+            typeof(SdlDB).GetField("mCurrentApp", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, ShAppTypes.ShRES);
+            SdlDB.Active = true;
+            SdlCache.ActiveUser = null;
+            new SdlCache(true);
+            Form = new ShRESForm("", "");
+            Form.Show();
+            Application.DoEvents();
+        }
+
+        public T Find<T>(Func<T, bool> pWhich) where T : Control
+        {
+            return all(Form).OfType<T>().FirstOrDefault(pWhich);
+        }
+
+        private static IEnumerable<Control> all(Control pParent)
+        {
+            foreach (Control c in pParent.Controls)
+            {
+                yield return c;
+                foreach (Control cc in all(c)) yield return cc;
+            }
+        }
+
+        /// <summary>Types into the login panel and presses Log in; true when the panel has gone.</summary>
+        public bool LogIn(string pUserName, string pPassword)
+        {
+            SuhUserLogin login = Find<SuhUserLogin>(c => true);
+            if (login == null) return true;
+            login.Controls["UserNameTextBox"].Text = pUserName;
+            login.Controls["PasswordTextBox"].Text = pPassword;
+            ((Button)login.Controls["LoginButton"]).PerformClick();
+            Application.DoEvents();
+            return Find<SuhUserLogin>(c => true) == null;
+        }
+
+        /// <summary>Logs the user off through the ribbon's Log Off tab, unless the login panel shows already.</summary>
+        public void LogOff()
+        {
+            if (Find<SuhUserLogin>(c => true) != null) return;
+            Elegant.Ui.Ribbon ribbon = Find<Elegant.Ui.Ribbon>(c => true);
+            ribbon.CurrentTabPage = ribbon.TabPages.First(p => p.Text == "Log Off");
+            Application.DoEvents();
+        }
+
+        public void Dispose()
+        {
+            Form.Dispose();
+        }
+    }
+
+    /// <summary>One RES window for all RES tests: the program has one, and its screens' static events go to it.</summary>
+    [CollectionDefinition("RES window")]
+    public class ResWindowCollection : ICollectionFixture<ResWindow>
+    {
+    }
+
+    [Collection("RES window")]
+    public class ShRESTests
+    {
+        private readonly ResWindow mWindow;
+
+        public ShRESTests(ResWindow pWindow)
+        {
+            mWindow = pWindow;
+        }
+
+        [Fact]
+        public void LoginRefusesAWrongPasswordThenShowsTheChartOfTheStoredReservations()
+        {
+            BrivaRa.CustomRibbonControl ribbon = mWindow.Find<BrivaRa.CustomRibbonControl>(c => true);
+            mWindow.LogOff();
+            Assert.False(ribbon.Enabled);
+            Assert.False(mWindow.LogIn("anna", "secret1"));
+            Assert.Equal("The user name or password is not correct.", mWindow.Find<Label>(l => l.Name == "MessageLabel").Text);
+            Assert.False(ribbon.Enabled);
+            Assert.True(mWindow.LogIn(" ANNA", "Secret1"));
+            Assert.True(ribbon.Enabled);
+            Assert.Equal(7, SdlCache.ActiveUserID);
+            Assert.Equal("User: Anna Botha (super user)", mWindow.Find<SuhStatusBar>(c => true).Items[0].Text);
+
+            SuhCalndrControl chart = mWindow.Find<SuhCalndrControl>(c => true);
+            Assert.Equal(new[] { "Standard", "101", "102", "103", "Suite", "Suite 1" }, Enumerable.Range(0, chart.RowCount).Select(chart.RowName));
+            // Two nights from tomorrow: not today, not the day of departure.
+            Assert.Equal(new[] { "", "Ann Smith", "Ann Smith", "" }, Enumerable.Range(0, 4).Select(d => chart.CellText(1, d)));
+            Assert.Equal("", chart.CellText(2, 1));
+        }
+
+        [Fact]
+        public void RibbonButtonsRunTheirCommandsOnTheChart()
+        {
+            Assert.True(mWindow.LogIn("anna", "Secret1"));
+            Elegant.Ui.Ribbon ribbon = mWindow.Find<Elegant.Ui.Ribbon>(c => true);
+            ribbon.CurrentTabPage = ribbon.TabPages.First(p => p.Text == "View");
+            Application.DoEvents();
+            SuhCalndrControl chart = mWindow.Find<SuhCalndrControl>(c => true);
+
+            mWindow.Find<Elegant.Ui.Button>(b => b.CommandName == "Avail").PerformClick();
+            Assert.Equal("Avail", chart.View);
+            Assert.Equal(new[] { "3", "2", "2", "3" }, Enumerable.Range(0, 4).Select(d => chart.CellText(0, d)));
+
+            mWindow.Find<Elegant.Ui.Button>(b => b.CommandName == "Normal").PerformClick();
+            Assert.Equal("Norm", chart.View);
+            Assert.Equal("", chart.CellText(0, 1));
+        }
+
+        [Fact]
+        public void BookingOffersTheRoomsFreeForTheWholeStay()
+        {
+            SuhWhere where = new SuhWhere { mRmID = -1, mRmTypeID = 1, mDateArr = DateTime.Today, mDateDep = DateTime.Today.AddDays(1) };
+            using (SuhCalndrBook book = new SuhCalndrBook(where))
+            {
+                ComboBox rooms = book.Controls.OfType<ComboBox>().Single();
+                Assert.Equal(new[] { "101", "102", "103" }, rooms.Items.Cast<string>());
+                rooms.SelectedIndex = 1;
+                book.Controls.OfType<DateTimePicker>().ElementAt(1).Value = DateTime.Today.AddDays(2);
+                Assert.Equal(new[] { "102", "103" }, rooms.Items.Cast<string>());
+                Assert.Equal("102", rooms.SelectedItem);
+
+                book.Show();
+                book.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick();
+                Assert.Equal(DialogResult.OK, book.DialogResult);
+                Assert.Equal(new object[] { 12, "102", DateTime.Today, DateTime.Today.AddDays(2) },
+                    new object[] { book.calWhere.mRmID, book.calWhere.mRmName, book.calWhere.mDateArr, book.calWhere.mDateDep });
+            }
+        }
+    }
+}
