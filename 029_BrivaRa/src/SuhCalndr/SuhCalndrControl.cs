@@ -138,14 +138,21 @@ namespace SuhCalndr
             mActive = true;
             loadRows();
             ShCalndrResetDLL();
+            SulCalndr_UploadBooksDisplay();
         }
 
-        /// <summary>Fits the days shown to the chart's width (after the host moved or sized it) and loads them.</summary>
+        /// <summary>
+        /// Fits the days shown to the chart's width (after the host moved or sized it), loading the bookings
+        /// of days that come into view.
+        /// </summary>
         public void ShCalndrResetDLL()
         {
-            mDays = Math.Max(1, (chartArea().Width - cNameWidth + cDayWidth - 1) / cDayWidth);
+            int days = Math.Max(1, (chartArea().Width - cNameWidth + cDayWidth - 1) / cDayWidth);
+            bool more = days > mDays;
+            mDays = days;
             updateScroll();
-            SulCalndr_UploadBooksDisplay();
+            if (more) SulCalndr_UploadBooksDisplay();
+            else Invalidate();
         }
 
         /// <summary>Loads the bookings of the days shown from the server again and redraws them.</summary>
