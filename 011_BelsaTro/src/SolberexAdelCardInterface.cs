@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using JalvaVel;
-using JalvaVel.SemperWCF;
+using JalvaVel.LordaliaWCF;
 using Microsoft.Win32;
 using System.Windows.Forms;
 

@@ -170,7 +170,7 @@ namespace BelsaTro
             {
                 if (KeyCardActive())
                 {
-                    JalvaVel.SemperWCF.BrameviaReservation iciRes = SdlDB.DBServer.LoadReservation1(pResID);
+                    JalvaVel.LordaliaWCF.BrameviaReservation iciRes = SdlDB.DBServer.LoadReservation1(pResID);
                     if (iciRes != null)
                     {
                         if (iciRes.ReservationID > 0)
@@ -338,7 +338,7 @@ namespace BelsaTro
         /// Builds one request for pFunction, sends it, and returns true only when the reply code is
         /// "0". On any other outcome it shows a message box.
         /// </summary>
-        private static bool sendData(JalvaVel.SemperWCF.BrameviaReservation pRes, Functions pFunction)
+        private static bool sendData(JalvaVel.LordaliaWCF.BrameviaReservation pRes, Functions pFunction)
         {
             string result = "";
             string msg = "";
@@ -419,7 +419,7 @@ namespace BelsaTro
             {
                 // With no active user, three empty entries are added. The join drops them, so no
                 // operator fields are sent.
-                JalvaVel.SemperWCF.SdlUser iciUser = SdlCache.ActiveUser as JalvaVel.SemperWCF.SdlUser;
+                JalvaVel.LordaliaWCF.SdlUser iciUser = SdlCache.ActiveUser as JalvaVel.LordaliaWCF.SdlUser;
                 if (iciUser != null)
                 {
                     data.Add(iciUser.UserID.ToString());
@@ -790,6 +790,100 @@ namespace BelsaTro
                     }
             }
             return functionReturnValue;
+        }
+
+        /// <summary>
+        /// Connect opens mSocket to the encoder and Disconnect closes it, both giving "0". Register,
+        /// Unregister and EncodeRemote go out as their binary message, and the encoder answers with a
+        /// message of the same layout: nRet gives the result of Register and Unregister, and the
+        /// Status text the result of an encode. Any other function sends nothing and gives "".
+        /// </summary>
+        private static unsafe string sendDataToSocket(Functions pFunction, string pData)
+        {
+            string functionReturnValue = "";
+            string[] fields = pData.Split(Convert.ToChar(0x1E));
+
+            switch (pFunction)
+            {
+                case Functions.Connect:
+                    {
+                        mSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                        mSocket.Connect(SdlCache.Interfaces.KeyCardHostName, SdlCache.Interfaces.KeyCardPortNumber);
+                        functionReturnValue = "0";
+                        break;
+                    }
+                case Functions.Disconnect:
+                    {
+                        if (mSocket != null)
+                        {
+                            mSocket.Shutdown(SocketShutdown.Both);
+                            mSocket.Close();
+                            mSocket = null;
+                        }
+                        functionReturnValue = "0";
+                        break;
+                    }
+                case Functions.Register:
+                    {
+                        // The text is "1", the licence code and the application name.
+                        SPMSifRegisterMsg msg = new SPMSifRegisterMsg();
+                        SetHeader(MessageCommands.PMSifRegister, ref msg.Header);
+                        setText(msg.szLisence, 20, fields.Length > 1 ? fields[1] : "");
+                        setText(msg.szApplName, 20, fields.Length > 2 ? fields[2] : "");
+                        msg = (SPMSifRegisterMsg)ByteArrayToStructure(sendMessage(StructureToByteArray(msg)), msg);
+                        functionReturnValue = msg.nRet.ToString();
+                        break;
+                    }
+                case Functions.Unregister:
+                    {
+                        SPMSifUnregisterMsg msg = new SPMSifUnregisterMsg();
+                        SetHeader(MessageCommands.PMSifUnregister, ref msg.Header);
+                        msg = (SPMSifUnregisterMsg)ByteArrayToStructure(sendMessage(StructureToByteArray(msg)), msg);
+                        functionReturnValue = msg.nRet.ToString();
+                        break;
+                    }
+                case Functions.EncodeRemote:
+                    {
+                        // The whole field text goes into Data; the encoder writes its result code
+                        // into Status.
+                        SPMSifEncodeKcdRmtMsg msg = new SPMSifEncodeKcdRmtMsg();
+                        SetHeader(MessageCommands.PMSifEncodeKcdRmt, ref msg.Header);
+                        setText(msg.Data, 512, pData);
+                        msg = (SPMSifEncodeKcdRmtMsg)ByteArrayToStructure(sendMessage(StructureToByteArray(msg)), msg);
+                        functionReturnValue = new string((sbyte*)msg.Status, 0, 3).TrimEnd(Convert.ToChar(0x0));
+                        break;
+                    }
+            }
+            return functionReturnValue;
+        }
+
+        /// <summary>
+        /// Writes the text into a fixed field, padded with NUL and cut at the field length.
+        /// </summary>
+        private static unsafe void setText(byte* pField, int pLength, string pText)
+        {
+            byte[] bytes = System.Text.Encoding.ASCII.GetBytes(addNullText(pText, pLength));
+            for (int i = 0; i < pLength; i++) pField[i] = bytes[i];
+        }
+
+        /// <summary>
+        /// Sends one message on mSocket and reads the reply until it is as long as the message or
+        /// the encoder closes the connection.
+        /// </summary>
+        private static byte[] sendMessage(byte[] pMessage)
+        {
+            mSocket.Send(pMessage);
+
+            byte[] reply = new byte[pMessage.Length];
+            int received = 0;
+            while (received < reply.Length)
+            {
+                int count = mSocket.Receive(reply, received, reply.Length - received, SocketFlags.None);
+                if (count <= 0) break;
+                received += count;
+            }
+            if (received < reply.Length) Array.Resize(ref reply, received);
+            return reply;
         }
         
 

@@ -1,5 +1,5 @@
 using JalvaVel;
-using JalvaVel.SemperWCF;
+using JalvaVel.LordaliaWCF;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -5,7 +5,7 @@ using System.Text;
 using System.Net.Sockets;
 using System.Windows.Forms;
 using JalvaVel;
-using JalvaVel.SemperWCF;
+using JalvaVel.LordaliaWCF;
 
 namespace BelsaTro
 {
