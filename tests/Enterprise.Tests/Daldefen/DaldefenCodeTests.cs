@@ -66,7 +66,8 @@ namespace Enterprise.Tests.Daldefen
             var text = code.ToString(17, "shared-key");
 
             Assert.Matches(@"^http://2\.scan\.example\?t=\d+&e=17&i=[A-Za-z0-9_-]+$", text);
-            Assert.DoesNotContain("99", text.Substring(text.IndexOf("&i=")));
+            Assert.DoesNotContain("1234:56", text);
+            Assert.NotEqual(text, code.ToString(17, "shared-key"));
         }
 
         [Theory]
