@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using Outlook = Microsoft.Office.Interop.Outlook;
 using System.Net.Mail;
 
-using IXVIZO.Classes.Base;
+using static IXVIZO.Classes.Base;
 
 namespace IXVIZO.Forms
 {
@@ -18,7 +18,7 @@ namespace IXVIZO.Forms
 
             if (ClientForm.eventEmail.Length > 1)
             {
-                reciptentTextbox.Text = ProspectForm.eventEmail;
+                reciptentTextbox.Text = ClientForm.eventEmail;
             }
 
             if (ClientForm.eventFirstName.Length > 1)

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Web.Services;
 using System.IO;
-using IXVIZO.Classes.Base;
+using static IXVIZO.Classes.Base;
 
 namespace IXVIZO.Forms
 {

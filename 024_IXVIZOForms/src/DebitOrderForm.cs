@@ -3,8 +3,9 @@ using System.Windows.Forms;
 using System.IO;
 using System.Windows.Forms.Design;
 using System.Runtime.Serialization.Formatters.Binary;
-using IXVIZO.Classes.Base;
+using static IXVIZO.Classes.Base;
 using IXVIZO.Classes;
+using JalvaVel;
 
 
 namespace IXVIZO.Forms

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using IXVIZO.Classes.Base;
+using static IXVIZO.Classes.Base;
 
 namespace IXVIZO.Forms {
     public class GlobalMessageForm : Back {

@@ -8,7 +8,7 @@ using LanteLio;
 using System.Net.Mail;
 using System.Runtime.Serialization.Formatters.Binary;
 using IXVIZO.Classes;
-using IXVIZO.Classes.Base;
+using static IXVIZO.Classes.Base;
 
 namespace IXVIZO.Forms
 {

@@ -4,7 +4,7 @@ using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using IXVIZO.Classes;
-using IXVIZO.Classes.Base;
+using static IXVIZO.Classes.Base;
 using LanteLio;
 
 namespace IXVIZO.Forms

@@ -2,6 +2,7 @@ namespace IXVIZO.Components
 {
     using IXVIZO.Classes;
     using LanteLio;
+    using JalvaVel;
     using System;
     using System.ComponentModel;
     using System.Drawing;
