@@ -49,6 +49,9 @@ namespace IXVIZO.Forms
 		{
 			InitializeComponent();
 			DoubleBuffered = true;
+			// The page takes the form's dark colour, so that its labels (white text) read under Mono too.
+			tabPageGeneral.UseVisualStyleBackColor = false;
+			tabPageGeneral.BackColor = BackColor;
 
 			if (pClientID > 0) {
 				byte[] lClientData;
