@@ -1299,7 +1299,7 @@ namespace LANREVO
                 // The SMS goes out only when the main venue is licensed for the SMS product and
                 // has guest confirmation SMS switched on. The guest's cell number is preferred
                 // over the phone number.
-                if (Client.VenueAuthorisedForProduct(mMainVenue.VenueID, ShAppTypes.LordaliaProductSMS) &&
+                if (LanteLio.SdlSerial.Client.VenueAuthorisedForProduct(mMainVenue.VenueID, ShAppTypes.LordaliaProductSMS) &&
                         mMainVenue.SendGuestConfirmationSMS)
                 {
                     var mCellNumber = "";
@@ -1645,7 +1645,7 @@ namespace LANREVO
                     // The venue SMS needs the SMS product licence and the venue's own confirmation
                     // setting. It goes to the admin mobile, or failing that to the telephone
                     // number.
-                    if (Client.VenueAuthorisedForProduct(mVenueDetails.VenueID, ShAppTypes.LordaliaProductSMS) &&
+                    if (LanteLio.SdlSerial.Client.VenueAuthorisedForProduct(mVenueDetails.VenueID, ShAppTypes.LordaliaProductSMS) &&
                         mVenueDetails.SendVenueConfirmationSMS)
                     {
                         var mCellNumber = "";
