@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using IXVIZO.Classes;
+using IXVIZO.Forms;
+using LanberixServer;
+using LanteLio;
+using Xunit;
+
+namespace Enterprise.Tests.IXVIZO
+{
+    /// <summary>
+    /// The support CRM against the LANBERIX stand-in started in this process on the address of its setting.
+    /// </summary>
+    public sealed class LanberixFixture : IDisposable
+    {
+        public readonly Store Store = Store.Open(null);
+        private readonly SoapListener mListener;
+
+        public LanberixFixture()
+        {
+            mListener = new SoapListener(SoapListener.DefaultPrefix, Store);
+            Assert.True(Base.LoadCaches());
+            DBCommands.ActiveUserID = Users.mUsers.Single(u => u.Username == "admin").UserID;
+        }
+
+        public void Dispose()
+        {
+            mListener.Dispose();
+        }
+    }
+
+    public class CrmTests : IClassFixture<LanberixFixture>
+    {
+        private readonly LanberixFixture mService;
+
+        public CrmTests(LanberixFixture pService)
+        {
+            mService = pService;
+        }
+
+        /// <summary>
+        /// Answers every message box that opens while it lives (with No where it may, else OK) and keeps
+        /// their texts.
+        /// </summary>
+        private sealed class Dialogs : IDisposable
+        {
+            public readonly List<string> Texts = new List<string>();
+            private readonly Timer mTimer = new Timer { Interval = 50 };
+
+            public Dialogs()
+            {
+                mTimer.Tick += (s, e) => {
+                    foreach (Form lBox in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList()) {
+                        Texts.Add((string)lBox.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lBox));
+                        Button[] lButtons = (Button[])lBox.GetType().GetField("buttons", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lBox);
+                        (lButtons.FirstOrDefault(b => b != null && b.DialogResult == DialogResult.No) ?? lButtons.First(b => b != null)).PerformClick();
+                    }
+                };
+                mTimer.Start();
+            }
+
+            public void Dispose()
+            {
+                mTimer.Dispose();
+            }
+        }
+
+        private static T control<T>(Form pForm, string pName) where T : Control
+        {
+            return (T)pForm.GetType().GetField(pName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pForm);
+        }
+
+        private static int storeClient(string pName)
+        {
+            LanteLio.Client lClient = new LanteLio.Client { Name = pName, SupportAreaID = SupportAreas.mSupportAreas[0].SupportAreaID, ResponsibleUserID = DBCommands.ActiveUserID, VenueStatusID = 1 };
+            Assert.True(Base.LANBERIX.SaveClient(Base.serialize(lClient)));
+            return Base.LANBERIX.GetClientID(pName);
+        }
+
+        private static ClientForm newClientForm(string pName)
+        {
+            ClientForm lForm = new ClientForm(-1);
+            lForm.Show();
+            control<TextBox>(lForm, "ClientNameTextBox").Text = pName;
+            control<ComboBox>(lForm, "SuppAreaNameComboBox").SelectedIndex = 0;
+            return lForm;
+        }
+
+        [Fact]
+        public void MainFormListsClientsAndTicketsFromTheService()
+        {
+            int lClientID = storeClient("Main Lodge");
+            int lTicketID;
+            Assert.True(Base.LANBERIX.SaveTicket(Base.serialize(new Ticket { ClientID = lClientID, Description = "Rates not updating", ResponsibleUserID = DBCommands.ActiveUserID }), out lTicketID));
+
+            using (MainForm lForm = new MainForm()) {
+                Assert.Contains(control<ListView>(lForm, "ClientsListView").Items.Cast<ListViewItem>(), i => i.Text == "Main Lodge" && i.SubItems[2].Text == "Active");
+                Assert.Contains(control<ListView>(lForm, "TicketsListView").Items.Cast<ListViewItem>(), i => (int)i.Tag == lTicketID && i.SubItems[1].Text == "Main Lodge");
+            }
+        }
+
+        [Fact]
+        public void ClientFormSavesANewClientWithItsContact()
+        {
+            using (Dialogs lDialogs = new Dialogs())
+            using (ClientForm lForm = newClientForm("Harbour Inn")) {
+                control<DataGridView>(lForm, "ContactsDataGridView").Rows.Add(null, true, "Ann", "Lee", "021 555 0101", "", "", "ann@harbour.example", 2);
+                control<Button>(lForm, "buttonSave").PerformClick();
+
+                Assert.Contains("The client was saved successfully !", lDialogs.Texts);
+                LanteLio.Client lStored = mService.Store.Clients.Single(c => c.Name == "Harbour Inn");
+                Assert.Equal(SupportAreas.mSupportAreas[0].SupportAreaID, lStored.SupportAreaID);
+                Assert.Equal(new[] { "ann@harbour.example" }, lStored.Contacts.Select(c => c.Email));
+                Assert.True(lStored.Contacts[0].ContactID > 0 && lStored.Contacts[0].Invoices && lStored.Contacts[0].ContactTypeID == 2);
+                Assert.Equal(lStored.ClientID + " - Harbour Inn", lForm.Text);
+                lForm.Close();
+            }
+        }
+
+        [Fact]
+        public void ClientFormRefusesAnEmptyNameAndAContactWithoutEmail()
+        {
+            using (Dialogs lDialogs = new Dialogs())
+            using (ClientForm lForm = newClientForm("")) {
+                control<Button>(lForm, "buttonSave").PerformClick();
+                Assert.Equal(new[] { "You must specify the Client Name !" }, lDialogs.Texts);
+
+                control<TextBox>(lForm, "ClientNameTextBox").Text = "Dune Camp";
+                control<DataGridView>(lForm, "ContactsDataGridView").Rows.Add(null, false, "Bo", "Ndlovu", "082 555 0199", "", "", "", 1);
+                control<Button>(lForm, "buttonSave").PerformClick();
+                Assert.Contains("Email", lDialogs.Texts.Last());
+                Assert.DoesNotContain(mService.Store.Clients, c => c.Name == "" || c.Name == "Dune Camp");
+                lForm.Close();
+            }
+        }
+
+        [Fact]
+        public void TicketRaisedForAClientShowsInItsTicketList()
+        {
+            int lClientID = storeClient("River Lodge");
+            using (Dialogs lDialogs = new Dialogs())
+            using (TicketForm lForm = new TicketForm(-1, lClientID)) {
+                lForm.Show();
+                control<TextBox>(lForm, "ContactNameTextBox").Text = "Piet";
+                control<TextBox>(lForm, "DescriptionTextBox").Text = "Cannot print invoices";
+                control<Button>(lForm, "SaveButton").PerformClick();
+                Assert.Empty(lDialogs.Texts);
+            }
+            Ticket lTicket = mService.Store.Tickets.Single(t => t.ClientID == lClientID);
+            Assert.Equal((int)TicketStatus.Open, lTicket.TicketStatusID);
+            Assert.Equal(DBCommands.ActiveUserID, lTicket.CreatedUserID);
+
+            using (TicketsForm lList = new TicketsForm(lClientID)) {
+                lList.Show();
+                Application.DoEvents();
+                ListViewItem lItem = control<ListView>(lList, "TicketsListView").Items.Cast<ListViewItem>().Single();
+                Assert.Equal(lTicket.TicketID, (int)lItem.Tag);
+                Assert.Equal("Cannot print invoices", lItem.SubItems[2].Text);
+                Assert.Equal("Piet", lItem.SubItems[3].Text);
+            }
+        }
+
+        [Fact]
+        public void ActionSentOnAClientShowsInItsActionsAndIsDue()
+        {
+            int lClientID = storeClient("Bay Hotel");
+            using (Dialogs lDialogs = new Dialogs())
+            using (MessageForm lForm = new MessageForm(-1, lClientID, false)) {
+                lForm.Show();
+                control<TextBox>(lForm, "MessageTextBox").Text = "Call about renewal";
+                control<Button>(lForm, "SaveButton").PerformClick();
+                Assert.Empty(lDialogs.Texts);
+            }
+
+            using (MessagesForm lList = new MessagesForm(lClientID)) {
+                ListViewItem lItem = control<ListView>(lList, "MessagesListView").Items.Cast<ListViewItem>().Single();
+                Assert.Equal("Call about renewal", lItem.Text);
+                Assert.Equal("Bay Hotel", lItem.SubItems[1].Text);
+            }
+            Assert.True(Base.LANBERIX.VenueMessagesDue(lClientID));
+        }
+    }
+}
