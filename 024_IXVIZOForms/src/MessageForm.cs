@@ -87,7 +87,7 @@ namespace IXVIZO.Forms
             MessageTextBox = new TextBox { Name = "MessageTextBox", Location = new Point(80, 12), Size = new Size(360, 90), Multiline = true, ScrollBars = ScrollBars.Vertical, BackColor = Color.LightBlue };
             MessageDateTimePicker = new DateTimePicker { Location = new Point(80, 110), Size = new Size(150, 20), Format = DateTimePickerFormat.Short };
             UserComboBox = new ComboBox { Location = new Point(290, 110), Size = new Size(150, 21), DropDownStyle = ComboBoxStyle.DropDownList };
-            SaveButton = new Button { Name = "SaveButton", Text = "Save && Close", Location = new Point(274, 142), Size = new Size(80, 25), ForeColor = Color.Black, UseVisualStyleBackColor = true };
+            SaveButton = new Button { Name = "SaveButton", Text = "Save && Close", Location = new Point(254, 142), Size = new Size(100, 25), ForeColor = Color.Black, UseVisualStyleBackColor = true };
             CloseButton = new Button { Text = "Close", Location = new Point(360, 142), Size = new Size(80, 25), ForeColor = Color.Black, UseVisualStyleBackColor = true, DialogResult = DialogResult.Cancel };
             SaveButton.Click += SaveButton_Click;
             CloseButton.Click += CloseButton_Click;

@@ -119,12 +119,12 @@ namespace IXVIZO.Forms
             ContactNumberTextBox = new TextBox { Location = new Point(470, 12), Size = new Size(150, 20) };
             StatusComboBox = new ComboBox { Location = new Point(110, 40), Size = new Size(150, 21), DropDownStyle = ComboBoxStyle.DropDownList };
             PriorityComboBox = new ComboBox { Location = new Point(340, 40), Size = new Size(100, 21), DropDownStyle = ComboBoxStyle.DropDownList };
-            ResponsibleComboBox = new ComboBox { Location = new Point(470, 40), Size = new Size(150, 21), DropDownStyle = ComboBoxStyle.DropDownList };
+            ResponsibleComboBox = new ComboBox { Location = new Point(495, 40), Size = new Size(125, 21), DropDownStyle = ComboBoxStyle.DropDownList };
             ReminderDateTimePicker = new DateTimePicker { Location = new Point(110, 68), Size = new Size(150, 20), ShowCheckBox = true, Checked = false, Format = DateTimePickerFormat.Short };
             DescriptionTextBox = new TextBox { Location = new Point(110, 96), Size = new Size(510, 90), Multiline = true, ScrollBars = ScrollBars.Vertical, BackColor = Color.LightBlue };
             SolutionTextBox = new TextBox { Location = new Point(110, 194), Size = new Size(510, 90), Multiline = true, ScrollBars = ScrollBars.Vertical };
             productSelectionControl = new ProductSelectionControl { Location = new Point(5, 290), Size = new Size(620, 150) };
-            SaveButton = new Button { Text = "Save && Close", Location = new Point(454, 446), Size = new Size(80, 25), ForeColor = Color.Black, UseVisualStyleBackColor = true };
+            SaveButton = new Button { Text = "Save && Close", Location = new Point(434, 446), Size = new Size(100, 25), ForeColor = Color.Black, UseVisualStyleBackColor = true };
             CloseButton = new Button { Text = "Close", Location = new Point(540, 446), Size = new Size(80, 25), ForeColor = Color.Black, UseVisualStyleBackColor = true, DialogResult = DialogResult.Cancel };
             SaveButton.Click += SaveButton_Click;
             CloseButton.Click += CloseButton_Click;
