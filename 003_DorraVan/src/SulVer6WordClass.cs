@@ -6,7 +6,7 @@ using VariableClass;
 
 namespace DorraVan
 {
-    public class SulVer6WordClass
+    public partial class SulVer6WordClass
     {
         #region Private Members
 
