@@ -18,7 +18,7 @@ using sharpPDF;
 
 namespace DorraVan
 {
-    public enum ReportFormatTypes { MSExcel, HTML, CSV, PDF };
+    public enum ReportFormatTypes { MSExcel, HTML, CSV, PDF, Excel = MSExcel };
 
     public class SulExcelApplication1
     {
