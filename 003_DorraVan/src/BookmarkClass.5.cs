@@ -5,7 +5,6 @@ using JalvaVel;
 using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Enums;
 using Microsoft.Office.Interop.Word;
-using SDLReports;
 
 namespace DorraVan
 {

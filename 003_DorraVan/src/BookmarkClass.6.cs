@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using MSOffice = Microsoft.Office.Interop;
+using GarletorCache = JalvaVel.SdlCache;
 using System.Data;
 using JalvaVel;
 using System.Drawing.Printing;

@@ -399,12 +399,6 @@ namespace DorraVan
             }
         }
 
-        /// <summary>
-        /// The active venue is read once, when the instance is created. The document-section flags
-        /// and the payment email come from this snapshot for the lifetime of the object.
-        /// </summary>
-        private SdlVenueInfo mActiveVenue = SdlDB.DBServer.GetActiveVenue();
-
 
         /// <summary>
         /// This applies only to Custom statements: a date outside the start–end range, compared by
@@ -422,140 +416,7 @@ namespace DorraVan
             return false;
         }
 
-        /// <summary>
-        /// For Current statements, an amount that rounds to zero at two decimals is hidden. For
-        /// example, 0.004 is hidden and 0.005 is shown. For other statement types it always returns
-        /// false.
-        /// </summary>
-        private bool mayNotShow(decimal pAmount, SulWordStatementClass.StatementType pStatementType)
-        {
-            if (pStatementType == SulWordStatementClass.StatementType.Current)
-                return decimal.Round(pAmount, 2) == 0;
 
-            return false;
-        }
-
-        /// <summary>
-        /// The venue currency symbol is placed at the front of a custom numeric format. For
-        /// example, 1234.5 with symbol "R" gives "R1,234.50".
-        /// </summary>
-        public string getAmountString(decimal mAmount)
-        {
-            return mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00");
-        }
-
-
-
-        /// <summary>
-        /// Returns one entry per purchase order line for the given order number, or an empty list
-        /// when the order has no lines. The order number goes through SdlDB.SQLString before it is
-        /// put into the query.
-        /// </summary>
-        private List<JalvaVel.LordaliaWCF.Structs.PurchaseOrderDetailsStruct> getProductsList(string pOrderNo)
-        {
-            List<JalvaVel.LordaliaWCF.Structs.PurchaseOrderDetailsStruct> retVal = new List<JalvaVel.LordaliaWCF.Structs.PurchaseOrderDetailsStruct>();
-
-            string strSQL = string.Empty;
-            // The column order here must match the dr[0]..dr[4] indexes read below.
-            strSQL = "SELECT ProductID,Remarks,UnitsOrdered,PriceIncl,ExcludeVat FROM SdlPurchaseOrderDetail WHERE OrderNumber=" +
-                SdlDB.SQLString(pOrderNo, false);
-            DataTable dtblProducts = SdlDB.GetDataSetTable(SdlDB.DBServer.GetDataSet1(strSQL));
-            if (dtblProducts.Rows.Count > 0)
-            {
-                JalvaVel.LordaliaWCF.Structs.PurchaseOrderDetailsStruct mPurDetail;
-                foreach (DataRow dr in dtblProducts.Rows)
-                {
-                    mPurDetail = new JalvaVel.LordaliaWCF.Structs.PurchaseOrderDetailsStruct();
-                    mPurDetail.ProductID = SdlDB.SQLGetId(dr[0]);
-                    mPurDetail.Remarks = SdlDB.SQLGetString(dr[1]);
-                    mPurDetail.UnitsOrdered = SdlDB.SQLGetDecimal(dr[2]);
-                    mPurDetail.PriceIncl = SdlDB.SQLGetDecimal(dr[3]);
-                    mPurDetail.ExcludeTax = SdlDB.SQLGetBoolean(dr[4]);
-
-                    retVal.Add(mPurDetail);
-                }
-            }
-
-            return retVal;
-        }
-
-        /// <summary>
-        /// A document type shows package details only when the matching venue flag is set. ProForma
-        /// and ConfProForma share one flag, as do Invoice and ConfInvoice. Any other type returns
-        /// false.
-        /// </summary>
-        public bool mayShowPackageDetails(JalvaVel.LordaliaWCF.Enums.HTMLDocType pMayShowPackageDetails)
-        {
-            if ((pMayShowPackageDetails == JalvaVel.LordaliaWCF.Enums.HTMLDocType.DepositForm && this.mActiveVenue.DepositPackage)
-                || ((pMayShowPackageDetails == JalvaVel.LordaliaWCF.Enums.HTMLDocType.ProForma || pMayShowPackageDetails == JalvaVel.LordaliaWCF.Enums.HTMLDocType.ConfProForma) && this.mActiveVenue.ProFormaPackage)
-                || (pMayShowPackageDetails == JalvaVel.LordaliaWCF.Enums.HTMLDocType.Quotation && this.mActiveVenue.QuotationPackage)
-                || ((pMayShowPackageDetails == JalvaVel.LordaliaWCF.Enums.HTMLDocType.Invoice || pMayShowPackageDetails == JalvaVel.LordaliaWCF.Enums.HTMLDocType.ConfInvoice) && this.mActiveVenue.InvoicePackage)
-                || (pMayShowPackageDetails == JalvaVel.LordaliaWCF.Enums.HTMLDocType.WaitList && this.mActiveVenue.WaitlistPackage)) return true;
-
-            return false;
-        }
-
-        /// <summary>
-        /// Banking details follow the same mapping from document type to venue flag as package
-        /// details.
-        /// </summary>
-        public bool mayShowBankingDetails(JalvaVel.LordaliaWCF.Enums.HTMLDocType pHTMLDocType)
-        {
-            if ((pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.DepositForm && this.mActiveVenue.DepositBanking)
-                || ((pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.ProForma || pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.ConfProForma) && this.mActiveVenue.ProFormaBanking)
-                || (pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.Quotation && this.mActiveVenue.QuotationBanking)
-                || ((pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.Invoice || pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.ConfInvoice) && this.mActiveVenue.InvoiceBanking)
-                || (pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.WaitList && this.mActiveVenue.WaitlistBanking)) return true;
-
-            return false;
-        }
-
-        /// <summary>
-        /// The cancellation policy follows the same mapping from document type to venue flag as
-        /// package details.
-        /// </summary>
-        public bool mayShowCancellationPolicy(JalvaVel.LordaliaWCF.Enums.HTMLDocType pHTMLDocType)
-        {
-            if ((pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.DepositForm && this.mActiveVenue.DepositCancel)
-                || ((pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.ProForma || pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.ConfProForma) && this.mActiveVenue.ProFormaCancel)
-                || (pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.Quotation && this.mActiveVenue.QuotationCancel)
-                || ((pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.Invoice || pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.ConfInvoice) && this.mActiveVenue.InvoiceCancel)
-                || (pHTMLDocType == JalvaVel.LordaliaWCF.Enums.HTMLDocType.WaitList && this.mActiveVenue.WaitlistCancel)) return true;
-
-            return false;
-        }
-
-        /// <summary>
-        /// This fills the list only for function sheets and only when the caller passes null, so a
-        /// list that is already loaded is kept as it is. An empty table yields an empty, non-null
-        /// list, which is not queried again on a later call.
-        /// </summary>
-        private void getConferenceSetupTypes(SulConferenceReports.ConfReports pRep, ref List<SulConferenceReports.ConferenceSetupTypeStruct> pConferenceSetupTypes)
-        {
-            if (pRep == SulConferenceReports.ConfReports.funcSheet)
-            {
-                if (pConferenceSetupTypes == null)
-                {
-                    pConferenceSetupTypes = new List<SulConferenceReports.ConferenceSetupTypeStruct>();
-                    // The ORDER BY makes the list come back in display sequence.
-                    string strSQL = "SELECT ConferenceSetupTypeID,Name,DisplaySequence FROM SdlConferenceSetupTypes (NOLOCK) ORDER BY DisplaySequence";
-                    DataTable dtblSetupTypes = JalvaVel.SdlDB.GetDataSetTable(SdlDB.DBServer.GetDataSet1(strSQL));
-                    if (dtblSetupTypes.Rows != null)
-                    {
-                        SulConferenceReports.ConferenceSetupTypeStruct mSetupType;
-                        foreach (DataRow drw in dtblSetupTypes.Rows)
-                        {
-                            mSetupType = new SulConferenceReports.ConferenceSetupTypeStruct();
-                            mSetupType.ConferenceSetupTypeID = JalvaVel.SdlDB.SQLGetId(drw[0]);
-                            mSetupType.Name = JalvaVel.SdlDB.SQLGetString(drw[1]);
-                            mSetupType.DisplaySequence = JalvaVel.SdlDB.SQLGetId(drw[2]);
-
-                            pConferenceSetupTypes.Add(mSetupType);
-                        }
-                    }
-                }
-            }
-        }
 
         /// <summary>
         /// This writes the label after the bookmark, then, for each folio that has setup rows, a
@@ -698,25 +559,5 @@ namespace DorraVan
 
         }
 
-        /// <summary>
-        /// Builds the setup query for one product and folio of the conference. Rows with a null
-        /// ReservationID belong to the whole conference and are included for every folio. The
-        /// select list must match the column indexes read in fillBookmark: four columns for type 1,
-        /// and Description plus QTY for the rest.
-        /// </summary>
-        private string getSQLString(int prodID, int pResID, int pSetupType, BrameviaReservation pRes)
-        {
-            string strSQL = "SELECT";
-            if (pSetupType == 1) strSQL += " StartTime,Description,(SELECT MI.Name FROM SdlConferenceMenuItems MI WHERE MI.ConferenceMenuItemID = SxConferenceSetup.RunningOrderMenuItemID)," +
-                "(SELECT CS.QTY FROM SxConferenceSetup CS WHERE CS.ConferenceSetupID = SxConferenceSetup.RunningOrderConferenceSetupID AND CS.Conf_ReservationID = " + pRes.ConfResID.ToString()
-                + " AND CS.ProductID = " + prodID.ToString() + " AND (CS.ReservationID=" + pResID.ToString() + " OR CS.ReservationID IS NULL))";
-            else strSQL += " Description,QTY";
-            // The ORDER BY StartTime makes entries appear in time order under each product
-            // heading.
-            strSQL += " FROM SxConferenceSetup WHERE Conf_ReservationID=" + pRes.ConfResID.ToString() +
-                " AND ProductID=" + prodID.ToString() + " AND (ReservationID=" + pResID.ToString() + " OR ReservationID IS NULL) AND ConferenceSetupTypeID=" + pSetupType.ToString() + " ORDER BY StartTime";
-
-            return strSQL;
-        }
     }
 }

@@ -10,7 +10,6 @@ namespace DorraVan
 {
 	public partial class BookmarkClass
 	{
-		private BrameviaReservation mRes;
 
 		/// <summary>
 		/// Fills the "Heading" and "Details" bookmarks of the active document with a debtor

@@ -116,7 +116,7 @@ namespace DorraVan
                 {
                     foreach (var workSheet in mWorkBook.Worksheets)
                     {
-                        if (!workSheet.Protection.Protected)
+                        if (!workSheet.Protection.IsProtected)
                             workSheet.Protect(JalvaVel.SdlDB.getSuperPassword());
                     }
                 }
@@ -173,7 +173,7 @@ namespace DorraVan
                 {
                     foreach (var workSheet in mWorkBook.Worksheets)
                     {
-                        if (!workSheet.Protection.Protected)
+                        if (!workSheet.Protection.IsProtected)
                             workSheet.Protect(JalvaVel.SdlDB.getSuperPassword());
                     }
                 }

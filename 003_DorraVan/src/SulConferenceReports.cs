@@ -5,7 +5,7 @@ using System.Data;
 using Excel = Microsoft.Office.Interop.Excel;
 using Word = Microsoft.Office.Interop.Word;
 using System.Reflection;
-using VariableClass;
+using static DorraVan.VariableClass;
 
 namespace DorraVan
 {
@@ -116,7 +116,7 @@ namespace DorraVan
             // templates and the Temp copy sit under that product's report path.
             mReportProductID = mRes.IsConference ? SdlDB.DBServer.GetFirstVenueProductIDFromConference(mRes.ReservationID) : mRes.ProductID;
 
-            VariableClass.VariableClass _class = new VariableClass.VariableClass();
+            VariableClass _class = new VariableClass();
             // Merge variables must be built after mTrans and mReses are filled, because they are
             // inputs here.
             mWordArray = _class.LoadConferenceVariables(mRes, mReses, mContact, mTrans);

@@ -54,7 +54,7 @@ namespace DorraVan
         /// HTML output is collected here and rendered by SulHTMLClass only when showExcel is
         /// called.
         /// </summary>
-        private SulHTMLClass.tableData mTableData = null;
+        private SulHTMLClass.tableData mTableData;
         /// <summary>
         /// CSV rows are collected in memory, 0-based, and written out in showExcel.
         /// </summary>

@@ -52,7 +52,7 @@ namespace DorraVan
                 mReportProductID = mRes.IsConference ? SdlDB.DBServer.GetFirstVenueProductIDFromConference(mRes.ReservationID) : mRes.ProductID;
                 mDocName = "Template" + getWordTemplate() + ".doc";
                 mWordArray = new VariableClass().LoadVer6WordVariables(pContact, pAccount, mRes, pInvoiceID, pReses, mTrans, pHTMLDocType, pPosTableName, pRoomName, pUseGroupPax);
-                if (pFooter != null) mWordArray.Add(new VariableClass.mergeStruct { nameString = "vFooter", valueObject = pFooter });
+                if (pFooter != null) mWordArray.Add(new DorraVan.VariableClass.mergeStruct { nameString = "vFooter", valueObject = pFooter });
 
                 mWordApp = new Word.ApplicationClass();
                 mWordApp.ApplicationEvents4_Event_Quit += applicationEvents_Event_Quit;

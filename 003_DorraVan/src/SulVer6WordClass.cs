@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Word = Microsoft.Office.Interop.Word;
 using System.Reflection;
-using VariableClass;
+using static DorraVan.VariableClass;
 
 namespace DorraVan
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Word = Microsoft.Office.Interop.Word;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Enums;
 
 namespace DorraVan
 {
@@ -41,7 +42,7 @@ namespace DorraVan
             if (!SdlDB.Active) return "";
             BrameviaReservation res = pResID > 0 ? SdlDB.DBServer.LoadReservation1(pResID) : null;
             SdlContact cont = res == null ? null : SdlCache.GetContact(res.ContactID);
-            var doc = new SulVer6WordClass(pInvoiceID > 0 ? Enums.HTMLDocType.Pdf : Enums.HTMLDocType.POS, pInvoiceID, res, null, pTrans, cont, null,
+            var doc = new SulVer6WordClass(pInvoiceID > 0 ? HTMLDocType.Pdf : HTMLDocType.POS, pInvoiceID, res, null, pTrans, cont, null,
                 false, false, true, false, pRoomName, pPosTableName, pFooter, pOpenFile);
             return doc.PDFPath;
         }

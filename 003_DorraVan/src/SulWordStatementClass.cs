@@ -10,7 +10,7 @@ using System.Reflection;
 using Microsoft.Office.Interop;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
-using VariableClass;
+using static DorraVan.VariableClass;
 using ClosedXML.Excel;
 using JalvaVel.LordaliaWCF.Structs;
 

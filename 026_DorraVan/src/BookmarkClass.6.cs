@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Office.Interop.Word;
 using JalvaVel.LordaliaWCF;
-using SulConferenceReports;
+using static DorraVan.SulConferenceReports;
 
 using Application = Microsoft.Office.Interop.Word.Application;
 

@@ -1,14 +1,14 @@
 // Stand-in for the sharpPDF library (not served by NuGet): the members the suite calls, a
-// document of blank pages written as a real PDF file through PdfSharpCore.
+// document written as a real PDF file through PdfSharpCore; what is drawn on its pages is in Drawing.cs.
 using System.Collections.Generic;
 
 namespace sharpPDF
 {
-    public class pdfPage
+    public partial class pdfPage
     {
     }
 
-    public class pdfDocument
+    public partial class pdfDocument
     {
         readonly string mTitle;
         readonly string mAuthor;
@@ -35,7 +35,7 @@ namespace sharpPDF
                 lDoc.Info.Title = mTitle;
                 lDoc.Info.Author = mAuthor;
                 foreach (pdfPage lPage in mPages)
-                    lDoc.AddPage();
+                    lPage.draw(lDoc.AddPage());
                 lDoc.Save(outFile);
             }
         }

@@ -52,7 +52,7 @@ namespace JalvaVel.LordaliaWCF.Enums
 
     public static class InvoiceConsts
     {
-        public const int HTML = 0, PDF = 1, WORD = 2, WORD_VER_6 = 3;
+        public const int WORD = 1, WORD_VER_6 = 2, HTML = 3, PDF = 4;
     }
 
     public enum InvoiceTypeConsts

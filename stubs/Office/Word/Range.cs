@@ -299,6 +299,12 @@ namespace Microsoft.Office.Interop.Word
             return n;
         }
 
+        public int HomeKey(ref WdUnits Unit, ref WdMovementType Extend)
+        {
+            object u = Unit, e = Extend;
+            return HomeKey(ref u, ref e);
+        }
+
         public int HomeKey(ref object Unit, ref object Extend)
         {
             if (Arg.Int(Unit, (int)WdUnits.wdLine) == (int)WdUnits.wdStory) Set(S, 0, 0);
