@@ -91,7 +91,7 @@ namespace JalvaVel.LordaliaWCF
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
     public class ProductVolume
     {
-        [DataMember] public decimal AmountInML { get; set; }
+        [DataMember] public int AmountInML { get; set; }
         [DataMember] public bool IsActive { get; set; }
         [DataMember] public string Name { get; set; }
         [DataMember] public int VolumeID { get; set; }
@@ -100,7 +100,7 @@ namespace JalvaVel.LordaliaWCF
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
     public class ProductWeight
     {
-        [DataMember] public decimal AmountInMG { get; set; }
+        [DataMember] public int AmountInMG { get; set; }
         [DataMember] public bool IsActive { get; set; }
         [DataMember] public string Name { get; set; }
         [DataMember] public int WeightID { get; set; }

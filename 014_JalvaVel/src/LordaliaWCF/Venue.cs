@@ -115,6 +115,13 @@ namespace JalvaVel.LordaliaWCF
         [DataMember] public string BankBranchName { get; set; }
         [DataMember] public string BankName { get; set; }
         [DataMember] public string BankSwiftCode { get; set; }
+        [DataMember] public bool CasualInvoiceBanking { get; set; }
+        [DataMember] public bool CasualInvoiceCancel { get; set; }
+        [DataMember] public bool CasualInvoicePackage { get; set; }
+        [DataMember] public bool CasualProformaBanking { get; set; }
+        [DataMember] public bool CasualProformaCancel { get; set; }
+        [DataMember] public bool CasualProformaPackage { get; set; }
+        [DataMember] public ConfInvoiceSetup ConfInvoiceSetup { get; set; }
         [DataMember] public bool CRSActive { get; set; }
         [DataMember] public bool CancelReservationWithPayments { get; set; }
         [DataMember] public string CancellationPolicy { get; set; }
@@ -128,6 +135,12 @@ namespace JalvaVel.LordaliaWCF
         [DataMember] public int DaldefenMerchantID { get; set; }
         [DataMember] public int DaldefenSiteID { get; set; }
         [DataMember] public Guid DaldefenToken { get; set; }
+        [DataMember] public bool DebtorInvoiceBanking { get; set; }
+        [DataMember] public bool DebtorInvoiceCancel { get; set; }
+        [DataMember] public bool DebtorInvoicePackage { get; set; }
+        [DataMember] public bool DebtorProformaBanking { get; set; }
+        [DataMember] public bool DebtorProformaCancel { get; set; }
+        [DataMember] public bool DebtorProformaPackage { get; set; }
         [DataMember] public bool DepositBanking { get; set; }
         [DataMember] public bool DepositCancel { get; set; }
         [DataMember] public int DepositFormat { get; set; }
@@ -135,6 +148,7 @@ namespace JalvaVel.LordaliaWCF
         [DataMember] public string DepositMessage { get; set; }
         [DataMember] public bool DepositPackage { get; set; }
         [DataMember] public string EmailManager { get; set; }
+        [DataMember] public string ESDTerminalID { get; set; }
         [DataMember] public int InterfaceUserID { get; set; }
         [DataMember] public bool InvoiceBanking { get; set; }
         [DataMember] public bool InvoiceCancel { get; set; }
@@ -142,6 +156,9 @@ namespace JalvaVel.LordaliaWCF
         [DataMember] public string InvoiceHeader { get; set; }
         [DataMember] public string InvoiceMessage { get; set; }
         [DataMember] public bool InvoicePackage { get; set; }
+        [DataMember] public bool InvoiceStandardSummary { get; set; }
+        [DataMember] public bool InvoiceSummarisePackages { get; set; }
+        [DataMember] public bool InvoiceSummarisePackagesByDay { get; set; }
         [DataMember] public string KeyCardApplicationName { get; set; }
         [DataMember] public string KeyCardHostName { get; set; }
         [DataMember] public string KeyCardLicenseCode { get; set; }
@@ -197,5 +214,11 @@ namespace JalvaVel.LordaliaWCF
         [DataMember] public int WordProformaTemplate { get; set; }
         [DataMember] public int WordQuotationTemplate { get; set; }
         [DataMember] public int WordWaitlistTemplate { get; set; }
+    }
+
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
+    public class ConfInvoiceSetup
+    {
+        [DataMember] public int ConfPackagesSummariseBy { get; set; }
     }
 }
