@@ -26,6 +26,13 @@ namespace JalvaVel.LordaliaWCF
         [DataMember] public string Email;
         [DataMember] public int ResID;
     }
+
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
+    public partial struct LevyInfo
+    {
+        [DataMember] public bool mAccomOnly;
+        [DataMember] public bool mIsActive;
+    }
 }
 
 namespace JalvaVel.LordaliaWCF.Structs
@@ -41,7 +48,7 @@ namespace JalvaVel.LordaliaWCF.Structs
     }
 
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Structs")]
-    public struct AccountsStruct
+    public partial struct AccountsStruct
     {
         [DataMember] public int mAccountID;
         [DataMember] public int mAccountTypeID;
