@@ -149,7 +149,6 @@ namespace JalvaVel.LordaliaWCF
         [DataMember] public string DepositMessage { get; set; }
         [DataMember] public bool DepositPackage { get; set; }
         [DataMember] public string EmailManager { get; set; }
-        [DataMember] public string ESDTerminalID { get; set; }
         [DataMember] public int InterfaceUserID { get; set; }
         [DataMember] public bool InvoiceBanking { get; set; }
         [DataMember] public bool InvoiceCancel { get; set; }
