@@ -1,0 +1,139 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using DocumentFormat.OpenXml.Packaging;
+using JalvaVel;
+using JalvaVel.LordaliaWCF;
+using W = DocumentFormat.OpenXml.Wordprocessing;
+
+namespace Enterprise.Tests.DorraVan
+{
+    /// <summary>
+    /// The server side of the documents: an in-test ILordaliaServer put where SdlDB keeps its channel, answering
+    /// each operation from Answers (by name) or with blank data, and a reports folder holding the shipped
+    /// templates. Mail goes to the MAPI stand-in's folder, and "iexplore.exe" on PATH records what is displayed.
+    /// </summary>
+    public class DocumentServer : RealProxy
+    {
+        public readonly Dictionary<string, Func<object[], object>> Answers = new Dictionary<string, Func<object[], object>>();
+        public readonly SdlVenueInfo Venue = Blank<SdlVenueInfo>();
+        public readonly string Reports = Path.Combine(Path.GetTempPath(), "dorravan-" + Guid.NewGuid().ToString("N")) + "/";
+
+        public DocumentServer() : base(typeof(ILordaliaServer))
+        {
+            Directory.CreateDirectory(Reports + "Temp");
+            Directory.CreateDirectory(Reports + "mail");
+            Directory.CreateDirectory(Reports + "bin");
+            foreach (var f in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Reports")))
+                File.Copy(f, Reports + Path.GetFileName(f));
+            File.WriteAllText(Reports + "bin/iexplore.exe", "#!/bin/sh\necho \"$@\" >> " + Reports + "displayed\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + Reports + "bin/iexplore.exe").WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", Reports + "bin:" + Environment.GetEnvironmentVariable("PATH"));
+            Environment.SetEnvironmentVariable("ENTERPRISE_MAIL_DIR", Reports + "mail");
+
+            Venue.Name = "Lakeside Lodge";
+            Venue.CurrencySymbol = "R";
+            Answers["GetActiveVenue"] = a => Venue;
+            Answers["LoadReservation"] = a => Blank<BrameviaReservation>();
+            typeof(SdlDB).GetField("mDBServer", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, GetTransparentProxy());
+            SdlDB.Active = true;
+            SdlDB.DefaultReportsPath = Reports;
+            SdlCache.ResetVenue();
+            SdlCache.ActiveUser = Blank<SdlUser>();
+        }
+
+        public override IMessage Invoke(IMessage msg)
+        {
+            var call = (IMethodCallMessage)msg;
+            var method = (MethodInfo)call.MethodBase;
+            var args = call.Args;
+            object ret = Answers.TryGetValue(method.Name, out var answer) ? answer(args) : Blank(method.ReturnType);
+            return new ReturnMessage(ret, args, args.Length, call.LogicalCallContext, call);
+        }
+
+        public static T Blank<T>() { return (T)Blank(typeof(T)); }
+
+        /// <summary>An object as the server sends one for no row: empty texts and lists, today's date, zeros elsewhere.</summary>
+        public static object Blank(Type t)
+        {
+            if (t == typeof(void)) return null;
+            if (t == typeof(string)) return "";
+            if (t.IsValueType) return Activator.CreateInstance(t);
+            if (t.IsArray || t.IsAbstract || t.GetConstructor(Type.EmptyTypes) == null) return null;
+            var o = Activator.CreateInstance(t);
+            if (o is IList) return o;
+            foreach (var p in t.GetProperties().Where(p => p.CanWrite && p.GetIndexParameters().Length == 0))
+                if (p.PropertyType == typeof(string) || typeof(IList).IsAssignableFrom(p.PropertyType)) p.SetValue(o, Blank(p.PropertyType));
+                else if (p.PropertyType == typeof(DateTime)) p.SetValue(o, DateTime.Today);
+            return o;
+        }
+
+        public static BrameviaTransaction.sTransDispInfo Line(string pDescription, decimal pAmount, decimal pTax, int pProductID = 1, int pPaymentTypeID = 0)
+        {
+            return new BrameviaTransaction.sTransDispInfo
+            {
+                mDescription = pDescription, mAmount = pAmount, mTax = pTax, mQuantity = 1, mUnitPrice = pAmount,
+                mProductID = pProductID, mPaymentTypeID = pPaymentTypeID, mDateEffectiveShort = "01/03/2026", mBankDateShort = "01/03/2026",
+                mDateEffective = new DateTime(2026, 3, 1)
+            };
+        }
+
+        /// <summary>The server lays the given lines out for every transaction layout asked for.</summary>
+        public void Layout(params BrameviaTransaction.sTransDispInfo[] pLines)
+        {
+            Answers["LoadTransactionLayout"] = a => new BrameviaTransactionLayout { Transactions = pLines.ToList() };
+            Answers["LoadConfTransactionLayout"] = a => new ConfTransactionLayout { Transactions = pLines.ToList() };
+        }
+
+        /// <summary>The one file made in Temp whose name starts with pPrefix, waited for up to 10 s.</summary>
+        public string Made(string pPrefix, string pExtension = ".doc")
+        {
+            for (int i = 0; i < 100; i++)
+            {
+                var f = Directory.GetFiles(Reports + "Temp", pPrefix + "*" + pExtension).SingleOrDefault();
+                if (f != null) return f;
+                System.Threading.Thread.Sleep(100);
+            }
+            throw new FileNotFoundException(pPrefix + "*" + pExtension + " was not made");
+        }
+
+        public string Mail() { return File.ReadAllText(Directory.GetFiles(Reports + "mail").Single()); }
+        public string Displayed() { return File.Exists(Reports + "displayed") ? File.ReadAllText(Reports + "displayed").Trim() : ""; }
+
+        /// <summary>The text of a Word file, a line per paragraph, table cells joined by " | ".</summary>
+        public static string Text(string pDocx)
+        {
+            using (var d = WordprocessingDocument.Open(pDocx, false))
+                return string.Join("\n", d.MainDocumentPart.Document.Body.Elements().Select(e => e is W.Table t
+                    ? string.Join("\n", t.Elements<W.TableRow>().Select(r => string.Join(" | ", r.Elements<W.TableCell>().Select(CellText))))
+                    : ParaText(e)));
+        }
+
+        /// <summary>The text of the paragraph, or table row, holding the bookmark.</summary>
+        public static string AtBookmark(string pDocx, string pName)
+        {
+            using (var d = WordprocessingDocument.Open(pDocx, false))
+            {
+                var b = d.MainDocumentPart.Document.Body.Descendants<W.BookmarkStart>().Single(x => x.Name == pName);
+                var row = b.Ancestors<W.TableRow>().FirstOrDefault();
+                if (row != null) return string.Join(" | ", row.Elements<W.TableCell>().Select(CellText));
+                var p = b.Ancestors<W.Paragraph>().First();
+                var end = d.MainDocumentPart.Document.Body.Descendants<W.BookmarkEnd>().Single(x => x.Id == b.Id).Ancestors<W.Paragraph>().First();
+                var paras = p.Parent.Elements<W.Paragraph>().SkipWhile(x => x != p).TakeWhile(x => x != end).Concat(new[] { end }).Distinct();
+                return string.Join("\n", paras.Select(ParaText));
+            }
+        }
+
+        static string CellText(W.TableCell c) { return string.Join("\n", c.Elements<W.Paragraph>().Select(ParaText)); }
+
+        static string ParaText(DocumentFormat.OpenXml.OpenXmlElement p)
+        {
+            return string.Concat(p.Descendants().Select(x => x is W.Text t ? t.Text : x is W.TabChar ? "\t" : x is W.Break ? "\n" : ""));
+        }
+    }
+}
