@@ -8,7 +8,7 @@ using JalvaVel.LordaliaWCF.Structs;
 namespace JalvaVel.LordaliaWCF
 {
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
-    public class BrameviaCurrency
+    public partial class BrameviaCurrency
     {
         [DataMember] public decimal ExchangeRate { get; set; }
         [DataMember] public string Name { get; set; }
@@ -53,7 +53,7 @@ namespace JalvaVel.LordaliaWCF
     }
 
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
-    public class SdlExpenseType
+    public partial class SdlExpenseType
     {
         [DataMember] public int ExpenseTypeID { get; set; }
         [DataMember] public bool IsTaxable { get; set; }
@@ -102,7 +102,7 @@ namespace JalvaVel.LordaliaWCF
     }
 
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
-    public class SdlVenueInfo
+    public partial class SdlVenueInfo
     {
         [DataMember] public string AddressWorkAddress { get; set; }
         [DataMember] public string AddressWorkCity { get; set; }
@@ -116,6 +116,13 @@ namespace JalvaVel.LordaliaWCF
         [DataMember] public string BankBranchName { get; set; }
         [DataMember] public string BankName { get; set; }
         [DataMember] public string BankSwiftCode { get; set; }
+        [DataMember] public bool CasualInvoiceBanking { get; set; }
+        [DataMember] public bool CasualInvoiceCancel { get; set; }
+        [DataMember] public bool CasualInvoicePackage { get; set; }
+        [DataMember] public bool CasualProformaBanking { get; set; }
+        [DataMember] public bool CasualProformaCancel { get; set; }
+        [DataMember] public bool CasualProformaPackage { get; set; }
+        [DataMember] public ConfInvoiceSetup ConfInvoiceSetup { get; set; }
         [DataMember] public bool CRSActive { get; set; }
         [DataMember] public bool CancelReservationWithPayments { get; set; }
         [DataMember] public string CancellationPolicy { get; set; }
@@ -129,6 +136,12 @@ namespace JalvaVel.LordaliaWCF
         [DataMember] public int DaldefenMerchantID { get; set; }
         [DataMember] public int DaldefenSiteID { get; set; }
         [DataMember] public Guid DaldefenToken { get; set; }
+        [DataMember] public bool DebtorInvoiceBanking { get; set; }
+        [DataMember] public bool DebtorInvoiceCancel { get; set; }
+        [DataMember] public bool DebtorInvoicePackage { get; set; }
+        [DataMember] public bool DebtorProformaBanking { get; set; }
+        [DataMember] public bool DebtorProformaCancel { get; set; }
+        [DataMember] public bool DebtorProformaPackage { get; set; }
         [DataMember] public bool DepositBanking { get; set; }
         [DataMember] public bool DepositCancel { get; set; }
         [DataMember] public int DepositFormat { get; set; }
@@ -143,6 +156,9 @@ namespace JalvaVel.LordaliaWCF
         [DataMember] public string InvoiceHeader { get; set; }
         [DataMember] public string InvoiceMessage { get; set; }
         [DataMember] public bool InvoicePackage { get; set; }
+        [DataMember] public bool InvoiceStandardSummary { get; set; }
+        [DataMember] public bool InvoiceSummarisePackages { get; set; }
+        [DataMember] public bool InvoiceSummarisePackagesByDay { get; set; }
         [DataMember] public string KeyCardApplicationName { get; set; }
         [DataMember] public string KeyCardHostName { get; set; }
         [DataMember] public string KeyCardLicenseCode { get; set; }
@@ -198,5 +214,11 @@ namespace JalvaVel.LordaliaWCF
         [DataMember] public int WordProformaTemplate { get; set; }
         [DataMember] public int WordQuotationTemplate { get; set; }
         [DataMember] public int WordWaitlistTemplate { get; set; }
+    }
+
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
+    public class ConfInvoiceSetup
+    {
+        [DataMember] public int ConfPackagesSummariseBy { get; set; }
     }
 }
