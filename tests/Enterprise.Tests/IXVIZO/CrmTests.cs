@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -23,12 +22,7 @@ namespace Enterprise.Tests.IXVIZO
         public LanberixFixture()
         {
             mListener = new SoapListener(SoapListener.DefaultPrefix, Store);
-            // Under Mono the first SOAP proxy puts System.Web's configuration system in place of the test run's,
-            // whose connection strings other fixtures read: it is put back once the proxy has been set up.
-            FieldInfo lSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
-            object lConfig = lSystem != null ? lSystem.GetValue(null) : null;
             Assert.True(Base.LoadCaches());
-            if (lSystem != null) lSystem.SetValue(null, lConfig);
             DBCommands.ActiveUserID = Users.mUsers.Single(u => u.Username == "admin").UserID;
         }
 
