@@ -50,20 +50,21 @@ namespace JalvaVel.LordaliaWCF.Enums
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum HTMLDocType
     {
-        [EnumMember] CASH_SALE, [EnumMember] CashSale, [EnumMember] CasualInvoice,
-        [EnumMember] CasualProforma, [EnumMember] ConfInvoice, [EnumMember] ConfProForma,
-        [EnumMember] Confirmation, [EnumMember] DEPOSIT_PAYMENT_REQUEST, [EnumMember] DebtorInvoice,
-        [EnumMember] DebtorProForma, [EnumMember] Deposit, [EnumMember] DepositForm, [EnumMember] INVOICE,
-        [EnumMember] Invoice, [EnumMember] InvoiceStandAlone, [EnumMember] POS, [EnumMember] PROFORMA,
-        [EnumMember] Pdf, [EnumMember] ProForma, [EnumMember] ProFormaRes, [EnumMember] ProFormaStandAlone,
-        [EnumMember] Pro_Forma, [EnumMember] Proforma, [EnumMember] Quotation, [EnumMember] Quote,
-        [EnumMember] QuoteScreen, [EnumMember] RateCard, [EnumMember] RateQuote, [EnumMember] Tax,
-        [EnumMember] TaxDeposit, [EnumMember] VenueQuotation, [EnumMember] WaitList, [EnumMember] Waitlist,
-        [EnumMember] WaitlistAgent, [EnumMember] WebConfirmation, [EnumMember] WebRequest,
-        [EnumMember] WebRequestApproval, [EnumMember] casualInvoice, [EnumMember] casualProforma,
-        [EnumMember] deposit, [EnumMember] eMail, [EnumMember] email, [EnumMember] fidelioOrHSFolioInvoice,
-        [EnumMember] invoice, [EnumMember] proforma, [EnumMember] quotation, [EnumMember] unpaidInvoice,
-        [EnumMember] waitlist
+        [EnumMember] CashSale, [EnumMember] CasualInvoice, [EnumMember] CasualProforma,
+        [EnumMember] ConfInvoice, [EnumMember] ConfProForma, [EnumMember] Confirmation,
+        [EnumMember] DEPOSIT_PAYMENT_REQUEST, [EnumMember] DebtorInvoice, [EnumMember] DebtorProForma,
+        [EnumMember] Deposit, [EnumMember] DepositForm, [EnumMember] Invoice, [EnumMember] InvoiceStandAlone,
+        [EnumMember] POS, [EnumMember] Pdf, [EnumMember] ProForma, [EnumMember] ProFormaRes,
+        [EnumMember] ProFormaStandAlone, [EnumMember] Quotation, [EnumMember] Quote, [EnumMember] QuoteScreen,
+        [EnumMember] RateCard, [EnumMember] RateQuote, [EnumMember] Tax, [EnumMember] TaxDeposit,
+        [EnumMember] VenueQuotation, [EnumMember] Waitlist, [EnumMember] WaitlistAgent,
+        [EnumMember] WebConfirmation, [EnumMember] WebRequest, [EnumMember] WebRequestApproval,
+        [EnumMember] eMail, [EnumMember] fidelioOrHSFolioInvoice, [EnumMember] unpaidInvoice,
+        // Other spellings of the same documents, used by older and newer callers alike.
+        CASH_SALE = CashSale, casualInvoice = CasualInvoice, casualProforma = CasualProforma,
+        deposit = Deposit, email = eMail, INVOICE = Invoice, invoice = Invoice, PROFORMA = ProForma,
+        Pro_Forma = ProForma, Proforma = ProForma, proforma = ProForma, quotation = Quotation,
+        WaitList = Waitlist, waitlist = Waitlist
     }
 
     public static class InvoiceConsts

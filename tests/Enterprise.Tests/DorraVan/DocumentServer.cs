@@ -18,7 +18,7 @@ namespace Enterprise.Tests.DorraVan
     /// each operation from Answers (by name) or with blank data, and a reports folder holding the shipped
     /// templates. Mail goes to the MAPI stand-in's folder, and "iexplore.exe" on PATH records what is displayed.
     /// </summary>
-    public class DocumentServer : RealProxy
+    public class DocumentServer : RealProxy, IDisposable
     {
         public readonly Dictionary<string, Func<object[], object>> Answers = new Dictionary<string, Func<object[], object>>();
         public readonly SdlVenueInfo Venue = Blank<SdlVenueInfo>();
@@ -38,6 +38,9 @@ namespace Enterprise.Tests.DorraVan
 
             Venue.Name = "Lakeside Lodge";
             Venue.CurrencySymbol = "R";
+            Venue.DefaultTaxID = 1;
+            SdlCache.Taxes = new List<TaxInfo> { new TaxInfo { mTaxID = 1, mName = "VAT", mPercentage = 15 } };
+            SdlCache.Products = new List<BrameviaProduct> { Product(1, "Superior Room", "Sea view"), Product(2, "Boardroom", "Seats 20") };
             Answers["GetActiveVenue"] = a => Venue;
             Answers["LoadReservation"] = a => Blank<BrameviaReservation>();
             typeof(SdlDB).GetField("mDBServer", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, GetTransparentProxy());
@@ -46,6 +49,8 @@ namespace Enterprise.Tests.DorraVan
             SdlCache.ResetVenue();
             SdlCache.ActiveUser = Blank<SdlUser>();
         }
+
+        public void Dispose() { Directory.Delete(Reports, true); }
 
         public override IMessage Invoke(IMessage msg)
         {
@@ -73,13 +78,36 @@ namespace Enterprise.Tests.DorraVan
             return o;
         }
 
+        static BrameviaProduct Product(int pID, string pName, string pDescription)
+        {
+            var p = Blank<BrameviaProduct>();
+            p.ProductID = pID; p.Name = pName; p.Description = pDescription;
+            return p;
+        }
+
+        /// <summary>The server answers a query naming pTable with these rows.</summary>
+        public void Rows(string pTable, params object[][] pRows)
+        {
+            var old = Answers.TryGetValue("GetDataSet1", out var o) ? o : (a => null);
+            Answers["GetDataSet1"] = a =>
+            {
+                if (!((string)a[0]).Contains(pTable)) return old(a);
+                var t = new System.Data.DataTable();
+                for (int i = 0; i < pRows[0].Length; i++) t.Columns.Add("c" + i, typeof(object));
+                foreach (var r in pRows) t.Rows.Add(r);
+                var ds = new System.Data.DataSet();
+                ds.Tables.Add(t);
+                return ds;
+            };
+        }
+
         public static BrameviaTransaction.sTransDispInfo Line(string pDescription, decimal pAmount, decimal pTax, int pProductID = 1, int pPaymentTypeID = 0)
         {
             return new BrameviaTransaction.sTransDispInfo
             {
                 mDescription = pDescription, mAmount = pAmount, mTax = pTax, mQuantity = 1, mUnitPrice = pAmount,
                 mProductID = pProductID, mPaymentTypeID = pPaymentTypeID, mDateEffectiveShort = "01/03/2026", mBankDateShort = "01/03/2026",
-                mDateEffective = new DateTime(2026, 3, 1)
+                mDateEffective = new DateTime(2026, 3, 1), mTransacts = new List<BrameviaTransaction>()
             };
         }
 
@@ -90,16 +118,17 @@ namespace Enterprise.Tests.DorraVan
             Answers["LoadConfTransactionLayout"] = a => new ConfTransactionLayout { Transactions = pLines.ToList() };
         }
 
-        /// <summary>The one file made in Temp whose name starts with pPrefix, waited for up to 10 s.</summary>
-        public string Made(string pPrefix, string pExtension = ".doc")
+        /// <summary>The one file made in Temp whose name starts with pPrefix, once its text holds pText; waited
+        /// for up to 10 s, as some documents are made on a thread of their own.</summary>
+        public string Made(string pPrefix, string pText, string pExtension = ".doc")
         {
-            for (int i = 0; i < 100; i++)
+            for (int i = 0; i < 100; i++, System.Threading.Thread.Sleep(100))
             {
                 var f = Directory.GetFiles(Reports + "Temp", pPrefix + "*" + pExtension).SingleOrDefault();
-                if (f != null) return f;
-                System.Threading.Thread.Sleep(100);
+                try { if (f != null && (pExtension != ".doc" || Text(f).Contains(pText))) return f; }
+                catch (IOException) { }
             }
-            throw new FileNotFoundException(pPrefix + "*" + pExtension + " was not made");
+            throw new FileNotFoundException(pPrefix + "*" + pExtension + " holding " + pText + " was not made");
         }
 
         public string Mail() { return File.ReadAllText(Directory.GetFiles(Reports + "mail").Single()); }
