@@ -31,7 +31,7 @@ namespace Enterprise.Tests.DorraVan
             Directory.CreateDirectory(Reports + "bin");
             foreach (var f in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Reports")))
                 File.Copy(f, Reports + Path.GetFileName(f));
-            File.WriteAllText(Reports + "bin/iexplore.exe", "#!/bin/sh\necho \"$@\" >> " + Reports + "displayed\n");
+            File.WriteAllText(Reports + "bin/iexplore.exe", "#!/bin/sh\nprintf '%s\\n' \"$*\" >> " + Reports + "displayed\n");
             System.Diagnostics.Process.Start("chmod", "+x " + Reports + "bin/iexplore.exe").WaitForExit();
             Environment.SetEnvironmentVariable("PATH", Reports + "bin:" + Environment.GetEnvironmentVariable("PATH"));
             Environment.SetEnvironmentVariable("ENTERPRISE_MAIL_DIR", Reports + "mail");
@@ -43,6 +43,7 @@ namespace Enterprise.Tests.DorraVan
             SdlCache.Products = new List<BrameviaProduct> { Product(1, "Superior Room", "Sea view"), Product(2, "Boardroom", "Seats 20") };
             Answers["GetActiveVenue"] = a => Venue;
             Answers["LoadReservation"] = a => Blank<BrameviaReservation>();
+            Answers["GetGroupReservations"] = a => null;
             typeof(SdlDB).GetField("mDBServer", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, GetTransparentProxy());
             SdlDB.Active = true;
             SdlDB.DefaultReportsPath = Reports;
@@ -125,14 +126,20 @@ namespace Enterprise.Tests.DorraVan
             for (int i = 0; i < 100; i++, System.Threading.Thread.Sleep(100))
             {
                 var f = Directory.GetFiles(Reports + "Temp", pPrefix + "*" + pExtension).SingleOrDefault();
-                try { if (f != null && (pExtension != ".doc" || Text(f).Contains(pText))) return f; }
+                try { if (f != null && (pExtension == ".doc" ? Text(f) : File.ReadAllText(f)).Contains(pText)) return f; }
                 catch (IOException) { }
             }
             throw new FileNotFoundException(pPrefix + "*" + pExtension + " holding " + pText + " was not made");
         }
 
         public string Mail() { return File.ReadAllText(Directory.GetFiles(Reports + "mail").Single()); }
-        public string Displayed() { return File.Exists(Reports + "displayed") ? File.ReadAllText(Reports + "displayed").Trim() : ""; }
+        /// <summary>What was last handed to the browser, waited for up to 5 s.</summary>
+        public string Displayed()
+        {
+            for (int i = 0; i < 50 && !File.Exists(Reports + "displayed"); i++) System.Threading.Thread.Sleep(100);
+            System.Threading.Thread.Sleep(100);
+            return File.ReadAllLines(Reports + "displayed").Last().Trim();
+        }
 
         /// <summary>The text of a Word file, a line per paragraph, table cells joined by " | ".</summary>
         public static string Text(string pDocx)
