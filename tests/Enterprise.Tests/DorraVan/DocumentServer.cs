@@ -27,6 +27,7 @@ namespace Enterprise.Tests.DorraVan
         public DocumentServer() : base(typeof(ILordaliaServer))
         {
             Directory.CreateDirectory(Reports + "Temp");
+            Directory.CreateDirectory(Reports + "Custom/Temp");
             Directory.CreateDirectory(Reports + "mail");
             Directory.CreateDirectory(Reports + "bin");
             foreach (var f in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Reports")))
