@@ -83,13 +83,15 @@ namespace Enterprise.Tests.DorraVan
             report.setCellSumFormula(4, 2, 2, 2, 3, 2);
             report.mergeAndCenter(1, 1, 1, 2);
             report.showExcel();
-            using (var book = new XLWorkbook(Path.Combine(Path.GetTempPath(), "Excel", name + ".xlsx")))
+            string xlsx = Path.Combine(Path.GetTempPath(), "Excel", name + ".xlsx");
+            using (var book = new XLWorkbook(xlsx))
             {
                 var sheet = book.Worksheet(name);
                 Assert.Equal("12", sheet.Cell(2, 1).GetString());
                 Assert.Equal(7, sheet.Cell(4, 2).GetValue<int>());
                 Assert.True(sheet.Range("A1:B1").IsMerged());
             }
+            File.Delete(xlsx);
 
             SulExcelApplication1.mReportFormatType = ReportFormatTypes.CSV;
             report = new SulExcelApplication1("Arrivals");
