@@ -17,7 +17,8 @@ namespace JalvaVel
     {
         public enum TransactionViewConsts { OnePerline, OnePerTransaction, OnePerlinePerItem };
         public enum RateConsts { NONE, ACCOMMODATION, PACKAGE, PACK_INTERNET };
-        public enum RateTypeConsts { RateTypeAdult, RateTypeAccom, RateTypeUnit };
+        // Rates by the number of adults (sliding), per person, or per unit.
+        public enum RateTypeConsts { RateTypeAdult, RateTypeAccom, RateTypeUnit, SLIDING = RateTypeAdult, PER_PERSON = RateTypeAccom, PER_UNIT = RateTypeUnit };
         public const int RateTypeAdult = (int)RateTypeConsts.RateTypeAdult;
         public const int RateTypeAccom = (int)RateTypeConsts.RateTypeAccom;
         public const int RateTypeUnit = (int)RateTypeConsts.RateTypeUnit;
@@ -79,7 +80,16 @@ namespace JalvaVel
 
         public static OleDbConnection newConnection()
         {
-            return new OleDbConnection(ConnectionString);
+            return oleDbConnection(ConnectionString);
+        }
+
+        // Mono has no OLE DB: its OleDbConnection throws from the constructor and again from the finalizer,
+        // which ends the process, so none is made there.
+        private static OleDbConnection oleDbConnection(string pConnectionString)
+        {
+            if (Type.GetType("Mono.Runtime") != null)
+                throw new NotSupportedException("OLE DB connections are not available on this runtime.");
+            return new OleDbConnection(pConnectionString);
         }
 
         /// <summary>
@@ -89,7 +99,7 @@ namespace JalvaVel
         {
             get
             {
-                if (mIXVIZOConnection == null) mIXVIZOConnection = new OleDbConnection(mIXVIZOConnectionString);
+                if (mIXVIZOConnection == null) mIXVIZOConnection = oleDbConnection(mIXVIZOConnectionString);
                 return mIXVIZOConnection;
             }
         }
