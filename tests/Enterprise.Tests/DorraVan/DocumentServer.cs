@@ -52,7 +52,26 @@ namespace Enterprise.Tests.DorraVan
             SdlCache.ActiveUser = Blank<SdlUser>();
         }
 
-        public void Dispose() { Directory.Delete(Reports, true); }
+        /// <summary>Puts back what the server changed for the rest of the suite.</summary>
+        public void Dispose()
+        {
+            typeof(SdlDB).GetField("mDBServer", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, mOldServer);
+            typeof(SdlCache).GetField("mActiveVenue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            SdlDB.Active = mOldActive;
+            SdlDB.DefaultReportsPath = mOldReports;
+            SdlCache.ActiveUser = null;
+            SdlCache.Taxes = new List<TaxInfo>();
+            SdlCache.Products = new List<BrameviaProduct>();
+            Environment.SetEnvironmentVariable("PATH", mOldPath);
+            Environment.SetEnvironmentVariable("ENTERPRISE_MAIL_DIR", mOldMail);
+            Directory.Delete(Reports, true);
+        }
+
+        readonly object mOldServer = typeof(SdlDB).GetField("mDBServer", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        readonly bool mOldActive = SdlDB.Active;
+        readonly string mOldReports = SdlDB.DefaultReportsPath;
+        readonly string mOldPath = Environment.GetEnvironmentVariable("PATH");
+        readonly string mOldMail = Environment.GetEnvironmentVariable("ENTERPRISE_MAIL_DIR");
 
         public override IMessage Invoke(IMessage msg)
         {
