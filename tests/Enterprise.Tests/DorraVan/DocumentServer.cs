@@ -18,7 +18,7 @@ namespace Enterprise.Tests.DorraVan
     /// each operation from Answers (by name) or with blank data, and a reports folder holding the shipped
     /// templates. Mail goes to the MAPI stand-in's folder, and "iexplore.exe" on PATH records what is displayed.
     /// </summary>
-    public class DocumentServer : RealProxy
+    public class DocumentServer : RealProxy, IDisposable
     {
         public readonly Dictionary<string, Func<object[], object>> Answers = new Dictionary<string, Func<object[], object>>();
         public readonly SdlVenueInfo Venue = Blank<SdlVenueInfo>();
@@ -27,25 +27,51 @@ namespace Enterprise.Tests.DorraVan
         public DocumentServer() : base(typeof(ILordaliaServer))
         {
             Directory.CreateDirectory(Reports + "Temp");
+            Directory.CreateDirectory(Reports + "Custom/Temp");
             Directory.CreateDirectory(Reports + "mail");
             Directory.CreateDirectory(Reports + "bin");
             foreach (var f in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Reports")))
                 File.Copy(f, Reports + Path.GetFileName(f));
-            File.WriteAllText(Reports + "bin/iexplore.exe", "#!/bin/sh\necho \"$@\" >> " + Reports + "displayed\n");
+            File.WriteAllText(Reports + "bin/iexplore.exe", "#!/bin/sh\nprintf '%s\\n' \"$*\" >> " + Reports + "displayed\n");
             System.Diagnostics.Process.Start("chmod", "+x " + Reports + "bin/iexplore.exe").WaitForExit();
             Environment.SetEnvironmentVariable("PATH", Reports + "bin:" + Environment.GetEnvironmentVariable("PATH"));
             Environment.SetEnvironmentVariable("ENTERPRISE_MAIL_DIR", Reports + "mail");
 
             Venue.Name = "Lakeside Lodge";
             Venue.CurrencySymbol = "R";
+            Venue.DefaultTaxID = 1;
+            SdlCache.Taxes = new List<TaxInfo> { new TaxInfo { mTaxID = 1, mName = "VAT", mPercentage = 15 } };
+            SdlCache.Products = new List<BrameviaProduct> { Product(1, "Superior Room", "Sea view"), Product(2, "Boardroom", "Seats 20") };
             Answers["GetActiveVenue"] = a => Venue;
             Answers["LoadReservation"] = a => Blank<BrameviaReservation>();
+            Answers["GetGroupReservations"] = a => null;
             typeof(SdlDB).GetField("mDBServer", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, GetTransparentProxy());
             SdlDB.Active = true;
             SdlDB.DefaultReportsPath = Reports;
             SdlCache.ResetVenue();
             SdlCache.ActiveUser = Blank<SdlUser>();
         }
+
+        /// <summary>Puts back what the server changed for the rest of the suite.</summary>
+        public void Dispose()
+        {
+            typeof(SdlDB).GetField("mDBServer", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, mOldServer);
+            typeof(SdlCache).GetField("mActiveVenue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            SdlDB.Active = mOldActive;
+            SdlDB.DefaultReportsPath = mOldReports;
+            SdlCache.ActiveUser = null;
+            SdlCache.Taxes = new List<TaxInfo>();
+            SdlCache.Products = new List<BrameviaProduct>();
+            Environment.SetEnvironmentVariable("PATH", mOldPath);
+            Environment.SetEnvironmentVariable("ENTERPRISE_MAIL_DIR", mOldMail);
+            Directory.Delete(Reports, true);
+        }
+
+        readonly object mOldServer = typeof(SdlDB).GetField("mDBServer", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        readonly bool mOldActive = SdlDB.Active;
+        readonly string mOldReports = SdlDB.DefaultReportsPath;
+        readonly string mOldPath = Environment.GetEnvironmentVariable("PATH");
+        readonly string mOldMail = Environment.GetEnvironmentVariable("ENTERPRISE_MAIL_DIR");
 
         public override IMessage Invoke(IMessage msg)
         {
@@ -73,13 +99,36 @@ namespace Enterprise.Tests.DorraVan
             return o;
         }
 
+        static BrameviaProduct Product(int pID, string pName, string pDescription)
+        {
+            var p = Blank<BrameviaProduct>();
+            p.ProductID = pID; p.Name = pName; p.Description = pDescription;
+            return p;
+        }
+
+        /// <summary>The server answers a query naming pTable with these rows.</summary>
+        public void Rows(string pTable, params object[][] pRows)
+        {
+            var old = Answers.TryGetValue("GetDataSet1", out var o) ? o : (a => null);
+            Answers["GetDataSet1"] = a =>
+            {
+                if (!((string)a[0]).Contains(pTable)) return old(a);
+                var t = new System.Data.DataTable();
+                for (int i = 0; i < pRows[0].Length; i++) t.Columns.Add("c" + i, typeof(object));
+                foreach (var r in pRows) t.Rows.Add(r);
+                var ds = new System.Data.DataSet();
+                ds.Tables.Add(t);
+                return ds;
+            };
+        }
+
         public static BrameviaTransaction.sTransDispInfo Line(string pDescription, decimal pAmount, decimal pTax, int pProductID = 1, int pPaymentTypeID = 0)
         {
             return new BrameviaTransaction.sTransDispInfo
             {
                 mDescription = pDescription, mAmount = pAmount, mTax = pTax, mQuantity = 1, mUnitPrice = pAmount,
                 mProductID = pProductID, mPaymentTypeID = pPaymentTypeID, mDateEffectiveShort = "01/03/2026", mBankDateShort = "01/03/2026",
-                mDateEffective = new DateTime(2026, 3, 1)
+                mDateEffective = new DateTime(2026, 3, 1), mTransacts = new List<BrameviaTransaction>()
             };
         }
 
@@ -90,20 +139,27 @@ namespace Enterprise.Tests.DorraVan
             Answers["LoadConfTransactionLayout"] = a => new ConfTransactionLayout { Transactions = pLines.ToList() };
         }
 
-        /// <summary>The one file made in Temp whose name starts with pPrefix, waited for up to 10 s.</summary>
-        public string Made(string pPrefix, string pExtension = ".doc")
+        /// <summary>The one file made in Temp whose name starts with pPrefix, once its text holds pText; waited
+        /// for up to 10 s, as some documents are made on a thread of their own.</summary>
+        public string Made(string pPrefix, string pText, string pExtension = ".doc")
         {
-            for (int i = 0; i < 100; i++)
+            for (int i = 0; i < 100; i++, System.Threading.Thread.Sleep(100))
             {
                 var f = Directory.GetFiles(Reports + "Temp", pPrefix + "*" + pExtension).SingleOrDefault();
-                if (f != null) return f;
-                System.Threading.Thread.Sleep(100);
+                try { if (f != null && (pExtension == ".doc" ? Text(f) : File.ReadAllText(f)).Contains(pText)) return f; }
+                catch (IOException) { }
             }
-            throw new FileNotFoundException(pPrefix + "*" + pExtension + " was not made");
+            throw new FileNotFoundException(pPrefix + "*" + pExtension + " holding " + pText + " was not made");
         }
 
         public string Mail() { return File.ReadAllText(Directory.GetFiles(Reports + "mail").Single()); }
-        public string Displayed() { return File.Exists(Reports + "displayed") ? File.ReadAllText(Reports + "displayed").Trim() : ""; }
+        /// <summary>What was last handed to the browser, waited for up to 5 s.</summary>
+        public string Displayed()
+        {
+            for (int i = 0; i < 50 && !File.Exists(Reports + "displayed"); i++) System.Threading.Thread.Sleep(100);
+            System.Threading.Thread.Sleep(100);
+            return File.ReadAllLines(Reports + "displayed").Last().Trim();
+        }
 
         /// <summary>The text of a Word file, a line per paragraph, table cells joined by " | ".</summary>
         public static string Text(string pDocx)
