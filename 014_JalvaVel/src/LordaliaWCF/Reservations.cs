@@ -219,7 +219,7 @@ namespace JalvaVel.LordaliaWCF
     }
 
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
-    public class SdlNote
+    public partial class SdlNote
     {
         [DataMember] public string Description { get; set; }
         [DataMember] public DateTime DueDate { get; set; }

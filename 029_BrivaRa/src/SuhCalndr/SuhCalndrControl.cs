@@ -514,11 +514,11 @@ namespace SuhCalndr
 
         private void showMenu(int pRow, int pDay, BrameviaReservation pRes, Point pAt)
         {
-            ContextMenuStrip menu = new ContextMenuStrip();
+            ContextMenuStrip menu = pRes != null ? new SulUtils.SulCustomContextMenu(pRes) : new ContextMenuStrip();
             if (pRes != null)
             {
                 int resID = pRes.ReservationID;
-                menu.Items.Add("Open reservation " + resID, null, delegate { if (callerOpenResFunc != null) callerOpenResFunc(resID); });
+                menu.Items.Insert(0, new ToolStripMenuItem("Open reservation " + resID, null, delegate { if (callerOpenResFunc != null) callerOpenResFunc(resID); }));
             }
             else
             {
