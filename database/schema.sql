@@ -687,9 +687,7 @@ CREATE TABLE SdContacts (
     AddressCountry nvarchar(255) NULL,
     IdentityNumber nvarchar(255) NULL,
     PassPortNumber nvarchar(255) NULL,
-    Nationality nvarchar(255) NULL,
-    Birthdate datetime NULL,
-    AnniversaryDate datetime NULL
+    Nationality nvarchar(255) NULL
 );
 
 CREATE TABLE SdContactText1s (

@@ -68,7 +68,7 @@ namespace SulUtils
                 List<BrameviaReservation> stays = SdlDB.DBServer.LoadCalendarReservations(res.DateArrival.Date, to) ?? new List<BrameviaReservation>();
                 if (stays.Any(r => r.ProductID == res.ProductID && r.ReservationID != res.ReservationID))
                 {
-                    MessageBox.Show(this, SdlCache.GetProductName(res.ProductID) + " is no longer free for this stay: the reservation cannot be restored.", Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    Message.Text = SdlCache.GetProductName(res.ProductID) + " is no longer free for this stay: reservation " + res.ReservationID + " cannot be restored.";
                     return;
                 }
             }
@@ -76,8 +76,7 @@ namespace SulUtils
             res.CancelDate = DateTime.MinValue;
             res.CancelReason = "";
             res.CancelByUserID = -1;
-            if (!SdlDB.DBServer.SaveReservation(ref res, SdlCache.ActiveUserID))
-                MessageBox.Show(this, "Reservation " + res.ReservationID + " could not be restored.", Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            Message.Text = SdlDB.DBServer.SaveReservation(ref res, SdlCache.ActiveUserID) ? "" : "Reservation " + res.ReservationID + " could not be restored.";
             RefreshList();
         }
     }

@@ -47,8 +47,7 @@ namespace SulUtils
             BrameviaReservation res = SelectedID > 0 ? SdlDB.DBServer.LoadReservation1(SelectedID) : null;
             if (res == null) return;
             res.NoShow = false;
-            if (!SdlDB.DBServer.SaveReservation(ref res, SdlCache.ActiveUserID))
-                MessageBox.Show(this, "Reservation " + res.ReservationID + " could not be reinstated.", Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            Message.Text = SdlDB.DBServer.SaveReservation(ref res, SdlCache.ActiveUserID) ? "" : "Reservation " + res.ReservationID + " could not be reinstated.";
             RefreshList();
         }
     }

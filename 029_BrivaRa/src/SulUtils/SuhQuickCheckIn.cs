@@ -46,13 +46,14 @@ namespace SulUtils
 
         private void CheckInButton_Click(object sender, EventArgs e)
         {
+            Message.Text = "";
             foreach (int id in SelectedIDs)
             {
                 BrameviaReservation res = SdlDB.DBServer.LoadReservation1(id);
                 if (res == null || res.ReservationStatusID > 1) continue;
                 res.ReservationStatusID = 2;
                 if (!SdlDB.DBServer.SaveReservation(ref res, SdlCache.ActiveUserID))
-                    MessageBox.Show(this, "Reservation " + id + " could not be checked in.", Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    Message.Text += "Reservation " + id + " could not be checked in. ";
             }
             if (callerRefreshFunc != null) callerRefreshFunc();
             RefreshList();

@@ -8,8 +8,8 @@ namespace SulUtils
 {
     /// <summary>
     /// Check-out (right 303): the guests in house who are due to leave by a day (today unless another is
-    /// picked), with what they owe. Check out checks the selected ones out; a guest whose folio does not
-    /// balance may only be made Active Out. A double-click opens the reservation.
+    /// picked), with what they owe. Check out checks the selected ones out, save a guest whose folio does
+    /// not balance, who is made Active Out instead. A double-click opens the reservation.
     /// </summary>
     public class SuhQuickCheckOut : SulListForm
     {
@@ -46,21 +46,17 @@ namespace SulUtils
 
         private void CheckOutButton_Click(object sender, EventArgs e)
         {
+            Message.Text = "";
             foreach (int id in SelectedIDs)
             {
                 BrameviaReservation res = SdlDB.DBServer.LoadReservation1(id);
                 if (res == null || res.ReservationStatusID != 2) continue;
                 decimal balance = res.BalanceGuest + res.BalanceCompany;
-                if (balance != 0)
-                {
-                    if (MessageBox.Show(this, "Folio " + id + " has a " + (balance > 0 ? "balance outstanding" : "credit balance") + " of " + balance.ToString("0.00")
-                                        + ": the guest cannot be checked out.\nChange the status to Active Out?", Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
-                        continue;
-                    res.ReservationStatusID = 4;
-                }
-                else res.ReservationStatusID = 3;
+                res.ReservationStatusID = balance == 0 ? 3 : 4;
                 if (!SdlDB.DBServer.SaveReservation(ref res, SdlCache.ActiveUserID))
-                    MessageBox.Show(this, "Reservation " + id + " could not be checked out.", Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    Message.Text += "Reservation " + id + " could not be checked out. ";
+                else if (balance != 0)
+                    Message.Text += "Folio " + id + " has a " + (balance > 0 ? "balance" : "credit") + " of " + balance.ToString("0.00") + ": made Active Out. ";
             }
             if (callerRefreshFunc != null) callerRefreshFunc();
             RefreshList();

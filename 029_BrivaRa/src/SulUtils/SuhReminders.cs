@@ -51,7 +51,7 @@ namespace SulUtils
                                                   new[] { item.SubItems[4].Text.Trim() }, null, null, null))
                     sent++;
             }
-            MessageBox.Show(this, sent + " greeting(s) sent.", Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
+            Message.Text = sent + " greeting(s) sent.";
         }
     }
 }

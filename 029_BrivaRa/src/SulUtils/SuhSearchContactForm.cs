@@ -60,7 +60,7 @@ namespace SulUtils
         {
             if (FirstNameTextBox.Text.Trim().Length == 0 || LastNameTextBox.Text.Trim().Length == 0)
             {
-                MessageBox.Show(this, "Type the new guest's first and last name.", Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                Message.Text = "Type the new guest's first and last name.";
                 return;
             }
             SdlContact contact = SdlDB.DBServer.LoadContact();

@@ -47,6 +47,7 @@ namespace SulUtils
 
         private void InvoiceButton_Click(object sender, EventArgs e)
         {
+            Message.Text = "";
             foreach (int id in SelectedIDs)
             {
                 DataTable dt = Query("SELECT T.TransactionID,T.AccountID FROM SdTransactions T,SdReservations R WHERE R.ReservationID=@ReservationID AND " + cUninvoiced,
@@ -67,7 +68,7 @@ namespace SulUtils
                     }
                     string error;
                     if (!SdlDB.DBServer.SaveInvoice(ref inv, out error, SdlCache.ActiveUserID))
-                        MessageBox.Show(this, "Folio " + id + " could not be invoiced: " + error, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        Message.Text += "Folio " + id + " could not be invoiced: " + error + " ";
                 }
             }
             RefreshList();

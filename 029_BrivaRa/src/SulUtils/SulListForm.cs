@@ -18,6 +18,8 @@ namespace SulUtils
     {
         protected readonly ListView List = new ListView();
         protected readonly FlowLayoutPanel Filters = new FlowLayoutPanel();
+        /// <summary>What an action could not do, shown beside the buttons.</summary>
+        protected readonly Label Message = new Label();
         private readonly FlowLayoutPanel mButtons = new FlowLayoutPanel();
         private readonly int mSecurityID;
         private static readonly string[] mStatusNames = { "Confirmed", "Provisional", "In house", "Checked out", "Active out" };
@@ -30,7 +32,6 @@ namespace SulUtils
             StartPosition = FormStartPosition.CenterParent;
             MinimizeBox = false;
             ShowInTaskbar = false;
-            ClientSize = new Size(780, 440);
             List.View = View.Details;
             List.FullRowSelect = true;
             List.HideSelection = false;
@@ -40,19 +41,28 @@ namespace SulUtils
                 string[] parts = c.Split('|');
                 List.Columns.Add(parts[0], parts.Length > 1 ? Convert.ToInt32(parts[1]) : 100);
             }
+            ClientSize = new Size(Math.Max(640, List.Columns.Cast<ColumnHeader>().Sum(h => h.Width) + 30), 440);
             List.DoubleClick += new EventHandler(List_DoubleClick);
             Filters.Dock = DockStyle.Top;
             Filters.Height = 34;
             Filters.Padding = new Padding(4, 4, 4, 0);
-            mButtons.Dock = DockStyle.Bottom;
-            mButtons.Height = 38;
+            Panel foot = new Panel();
+            foot.Dock = DockStyle.Bottom;
+            foot.Height = 38;
+            mButtons.Dock = DockStyle.Right;
+            mButtons.AutoSize = true;
+            mButtons.WrapContents = false;
             mButtons.FlowDirection = FlowDirection.RightToLeft;
             mButtons.Padding = new Padding(4);
-            Button close = AddButton("Close", delegate { Close(); });
-            CancelButton = close;
+            Message.Dock = DockStyle.Fill;
+            Message.TextAlign = ContentAlignment.MiddleLeft;
+            Message.ForeColor = Color.Firebrick;
+            foot.Controls.Add(Message);
+            foot.Controls.Add(mButtons);
+            CancelButton = AddButton("Close", delegate { Close(); });
             Controls.Add(List);
             Controls.Add(Filters);
-            Controls.Add(mButtons);
+            Controls.Add(foot);
         }
 
         /// <summary>A button at the foot, placed left of those added before it.</summary>
