@@ -6,6 +6,7 @@ using System.Data;
 using System.Data.SqlTypes;
 using System.Linq;
 using LogType = SBase.Utils.LogType;
+using SurveyInfo = Everlytic.Everlytic.SurveyInfo;
 
 namespace Everlytic
 {
@@ -22,7 +23,7 @@ namespace Everlytic
                     return false;
 
                 mAPIKey = pAPIKey;
-                mBaseUrl = @"https://" + pAccountName + @".api-us1.com/api/3";
+                mBaseUrl = string.Format(Properties.Settings.Default.ActiveCampaignBaseUrl, pAccountName);
 
                 // This builds a fresh list of the wanted fields each run. createUpdateCustomFields
                 // writes the service's "id" into each of these objects, and getFieldID reads those

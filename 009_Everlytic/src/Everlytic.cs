@@ -10,7 +10,7 @@ namespace Everlytic
 {
     public class Everlytic
     {
-        private static string mEverlyticBaseUrl = "https://live.everlytic.net/api/2.0/";
+        private static string mEverlyticBaseUrl = Properties.Settings.Default.EverlyticBaseUrl;
         public struct SurveyInfo
         {
             public short    Pax;
@@ -159,6 +159,7 @@ namespace Everlytic
                 {
                     Stream stream3 = response.GetResponseStream();
                     if (stream3 != null) pResponse = new StreamReader(stream3).ReadToEnd();
+                    response.Close(); // frees the connection: two left open stall every later request
                 }
             }
             catch (WebException error)

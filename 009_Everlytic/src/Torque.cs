@@ -11,7 +11,7 @@ namespace Everlytic
 {
     public class Torque
     {
-        private static string mBaseUrl = "https://gofetch.online/api_rest/datavault/import";
+        private static string mBaseUrl = Properties.Settings.Default.TorqueUrl;
         private static string mAPIKey = "YOUR_API_KEY";
         private static string mAPIUsername = "YOUR_API_USERNAME";
         private static string mAPIPassword = "YOUR_API_PASSWORD";
@@ -119,6 +119,7 @@ namespace Everlytic
                 {
                     Stream stream3 = response.GetResponseStream();
                     if (stream3 != null) pResponse = new StreamReader(stream3).ReadToEnd();
+                    response.Close(); // frees the connection: two left open stall every later request
                 }
                 //write log for successfull request
                 try
