@@ -1,7 +1,3 @@
-using DocumentHandling;
-using GeneralClasses;
-using SdlDocumentHandler;
-using LanteLio;
 using System.Collections.Generic;
 
 namespace BelraBex

@@ -4,46 +4,15 @@ using System.Data.SqlTypes;
 using System.Linq;
 using System.Net.Mail;
 using System.Windows.Forms;
-using ABaseClasses;
-using BaseClasses;
-using CRS;
-using CRS.Accounting;
-using CRS.CustomerMatrix.Model;
-using CRS.Settings;
-using CRSClasses;
-using Enums;
-using Ftc.DataCenter.Settings;
+using static BelraBex.Enums;
 using Newtonsoft.Json;
-using PSMS;
-using PSMS.AccountData.Feeder;
-using PSMS.AccountData.Feeder.Model;
-using SalesV2.Library;
 using SBase;
-using SberClasses;
-using GarletorClasses;
-using GarletorCommon;
-using GarletorCommon.Cache;
-using GarletorCommon.Constants;
-using GarletorCommon.Enums;
-using GarletorCommon.Extensions;
-using GarletorCommon.GarletorClasses;
-using GarletorCommon.GarletorClasses.BOCC;
-using GarletorCommon.GarletorClasses.BOCC.Model;
-using GarletorCommon.Settings;
-using GarletorCommon.Structs;
 using BelraBex.Properties;
-using Spv;
-using Spv.Durban;
-using Spv.Durban.UserControls;
-using SPVData;
-using Structs;
-using static GarletorCommon.GarletorClasses.Enums;
-using AccountingExportStruct = Structs.AccountingExportStruct;
-using AccountingLineItem = Structs.AccountingLineItem;
+using static BelraBex.Structs;
 
 namespace BelraBex
 {
-    public partial class GarletorAccountingExports
+    public partial class SdlAccountingExports
     {
      
         /// <summary>

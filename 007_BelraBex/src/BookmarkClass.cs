@@ -26,7 +26,7 @@ namespace BelraBex
 		/// allocations and the paid commissions. pTrans is not read here.
 		/// </summary>
 		private string getStatementTransactions2(Enums.HTMLDocType pHTMLDocType,
-                                                 List<BrameviaTransaction.sTransDispInfo> pTrans, 
+                                                 List<BrameviaTransactionLayout.sTransDispInfo> pTrans, 
                                                  Decimal pBalance, 
                                                  Decimal pUnAllocated, 
                                                  BrameviaDebtor pDebtor, 
@@ -68,7 +68,7 @@ namespace BelraBex
 				if (pDebtor.DebtorInvoices != null)
 				{
                     Structs.DebtorInvoice lDInv;
-                    for (int i = 0; i < pDebtor.DebtorInvoices.Count; i++)
+                    for (int i = 0; i < pDebtor.DebtorInvoices.Length; i++)
                     {
                         lDInv = pDebtor.DebtorInvoices[i];
                         // Only account-level statements, meaning an account with no reservation,
@@ -112,7 +112,7 @@ namespace BelraBex
                         // The running total and age go on the invoice row only when nothing is
                         // allocated to the invoice. Otherwise the row ends after the amount, and
                         // the running total appears on the payment rows that follow.
-                        if ((pDebtor.PaymentAllocations == null) || (pDebtor.PaymentAllocations.Count <= 0) || pDebtor.PaymentAllocations.All(D => (D.mInvoiceID != lDInv.mInvoiceID)))
+                        if ((pDebtor.PaymentAllocations == null) || (pDebtor.PaymentAllocations.Length <= 0) || pDebtor.PaymentAllocations.All(D => (D.mInvoiceID != lDInv.mInvoiceID)))
                         {
                             DateTime dt1 = lDInv.mDate;
                             DateTime dt2 = DateTime.Now;
@@ -128,7 +128,7 @@ namespace BelraBex
                         List<string> lPayments = new List<string>();
                         if (pDebtor.PaymentAllocations != null)
                         {
-                            for(int j = 0; j < pDebtor.PaymentAllocations.Count; j++)
+                            for(int j = 0; j < pDebtor.PaymentAllocations.Length; j++)
                             {
                                 if (pDebtor.PaymentAllocations[j].mInvoiceID == lDInv.mInvoiceID)
                                 {
@@ -193,7 +193,7 @@ namespace BelraBex
                             sTable2 += "<td></td>";
                             sTable2 += "</tr>";
                         }
-						for(int i = 0; i < pDebtor.DebtorPayments.Count; i++)
+						for(int i = 0; i < pDebtor.DebtorPayments.Length; i++)
 						{
 							Structs.DebtorTrans lPayment = pDebtor.DebtorPayments[i];
 							// Reset for each payment so that allocations from the previous payment
@@ -201,7 +201,7 @@ namespace BelraBex
 							lPaymentAmount = 0;
 							if (pDebtor.PaymentAllocations != null)
 							{
-								for (int j = 0; j < pDebtor.PaymentAllocations.Count; j++)
+								for (int j = 0; j < pDebtor.PaymentAllocations.Length; j++)
 								{
 									if (pDebtor.PaymentAllocations[j].mTransactionID == lPayment.mTransactionID) {
 										lPaymentAmount += pDebtor.PaymentAllocations[j].mAmount;
@@ -250,14 +250,14 @@ namespace BelraBex
                         sTable2 += "<td></td>";
                         sTable2 += "<td></td>";
                         sTable2 += "</tr>";
-						for (int i = 0; i < pDebtor.DebtorExpenses.Count; i++)
+						for (int i = 0; i < pDebtor.DebtorExpenses.Length; i++)
 						{
 							Structs.DebtorTrans lExpense = pDebtor.DebtorExpenses[i];
 
                             Decimal lExpenseAmount = 0;
 							if (pDebtor.PaymentAllocations != null)
 							{
-								for (int j = 0; j < pDebtor.PaymentAllocations.Count; j++)
+								for (int j = 0; j < pDebtor.PaymentAllocations.Length; j++)
 								{
 									if (pDebtor.PaymentAllocations[j].mTransactionID == lExpense.mTransactionID) {
 										lExpenseAmount += pDebtor.PaymentAllocations[j].mAmount;
@@ -306,21 +306,21 @@ namespace BelraBex
                     lHasOpenInvoices = false;
                     if(pDebtor.DebtorInvoices != null)
                     {
-                        for (int i= 0; i < pDebtor.DebtorInvoices.Count; i++)
+                        for (int i= 0; i < pDebtor.DebtorInvoices.Length; i++)
                         {
                             Structs.DebtorInvoice lDInv = pDebtor.DebtorInvoices[i];
                             bool lInvoiceAdded = false;
 
 							if (pDebtor.DebtorPayments != null)
 							{
-								for (int j = 0; j < pDebtor.DebtorPayments.Count; j++)
+								for (int j = 0; j < pDebtor.DebtorPayments.Length; j++)
 								{
 									Structs.DebtorTrans lDPay = pDebtor.DebtorPayments[j];
 
                                     lPaymentAmount = 0;
 									if (pDebtor.PaymentAllocations != null)
 									{
-										for (int k = 0; k < pDebtor.PaymentAllocations.Count; k++)
+										for (int k = 0; k < pDebtor.PaymentAllocations.Length; k++)
 										{
 											// Only allocations that link this payment to this
 											// particular invoice are counted.
@@ -371,7 +371,7 @@ namespace BelraBex
 
                                     if (pDebtor.PaymentAllocations != null)
                                     {
-                                        for (int k = 0; k < pDebtor.PaymentAllocations.Count; k++)
+                                        for (int k = 0; k < pDebtor.PaymentAllocations.Length; k++)
                                         {
                                             Structs.DebtorTrans lPayAlloc = pDebtor.PaymentAllocations[k];
                                             if (lPayAlloc.mTransactionID == lDPay.mTransactionID && lDInv.mInvoiceID == lPayAlloc.mInvoiceID)
@@ -393,14 +393,14 @@ namespace BelraBex
 
 							if (pDebtor.DebtorExpenses != null)
 							{
-								for (int j = 0; j < pDebtor.DebtorExpenses.Count; j++)
+								for (int j = 0; j < pDebtor.DebtorExpenses.Length; j++)
 								{
 									Structs.DebtorTrans lExpe = pDebtor.DebtorExpenses[j];
 
                                     Decimal lExpenseAmount = 0;
 									if (pDebtor.PaymentAllocations != null)
 									{
-										for (int k = 0; k < pDebtor.PaymentAllocations.Count; k++)
+										for (int k = 0; k < pDebtor.PaymentAllocations.Length; k++)
 										{
 											// As with payments, only allocations that link this
 											// expense to this invoice are counted.
@@ -447,7 +447,7 @@ namespace BelraBex
 
                                     if (pDebtor.PaymentAllocations != null)
                                     {
-                                        for (int k = 0; k < pDebtor.PaymentAllocations.Count; k++)
+                                        for (int k = 0; k < pDebtor.PaymentAllocations.Length; k++)
                                         {
                                             Structs.DebtorTrans lPayAlloc = pDebtor.PaymentAllocations[k];
                                             if (lPayAlloc.mTransactionID == lExpe.mTransactionID && lDInv.mInvoiceID == lPayAlloc.mInvoiceID)
@@ -469,7 +469,7 @@ namespace BelraBex
                     lHasOpenInvoices = false;
                     if(pDebtor.DebtorCommisionsPaid != null)
                     {
-                        for (int i = 0; i < pDebtor.DebtorCommisionsPaid.Count; i++)
+                        for (int i = 0; i < pDebtor.DebtorCommisionsPaid.Length; i++)
                         {
                             Structs.DebtorCommTrans lCPaid = pDebtor.DebtorCommisionsPaid[i];
                             // Unpaid commissions are never listed. Filtering uses the paid date,

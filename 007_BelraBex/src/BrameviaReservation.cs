@@ -7,7 +7,7 @@ using System.Data.Common;
 using DatabaseHandlers;
 using DatabaseHandlers.DatabaseInterface;
 using SBase;
-using Structs;
+using static BelraBex.Structs;
 
 namespace BelraBex
 {
@@ -40,7 +40,7 @@ namespace BelraBex
                 }
                 // The status and flag values are built into the SQL text from enums and helpers;
                 // only the arrival date is passed as a parameter.
-                lSQL += " WHERE A.DateArrival=@DateArrival AND A.ReservationStatusID<>" + ((int)REZSTATUSES.INHOUSE).ToString() + " AND A.ReservationStatusID<>" + ((int)REZSTATUSES.NOSHOW).ToString() + " AND A.ReservationStatusID<>" + ((int)REZSTATUSES.CANCELLED).ToString() + " AND A.NoShow=" + DatabaseHandler.SQLBoolean(false) + " AND A.IsActive=" + DatabaseHandler.SQLBoolean(true);
+                lSQL += " WHERE A.DateArrival=@DateArrival AND A.ReservationStatusID<>" + ((int)Enums.ReservationStatus.Inhouse).ToString() + " AND A.ReservationStatusID<>" + ((int)Enums.ReservationStatus.NoShow).ToString() + " AND A.ReservationStatusID<>" + ((int)Enums.ReservationStatus.Cancelled).ToString() + " AND A.NoShow=" + DatabaseHandler.SQLBoolean(false) + " AND A.IsActive=" + DatabaseHandler.SQLBoolean(true);
 
                 using (IDatabase lDatabase = DatabaseHandler.GetDatabaseHandler())
                 {
@@ -352,8 +352,8 @@ namespace BelraBex
                                "SxReservationContacts.HaveAccount=" + DatabaseHandler.SQLBoolean(true) + " " +
                            ") " +
                        ") " +
-                       "AND SdReservations.DateDepart=@DateDepart AND SdReservations.ReservationStatusID<>" + ((int)REZSTATUSES.NOSHOW).ToString() + " AND SdReservations.ReservationStatusID<>" + ((int)REZSTATUSES.CHECKEDOUT).ToString() + " " + 
-                       "AND SdReservations.ReservationStatusID<>" + ((int)REZSTATUSES.CANCELLED).ToString();
+                       "AND SdReservations.DateDepart=@DateDepart AND SdReservations.ReservationStatusID<>" + ((int)Enums.ReservationStatus.NoShow).ToString() + " AND SdReservations.ReservationStatusID<>" + ((int)Enums.ReservationStatus.CheckedOut).ToString() + " " + 
+                       "AND SdReservations.ReservationStatusID<>" + ((int)Enums.ReservationStatus.Cancelled).ToString();
                 using (IDatabase lDatabase = DatabaseHandler.GetDatabaseHandler())
                 {
                     lDatabase.CreateCommand(lSQL, null);

@@ -3,14 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data.Common;
 using Utils = SBase.Utils;
-using Converted = SBase.Converted;
-using SDALReportsService;
-using cCurrency = CurrencyCodes.Currency;
-using RoomWindow;
 using SBase;
 using DatabaseHandlers;
 using DatabaseHandlers.DatabaseInterface;
-using RetailPOS;
 using Newtonsoft.Json;
 using System.Dynamic;
 

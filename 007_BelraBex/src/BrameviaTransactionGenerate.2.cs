@@ -1,6 +1,5 @@
 using System;
 using System.Data.SqlClient;
-using SpmsLog;
 
 namespace BelraBex
 {

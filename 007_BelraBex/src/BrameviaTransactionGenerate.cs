@@ -1,7 +1,5 @@
 #region Using directives
 using SBase;
-using NReco.ImageGenerator;
-using BaseClasses;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -12,13 +10,8 @@ using System.Drawing.Printing;
 using System.Linq;
 using System.Management;
 using System.Xml.Serialization;
-using BizFetch.Backoffice.SyncValidation;
 using DatabaseHandlers;
 using DatabaseHandlers.DatabaseInterface;
-using NightsbridgePosClasses;
-using NightsbridgePosApi;
-using jsreport.Client;
-using jsreport.Types;
 
 #endregion
 
@@ -31,7 +24,7 @@ namespace BelraBex
         private List<BrameviaTransaction> mTrans;
         private BrameviaCustomRate mCustomRate;
         private BrameviaMonthRates mMonthRates;
-        private List<Structs.RateLevyInfo> mLevies;
+        private List<BrameviaLevies.RateLevyInfo> mLevies;
         public List<BrameviaTransaction> mChargeTransactions;
         private List<BrameviaTransaction> mLevyTrans;
         private string mPOSTerminalID = string.Empty;
@@ -470,7 +463,7 @@ namespace BelraBex
             // line.
             if (pRes.OtherAccID > 0 && pRes.OtherAccID == pSelectedBillAccount.AccountID)
             {
-                BrameviaTransaction lTransaction = new BrameviaTransaction(Enums.TransactionTypes.Expense);
+                BrameviaTransaction lTransaction = new BrameviaTransaction(BrameviaTransaction.TransactionTypes.Expense);
                 lTransaction.AccountID = pRes.OtherAccID;
                 lTransaction.TerminalID = BrameviaCommission.SetCommissionValues(ref lTransaction, pRes, lResult);
                 if (lTransaction.Amount != 0) BrameviaTransaction.AddTranToTranArray(lTransaction, ref lResult);
@@ -633,7 +626,7 @@ namespace BelraBex
             }
             if (pForInvoice && pMasterRes.OtherAccID > 0 && lResult != null)
             {
-                BrameviaTransaction lTransaction = new BrameviaTransaction(Enums.TransactionTypes.Expense);
+                BrameviaTransaction lTransaction = new BrameviaTransaction(BrameviaTransaction.TransactionTypes.Expense);
                 lTransaction.AccountID = pMasterRes.OtherAccID;
                 lTransaction.TerminalID = BrameviaCommission.SetCommissionValues(ref lTransaction, pMasterRes, lResult);
                 if (lTransaction.Amount != 0) BrameviaTransaction.AddTranToTranArray(lTransaction, ref lResult);

@@ -2,7 +2,7 @@ using System;
 
 using DatabaseHandlers;
 using DatabaseHandlers.DatabaseInterface;
-using Structs;
+using static BelraBex.Structs;
 using SBase;
 
 using System.Collections.Generic;
@@ -12,9 +12,6 @@ using System.Data.SqlClient;
 using System.Data.Common;
 
 using GarletorLib;
-using GarletorDiscount;
-using GarletorProductControls;
-using GarletorLib.Structs;
 using GarletorLib.Enums;
 
 namespace BelraBex

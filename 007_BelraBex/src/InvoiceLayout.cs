@@ -11,7 +11,7 @@ namespace BelraBex
     [DataContract]
     public class InvoiceLayout
     {
-        private List<BrameviaTransaction.sTransDispInfo> mTransactions;
+        private List<BrameviaTransactionLayout.sTransDispInfo> mTransactions;
         private Structs.groupDetails[] mGroupDetails;
         private BrameviaReservation mRes;
 
@@ -24,7 +24,7 @@ namespace BelraBex
             List<InvoiceSetupDoNotSummarizeModel> DoNotSummariseList = new List<InvoiceSetupDoNotSummarizeModel>();
             if (GarletorCache.InvoiceLayout.InvoiceLayouts != null)
             {
-                foreach (Structs.InvoiceLayoutInfo invLayout in GarletorCache.InvoiceLayout.InvoiceLayouts)
+                foreach (BrameviaInvoiceLayout.InvoiceLayoutInfo invLayout in GarletorCache.InvoiceLayout.InvoiceLayouts)
                 {
                     if (invLayout.mProductID > 0)
                     {

@@ -4,7 +4,6 @@ using System.Data.Common;
 using System.Linq;
 using System.Text;
 using SBase;
-using LanteLio;
 using DatabaseHandlers;
 using DatabaseHandlers.DatabaseInterface;
 using System.Data;

@@ -2,6 +2,7 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using SBase;
 
 namespace BelraBex
 {
@@ -134,7 +135,7 @@ namespace BelraBex
                 return true;
             }
 
-            if (LANREVO.SdlDB.ListIsNullOrEmpty(pDepStillToAllocate))
+            if (pDepStillToAllocate.IsNullOrEmpty())
             {
                 return true;            //No Deps Still To allocate
             }

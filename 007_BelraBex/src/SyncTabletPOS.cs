@@ -7,6 +7,7 @@ using System.Data.Common;
 using System.Linq;
 using System.Net;
 using System.Threading;
+using GarletorVenueInfo = BelraBex.SdlVenueInfo;
 
 namespace BelraBex
 {
@@ -32,7 +33,7 @@ namespace BelraBex
         private BrameviaReservation mRes;
         private GarletorVenueInfo mActiveVenue;
         private List<BrameviaTerminal> mPosTerminals;
-        private Structs.TaxInfo mDefaultTax;
+        private BrameviaTaxes.TaxInfo mDefaultTax;
         private int mVenueAccountID = -1;
         private List<Venue> mVenues = new List<Venue>();
         private List<string> mIgnored = new List<string>();
@@ -90,12 +91,12 @@ namespace BelraBex
                     return;
                 }
                 mActiveVenue = GarletorCache.ActiveVenue;
-                mTran = new BrameviaTransaction(Enums.TransactionTypes.Income);
+                mTran = new BrameviaTransaction(BrameviaTransaction.TransactionTypes.Income);
                 mDefaultTax = GarletorCache.GetTaxInfo(GarletorCache.GetDefaultTaxID());
                 mRes = new BrameviaReservation();
                 mPosTerminals = BrameviaTerminals.LoadAll();
 
-                string url = "https://integration.ikentoo.com/integration/1/";
+                string url = Properties.Settings.Default.TabletPOSUrl;
 
                 // Queries a two-day window, yesterday through today; receipts already posted are
                 // filtered out later by receiptExist, so overlapping runs do not post twice.
@@ -151,7 +152,7 @@ namespace BelraBex
                                             if(ProductID > 0)
                                             {
                                                 int ResID = -1;
-                                                string SQL = "SELECT ReservationID FROM SdReservations WHERE ProductID=" + ProductID + " AND ReservationStatusID=" + (int)Enums.ReservationStatuses.Confirmed + " AND IsActive=" + DatabaseHandlers.DatabaseHandler.SQLBoolean(true);
+                                                string SQL = "SELECT ReservationID FROM SdReservations WHERE ProductID=" + ProductID + " AND ReservationStatusID=" + (int)Enums.ReservationStatus.Confirmed + " AND IsActive=" + DatabaseHandlers.DatabaseHandler.SQLBoolean(true);
                                                 using (DatabaseHandlers.DatabaseInterface.IDatabase db = DatabaseHandlers.DatabaseHandler.GetDatabaseHandler())
                                                 {
                                                     db.CreateCommand(SQL);
@@ -226,7 +227,7 @@ namespace BelraBex
                                                     if (mTableTotal != 0)
                                                     {
                                                         //INCOME
-                                                        mTran = new BrameviaTransaction(Enums.TransactionTypes.Income);
+                                                        mTran = new BrameviaTransaction(BrameviaTransaction.TransactionTypes.Income);
                                                         int pAccountID = -1;
                                                         int pResID = -1;
                                                         mTran.DateEffective = DateTime.Now;
@@ -265,7 +266,7 @@ namespace BelraBex
                                                     //Expense
                                                     if (mGratuityTotal != 0)
                                                     {
-                                                        mTran = new BrameviaTransaction(Enums.TransactionTypes.Expense);
+                                                        mTran = new BrameviaTransaction(BrameviaTransaction.TransactionTypes.Expense);
                                                         int pAccountID = -1;
                                                         int pResID = -1;
                                                         mTran.DateEffective = DateTime.Now;

@@ -57,7 +57,7 @@ namespace POSSlipBuilder.Unformatted
 
                 // Only the first ageing entry's balance is used as the outstanding balance; with
                 // no entries it stays zero.
-                List<Structs.DebtorAgeing> ageingInfo = BrameviaDebtor.GetDebtorAgeingDebtor(pAccID);  
+                List<BrameviaDebtor.debtorAgeing> ageingInfo = BrameviaDebtor.GetDebtorAgeingDebtor(pAccID);  
                 if (ageingInfo != null && ageingInfo.Count > 0)
                     ageingBalance = ageingInfo[0].balance;
 
@@ -70,7 +70,7 @@ namespace POSSlipBuilder.Unformatted
                 slip += CenterText("Tel : " + (venue.TelBusiness ?? ""), true);
                 slip += CenterText("Email : " + (venue.EmailManager ?? ""), true);
                 slip += CenterText("Website : " + (venue.WebSite ?? ""), true);
-                slip += "\n\nOperator : " + SdlUsers.getUserFirstLastName(pActiveUserID).Trim();
+                slip += "\n\nOperator : " + GarletorCache.GetUserFirstLastName(pActiveUserID).Trim();
                 slip += "\nPrint Date : " + DateTime.Now.ToString("ddd dd/MM/yyyy HH:mm:ss");
 
                 //Body

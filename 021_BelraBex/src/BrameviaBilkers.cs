@@ -98,7 +98,7 @@ namespace BelraBex
 
 				if(mBilkerID < 1)
 				{
-					mBilkerID = JalvaVel.GarletorSequence.getNextValue(myConnection,"SdBilkers");
+					mBilkerID = GarletorSequence.getNextValue(myConnection,"SdBilkers");
 
 					// Both statements put BilkerID last, so the parameters below are added in the
 					// same order for insert and update.

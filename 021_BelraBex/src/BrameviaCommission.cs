@@ -7,7 +7,7 @@ namespace BelraBex
 	/// Works out and keeps up to date the agent commission on reservations (expense type 2). Also
 	/// adds missing tax to older commission rows.
 	/// </summary>
-	public class BrameviaCommission
+	public partial class BrameviaCommission
 	{
 		/// <summary>
 		/// A snapshot of one commission row that still needs tax added.

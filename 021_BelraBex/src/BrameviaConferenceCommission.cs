@@ -3,6 +3,8 @@ using System.Data.OleDb;
 using System.Windows.Forms;
 using JalvaVel;
 using System.Security;
+using GarletorExpenseType = BelraBex.SdlExpenseType;
+using GarletorExpenseTypes = BelraBex.SdlExpenseTypes;
 
 namespace BelraBex
 {
@@ -304,7 +306,7 @@ namespace BelraBex
 				commTran.ConfResID = confID;
 				commTran.ExpenseTypeID = CommissionExpenseType;
 				commTran.DateEffective = effectiveDate;
-				commTran.Comments = JalvaVel.GarletorExpenseTypes.getDescription(CommissionExpenseType)+
+				commTran.Comments = GarletorExpenseTypes.getDescription(CommissionExpenseType)+
 					" on Conference: "+
 					confID.ToString();
 				if(commTran.Amount ==0)

@@ -3,6 +3,7 @@ using System.Data;
 using System.Data.OleDb;
 
 using JalvaVel;
+using GarletorUsers = BelraBex.SdlUsers;
 
 namespace BelraBex
 {

@@ -2,10 +2,11 @@ using System;
 using System.Collections;
 using System.Data.OleDb;
 using JalvaVel;
+using static BelraBex.Structs;
 
 namespace BelraBex
 {
-    public class BrameviaDebtor
+    public partial class BrameviaDebtor
     {
         public enum TransType
         {
@@ -18,27 +19,7 @@ namespace BelraBex
             Refund
         }
 
-        public struct DebtorCommTrans
-        {
-            public bool mIsPaid;
-            public string mDescription;
-            public decimal mAmount;
-            public DateTime mDate;
-            public DateTime mDatePaid;
-        }
 
-        public struct DebtorTrans
-        {
-            public int mInvoiceID;
-            public int mTransactionID;
-            public int mReservationID;
-            public bool mCreditNotePaid;
-
-            public TransType mType;
-            public string mDescription;
-            public DateTime mDate;
-            public decimal mAmount;
-        }
 
         public struct ResTrans
         {
@@ -53,30 +34,6 @@ namespace BelraBex
             public decimal mAmount;
         }
 
-        public struct DebtorInvoice
-        {
-            public int mInvoiceID;
-            public int mReservationID;
-            public string mDescription;
-            public string mGuestName;
-            public DateTime mDate;
-            public DateTime mDateDeparture;
-            public DateTime mArrivalDate;
-            public decimal mTotal;
-            public decimal mCharges;
-            public decimal mPayments;
-            public decimal mExpenses;
-
-            /// <summary>
-            /// The three parts are added, not netted, so the sign of payments and expenses comes
-            /// from the stored amounts. For example, if payments are stored as -300, charges of 500
-            /// give 200.
-            /// </summary>
-            public decimal balance()
-            {
-                return mCharges + mPayments + mExpenses;
-            }
-        }
 
 
         private DebtorInvoice[] mDebtorInvoices;

@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.OleDb;
 //----------------------
 using JalvaVel;
-using SdImages;
 
 namespace BelraBex
 {

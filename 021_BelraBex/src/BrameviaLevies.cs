@@ -6,7 +6,7 @@ namespace BelraBex
 	/// <summary>
 	/// Summary description for BrameviaLevies.
 	/// </summary>
-	public class BrameviaLevies
+	public partial class BrameviaLevies
 	{
 		#region static members
 		/// <summary>

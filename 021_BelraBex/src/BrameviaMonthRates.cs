@@ -8,7 +8,7 @@ using JalvaVel;
 
 namespace BelraBex
 {
-	public class BrameviaMonthRates
+	public partial class BrameviaMonthRates
 	{
 		private bool mIsPackage = false;
 		private int mRateNameID = SdlVenues.ActiveVenue.DefaultRateNameID;

@@ -1,11 +1,8 @@
 using System;
 using System.Data.OleDb;
-using SdlGeneral;
 using JalvaVel;
 using TorbeTec;
 using VelreNix;
-using SdlSystem;
-using SdlUsers;
 
 namespace BelraBex {
 
@@ -54,7 +51,7 @@ namespace BelraBex {
     public void initialise() {
       mPosTabID = -1;
       // A new tab belongs to the user who is logged in when it is created or re-initialised.
-      mUserID = SdlUsers.SdlUsers.ActiveUser.UserID;
+      mUserID = SdlUsers.ActiveUser.UserID;
       mName = "";
       mClosed = false;
     }

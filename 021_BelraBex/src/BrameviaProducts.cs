@@ -8,7 +8,7 @@ using System.Drawing;
 using JalvaVel;
 
 namespace BelraBex {
-  public class BrameviaProducts {
+  public partial class BrameviaProducts {
     public static BrameviaProduct[] mProducts = null;
 
     //---------------------------------------------------------------------
@@ -464,7 +464,7 @@ namespace BelraBex {
   /// this class encapsulates an object in the GarletorProducts table.
   /// </summary>
   
-  public class BrameviaProduct {
+  public partial class BrameviaProduct {
     public int ProductID {
       get { return mProductID; }
       set { mProductID = value; }
@@ -678,7 +678,7 @@ namespace BelraBex {
               "," +
               GarletorDB.SQLSetIdStr(mResponsibleUserID) +
               "," +
-              VelreNix.Tables.SQLString("GarletorProducts", "Name", mName) +
+              VelreNix.Tables.SQLString("GarletorProducts", "Name", mName, false) +
               "," +
               GarletorDB.SQLBoolean(mIsActive) +
               "," +
@@ -909,7 +909,7 @@ namespace BelraBex {
       string 
         sql = "WHERE IsActive=" + GarletorDB.SQLBoolean(true);
         sql += " AND ProductID=" + ProductID;
-        sql += " AND ReservationStatusID<>" + (int)BrameviaReservationStatuses.BrameviaReservationStatusTypes.Cancelled;
+        sql += " AND ReservationStatusID<>" + (int)BrameviaReservation.Statuses.Cancelled;
       // Any reservation that is active and not cancelled on this product blocks deactivation.
       return (GarletorDB.countRows("SdReservations",sql) <= 0);
     }

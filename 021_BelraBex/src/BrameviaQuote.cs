@@ -1,26 +1,9 @@
 using System;
 using System.Collections;
 
-using SdlGeneral;
 using JalvaVel;
 using TorbeTec;
 using VelreNix;
-using SdlSystem;
-using SdlUsers;
-using SdlStockTable;
-using SdlStockGroup;
-using SdlTAX;
-using SdlVenues;
-using SdlRates;
-using SdlCustomers;
-using SdlProductsGroup;
-using SdlProducts;
-using SdlRITables;
-using SdlPriceUtils;
-using SdlInvoices;
-using SdlReservations;
-using SdlStays;
-using SdlRESDataset;
 
 
 namespace BelraBex {
@@ -29,7 +12,7 @@ namespace BelraBex {
   //	BrameviaQuote
   //			Cereated class to manage a SdQuote, subordinate aggregation for Products
   /**********************************************************************************/
-  public class BrameviaQuote {
+  public partial class BrameviaQuote {
     #region "Public properties"
     private int mQuoteID;
     private int mContactID;
@@ -128,8 +111,8 @@ namespace BelraBex {
       mQuoteID = -1;
       mContactID = -1;
       mOtherAccID = -1;
-      mRateNameID = SdlVenues.SdlVenues.ActiveVenue.DefaultReservationRateNameID;
-      mUserID = SdlUsers.SdlUsers.ActiveUser.UserID;
+      mRateNameID = SdlVenues.ActiveVenue.DefaultReservationRateNameID;
+      mUserID = SdlUsers.ActiveUser.UserID;
       mGroupName = "";
       mRemarks = "";
       mIsActive = true;

@@ -2,10 +2,11 @@ using System;
 using System.Data;
 using System.Data.OleDb;
 using JalvaVel;
+using SdlTreeNode = BelraBex.GarletorTreeNode;
 
 namespace BelraBex
 {
-	public class BrameviaRateName{
+	public partial class BrameviaRateName{
 		private int mRateNameID;
 		private int mVenueID;
 		private bool mIsActive;
@@ -144,7 +145,7 @@ namespace BelraBex
 		}
 	}
 
-	public class BrameviaRateNames{
+	public partial class BrameviaRateNames{
 		public static BrameviaRateName[] mRateNames=null;
 
 		public BrameviaRateNames()

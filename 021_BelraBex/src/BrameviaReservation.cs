@@ -8,11 +8,16 @@ using System.Data.OleDb;
 using System.Windows.Forms;
 
 using JalvaVel;
+using GarletorVenueInfo = BelraBex.SdlVenueInfo;
+using GarletorUsers = BelraBex.SdlUsers;
+using GarletorContact = BelraBex.SdlContact;
+using System.Linq;
+using static BelraBex.Structs;
 
 namespace BelraBex
 {
 	[Serializable]
-	public class BrameviaReservation
+	public partial class BrameviaReservation
 	{
 		//a new delegate
 		public delegate void delBlockRoomTell(int pProdID, bool pBlock);
@@ -41,16 +46,6 @@ namespace BelraBex
 			public DateTime	mDepartureDate;
 		};
 
-		public struct BillAccount
-		{
-			public int ContactID;
-			public int AccountID;
-			public string DisplayText;
-			public override string ToString()
-			{
-				return DisplayText;
-			}
-		}
 
 		private ArrayList mGroups;
 		private int mChannelID;
@@ -3688,13 +3683,13 @@ namespace BelraBex
 											// For a group booking the whole group is recharged,
 											// then this reservation's group transactions are read
 											// back.
-											gen.chargeGroupReservations(moveRes.GroupReservationFolio, moveRes.ChargeMaster);
+											gen.ChargeGroupReservations(moveRes.GroupReservationFolio, moveRes.ChargeMaster, SdlUsers.ActiveUser.UserID, moveRes.DateArrival);
 											BrameviaTransaction trans = new BrameviaTransaction(BrameviaTransaction.TransactionTypes.Income);
 											generated = trans.getResGroupTrans(moveRes.ReservationID, false, true);
 										}
 										else 
 										{
-											generated = gen.chargeReservation(moveRes, true);
+											generated = gen.ChargeReservation(moveRes, true, moveRes.RateNameID, SdlUsers.ActiveUser.UserID, true)?.ToArray();
 
 										}
 											

@@ -11,7 +11,7 @@ namespace BelraBex
     /// Keeps one process-wide cache of every SdlTaxes row, shared by all instances and reloaded
     /// after each save.
     /// </summary>
-    public class BrameviaTaxes
+    public partial class BrameviaTaxes
     {
         #region ENUMS
         public struct TaxInfo

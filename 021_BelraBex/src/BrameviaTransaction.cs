@@ -14,7 +14,7 @@ namespace BelraBex
 	/// a change cancels the row and inserts a new one, so each instance's TransactionID can change
 	/// on save.
 	/// </summary>
-	public class BrameviaTransaction
+	public partial class BrameviaTransaction
 	{
 		#region enumerations
 		public enum TransactionTypes
@@ -1559,7 +1559,7 @@ namespace BelraBex
 						// Payments are stored negative against positive charges. Only Tax1 is
 						// flipped here, and rows that are already cancelled or transferred keep
 						// their sign.
-						if (mPaymentTypeID > 0 && mAmount > 0)
+						if (mPaymentTypeID > 0 && mAmount > 0 && !mSkipNegativeCheck)
 						{
 							if (!this.IsCancelled && !this.mIsTransferred)
 							{

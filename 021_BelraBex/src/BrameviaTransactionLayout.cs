@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.OleDb;
 using System.Reflection;
 using JalvaVel;
+using static BelraBex.Structs;
 
 namespace BelraBex {
 	/// <summary>
@@ -52,10 +53,6 @@ namespace BelraBex {
 			public string mReceipt;
 			public string mInvoice;
 			public ArrayList mTransacts;
-		}
-		private struct groupDetails {
-			public int mResID;
-			public int mProductID;
 		}
 		#endregion
 

@@ -3,6 +3,7 @@ using System.Data;
 using System.Data.OleDb;
 using System.Windows.Forms;
 using JalvaVel;
+using SdlTreeNode = BelraBex.GarletorTreeNode;
 
 namespace BelraBex
 {

@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using System.Collections;
 using System.Data.OleDb;
 using JalvaVel ;
-using SdlDBObjects;
-using SdlImages;
 
 namespace BelraBex
 {

@@ -599,7 +599,7 @@ namespace BelraBex {
 					"AND ReservationID=" + pRes.ReservationID + " " +
 					"AND SdTransactions.ProductID IN (SELECT ProductID FROM GarletorProducts " +
 					"INNER JOIN GarletorProductTypes ON GarletorProducts.ProductTypeID = GarletorProductTypes.ProductTypeID " +
-					"WHERE GarletorProductTypes.ProductTypeType = " + ((int) GarletorProdTypes.BedType) + "))";
+					"WHERE GarletorProductTypes.ProductTypeType = " + ((int) BrameviaProductType.ProductTypeTypes.IsAccommodation) + "))";
             } else if (GarletorVenues.ActiveVenue.DepositAccType == 1) {
                 // calc on packages - just package charges with no comm
                 sqlstmt += "(SELECT SUM(SdTransactions.Amount) FROM SdTransactions WHERE Cancel_TransactionID IS NULL AND (ProductID IS NOT NULL OR LevyID IS NOT NULL) AND ReservationID=" + pRes.ReservationID + " AND Package_RateNameID IS NOT NULL)";
@@ -657,7 +657,7 @@ namespace BelraBex {
 					"AND ReservationID IN (Select ReservationID FROM SdReservations WHERE Group_ReservationID=" + pGroupResID + ") " +
 					"AND SdTransactions.ProductID IN (SELECT ProductID FROM GarletorProducts " +
 					"INNER JOIN GarletorProductTypes ON GarletorProducts.ProductTypeID = GarletorProductTypes.ProductTypeID " +
-					"WHERE GarletorProductTypes.ProductTypeType = " + ((int) GarletorProdTypes.BedType) + "))";
+					"WHERE GarletorProductTypes.ProductTypeType = " + ((int) BrameviaProductType.ProductTypeTypes.IsAccommodation) + "))";
 			} else if (GarletorVenues.ActiveVenue.DepositAccType == 1) {
                 // calc on packages - just package charges with no comm
                 sqlstmt += "(SELECT SUM(SdTransactions.Amount) FROM SdTransactions WHERE (ProductID IS NOT NULL OR LevyID IS NOT NULL) AND ReservationID IN (Select ReservationID FROM SdReservations WHERE Group_ReservationID=" + pGroupResID + ") AND Package_RateNameID IS NOT NULL)";

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 using System.Data.OleDb;
+using GarletorAccountType = BelraBex.SdlAccountType;
 
 namespace BelraBex
 {

@@ -2,6 +2,12 @@ using System.Windows.Forms;
 using System.Data.OleDb;
 using JalvaVel;
 using SdImages;
+using GarletorAccountTypes = BelraBex.SdlAccountTypes;
+using GarletorReservationStatuses = BelraBex.SdlReservationStatuses;
+using GarletorReferals = BelraBex.SdlReferals;
+using GarletorPaymentTypes = BelraBex.SdlPaymentTypes;
+using GarletorMarketCategories = BelraBex.SdlMarketCategories;
+using GarletorExpenseTypes = BelraBex.SdlExpenseTypes;
 
 
 namespace BelraBex
@@ -10,7 +16,7 @@ namespace BelraBex
 	/// Holds the reference lists the forms bind to; building a new instance discards every static
 	/// list first, so one cache is expected per session or refresh.
 	/// </summary>
-	public class GarletorCache
+	public partial class GarletorCache
 	{
 		private static GarletorImages mImages = null;
 		private GarletorLookupList mLookupTitles;

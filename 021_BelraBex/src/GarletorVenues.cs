@@ -2,6 +2,9 @@ using System;
 using System.Windows.Forms;
 using System.Data.OleDb;
 using JalvaVel;
+using GarletorVenueInfo = BelraBex.SdlVenueInfo;
+using GarletorUsers = BelraBex.SdlUsers;
+using GarletorContact = BelraBex.SdlContact;
 
 
 namespace BelraBex

@@ -35,7 +35,7 @@ namespace BelraBex
             string lSql = "";
             SqlCommand lComm;
 
-            int rowCount = pDetails[0].OrderNumber != null ? Utils.countRows("SdlGoodsReceivedDetail", "WHERE OrderNumber=" + Utils.SQLString(pDetails[0].OrderNumber, false)) : 0;
+            int rowCount = pDetails[0].OrderNumber != null ? Utils.CountRows("SdlGoodsReceivedDetail", "WHERE OrderNumber=" + Utils.SQLString(pDetails[0].OrderNumber, false)) : 0;
             
             if (rowCount == 0)
             {
@@ -43,7 +43,7 @@ namespace BelraBex
                 lSql += ",UnitPrice,TaxPerc,TotUnitsReceived,MeasurementID,GoodsOnHand)";
                 foreach (Structs.DetailsStruct details in pDetails)
                 {
-                    int newGoodsID = SdlSequence.getNextValue("SdlGoodsReceivedDetail");
+                    int newGoodsID = SdlSequence.GetNextValue("SdlGoodsReceivedDetail");
                     lSql += "SELECT " + Utils.SQLSetIdStr(newGoodsID);
                     lSql += "," + Utils.SQLString(details.OrderNumber, true);
                     lSql += "," + Utils.SQLSetIdStr(details.ProductID);
@@ -85,7 +85,7 @@ namespace BelraBex
             {
                 for (int x = 0; x < pDetails.Count; x++)
                 {
-                    int newGoodsID = SdlSequence.getNextValue("SdlGoodsReceivedDetail");
+                    int newGoodsID = SdlSequence.GetNextValue("SdlGoodsReceivedDetail");
                     lSql = "INSERT INTO SdlGoodsReceivedDetail (GoodsID,OrderNumber,ProductID,NumUnitsReceived";
                     lSql += ",UnitPrice,TaxPerc,TotUnitsReceived,MeasurementID,GoodsOnHand) VALUES(" 
                         + Utils.SQLSetIdStr(newGoodsID) + "," + Utils.SQLString(pDetails[x].OrderNumber, false)

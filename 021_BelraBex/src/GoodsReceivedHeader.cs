@@ -123,7 +123,7 @@ namespace BelraBex
             SqlCommand lComm;
             SqlConnection lCon = Utils.newConnection();
 
-            int recCount = Utils.countRows("SdlGoodsReceivedHeader", "WHERE OrderNumber=" + Utils.SQLString(pOldOrderNumber, false));
+            int recCount = Utils.CountRows("SdlGoodsReceivedHeader", "WHERE OrderNumber=" + Utils.SQLString(pOldOrderNumber, false));
             if (recCount > 0 || pOldOrderNumber == mOrderNumber)
             {
                 lSql = "UPDATE SdlGoodsReceivedHeader SET OrderNumber=" + Utils.SQLString(mOrderNumber, false);

@@ -1,5 +1,7 @@
 using System.Data.OleDb;
 using JalvaVel;
+using SdlLookupList = BelraBex.GarletorLookupList;
+using SdlLookupElement = BelraBex.GarletorLookupElement;
 
 
 namespace BelraBex

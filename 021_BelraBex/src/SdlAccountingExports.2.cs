@@ -6,9 +6,7 @@ using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using DatabaseHandlers.DatabaseInterface;
-using LANREVO;
 using SBase;
-using NightsbridgePosApi;
 using System.Windows.Forms;
 using System.Security.Cryptography.X509Certificates;
 

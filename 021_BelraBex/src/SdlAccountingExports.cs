@@ -6,7 +6,7 @@ using DatabaseHandlers.DatabaseInterface;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SBase;
-using BelraBex.Structs;
+using static BelraBex.Structs;
 using static DatabaseHandlers.DatabaseHandler;
 using static SBase.WebRequests;
 

@@ -3,6 +3,7 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Xml;
 using SBase;
+using JalvaVel;
 
 
 namespace BelraBex
@@ -50,7 +51,7 @@ namespace BelraBex
         /// </summary>
         private void checkCleanStart()
         {
-            int lCount = Utils.countRows("SsScripts", "WHERE ScriptID=0");
+            int lCount = Utils.CountRows("SsScripts", "WHERE ScriptID=0");
 
             if (lCount <= 0)
             {
@@ -156,7 +157,7 @@ namespace BelraBex
 
             //Check if the script has already been executed
             crit = " WHERE ScriptID=" + pSQL.mScriptID;
-            recs = Utils.countRows("SsScripts", crit);
+            recs = Utils.CountRows("SsScripts", crit);
 
             if (recs == 0)
             {

@@ -1,6 +1,5 @@
 using System;
 using System.Data.OleDb;
-using SdlGeneral;
 using JalvaVel;
 using TorbeTec;
 using VelreNix;

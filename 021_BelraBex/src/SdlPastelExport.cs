@@ -5,13 +5,14 @@ using System.Web.Services.Protocols;
 using System.Data.SqlTypes;
 using System.Windows.Forms;
 using System.Data.OleDb;
+using SdlGLCode = BelraBex.GarletorGLCode;
 
 namespace BelraBex
 {
 	/// <summary>
 	/// Summary description for SdlPastelExport.
 	/// </summary>
-	public class SdlPastelExport
+	public partial class SdlPastelExport
 	{
 		/// <summary>
 		/// Recon this export belongs to; used as SalesReconID for a day-end and as MonthEndID for a

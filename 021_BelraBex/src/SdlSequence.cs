@@ -5,7 +5,7 @@ namespace BelraBex {
 	/// <summary>
 	/// Hands out record numbers from SsSequences, moving NextValue on by the row's Increment.
 	/// </summary>
-	public class SdlSequence {
+	public partial class SdlSequence {
 
 		#region Seq Function Readers
 

@@ -4,11 +4,13 @@ using System.Data;
 using System.Data.OleDb;
 using System.Drawing;
 using JalvaVel;
+using SdlCCardAccount = BelraBex.GarletorCCardAccount;
+using SdlBankAccount = BelraBex.GarletorBankAccount;
 
 namespace BelraBex {
 
-	public class SdlVenueInfo {
-		public TorbeTec.SdlSerial.ShAppTypes mVenueApps = (TorbeTec.SdlSerial.ShAppTypes)TorbeTec.SdlSerial.defaultApps;
+	public partial class SdlVenueInfo {
+		public TorbeTec.GarletorSerial.ShAppTypes mVenueApps = (TorbeTec.GarletorSerial.ShAppTypes)TorbeTec.GarletorSerial.defaultApps;
 		private BrameviaTaxes.TaxInfo mDefaultTax;
 		private bool mIsLite = false;
 		private bool mIsTrail = false;
@@ -154,7 +156,7 @@ namespace BelraBex {
 
 
 		private string mExpiryValue = "";
-		private TorbeTec.SdlSerial mEncrypt = null;
+		private TorbeTec.GarletorSerial mEncrypt = null;
 		private int mNumberOfRooms = 1;
 		private int mNumberOfSites = 0;
 		private int mNumberOfWorkstations = 0;
@@ -487,7 +489,7 @@ namespace BelraBex {
 		/// Apps are bit flags. The venue may run an app when any of its bits is set in the stored
 		/// mask.
 		/// </summary>
-		public bool mayRunApp(TorbeTec.SdlSerial.ShAppTypes app) {
+		public bool mayRunApp(TorbeTec.GarletorSerial.ShAppTypes app) {
 			return ((mVenueApps&app)!=0);
 		}
 
@@ -631,7 +633,7 @@ namespace BelraBex {
 			mWlistAsQuotes = true;
 
 
-			mVenueApps = (TorbeTec.SdlSerial.ShAppTypes)TorbeTec.SdlSerial.defaultApps;
+			mVenueApps = (TorbeTec.GarletorSerial.ShAppTypes)TorbeTec.GarletorSerial.defaultApps;
 
 			mAccount = new SdlAccount();
 
@@ -658,7 +660,7 @@ namespace BelraBex {
 			// The serial helper is created once and reused across re-initialisation, because load
 			// needs it to build a default expiry value.
 			if (mEncrypt == null)
-				mEncrypt = new TorbeTec.SdlSerial();
+				mEncrypt = new TorbeTec.GarletorSerial();
 
 			// The tax defaults to id -1 for this venue and is replaced by the first active tax in
 			// the shared list, when that list is loaded.
@@ -780,10 +782,10 @@ namespace BelraBex {
 						// now with the default apps. Loading a venue whose expiry column is null
 						// on 1 March yields an expiry of 31 March. Because load does not write it
 						// back, every load produces a fresh 30-day value until save() stores one.
-						mExpiryValue = mEncrypt.encryptSerial(DateTime.Now.AddDays(30),mName,true,true,false,TorbeTec.SdlSerial.defaultApps);
+						mExpiryValue = mEncrypt.encryptSerial(DateTime.Now.AddDays(30),mName,true,true,false,TorbeTec.GarletorSerial.defaultApps);
 					}
 					// MayRun is kept as a flag set; mayRunApp tests single bits of it.
-					mVenueApps = (TorbeTec.SdlSerial.ShAppTypes)sqlrdr.GetInt32(12);
+					mVenueApps = (TorbeTec.GarletorSerial.ShAppTypes)sqlrdr.GetInt32(12);
 					
 					if (!sqlrdr.IsDBNull(13))
 						mCurrencySymbol = sqlrdr.GetString(13);
@@ -2417,7 +2419,7 @@ namespace BelraBex {
 					+" AND NoShow = "+SdlDB.SQLBoolean(false)
 					+" AND IsActive = "+SdlDB.SQLBoolean(true)+")"
 					+" AND ProductTypeID IN"
-					+" (SELECT ProductTypeID FROM SdlProductTypes WHERE SdlProductTypes.ProductTypeType = "+(int)BrameviaProductType.ProdType.Accommodation
+					+" (SELECT ProductTypeID FROM SdlProductTypes WHERE SdlProductTypes.ProductTypeType = "+(int)BrameviaProductType.ProductTypeTypes.IsAccommodation
 					+" AND VenueID = "+VenueID
 					+" AND Is24Hours="+SdlDB.SQLBoolean(true)
 					+" AND IsActive = "+SdlDB.SQLBoolean(true)+")"

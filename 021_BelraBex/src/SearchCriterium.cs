@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using SdlDisplayValue = BelraBex.GarletorDisplayValue;
 
 namespace BelraBex
 {

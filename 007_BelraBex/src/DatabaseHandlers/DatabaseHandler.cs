@@ -16,7 +16,7 @@ namespace DatabaseHandlers
             void CreateCommand(string pSql);
             void CreateCommand(string pSql, DbTransaction pTransaction);
             void AddParameter(string pName, DbType pType, object pValue, ParameterDirection pDirection);
-            void SetCommandTimeout(int pSeconds);
+            void SetCommandTimeout(int pSeconds = 0);
             DbTransaction BeginTransaction();
             DbDataReader ExecuteReader();
             int ExecuteNonQuery();
@@ -37,11 +37,11 @@ namespace DatabaseHandlers
     public static class DatabaseHandler
     {
         /// <summary>
-        /// A session on pConnectionString, or on the ConnectionString setting when it is empty.
+        /// A session on pConnectionString, or on the venue database (SBase.Utils.ConnectionString) when it is empty.
         /// </summary>
         public static IDatabase GetDatabaseHandler(string pConnectionString = "")
         {
-            return new SQLServerDatabase(string.IsNullOrEmpty(pConnectionString) ? SBase.Properties.Settings.Default.ConnectionString : pConnectionString);
+            return new SQLServerDatabase(string.IsNullOrEmpty(pConnectionString) ? SBase.Utils.ConnectionString : pConnectionString);
         }
 
         public static string SQLBoolean(bool pValue)

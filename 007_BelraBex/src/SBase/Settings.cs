@@ -2,8 +2,9 @@ namespace SBase.Properties {
     
     
     /// <summary>
-    /// The server libraries' settings: the SQL Server connection string (SQL authentication, this
-    /// machine), the log folder and the hosting flag. The applicationSettings section
+    /// The server libraries' settings: the SQL Server connection string used when the program's
+    /// config has no connection string "Lordalia" (SQL authentication, this machine), the log folder
+    /// and the hosting flag. The applicationSettings section
     /// SBase.Properties.Settings of the program's .config file overrides them.
     /// </summary>
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
@@ -21,7 +22,7 @@ namespace SBase.Properties {
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.ConnectionString)]
-        [global::System.Configuration.DefaultSettingValueAttribute("Data Source=127.0.0.1,1433;Initial Catalog=Lordalia;User ID=sa;Password=Lordalia1;")]
+        [global::System.Configuration.DefaultSettingValueAttribute("Data Source=127.0.0.1,14330;Initial Catalog=Lordalia;User ID=lordalia;Password=Lordalia-1;")]
         public string ConnectionString {
             get {
                 return ((string)(this["ConnectionString"]));

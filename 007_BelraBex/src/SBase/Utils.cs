@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
 using System.Data.SqlTypes;
@@ -15,11 +16,23 @@ namespace SBase
         public enum LogType { Error, CronLog, Text, SystemAuthentication, Pastel, Exception, Data, DBCommError, Accounting, Fatal, Webserver, CustomXMLLog }
 
         /// <summary>
-        /// A new, closed connection to the venue database (setting ConnectionString).
+        /// The venue database: the program's connection string "Lordalia", else the ConnectionString setting.
+        /// </summary>
+        public static string ConnectionString
+        {
+            get
+            {
+                ConnectionStringSettings lSetting = ConfigurationManager.ConnectionStrings["Lordalia"];
+                return lSetting != null ? lSetting.ConnectionString : Properties.Settings.Default.ConnectionString;
+            }
+        }
+
+        /// <summary>
+        /// A new, closed connection to the venue database.
         /// </summary>
         public static SqlConnection newConnection()
         {
-            return new SqlConnection(Properties.Settings.Default.ConnectionString);
+            return new SqlConnection(ConnectionString);
         }
 
         /// <summary>

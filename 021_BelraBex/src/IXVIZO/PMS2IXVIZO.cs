@@ -74,15 +74,15 @@ namespace BelraBex.IXVIZO
 						+ ",DEMO="
 						+ SdlDB.SQLBoolean(SdlVenues.ActiveVenue.IsTrail)
 						+ ",CMS="
-						+ SdlDB.SQLBoolean(SdlVenues.ActiveVenue.mayRunApp( SdlSerial.ShAppTypes.CMSPlus))
+						+ SdlDB.SQLBoolean(SdlVenues.ActiveVenue.mayRunApp( TorbeTec.GarletorSerial.ShAppTypes.ShCMS))
 						+ ",CRM="
-						+ SdlDB.SQLBoolean(SdlVenues.ActiveVenue.mayRunApp( SdlSerial.ShAppTypes.CRM))
+						+ SdlDB.SQLBoolean(SdlVenues.ActiveVenue.mayRunApp( TorbeTec.GarletorSerial.ShAppTypes.ShCRM))
 						+ ",CSS="
-						+ SdlDB.SQLBoolean(SdlVenues.ActiveVenue.mayRunApp( SdlSerial.ShAppTypes.CSS))
+						+ SdlDB.SQLBoolean(SdlVenues.ActiveVenue.mayRunApp( TorbeTec.GarletorSerial.ShAppTypes.ShCSS))
 						+ ",SMS="
                         + SdlDB.SQLBoolean(SdlVenues.ActiveVenue.AllowSMSWebservice)
 						+ ",NBINT="
-						+ SdlDB.SQLBoolean(SdlVenues.ActiveVenue.mayRunApp( SdlSerial.ShAppTypes.NBINT))
+						+ SdlDB.SQLBoolean(SdlVenues.ActiveVenue.mayRunApp( TorbeTec.GarletorSerial.ShAppTypes.ShNBint))
 						+ ",DateSaved=? WHERE ClientID="
 						+ SdlVenues.ActiveVenueID.ToString();
                    

@@ -18,8 +18,8 @@ namespace BelraBex.IXVIZO
                 // if the joined number is beyond the Int32 range. The sequence is fetched before
                 // Open; getNextValue opens and closes the closed connection itself.
                 string sql = "INSERT INTO SMSs (SMSID,ClientID,SMSData,DateCreated,DateSaved,DateSend) VALUES ("
-                    + JalvaVel.SdlDB.SQLSetIdStr(Convert.ToInt32(JalvaVel.SdlUsers.ActiveUser.UserID.ToString() + IXVIZOSequence.getNextValue(JalvaVel.SdlDB.IXVIZOConnection, "SMSs")))
-                    + "," + JalvaVel.SdlDB.SQLSetIdStr(JalvaVel.SdlVenues.ActiveVenueID)
+                    + JalvaVel.SdlDB.SQLSetIdStr(Convert.ToInt32(SdlUsers.ActiveUser.UserID.ToString() + IXVIZOSequence.getNextValue(JalvaVel.SdlDB.IXVIZOConnection, "SMSs")))
+                    + "," + JalvaVel.SdlDB.SQLSetIdStr(SdlVenues.ActiveVenueID)
                     + "," + JalvaVel.SdlDB.SQLString(smsText, false)
                     + ",?,?,?)";
 

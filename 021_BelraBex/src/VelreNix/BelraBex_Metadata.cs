@@ -6,6 +6,7 @@ using System.Collections;
 using BelraBex;
 using JalvaVel;
 using System.Text;
+using GarletorUsers = BelraBex.SdlUsers;
 
 namespace VelreNix{
 	#region metadata
