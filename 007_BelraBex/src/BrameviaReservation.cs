@@ -205,7 +205,7 @@ namespace BelraBex
                                         {
                                             if (lMonthRates.mRateVals != null)
                                             {
-                                                for (int lProducTypeCount = 0; lProducTypeCount < lMonthRates.mRateVals.Count; lProducTypeCount++)
+                                                for (int lProducTypeCount = 0; lProducTypeCount < lMonthRates.mRateVals.Length; lProducTypeCount++)
                                                 {
                                                     // Only the first rate row for the reservation's
                                                     // product type is used; the break below stops the

@@ -58,7 +58,7 @@ namespace BelraBex
 
                         // Nine or more adults all use mAdult9.
                         if (res.Adults >= 9)
-                            res.AccommodationTotal -= extra.mAdult9[dayIndex] * res.Adults;
+                            res.AccommodationTotal -= extra.mAdult9p[dayIndex] * res.Adults;
 
                         //Child1
                         if (res.Child1 >= 1)

@@ -296,7 +296,7 @@ namespace BelraBex
             // One ChargeInfo is reused for every product line, and every field that matters is set
             // again on each pass so nothing carries over from the line before.
             Structs.ChargeInfo lChargeInfo = new Structs.ChargeInfo();
-            for (int x = 0; x < pQuote.AccProducts.Count; x++)
+            for (int x = 0; x < pQuote.AccProducts.Length; x++)
             {
                 lChargeInfo.ChargeTo_AccountID = pQuote.OtherAccID;
                 lChargeInfo.ChargeTo_ReservationID = pQuote.QuoteID;

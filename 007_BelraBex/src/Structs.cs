@@ -63,9 +63,9 @@ namespace BelraBex
             /// from the stored amounts. For example, if payments are stored as -300, charges of 500
             /// give 200.
             /// </summary>
-            public decimal balance()
+            public decimal balance
             {
-                return mCharges + mPayments + mExpenses;
+                get { return mCharges + mPayments + mExpenses; }
             }
         }
 

@@ -1313,7 +1313,7 @@ namespace BelraBex
 	}
 	
 	//----------------------------
-	public struct BrameviaQuoteProduct
+	public partial struct BrameviaQuoteProduct
 	//----------------------------
 	{
 		public Int32 ProductID;

@@ -393,7 +393,7 @@ namespace BelraBex {
         // The array is sized from a separate row count taken before the SELECT; if rows are added
         // in between, the extra rows are dropped by the guard below, and if rows are removed,
         // trailing slots stay null.
-        int prodCount = GarletorDB.countRows("GarletorProducts");
+        int prodCount = GarletorDB.countRows("GarletorProducts", "");
 
         if (prodCount > 0) {
           mProducts = new BrameviaProduct[prodCount];
@@ -966,7 +966,7 @@ namespace BelraBex {
       mProductStatuses = null;
 
       try {
-        int statusCount = GarletorDB.countRows("GarletorProductStatuses");
+        int statusCount = GarletorDB.countRows("GarletorProductStatuses", "");
         if (statusCount > 0) {
           mProductStatuses = new BrameviaProductStatus[statusCount];
 

@@ -274,7 +274,7 @@ namespace BelraBex {
       System.Data.OleDb.OleDbDataReader dbReader;
       System.Data.OleDb.OleDbConnection dbConn = JalvaVel.SdlDB.newConnection();
       ArrayList al = new ArrayList();
-      BrameviaQuoteProduct qp;
+      BrameviaQuoteProduct qp = new BrameviaQuoteProduct();
       // The result is null, not an empty array, when the database is inactive or nothing matches.
       // Callers and saveProducts treat null as no products.
       BrameviaQuoteProduct[] prod = null;

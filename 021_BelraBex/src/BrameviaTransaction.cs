@@ -1371,11 +1371,6 @@ namespace BelraBex
 			return doPrivateSave(pAccID,pResID,pProdID,pPayID,isCashSale,false,false,false);
 		}
 
-		public bool saveInterface(int pAccID, int pResID, int pProdID, int pPayID, bool isCashSale)
-		{
-			return saveInterface(pAccID,pResID,pProdID,pPayID,isCashSale,SdlVenues.ActiveVenue.InterfaceUserID);
-		}
-
 		/// <summary>
 		/// A user ID of 0 or less falls back to the venue's interface user.
 		/// </summary>
