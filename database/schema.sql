@@ -2804,3 +2804,91 @@ ALTER TABLE SdVenues ADD UseTax bit NULL;
 ALTER TABLE SdVenues ADD SendGuestConfirmationSMS bit NULL;
 ALTER TABLE SdVenues ADD SendVenueConfirmationSMS bit NULL;
 ALTER TABLE SxAccountRateNames ADD ChannelID int NULL;
+
+-- BelraBex (021/007/002, issue 7): the columns and tables that the newer layer's own classes (month rates,
+-- custom rates, products, reservations, users, contacts, accounts' credit limits, activity log, terminals,
+-- invoice layouts, accounting exports) read and write, added to the tables above.
+ALTER TABLE SdlProducts ADD CostPrice decimal(18,4) NULL;
+ALTER TABLE SdlProducts ADD Price decimal(18,2) NULL;
+ALTER TABLE SdlProducts ADD ProfitMargin decimal(18,2) NULL;
+ALTER TABLE SdlProducts ADD NeverIssued bit NULL;
+ALTER TABLE SdlProducts ADD NeverSold bit NULL;
+ALTER TABLE SdlProducts ADD CanBeSoldAsDouble bit NULL;
+ALTER TABLE SdReservations ADD ForceLongStayRule bit NULL;
+ALTER TABLE SdReservations ADD ChargeConference bit NULL;
+ALTER TABLE SdReservations ADD CurrencyNumber int NULL;
+ALTER TABLE SdTransactions ADD POSReceipt nvarchar(255) NULL;
+ALTER TABLE SdTransactions ADD POSRevenueID int NULL;
+ALTER TABLE SdUsers ADD IsActive bit NULL;
+ALTER TABLE SdUsers ADD LoginName nvarchar(255) NULL;
+ALTER TABLE SdUsers ADD LoginPassword nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD AddressPostalAddress nvarchar(max) NULL;
+ALTER TABLE SdContacts ADD AddressPostalCity nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD AddressPostalCode nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD AddressPostalProv nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD AddressPostalCntry nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD TelNumberHome nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD TelNumberCell nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD FaxNumberHome nvarchar(255) NULL;
+ALTER TABLE SdAccounts ADD HasMaxCreditLimit bit NULL;
+ALTER TABLE SdAccounts ADD MaxCreditLimit decimal(18,2) NULL;
+ALTER TABLE SdAccounts ADD HasDailyCreditLimit bit NULL;
+ALTER TABLE SdAccounts ADD DailyCreditLimit decimal(18,2) NULL;
+ALTER TABLE SdCustomRates ADD RateType smallint NULL;
+ALTER TABLE SdCustomRates ADD Unit decimal(18,2) NULL;
+ALTER TABLE SdCustomRates ADD Adultpp decimal(18,2) NULL;
+ALTER TABLE SdCustomRates ADD Child1pp decimal(18,2) NULL;
+ALTER TABLE SdCustomRates ADD Child2pp decimal(18,2) NULL;
+ALTER TABLE SdCustomRates ADD Child3pp decimal(18,2) NULL;
+ALTER TABLE SdCustomRates ADD Adult1 decimal(18,2) NULL;
+ALTER TABLE SdCustomRates ADD Adult2 decimal(18,2) NULL;
+ALTER TABLE SdCustomRates ADD Adult3 decimal(18,2) NULL;
+ALTER TABLE SdCustomRates ADD Adult4 decimal(18,2) NULL;
+ALTER TABLE SdCustomRates ADD Adult5 decimal(18,2) NULL;
+ALTER TABLE SdCustomRates ADD Adult6 decimal(18,2) NULL;
+ALTER TABLE SdCustomRates ADD Adult7 decimal(18,2) NULL;
+ALTER TABLE SdCustomRates ADD Adult8 decimal(18,2) NULL;
+ALTER TABLE SdCustomRates ADD Adult9p decimal(18,2) NULL;
+ALTER TABLE SdCustomRates ADD Child1 decimal(18,2) NULL;
+ALTER TABLE SdCustomRates ADD Child2 decimal(18,2) NULL;
+ALTER TABLE SdCustomRates ADD Child3 decimal(18,2) NULL;
+ALTER TABLE SdlAccountingExports ADD DateClosed datetime NULL;
+ALTER TABLE SdVenues ADD PastelZeroTaxItemID bigint NULL;
+ALTER TABLE SdVenues ADD PastelAccommodationTaxItemID bigint NULL;
+ALTER TABLE GarletorProductTypes ADD VenueID int NULL;
+ALTER TABLE GarletorProductTypes ADD IsActive bit NULL;
+ALTER TABLE GarletorProductTypes ADD Name nvarchar(255) NULL;
+ALTER TABLE GarletorProductTypes ADD Description nvarchar(max) NULL;
+ALTER TABLE GarletorProductTypes ADD Is24Hours bit NULL;
+ALTER TABLE GarletorProductTypes ADD IntBlocked bit NULL;
+ALTER TABLE GarletorProductTypes ADD ImageIndex int NULL;
+CREATE TABLE SdlActivityLog (
+    ActivityID int IDENTITY(1,1) PRIMARY KEY,
+    VenueID int NULL,
+    UserID int NULL,
+    Category int NULL,
+    Description nvarchar(max) NULL,
+    ReferenceID int NULL,
+    DateCreated datetime NULL
+);
+CREATE TABLE SdlInvoiceLayouts (
+    VenueID int NULL,
+    ProductID int NULL,
+    ProductTypeID int NULL
+);
+CREATE TABLE SdlTabletPOSRestaurants (
+    RestaurantID int IDENTITY(1,1) PRIMARY KEY,
+    Name nvarchar(255) NULL,
+    Code nvarchar(255) NULL,
+    APIKey nvarchar(255) NULL,
+    APIAuth nvarchar(255) NULL,
+    IsActive bit NULL
+);
+CREATE TABLE SdlUserCashupPayments (
+    UserCashupPaymentID int IDENTITY(1,1) PRIMARY KEY,
+    CashUpNumber int NULL,
+    ConsolidatedCashUpID int NULL,
+    UserID int NULL,
+    PaymentTypeID int NULL,
+    Amount decimal(18,2) NULL
+);

@@ -105,7 +105,7 @@ namespace BelraBex
         /// <summary>
         /// The levies of the transaction's rate name (its package, else the venue's default rate) on
         /// its line amount pNewPrice (set to the amount, less the levies included in the price) and
-        /// its tax pNewTax (worked out again on that amount). Levies for accommodation only leave
+        /// its tax pNewTax (the same share of that amount). Levies for accommodation only leave
         /// other products alone; inactive levies are skipped. A percentage levy is that share of
         /// the amount, a per-unit levy its amount per unit of the line. Each levy carries the taxes
         /// of its own tax list. Null when there are none.
@@ -146,8 +146,8 @@ namespace BelraBex
                 setTaxes(levyTran, levy.mTaxes, -1);
                 levies.Add(levyTran);
             }
-            if (pNewPrice != pTran.Amount && pTran.Tax1ID > 0)
-                pNewTax = calcTax(pNewPrice, GarletorCache.GetTaxInfo(pTran.Tax1ID), -1, DateTime.Now, DateTime.Now, pTran.DateEffective);
+            if (pNewPrice != pTran.Amount && pTran.Amount != 0)
+                pNewTax = pTran.Tax1 * pNewPrice / pTran.Amount;
             return levies.Count > 0 ? levies : null;
         }
 

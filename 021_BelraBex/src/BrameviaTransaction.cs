@@ -591,7 +591,8 @@ namespace BelraBex
 			mQuantity=1;
 			mConfResID = -1;
             mVenueID = SdlVenues.ActiveVenueID;
-            mUserID = SdlUsers.ActiveUser.UserID;
+            // The newer layer runs with no desktop login (no user list); its callers pass the user.
+            mUserID = SdlUsers.Users == null ? -1 : SdlUsers.ActiveUser.UserID;
             mOriginalReservationID = -1;
             mOriginalAccountID = -1;
             mIsDeposit = false;
