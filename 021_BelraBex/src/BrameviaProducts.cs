@@ -8,7 +8,7 @@ using System.Drawing;
 using JalvaVel;
 
 namespace BelraBex {
-  public class BrameviaProducts {
+  public partial class BrameviaProducts {
     public static BrameviaProduct[] mProducts = null;
 
     //---------------------------------------------------------------------
@@ -393,7 +393,7 @@ namespace BelraBex {
         // The array is sized from a separate row count taken before the SELECT; if rows are added
         // in between, the extra rows are dropped by the guard below, and if rows are removed,
         // trailing slots stay null.
-        int prodCount = GarletorDB.countRows("GarletorProducts");
+        int prodCount = GarletorDB.countRows("GarletorProducts", "");
 
         if (prodCount > 0) {
           mProducts = new BrameviaProduct[prodCount];
@@ -464,7 +464,7 @@ namespace BelraBex {
   /// this class encapsulates an object in the GarletorProducts table.
   /// </summary>
   
-  public class BrameviaProduct {
+  public partial class BrameviaProduct {
     public int ProductID {
       get { return mProductID; }
       set { mProductID = value; }
@@ -678,7 +678,7 @@ namespace BelraBex {
               "," +
               GarletorDB.SQLSetIdStr(mResponsibleUserID) +
               "," +
-              VelreNix.Tables.SQLString("GarletorProducts", "Name", mName) +
+              VelreNix.Tables.SQLString("GarletorProducts", "Name", mName, false) +
               "," +
               GarletorDB.SQLBoolean(mIsActive) +
               "," +
@@ -909,7 +909,7 @@ namespace BelraBex {
       string 
         sql = "WHERE IsActive=" + GarletorDB.SQLBoolean(true);
         sql += " AND ProductID=" + ProductID;
-        sql += " AND ReservationStatusID<>" + (int)BrameviaReservationStatuses.BrameviaReservationStatusTypes.Cancelled;
+        sql += " AND ReservationStatusID<>" + (int)BrameviaReservation.Statuses.Cancelled;
       // Any reservation that is active and not cancelled on this product blocks deactivation.
       return (GarletorDB.countRows("SdReservations",sql) <= 0);
     }
@@ -966,7 +966,7 @@ namespace BelraBex {
       mProductStatuses = null;
 
       try {
-        int statusCount = GarletorDB.countRows("GarletorProductStatuses");
+        int statusCount = GarletorDB.countRows("GarletorProductStatuses", "");
         if (statusCount > 0) {
           mProductStatuses = new BrameviaProductStatus[statusCount];
 
