@@ -2892,3 +2892,18 @@ CREATE TABLE SdlUserCashupPayments (
     PaymentTypeID int NULL,
     Amount decimal(18,2) NULL
 );
+
+-- JalriTro (035, issue 18): the contact's further details and the user's venue, nickname and super user flag,
+-- which the LorreRex converter writes through SdlContact.
+ALTER TABLE SdContacts ADD CountryID int NULL;
+ALTER TABLE SdContacts ADD AddressHomeAddress nvarchar(max) NULL;
+ALTER TABLE SdContacts ADD Comment nvarchar(max) NULL;
+ALTER TABLE SdContacts ADD CarRegistration1 nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD CarRegistration2 nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD Birthdate datetime NULL;
+ALTER TABLE SdContacts ADD Anniversary datetime NULL;
+ALTER TABLE SdContacts ADD CCardID int NULL;
+ALTER TABLE SdUsers ADD IsSuperUser bit NULL;
+ALTER TABLE SdUsers ADD VenueID int NULL;
+ALTER TABLE SdUsers ADD LastVenueID int NULL;
+ALTER TABLE SdUsers ADD Nickname nvarchar(255) NULL;

@@ -29,6 +29,11 @@ namespace BelraBex
 			/// Amount added for every item - person/night
 			/// </summary>
 			perUnit = 2
+			,
+			/// <summary>
+			/// The older name of perUnit
+			/// </summary>
+			PerProduct = perUnit
 		};
 
 		/// <summary>

@@ -97,7 +97,7 @@ namespace BelraBex
 	/// One product type: accommodation, conference or other products are told apart by
 	/// ProductTypeType.
 	/// </summary>
-	public class BrameviaProductType
+	public partial class BrameviaProductType
 	{
 		/// <summary>The stored ProductTypeType values.</summary>
 		public enum ProductTypeTypes { IsProduct = 0, IsAccommodation = 1, IsConference = 2, IsInventory = 3 }

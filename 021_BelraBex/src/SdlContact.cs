@@ -30,7 +30,7 @@ namespace BelraBex
 		public GarletorEmailAddress emailAddress = new GarletorEmailAddress();
 		public string LoginName = "";
 		public string LoginPassword = "";
-		/// <summary>Set for the session when the user logged on with the super password.</summary>
+		/// <summary>Stored with the user; also set for the session when the user logged on with the super password.</summary>
 		public bool IsSuperUser;
 
 		private const string cColumns = "ContactID,TitleID,FirstName,LastName,IsActive,AddressPostalAddress,AddressPostalCity,AddressPostalCode,AddressPostalProv,AddressPostalCntry,TelNumberHome,TelNumberCell,FaxNumberHome";
@@ -106,6 +106,7 @@ namespace BelraBex
 							emailAddress.EmailAddress = db.SQLGetString(dr, 1);
 						}
 					}
+					loadDetails(db, pContactOnly);
 					if (pContactOnly) return true;
 					db.CreateCommand("SELECT UserID,LoginName,LoginPassword,IsActive FROM SdUsers WHERE ContactID=@ContactID");
 					db.AddParameter("@ContactID", DbType.Int32, pContactID, ParameterDirection.Input);
@@ -165,6 +166,7 @@ namespace BelraBex
 						db.AddParameter("@EmailAddress", DbType.String, emailAddress.EmailAddress, ParameterDirection.Input);
 						db.ExecuteNonQuery();
 					}
+					saveDetails(db);
 				}
 			}
 			catch (Exception ex)

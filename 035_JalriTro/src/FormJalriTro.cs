@@ -8,6 +8,11 @@ using System.Data.SqlClient;
 using BelraBex;
 using JalvaVel;
 using TorbeTec;
+// The older names of the classes this converter was written against.
+using SdlSerial = TorbeTec.GarletorSerial;
+using SdlBankAccount = BelraBex.GarletorBankAccount;
+using SdlCCardAccount = BelraBex.GarletorCCardAccount;
+using SdlLookupElement = BelraBex.GarletorLookupElement;
 
 namespace JalriTro
 {
@@ -464,6 +469,10 @@ namespace JalriTro
 			try
 			{
 				//Setup SQL Server connection
+				// Mono has no OLE DB: its OleDbConnection throws from the constructor and again from the
+				// finalizer, which ends the process, so none is made there.
+				if (Type.GetType("Mono.Runtime") != null)
+					throw new NotSupportedException("OLE DB connections are not available on this runtime.");
 				mConnection = new OleDbConnection();
 				mConnection.ConnectionString = "Data Source="+textBoxTSServer.Text+";"+
 					"Initial Catalog="+textBoxTSDB.Text+";Provider=SQLOLEDB.1;"+
@@ -547,7 +556,7 @@ namespace JalriTro
 					DateTime expiryDate = DateTime.Now;
 					mEncrypt.decryptSerial(textBoxSerial.Text.Trim(),out expiryDate,out serialText,out isLite,out isTrial,out hasSupport,out appTypes);
 					myVenueInfo.ExpireValue = textBoxSerial.Text.Trim();
-					myVenueInfo.mVenueApps = (TorbeTec.SdlSerial.ShAppTypes)appTypes; 
+					myVenueInfo.mVenueApps = (TorbeTec.GarletorSerial.ShAppTypes)appTypes; 
 					myVenueInfo.IsLite = isLite;
 					myVenueInfo.IsTrail = isTrial;
 					myVenueInfo.HasSupport1 = hasSupport;
