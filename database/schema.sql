@@ -2898,10 +2898,7 @@ CREATE TABLE SdlUserCashupPayments (
 ALTER TABLE SdContacts ADD CountryID int NULL;
 ALTER TABLE SdContacts ADD AddressHomeAddress nvarchar(max) NULL;
 ALTER TABLE SdContacts ADD Comment nvarchar(max) NULL;
-ALTER TABLE SdContacts ADD CarRegistration1 nvarchar(255) NULL;
 ALTER TABLE SdContacts ADD CarRegistration2 nvarchar(255) NULL;
-ALTER TABLE SdContacts ADD Birthdate datetime NULL;
-ALTER TABLE SdContacts ADD Anniversary datetime NULL;
 ALTER TABLE SdContacts ADD CCardID int NULL;
 ALTER TABLE SdUsers ADD IsSuperUser bit NULL;
 ALTER TABLE SdUsers ADD VenueID int NULL;

@@ -49,7 +49,7 @@ namespace BelraBex
 			CCard = new GarletorCCardAccount();
 		}
 
-		private const string cDetailColumns = "ContactTypeID,CountryID,AddressHomeAddress,Comment,IdentityNumber,TellWork,CarRegistration1,CarRegistration2,Birthdate,Anniversary,CCardID";
+		private const string cDetailColumns = "ContactTypeID,CountryID,AddressHomeAddress,Comment,IdentityNumber,TellWork,CarReg,CarRegistration2,BirthDate,AnniversaryDate,CCardID";
 		private const string cUserColumns = "IsSuperUser,VenueID,LastVenueID,Nickname";
 
 		private void loadDetails(IDatabase db, bool pContactOnly)
@@ -95,10 +95,10 @@ namespace BelraBex
 		private void saveDetails(IDatabase db)
 		{
 			if (CCard != null && !string.IsNullOrEmpty(CCard.CardNumber)) CCard.save();
-			db.CreateCommand("UPDATE SdContacts SET ContactTypeID=@ContactTypeID,CountryID=@CountryID,AddressHomeAddress=@AddressHomeAddress,Comment=@Comment,IdentityNumber=@IdentityNumber,TellWork=@TellWork,CarRegistration1=@CarRegistration1,CarRegistration2=@CarRegistration2,Birthdate=@Birthdate,Anniversary=@Anniversary,CCardID=@CCardID WHERE ContactID=@ContactID");
+			db.CreateCommand("UPDATE SdContacts SET ContactTypeID=@ContactTypeID,CountryID=@CountryID,AddressHomeAddress=@AddressHomeAddress,Comment=@Comment,IdentityNumber=@IdentityNumber,TellWork=@TellWork,CarReg=@CarReg,CarRegistration2=@CarRegistration2,BirthDate=@Birthdate,AnniversaryDate=@Anniversary,CCardID=@CCardID WHERE ContactID=@ContactID");
 			db.AddParameter("@ContactTypeID", DbType.Int32, idOrNull(ContactTypeID), ParameterDirection.Input);
 			db.AddParameter("@CountryID", DbType.Int32, idOrNull(CountryID), ParameterDirection.Input);
-			string[] names = { "AddressHomeAddress", "Comment", "IdentityNumber", "TellWork", "CarRegistration1", "CarRegistration2" };
+			string[] names = { "AddressHomeAddress", "Comment", "IdentityNumber", "TellWork", "CarReg", "CarRegistration2" };
 			string[] values = { AddressHomeAddress, Comment, IDNo, TelNumberWork, CarRegistration1, CarRegistration2 };
 			for (int i = 0; i < names.Length; i++)
 				db.AddParameter("@" + names[i], DbType.String, values[i] ?? "", ParameterDirection.Input);
