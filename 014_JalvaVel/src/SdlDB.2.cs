@@ -73,6 +73,18 @@ namespace JalvaVel
             }
         }
 
+        // Mono's System.Web puts its web configuration in the place of the program's own .config the first
+        // time a SOAP proxy is made; the program's is put back so that its settings (connection strings,
+        // the server channel's) are still the ones read.
+        private static readonly System.Reflection.FieldInfo mConfigurationField = typeof(System.Configuration.ConfigurationManager)
+            .GetField("configSystem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+        private static readonly object mProgramConfiguration = mConfigurationField == null ? null : mConfigurationField.GetValue(null);
+
+        private static void keepProgramConfiguration()
+        {
+            if (mProgramConfiguration != null) mConfigurationField.SetValue(null, mProgramConfiguration);
+        }
+
         public static string Version
         {
             get { return Application.ProductVersion; }

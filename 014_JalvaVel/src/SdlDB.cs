@@ -93,6 +93,7 @@ namespace JalvaVel
             {
                 mLANBERIX = new LANBERIX.LANBERIX();
                 mGuestAPI = new GuestAPI.GuestAPI();
+                keepProgramConfiguration();
                 readIXVIZOConfig();
                 return;
             }
@@ -105,6 +106,7 @@ namespace JalvaVel
             mPMS2WEB = new PMS2WEB.PMS2WEB();   // To get LordaliaWCF
             mLANBERIX = new LANBERIX.LANBERIX();
             mGuestAPI = new GuestAPI.GuestAPI();
+            keepProgramConfiguration();
             readIXVIZOConfig();
             System.Net.ServicePointManager.Expect100Continue = false;
             mPMS2WEB.Timeout = (5 * 60) * 1000;

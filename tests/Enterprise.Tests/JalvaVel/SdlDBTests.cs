@@ -9,8 +9,19 @@ namespace Enterprise.Tests.JalvaVel
 {
     public class SdlDBTests
     {
+        // The start runs in its own application domain: under Mono a WCF channel factory leaves the domain's
+        // SqlClient transactions asking for a distributed transaction coordinator, which other tests' database
+        // work then lacks.
         [Fact]
         public void DesktopStartReadsTheConfigurationAndOpensTheServerChannel()
+        {
+            var setup = AppDomain.CurrentDomain.SetupInformation;
+            var domain = AppDomain.CreateDomain("desktop start", null, new AppDomainSetup { ApplicationBase = setup.ApplicationBase, ConfigurationFile = setup.ConfigurationFile });
+            try { domain.DoCallBack(startDesktop); }
+            finally { AppDomain.Unload(domain); }
+        }
+
+        static void startDesktop()
         {
             string cwd = Directory.GetCurrentDirectory();
             try
@@ -19,6 +30,7 @@ namespace Enterprise.Tests.JalvaVel
                 Assert.NotNull(SdlDB.DBServer);
                 Assert.Equal(@"Reports\", SdlDB.DefaultReportsPath);
                 Assert.Equal("http://127.0.0.1:8542/LanbeRix/LanbeRix.asmx", SdlDB.LANBERIX.Url);
+                Assert.NotNull(System.Configuration.ConfigurationManager.ConnectionStrings["Lordalia"]);
             }
             finally { Directory.SetCurrentDirectory(cwd); }
         }
