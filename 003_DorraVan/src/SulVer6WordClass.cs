@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using Word = Microsoft.Office.Interop.Word;
 using System.Reflection;
-using VariableClass;
+using static DorraVan.VariableClass;
 
 namespace DorraVan
 {
-    public class SulVer6WordClass
+    public partial class SulVer6WordClass
     {
         #region Private Members
 
