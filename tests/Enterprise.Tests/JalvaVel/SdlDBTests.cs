@@ -9,9 +9,8 @@ namespace Enterprise.Tests.JalvaVel
 {
     public class SdlDBTests
     {
-        // The start runs in its own application domain: under Mono a WCF channel factory leaves the domain's
-        // SqlClient transactions asking for a distributed transaction coordinator, which other tests' database
-        // work then lacks.
+        // The start runs in its own application domain, so that the server channel and the statics it sets
+        // (SdlDB.DBServer, the current application) leave the other tests' untouched.
         [Fact]
         public void DesktopStartReadsTheConfigurationAndOpensTheServerChannel()
         {
