@@ -55,6 +55,17 @@ static void write_recipients(FILE *f, const char *header, const MapiMessage *msg
     if (!first) fputs("\n", f);
 }
 
+/* Attachment paths come as Windows paths: the folders are separated by '/' here. */
+static int readable(const char *windowsPath)
+{
+    char local[1024];
+    size_t n = 0;
+    for (; windowsPath[n] && n < sizeof(local) - 1; n++)
+        local[n] = windowsPath[n] == '\\' ? '/' : windowsPath[n];
+    local[n] = 0;
+    return access(local, R_OK) == 0;
+}
+
 uint32_t MAPISendMail(uintptr_t session, uintptr_t uiParam, MapiMessage *msg, uint32_t flags, uint32_t reserved)
 {
     static unsigned counter = 0;
@@ -66,7 +77,7 @@ uint32_t MAPISendMail(uintptr_t session, uintptr_t uiParam, MapiMessage *msg, ui
 
     if (!msg) return MAPI_E_FAILURE;
     for (uint32_t i = 0; i < msg->nFileCount; i++)
-        if (!msg->lpFiles[i].lpszPathName || access(msg->lpFiles[i].lpszPathName, R_OK) != 0)
+        if (!msg->lpFiles[i].lpszPathName || !readable(msg->lpFiles[i].lpszPathName))
             return MAPI_E_ATTACHMENT_NOT_FOUND;
     if (!dir || !*dir) dir = "/tmp/enterprise-mail";
     mkdir(dir, 0777);
