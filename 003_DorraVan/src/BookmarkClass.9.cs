@@ -1,7 +1,0 @@
-
-namespace DorraVan
-{
-	public partial class BookmarkClass
-	{
-	}
-}
