@@ -40,7 +40,7 @@ namespace BelraBex
         public enum RateTypeConsts { perUnit = 0, perPerson = 1, Sliding = 2 }
 
         /// <summary>SdReservations.ReservationStatusID.</summary>
-        public enum ReservationStatus { Provisional = 0, Booked = 1, Confirmed = 1, Inhouse = 2, CheckedOut = 3, Cancelled = 4, Prospect = 5, Waitlist = 6, NoShow = 7, NoShowOnBalance = 8 }
+        public enum ReservationStatus { Confirmed = 0, Booked = 0, Provisional = 1, Inhouse = 2, CheckedOut = 3, ActiveOut = 4, Cancelled = 5, Prospect = 6, Waitlist = 7, NoShow = 8, NoShowOnBalance = 9 }
 
         /// <summary>Payment types with fixed IDs (SdlPaymentTypes).</summary>
         public enum SdPaymentType { Cash = 1, CreditCard = 2, Payout = 20 }

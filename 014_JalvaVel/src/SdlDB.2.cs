@@ -18,7 +18,7 @@ namespace JalvaVel
         public enum TransactionViewConsts { OnePerline, OnePerTransaction, OnePerlinePerItem };
         public enum RateConsts { NONE, ACCOMMODATION, PACKAGE, PACK_INTERNET };
         // Rates by the number of adults (sliding), per person, or per unit.
-        public enum RateTypeConsts { RateTypeAdult, RateTypeAccom, RateTypeUnit, SLIDING = RateTypeAdult, PER_PERSON = RateTypeAccom, PER_UNIT = RateTypeUnit };
+        public enum RateTypeConsts { RateTypeUnit = 0, RateTypeAccom = 1, RateTypeAdult = 2, SLIDING = RateTypeAdult, PER_PERSON = RateTypeAccom, PER_UNIT = RateTypeUnit };
         public const int RateTypeAdult = (int)RateTypeConsts.RateTypeAdult;
         public const int RateTypeAccom = (int)RateTypeConsts.RateTypeAccom;
         public const int RateTypeUnit = (int)RateTypeConsts.RateTypeUnit;
