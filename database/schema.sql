@@ -678,8 +678,8 @@ CREATE TABLE SdContacts (
     AccountID int NULL,
     IsActive bit NULL,
     TitleID int NULL,
-    UserText1 bit NULL,
-    UserText2 bit NULL,
+    UserText1 nvarchar(255) NULL,
+    UserText2 nvarchar(255) NULL,
     TellWork nvarchar(255) NULL,
     Cell nvarchar(255) NULL,
     Email nvarchar(255) NULL,
@@ -1774,7 +1774,7 @@ CREATE TABLE SdReservations (
     DepositTotal decimal(18,2) NULL,
     PayByID int NULL,
     PayByChannel bit NULL,
-    MasterPay nvarchar(255) NULL,
+    MasterPay bit NULL,
     CommissionDeducted bit NULL,
     LevyIncluded bit NULL,
     CommissionPerc real NULL,
@@ -1791,12 +1791,12 @@ CREATE TABLE SdReservations (
     BookedByContactPerson nvarchar(255) NULL,
     SourceCode nvarchar(255) NULL,
     MarketCode nvarchar(255) NULL,
-    FromPMS nvarchar(255) NULL,
+    FromPMS bit NULL,
     TimeArrive nvarchar(255) NULL,
     TimeDepart nvarchar(255) NULL,
     CRS_MustBeCanceled bit NULL,
     PMSContactID int NULL,
-    PricePerDayPerPerson int NULL,
+    PricePerDayPerPerson decimal(18,2) NULL,
     IsInvoiced bit NULL,
     Payment1BankDate datetime NULL,
     Payment1Type nvarchar(255) NULL,
@@ -1807,19 +1807,19 @@ CREATE TABLE SdReservations (
     Held_UserID int NULL,
     FromVenueID int NULL,
     BookedByEmail nvarchar(255) NULL,
-    LockCommission decimal(18,2) NULL,
+    LockCommission bit NULL,
     AccountID int NULL,
-    FromOwnWebsite nvarchar(255) NULL,
+    FromOwnWebsite bit NULL,
     OnlineAccommodationTotal decimal(18,2) NULL,
     FromChannelID int NULL,
     ReservationText1 nvarchar(255) NULL,
     ReservationText2 nvarchar(255) NULL,
     ReservationText3 nvarchar(255) NULL,
     ReservationText4 nvarchar(255) NULL,
-    DepositPerc decimal(18,2) NULL,
+    DepositPerc real NULL,
     SurveyUploaded bit NULL,
-    SurveyManualControl nvarchar(255) NULL,
-    RoomReservationID int NULL,
+    SurveyManualControl bit NULL,
+    RoomReservationID nvarchar(255) NULL,
     PricePerDayAdult4 decimal(18,2) NULL,
     PricePerDayAdult5 decimal(18,2) NULL,
     PricePerDayAdult6 decimal(18,2) NULL,
@@ -1876,7 +1876,7 @@ CREATE TABLE SdRoomTypes (
     BookingComRoomCode nvarchar(255) NULL,
     BookingComHotelCode nvarchar(255) NULL,
     eResRoomCode nvarchar(255) NULL,
-    MaxPax int NULL,
+    MaxPax smallint NULL,
     ProductTypeDescription nvarchar(max) NULL,
     AlwaysVisible bit NULL,
     DisplayTime nvarchar(255) NULL,
@@ -2752,3 +2752,55 @@ CREATE TABLE TempRoom (
 CREATE TABLE UnitDetails (
     Name nvarchar(255) NULL
 );
+
+-- LANREVO (005/030, issue 6): columns that the booking engine's own classes (SdlContact, SdlVenue, SdlVenues,
+-- SdlChannels, SdlAccount) and its commission look-up read, added to the tables above.
+ALTER TABLE SdAccounts ADD AccountType nvarchar(255) NULL;
+ALTER TABLE SdAccounts ADD ChannelID int NULL;
+ALTER TABLE SdChannels ADD IsLiteChannel bit NULL;
+ALTER TABLE SdChannels ADD ShowMultipleVenues bit NULL;
+ALTER TABLE SdContacts ADD Title nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD FaxHome nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD TellHome nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD Address nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD AddressCity nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD AddressCode nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD AddressProvince nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD CarReg nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD Position nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD CCardType nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD CCardNumber nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD CCardHolderName nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD CCardCVVCode nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD SpecialRequirements nvarchar(max) NULL;
+ALTER TABLE SdContacts ADD BirthDate datetime NULL;
+ALTER TABLE SdContacts ADD AnniversaryDate datetime NULL;
+ALTER TABLE SdContacts ADD CCardExpMonth int NULL;
+ALTER TABLE SdContacts ADD CCardExpYear int NULL;
+ALTER TABLE SdContacts ADD IsBlackListed bit NULL;
+ALTER TABLE SdContacts ADD IsCRSContact bit NULL;
+ALTER TABLE SdContacts ADD VenueID int NULL;
+ALTER TABLE SdVenueChannels ADD UserName nvarchar(255) NULL;
+ALTER TABLE SdVenueChannels ADD Password nvarchar(255) NULL;
+ALTER TABLE SdVenueChannels ADD ServiceURL nvarchar(255) NULL;
+ALTER TABLE SdVenueChannels ADD VCSTerminal nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD Email nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD AdminFirstname nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD AdminLastname nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD AdminEmail nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD AdminTell nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD AdminCell nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD PhysicalAddress nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD CRSLITECurrencySymbol nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD ExpediaHotelCollect nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD PhysicalCountryID int NULL;
+ALTER TABLE SdVenues ADD Rooms int NULL;
+ALTER TABLE SdVenues ADD Levy1RateType int NULL;
+ALTER TABLE SdVenues ADD Levy2RateType int NULL;
+ALTER TABLE SdVenues ADD TaxPercentage decimal(18,2) NULL;
+ALTER TABLE SdVenues ADD Levy1Percentage decimal(18,2) NULL;
+ALTER TABLE SdVenues ADD Levy2Percentage decimal(18,2) NULL;
+ALTER TABLE SdVenues ADD UseTax bit NULL;
+ALTER TABLE SdVenues ADD SendGuestConfirmationSMS bit NULL;
+ALTER TABLE SdVenues ADD SendVenueConfirmationSMS bit NULL;
+ALTER TABLE SxAccountRateNames ADD ChannelID int NULL;
