@@ -134,10 +134,10 @@ namespace WEBHOST
     private static void paintScripts(int pVenueID)
     {
       SdlDBScripts scripts = new SdlDBScripts();
-      var count = scripts.LoadScripts();
+      var count = scripts.loadScripts();
       if (count > 0)
       {
-        if (!scripts.ExecuteScripts(pVenueID))
+        if (!scripts.executeScripts(pVenueID))
         {
           mResponse.Success = false;
           return;

@@ -1,15 +1,12 @@
 using System;
-using Base;
 using System.Net.Http.Formatting;
 using ChannelManagement;
 using System.Configuration;
 using System.IO;
 using System.ServiceModel;
 using System.Xml;
-using CRSSyncAdapter;
 using DatabaseHandlers.DatabaseInterface;
 using DatabaseHandlers.SQLServerHandler;
-using SdlDatabaseHandler;
 using LordaliaServer;
 using BelraBex;
 using System.Data.Common;
@@ -51,11 +48,11 @@ namespace WEBHOST
         {
           var venueID = getVenueID(baseUrl);
           if (venueID > 0)
-            BelraBex.DBScripts.UpdateDBScripts(venueID);
+            WEBHOST.DBScripts.UpdateDBScripts(venueID);
         }
 
         var scripts = new SdlDBScripts();
-        scripts.DoMetaUpdate();
+        scripts.doMetaUpdate();
 
         // check if WCF must be started...
         try

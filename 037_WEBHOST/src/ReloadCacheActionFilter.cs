@@ -1,0 +1,18 @@
+using System.Web.Http.Controllers;
+using System.Web.Http.Filters;
+
+namespace Attributes
+{
+  /// <summary>
+  /// Reloads the server's cache (venue, products, rates...) before each Web API action, so an action works on the
+  /// setup the desktop programs last saved rather than on what was loaded at start.
+  /// </summary>
+  public class ReloadCacheActionFilter : ActionFilterAttribute
+  {
+    public override void OnActionExecuting(HttpActionContext actionContext)
+    {
+      new BelraBex.SdlCache();
+      base.OnActionExecuting(actionContext);
+    }
+  }
+}
