@@ -259,7 +259,7 @@ namespace ChannelManagement
         SqlCommand cmd = new SqlCommand(sql, conn);
         cmd.Parameters.Add("@VenueID", SqlDbType.Int).Value = mVenueID;
         cmd.Parameters.Add("@Name", SqlDbType.NVarChar).Value = (object)pVenue.Name ?? DBNull.Value;
-        cmd.Parameters.Add("@Email", SqlDbType.NVarChar).Value = (object)pVenue.Email ?? DBNull.Value;
+        cmd.Parameters.Add("@Email", SqlDbType.NVarChar).Value = (object)pVenue.EmailManager ?? DBNull.Value;
         return Response.Of(cmd.ExecuteNonQuery() > 0, "Could not save the venue");
       }
     }
