@@ -44,6 +44,21 @@ namespace BelraBex
             public bool DepositRecalc;
         }
 
+        /// <summary>A product's unit cost in a storage area (GoodsOnHand.GetCostPricesForProducts).</summary>
+        public struct ProductCostPrices
+        {
+            public decimal AverageCostPrice;
+            public decimal LastCostPrice;
+        }
+
+        /// <summary>Units of a product to move out of a storage area (GoodsOnHand.SaveStockTransferInfoList).</summary>
+        public struct StockTransferInfo
+        {
+            public int ProductID;
+            public int FromStorageAreaID;
+            public decimal Units;
+        }
+
         /// <summary>What a price list look-up prices (WEBHOST's GetPerPersonPrice and GetPerUnitPrice actions).</summary>
         public struct PriceParamsStruct
         {
