@@ -6,14 +6,9 @@ using Microsoft.Office.Interop.Word;
 using MSExcel = Microsoft.Office.Interop.Excel;
 using sPDF = sharpPDF;
 using sPDFEnumerators = sharpPDF.Enumerators;
-using LordaliaSA.LordaliaDataLib.DataController; 
-using LordaliaSA.LordaliaDataLib.SystemTables;
-using LordaliaSA.DataLib.SystemTables;
 using JalvaVel.LordaliaWCF;
 using JalvaVel;
-using JalvaVel.SdlResultCode;
 using static JalvaVel.SdlDB;
-using JalvaVel.SdlXLS;
 using System.Xml.Serialization;
 
 namespace DorraVan

@@ -2,15 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Office.Interop.Word;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Structs;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Structs;
 using System.Data.SqlTypes;
 
 namespace DorraVan
 {
 	public partial class BookmarkClass
 	{
-		private BrameviaReservation mRes;
 
 		/// <summary>
 		/// Fills the "Heading" and "Details" bookmarks of the active document with a debtor

@@ -10,15 +10,15 @@ using System.Windows.Forms;
 using Microsoft.Office.Interop.Excel;
 
 using JalvaVel;
-using JalvaVel.SemperWCF;
-using JalvaVel.SemperWCF.Structs;
-using JalvaVel.SemperWCF.Enums;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Structs;
+using JalvaVel.LordaliaWCF.Enums;
 
 using sharpPDF;
 
 namespace DorraVan
 {
-    public enum ReportFormatTypes { MSExcel, HTML, CSV, PDF };
+    public enum ReportFormatTypes { MSExcel, HTML, CSV, PDF, Excel = MSExcel };
 
     public class SulExcelApplication1
     {
@@ -54,7 +54,7 @@ namespace DorraVan
         /// HTML output is collected here and rendered by SulHTMLClass only when showExcel is
         /// called.
         /// </summary>
-        private SulHTMLClass.tableData mTableData = null;
+        private SulHTMLClass.tableData mTableData;
         /// <summary>
         /// CSV rows are collected in memory, 0-based, and written out in showExcel.
         /// </summary>

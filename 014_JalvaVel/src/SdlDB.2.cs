@@ -17,7 +17,8 @@ namespace JalvaVel
     {
         public enum TransactionViewConsts { OnePerline, OnePerTransaction, OnePerlinePerItem };
         public enum RateConsts { NONE, ACCOMMODATION, PACKAGE, PACK_INTERNET };
-        public enum RateTypeConsts { RateTypeAdult, RateTypeAccom, RateTypeUnit };
+        // Rates by the number of adults (sliding), per person, or per unit.
+        public enum RateTypeConsts { RateTypeUnit = 0, RateTypeAccom = 1, RateTypeAdult = 2, SLIDING = RateTypeAdult, PER_PERSON = RateTypeAccom, PER_UNIT = RateTypeUnit };
         public const int RateTypeAdult = (int)RateTypeConsts.RateTypeAdult;
         public const int RateTypeAccom = (int)RateTypeConsts.RateTypeAccom;
         public const int RateTypeUnit = (int)RateTypeConsts.RateTypeUnit;
@@ -72,6 +73,18 @@ namespace JalvaVel
             }
         }
 
+        // Mono's System.Web puts its web configuration in the place of the program's own .config the first
+        // time a SOAP proxy is made; the program's is put back so that its settings (connection strings,
+        // the server channel's) are still the ones read.
+        private static readonly System.Reflection.FieldInfo mConfigurationField = typeof(System.Configuration.ConfigurationManager)
+            .GetField("configSystem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+        private static readonly object mProgramConfiguration = mConfigurationField == null ? null : mConfigurationField.GetValue(null);
+
+        private static void keepProgramConfiguration()
+        {
+            if (mProgramConfiguration != null) mConfigurationField.SetValue(null, mProgramConfiguration);
+        }
+
         public static string Version
         {
             get { return Application.ProductVersion; }
@@ -79,7 +92,16 @@ namespace JalvaVel
 
         public static OleDbConnection newConnection()
         {
-            return new OleDbConnection(ConnectionString);
+            return oleDbConnection(ConnectionString);
+        }
+
+        // Mono has no OLE DB: its OleDbConnection throws from the constructor and again from the finalizer,
+        // which ends the process, so none is made there.
+        private static OleDbConnection oleDbConnection(string pConnectionString)
+        {
+            if (Type.GetType("Mono.Runtime") != null)
+                throw new NotSupportedException("OLE DB connections are not available on this runtime.");
+            return new OleDbConnection(pConnectionString);
         }
 
         /// <summary>
@@ -89,7 +111,7 @@ namespace JalvaVel
         {
             get
             {
-                if (mIXVIZOConnection == null) mIXVIZOConnection = new OleDbConnection(mIXVIZOConnectionString);
+                if (mIXVIZOConnection == null) mIXVIZOConnection = oleDbConnection(mIXVIZOConnectionString);
                 return mIXVIZOConnection;
             }
         }

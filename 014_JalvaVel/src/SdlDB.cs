@@ -37,6 +37,7 @@ using JalvaVel.LANBERIX;
 using JalvaVel.GuestAPI;
 
 using JalvaVel.LordaliaWCF;
+using Enums = JalvaVel.LordaliaWCF.Enums;
 
 
 namespace JalvaVel
@@ -92,6 +93,7 @@ namespace JalvaVel
             {
                 mLANBERIX = new LANBERIX.LANBERIX();
                 mGuestAPI = new GuestAPI.GuestAPI();
+                keepProgramConfiguration();
                 readIXVIZOConfig();
                 return;
             }
@@ -104,6 +106,7 @@ namespace JalvaVel
             mPMS2WEB = new PMS2WEB.PMS2WEB();   // To get LordaliaWCF
             mLANBERIX = new LANBERIX.LANBERIX();
             mGuestAPI = new GuestAPI.GuestAPI();
+            keepProgramConfiguration();
             readIXVIZOConfig();
             System.Net.ServicePointManager.Expect100Continue = false;
             mPMS2WEB.Timeout = (5 * 60) * 1000;
@@ -817,7 +820,8 @@ namespace JalvaVel
                     tcpBinding.Security.Transport.ClientCredentialType = TcpClientCredentialType.None;
                     tcpBinding.Security.Transport.ProtectionLevel = System.Net.Security.ProtectionLevel.None;
 
-                    tcpBinding.ReliableSession.Enabled = false;
+                    // Mono's NetTcpBinding has no reliable session (null); off is its default.
+                    if (tcpBinding.ReliableSession != null) tcpBinding.ReliableSession.Enabled = false;
 
                     tcpBinding.ReaderQuotas.MaxDepth = 1024;
                     tcpBinding.ReaderQuotas.MaxArrayLength = int.MaxValue;
@@ -834,7 +838,7 @@ namespace JalvaVel
                 }
                 foreach (OperationDescription op in cf.Endpoint.Contract.Operations)
                 {
-                    DataContractSerializerOperationBehavior dataContractBehavior = op.Behaviors[typeof(DataContractSerializerOperationBehavior)] as DataContractSerializerOperationBehavior;
+                    DataContractSerializerOperationBehavior dataContractBehavior = op.Behaviors.Find<DataContractSerializerOperationBehavior>();
                     if (dataContractBehavior != null)
                     {
                         dataContractBehavior.MaxItemsInObjectGraph = int.MaxValue;
@@ -887,7 +891,8 @@ namespace JalvaVel
                 tcpBinding.Security.Transport.ClientCredentialType = TcpClientCredentialType.None;
                 tcpBinding.Security.Transport.ProtectionLevel = System.Net.Security.ProtectionLevel.None;
 
-                tcpBinding.ReliableSession.Enabled = false;
+                // Mono's NetTcpBinding has no reliable session (null); off is its default.
+                if (tcpBinding.ReliableSession != null) tcpBinding.ReliableSession.Enabled = false;
 
                 tcpBinding.ReaderQuotas.MaxDepth = 1024;
                 tcpBinding.ReaderQuotas.MaxArrayLength = int.MaxValue;
@@ -905,7 +910,7 @@ namespace JalvaVel
 
                 foreach (OperationDescription op in cf.Endpoint.Contract.Operations)
                 {
-                    DataContractSerializerOperationBehavior dataContractBehavior = op.Behaviors[typeof(DataContractSerializerOperationBehavior)] as DataContractSerializerOperationBehavior;
+                    DataContractSerializerOperationBehavior dataContractBehavior = op.Behaviors.Find<DataContractSerializerOperationBehavior>();
                     if (dataContractBehavior != null)
                     {
                         dataContractBehavior.MaxItemsInObjectGraph = int.MaxValue;

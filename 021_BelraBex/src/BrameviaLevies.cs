@@ -6,7 +6,7 @@ namespace BelraBex
 	/// <summary>
 	/// Summary description for BrameviaLevies.
 	/// </summary>
-	public class BrameviaLevies
+	public partial class BrameviaLevies
 	{
 		#region static members
 		/// <summary>
@@ -29,6 +29,11 @@ namespace BelraBex
 			/// Amount added for every item - person/night
 			/// </summary>
 			perUnit = 2
+			,
+			/// <summary>
+			/// The older name of perUnit
+			/// </summary>
+			PerProduct = perUnit
 		};
 
 		/// <summary>

@@ -14,7 +14,7 @@ namespace BelraBex
 	/// a change cancels the row and inserts a new one, so each instance's TransactionID can change
 	/// on save.
 	/// </summary>
-	public class BrameviaTransaction
+	public partial class BrameviaTransaction
 	{
 		#region enumerations
 		public enum TransactionTypes
@@ -591,7 +591,8 @@ namespace BelraBex
 			mQuantity=1;
 			mConfResID = -1;
             mVenueID = SdlVenues.ActiveVenueID;
-            mUserID = SdlUsers.ActiveUser.UserID;
+            // The newer layer runs with no desktop login (no user list); its callers pass the user.
+            mUserID = SdlUsers.Users == null ? -1 : SdlUsers.ActiveUser.UserID;
             mOriginalReservationID = -1;
             mOriginalAccountID = -1;
             mIsDeposit = false;
@@ -1371,11 +1372,6 @@ namespace BelraBex
 			return doPrivateSave(pAccID,pResID,pProdID,pPayID,isCashSale,false,false,false);
 		}
 
-		public bool saveInterface(int pAccID, int pResID, int pProdID, int pPayID, bool isCashSale)
-		{
-			return saveInterface(pAccID,pResID,pProdID,pPayID,isCashSale,SdlVenues.ActiveVenue.InterfaceUserID);
-		}
-
 		/// <summary>
 		/// A user ID of 0 or less falls back to the venue's interface user.
 		/// </summary>
@@ -1559,7 +1555,7 @@ namespace BelraBex
 						// Payments are stored negative against positive charges. Only Tax1 is
 						// flipped here, and rows that are already cancelled or transferred keep
 						// their sign.
-						if (mPaymentTypeID > 0 && mAmount > 0)
+						if (mPaymentTypeID > 0 && mAmount > 0 && !mSkipNegativeCheck)
 						{
 							if (!this.IsCancelled && !this.mIsTransferred)
 							{
