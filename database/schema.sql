@@ -2904,3 +2904,175 @@ ALTER TABLE SdUsers ADD IsSuperUser bit NULL;
 ALTER TABLE SdUsers ADD VenueID int NULL;
 ALTER TABLE SdUsers ADD LastVenueID int NULL;
 ALTER TABLE SdUsers ADD Nickname nvarchar(255) NULL;
+
+-- LordaliaServer (037 WEBHOST, issue 16): the columns and tables behind the service's data contracts that the
+-- tables above lack (users' settings, POS tabs, invoices' buyer and fiscal details, the POS's lists), added to them.
+ALTER TABLE SdUsers ADD CommCalculateExclTaxes bit NULL;
+ALTER TABLE SdUsers ADD CommDeductCCPerc float NULL;
+ALTER TABLE SdUsers ADD CommInclConfExtras bit NULL;
+ALTER TABLE SdUsers ADD CommInclResExtras bit NULL;
+ALTER TABLE SdUsers ADD CommPercOnAccomSales float NULL;
+ALTER TABLE SdUsers ADD CommPercOnConfSales float NULL;
+ALTER TABLE SdUsers ADD CommPercOnPosSales float NULL;
+ALTER TABLE SdUsers ADD Fingerprint3 varbinary(max) NULL;
+ALTER TABLE SdUsers ADD FloatAmount decimal(18,2) NULL;
+ALTER TABLE SdUsers ADD RibbonSettings nvarchar(max) NULL;
+ALTER TABLE SdUsers ADD RibbonSettingsCMS nvarchar(max) NULL;
+ALTER TABLE SdUsers ADD ThemeSelection int NULL;
+ALTER TABLE SdAccounts ADD ExcludeGratuities bit NULL;
+ALTER TABLE SdAccounts ADD AddressPostalCntry nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD AddressPostalCntryID int NULL;
+ALTER TABLE SdContacts ADD CCardTypeID int NULL;
+ALTER TABLE SdContacts ADD CompanyName nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD ContactText1ID int NULL;
+ALTER TABLE SdContacts ADD ContactText2ID int NULL;
+ALTER TABLE SdContacts ADD FaxNumberWork nvarchar(255) NULL;
+ALTER TABLE SdContacts ADD Language int NULL;
+ALTER TABLE SdContacts ADD RelationshipTypeID int NULL;
+ALTER TABLE SdReservations ADD IntTourOperatorID int NULL;
+ALTER TABLE SdReservations ADD OnlineCommissionAmount decimal(18,2) NULL;
+ALTER TABLE SdReservations ADD OnlineCommissionDeducted bit NULL;
+ALTER TABLE SdReservations ADD OnlineCommissionPerc real NULL;
+ALTER TABLE SdReservations ADD OnlineDepositTotal decimal(18,2) NULL;
+ALTER TABLE SdReservations ADD RateTotal decimal(18,2) NULL;
+ALTER TABLE SdReservations ADD ReservationText3ID int NULL;
+ALTER TABLE SdReservations ADD Split_ReservationID int NULL;
+ALTER TABLE SdlProducts ADD BarCode nvarchar(255) NULL;
+ALTER TABLE SdlProducts ADD CanBePurchased bit NULL;
+ALTER TABLE SdlProducts ADD IsPortioned bit NULL;
+ALTER TABLE SdlProducts ADD MeasurementID int NULL;
+ALTER TABLE SdlProducts ADD OnlySoldSmallerUnits bit NULL;
+ALTER TABLE SdlProducts ADD PortionedProductID int NULL;
+ALTER TABLE SdlProducts ADD ReOrderLevel decimal(18,4) NULL;
+ALTER TABLE SdlProducts ADD ScaleProductID int NULL;
+ALTER TABLE SdlProducts ADD ScaleProductPrice decimal(18,2) NULL;
+ALTER TABLE SdlProducts ADD SoldViaScale bit NULL;
+ALTER TABLE SdlProductTypes ADD BlockPOS bit NULL;
+ALTER TABLE SdlProductTypes ADD InternetDescription nvarchar(max) NULL;
+ALTER TABLE SdlPaymentTypes ADD PosSelectable bit NULL;
+ALTER TABLE SdlStorageAreas ADD Name nvarchar(255) NULL;
+ALTER TABLE SdlStorageAreas ADD IsActive bit NULL;
+ALTER TABLE SdlSubCategories ADD Description nvarchar(max) NULL;
+ALTER TABLE SdlSubCategories ADD IsActive bit NULL;
+ALTER TABLE SxCategoryStorageArea ADD PosTerminalID int NULL;
+ALTER TABLE SxCategoryStorageArea ADD Printer nvarchar(255) NULL;
+ALTER TABLE SxCategoryStorageArea ADD Printer2 nvarchar(255) NULL;
+ALTER TABLE SxCategoryStorageArea ADD CombinedPrint bit NULL;
+ALTER TABLE SdlAgentRates ADD IsDefaultRate bit NULL;
+ALTER TABLE SdPosTabs ADD AccountID int NULL;
+ALTER TABLE SdPosTabs ADD ContactID int NULL;
+ALTER TABLE SdPosTabs ADD BuyerAddress nvarchar(255) NULL;
+ALTER TABLE SdPosTabs ADD BuyerLPONumber nvarchar(255) NULL;
+ALTER TABLE SdPosTabs ADD BuyerRegName nvarchar(255) NULL;
+ALTER TABLE SdPosTabs ADD BuyerTPIN nvarchar(255) NULL;
+ALTER TABLE SdPosTabs ADD BuyerTaxAccName nvarchar(255) NULL;
+ALTER TABLE SdPosTabs ADD BuyerType int NULL;
+ALTER TABLE SdPosTabs ADD Closed_Date datetime NULL;
+ALTER TABLE SdPosTabs ADD Closed_UserID int NULL;
+ALTER TABLE SdPosTabs ADD DocketPrintCount int NULL;
+ALTER TABLE SdPosTabs ADD ExternalResAccountID int NULL;
+ALTER TABLE SdPosTabs ADD ExternalResContactID int NULL;
+ALTER TABLE SdPosTabs ADD HeldByUserID int NULL;
+ALTER TABLE SdPosTabs ADD IsDeleted bit NULL;
+ALTER TABLE SdPosTabs ADD OpenTerminalID nvarchar(255) NULL;
+ALTER TABLE SdPosTabs ADD Rooms nvarchar(255) NULL;
+ALTER TABLE SdPosTabs ADD SeparatorIndexes nvarchar(255) NULL;
+ALTER TABLE SdPosTabs ADD TableTypeID int NULL;
+ALTER TABLE SdPosTabs ADD TakeOutContactDetails nvarchar(max) NULL;
+ALTER TABLE SdPosTabs ADD DateCreated datetime NULL;
+ALTER TABLE SdInvoices ADD BuyerAddress nvarchar(255) NULL;
+ALTER TABLE SdInvoices ADD BuyerLPONumber nvarchar(255) NULL;
+ALTER TABLE SdInvoices ADD BuyerRegName nvarchar(255) NULL;
+ALTER TABLE SdInvoices ADD BuyerTPIN nvarchar(255) NULL;
+ALTER TABLE SdInvoices ADD BuyerTaxAccName nvarchar(255) NULL;
+ALTER TABLE SdInvoices ADD BuyerType int NULL;
+ALTER TABLE SdInvoices ADD ESDInvoiceCode nvarchar(255) NULL;
+ALTER TABLE SdInvoices ADD ESDInvoiceNumber nvarchar(255) NULL;
+ALTER TABLE SdInvoices ADD ESDPrinted bit NULL;
+ALTER TABLE SdInvoices ADD ESDVerificationCode nvarchar(255) NULL;
+ALTER TABLE SdInvoices ADD FiscalCode nvarchar(255) NULL;
+ALTER TABLE SdInvoices ADD PrintCount int NULL;
+ALTER TABLE SdTransactions ADD Barcode nvarchar(255) NULL;
+ALTER TABLE SdTransactions ADD CRS_DateCreated datetime NULL;
+ALTER TABLE SdTransactions ADD CRS_TransactionID int NULL;
+ALTER TABLE SdTransactions ADD ConsumedIndicator bit NULL;
+ALTER TABLE SdTransactions ADD ForexSymbol nvarchar(255) NULL;
+ALTER TABLE SdTransactions ADD IsLongStay bit NULL;
+ALTER TABLE SdTransactions ADD IsStockProcessed bit NULL;
+ALTER TABLE SdTransactions ADD ModifierRuleID int NULL;
+ALTER TABLE SdTransactions ADD POSRateRuleLinkID int NULL;
+ALTER TABLE SdTransactions ADD RecipeCredit_TransactionID int NULL;
+ALTER TABLE SdTransactions ADD RecipeExclusions nvarchar(255) NULL;
+ALTER TABLE SdTransactions ADD SalesDepartmentID int NULL;
+ALTER TABLE SdTransactions ADD StockExcluded bit NULL;
+ALTER TABLE SdTransactions ADD SubCategoryID int NULL;
+ALTER TABLE SdTransactions ADD TaxLabel nvarchar(255) NULL;
+ALTER TABLE SdTransactions ADD Tip_AccountID int NULL;
+ALTER TABLE SdAttachments ADD DateCreated datetime NULL;
+ALTER TABLE SdAttachments ADD ReservationID int NULL;
+ALTER TABLE SdAttachments ADD UserID int NULL;
+CREATE TABLE SdlReservationText3s (
+    ReservationText3ID int IDENTITY(1,1) PRIMARY KEY,
+    Name nvarchar(255) NULL,
+    IsActive bit NULL
+);
+CREATE TABLE SdlPOSRateRules (
+    POSRateRuleID int IDENTITY(1,1) PRIMARY KEY,
+    ActiveRuleID int NULL,
+    Description nvarchar(max) NULL,
+    ProductID int NULL,
+    ProductTypeID int NULL,
+    RateID int NULL,
+    ReplaceValue1 decimal(18,2) NULL,
+    ReplaceValue2 decimal(18,2) NULL,
+    ReplaceValue3 decimal(18,2) NULL,
+    TerminalNo nvarchar(255) NULL,
+    ValueFrom nvarchar(255) NULL,
+    ValueTo nvarchar(255) NULL,
+    WeekDays nvarchar(255) NULL,
+    IsActive bit NULL
+);
+CREATE TABLE SdlModifierRules (
+    ModifierRuleID int IDENTITY(1,1) PRIMARY KEY,
+    ActiveRuleID int NULL,
+    Description nvarchar(max) NULL,
+    ProductID int NULL,
+    ReplaceValueX decimal(18,2) NULL,
+    ReplaceValueY decimal(18,2) NULL,
+    ValueFrom nvarchar(255) NULL,
+    ValueTo nvarchar(255) NULL,
+    WeekDays nvarchar(255) NULL
+);
+CREATE TABLE SdlSellingOptions (
+    CommentID int IDENTITY(1,1) PRIMARY KEY,
+    GroupID int NULL,
+    ProductID int NULL,
+    Comment nvarchar(255) NULL,
+    Price decimal(18,2) NULL,
+    Quantity decimal(18,4) NULL,
+    IsActive bit NULL
+);
+CREATE TABLE SdlCurrencies (
+    CurrencyID int IDENTITY(1,1) PRIMARY KEY,
+    Name nvarchar(255) NULL,
+    Symbol nvarchar(255) NULL,
+    ExchangeRate decimal(18,4) NULL
+);
+CREATE TABLE SdlProductVolumes (
+    VolumeID int IDENTITY(1,1) PRIMARY KEY,
+    Name nvarchar(255) NULL,
+    AmountInML int NULL,
+    IsActive bit NULL
+);
+CREATE TABLE SdlProductWeights (
+    WeightID int IDENTITY(1,1) PRIMARY KEY,
+    Name nvarchar(255) NULL,
+    AmountInMG int NULL,
+    IsActive bit NULL
+);
+CREATE TABLE SdlCashDenominations (
+    CashDenominationID int IDENTITY(1,1) PRIMARY KEY,
+    CashDenominationType int NULL,
+    Value decimal(18,2) NULL,
+    IsActive bit NULL
+);

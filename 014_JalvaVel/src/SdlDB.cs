@@ -832,7 +832,9 @@ namespace JalvaVel
                     tcpBinding.SendTimeout = new TimeSpan(4, 00, 00, 00);
                     tcpBinding.ReceiveTimeout = new TimeSpan(4, 00, 00, 00);
 
-                    tcpBinding.TransferMode = TransferMode.Streamed;
+                    // Mono's net.tcp answers only the first call of a streamed channel (the next fails with "Preamble Ack
+                    // Record is expected"); buffered, as LordaliaServer's endpoint is under Mono, carries every call.
+                    tcpBinding.TransferMode = Type.GetType("Mono.Runtime") == null ? TransferMode.Streamed : TransferMode.Buffered;
 
                     cf = new ChannelFactory<ILordaliaServer>(tcpBinding, "net.tcp://" + pHostAddress);
                 }
@@ -903,7 +905,9 @@ namespace JalvaVel
                 tcpBinding.SendTimeout = new TimeSpan(4, 00, 00, 00);
                 tcpBinding.ReceiveTimeout = new TimeSpan(4, 00, 00, 00);
 
-                tcpBinding.TransferMode = TransferMode.Streamed;
+                // Mono's net.tcp answers only the first call of a streamed channel (the next fails with "Preamble Ack
+                    // Record is expected"); buffered, as LordaliaServer's endpoint is under Mono, carries every call.
+                    tcpBinding.TransferMode = Type.GetType("Mono.Runtime") == null ? TransferMode.Streamed : TransferMode.Buffered;
 
                 cf = new ChannelFactory<ILordaliaServer>(tcpBinding, "net.tcp://" + pUrl);
 

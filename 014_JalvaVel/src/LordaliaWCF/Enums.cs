@@ -112,8 +112,9 @@ namespace JalvaVel.LordaliaWCF.Enums
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum ProductTypeTypes
     {
-        [EnumMember] Accomodation, [EnumMember] GolfCourse, [EnumMember] Main, [EnumMember] Product,
-        [EnumMember] Stock, [EnumMember] SubCategory, [EnumMember] cPTypeProduct
+        // SdlProductTypes.ProductTypeType as BelraBex stores it: 0 product, 1 accommodation, 2 conference, 3 inventory.
+        [EnumMember] Product = 0, [EnumMember] Accomodation = 1, [EnumMember] Conference = 2, [EnumMember] Stock = 3,
+        [EnumMember] GolfCourse = 4, [EnumMember] SubCategory = 5, Main = Product, cPTypeProduct = Product
     }
 
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]

@@ -70,6 +70,7 @@ namespace JalvaVel.LordaliaWCF.Structs
         [DataMember] public int CategoryID;
         [DataMember] public bool CombinedPrint;
         [DataMember] public string Printer;
+        [DataMember] public string Printer2;
         [DataMember] public int StorageAreaID;
     }
 

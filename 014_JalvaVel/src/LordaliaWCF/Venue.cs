@@ -21,6 +21,8 @@ namespace JalvaVel.LordaliaWCF
         [DataMember] public List<CategoryStoragePrinter> CategoryStoragePrinterList { get; set; }
         [DataMember] public bool IsActive { get; set; }
         [DataMember] public int PosTerminalID { get; set; }
+        [DataMember] public string Printer { get; set; }
+        [DataMember] public List<int> ProductTypes { get; set; }
         [DataMember] public int RevGroup { get; set; }
         [DataMember] public string TermName { get; set; }
         [DataMember] public string TermNo { get; set; }
