@@ -70,11 +70,6 @@ namespace LordaliaServer
             return loadTerminals("SELECT *,TerminalName AS TermName,TerminalNo AS TermNo FROM SdPosTerminals ORDER BY TerminalNo");
         }
 
-        public List<StorageArea> LoadAllStorageAreas()
-        {
-            return list<StorageArea>("SELECT * FROM SdlStorageAreas ORDER BY Name");
-        }
-
         public List<SdlCountry> LoadAllCountries()
         {
             return list<SdlCountry>("SELECT CountryID AS ID,Name FROM SlCountries ORDER BY Name");
@@ -153,11 +148,6 @@ namespace LordaliaServer
         public List<SdlAccountType> LoadAllAccountTypes()
         {
             return list<SdlAccountType>("SELECT * FROM SdlAccountTypes ORDER BY Name");
-        }
-
-        public List<SdlCashDenominations> LoadAllCashDemoninations(bool pIncludeInactive)
-        {
-            return list<SdlCashDenominations>("SELECT * FROM SdlCashDenominations WHERE @p0=1 OR ISNULL(IsActive,1)=1 ORDER BY CashDenominationType,Value DESC", pIncludeInactive);
         }
 
         private const string cTaxSelect = "SELECT TaxID AS mTaxID,Percentage AS mPercentage,ISNULL(IsActive,1) AS mIsActive,Name AS mName,RuleActive AS mRuleActive,RuleDays AS mRuleDays,RulePercentage AS mRulePercentage FROM SdlTaxes";
@@ -243,17 +233,6 @@ namespace LordaliaServer
         public SdlExpenseType LoadExpenseType()
         {
             return new SdlExpenseType { ExpenseTypeID = -1, Name = "" };
-        }
-
-        public SubCategory LoadSubCategory()
-        {
-            return new SubCategory { SubCategoryID = -1, CategoryID = -1, ProductTypeID = -1, IsActive = true, Name = "", Description = "" };
-        }
-
-        public void SaveSubCategory(ref SubCategory pSubCategory)
-        {
-            pSubCategory.SubCategoryID = save("SdlSubCategories", "SubCategoryID", pSubCategory.SubCategoryID, "Name", pSubCategory.Name,
-                "ProductTypeID", pSubCategory.ProductTypeID, "Description", pSubCategory.Description, "IsActive", pSubCategory.IsActive);
         }
 
         #endregion

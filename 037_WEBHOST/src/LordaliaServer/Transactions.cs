@@ -81,11 +81,6 @@ namespace LordaliaServer
             return loadTrans(where + (where.IndexOf("ORDER BY", StringComparison.OrdinalIgnoreCase) >= 0 ? "" : " ORDER BY TransactionID"));
         }
 
-        public List<BrameviaTransaction> GetPosTableTransactionsWeb(int pPosTabID)
-        {
-            return loadTrans("WHERE PosTabID=@p0 AND " + cLive + " ORDER BY TransactionID", pPosTabID);
-        }
-
         public List<BrameviaTransaction> GetReservationGroupTransactions(BrameviaTransaction pTran, int pReservationID, bool pIncludeCancelled)
         {
             return loadTrans("WHERE ReservationID IN (SELECT ReservationID FROM SdReservations WHERE Group_ReservationID=@p0 OR ReservationID=@p0)"
@@ -301,14 +296,6 @@ namespace LordaliaServer
             CancelAllTransactions(pReservationID, pCancelPayments, pReason, pActiveUserID, pRefund);
         }
 
-        /// <summary>Cancels the discount expenses raised on a modifier charge; returns them as they were.</summary>
-        public List<BrameviaTransaction> CancelModifierExpenseTransaction(int pTransactionID, string pReason, int pActiveUserID)
-        {
-            List<BrameviaTransaction> expenses = loadTrans("WHERE ModifierExpenseTranID=@p0 AND " + cLive, pTransactionID);
-            foreach (BrameviaTransaction t in expenses) cancelTran(t.TransactionID, pReason, pActiveUserID, false);
-            return expenses;
-        }
-
         public void DeleteCRSTransactions(int pReservationID, int pUserID)
         {
             foreach (BrameviaTransaction t in loadTrans("WHERE ReservationID=@p0 AND CRS_TransactionID IS NOT NULL AND " + cLive, pReservationID))
@@ -318,15 +305,6 @@ namespace LordaliaServer
         #endregion
 
         #region Moving
-
-        public void TransferToReservation(int pTranID, int pResID, int pActiveUserID)
-        {
-            int from = scalarInt("SELECT ReservationID FROM SdTransactions WHERE TransactionID=@p0", pTranID);
-            exec("UPDATE SdTransactions SET ReservationID=@p0,IsTransferred=1,TransferedFrom_ReservationID=ISNULL(TransferedFrom_ReservationID,@p2),DateChanged=@p3,Change_UserID=@p4 WHERE TransactionID=@p1 OR Levy_SourceID=@p1",
-                pResID, pTranID, from, DateTime.Now, pActiveUserID);
-            updateBalances(from);
-            updateBalances(pResID);
-        }
 
         public bool ChangeTransactionResposible(ref BrameviaTransaction pTran, int pOldAccountID, int pNewAccountID, BrameviaReservation pRes, int pActiveUserID)
         {
@@ -367,11 +345,6 @@ namespace LordaliaServer
         public int GetReceiptID(int pTransactionID)
         {
             return scalarInt("SELECT TOP 1 ReceiptID FROM SdReceipts WHERE TransactionID=@p0", pTransactionID);
-        }
-
-        public int GetProductIDFromTransaction(int pSelectedTransactionID)
-        {
-            return scalarInt("SELECT ProductID FROM SdTransactions WHERE TransactionID=@p0", pSelectedTransactionID);
         }
 
         private decimal sum(int pReservationID, string pWhat, string pColumn)
