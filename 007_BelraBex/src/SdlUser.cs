@@ -10,7 +10,7 @@ namespace BelraBex
     /// <summary>
     /// A user of the system (SdUsers), with the name of its contact.
     /// </summary>
-    public class SdlUser : SdlContact
+    public partial class SdlUser : SdlContact
     {
         private const string cSelect = "SELECT U.UserID,U.ContactID,ISNULL(C.FirstName,U.Firstname),ISNULL(C.LastName,U.Lastname),U.IsActive,U.LoginName FROM SdUsers U LEFT JOIN SdContacts C ON C.ContactID=U.ContactID";
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace BelraBex
 {
@@ -73,6 +74,87 @@ namespace BelraBex
             public int ReservationID;
             public int CustomRateID;
             public bool IsFromCasualSaleWizard;
+        }
+
+        /// <summary>An update script of SsScripts (WEBHOST's UpdateDB.xml, SdlDBScripts).</summary>
+        public struct DBScriptInfo
+        {
+            public int mScriptID;
+            public string mName;
+            public bool mReplicationOnly;
+            public string mScript;
+        }
+
+        /// <summary>Transactions to split: each gets a copy holding Percentage of it on another contact or account.</summary>
+        public struct SplitTransData
+        {
+            public List<int> TransactionIDs;
+            public float Percentage;
+            public int ContactID;
+            public int AccountID;
+            public short Quantity;
+            public DateTime DateArrival;
+            public DateTime DateDeparture;
+        }
+
+        /// <summary>Transactions to move to a billing account (and its reservation).</summary>
+        public struct ReAllocateTransData
+        {
+            public List<int> TransactionIDs;
+            public int AccountID;
+            public int ReservationID;
+        }
+
+        /// <summary>A card payment made on the internet through the vendor's banking service.</summary>
+        public struct IXVIZOBankingTransaction
+        {
+            public int ReservationID;
+            public int AccountID;
+            public int PaymentTypeID;
+            public decimal Amount;
+            public string Reference;
+            public DateTime DateEffective;
+            public int UserID;
+        }
+
+        /// <summary>A reservation to move to another product (room).</summary>
+        public struct MoveReservationStruct
+        {
+            public int ReservationID;
+            public int ProductID;
+            public bool DoRates;
+        }
+
+        /// <summary>A product charged to an account or reservation; with repeat charges, once a day from DateFrom to DateTo.</summary>
+        public struct ChargeProductTransStruct
+        {
+            public int ProductID;
+            public int ReservationID;
+            public short Quantity;
+            public decimal UnitPrice;
+            public DateTime DateFrom;
+            public DateTime DateTo;
+            public string Comments;
+        }
+
+        /// <summary>One line of goods returned on a goods received note.</summary>
+        public struct GoodsReturnDetailsStruct
+        {
+            public int GoodsID;
+            public string OrderNumber;
+            public int ProductID;
+            public decimal UnitsReturned;
+            public decimal UnitPrice;
+            public decimal TaxPercentage;
+            public decimal TotalUnits;
+            public int MeasurementID;
+        }
+
+        /// <summary>The units of a product on hand in one storage area (BrameviaProducts.GetGRVProductUnitsInAllStorageAreas).</summary>
+        public struct UnitsInStorageAreaStruct
+        {
+            public int StorageAreaID;
+            public decimal Units;
         }
     }
 }

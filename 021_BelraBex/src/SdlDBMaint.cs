@@ -24,7 +24,7 @@ namespace BelraBex
         #endregion
 
         #region Fields
-        SdlDBScripts mDBScripts = null;
+        JalvaVel.SdlDBScripts mDBScripts = null;
         private int mVenueID = -1;
         private string mPath = string.Empty;
         private string mScriptOutput = string.Empty;
@@ -34,12 +34,12 @@ namespace BelraBex
         #region Constructors
         public SdlDBMaint()
         {
-            mDBScripts = new SdlDBScripts();
+            mDBScripts = new JalvaVel.SdlDBScripts();
 
             this.mVenueID = getVenueID();
             this.mLastScript = this.getLastScript();
 
-            SdlDBScripts.mExecFunc += new SdlDBScripts.showExecStringFunc(updateText);
+            JalvaVel.SdlDBScripts.mExecFunc += new JalvaVel.SdlDBScripts.showExecStringFunc(updateText);
 
             mDBScripts.executeScripts(mVenueID);
         }

@@ -196,7 +196,7 @@ namespace BelraBex
 	/// One file attached to an email, fax or letter; the type string picks which attachment table
 	/// is used.
 	/// </summary>
-	public class SdlAttachment
+	public partial class SdlAttachment
 	{
 		string mFileName = ""; 
 		int mAttachmentID = -1;

@@ -6,6 +6,7 @@ using System.Data;
 using System.Data.SqlClient;
 using BelraBex;
 using LANREVO;
+using SdlImage = LANREVO.SdlImage;
 
 namespace ChannelManagement
 {

@@ -133,11 +133,11 @@ namespace WEBHOST
     /// </summary>
     private static void paintScripts(int pVenueID)
     {
-      SdlDBScripts scripts = new SdlDBScripts();
-      var count = scripts.loadScripts();
+      BelraBex.SdlDBScripts scripts = new BelraBex.SdlDBScripts();
+      var count = scripts.LoadScripts();
       if (count > 0)
       {
-        if (!scripts.executeScripts(pVenueID))
+        if (!scripts.ExecuteScripts(pVenueID))
         {
           mResponse.Success = false;
           return;

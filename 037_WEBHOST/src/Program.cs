@@ -30,7 +30,7 @@ namespace WEBHOST
       try
       {
         var baseUrl = "";
-        if (SdlCache.IsLordaliaDevelopmentPC())
+        if (JalvaVel.SdlCache.IsLordaliaDevelopmentPC())
         {
           baseUrl = "http://localhost:8523";
         }
@@ -51,8 +51,8 @@ namespace WEBHOST
             WEBHOST.DBScripts.UpdateDBScripts(venueID);
         }
 
-        var scripts = new SdlDBScripts();
-        scripts.doMetaUpdate();
+        var scripts = new BelraBex.SdlDBScripts();
+        scripts.DoMetaUpdate();
 
         // check if WCF must be started...
         try
@@ -96,7 +96,7 @@ namespace WEBHOST
         {
         }
 
-        SdlCache sdlCacheLoad = new SdlCache();
+        BelraBex.SdlCache sdlCacheLoad = new BelraBex.SdlCache();
 
         var config = new HttpSelfHostConfiguration(baseUrl);
 
