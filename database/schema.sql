@@ -2514,10 +2514,9 @@ CREATE TABLE SsRefreshes (
 );
 
 CREATE TABLE SsScripts (
-    SsScriptsWHERE nvarchar(max) NULL,
-    ScriptID int IDENTITY(1,1) PRIMARY KEY,
+    ScriptID int PRIMARY KEY,
     Name nvarchar(255) NULL,
-    ReplicationOnly nvarchar(255) NULL,
+    ReplicationOnly bit NULL,
     Script nvarchar(max) NULL,
     ProgramVersion nvarchar(255) NULL,
     RunMetaUpdate bit NULL,
@@ -2904,3 +2903,29 @@ ALTER TABLE SdUsers ADD IsSuperUser bit NULL;
 ALTER TABLE SdUsers ADD VenueID int NULL;
 ALTER TABLE SdUsers ADD LastVenueID int NULL;
 ALTER TABLE SdUsers ADD Nickname nvarchar(255) NULL;
+
+-- WEBHOST (037, issue 15): what the Web API's BelraBex classes store: a reservation's attachments, a guest's
+-- check-in details and photo, users' recent folios and calendar settings, the devices the programs run on.
+-- SsScripts (above) is keyed by the IDs the update scripts carry.
+ALTER TABLE SdAttachments ADD ReservationID int NULL;
+ALTER TABLE SdAttachments ADD UserID int NULL;
+ALTER TABLE SdAttachments ADD DateCreated datetime NULL;
+ALTER TABLE SdContacts ADD ContactText1ID int NULL;
+ALTER TABLE SdContacts ADD ContactText2ID int NULL;
+ALTER TABLE SdContacts ADD Photo int NULL;
+CREATE TABLE SdlRecentFolios (
+    UserID int NULL,
+    ReservationID int NULL,
+    DateOpened datetime NULL
+);
+CREATE TABLE SdlDevices (
+    DeviceID int IDENTITY(1,1) PRIMARY KEY,
+    MacAddress nvarchar(255) NULL,
+    AppType int NULL,
+    LastSeen datetime NULL
+);
+CREATE TABLE SdlUserCalendarProperties (
+    UserID int NULL,
+    CalendarType int NULL,
+    DaysShown int NULL
+);

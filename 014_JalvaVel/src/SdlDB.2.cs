@@ -96,11 +96,15 @@ namespace JalvaVel
         }
 
         // Mono has no OLE DB: its OleDbConnection throws from the constructor and again from the finalizer,
-        // which ends the process, so none is made there.
+        // which ends the process, so none is made there. While the database is not Active (a server such as WEBHOST
+        // never makes it so) the older layer returns before it uses its connection, so it gets none.
         private static OleDbConnection oleDbConnection(string pConnectionString)
         {
             if (Type.GetType("Mono.Runtime") != null)
+            {
+                if (!Active) return null;
                 throw new NotSupportedException("OLE DB connections are not available on this runtime.");
+            }
             return new OleDbConnection(pConnectionString);
         }
 

@@ -12,6 +12,7 @@ namespace Attributes
     public override void OnActionExecuting(HttpActionContext actionContext)
     {
       new BelraBex.SdlCache();
+      BelraBex.GarletorCache.Reset();
       base.OnActionExecuting(actionContext);
     }
   }
