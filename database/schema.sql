@@ -2514,10 +2514,9 @@ CREATE TABLE SsRefreshes (
 );
 
 CREATE TABLE SsScripts (
-    SsScriptsWHERE nvarchar(max) NULL,
-    ScriptID int IDENTITY(1,1) PRIMARY KEY,
+    ScriptID int PRIMARY KEY,
     Name nvarchar(255) NULL,
-    ReplicationOnly nvarchar(255) NULL,
+    ReplicationOnly bit NULL,
     Script nvarchar(max) NULL,
     ProgramVersion nvarchar(255) NULL,
     RunMetaUpdate bit NULL,
@@ -2905,6 +2904,32 @@ ALTER TABLE SdUsers ADD VenueID int NULL;
 ALTER TABLE SdUsers ADD LastVenueID int NULL;
 ALTER TABLE SdUsers ADD Nickname nvarchar(255) NULL;
 
+-- WEBHOST (037, issue 15): what the Web API's BelraBex classes store: a reservation's attachments, a guest's
+-- check-in details and photo, users' recent folios and calendar settings, the devices the programs run on.
+-- SsScripts (above) is keyed by the IDs the update scripts carry.
+ALTER TABLE SdAttachments ADD ReservationID int NULL;
+ALTER TABLE SdAttachments ADD UserID int NULL;
+ALTER TABLE SdAttachments ADD DateCreated datetime NULL;
+ALTER TABLE SdContacts ADD ContactText1ID int NULL;
+ALTER TABLE SdContacts ADD ContactText2ID int NULL;
+ALTER TABLE SdContacts ADD Photo int NULL;
+CREATE TABLE SdlRecentFolios (
+    UserID int NULL,
+    ReservationID int NULL,
+    DateOpened datetime NULL
+);
+CREATE TABLE SdlDevices (
+    DeviceID int IDENTITY(1,1) PRIMARY KEY,
+    MacAddress nvarchar(255) NULL,
+    AppType int NULL,
+    LastSeen datetime NULL
+);
+CREATE TABLE SdlUserCalendarProperties (
+    UserID int NULL,
+    CalendarType int NULL,
+    DaysShown int NULL
+);
+
 -- LordaliaServer (037 WEBHOST, issue 16): the columns and tables behind the service's data contracts that the
 -- tables above lack (users' settings, POS tabs, invoices' buyer and fiscal details, the POS's lists), added to them.
 ALTER TABLE SdUsers ADD CommCalculateExclTaxes bit NULL;
@@ -2924,8 +2949,6 @@ ALTER TABLE SdAccounts ADD AddressPostalCntry nvarchar(255) NULL;
 ALTER TABLE SdContacts ADD AddressPostalCntryID int NULL;
 ALTER TABLE SdContacts ADD CCardTypeID int NULL;
 ALTER TABLE SdContacts ADD CompanyName nvarchar(255) NULL;
-ALTER TABLE SdContacts ADD ContactText1ID int NULL;
-ALTER TABLE SdContacts ADD ContactText2ID int NULL;
 ALTER TABLE SdContacts ADD FaxNumberWork nvarchar(255) NULL;
 ALTER TABLE SdContacts ADD Language int NULL;
 ALTER TABLE SdContacts ADD RelationshipTypeID int NULL;
@@ -3008,9 +3031,6 @@ ALTER TABLE SdTransactions ADD StockExcluded bit NULL;
 ALTER TABLE SdTransactions ADD SubCategoryID int NULL;
 ALTER TABLE SdTransactions ADD TaxLabel nvarchar(255) NULL;
 ALTER TABLE SdTransactions ADD Tip_AccountID int NULL;
-ALTER TABLE SdAttachments ADD DateCreated datetime NULL;
-ALTER TABLE SdAttachments ADD ReservationID int NULL;
-ALTER TABLE SdAttachments ADD UserID int NULL;
 CREATE TABLE SdlReservationText3s (
     ReservationText3ID int IDENTITY(1,1) PRIMARY KEY,
     Name nvarchar(255) NULL,

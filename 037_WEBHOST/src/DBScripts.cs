@@ -133,7 +133,7 @@ namespace WEBHOST
     /// </summary>
     private static void paintScripts(int pVenueID)
     {
-      SdlDBScripts scripts = new SdlDBScripts();
+      BelraBex.SdlDBScripts scripts = new BelraBex.SdlDBScripts();
       var count = scripts.LoadScripts();
       if (count > 0)
       {
