@@ -107,21 +107,27 @@ namespace BelraBex
 
         /// <summary>
         /// Adds pQuantity (negative to take stock out) to the product's balance in the storage area
-        /// (GarletorGoodsOnHand), starting the balance when the area has none.
+        /// (SdlGoodsOnHand), under the goods received note pOrderNumber when one is given, starting
+        /// the balance when there is none, and records the move (SdlStockMovements).
         /// </summary>
         public static bool UpdateStockOnHand(int pProductID, int pStorageAreaID, decimal pQuantity, decimal pUnits, bool pIsStockTake, int pUserID, decimal pCostPrice, string pReason, string pOrderNumber, int pTransactionID)
         {
             using (IDatabase db = DatabaseHandler.GetDatabaseHandler())
             {
-                db.CreateCommand("UPDATE GarletorGoodsOnHand SET BalanceAvail=ISNULL(BalanceAvail,0)+@Quantity WHERE ProductID=@ProductID AND StorageAreaID=@StorageAreaID");
+                db.CreateCommand("UPDATE SdlGoodsOnHand SET BalanceAvail=ISNULL(BalanceAvail,0)+@Quantity WHERE ProductID=@ProductID AND StorageAreaID=@StorageAreaID AND ISNULL(OrderNumber,'')=@OrderNumber " +
+                    "IF @@ROWCOUNT=0 INSERT INTO SdlGoodsOnHand (OrderNumber,ProductID,StorageAreaID,BalanceAvail) VALUES (@OrderNumber,@ProductID,@StorageAreaID,@Quantity) " +
+                    "INSERT INTO SdlStockMovements (ProductID,StorageAreaID,Quantity,OrderNumber,CostPrice,IsStockTake,Reason,TransactionID,UserID,DateCreated) " +
+                    "VALUES (@ProductID,@StorageAreaID,@Quantity,@OrderNumber,@CostPrice,@IsStockTake,@Reason,@TransactionID,@UserID,@Date)");
                 db.AddParameter("@Quantity", DbType.Decimal, pQuantity, ParameterDirection.Input);
                 db.AddParameter("@ProductID", DbType.Int32, pProductID, ParameterDirection.Input);
                 db.AddParameter("@StorageAreaID", DbType.Int32, pStorageAreaID, ParameterDirection.Input);
-                if (db.ExecuteNonQuery() > 0) return true;
-                db.CreateCommand("INSERT INTO GarletorGoodsOnHand (ProductID,StorageAreaID,BalanceAvail) VALUES (@ProductID,@StorageAreaID,@Quantity)");
-                db.AddParameter("@Quantity", DbType.Decimal, pQuantity, ParameterDirection.Input);
-                db.AddParameter("@ProductID", DbType.Int32, pProductID, ParameterDirection.Input);
-                db.AddParameter("@StorageAreaID", DbType.Int32, pStorageAreaID, ParameterDirection.Input);
+                db.AddParameter("@OrderNumber", DbType.String, pOrderNumber ?? "", ParameterDirection.Input);
+                db.AddParameter("@CostPrice", DbType.Decimal, pCostPrice, ParameterDirection.Input);
+                db.AddParameter("@IsStockTake", DbType.Boolean, pIsStockTake, ParameterDirection.Input);
+                db.AddParameter("@Reason", DbType.String, pReason ?? "", ParameterDirection.Input);
+                db.AddParameter("@TransactionID", DbType.Int32, pTransactionID > 0 ? (object)pTransactionID : DBNull.Value, ParameterDirection.Input);
+                db.AddParameter("@UserID", DbType.Int32, pUserID > 0 ? (object)pUserID : DBNull.Value, ParameterDirection.Input);
+                db.AddParameter("@Date", DbType.DateTime, DateTime.Now, ParameterDirection.Input);
                 return db.ExecuteNonQuery() > 0;
             }
         }
@@ -165,12 +171,12 @@ namespace BelraBex
             return product == null ? -1 : product.ProductTypeID;
         }
 
-        /// <summary>The product's stock on hand in the storage area (GarletorGoodsOnHand).</summary>
+        /// <summary>The product's stock on hand in the storage area (SdlGoodsOnHand).</summary>
         public static decimal GetCurrentBalanceInStorageArea(int pProductID, int pStorageAreaID)
         {
             using (IDatabase db = DatabaseHandler.GetDatabaseHandler())
             {
-                db.CreateCommand("SELECT SUM(BalanceAvail) FROM GarletorGoodsOnHand WHERE ProductID=@ProductID AND StorageAreaID=@StorageAreaID");
+                db.CreateCommand("SELECT SUM(BalanceAvail) FROM SdlGoodsOnHand WHERE ProductID=@ProductID AND StorageAreaID=@StorageAreaID");
                 db.AddParameter("@ProductID", DbType.Int32, pProductID, ParameterDirection.Input);
                 db.AddParameter("@StorageAreaID", DbType.Int32, pStorageAreaID, ParameterDirection.Input);
                 object balance = db.ExecuteScalar();
