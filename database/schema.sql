@@ -3096,3 +3096,36 @@ CREATE TABLE SdlCashDenominations (
     Value decimal(18,2) NULL,
     IsActive bit NULL
 );
+
+-- LordaliaServer's POS, stock and recipe operations (037 WEBHOST, issue 16): what a stock loss and a stock-take
+-- schedule record, who has a recipe open, each move of stock on hand, and the order the POS shows its buttons in.
+ALTER TABLE SdlStockLoss ADD Quantity smallint NULL;
+ALTER TABLE SdlStockLoss ADD Reason nvarchar(max) NULL;
+ALTER TABLE SdlStockLoss ADD SalesDepartmentID int NULL;
+ALTER TABLE SdlStockSchedule ADD StockListDateTime datetime NULL;
+ALTER TABLE SdlStockSchedule ADD StockListUserID int NULL;
+ALTER TABLE SdlStockSchedule ADD StockTakenUserID int NULL;
+CREATE TABLE SsOpenRecipes (
+    RecipeID int NULL,
+    UserID int NULL
+);
+CREATE TABLE SdlStockMovements (
+    StockMovementID int IDENTITY(1,1) PRIMARY KEY,
+    ProductID int NULL,
+    StorageAreaID int NULL,
+    Quantity decimal(18,4) NULL,
+    OrderNumber nvarchar(255) NULL,
+    CostPrice decimal(18,4) NULL,
+    IsStockTake bit NULL,
+    Reason nvarchar(max) NULL,
+    TransactionID int NULL,
+    UserID int NULL,
+    DateCreated datetime NULL
+);
+CREATE TABLE SdlPOSDisplaySequences (
+    POSTerminalID int NULL,
+    ProductTypeID int NULL,
+    SubCategoryID int NULL,
+    ProductID int NULL,
+    DisplaySequence int NULL
+);
