@@ -3096,3 +3096,13 @@ CREATE TABLE SdlCashDenominations (
     Value decimal(18,2) NULL,
     IsActive bit NULL
 );
+ALTER TABLE SdReservations ADD SRSAvailabilityChanged bit NULL;
+ALTER TABLE SdReservations ADD SRS_MsgID int NULL;
+ALTER TABLE SdVenues ADD POSRemoteResIPAddress nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD POSRemoteResIPPort int NULL;
+ALTER TABLE SdSalesRecon ADD OpeningBalance decimal(18,2) NULL;
+ALTER TABLE SdSalesRecon ADD InHouseLedgerOpening decimal(18,2) NULL;
+ALTER TABLE SdSalesRecon ADD DepositLedgerOpening decimal(18,2) NULL;
+ALTER TABLE SdHTMLDocs ADD Name nvarchar(255) NULL;
+ALTER TABLE SdHTMLDocs ADD HTMLText nvarchar(max) NULL;
+ALTER TABLE SdHTMLDocs ADD IsActive bit NULL;

@@ -257,9 +257,15 @@ namespace LordaliaServer
         /// </summary>
         internal static int newID(string pTable, string pKey)
         {
+            ensureSequence(pTable, pKey);
+            return BelraBex.SdlSequence.GetNextValue(pTable);
+        }
+
+        /// <summary>pTable's sequence in SsSequences, started after its highest pKey when it has none yet.</summary>
+        internal static void ensureSequence(string pTable, string pKey)
+        {
             exec("INSERT INTO SsSequences (TableName,NextValue,Increment) SELECT @p0,ISNULL((SELECT MAX(" + pKey + ") FROM " + pTable + "),0)+1,1 "
                 + "WHERE NOT EXISTS (SELECT 1 FROM SsSequences WHERE TableName=@p0)", pTable);
-            return BelraBex.SdlSequence.GetNextValue(pTable);
         }
 
         /// <summary>"1,2,3" of pIDs, for an IN (...) list; "-1" when there are none.</summary>
