@@ -3096,6 +3096,16 @@ CREATE TABLE SdlCashDenominations (
     Value decimal(18,2) NULL,
     IsActive bit NULL
 );
+ALTER TABLE SdReservations ADD SRSAvailabilityChanged bit NULL;
+ALTER TABLE SdReservations ADD SRS_MsgID int NULL;
+ALTER TABLE SdVenues ADD POSRemoteResIPAddress nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD POSRemoteResIPPort int NULL;
+ALTER TABLE SdSalesRecon ADD OpeningBalance decimal(18,2) NULL;
+ALTER TABLE SdSalesRecon ADD InHouseLedgerOpening decimal(18,2) NULL;
+ALTER TABLE SdSalesRecon ADD DepositLedgerOpening decimal(18,2) NULL;
+ALTER TABLE SdHTMLDocs ADD Name nvarchar(255) NULL;
+ALTER TABLE SdHTMLDocs ADD HTMLText nvarchar(max) NULL;
+ALTER TABLE SdHTMLDocs ADD IsActive bit NULL;
 
 -- LordaliaServer's POS, stock and recipe operations (037 WEBHOST, issue 16): what a stock loss and a stock-take
 -- schedule record, who has a recipe open, each move of stock on hand, and the order the POS shows its buttons in.
