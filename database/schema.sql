@@ -3108,7 +3108,8 @@ ALTER TABLE SdHTMLDocs ADD HTMLText nvarchar(max) NULL;
 ALTER TABLE SdHTMLDocs ADD IsActive bit NULL;
 
 -- LordaliaServer's POS, stock and recipe operations (037 WEBHOST, issue 16): what a stock loss and a stock-take
--- schedule record, who has a recipe open, each move of stock on hand, and the order the POS shows its buttons in.
+-- schedule record, who has a recipe open, each move of stock on hand, the order the POS shows its buttons in, the
+-- venue's Daldefen, NightsBridge and fiscal-device settings, and the lines a tab posted to the remote system.
 ALTER TABLE SdlStockLoss ADD Quantity smallint NULL;
 ALTER TABLE SdlStockLoss ADD Reason nvarchar(max) NULL;
 ALTER TABLE SdlStockLoss ADD SalesDepartmentID int NULL;
@@ -3138,4 +3139,16 @@ CREATE TABLE SdlPOSDisplaySequences (
     SubCategoryID int NULL,
     ProductID int NULL,
     DisplaySequence int NULL
+);
+ALTER TABLE SdVenues ADD DaldefenMerchantID int NULL;
+ALTER TABLE SdVenues ADD DaldefenKey uniqueidentifier NULL;
+ALTER TABLE SdVenues ADD DaldefenToken uniqueidentifier NULL;
+ALTER TABLE SdVenues ADD NightsBridgeBBID nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD ESDActive bit NULL;
+ALTER TABLE SdVenues ADD ESDDeviceID int NULL;
+ALTER TABLE SdVenues ADD ESDTerminalID nvarchar(255) NULL;
+CREATE TABLE SdlPOSRemoteTransactions (
+    PosTabID int NULL,
+    TransactionID int NULL,
+    RemoteTransactionID int NULL
 );

@@ -131,6 +131,12 @@ namespace LordaliaServer
             if (!pPrintLocal) printSlip(terminalPrinter(pTerminal), text);
         }
 
+        /// <summary>The notes and coins counted at a cash-up (CashDenominationType 1 coins, 2 notes).</summary>
+        public List<SdlCashDenominations> LoadAllCashDemoninations(bool pIncludeInactive)
+        {
+            return list<SdlCashDenominations>("SELECT * FROM SdlCashDenominations WHERE @p0=1 OR ISNULL(IsActive,1)=1 ORDER BY CashDenominationType,Value DESC", pIncludeInactive);
+        }
+
         /// <summary>The cash-up report's lines on the terminal's printer.</summary>
         public bool PrintPosCashUp(BrameviaTerminal pPosTerm, List<string> pLines)
         {

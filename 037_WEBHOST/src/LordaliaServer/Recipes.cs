@@ -7,8 +7,8 @@ using SDL = BelraBex;
 namespace LordaliaServer
 {
     /// <summary>
-    /// Recipes (BelraBex's Recipes over SdlRecipeProductsQty and SxTransactionRecipeProducts), and who has a recipe
-    /// open for editing (SsOpenRecipes: one holder per recipe).
+    /// Recipes (BelraBex's Recipes over SdlRecipeProductsQty and SxTransactionRecipeProducts; saved as it saves them,
+    /// see saveRecipe), and who has a recipe open for editing (SsOpenRecipes: one holder per recipe).
     /// </summary>
     public partial class LordaliaServer
     {
@@ -24,23 +24,62 @@ namespace LordaliaServer
 
         public void SaveRecipe(RecipeStruct pRecipe)
         {
-            sequence("SdlRecipeProductsQty", "LinkID");
-            SDL.Recipes.SaveRecipe(twin<SDL.Structs.RecipeStruct>(pRecipe));
-            SDL.GarletorCache.Reset();
+            saveRecipe(pRecipe.RecipeID, pRecipe.Products);
         }
 
+        /// <summary>Each recipe's products, and its cost as worked out again (BelraBex's Recipes.SaveAllRecipes: one failing leaves the others).</summary>
         public void SaveAllRecipes(List<RecipeStruct> pRecipesList)
         {
-            sequence("SdlRecipeProductsQty", "LinkID");
-            SDL.Recipes.SaveAllRecipes(twin<List<SDL.Structs.RecipeStruct>>(pRecipesList));
+            foreach (RecipeStruct recipe in pRecipesList ?? new List<RecipeStruct>())
+            {
+                try
+                {
+                    saveRecipe(recipe.RecipeID, recipe.Products);
+                    exec("UPDATE SdlProducts SET CostPrice=@p1,CostPriceDate=@p2 WHERE ProductID=@p0", recipe.RecipeID, recipe.CostPrice, recipe.CostPriceDate);
+                }
+                catch (Exception e) { SBase.Utils.WriteLog(e, SBase.Utils.LogType.Error); }
+            }
             SDL.GarletorCache.Reset();
         }
 
         /// <summary>The recipe's products and its cost as edited (BelraBex's Recipes.SaveWEBRecipe).</summary>
         public void SaveRecipeNew(int pRecipeID, decimal pTotCost, List<RecipeProductDetails> pRecipeProducts)
         {
-            sequence("SdlRecipeProductsQty", "LinkID");
-            SDL.Recipes.SaveWEBRecipe(pRecipeID, pTotCost, twin<List<SDL.Structs.RecipeProductDetails>>(pRecipeProducts));
+            saveRecipe(pRecipeID, pRecipeProducts);
+            exec("UPDATE SdlProducts SET CostPrice=@p1,CostPriceDate=@p2 WHERE ProductID=@p0", pRecipeID, pTotCost, DateTime.Now);
+            SDL.GarletorCache.Reset();
+        }
+
+        /// <summary>
+        /// The recipe's products from now (as BelraBex's Recipes.SaveRecipe stores them: the earlier set made inactive,
+        /// the new one under one AppliedDate, a weight's quantity kept in thousandths, an ingredient's cost date moved
+        /// when its cost changed), in one transaction. The rows are numbered before it starts: the SQL Server stand-in
+        /// lets one connection write at a time, so Recipes' numbering from a second connection inside its transaction
+        /// would wait on it.
+        /// </summary>
+        private void saveRecipe(int pRecipeID, List<RecipeProductDetails> pProducts)
+        {
+            pProducts = pProducts ?? new List<RecipeProductDetails>();
+            List<int> links = pProducts.Select(p => newID("SdlRecipeProductsQty", "LinkID")).ToList();
+            DateTime applied = DateTime.Now;
+            using (System.Data.SqlClient.SqlConnection con = open())
+            using (System.Data.SqlClient.SqlTransaction tx = con.BeginTransaction())
+            {
+                System.Data.SqlClient.SqlCommand cmd = command(con, "UPDATE SdlRecipeProductsQty SET IsActive=0 WHERE RecipeID=@p0", new object[] { pRecipeID });
+                cmd.Transaction = tx;
+                cmd.ExecuteNonQuery();
+                for (int i = 0; i < pProducts.Count; i++)
+                {
+                    RecipeProductDetails p = pProducts[i];
+                    cmd = command(con, "INSERT INTO SdlRecipeProductsQty (LinkID,RecipeID,ProductID,Quantity,CostPrice,AppliedDate,IsActive) VALUES (@p0,@p1,@p2,@p3,@p4,@p5,1)",
+                        new object[] { links[i], pRecipeID, p.ProductId, p.MeasurementTypeId == 2 ? p.Qty * 1000 : p.Qty, p.CostPrice, applied });
+                    cmd.Transaction = tx;
+                    cmd.ExecuteNonQuery();
+                }
+                tx.Commit();
+            }
+            foreach (RecipeProductDetails p in pProducts)
+                exec("UPDATE SdlProducts SET CostPriceDate=@p1 WHERE ProductID=@p0 AND ISNULL(CostPrice,0)<>@p2", p.ProductId, DateTime.Now, p.CostPrice);
             SDL.GarletorCache.Reset();
         }
 

@@ -33,6 +33,11 @@ namespace LordaliaServer
             SDL.BrameviaProduct.UpdateStockOnHand(stockProductID, pStorageAreaID, measure, pQuantity, false, pActiveUserID, pCostPrice, "", pOrderNumber ?? "", -1);
         }
 
+        public List<StorageArea> LoadAllStorageAreas()
+        {
+            return list<StorageArea>("SELECT * FROM SdlStorageAreas ORDER BY Name");
+        }
+
         public decimal GetProductBalanceInStorageArea(int pProductID, int pStorageAreaID)
         {
             return SDL.BrameviaProducts.GetCurrentBalanceInStorageArea(pProductID, pStorageAreaID);

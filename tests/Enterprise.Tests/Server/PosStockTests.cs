@@ -1,0 +1,161 @@
+// LordaliaServer's POS, stock, recipe and cash-up operations as the POS and back office call them: through the WCF
+// client of ServerFixture (SdlDB.CreateChannelFactory), each result read back through the service.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Structs;
+using Xunit;
+
+namespace Enterprise.Tests.Server
+{
+    public class PosStockTests : IClassFixture<ServerFixture>
+    {
+        readonly ServerFixture f;
+        readonly ILordaliaServer s;
+        readonly string printers = Path.Combine(Path.GetTempPath(), "pos-printers-" + Guid.NewGuid().ToString("N"));
+
+        public PosStockTests(ServerFixture pFixture)
+        {
+            f = pFixture;
+            s = pFixture.Server;
+            Environment.SetEnvironmentVariable("ENTERPRISE_PRINTER_DIR", printers);
+            if (s.CountRows("SdlStorageAreas", "WHERE AreaID=1") > 0) return;
+            f.Sql("INSERT INTO SdlStorageAreas (AreaID,Name,IsActive) VALUES (1,'Bar store',1)",
+                "INSERT INTO SdlProducts (ProductID,Name,ProductTypeID,IsActive,StockItem,SalesQuantity,CostPrice,Price,IsBulkProduct) VALUES (30,'Lager',2,1,'1',330,8,20,0),(32,'Lemonade',2,1,'1',1000,10,15,0)",
+                "INSERT INTO SdlProducts (ProductID,Name,ProductTypeID,IsActive,IsRecipe) VALUES (31,'Shandy',2,1,1)",
+                "INSERT INTO SdPosTerminals (PosTerminalID,TerminalNo,TerminalName,Printer,IsActive) VALUES (1,'T1','Bar','bar-slips',1)",
+                "INSERT INTO SxCategoryStorageArea (PosTerminalID,CategoryID,StorageAreaID,Printer) VALUES (1,2,1,'bar-orders')");
+            BelraBex.GarletorCache.Reset();
+        }
+
+        string Printed(string pPrinter)
+        {
+            string file = Path.Combine(printers, pPrinter + ".prn");
+            for (int i = 0; i < 100 && !File.Exists(file); i++) Thread.Sleep(50);
+            Thread.Sleep(100);
+            return File.ReadAllText(file);
+        }
+
+        BrameviaPosTab Tab(string pName, params int[] pRooms)
+        {
+            BrameviaPosTab tab = null;
+            s.InitialisePosTab(ref tab);
+            tab.Name = pName; tab.Covers = 2; tab.UserID = 7; tab.Rooms = pRooms.ToList();
+            Assert.True(s.SavePosTab(ref tab));
+            return s.LoadPosTab2(tab.PosTabID);
+        }
+
+        BrameviaTransaction Line(int pTabID, int pProductID, short pQty, decimal pAmount)
+        {
+            BrameviaTransaction t = s.LoadTransaction();
+            t.PosTabID = pTabID; t.ProductID = pProductID; t.CategoryID = 2; t.StorageAreaID = 1; t.Quantity = pQty; t.Amount = pAmount; t.IsCashSale = true;
+            Assert.True(s.SaveNewTransaction(ref t, -1, -1, pProductID, -1, true, 7));
+            return t;
+        }
+
+        [Fact]
+        public void Tab_is_kept_with_its_rooms_held_by_one_user_and_combined_into_another()
+        {
+            BrameviaPosTab first = Tab("Table 5", 901), second = Tab("Table 6");
+            Assert.Equal(new[] { 901 }, first.Rooms);
+            Assert.True(s.ReservationHasInHouseTables(new BrameviaReservation { ReservationID = 901 }));
+
+            s.UpdatePosTabHeldByUserID(first.PosTabID, true, 7);
+            s.UpdatePosTabHeldByUserID(first.PosTabID, false, 8);       // only the holder lets it go
+            Assert.Equal(7, s.LoadPosTab2(first.PosTabID).HeldByUserID);
+
+            BrameviaTransaction beer = Line(second.PosTabID, 20, 1, 25);
+            Assert.True(s.CombinePOSTables(second.PosTabID, first.PosTabID, 7));
+            Assert.Equal(new[] { beer.TransactionID }, s.GetPosTableTransactionsWeb(first.PosTabID).Select(t => t.TransactionID));
+            Assert.True(s.LoadPosTab2(second.PosTabID).Closed);
+            Assert.Equal(4, s.LoadPosTab2(first.PosTabID).Covers);
+            Assert.False(s.CombinePOSTables(second.PosTabID, first.PosTabID, 7));   // a closed tab is not combined again
+        }
+
+        [Fact]
+        public void Order_is_printed_per_category_printer_and_takes_its_stock_out_once()
+        {
+            s.UpdateStockOnHand(30, 1, 10, true, 7, 8, "GRV-1");           // 10 bottles of 330 ml
+            Assert.Equal(3300m, s.GetProductBalanceInStorageArea(30, 1));
+            DateTime before = DateTime.Now;
+            Thread.Sleep(1100);
+            BrameviaPosTab tab = Tab("Table 9");
+            BrameviaTransaction lager = Line(tab.PosTabID, 30, 2, 40);
+
+            bool noPrinter = false, noCombined = false;
+            List<string> local = null;
+            s.PosPrintOrders(ref noPrinter, ref noCombined, ref local, new POSPrintDetails { PosTerminal = s.LoadTerminal(1), Trans = new List<BrameviaTransaction> { lager }, TableName = "Table 9" });
+            Assert.False(noPrinter);
+            Assert.Contains("2 X Lager", Printed("bar-orders"));
+
+            s.UpdatePOSPrinted(tab.PosTabID);
+            s.UpdatePOSPrinted(tab.PosTabID);
+            Assert.Equal(2640m, s.GetProductBalanceInStorageArea(30, 1));
+            Assert.Equal(3300m, s.GetStockOnHandForProductForDate(30, 1, before, -1));
+            Assert.True(s.GetPosTableTransactionsWeb(tab.PosTabID).Single().IsPOSPrinted);
+        }
+
+        [Fact]
+        public void Recipe_sold_takes_its_ingredients_and_is_held_by_one_editor()
+        {
+            s.UpdateStockOnHand(32, 1, 5, true, 7, 10, "GRV-2");
+            s.SaveRecipeNew(31, 6, new List<RecipeProductDetails> { new RecipeProductDetails { ProductId = 32, Qty = 250, CostPrice = 2.5m, MeasurementTypeId = 1 } });
+            Assert.Equal(new[] { 32 }, s.GetRecipeProducts(31, DateTime.Now));
+            Assert.Equal("Lemonade", s.LoadRecipe(31, DateTime.Now).Products.Single().ProductName);
+
+            BrameviaPosTab tab = Tab("Table 3");
+            Line(tab.PosTabID, 31, 2, 30);
+            s.UpdatePOSPrinted(tab.PosTabID);
+            Assert.Equal(4500m, s.GetProductBalanceInStorageArea(32, 1));     // 2 x 250 ml of 5 litres
+
+            Assert.True(s.RecipeExist(31, -1, false, 7));
+            Assert.Equal(7, s.GetOpenRecipeUserID(31, 8));
+            Assert.False(s.RecipeExist(31, 7, false, 8));                       // held by 7 until taken over
+            Assert.True(s.RecipeExist(31, 7, true, 8));
+            s.RemoveRecipe(31, 8);
+            Assert.False(s.CheckActiveRecipes());
+        }
+
+        [Fact]
+        public void Stock_take_records_counts_beside_the_balance_and_is_completed()
+        {
+            s.UpdateStockOnHand(20, 1, 12, true, 7, 5, "");
+            f.Sql("INSERT INTO SdlStockSchedule (ScheduleID,IsActive,StorageAreaID,ScheduledDateTime,IsCompleted) VALUES (50,1,1,'2026-01-01',0)");
+            s.AddProductToStockList(50, 7, 20);
+            s.SaveStockTakeList(50, 7, 1);
+            Assert.True(s.SaveStockTakeRecording(50, 20, 7, DateTime.Now, 10, 1));
+            s.CompleteStockTakeSchedule1(50, 7, DateTime.Now);
+
+            Assert.True(s.IsStockTakeCompleted(50));
+            System.Data.DataRow row = s.GetStockTakesDataTable(true).Rows.Cast<System.Data.DataRow>().Single(r => Convert.ToInt32(r["ScheduleID"]) == 50);
+            Assert.Equal("Bar store", row[0]);
+            Assert.False(Convert.ToBoolean(row["IsUpdated"]));                 // counted 10 of 12: the variance is still to post
+            Assert.True(s.DeleteStockTakeSchedule(50));
+            Assert.Empty(s.GetStockTakesDataTable(true).Rows.Cast<System.Data.DataRow>().Where(r => Convert.ToInt32(r["ScheduleID"]) == 50));
+        }
+
+        [Fact]
+        public void Goods_received_set_the_last_and_average_price()
+        {
+            GoodsReceivedHeader header = s.LoadGoodsReceivedHeader();
+            header.OrderNumber = "GRV-9"; header.StorageAreaID = 1; header.UserID = 7; header.Supplier = s.LoadAccount(1);
+            s.SaveGoodsReceivedHeader(ref header, "INV-1");
+            s.SaveGoodsReceivedDetails(new List<DetailsStruct> { new DetailsStruct { OrderNumber = "GRV-9", ProductID = 32, UnitsReceived = 3, UnitPrice = 12, TotalUnits = 3 } });
+            Assert.Equal(12m, s.GetProductLastPrice(32));
+            Assert.Equal(8m, s.GetProductLastPrice(30));                        // on no note: its cost price
+        }
+
+        [Fact]
+        public void Cash_up_is_printed_on_the_terminal_printer()
+        {
+            f.Sql("INSERT INTO SdlCashDenominations (CashDenominationType,Value,IsActive) VALUES (2,100,1),(1,5,0)");
+            Assert.Equal(new[] { 100m }, s.LoadAllCashDemoninations(false).Select(d => d.Value));
+            Assert.True(s.PrintPosCashUp(s.LoadTerminal(1), new List<string> { "CASH UP 12", "Cash  350.00" }));
+            Assert.Contains("Cash  350.00", Printed("bar-slips"));
+            Assert.False(s.PrintPosCashUp(s.LoadTerminal(1), new List<string>()));
+        }
+    }
+}
