@@ -121,6 +121,7 @@ namespace LordaliaServer
                 {
                     string pair = pMap.FirstOrDefault(m => m.EndsWith("=" + name, StringComparison.OrdinalIgnoreCase));
                     if (pair != null) name = pair.Substring(0, pair.IndexOf('='));
+                    else if (pMap.Any(m => m.StartsWith(name + "=", StringComparison.OrdinalIgnoreCase))) continue;   // the member is kept in another column
                 }
                 PropertyInfo prop = type.GetProperty(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
                 FieldInfo field = prop == null ? type.GetField(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase) : null;

@@ -228,8 +228,9 @@ namespace LordaliaServer
         }
 
         /// <summary>
-        /// Saves the changed transaction in place of the stored one: the stored row is cancelled and pTran saved anew
-        /// (its invoice link moving with it); nothing happens (false) when nothing changed or the cancel is refused.
+        /// Saves the changed transaction in place of the stored one, as BelraBex's editTransaction does: the stored row
+        /// (with its levies) is cancelled and pTran saved anew with the levies of its new amount, its invoice link moving
+        /// with it; nothing happens (false) when nothing changed or the cancel is refused.
         /// </summary>
         internal bool editTran(ref BrameviaTransaction pTran, string pReason, int pActiveUserID, bool pChangeInvoice)
         {
@@ -241,9 +242,8 @@ namespace LordaliaServer
             BrameviaTransaction t = pTran;
             t.TransactionID = -1;
             t.LevyTrans = null;
-            t = saveTran(t, t.UserID > 0 ? t.UserID : pActiveUserID, false);
+            t = saveTran(t, t.UserID > 0 ? t.UserID : pActiveUserID, true);
             if (invoiced) exec("UPDATE SxInvoiceTransaction SET TransactionID=@p0 WHERE TransactionID=@p1", t.TransactionID, oldID);
-            exec("UPDATE SdTransactions SET Levy_SourceID=@p0 WHERE Levy_SourceID=@p1 AND " + cLive, t.TransactionID, oldID);
             pTran = t;
             return true;
         }
