@@ -401,7 +401,7 @@ namespace JalvaVel
 
         public static bool IsConnectedToInternet()
         {
-            return IsConnectedToInternet("services.vendor.example");
+            return IsConnectedToInternet(global::JalvaVel.Properties.Settings.Default.InternetCheckHost);
         }
 
         public static bool IsConnectedToInternet(string pWebUrl)

@@ -2,7 +2,8 @@ namespace JalvaVel.Properties {
     
     
     /// <summary>
-    /// The addresses of the SOAP services (PMS2WEB, LANBERIX, GuestAPI). The defaults point at this machine; the
+    /// The addresses of the SOAP services (PMS2WEB, LANBERIX, GuestAPI) and the host whose name lookup tells that
+    /// the internet is there (SdlDB.IsConnectedToInternet). The defaults point at this machine; the
     /// applicationSettings section JalvaVel.Properties.Settings of the program's .config file overrides them.
     /// </summary>
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
@@ -44,6 +45,15 @@ namespace JalvaVel.Properties {
         public string JalvaVel_GuestAPI_GuestAPI {
             get {
                 return ((string)(this["JalvaVel_GuestAPI_GuestAPI"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("127.0.0.1")]
+        public string InternetCheckHost {
+            get {
+                return ((string)(this["InternetCheckHost"]));
             }
         }
     }
