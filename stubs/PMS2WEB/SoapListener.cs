@@ -120,7 +120,7 @@ namespace Pms2WebServer
         private static string envelope(Action<XmlWriter> pBody)
         {
             StringBuilder lText = new StringBuilder();
-            using (XmlWriter w = XmlWriter.Create(lText, new XmlWriterSettings { Encoding = Encoding.UTF8 })) {
+            using (XmlWriter w = XmlWriter.Create(lText, new XmlWriterSettings { OmitXmlDeclaration = true })) {
                 w.WriteStartElement("soap", "Envelope", SoapNamespace);
                 w.WriteStartElement("soap", "Body", SoapNamespace);
                 pBody(w);
