@@ -58,7 +58,7 @@ namespace JalvaVel.LordaliaWCF
     }
 
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
-    public class BrameviaQuote
+    public partial class BrameviaQuote
     {
         [DataMember] public List<BrameviaQuoteProduct> AccProducts { get; set; }
         [DataMember] public int BookedByContactID { get; set; }

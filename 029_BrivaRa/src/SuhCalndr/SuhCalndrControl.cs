@@ -526,6 +526,7 @@ namespace SuhCalndr
                 if (mRows[pRow].ProductID > 0)
                     menu.Items.Add("New reservation...", null, delegate { mSelRow = pRow; mSelFrom = mSelTo = pDay; bookSelection(); });
                 menu.Items.Add("New group booking...", null, delegate { if (callerNewGroupFunc != null) callerNewGroupFunc(where.mDateArr, where.mRmID); });
+                menu.Items.Add("Quick book...", null, delegate { new ShSkins.QuickBook(where.mDateArr).ShowDialog(this); SulCalndr_UploadBooksDisplay(); });
                 menu.Items.Add("Raise quote...", null, delegate { askHost(where, 4); });
                 if (mRows[pRow].ProductID > 0)
                     menu.Items.Add("Room statuses...", null, delegate { askHost(where, 3); });
