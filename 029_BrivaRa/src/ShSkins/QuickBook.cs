@@ -46,6 +46,7 @@ namespace ShSkins
             Skin.Label(this, "Departure", 240, 10, 70);
             DeparturePicker = Skin.Date(this, "DeparturePicker", 310, 10, DateTime.Today.AddDays(1));
             TypesGrid = Skin.Put(this, new DataGridView(), "TypesGrid", 10, 44, 500, 170);
+            TypesGrid.BackgroundColor = SystemColors.Window;
             TypesGrid.AllowUserToAddRows = TypesGrid.AllowUserToDeleteRows = TypesGrid.RowHeadersVisible = false;
             TypesGrid.Columns.Add("Type", "Room type");
             TypesGrid.Columns.Add("Free", "Free");
@@ -133,7 +134,7 @@ namespace ShSkins
                 return;
             }
             string message;
-            List<BrameviaReservation> saved = Skin.Book(rooms.Select(r => r.ProductID), ArrivalPicker.Value, DeparturePicker.Value, contactID, groupName,
+            List<BrameviaReservation> saved = Skin.Book(rooms.Select(r => r.ProductID), ArrivalPicker.Value, DeparturePicker.Value, contactID, rooms.Count > 1, groupName,
                 (short)AdultsNumber.Value, -1, -1, out message);
             if (saved.Count < rooms.Count)
             {

@@ -109,6 +109,24 @@ namespace ShSkins
             return item;
         }
 
+        /// <summary>A list of reservations: folio, guest, room, stay and status.</summary>
+        public static ListView ResList(Control pParent, string pName, int pX, int pY, int pWidth, int pHeight)
+        {
+            return List(pParent, pName, pX, pY, pWidth, pHeight, "Folio:60", "Guest:180", "Room:90", "Arrival:95", "Departure:95", "Status:90");
+        }
+
+        public static void ShowReservations(ListView pList, IEnumerable<BrameviaReservation> pReservations)
+        {
+            pList.Items.Clear();
+            foreach (BrameviaReservation r in pReservations)
+                Row(pList, r, r.ReservationID, GuestName(r), SdlCache.GetProductName(r.ProductID), r.DateArrival, r.DateDeparture, r.IsActive ? StatusName(r.ReservationStatusID) : "Cancelled");
+        }
+
+        public static void OpenFolio(int pResID)
+        {
+            if (pResID > 0) SdlDB.OpenResForm(new SuhReserSkin1(pResID), pResID);
+        }
+
         public static T Selected<T>(ListView pList) where T : class
         {
             return pList.SelectedItems.Count == 0 ? null : pList.SelectedItems[0].Tag as T;
@@ -254,15 +272,16 @@ namespace ShSkins
         }
 
         /// <summary>
-        /// Books rooms for one stay: one reservation, or with more than one room (or a group folio given) a group
-        /// whose folio is its first room's. Returns the reservations saved; pMessage says why a room could not be.
+        /// Books rooms for one stay, each a reservation; as a group (pGroup) they join the group of folio
+        /// pGroupFolio, or with none the group whose folio is its first room's. Returns the reservations saved;
+        /// pMessage says why a room could not be.
         /// </summary>
-        public static List<BrameviaReservation> Book(IEnumerable<int> pRooms, DateTime pArrival, DateTime pDeparture, int pContactID, string pGroupName,
+        public static List<BrameviaReservation> Book(IEnumerable<int> pRooms, DateTime pArrival, DateTime pDeparture, int pContactID, bool pGroup, string pGroupName,
                                                      short pAdults, int pRateNameID, int pGroupFolio, out string pMessage)
         {
             List<int> rooms = pRooms.ToList();
             List<BrameviaReservation> saved = new List<BrameviaReservation>();
-            bool group = rooms.Count > 1 || pGroupFolio > 0;
+            bool group = pGroup;
             pMessage = rooms.Count == 0 ? "Choose the rooms to book." : "";
             foreach (int room in rooms)
             {
@@ -383,6 +402,40 @@ namespace ShSkins
             }
             SdlDB.DBServer.UpdateBalances(pResID);
             return ok;
+        }
+
+        /// <summary>
+        /// Puts the lines of pTrans not invoiced yet (nor cancelled) on invoices, one for the guest and one for each
+        /// account, of a folio (pRes) or a group (pGroup: pRes its group folio, pReses its rooms), and produces
+        /// each in the venue's invoice format. Returns the invoices made; pMessage says what went wrong.
+        /// </summary>
+        public static List<int> Invoice(BrameviaReservation pRes, List<BrameviaReservation> pReses, List<BrameviaTransaction> pTrans, bool pGroup, out string pMessage)
+        {
+            List<int> made = new List<int>();
+            List<BrameviaTransaction> open = pTrans.Where(t => !Cancelled(t) && t.InvoiceID <= 0).ToList();
+            pMessage = open.Count == 0 ? "Every line is invoiced already." : "";
+            foreach (IGrouping<int, BrameviaTransaction> side in open.GroupBy(t => t.AccountID > 0 ? t.AccountID : -1))
+            {
+                BrameviaInvoice inv = SdlDB.DBServer.LoadInvoice();
+                inv.ReservationID = pRes.ReservationID;
+                inv.AccountID = side.Key;
+                inv.ContactID = side.Key > 0 ? -1 : pRes.ContactID;
+                inv.VenueID = SdlCache.ActiveVenueID;
+                inv.DateCreated = inv.IssueDate = DateTime.Now;
+                inv.Comments = (pGroup ? "Group folio: " : "Folio: ") + pRes.ReservationID + " - " + (side.Key > 0 ? SdlCache.GetAccountName(side.Key) : pGroup ? pRes.GroupName : GuestName(pRes));
+                inv.Transactions = side.ToList();
+                string error;
+                if (!SdlDB.DBServer.SaveInvoice(ref inv, out error, SdlCache.ActiveUserID))
+                {
+                    pMessage = "The invoice could not be saved. " + error;
+                    break;
+                }
+                made.Add(inv.InvoiceID);
+                SdlAccount account = side.Key > 0 ? SdlDB.DBServer.LoadAccount(side.Key) : null;
+                InvoiceTypeConsts type = side.Key > 0 ? InvoiceTypeConsts.FOR_ACCOUNT : pGroup ? InvoiceTypeConsts.FOR_GROUP_RESPONSIBLE : InvoiceTypeConsts.FOR_GUEST;
+                new DorraVan.SulWordInvoiceClass(inv.InvoiceID, false, false, pRes, inv.ContactID, account, inv.Transactions, pReses, type, false, pGroup);
+            }
+            return made;
         }
 
         #endregion

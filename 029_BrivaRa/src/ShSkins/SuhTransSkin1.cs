@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using DorraVan;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Enums;
@@ -145,38 +144,13 @@ namespace ShSkins
             }
         }
 
-        /// <summary>One invoice for the guest's lines and one for each account's, of the lines not invoiced yet.</summary>
         private void InvoiceButton_Click(object sender, EventArgs e)
         {
-            List<BrameviaTransaction> open = mTrans.Where(t => !Skin.Cancelled(t) && t.InvoiceID <= 0).ToList();
-            if (mRes == null || open.Count == 0)
-            {
-                MessageLabel.Text = "Every line is invoiced already.";
-                return;
-            }
-            List<int> made = new List<int>();
-            foreach (IGrouping<int, BrameviaTransaction> side in open.GroupBy(t => t.AccountID > 0 ? t.AccountID : -1))
-            {
-                BrameviaInvoice inv = SdlDB.DBServer.LoadInvoice();
-                inv.ReservationID = mResID;
-                inv.AccountID = side.Key;
-                inv.ContactID = side.Key > 0 ? -1 : mRes.ContactID;
-                inv.VenueID = SdlCache.ActiveVenueID;
-                inv.DateCreated = inv.IssueDate = DateTime.Now;
-                inv.Comments = "Folio: " + mResID + " - " + (side.Key > 0 ? SdlCache.GetAccountName(side.Key) : Skin.GuestName(mRes));
-                inv.Transactions = side.ToList();
-                string error;
-                if (!SdlDB.DBServer.SaveInvoice(ref inv, out error, SdlCache.ActiveUserID))
-                {
-                    MessageLabel.Text = "The invoice could not be saved. " + error;
-                    break;
-                }
-                made.Add(inv.InvoiceID);
-                SdlAccount account = side.Key > 0 ? SdlDB.DBServer.LoadAccount(side.Key) : null;
-                new SulWordInvoiceClass(inv.InvoiceID, false, false, mRes, inv.ContactID, account, inv.Transactions, new List<BrameviaReservation> { mRes },
-                    side.Key > 0 ? InvoiceTypeConsts.FOR_ACCOUNT : InvoiceTypeConsts.FOR_GUEST, false, false);
-            }
-            if (made.Count > 0) changed("Invoice " + string.Join(", ", made) + " made.");
+            if (mRes == null) return;
+            string message;
+            List<int> made = Skin.Invoice(mRes, new List<BrameviaReservation> { mRes }, mTrans, false, out message);
+            if (made.Count > 0) changed(("Invoice " + string.Join(", ", made) + " made. " + message).Trim());
+            else MessageLabel.Text = message;
         }
     }
 }
