@@ -85,7 +85,9 @@ namespace ShSkins
         {
             List<BrameviaProduct> rooms = RoomsList.CheckedItems.Cast<ListViewItem>().Select(i => (BrameviaProduct)i.Tag).ToList();
             string why = rooms.Count == 0 ? "Tick the rooms." : mAllocation && accountID() <= 0 ? "Choose the account." : !mAllocation && ReasonText.Text.Trim() == "" ? "Give the reason." : "";
-            foreach (BrameviaProduct room in why == "" ? rooms : new List<BrameviaProduct>())
+            MessageLabel.Text = why;
+            if (why != "") return;
+            foreach (BrameviaProduct room in rooms)
             {
                 BrameviaReservation hold = Skin.NewReservation(room.ProductID, FromPicker.Value, ToPicker.Value, -1);
                 hold.GroupName = mKind;

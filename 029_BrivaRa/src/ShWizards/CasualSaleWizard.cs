@@ -73,6 +73,7 @@ namespace ShWizards
             Skin.Button(this, "FinishButton", "Finish", 400, 414, new EventHandler(FinishButton_Click));
             Button close = Skin.Button(this, "CloseButton", "Close", 500, 414, delegate { Close(); });
             CancelButton = close;
+            if (GuestCombo.Items.Count > 0) GuestCombo.SelectedIndex = 0;
             InHouseRadio.Checked = GuestCombo.Items.Count > 0;
             CasualRadio.Checked = GuestCombo.Items.Count == 0;
             showLines();

@@ -8,6 +8,7 @@ using Enterprise.Tests.JalvaVel;
 using Enterprise.Tests.RES;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Structs;
 using SuhCalndr;
 
 namespace Enterprise.Tests.ResSkins
@@ -26,6 +27,8 @@ namespace Enterprise.Tests.ResSkins
         public readonly List<BrameviaInvoice> Invoices = new List<BrameviaInvoice>();
         public readonly Dictionary<int, BrameviaQuote> Quotes = new Dictionary<int, BrameviaQuote>();
         public readonly List<string> Activities = new List<string>();
+        public readonly List<BrameviaRateName> RateNames = new List<BrameviaRateName>();
+        public readonly List<string> Prices = new List<string>();
         private readonly Dictionary<string, Func<object[], object>> mOldOps;
         private readonly List<BrameviaProduct> mOldProducts;
         private int mNextID = 600;
@@ -38,6 +41,7 @@ namespace Enterprise.Tests.ResSkins
             mOldProducts = SdlCache.Products;
             SdlCache.Products = mOldProducts.Concat(new[] { new BrameviaProduct { ProductID = 31, Name = "Dinner", ProductTypeID = 5, IsActive = true, Price = 250 } }).ToList();
             SdlCache.Payments = new List<SdlPaymentType> { new SdlPaymentType { PaymentTypeID = 1, Name = "Cash", IsActive = true } };
+            SdlCache.Accounts = new List<AccountsStruct> { new AccountsStruct { mAccountID = 41, mName = "Sun Tours", mIsActive = true } };
             SdlCache.Taxes = new List<TaxInfo> { new TaxInfo { mTaxID = 1, mName = "VAT", mPercentage = 15, mIsActive = true } };
             Reservations[500] = ((List<BrameviaReservation>)mOldOps["LoadCalendarReservations"](new object[] { DateTime.MinValue, DateTime.MaxValue }))[0];
 
@@ -100,8 +104,32 @@ namespace Enterprise.Tests.ResSkins
             ops["LoadQuotes"] = a => Quotes.Values.Where(q => q.IsWaitlist == (bool)a[0]).Select(Copy).ToList();
             ops["LoadQuote"] = a => Quotes.ContainsKey((int)a[0]) ? Copy(Quotes[(int)a[0]]) : null;
             ops["SaveQuote"] = a => { BrameviaQuote q = (BrameviaQuote)a[0]; if (q.QuoteID <= 0) q.QuoteID = mNextID++; Quotes[q.QuoteID] = Copy(q); return true; };
-            ops["DeleteQuote"] = a => Quotes.Remove((int)a[0]);
+            ops["DeleteQuote"] = a => { Quotes.Remove((int)a[0]); return null; };
+            ops["SearchReservations"] = a =>
+            {
+                string text = (string)a[0];
+                return Reservations.Values.Where(r => r.IsActive != (bool)a[3] && r.DateArrival < (DateTime)a[2] && r.DateDeparture > (DateTime)a[1] && (text == "" || r.ReservationID.ToString() == text
+                    || (r.GroupName ?? "").Contains(text) || (r.Contacts ?? new List<SdlContact>()).Any(c => (c.Firstname + " " + c.Lastname).Contains(text)))).Select(Copy).ToList();
+            };
+            ops["GetContactID"] = a => Reservations[(int)a[0]].ContactID;
+            ops["GetContactNameSurname"] = a => Contacts[(int)a[0]].Firstname + " " + Contacts[(int)a[0]].Lastname;
+            ops["DeleteAllContacts"] = a => { ((BrameviaReservation)a[0]).Contacts = new List<SdlContact>(); return null; };
+            ops["CalculateBalanceOnGroup"] = a => Transactions.Where(t => t.CancelTransactionID <= 0 && Reservations[t.ReservationID].GroupReservationFolio == (int)a[0]).Sum(t => t.Amount);
+            ops["SaveRateName"] = a => { BrameviaRateName r = (BrameviaRateName)a[0]; if (r.RateNameID <= 0) r.RateNameID = mNextID++; RateNames.Add(Copy(r)); return null; };
+            ops["UpdateProductMonthRate"] = a => { Prices.Add(string.Join(" ", a)); return null; };
+            ops["LoadAllMonthRates1"] = a => new BrameviaMonthRates { mRateVals = new List<BrameviaMonthRates.kRateVals>() };
+            ops["GetQuoteTransactions"] = a => new List<BrameviaTransaction>();
             Assert(Window.LogIn("anna", "Secret1"));
+        }
+
+        /// <summary>A reservation stored for a guest of that name (the guest stored too).</summary>
+        public BrameviaReservation Add(int pProductID, int pFromToday, int pNights, string pFirstname, string pLastname, int pStatusID)
+        {
+            SdlContact guest = new SdlContact { ContactID = mNextID++, Firstname = pFirstname, Lastname = pLastname };
+            Contacts[guest.ContactID] = guest;
+            BrameviaReservation r = new BrameviaReservation { ReservationID = mNextID++, ProductID = pProductID, IsActive = true, ReservationStatusID = pStatusID, ContactID = guest.ContactID,
+                DateArrival = DateTime.Today.AddDays(pFromToday), DateDeparture = DateTime.Today.AddDays(pFromToday + pNights), GroupReservationFolio = -1, Contacts = new List<SdlContact> { Copy(guest) } };
+            return Reservations[r.ReservationID] = r;
         }
 
         /// <summary>The active reservations that take room pProductID (-1: any room) on a night from pFrom up to pTo, but pResID.</summary>

@@ -82,5 +82,68 @@ namespace Enterprise.Tests.ResSkins
             Assert.Equal(3, mStore.Reservations[res.ReservationID].ReservationStatusID);
             Assert.Equal("Checked out", Get<Label>(folio, "StatusLabel").Text);
         }
+
+        [Fact]
+        public void FolioFromTheChartKeepsItsRoomFreeAndItsRulesForCheckInAndCancelling()
+        {
+            SuhReserSkin1 folio = new SuhReserSkin1(new SuhWhere { mRmID = 11, mDateArr = DateTime.Today.AddDays(2), mDateDep = DateTime.Today.AddDays(4), mContactID = -1 });
+            folio.Show();
+            Assert.Equal("New reservation", folio.Text);
+            Click(folio, "SaveButton");
+            Assert.Equal("Give the guest's name.", Get<Label>(folio, "MessageLabel").Text);
+            Get<TextBox>(folio, "FirstnameText").Text = "Cara";
+            Click(folio, "SaveButton");
+            // Ann Smith has 101 the night before.
+            Assert.Equal("101 is booked on some of these days.", Get<Label>(folio, "MessageLabel").Text);
+            Get<DateTimePicker>(folio, "ArrivalPicker").Value = DateTime.Today.AddDays(3);
+            Click(folio, "SaveButton");
+            BrameviaReservation res = mStore.Reservations.Values.Single(r => r.ReservationID != 500);
+            Assert.Equal(new object[] { 11, DateTime.Today.AddDays(3), "Cara" }, new object[] { res.ProductID, res.DateArrival, mStore.Contacts[res.ContactID].Firstname });
+            Assert.Equal("Folio #" + res.ReservationID + " - Cara", folio.Text);
+            Click(folio, "CheckInButton");
+            Assert.Equal("The guest arrives on " + DateTime.Today.AddDays(3).ToString("dd MMM yyyy") + ".", Get<Label>(folio, "MessageLabel").Text);
+            Assert.Equal(1, mStore.Reservations[res.ReservationID].ReservationStatusID);
+
+            SuhCharge charge = new SuhCharge(res, -1, false);
+            charge.Show();
+            Get<ComboBox>(charge, "ProductCombo").SelectedIndex = 0;
+            Get<NumericUpDown>(charge, "QuantityNumber").Value = 2;
+            Click(charge, "AddButton");
+            Click(charge, "PostButton");
+            Assert.Equal(new object[] { 31, (short)2, 500m }, new object[] { mStore.Transactions[0].ProductID, mStore.Transactions[0].Quantity, mStore.Transactions[0].Amount });
+
+            SuhTransSkin1 account = new SuhTransSkin1(res.ReservationID);
+            account.Show();
+            Get<ListView>(account, "TransList").Items[0].Selected = true;
+            Click(account, "CancelTranButton");
+            Assert.Equal("Give the reason for cancelling.", Get<Label>(account, "MessageLabel").Text);
+            Get<TextBox>(account, "ReasonText").Text = "Not eaten";
+            Click(account, "CancelTranButton");
+            Assert.Contains("Balance 0.00", Get<Label>(account, "TotalsLabel").Text);
+            Assert.Equal("Dinner (cancelled)", Get<ListView>(account, "TransList").Items[0].SubItems[1].Text);
+            Click(account, "InvoiceButton");
+            Assert.Equal("Every line is invoiced already.", Get<Label>(account, "MessageLabel").Text);
+        }
+
+        [Fact]
+        public void QuickBookOfTwoRoomsMakesAGroupTheHostOpens()
+        {
+            QuickBook quick = new QuickBook(DateTime.Today.AddDays(1));
+            quick.Show();
+            DataGridView types = Get<DataGridView>(quick, "TypesGrid");
+            Assert.Equal(new object[] { "Standard", 2 }, new[] { types.Rows[0].Cells[0].Value, types.Rows[0].Cells[1].Value });
+            types.Rows[0].Cells[2].Value = 3;
+            Click(quick, "BookButton");
+            Assert.Equal("Only 2 Standard rooms are free.", Get<Label>(quick, "MessageLabel").Text);
+            types.Rows[0].Cells[2].Value = 2;
+            Get<TextBox>(quick, "LastnameText").Text = "Khumalo";
+            Get<TextBox>(quick, "GroupnameText").Text = "Choir";
+            Click(quick, "BookButton");
+            BrameviaReservation[] rooms = mStore.Reservations.Values.Where(r => r.ReservationID != 500).OrderBy(r => r.ReservationID).ToArray();
+            Assert.Equal(new[] { 12, 13 }, rooms.Select(r => r.ProductID));
+            Assert.All(rooms, r => Assert.Equal(new object[] { rooms[0].ReservationID, "Choir", DateTime.Today.AddDays(1) }, new object[] { r.GroupReservationFolio, r.GroupName, r.DateArrival }));
+            // The host opened the group.
+            Assert.Contains(Application.OpenForms.Cast<Form>(), f => f is SuhManageGroupForm && f.Text == "Group Refno = " + rooms[0].ReservationID);
+        }
     }
 }
