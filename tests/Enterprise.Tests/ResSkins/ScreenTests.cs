@@ -33,6 +33,57 @@ namespace Enterprise.Tests.ResSkins
             return pList.Items.Cast<ListViewItem>().Select(i => i.SubItems[pColumn].Text).ToArray();
         }
 
+        /// <summary>Clicks the ribbon button of a command, on whichever tab holds it.</summary>
+        private void press(string pCommand)
+        {
+            Elegant.Ui.Ribbon ribbon = mStore.Window.Find<Elegant.Ui.Ribbon>(c => true);
+            foreach (Elegant.Ui.RibbonTabPage page in ribbon.TabPages.Where(p => p.Text != "Log Off"))
+            {
+                ribbon.CurrentTabPage = page;
+                Application.DoEvents();
+                Elegant.Ui.Button button = mStore.Window.Find<Elegant.Ui.Button>(b => b.CommandName == pCommand && b.CanSelect);
+                if (button == null) continue;
+                button.PerformClick();
+                return;
+            }
+            throw new InvalidOperationException(pCommand + " is on no tab");
+        }
+
+        [Fact]
+        public void RibbonCommandsAndTheChartOpenTheirScreens()
+        {
+            List<string> opened = new List<string>();
+            Timer closer = new Timer { Interval = 30 };
+            closer.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                {
+                    opened.Add(f.GetType().Name + ": " + f.Text);
+                    f.Close();
+                }
+            };
+            closer.Start();
+            try
+            {
+                foreach (string command in new[] { "NewReservation", "Quote", "Waitlist", "Search", "Groups", "ManageGroup", "Allocation", "BlockRoom", "AccRates", "Packages" })
+                    press(command);
+            }
+            finally
+            {
+                closer.Stop();
+            }
+            Assert.Equal(new[] { "ReservationWizard: New reservation", "SuhQuotes: Quotations", "SuhQuotes: Waitlist", "SuhSearchForm: Search reservations",
+                "SuhGroupBookForm: New group", "SuhManageGroupsForm: Manage groups", "SuhAllocForm: Allocations", "SuhBlockRoomForm: Rooms out of service",
+                "RateWizard: Room rates", "PackageWizard: Packages" }, opened);
+            press("Sales");
+            Assert.Contains(Application.OpenForms.Cast<Form>(), f => f is CasualSaleWizard);
+
+            // A double-click on Ann Smith's stay tomorrow in 101 (the chart's second row).
+            typeof(Control).GetMethod("OnMouseDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(mStore.Chart, new object[] { new MouseEventArgs(MouseButtons.Left, 2, 150 + 46 + 20, 30 + 34 + 20 + 10, 0) });
+            Assert.Contains(Application.OpenForms.Cast<Form>(), f => f is SuhReserSkin1 && f.Text == "Folio #500 - Ann Smith");
+        }
+
         [Fact]
         public void GroupIsBookedManagedNamedAndKeptTogether()
         {
