@@ -32,7 +32,7 @@ namespace ShSkins
 
         private void InitializeComponent()
         {
-            Skin.Dialog(this, "Group Refno = " + mGroupFolio, 640, 430);
+            Skin.Dialog(this, "Group " + mGroupFolio, 640, 430);
             HeaderLabel = Skin.Label(this, "", 10, 8, 620);
             HeaderLabel.Font = new Font(Font, FontStyle.Bold);
             RoomsList = Skin.ResList(this, "RoomsList", 10, 34, 620, 260);
@@ -56,6 +56,7 @@ namespace ShSkins
         {
             mRooms = (SdlDB.DBServer.GetGroupReservations(mGroupFolio) ?? new List<BrameviaReservation>()).OrderBy(r => r.ReservationID).ToList();
             BrameviaReservation master = mRooms.FirstOrDefault(r => r.ReservationID == mGroupFolio);
+            if (master != null) Text = "Group " + mGroupFolio + " - " + master.GroupName;
             HeaderLabel.Text = master == null ? "Group folio " + mGroupFolio + " has no rooms." :
                 "Group " + master.GroupName + " (folio " + mGroupFolio + "), " + mRooms.Count + " rooms, " + mRooms.Min(r => r.DateArrival).ToString("dd MMM") + " to " + mRooms.Max(r => r.DateDeparture).ToString("dd MMM yyyy");
             Skin.ShowReservations(RoomsList, mRooms);

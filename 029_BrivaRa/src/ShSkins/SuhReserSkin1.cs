@@ -75,7 +75,6 @@ namespace ShSkins
             stay.Text = "Stay";
             Skin.Label(stay, "Room", 10, 22, 80);
             RoomCombo = Skin.Combo(stay, "RoomCombo", 95, 22, 220);
-            Skin.Fill(RoomCombo, Skin.Rooms(-1), r => r.ProductID, r => r.Name + " (" + SdlCache.GetProductTypesName(r.ProductTypeID) + ")", -1);
             Skin.Label(stay, "Arrival", 10, 54, 80);
             ArrivalPicker = Skin.Date(stay, "ArrivalPicker", 95, 54, DateTime.Today);
             Skin.Label(stay, "Departure", 10, 86, 80);
@@ -87,7 +86,6 @@ namespace ShSkins
             ChildrenNumber.Width = 75;
             Skin.Label(stay, "Rate", 10, 150, 80);
             RateCombo = Skin.Combo(stay, "RateCombo", 95, 150, 220);
-            Skin.Fill(RateCombo, Skin.Rates(), r => r.RateNameID, r => r.Name, -1);
             Skin.Label(stay, "Group", 10, 182, 80);
             GroupText = Skin.Text(stay, "GroupText", 95, 182, 220);
             Skin.Label(stay, "Remarks", 10, 214, 80);

@@ -143,7 +143,7 @@ namespace Enterprise.Tests.ResSkins
             Assert.Equal(new[] { 12, 13 }, rooms.Select(r => r.ProductID));
             Assert.All(rooms, r => Assert.Equal(new object[] { rooms[0].ReservationID, "Choir", DateTime.Today.AddDays(1) }, new object[] { r.GroupReservationFolio, r.GroupName, r.DateArrival }));
             // The host opened the group.
-            Assert.Contains(Application.OpenForms.Cast<Form>(), f => f is SuhManageGroupForm && f.Text == "Group Refno = " + rooms[0].ReservationID);
+            Assert.Contains(Application.OpenForms.Cast<Form>(), f => f is SuhManageGroupForm && f.Text == "Group " + rooms[0].ReservationID + " - Choir");
         }
     }
 }
