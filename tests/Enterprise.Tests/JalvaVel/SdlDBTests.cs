@@ -119,7 +119,7 @@ namespace Enterprise.Tests.JalvaVel
 
             var mail = File.ReadAllText(Assert.Single(Directory.GetFiles(dir)));
             Assert.Contains("To: support@supportdesk.example", mail);
-            Assert.Contains("Subject: Lordalia Support:  - Disk full", mail);
+            Assert.Contains("Subject: Lordalia Support: " + SdlCache.ActiveVenueName + " - Disk full", mail);
             Assert.Contains("Backup failed", mail);
         }
     }
