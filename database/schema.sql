@@ -3106,3 +3106,5 @@ ALTER TABLE SdSalesRecon ADD DepositLedgerOpening decimal(18,2) NULL;
 ALTER TABLE SdHTMLDocs ADD Name nvarchar(255) NULL;
 ALTER TABLE SdHTMLDocs ADD HTMLText nvarchar(max) NULL;
 ALTER TABLE SdHTMLDocs ADD IsActive bit NULL;
+ALTER TABLE SdQuotes ADD ConfCustomRateID int NULL;
+ALTER TABLE SdQuotes ADD ConfTypeID int NULL;

@@ -122,6 +122,18 @@ namespace Enterprise.Tests.Server
             Assert.True(s.SaveReservation(ref bob, 7));             // arrives the day Ann leaves
             Assert.Equal(new[] { "Ann", "Bob" }, s.LoadCalendarReservations(DateTime.Today, DateTime.Today.AddDays(7))
                 .Where(r => r.ProductID == 11).Select(r => r.Contacts[0].Firstname));
+            Assert.Equal(new[] { ann.ReservationID }, s.SearchReservations("ann smith", DateTime.Today, DateTime.Today.AddDays(7), false).Select(r => r.ReservationID));
+        }
+
+        [Fact]
+        public void Quote_is_kept_with_its_rooms_until_taken_off_the_list()
+        {
+            BrameviaQuote q = new BrameviaQuote { QuoteID = -1, GroupName = "Choir", DateArrival = DateTime.Today, DateDeparture = DateTime.Today.AddDays(2),
+                AccProducts = new List<BrameviaQuoteProduct> { new BrameviaQuoteProduct { ProductID = 11, Adults = 2 }, new BrameviaQuoteProduct { ProductID = 12, Adults = 1 } } };
+            Assert.True(s.SaveQuote(ref q, 7));
+            Assert.Equal(new[] { 11, 12 }, s.LoadQuotes(false).Single(x => x.QuoteID == q.QuoteID).AccProducts.Select(p => p.ProductID));
+            s.DeleteQuote(q.QuoteID, 7);
+            Assert.Null(s.LoadQuote(q.QuoteID));
         }
 
         [Fact]
