@@ -3106,6 +3106,8 @@ ALTER TABLE SdSalesRecon ADD DepositLedgerOpening decimal(18,2) NULL;
 ALTER TABLE SdHTMLDocs ADD Name nvarchar(255) NULL;
 ALTER TABLE SdHTMLDocs ADD HTMLText nvarchar(max) NULL;
 ALTER TABLE SdHTMLDocs ADD IsActive bit NULL;
+ALTER TABLE SdQuotes ADD ConfCustomRateID int NULL;
+ALTER TABLE SdQuotes ADD ConfTypeID int NULL;
 
 -- LordaliaServer's POS, stock and recipe operations (037 WEBHOST, issue 16): what a stock loss and a stock-take
 -- schedule record, who has a recipe open, each move of stock on hand, the order the POS shows its buttons in, the

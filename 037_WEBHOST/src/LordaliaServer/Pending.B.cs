@@ -12,6 +12,5 @@ namespace LordaliaServer
 {
     public partial class LordaliaServer
     {
-        public List<SdlActivity> LoadActivities(DateTime pFrom, DateTime pTo) { throw new NotImplementedException(); }
     }
 }

@@ -62,13 +62,18 @@ namespace LordaliaServer
             AddActivity(pActivity, pCategory, -1, -1);
         }
 
-        /// <summary>Logs the activity through BelraBex's SdlActivityLog, in its category of the same name (else System).</summary>
+        /// <summary>Logs the activity (SdlActivityLog): its text, category, link and user, now.</summary>
         public void AddActivity(string pActivity, ActivityCategory pCategory, int pLinkID, int pActiveUserID)
         {
-            BX.Enums.ActivityCategory category;
-            if (!Enum.TryParse(pCategory.ToString(), true, out category)) category = pCategory.ToString().StartsWith("Stock") ? BX.Enums.ActivityCategory.Stock : BX.Enums.ActivityCategory.System;
-            venue();
-            BX.SdlActivityLog.AddActivity(pActivity, category, pLinkID, pActiveUserID);
+            save("SdlActivityLog", "ActivityID", -1, "VenueID", venueID, "UserID", pActiveUserID, "Category", (int)pCategory, "Description", pActivity ?? "",
+                "ReferenceID", pLinkID, "DateCreated", DateTime.Now);
+        }
+
+        /// <summary>The activities logged from pFrom up to pTo, the latest first.</summary>
+        public List<SdlActivity> LoadActivities(DateTime pFrom, DateTime pTo)
+        {
+            return list<SdlActivity>("SELECT DateCreated,UserID,Category,Description AS Activity,ReferenceID AS LinkID FROM SdlActivityLog WHERE DateCreated>=@p0 AND DateCreated<@p1 "
+                + "ORDER BY DateCreated DESC,ActivityID DESC", pFrom, pTo);
         }
 
         #endregion

@@ -1,0 +1,149 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using Enterprise.Tests.RES;
+using JalvaVel.LordaliaWCF;
+using ShSkins;
+using ShWizards;
+using SuhCalndr;
+using Xunit;
+using static Enterprise.Tests.ResSkins.ResStore;
+
+namespace Enterprise.Tests.ResSkins
+{
+    /// <summary>The reservation path: wizard or quick book, the chart, the folio, its charges, payment and invoice.</summary>
+    [Collection("RES window")]
+    public class ReservationTests : IDisposable
+    {
+        private readonly ResStore mStore;
+
+        public ReservationTests(ResWindow pWindow)
+        {
+            mStore = new ResStore(pWindow);
+        }
+
+        public void Dispose()
+        {
+            mStore.Dispose();
+        }
+
+        [Fact]
+        public void WizardReservationIsChartedCheckedInChargedPaidInvoicedAndCheckedOut()
+        {
+            ReservationWizard wizard = new ReservationWizard();
+            wizard.Show();
+            Get<DateTimePicker>(wizard, "DeparturePicker").Value = DateTime.Today.AddDays(2);
+            Get<ComboBox>(wizard, "RoomTypeCombo").SelectedIndex = 1;
+            Click(wizard, "NextButton");
+            // 101 is Ann Smith's from tomorrow.
+            ListView rooms = Get<ListView>(wizard, "RoomsList");
+            Assert.Equal(new[] { "102", "103" }, rooms.Items.Cast<ListViewItem>().Select(i => i.Text));
+            rooms.Items[1].Selected = true;
+            Click(wizard, "NextButton");
+            Click(wizard, "FinishButton");
+            Assert.Equal("Give the guest's name.", Get<Label>(wizard, "MessageLabel").Text);
+            Get<TextBox>(wizard, "FirstnameText").Text = "Ben";
+            Get<TextBox>(wizard, "LastnameText").Text = "Dube";
+            Click(wizard, "FinishButton");
+            Assert.Equal(DialogResult.OK, wizard.DialogResult);
+            BrameviaReservation res = mStore.Reservations.Values.Single(r => r.ReservationID != 500);
+            Assert.Equal(new object[] { 13, DateTime.Today, DateTime.Today.AddDays(2), (short)2, 1, 1, "Ben Dube" },
+                new object[] { res.ProductID, res.DateArrival, res.DateDeparture, res.Adults, res.RateNameID, res.ReservationStatusID, mStore.Contacts[res.ContactID].Firstname + " " + mStore.Contacts[res.ContactID].Lastname });
+            Assert.Equal("Ben Dube", mStore.ChartToday("103"));
+
+            SuhReserSkin1 folio = new SuhReserSkin1(res.ReservationID);
+            folio.Show();
+            Assert.Equal("Folio #" + res.ReservationID + " - Ben Dube", folio.Text);
+            Click(folio, "CheckInButton");
+            Assert.Equal(2, mStore.Reservations[res.ReservationID].ReservationStatusID);
+
+            SuhCharge charge = new SuhCharge(mStore.Reservations[res.ReservationID], -1, true);
+            charge.Show();
+            Assert.Equal("Total: 2,000.00", Get<Label>(charge, "TotalLabel").Text);
+            Click(charge, "PostButton");
+            Assert.Equal(new[] { DateTime.Today, DateTime.Today.AddDays(1) }, mStore.Transactions.Select(t => t.DateEffective));
+            // 15% VAT held in each night's 1000.
+            Assert.All(mStore.Transactions, t => Assert.Equal(130.43m, Math.Round(t.Tax1, 2)));
+            Assert.Equal("The stay is charged already.", Get<Label>(new SuhCharge(res, -1, true), "MessageLabel").Text);
+
+            SuhTransSkin1 account = new SuhTransSkin1(res.ReservationID);
+            account.Show();
+            Assert.Equal(2000m, Get<NumericUpDown>(account, "AmountNumber").Value);
+            Click(account, "PayButton");
+            Assert.Contains("Balance 0.00", Get<Label>(account, "TotalsLabel").Text);
+            Click(account, "InvoiceButton");
+            BrameviaInvoice invoice = mStore.Invoices.Single();
+            Assert.Equal(new object[] { res.ReservationID, res.ContactID, 3, 0m }, new object[] { invoice.ReservationID, invoice.ContactID, invoice.Transactions.Count, invoice.Transactions.Sum(t => t.Amount) });
+            Assert.Equal("Invoice " + invoice.InvoiceID + " made.", Get<Label>(account, "MessageLabel").Text);
+            Click(account, "InvoiceButton");
+            Assert.Single(mStore.Invoices);
+
+            Click(folio, "CheckOutButton");
+            Assert.Equal(3, mStore.Reservations[res.ReservationID].ReservationStatusID);
+            Assert.Equal("Checked out", Get<Label>(folio, "StatusLabel").Text);
+        }
+
+        [Fact]
+        public void FolioFromTheChartKeepsItsRoomFreeAndItsRulesForCheckInAndCancelling()
+        {
+            SuhReserSkin1 folio = new SuhReserSkin1(new SuhWhere { mRmID = 11, mDateArr = DateTime.Today.AddDays(2), mDateDep = DateTime.Today.AddDays(4), mContactID = -1 });
+            folio.Show();
+            Assert.Equal("New reservation", folio.Text);
+            Click(folio, "SaveButton");
+            Assert.Equal("Give the guest's name.", Get<Label>(folio, "MessageLabel").Text);
+            Get<TextBox>(folio, "FirstnameText").Text = "Cara";
+            Click(folio, "SaveButton");
+            // Ann Smith has 101 the night before.
+            Assert.Equal("101 is booked on some of these days.", Get<Label>(folio, "MessageLabel").Text);
+            Get<DateTimePicker>(folio, "ArrivalPicker").Value = DateTime.Today.AddDays(3);
+            Click(folio, "SaveButton");
+            BrameviaReservation res = mStore.Reservations.Values.Single(r => r.ReservationID != 500);
+            Assert.Equal(new object[] { 11, DateTime.Today.AddDays(3), "Cara" }, new object[] { res.ProductID, res.DateArrival, mStore.Contacts[res.ContactID].Firstname });
+            Assert.Equal("Folio #" + res.ReservationID + " - Cara", folio.Text);
+            Click(folio, "CheckInButton");
+            Assert.Equal("The guest arrives on " + DateTime.Today.AddDays(3).ToString("dd MMM yyyy") + ".", Get<Label>(folio, "MessageLabel").Text);
+            Assert.Equal(1, mStore.Reservations[res.ReservationID].ReservationStatusID);
+
+            SuhCharge charge = new SuhCharge(res, -1, false);
+            charge.Show();
+            Get<ComboBox>(charge, "ProductCombo").SelectedIndex = 0;
+            Get<NumericUpDown>(charge, "QuantityNumber").Value = 2;
+            Click(charge, "AddButton");
+            Click(charge, "PostButton");
+            Assert.Equal(new object[] { 31, (short)2, 500m }, new object[] { mStore.Transactions[0].ProductID, mStore.Transactions[0].Quantity, mStore.Transactions[0].Amount });
+
+            SuhTransSkin1 account = new SuhTransSkin1(res.ReservationID);
+            account.Show();
+            Get<ListView>(account, "TransList").Items[0].Selected = true;
+            Click(account, "CancelTranButton");
+            Assert.Equal("Give the reason for cancelling.", Get<Label>(account, "MessageLabel").Text);
+            Get<TextBox>(account, "ReasonText").Text = "Not eaten";
+            Click(account, "CancelTranButton");
+            Assert.Contains("Balance 0.00", Get<Label>(account, "TotalsLabel").Text);
+            Assert.Equal("Dinner (cancelled)", Get<ListView>(account, "TransList").Items[0].SubItems[1].Text);
+            Click(account, "InvoiceButton");
+            Assert.Equal("Every line is invoiced already.", Get<Label>(account, "MessageLabel").Text);
+        }
+
+        [Fact]
+        public void QuickBookOfTwoRoomsMakesAGroupTheHostOpens()
+        {
+            QuickBook quick = new QuickBook(DateTime.Today.AddDays(1));
+            quick.Show();
+            DataGridView types = Get<DataGridView>(quick, "TypesGrid");
+            Assert.Equal(new object[] { "Standard", 2 }, new[] { types.Rows[0].Cells[0].Value, types.Rows[0].Cells[1].Value });
+            types.Rows[0].Cells[2].Value = 3;
+            Click(quick, "BookButton");
+            Assert.Equal("Only 2 Standard rooms are free.", Get<Label>(quick, "MessageLabel").Text);
+            types.Rows[0].Cells[2].Value = 2;
+            Get<TextBox>(quick, "LastnameText").Text = "Khumalo";
+            Get<TextBox>(quick, "GroupnameText").Text = "Choir";
+            Click(quick, "BookButton");
+            BrameviaReservation[] rooms = mStore.Reservations.Values.Where(r => r.ReservationID != 500).OrderBy(r => r.ReservationID).ToArray();
+            Assert.Equal(new[] { 12, 13 }, rooms.Select(r => r.ProductID));
+            Assert.All(rooms, r => Assert.Equal(new object[] { rooms[0].ReservationID, "Choir", DateTime.Today.AddDays(1) }, new object[] { r.GroupReservationFolio, r.GroupName, r.DateArrival }));
+            // The host opened the group.
+            Assert.Contains(Application.OpenForms.Cast<Form>(), f => f is SuhManageGroupForm && f.Text == "Group " + rooms[0].ReservationID + " - Choir");
+        }
+    }
+}
