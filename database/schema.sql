@@ -3037,8 +3037,8 @@ CREATE TABLE SdlReservationText3s (
     IsActive bit NULL
 );
 CREATE TABLE SdlPOSRateRules (
-    POSRateRuleID int IDENTITY(1,1) PRIMARY KEY,
-    ActiveRuleID int NULL,
+    POSRateRuleID int NULL,
+    ActiveRuleID int IDENTITY(1,1) PRIMARY KEY,
     Description nvarchar(max) NULL,
     ProductID int NULL,
     ProductTypeID int NULL,

@@ -157,5 +157,48 @@ namespace Enterprise.Tests.Server
             Assert.Contains("Cash  350.00", Printed("bar-slips"));
             Assert.False(s.PrintPosCashUp(s.LoadTerminal(1), new List<string>()));
         }
+        [Fact]
+        public void Rate_rule_applies_at_its_terminal_and_day_and_gives_its_free_item_once()
+        {
+            f.Sql("INSERT INTO SdlPOSRateRules (POSRateRuleID,Description,ProductID,ProductTypeID,WeekDays,TerminalNo) VALUES " +
+                  "(3,'Free lemonade',32,2,'1,1,1,1,1,1,1','T1'),(3,'Other till',32,2,'1,1,1,1,1,1,1','T2'),(3,'Never',32,2,'0,0,0,0,0,0,0','')");
+            List<SdlPOSRateRules> rules = s.GetValidPosRateRules(new PosRateRulesStruct { POSTerminalID = "T1", CategoryIDs = new List<int> { 2 } });
+            Assert.Equal(new[] { "Free lemonade" }, rules.Select(r => r.Description));
+
+            BrameviaPosTab tab = Tab("Table 8");
+            Line(tab.PosTabID, 30, 3, 60);
+            PosRateRulesStruct charge = new PosRateRulesStruct { PosTabID = tab.PosTabID, PosRateRules = rules, POSTerminalID = "T1", ActiveUserID = 7, IsCashSale = true };
+            s.ChargePosRateRules(charge);
+            s.ChargePosRateRules(charge);
+            PosRulesTabDetails held = s.GetPosRulesTabDetails(rules[0], tab.PosTabID, DateTime.Now);
+            Assert.Equal(new[] { 60m, 3, 1 }, new[] { held.Amount, held.CountChargedProducts, held.CountFreeProducts });
+            Assert.Equal(held.TransactionID, held.DiscountsApplied.Single());
+        }
+
+        [Fact]
+        public void Lines_go_to_a_folio_or_a_credit_note_of_their_own()
+        {
+            f.Sql("INSERT INTO SdReservations (ReservationID,ProductID) VALUES (700,11)");
+            BrameviaPosTab tab = Tab("Table 2");
+            BrameviaTransaction beer = Line(tab.PosTabID, 20, 2, 50), round = Line(tab.PosTabID, 20, 1, 25);
+            s.TransferPOSTransactions(new List<int> { round.TransactionID }, 5, -1, 700, 7, false, "Acc");
+            Assert.Equal(new[] { 700 }, s.GetPosTableTransactionsWeb(tab.PosTabID).Where(t => !t.IsCashSale).Select(t => t.ReservationID));
+            Assert.Equal(25m, s.GetDataSet1("SELECT BalanceGuest FROM SdReservations WHERE ReservationID=700").Tables[0].Rows[0][0]);
+
+            string docket = null;
+            Assert.True(s.PosPrintDocket(ref docket, new List<BrameviaTransaction> { beer }, s.LoadTerminal(1), "Table 2", false, "Ann", "", -1, -1, -1, false, -1, 7, true));
+            Assert.Contains("Due", docket);
+            Assert.Equal(1, s.LoadPosTab2(tab.PosTabID).DocketPrintCount);
+
+            BrameviaPosTab cn = s.LoadPosTab2(tab.PosTabID);
+            cn.CNOrigPosTabID = cn.PosTabID; cn.PosTabID = -1; cn.Name += " (CN)"; cn.BuyerRegName = "Acme";
+            Assert.True(s.SavePosTab(ref cn));
+            BrameviaInvoice invoice = null;
+            string smartPay = null;
+            Assert.True(s.GeneratePOSCreditNote(ref invoice, ref smartPay, cn, new List<int> { beer.TransactionID }, 7, "Wrong order"));
+            Assert.Equal(-50m, s.GetPosTableTransactionsWeb(cn.PosTabID).Single().Amount);
+            Assert.Equal(1, s.CountRows("SxInvoiceTransaction", "WHERE InvoiceID=" + invoice.InvoiceID + " AND Amount=-50"));
+            Assert.True(s.LoadPosTab2(cn.PosTabID).Closed);
+        }
     }
 }
