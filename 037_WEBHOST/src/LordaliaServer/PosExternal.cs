@@ -13,8 +13,9 @@ namespace LordaliaServer
 {
     /// <summary>
     /// What the POS reaches beyond the venue database: the remote reservation system (another LordaliaServer, see
-    /// remoteServer), NightsBridge's POS service and the fiscal (ESD) device's service (HTTP, at the app settings
-    /// NightsBridgePosApiUrl and ESDServiceUrl, on this machine by default), and Daldefen's QR payment codes.
+    /// remoteServer), NightsBridge's POS service and the fiscal (ESD) device's service (JSON over HTTP, at the app
+    /// settings NightsBridgePosApiUrl and ESDServiceUrl, on this machine by default; stand-ins in stubs/HttpServices),
+    /// and Daldefen's QR payment codes.
     /// </summary>
     public partial class LordaliaServer
     {
@@ -156,7 +157,7 @@ namespace LordaliaServer
         {
             var lines = loadTrans("WHERE PosTabID=@p0 AND PaymentTypeID IS NULL AND " + cLive, pPosTabID).Select(t => new { t.Comments, t.Quantity, t.Amount }).ToList();
             string answer = nightsBridge("charges", new { pNightsBridgeRes.BookingID, PosTabID = pPosTabID, Lines = lines });
-            pResp = answer == null ? "NightsBridge did not answer." : "";
+            pResp = answer == null ? "NightsBridge did not take the table's charges for booking " + pNightsBridgeRes.BookingID + "." : "";
             if (answer == null) return false;
             exec("UPDATE SdPosTabs SET ExternalReservationID=@p1 WHERE PosTabID=@p0", pPosTabID, pNightsBridgeRes.BookingID);
             return true;

@@ -200,5 +200,38 @@ namespace Enterprise.Tests.Server
             Assert.Equal(1, s.CountRows("SxInvoiceTransaction", "WHERE InvoiceID=" + invoice.InvoiceID + " AND Amount=-50"));
             Assert.True(s.LoadPosTab2(cn.PosTabID).Closed);
         }
+        [Fact]
+        public void NightsBridge_and_the_fiscal_device_are_asked_through_their_services()
+        {
+            var nightsBridge = new Stubs.HttpServices.NightsBridgeService();
+            var esd = new Stubs.HttpServices.EsdService();
+            f.Sql("UPDATE SdVenues SET NightsBridgeBBID='BB7',ESDActive=1,ESDTerminalID='Z1'");
+            try
+            {
+                Assert.False(s.ISESDConnected());                                  // ESD at the venue, its device not there
+                nightsBridge.Rooms.Add(Newtonsoft.Json.Linq.JObject.Parse("{BookingID:88,RoomName:'Garden',Clients:[{Firstname:'Ann',Lastname:'Lee'}]}"));
+                esd.TaxPayers["1002"] = Newtonsoft.Json.Linq.JObject.Parse("{BuyerRegName:'Acme Ltd',BuyerAddress:'1 Main Rd'}");
+                nightsBridge.Start("http://127.0.0.1:8563/");
+                esd.Start("http://127.0.0.1:8564/");
+                Assert.True(s.ISESDConnected());
+                Assert.Equal("Acme Ltd", s.ValidateTaxPayer("1002").BuyerRegName);
+                Assert.Equal("", s.ValidateTaxPayer("9999").BuyerRegName ?? "");
+
+                POSNightsBridgeInHouseRoom room = s.GetNightsBridgeGuests().Single();
+                Assert.Equal("Lee", room.Clients[0].Lastname);
+                BrameviaPosTab tab = Tab("Garden bar");
+                Line(tab.PosTabID, 20, 1, 25);
+                string resp = null;
+                Assert.True(s.PostPosTabToNightsBridge(tab.PosTabID, room, ref resp));
+                Assert.Equal(88, s.LoadPosTab2(tab.PosTabID).ExternalReservationID);
+                Assert.Equal(25m, (decimal)nightsBridge.Charges.Single()["Lines"][0]["Amount"]);
+                Assert.False(s.PostPosTabToNightsBridge(tab.PosTabID, new POSNightsBridgeInHouseRoom { BookingID = 5 }, ref resp));
+            }
+            finally
+            {
+                nightsBridge.Stop(); esd.Stop();
+                f.Sql("UPDATE SdVenues SET NightsBridgeBBID=NULL,ESDActive=0");
+            }
+        }
     }
 }
