@@ -1,0 +1,98 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using Enterprise.Tests.RES;
+using Enterprise.Tests.SqlServer;
+using JalvaVel;
+using JalvaVel.LordaliaWCF;
+using SulUtils;
+using Xunit;
+
+namespace Enterprise.Tests.RESSetup2
+{
+    /// <summary>
+    /// Commissions, interface postings, the accounting export, gratuities and the internet channels in the RES
+    /// window, on the SQL Server stand-in. Guest Cara Jones (9101) stays in room 101 (reservation 701).
+    /// </summary>
+    [Collection("RES window")]
+    public class AccountScreensTests : IClassFixture<SqlServerFixture>, IDisposable
+    {
+        private readonly ScreenDb mDb;
+        private static readonly DateTime Today = DateTime.Today;
+
+        public AccountScreensTests(ResWindow pWindow, SqlServerFixture pSql)
+        {
+            mDb = new ScreenDb(pWindow, pSql);
+            mDb.Sql("INSERT INTO SdContacts (ContactID,FirstName,LastName,IsActive) VALUES (9101,'Cara','Jones',1)");
+            Res(701, 3, "Other_AccountID", 50);
+        }
+
+        public void Dispose()
+        {
+            mDb.Dispose();
+        }
+
+        /// <summary>Cara's reservation in room 101 of status pStatus (rate 1), with the columns pMore as name, value pairs.</summary>
+        private void Res(int pID, int pStatus, params object[] pMore)
+        {
+            mDb.Sql("INSERT INTO SdReservations (ReservationID,VenueID,ContactID,ProductID,RateNameID,DateArrival,DateDepart,ReservationStatusID,IsActive) VALUES (@ID,0,9101,11,1,@A,@D,@S,1)",
+                    "@ID", pID, "@A", Today.AddDays(-2), "@D", Today, "@S", pStatus);
+            for (int i = 0; i < pMore.Length; i += 2) mDb.Sql("UPDATE SdReservations SET " + pMore[i] + "=@V WHERE ReservationID=@ID", "@V", pMore[i + 1], "@ID", pID);
+        }
+
+        /// <summary>A transaction of the columns given as name, value pairs; its id.</summary>
+        private int Tran(params object[] pColumns)
+        {
+            string[] names = Enumerable.Range(0, pColumns.Length / 2).Select(i => (string)pColumns[2 * i]).ToArray();
+            return Convert.ToInt32(mDb.Query("INSERT INTO SdTransactions (" + string.Join(",", names) + ") OUTPUT inserted.TransactionID VALUES (@" + string.Join(",@", names) + ")",
+                pColumns.Select((v, i) => i % 2 == 0 ? "@" + v : v).ToArray()).Tables[0].Rows[0][0]);
+        }
+
+        [Fact]
+        public void CommissionsOwedToAgentsArePaidOrWrittenOffByAReversingExpense()
+        {
+            mDb.Sql("INSERT INTO SdlAgentRates (AccountID,RateNameID,CommDeducted) VALUES (50,1,0),(51,1,1)");
+            int owed = Tran("ReservationID", 701, "AccountID", 50, "ExpenseTypeID", 2, "IsIncome", false, "Amount", 100m, "DateEffective", Today);
+            int second = Tran("ReservationID", 701, "AccountID", 50, "ExpenseTypeID", 2, "IsIncome", false, "Amount", 40m, "DateEffective", Today);
+            Res(702, 2, "Other_AccountID", 50);
+            Tran("ReservationID", 702, "AccountID", 50, "ExpenseTypeID", 2, "IsIncome", false, "Amount", 60m);
+            Res(703, 3, "Other_AccountID", 51);
+            Tran("ReservationID", 703, "AccountID", 51, "ExpenseTypeID", 2, "IsIncome", false, "Amount", 70m);
+            int invoiced = Tran("ReservationID", 701, "AccountID", 50, "ExpenseTypeID", 2, "IsIncome", false, "Amount", 80m);
+            mDb.Sql("INSERT INTO SxInvoiceTransaction (InvoiceID,TransactionID,IsCancelled) VALUES (1,@T,0)", "@T", invoiced);
+            SuhPayCommissionForm form = mDb.Open(new SuhPayCommissionForm(-1));
+            Assert.Equal(new[] { "Sun Tours|701|" + Today.ToString("dd/MM/yyyy") + "|100.00", "Sun Tours|701|" + Today.ToString("dd/MM/yyyy") + "|40.00" }, ScreenDb.Rows(form));
+
+            ScreenDb.Find<TextBox>(form).Text = "EFT 881";
+            ScreenDb.Press(form, "Pay", owed);
+            Assert.Equal("50|701|-100.00|3|EFT 881", string.Join("|", mDb.Saved.Select(t => t.AccountID + "|" + t.ReservationID + "|" + t.Amount.ToString("0.00") + "|" + t.ExpenseTypeID + "|" + t.Comments)));
+            Assert.Equal(new[] { owed + "|True|", mDb.Saved[0].TransactionID + "|True|" + owed },
+                         mDb.Rows("SELECT TransactionID,CommissionPaid,Comm_TransactionID FROM SdTransactions WHERE CommissionPaid=1 ORDER BY TransactionID"));
+            Assert.Equal("1 commission(s) paid: 100.00", ScreenDb.Message(form));
+
+            ScreenDb.Press(form, "Write off", second);
+            Assert.Equal(4, mDb.Saved[1].ExpenseTypeID);
+            Assert.Empty(ScreenDb.Rows(form));
+        }
+
+        [Fact]
+        public void InterfacesListTheTelephoneAndPosPostingsToReservations()
+        {
+            SdlVenueInfo venue = new SdlVenueInfo { Name = "Hill Lodge", InterfaceUserID = 99 };
+            mDb.Window.Server.Ops["GetActiveVenue"] = a => venue;
+            SdlCache.ResetVenue();
+            Tran("ReservationID", 701, "UserID", 99, "Amount", 12.5m, "Comments", "Call 0215551234", "DateEffective", Today.AddHours(9));
+            Tran("ReservationID", 701, "UserID", 7, "PosTabID", 5, "ProductID", 21, "Amount", 80m, "DateEffective", Today.AddHours(20));
+            Tran("ReservationID", 701, "UserID", 7, "Amount", 300m, "Comments", "Room", "DateEffective", Today);
+            Tran("UserID", 7, "PosTabID", 6, "Amount", 45m, "DateEffective", Today);
+            Tran("ReservationID", 701, "UserID", 99, "Amount", 5m, "Comments", "Call", "DateEffective", Today, "Cancel_TransactionID", 1);
+            SulInterface form = mDb.Open(new SulInterface());
+            string day = Today.ToString("dd/MM/yyyy");
+            Assert.Equal(new[] { day + " 20:00|POS|701|101|Cara Jones|Suite 1|80.00", day + " 09:00|Telephone|701|101|Cara Jones|Call 0215551234|12.50" }, ScreenDb.Rows(form));
+
+            ScreenDb.Find<ComboBox>(form).SelectedIndex = 1;
+            ScreenDb.Press(form, "Refresh");
+            Assert.Equal(new[] { "Telephone" }, ScreenDb.Rows(form).Select(r => r.Split('|')[1]));
+        }
+    }
+}
