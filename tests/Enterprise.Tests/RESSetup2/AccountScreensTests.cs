@@ -94,5 +94,42 @@ namespace Enterprise.Tests.RESSetup2
             ScreenDb.Press(form, "Refresh");
             Assert.Equal(new[] { "Telephone" }, ScreenDb.Rows(form).Select(r => r.Split('|')[1]));
         }
+    
+        [Fact]
+        public void CloseAndPostPutsTheUnexportedTransactionsInAnExportAndWritesItsJournal()
+        {
+            string reports = SdlDB.DefaultReportsPath;
+            SdlDB.DefaultReportsPath = System.IO.Path.GetTempPath();
+            try
+            {
+                mDb.Sql("INSERT INTO SdlGLCodes (GLAccount,ProductID) VALUES ('1000/000',21)");
+                mDb.Sql("INSERT INTO SdlGLCodes (GLAccount,PaymentTypeID) VALUES ('8400/000',1)");
+                int stay = Tran("ReservationID", 701, "ProductID", 21, "Amount", 300m, "Tax1", 39.13m, "DateEffective", Today.AddHours(10));
+                int paid = Tran("ReservationID", 701, "PaymentTypeID", 1, "Amount", -300m, "Comments", "Card, Visa", "DateEffective", Today.AddHours(11));
+                Tran("ReservationID", 701, "ProductID", 21, "Amount", 300m, "DateEffective", Today.AddDays(1));
+                Tran("ReservationID", 701, "ProductID", 21, "Amount", 90m, "DateEffective", Today, "Cancel_TransactionID", 1);
+                Tran("ReservationID", 701, "ProductID", 21, "Amount", 70m, "DateEffective", Today, "Pastel_ExportID", 99);
+                SuhAccountingExport form = mDb.Open(new SuhAccountingExport());
+                Assert.Empty(ScreenDb.Rows(form));
+
+                ScreenDb.Press(form, "Close and post");
+                string export = mDb.Rows("SELECT AccountingExportID FROM SdlAccountingExports").Single();
+                Assert.Equal(new[] { export + "|2|0.00" }, ScreenDb.Rows(form).Select(r => r.Split('|')).Select(r => r[0] + "|" + r[2] + "|" + r[3]));
+                string file = SdlCache.GetReportPath() + "AccountingExport" + export + ".csv";
+                Assert.Equal("2 transaction(s) posted in export " + export + ": " + file, ScreenDb.Message(form));
+                string day = Today.ToString("yyyy-MM-dd");
+                Assert.Equal(new[] { "Date,Reference,Folio,GL account,Description,Amount,Tax", day + "," + stay + ",701,1000/000,Suite 1,300.00,39.13",
+                                     day + "," + paid + ",701,8400/000,\"Card, Visa\",-300.00,0.00" }, System.IO.File.ReadAllLines(file));
+                System.IO.File.Delete(file);
+
+                ScreenDb.Press(form, "Close and post");
+                Assert.Equal("There is nothing to post up to " + Today.ToString("dd/MM/yyyy") + ".", ScreenDb.Message(form));
+                Assert.Single(ScreenDb.Rows(form));
+            }
+            finally
+            {
+                SdlDB.DefaultReportsPath = reports;
+            }
+        }
     }
 }
