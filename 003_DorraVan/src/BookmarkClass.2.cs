@@ -11,7 +11,7 @@ using LordaliaSA.LordaliaDataLib.SystemTables;
 using LordaliaSA.DataLib.SystemTables;
 using JalvaVel.LordaliaWCF;
 using JalvaVel;
-using JalvaVel.SdlDB;
+using static JalvaVel.SdlDB;
 using System.Xml.Serialization;
 
 namespace DorraVan
