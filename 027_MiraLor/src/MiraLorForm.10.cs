@@ -254,7 +254,7 @@ namespace MiraLor
                     PosTerminal = mPosTerm,
                     ProcessWithMessage = processWithMessage,
                     PosProductsPerPrinterList = posProductsPerPrinterList,
-                    TableName = getTableName(),
+                    TableName = getTableName(false),
                     UserId = SdlCache.ActiveUserID,
                     PosTabId = mSelectedPosTabID,
                     Trans = pTrans,
@@ -648,7 +648,7 @@ namespace MiraLor
             if (SdlCache.ActiveTerminal.UseWordInvoice)
             {
                 //Word Invoice or Pro Forma
-                tableNumber = getTableName();
+                tableNumber = getTableName(false);
                 // Word layout label: dine-in tables get "Sit Down: ". Take-out and sale names get
                 // a " :" after the keyword instead.
                 if (!tableNumber.Contains("Take Out") && !tableNumber.Contains("Sale"))
@@ -660,14 +660,14 @@ namespace MiraLor
                     if (pInvoice != null)
                         new SulWordCasualInvoiceClass(pPrintDetails.ReservationID, pInvoice.InvoiceID, trans, false, pPrintDetails.RoomName, tableNumber);
                     else
-                        new SulWordCasualProformaClass(pPrintDetails.ReservationID, getTableName(), trans, false, pPrintDetails.RoomName, tableNumber);
+                        new SulWordCasualProformaClass(pPrintDetails.ReservationID, getTableName(false), trans, false, pPrintDetails.RoomName, tableNumber);
                 }
                 else
                 {
                     if (pInvoice != null)
                         new SulWordCasualInvoiceClass(pInvoice.InvoiceID, trans, false, pPrintDetails.RoomName, tableNumber);
                     else
-                        new SulWordCasualProformaClass(getTableName(), trans, false, pPrintDetails.RoomName, tableNumber);
+                        new SulWordCasualProformaClass(getTableName(false), trans, false, pPrintDetails.RoomName, tableNumber);
                 }
                 var tabBal = GetTabBalanceFromDatabase(pTab.PosTabID);
                 SdlDB.DBServer.AddActivity("Docket printed for Table : " + pTab.Name + ", Balance Due: " + (tabBal == decimal.Zero ? decimal.Zero : tabBal).ToString("0.00"), ActivityCategory.Pos, pTab.PosTabID, SdlCache.ActiveUserID);

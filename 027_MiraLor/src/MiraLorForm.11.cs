@@ -13,18 +13,6 @@ namespace MiraLor
 {
     public partial class MiraLorForm : Form
     {
-        private ListView TransactionsListView;
-        private PosButton buttonVoid;
-
-        private int mSuperVisorUserID;
-        private bool mShowDeletedTables;
-        private bool mCreditNoteCreated;
-
-        private BrameviaTerminal mPosTerm = null;
-        private int mSelectedPosTabID;
-
-        private DateTime mProductCharged = DateTime.MinValue;
-        private List<int> mChargedCategoryIDs = null;
         #region Event Handlers
 
         private void buttonRepeat_Click(object sender, EventArgs e)

@@ -1,4 +1,3 @@
-using DPUruNet;
 using Elegant.Ui;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
@@ -19,7 +18,6 @@ using System.Runtime.InteropServices;
 using System.Timers;
 using System.Windows.Forms;
 using Printer = System.Drawing.Printing.PrinterSettings;
-using Semper.SDKWCSample.SDKDesktopForms;
 using System.Management;
 namespace MiraLor
 {
@@ -206,7 +204,7 @@ namespace MiraLor
 
         private void buttonMoreCategories_Click(object sender, EventArgs e)
         {
-            resetColors(ButtonTypes.Category);
+            resetColors(ButtonTypes.Category, null);
             clearButtons(ButtonTypes.SubCategory);
             clearButtons(ButtonTypes.Product);
             // The scroll step matches the layout: 80 pixels on 4:3 screens, 160 otherwise. Past
@@ -228,7 +226,7 @@ namespace MiraLor
 
         private void buttonMoreSubCategories_Click(object sender, EventArgs e)
         {
-            resetColors(ButtonTypes.SubCategory);
+            resetColors(ButtonTypes.SubCategory, null);
             clearSubCategoryButtons();
             if (panelSubCategories.VerticalScroll.Value + 160 < panelSubCategories.VerticalScroll.Maximum)
             {
@@ -716,7 +714,7 @@ namespace MiraLor
             NoteTimer.Stop();
 
             List<SdlNote> lstNotes = SdlDB.DBServer.LoadAllNotes(SdlCache.ActiveUser.UserID, false, true, NoteEntity.POS, SdlCache.ActiveUser.UserID);
-            if (lstNotes != null)
+            if (lstNotes != null && lstNotes.Count > 0)
             {
                 SulNotesForm frm = new SulNotesForm(SdlCache.ActiveUserID, NoteEntity.POS, false);
                 frm.Show();
@@ -847,7 +845,7 @@ namespace MiraLor
                 if (mActiveVenue.ScaleEANCode > 0 && pProduct.ScaleProductID >= SdlCache.DefaultScaleProductID)
                 {
                     int scaleArea = prodCat.StorageAreas.Count > 0 ? prodCat.StorageAreas[0] : (SdlCache.StorageAreas.Count > 0 ? SdlCache.StorageAreas[0].AreaID : -1);
-                    chargeProduct(pProduct.ProductID, pQty, price, scaleArea, roomID, productTypeID: prodCat.ProductTypeID, barCode: barcode);
+                    chargeProduct(pProduct.ProductID, pQty, price, scaleArea, roomID, -1, -1, prodCat.ProductTypeID, pBarCode: barcode);
                     mChargedCategoryIDs = new List<int>();
                     if (prodCat.ProductTypeID > 0)
                         mChargedCategoryIDs.Add(prodCat.ProductTypeID);
@@ -859,9 +857,9 @@ namespace MiraLor
                 else
                 {
                     if (prodCat.StorageAreas.Count > 0)
-                        chargeProduct(pProduct.ProductID, prodCat.StorageAreas[0], roomID, 1, -1, productTypeID: prodCat.ProductTypeID);
+                        chargeProduct(pProduct.ProductID, prodCat.StorageAreas[0], roomID, 1, -1, -1, prodCat.ProductTypeID);
                     else
-                        chargeProduct(pProduct.ProductID, (SdlCache.StorageAreas.Count > 0 ? SdlCache.StorageAreas[0].AreaID : -1), roomID, 1, -1, productTypeID: prodCat.ProductTypeID);
+                        chargeProduct(pProduct.ProductID, (SdlCache.StorageAreas.Count > 0 ? SdlCache.StorageAreas[0].AreaID : -1), roomID, 1, -1, -1, prodCat.ProductTypeID);
                 }
             }
             catch (Exception ex)

@@ -19,9 +19,7 @@ using static JalvaVel.SdlDB;
 using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Enums;
 using JalvaVel.LordaliaWCF.Structs;
-using MiraLor.Properties;
 using SulUtils;
-using SulUtils.Interfaces;
 
 
 
@@ -29,7 +27,6 @@ namespace MiraLor
 {
     public partial class MiraLorForm : Form
     {
-        private BrameviaMonthRates mMonthRate;
         private void buttonNewInHouseTables_Click(object sender, EventArgs e)
         {
             try
@@ -134,7 +131,7 @@ namespace MiraLor
             }
             var trans = getTransactions(true);
             // Tables whose name contains "SALE" are sent with the last flag set to false.
-            sendOrders(trans, false, true, !getTableName().ToUpper().Contains("SALE"));
+            sendOrders(trans, false, true, !getTableName(false).ToUpper().Contains("SALE"));
             // The login screen is not shown when the user cancelled the select screen during
             // sending.
             if (!selectScreenCancelled)

@@ -266,24 +266,6 @@ namespace MiraLor {
             public int ProductID;
         }
 
-        private struct ReservationProductDetails
-        {
-            public int ProductID;
-            public int ReservationID;
-            public int Quantity;
-            public int TransactionID;
-            public decimal UnitPrice;
-            public decimal TotalPrice;
-            public DateTime EffectiveDate;
-            public int AccountID;
-            public int ContactID;
-            public string RoomName;
-            public string ProductName;
-            public bool BlockPOS;
-            public bool IsPOSPrinted;
-            public string ProductTypeName;
-        }
-
         public struct RoomTag
         {
             public int ReservationID;

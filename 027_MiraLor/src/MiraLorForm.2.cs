@@ -9,17 +9,12 @@ using System.Media;
 using System.Data.OleDb;
 
 
-using DPUruNet;
 using System.Xml.Serialization;
 using System.Security.AccessControl;
 using JalvaVel;
 using SharedUtils;
-using SulUtils.Infrastructure.Logging;
 using SulUtils;
-using SulUtils.Infrastructure.Mail;
-using MiraLorAutomation;
 
-using NLog;
 
 #endregion Using Directives
 
@@ -254,7 +249,7 @@ namespace MiraLor
                     {
                         // The test is inverted compared with the docket buttons: Layout 1 gets
                         // 120×80 and everything else, including Layout 0, gets 130×86.
-                        if (SdlCache.ActiveTerminal.Layout == 1)
+                        if (SdlCache.ActiveTerminal.Layout == TerminalLayoutEnum.UITouchPortrait)
                             pButton.Size = new System.Drawing.Size(120, 80);
                         else
                             pButton.Size = new System.Drawing.Size(130, 86);
@@ -456,14 +451,14 @@ namespace MiraLor
                     // Buttons in any other parent keep 140×110.
                     if (pButton.Parent == ActionsPanel)
                     {
-                        if (SdlCache.ActiveTerminal.Layout == 1)
+                        if (SdlCache.ActiveTerminal.Layout == TerminalLayoutEnum.UITouchPortrait)
                             pButton.Size = new System.Drawing.Size(118, 78);
                         else
                             pButton.Size = new System.Drawing.Size(125, 83);
                     }
                     else if (pButton.Parent == panelProducts)
                     {
-                        if (SdlCache.ActiveTerminal.Layout == 1)
+                        if (SdlCache.ActiveTerminal.Layout == TerminalLayoutEnum.UITouchPortrait)
                             pButton.Size = new System.Drawing.Size(120, 80);
                         else
                             pButton.Size = new System.Drawing.Size(125, 83);
@@ -655,7 +650,7 @@ namespace MiraLor
 
                     if (pButton.Parent == panelProducts || pButton.Parent == ActionsPanel)
                     {
-                        if (SdlCache.ActiveTerminal.Layout == 1)
+                        if (SdlCache.ActiveTerminal.Layout == TerminalLayoutEnum.UITouchPortrait)
                             pButton.Size = new System.Drawing.Size(120, 80);
                         else
                             pButton.Size = new System.Drawing.Size(130, 86);

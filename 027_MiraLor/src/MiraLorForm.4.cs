@@ -207,7 +207,7 @@ namespace MiraLor
                 lInvoice.ESDPrinted = true;
             }
 
-            if (!DBServer.SaveInvoice(ref lInvoice, ref lTimeStampErrStr, SdlCache.ActiveUserID)) return;
+            if (!DBServer.SaveInvoice(ref lInvoice, out lTimeStampErrStr, SdlCache.ActiveUserID)) return;
 
             // The invoice is marked ESD-printed before it is saved, and signing runs afterwards on
             // a low-priority background thread, so the save does not wait for the fiscal device

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Structs;
-using MShOffice;
 using Elegant.Ui;
 
 

@@ -1,4 +1,3 @@
-using SulUtilities.Classes;
 using JalvaVel;
 using SharedUtils;
 using JalvaVel.LordaliaWCF;
@@ -9,7 +8,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Windows.Forms;
 using Elegant.Ui;
-using SharedUtils.Classes;
 using System.Linq;
 using System.Drawing;
 using System.Management;
@@ -347,46 +345,46 @@ namespace MiraLor
                                 if (mProductHasModifiersLinked)
                                 {
                                     for (int i = 0; i < lTrans.Adults; i++)
-                                        chargeProduct(pProductID, 1, lTrans.Amount, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, subCategoryID: pSubCategoryID);
+                                        chargeProduct(pProductID, 1, lTrans.Amount, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
                                 }
                                 else
-                                    chargeProduct(pProductID, (int)lTrans.Adults, lTrans.Amount * lTrans.Adults, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, subCategoryID: pSubCategoryID);
+                                    chargeProduct(pProductID, (int)lTrans.Adults, lTrans.Amount * lTrans.Adults, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
                             }
                             else if (lTrans.Child1 > 0)
                             {
                                 if (mProductHasModifiersLinked)
                                 {
                                     for (int i = 0; i < lTrans.Child1; i++)
-                                        chargeProduct(pProductID, 1, lTrans.Amount, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, subCategoryID: pSubCategoryID);
+                                        chargeProduct(pProductID, 1, lTrans.Amount, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
                                 }
                                 else
-                                    chargeProduct(pProductID, (int)lTrans.Child1, lTrans.Amount * lTrans.Child1, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, subCategoryID: pSubCategoryID);
+                                    chargeProduct(pProductID, (int)lTrans.Child1, lTrans.Amount * lTrans.Child1, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
                             }
                             else if (lTrans.Child2 > 0)
                             {
                                 if (mProductHasModifiersLinked)
                                 {
                                     for (int i = 0; i < lTrans.Child2; i++)
-                                        chargeProduct(pProductID, 1, lTrans.Amount, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, subCategoryID: pSubCategoryID);
+                                        chargeProduct(pProductID, 1, lTrans.Amount, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
                                 }
                                 else
-                                    chargeProduct(pProductID, (int)lTrans.Child2, lTrans.Amount * lTrans.Child2, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, subCategoryID: pSubCategoryID);
+                                    chargeProduct(pProductID, (int)lTrans.Child2, lTrans.Amount * lTrans.Child2, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
                             }
                             else if (lTrans.Child3 > 0)
                             {
                                 if (mProductHasModifiersLinked)
                                 {
                                     for (int i = 0; i < lTrans.Child3; i++)
-                                        chargeProduct(pProductID, 1, lTrans.Amount, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, subCategoryID: pSubCategoryID);
+                                        chargeProduct(pProductID, 1, lTrans.Amount, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
                                 }
                                 else
-                                    chargeProduct(pProductID, (int)lTrans.Child3, lTrans.Amount * lTrans.Child3, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, subCategoryID: pSubCategoryID);
+                                    chargeProduct(pProductID, (int)lTrans.Child3, lTrans.Amount * lTrans.Child3, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
                             }
                         }
                     }
                 }
                 else
-                    chargeProduct(pProductID, pQty, pRepeatAmount, pStorageAreaID, pRoomProductID, -1, pModifierTranID, pCategoryID, -1, "", pAskChargeAsDouble, subCategoryID: pSubCategoryID);
+                    chargeProduct(pProductID, pQty, pRepeatAmount, pStorageAreaID, pRoomProductID, -1, pModifierTranID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
             }
             else
             {
@@ -425,7 +423,7 @@ namespace MiraLor
                         if (m_Quantity > 1 && pRepeatAmount <= 0)
                             lAmount = lAmount * m_Quantity;
 
-                        chargeProduct(pProductID, m_Quantity, lAmount, pStorageAreaID, pRoomProductID, -1, lTransID, pCategoryID, -1, "", pAskChargeAsDouble, subCategoryID: pSubCategoryID);
+                        chargeProduct(pProductID, m_Quantity, lAmount, pStorageAreaID, pRoomProductID, -1, lTransID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
                     }
                     else
                     {
@@ -433,14 +431,14 @@ namespace MiraLor
                         // full unpriced-by-quantity amount, so each line can carry its own
                         // options.
                         for (int i = 0; i < m_Quantity; i++)
-                            chargeProduct(pProductID, 1, lAmount, pStorageAreaID, pRoomProductID, -1, lTransID, pCategoryID, -1, "", pAskChargeAsDouble, subCategoryID: pSubCategoryID);
+                            chargeProduct(pProductID, 1, lAmount, pStorageAreaID, pRoomProductID, -1, lTransID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
                     }
                 }
                 else
                 {
                     if (pQty > 1 && pRepeatAmount <= 0)
                         lAmount = lAmount * pQty;
-                    chargeProduct(pProductID, pQty, lAmount, pStorageAreaID, pRoomProductID, -1, lTransID, pCategoryID, -1, "", pAskChargeAsDouble, subCategoryID: pSubCategoryID);
+                    chargeProduct(pProductID, pQty, lAmount, pStorageAreaID, pRoomProductID, -1, lTransID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
                 }
             }
             // The lists are replaced rather than appended to, so the rule pass below sees only the

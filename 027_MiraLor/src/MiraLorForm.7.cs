@@ -10,10 +10,8 @@ using System.Windows.Forms;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Structs;
-using SmartWebService.Enumerations;
 using TransactionTypes = JalvaVel.LordaliaWCF.Enums.TransactionTypes;
 using RemoteResTypeEnum = JalvaVel.LordaliaWCF.Enums.RemoteResTypeEnum;
-using TransOptions = MiraLor.MiraLorTransactionOptionsForm.TransOptions;
 
 #endregion
 

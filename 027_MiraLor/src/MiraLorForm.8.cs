@@ -10,7 +10,6 @@ using System.Linq;
 using System.Threading;
 using SharedUtils;
 using System.Drawing;
-using DPUruNet;
 namespace MiraLor {
   public partial class MiraLorForm : Form {
     #region Methods
@@ -51,7 +50,7 @@ namespace MiraLor {
         bool aIsRemoteAccount = !string.IsNullOrEmpty(aExternalAccountID);
         if (aIsRemoteAccount) {
           aItem = new ListViewItem("Allocated To Remote Account", pItems.Count);
-          if (this.mRemoteRes.SystemType == RemoteResSystemTypes.Standard && this.mRemoteRes.IsActive()) {
+          if (this.mRemoteRes.SystemType == RemoteResTypeEnum.Semper && this.mRemoteRes.IsActive()) {
             // Remote accounts are fetched once per call and reused for the remaining rows.
             if (!(aPosRemoteResAccounts.Count > 0)) {
               mSplash = new SulWaitDiag("Loading remote accounts...", SdlCache.GetAppName(ShAppTypes.POS, false));

@@ -11,7 +11,6 @@ using JalvaVel.LordaliaWCF.Structs;
 using Structs = JalvaVel.LordaliaWCF.Structs;
 using SharedUtils;
 using SulUtils;
-using MiraLor.Properties;
 
 #endregion
 
@@ -328,7 +327,7 @@ namespace MiraLor
 
                 invoice.ESDPrinted = true;
         }
-            SdlDB.DBServer.SaveInvoice(ref invoice, ref Proc_Warnings, JalvaVel.SdlCache.ActiveUserID);
+            SdlDB.DBServer.SaveInvoice(ref invoice, out Proc_Warnings, JalvaVel.SdlCache.ActiveUserID);
         }
 
 

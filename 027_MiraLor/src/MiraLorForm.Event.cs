@@ -3,12 +3,9 @@ using JalvaVel;
 using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Enums;
 using JalvaVel.LordaliaWCF.Structs;
-using BelraBex.Forms;
 using SharedUtils;
 using SulUtils;
-using SulUtils.Classes;
 using DorraVan;
-using MiraLor.PaymentForm;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -23,7 +20,7 @@ namespace MiraLor
     {
         private void buttonSplitTable_Click(object sender, EventArgs e)
         {
-            var trans = getTransactions();
+            var trans = getTransactions(true);
             if (trans != null && trans.Count > 0)
             {
                 var alert = new PosMessageBox(
@@ -35,8 +32,8 @@ namespace MiraLor
                 {
                     // Pending lines are sent first so the split or combine works on transactions
                     // already stored against the tab.
-                    sendOrders(trans, sendAllOrders: false, reCalculateProductPrices: false, showProcessed: true);
-                    loadTransactions(useCurrentZoom: false);
+                    sendOrders(trans, false, false);
+                    loadTransactions(false);
                 }
                 else return;
             }
@@ -406,7 +403,7 @@ namespace MiraLor
         /// </summary>
         private bool allTransProcessed(BrameviaPosTab pPosTab)
         {
-            var trans = getTransactions();
+            var trans = getTransactions(true);
             if (trans == null || !(trans.Count > 0))
                 return true;
 
@@ -415,7 +412,7 @@ namespace MiraLor
             if (alert.DialogResult == DialogResult.Yes)
             {
                 selectScreenCancelled = false;
-                sendOrders(trans, showProcessed:true);
+                sendOrders(trans, false, false);
                 if (!selectScreenCancelled)
                     return true;
             }
@@ -427,7 +424,7 @@ namespace MiraLor
         /// </summary>
         private bool AllTransProcessedBeforeDocketPrint(BrameviaPosTab pPosTab)
         {
-            var trans = getTransactions();
+            var trans = getTransactions(true);
             if (trans == null || !(trans.Count > 0))
                 return true;
             return false;
@@ -625,7 +622,7 @@ namespace MiraLor
         {
             if (!mShowDeletedTables)
             {
-                var trans = getTransactions();
+                var trans = getTransactions(true);
 
                 var hasUnSent = trans != null && trans.Count > 0;
 
@@ -636,7 +633,7 @@ namespace MiraLor
                     alert.ShowDialog();
                     if (alert.DialogResult == DialogResult.Yes)
                     {
-                        sendOrders(trans, showProcessed:true);
+                        sendOrders(trans, false, false);
                         hasUnSent = false;
                     }
                 }

@@ -140,7 +140,7 @@ namespace MiraLor
             if (!String.IsNullOrEmpty(SdlCache.ActiveVenueNightsBridgeBBID))
                 mRemoteRes = new NightsBridgeRemoteRes();
             else
-                mRemoteRes = new LordaliaRemoteRes();
+                mRemoteRes = new SemperRemoteRes();
         }
 
         #region Global Vars

@@ -8,7 +8,6 @@ using JalvaVel;
 using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Enums;
 using JalvaVel.LordaliaWCF.Structs;
-using MiraLor.ClassPOSSemper.POSSimphony;
 
 namespace MiraLor
 {

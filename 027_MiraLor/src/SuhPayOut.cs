@@ -403,11 +403,11 @@ namespace MiraLor
                                  " AND CashUpNumber IS NULL AND MonthEndID IS NULL AND SalesReconID IS NULL AND InDayEnd IS NULL AND Pastel_ExportID IS NULL AND (DateCreated >= @startDate AND DateCreated <= @endDate)";
             List<DBParam> lParams = new List<DBParam>();
             DBParam lParam;
-            lParam = new DBParam() { DBType = DbType.DateTime, Name = "@startDate", Value = startDateTime.Value.Date };
+            lParam = new DBParam() { DBType = SqlDbType.DateTime, Name = "@startDate", Value = startDateTime.Value.Date };
             lParams.Add(lParam);
             // One day is added so the whole end day is included. For example, picking the 1st to
             // the 3rd queries from the 1st 00:00 up to the 4th 00:00.
-            lParam = new DBParam() { DBType = DbType.DateTime, Name = "@endDate", Value = endDateTime.Value.Date.AddDays(1) };
+            lParam = new DBParam() { DBType = SqlDbType.DateTime, Name = "@endDate", Value = endDateTime.Value.Date.AddDays(1) };
             lParams.Add(lParam);
 
 

@@ -672,7 +672,7 @@ namespace MiraLor
 
                 if (ProductsDataGridView.Columns["Qty"].Tag.ToString() != "swopReservationProducts")
                 {
-                    SuhAmountTendered sat = new SuhAmountTendered(isQty ? "Enter Qty" : "Enter Amount", isQty ? SuhAmountTendered.FormType.Unit : SuhAmountTendered.FormType.Amt);
+                    SuhAmountTendered sat = new SuhAmountTendered(isQty ? "Enter Qty" : "Enter Amount", isQty ? SuhAmountTendered.FormType.Qty : SuhAmountTendered.FormType.Amount);
                     sat.ShowDialog(this);
 
                     if (!sat.AddClicked)

@@ -52,6 +52,7 @@ namespace JalvaVel.LordaliaWCF.Structs
     {
         [DataMember] public int mAccountID;
         [DataMember] public int mAccountTypeID;
+        [DataMember] public bool mExcludeGratuities;
         [DataMember] public bool mIsActive;
         [DataMember] public string mName;
     }
@@ -70,6 +71,7 @@ namespace JalvaVel.LordaliaWCF.Structs
         [DataMember] public int CategoryID;
         [DataMember] public bool CombinedPrint;
         [DataMember] public string Printer;
+        [DataMember] public string Printer2;
         [DataMember] public int StorageAreaID;
     }
 

@@ -21,6 +21,8 @@ namespace JalvaVel.LordaliaWCF
         [DataMember] public List<CategoryStoragePrinter> CategoryStoragePrinterList { get; set; }
         [DataMember] public bool IsActive { get; set; }
         [DataMember] public int PosTerminalID { get; set; }
+        [DataMember] public string Printer { get; set; }
+        [DataMember] public List<int> ProductTypes { get; set; }
         [DataMember] public int RevGroup { get; set; }
         [DataMember] public string TermName { get; set; }
         [DataMember] public string TermNo { get; set; }
@@ -135,6 +137,8 @@ namespace JalvaVel.LordaliaWCF
         [DataMember] public string DepositHeader { get; set; }
         [DataMember] public string DepositMessage { get; set; }
         [DataMember] public bool DepositPackage { get; set; }
+        [DataMember] public bool ESDActive { get; set; }
+        [DataMember] public int ESDDeviceID { get; set; }
         [DataMember] public string EmailManager { get; set; }
         [DataMember] public int InterfaceUserID { get; set; }
         [DataMember] public bool InvoiceBanking { get; set; }
