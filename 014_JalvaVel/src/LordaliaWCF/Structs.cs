@@ -52,7 +52,6 @@ namespace JalvaVel.LordaliaWCF.Structs
     {
         [DataMember] public int mAccountID;
         [DataMember] public int mAccountTypeID;
-        [DataMember] public bool mExcludeGratuities;
         [DataMember] public bool mIsActive;
         [DataMember] public string mName;
     }

@@ -137,8 +137,6 @@ namespace JalvaVel.LordaliaWCF
         [DataMember] public string DepositHeader { get; set; }
         [DataMember] public string DepositMessage { get; set; }
         [DataMember] public bool DepositPackage { get; set; }
-        [DataMember] public bool ESDActive { get; set; }
-        [DataMember] public int ESDDeviceID { get; set; }
         [DataMember] public string EmailManager { get; set; }
         [DataMember] public int InterfaceUserID { get; set; }
         [DataMember] public bool InvoiceBanking { get; set; }
