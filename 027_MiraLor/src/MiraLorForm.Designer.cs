@@ -107,7 +107,7 @@ namespace MiraLor
             this.TabsListView.MultiSelect = false;
             this.TabsListView.HideSelection = false;
             this.TabsListView.Font = new Font("Arial", 14F);
-            this.TabsListView.Columns.AddRange(new[] { new ColumnHeader { Text = "Table", Width = 150 }, new ColumnHeader { Text = "Covers", Width = 50 },
+            this.TabsListView.Columns.AddRange(new[] { new ColumnHeader { Text = "Table", Width = 130 }, new ColumnHeader { Text = "Covers", Width = 62 },
                 new ColumnHeader { Text = "Opened", Width = 0 }, new ColumnHeader { Text = "Staff", Width = 120 }, new ColumnHeader { Text = "Closed", Width = 0 },
                 new ColumnHeader { Text = "Balance", Width = 90, TextAlign = HorizontalAlignment.Right } });
             this.TabsListView.ItemSelectionChanged += new ListViewItemSelectionChangedEventHandler(this.TabsListView_ItemSelectionChanged);
@@ -186,7 +186,7 @@ namespace MiraLor
             place(this.labelOpenTable, "labelOpenTable", "", 12, 8, 472, 32);
             this.labelOpenTable.Font = new Font("Arial", 14F, FontStyle.Bold);
             this.labelOpenTable.ForeColor = Color.White;
-            place(this.TransactionsListView, "TransactionsListView", "", 12, 44, 472, 380);
+            place(this.TransactionsListView, "TransactionsListView", "", 12, 44, 472, 256);
             this.TransactionsListView.View = View.Details;
             this.TransactionsListView.CheckBoxes = true;
             this.TransactionsListView.FullRowSelect = true;
@@ -204,8 +204,8 @@ namespace MiraLor
                 this.TimeStampHeader, this.hdrSellingOptions, this.hdrReservationID });
             this.TransactionsListView.ItemChecked += new ItemCheckedEventHandler(this.TransactionsListView_ItemChecked);
             this.TransactionsListView.SelectedIndexChanged += new EventHandler(this.TransactionsListView_SelectedIndexChanged);
-            place(this.BalanceAmountLabel, "BalanceAmountLabel", "0.00", 12, 428, 230, 40);
-            place(this.WaiterLabel, "WaiterLabel", "", 248, 428, 236, 40);
+            place(this.BalanceAmountLabel, "BalanceAmountLabel", "0.00", 12, 306, 186, 44);
+            place(this.WaiterLabel, "WaiterLabel", "", 12, 392, 186, 32);
             foreach (Label l in new[] { this.BalanceAmountLabel, this.WaiterLabel })
             {
                 l.Font = new Font("Arial", 16F, FontStyle.Bold);
@@ -213,15 +213,15 @@ namespace MiraLor
                 l.BackColor = Color.FromArgb(51, 153, 102);
                 l.ForeColor = Color.White;
             }
-            place(this.textBoxBarCode, "textBoxBarCode", "", 12, 478, 300, 30);
+            place(this.textBoxBarCode, "textBoxBarCode", "", 12, 356, 186, 30);
             this.textBoxBarCode.Font = new Font("Arial", 14F);
             this.textBoxBarCode.KeyPress += new KeyPressEventHandler(this.textBoxBarCode_KeyPress);
             this.textBoxBarCode.TextChanged += new EventHandler(this.textBoxBarCode_TextChanged);
             this.textBoxBarCode.Leave += new EventHandler(this.textBoxBarCode_Leave);
             this.textBoxBarCode.Click += new EventHandler(this.textBoxBarCode_Click);
-            this.buttonCharge = tabButton("buttonCharge", "Charge", 318, 474, 80, 44, this.buttonCharge_Click);
-            this.buttonNotes = tabButton("buttonNotes", "Notes", 404, 474, 80, 44, this.buttonNotes_Click);
-            this.ReCalcButton = tabButton("ReCalcButton", "Re-Calculate", 404, 474, 80, 44, null);
+            this.buttonCharge = tabButton("buttonCharge", "Charge", 204, 306, 140, 110, this.buttonCharge_Click);
+            this.buttonNotes = tabButton("buttonNotes", "Notes", 348, 306, 140, 110, this.buttonNotes_Click);
+            this.ReCalcButton = tabButton("ReCalcButton", "Re-Calculate", 348, 306, 140, 110, null);
             this.ReCalcButton.Visible = false;
 
             // The action buttons, in the landscape grid loadLayout keeps (4 wide, 3 rows of 130x89)
@@ -253,19 +253,19 @@ namespace MiraLor
             this.buttonBack = tabButton("buttonBack", "Back", 887, 686, 125, 80, this.buttonBack_Click);
             this.buttonMoreCategories.Visible = this.buttonMoreSubCategories.Visible = this.buttonMoreProducts.Visible = false;
 
-            // Product search results, over the table's lines while the bar code box is typed in
-            place(this.SearchPanel, "SearchPanel", "", 12, 44, 472, 430);
+            // Product search results, over the action and category buttons while the bar code box is typed in
+            place(this.SearchPanel, "SearchPanel", "", 494, 12, 522, 508);
             this.SearchPanel.BackColor = Color.FromArgb(0, 153, 153);
             this.SearchPanel.Visible = false;
-            place(this.searchPanelLabel, "searchPanelLabel", "Products found", 0, 0, 472, 30);
+            place(this.searchPanelLabel, "searchPanelLabel", "Products found", 0, 0, 522, 30);
             this.searchPanelLabel.Font = new Font("Arial", 14F, FontStyle.Bold);
-            place(this.searchedProductsListView, "searchedProductsListView", "", 0, 32, 472, 300);
+            place(this.searchedProductsListView, "searchedProductsListView", "", 0, 32, 522, 380);
             this.searchedProductsListView.View = View.Details;
             this.searchedProductsListView.CheckBoxes = true;
             this.searchedProductsListView.FullRowSelect = true;
             this.searchedProductsListView.Font = new Font("Arial", 12F);
             column(this.mName, "Product", 120);
-            column(this.mDescr, "Description", 130);
+            column(this.mDescr, "Description", 180);
             column(this.mUnit, "Unit", 50);
             column(this.mPrice, "Rate", 70);
             column(this.mQty, "Qty", 40);
@@ -273,12 +273,12 @@ namespace MiraLor
             this.searchedProductsListView.Columns.AddRange(new[] { this.mName, this.mDescr, this.mUnit, this.mPrice, this.mQty, this.mBarcode });
             this.searchedProductsListView.ItemSelectionChanged += new ListViewItemSelectionChangedEventHandler(this.searchedProductsListView_ItemSelectionChanged);
             this.searchedProductsListView.ItemChecked += new ItemCheckedEventHandler(this.searchedProductsListView_ItemChecked);
-            place(this.label1, "label1", "Qty", 4, 346, 40, 30);
+            place(this.label1, "label1", "Qty", 4, 446, 40, 30);
             this.label1.ForeColor = Color.White;
-            this.SearchQtyLessBtn = tabButton("SearchQtyLessBtn", "-", 48, 336, 80, 80, this.SearchQtyLessBtn_Click);
-            this.SearchQtyMoreBtn = tabButton("SearchQtyMoreBtn", "+", 132, 336, 80, 80, this.SearchQtyMoreBtn_Click);
-            this.SearchPanelAddBtn = tabButton("SearchPanelAddBtn", "Add", 252, 336, 105, 80, this.SearchPanelAddBtn_Click);
-            this.SearchPanelCancelBtn = tabButton("SearchPanelCancelBtn", "Cancel", 362, 336, 105, 80, this.SearchPanelCancelBtn_Click);
+            this.SearchQtyLessBtn = tabButton("SearchQtyLessBtn", "-", 48, 422, 80, 80, this.SearchQtyLessBtn_Click);
+            this.SearchQtyMoreBtn = tabButton("SearchQtyMoreBtn", "+", 132, 422, 80, 80, this.SearchQtyMoreBtn_Click);
+            this.SearchPanelAddBtn = tabButton("SearchPanelAddBtn", "Add", 296, 422, 110, 80, this.SearchPanelAddBtn_Click);
+            this.SearchPanelCancelBtn = tabButton("SearchPanelCancelBtn", "Cancel", 410, 422, 110, 80, this.SearchPanelCancelBtn_Click);
             this.SearchPanel.Controls.AddRange(new Control[] { this.searchPanelLabel, this.searchedProductsListView, this.label1,
                 this.SearchQtyLessBtn, this.SearchQtyMoreBtn, this.SearchPanelAddBtn, this.SearchPanelCancelBtn });
 
