@@ -3,6 +3,7 @@ namespace IXVIZO.Components
     using IXVIZO.Classes;
     using JalvaVel;
     using LanteLio;
+    using JalvaVel;
     using System;
     using System.ComponentModel;
     using System.Drawing;
