@@ -88,12 +88,15 @@ namespace MiraLor
         }
 
         /// <summary>
-        /// A user the fingerprint reader identified logs on as through the login screen.
+        /// Logs the user on by fingerprint: the finger on the reader (018's Scan) must be the one on record
+        /// for that user.
         /// </summary>
         private void FingerprintLogin(int pUserID)
         {
             if (pUserID <= 0 || SdlCache.GetUserFromUserID(pUserID) == null) return;
-            ShLoginOK(pUserID);
+            SDKSampleCSharp.Scan scan = new SDKSampleCSharp.Scan();
+            scan.Compare();
+            if (scan.userID == pUserID) ShLoginOK(pUserID);
         }
 
         private void buttonLogOff_Click(object sender, EventArgs e)

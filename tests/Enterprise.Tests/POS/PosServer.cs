@@ -39,7 +39,7 @@ namespace Enterprise.Tests.POS
             Directory.CreateDirectory(Printers);
             Environment.SetEnvironmentVariable("ENTERPRISE_PRINTER_DIR", Printers);
             Users.Add(new SdlUser { UserID = 1, Firstname = "Anna", Lastname = "Manager", LoginName = "anna", LoginPassword = "1234", IsActive = true, IsSuperUser = true });
-            Users.Add(new SdlUser { UserID = 2, Firstname = "Ben", Lastname = "Waiter", LoginName = "ben", LoginPassword = "5678", IsActive = true });
+            Users.Add(new SdlUser { UserID = 2, Firstname = "Ben", Lastname = "Waiter", LoginName = "ben", LoginPassword = "5678", IsActive = true, Fingerprint3 = new byte[] { 7, 7, 7 } });
             Categories.Add(new BrameviaProductType { ProductTypeID = 10, Name = "Drinks", IsActive = true, ProductTypeType = ProductTypeTypes.Stock, StorageAreas = new List<int> { 1 } });
             product(100, "COKE", "Coke 330ml", 15m, "6001");
             product(101, "BURGER", "Beef Burger", 85m, "6002");

@@ -99,11 +99,12 @@ namespace Enterprise.Tests.POS
             Application.DoEvents();
         }
 
-        private void logIn(string pPin)
+        private void logIn(string pUser, string pPin)
         {
             Control login = field<Control>("mLogin");
-            login.Controls["textBoxPassword"].Text = pPin;
-            ((Button)login.Controls["buttonOK"]).PerformClick();
+            login.Controls["UserNameTextBox"].Text = pUser;
+            login.Controls["PasswordTextBox"].Text = pPin;
+            ((Button)login.Controls["LoginButton"]).PerformClick();
             Application.DoEvents();
         }
 
@@ -113,9 +114,9 @@ namespace Enterprise.Tests.POS
         /// Logs on with the PIN, opens a new table of the name, charges a Coke by button and a burger by bar
         /// code and, with pSend, sends the order and is back on the home screen with the table selected.
         /// </summary>
-        private int openTableWithOrder(string pPin, string pName, bool pSend)
+        private int openTableWithOrder(string pUser, string pPin, string pName, bool pSend)
         {
-            logIn(pPin);
+            logIn(pUser, pPin);
             type("textBoxName", pName, "buttonOK");
             click("buttonNewTable");
             ((Button)field<Panel>("panelCategories").Controls["CategoriesButton1"]).PerformClick();
@@ -151,21 +152,33 @@ namespace Enterprise.Tests.POS
         public void LogsOnWithThePinAndRefusesAWrongOne()
         {
             Assert.False(field<Control>("panelPosTab").Enabled);
-            logIn("9999");
+            logIn("ben", "9999");
             Assert.Equal(-1, SdlCache.ActiveUserID);
-            Assert.Contains("Incorrect", field<Control>("mLogin").Controls["labelMessage"].Text);
+            Assert.Contains("not correct", field<Control>("mLogin").Controls["MessageLabel"].Text);
             Assert.False(field<Control>("panelPosTab").Enabled);
 
-            logIn("5678");
+            logIn("ben", "5678");
             Assert.Equal(2, SdlCache.ActiveUserID);
             Assert.True(field<Control>("panelPosTab").Enabled);
             Assert.Equal("Ben Waiter", field<Label>("labelTerminalUser").Text);
         }
 
         [Fact]
+        public void RefusesAFingerprintLogOnWithoutTheUsersFinger()
+        {
+            Control login = field<Control>("mLogin");
+            login.Controls["UserNameTextBox"].Text = "ben";
+            ((Button)login.Controls.Cast<Control>().Single(c => c.Text == "Fingerprint")).PerformClick();
+            Application.DoEvents();
+            Assert.Contains(mDialogs, d => d.StartsWith("MessageBoxForm"));
+            Assert.Equal(-1, SdlCache.ActiveUserID);
+            Assert.False(field<Control>("panelPosTab").Enabled);
+        }
+
+        [Fact]
         public void OpensANewTableAndChargesByButtonAndBarCode()
         {
-            int tab = openTableWithOrder("5678", "Table 5", false);
+            int tab = openTableWithOrder("ben", "5678", "Table 5", false);
             Assert.True(tab > 0);
             Assert.True(field<Control>("panelTabTrans").Visible);
             DataTable lines = rows("SELECT ProductID, Amount, UserID, IsPOSPrinted FROM SdTransactions WHERE PosTabID=" + tab + " ORDER BY TransactionID");
@@ -178,7 +191,7 @@ namespace Enterprise.Tests.POS
         [Fact]
         public void SendsTheOrderAndPrintsTheDocketOnTheSlipPrinter()
         {
-            int tab = openTableWithOrder("5678", "Table 6", true);
+            int tab = openTableWithOrder("ben", "5678", "Table 6", true);
             Assert.Equal(2, rows("SELECT COUNT(*) FROM SdTransactions WHERE IsPOSPrinted=1 AND PosTabID=" + tab).Rows[0][0]);
             Assert.True(field<Control>("panelPosTab").Visible);
             Assert.Contains("ORDER Table 6", printed());
@@ -193,7 +206,7 @@ namespace Enterprise.Tests.POS
         [Fact]
         public void TakesCashOpensTheDrawerAndClosesTheTableToAnInvoice()
         {
-            int tab = openTableWithOrder("1234", "Table 7", true);
+            int tab = openTableWithOrder("anna", "1234", "Table 7", true);
             press("buttonPayment1").type("textBoxTendered", "200", "buttonOK").press("buttonOK").press("buttonYes").press("buttonYes");
             click("buttonCashHome");
             Assert.Contains("ErrorAlertBox: Change : 100.00", mDialogs);
@@ -208,7 +221,7 @@ namespace Enterprise.Tests.POS
         [Fact]
         public void PaysOutWhatWasOverpaidAndClosesTheTable()
         {
-            int tab = openTableWithOrder("1234", "Table 8", true);
+            int tab = openTableWithOrder("anna", "1234", "Table 8", true);
             press("buttonPayment2").type("textBoxTendered", "120", "buttonOK");
             click("buttonCashHome");
             Assert.Equal(-20m, MiraLorForm.GetTabBalanceFromDatabase(tab));
