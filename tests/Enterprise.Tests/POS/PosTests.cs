@@ -34,6 +34,7 @@ namespace Enterprise.Tests.POS
             SdlCache.ActiveTerminal = new SdlCache.POSTerminal { POSTerminalID = 1, TerminalNo = "T1", RateNameID = 1, PrintLocal = true, PrintLocalOrders = true,
                 CashDrawerExist = true, ScalePort = "", ESDPortName = "", CombinedPrinter = "", FooterInvoice = "" };
             typeof(MiraLorForm).GetField("mSplash", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new SulWaitDiag("Loading", "POS"));
+            unsubscribe();
             mTimer.Tick += (s, e) => answer();
             mTimer.Start();
             foreach (string f in Directory.GetFiles(mServer.Printers)) File.Delete(f);
@@ -45,10 +46,16 @@ namespace Enterprise.Tests.POS
         public void Dispose()
         {
             mTimer.Dispose();
+            unsubscribe();
+            mForm.Dispose();
+        }
+
+        /// <summary>The login's events are static: windows of other tests stay subscribed to them.</summary>
+        private static void unsubscribe()
+        {
             foreach (Type t in new[] { typeof(SulUtils.SuhUserLogin), typeof(DigitalPersona.Identification) })
                 foreach (FieldInfo f in t.GetFields(BindingFlags.NonPublic | BindingFlags.Static).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
                     f.SetValue(null, null);
-            mForm.Dispose();
         }
 
         /// <summary>The next dialog that opens gets the next step of the script; one without a step is cancelled.</summary>
