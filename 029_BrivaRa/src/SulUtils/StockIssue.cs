@@ -28,7 +28,7 @@ namespace SulUtils
         public StockIssue()
             : base("Issue stock", 0, "Product|240", "On hand|90")
         {
-            Filters.Height = 64;
+            Width += 240;
             List<StorageArea> areas = SdlCache.StorageAreas.Where(a => a.IsActive).ToList();
             mAreaIDs = areas.Select(a => a.AreaID).ToList();
             AreaComboBox = AddFilter("Storage area", new ComboBox(), 150);

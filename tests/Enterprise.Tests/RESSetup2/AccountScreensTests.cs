@@ -131,5 +131,40 @@ namespace Enterprise.Tests.RESSetup2
                 SdlDB.DefaultReportsPath = reports;
             }
         }
+    
+        [Fact]
+        public void InternetChannelsAreTakenOnWithTheirTermsAndRoomsAndDropped()
+        {
+            mDb.Sql("INSERT INTO SdChannels (ChannelID,Name) VALUES (1,'Booking.com'),(2,'Own website')");
+            mDb.Sql("INSERT INTO SdVenueChannels (VenueID,ChannelID,CommissionPerc,DepositPerc,RateNameID) VALUES (0,2,0,10,1)");
+            mDb.Sql("INSERT INTO SxChannelRooms (ChannelID,ProductID,VenueID) VALUES (2,11,0)");
+            SuhInternetForm form = mDb.Open(new SuhInternetForm());
+            Assert.Equal(new[] { "Booking.com||||", "Own website|Yes|0.00|10.00|Rack rate" }, ScreenDb.Rows(form));
+            ListView list = ScreenDb.Find<ListView>(form);
+            CheckedListBox rooms = ScreenDb.Find<CheckedListBox>(form);
+            list.Items[1].Selected = true;
+            Assert.Equal(new object[] { true, 10m, 1, "101" }, new object[] { ScreenDb.Find<CheckBox>(form).Checked, ScreenDb.Find<NumericUpDown>(form, 1).Value,
+                                                                              ScreenDb.Find<ComboBox>(form).SelectedIndex, rooms.CheckedItems.Cast<string>().Single() });
+
+            list.Items[1].Selected = false;
+            list.Items[0].Selected = true;
+            ScreenDb.Find<CheckBox>(form).Checked = true;
+            ScreenDb.Find<NumericUpDown>(form).Value = 15;
+            ScreenDb.Find<ComboBox>(form).SelectedIndex = 1;
+            rooms.SetItemChecked(1, true);
+            rooms.SetItemChecked(2, true);
+            ScreenDb.Click(form, "Save");
+            Assert.Equal(new[] { "0|1|15|0|1", "0|2|0|10|1" }, mDb.Rows("SELECT VenueID,ChannelID,CommissionPerc,DepositPerc,RateNameID FROM SdVenueChannels ORDER BY ChannelID"));
+            Assert.Equal(new[] { "1|12", "1|13", "2|11" }, mDb.Rows("SELECT ChannelID,ProductID FROM SxChannelRooms ORDER BY ChannelID,ProductID"));
+            Assert.Equal("Booking.com|Yes|15.00|0.00|Rack rate", ScreenDb.Rows(form)[0]);
+
+            list.Items[0].Selected = false;
+            list.Items[1].Selected = true;
+            ScreenDb.Find<CheckBox>(form).Checked = false;
+            ScreenDb.Click(form, "Save");
+            Assert.Equal(new[] { "1" }, mDb.Rows("SELECT ChannelID FROM SdVenueChannels"));
+            Assert.Equal(new[] { "1", "1" }, mDb.Rows("SELECT ChannelID FROM SxChannelRooms"));
+            Assert.Equal("Own website||||", ScreenDb.Rows(form)[1]);
+        }
     }
 }

@@ -27,6 +27,7 @@ namespace Enterprise.Tests.RESSetup2
         private readonly SqlServerFixture mDb;
         private readonly Dictionary<string, Func<object[], object>> mOps;
         private readonly List<BrameviaProduct> mProducts = SdlCache.Products;
+        private readonly List<BrameviaRateName> mRateNames = SdlCache.RateNames;
         private readonly List<Form> mForms = new List<Form>();
 
         public ScreenDb(ResWindow pWindow, SqlServerFixture pDb)
@@ -67,6 +68,7 @@ namespace Enterprise.Tests.RESSetup2
                 new BrameviaProduct { ProductID = 1002, Name = "Wine", IsStockItem = true, IsActive = true, ReOrderLevel = 2 } }).ToList();
             SdlCache.StorageAreas = new List<StorageArea> { new StorageArea { AreaID = 1, Name = "Bar", IsActive = true }, new StorageArea { AreaID = 2, Name = "Store", IsActive = true } };
             SdlCache.Accounts = new List<AccountsStruct> { new AccountsStruct { mAccountID = 50, mName = "Sun Tours", mIsActive = true } };
+            SdlCache.RateNames = new List<BrameviaRateName> { new BrameviaRateName { RateNameID = 1, Name = "Rack rate", IsActive = true } };
         }
 
         public DataSet Query(string pSql, params object[] pParams)
@@ -136,6 +138,11 @@ namespace Enterprise.Tests.RESSetup2
         public static void Press(Form pForm, string pButton, params int[] pSelect)
         {
             foreach (ListViewItem item in Find<ListView>(pForm).Items) item.Selected = pSelect.Contains((int)item.Tag);
+            Click(pForm, pButton);
+        }
+
+        public static void Click(Form pForm, string pButton)
+        {
             All(pForm).OfType<Button>().First(b => b.Text == pButton).PerformClick();
             Application.DoEvents();
         }
@@ -151,6 +158,7 @@ namespace Enterprise.Tests.RESSetup2
             Window.Server.Ops.Clear();
             foreach (KeyValuePair<string, Func<object[], object>> op in mOps) Window.Server.Ops[op.Key] = op.Value;
             SdlCache.Products = mProducts;
+            SdlCache.RateNames = mRateNames;
             SdlCache.StorageAreas = new List<StorageArea>();
             SdlCache.Accounts = new List<AccountsStruct>();
             SdlCache.ResetVenue();
