@@ -982,7 +982,9 @@ CREATE TABLE SdlIssuedStock (
     ProductID int NULL,
     DateIssued datetime NULL,
     CostPrice decimal(18,2) NULL,
-    StorageAreaID int NULL
+    StorageAreaID int NULL,
+    UserID int NULL,
+    Reason nvarchar(max) NULL
 );
 
 CREATE TABLE SdlLevies (
@@ -1960,6 +1962,17 @@ CREATE TABLE SdSearchRows (
     ValueText nvarchar(max) NULL,
     ValueDate datetime NULL,
     SearchRowID int IDENTITY(1,1) PRIMARY KEY
+);
+
+CREATE TABLE SdSurveys (
+    ReservationID int NULL,
+    VenueID int NULL,
+    DateReceived datetime NULL,
+    GuestName nvarchar(255) NULL,
+    Source nvarchar(50) NULL,
+    Score decimal(18,2) NULL,
+    Comments nvarchar(max) NULL,
+    SurveyID int IDENTITY(1,1) PRIMARY KEY
 );
 
 CREATE TABLE SdTaskRecurrences (

@@ -2359,6 +2359,19 @@ ProvisionalAmount1, ProvisionalAmount2, ProvisionalAmount3, ProvisionalAmount4, 
         }
 
         /// <summary>
+        /// The header of a report over a period: as setHeader, with the period under the time it
+        /// was made. Returns the first free row after a blank one.
+        /// </summary>
+        public int setHeader(string pDescription, string pStartDate, string pEndDate)
+        {
+            setHeader(pDescription);
+            setCellValue(5, 1, "Period " + pStartDate + " to " + pEndDate);
+            setRowFontBold(5);
+            setCellAlignment(5, 1, System.Windows.Forms.HorizontalAlignment.Left);
+            return 7;
+        }
+
+        /// <summary>
         /// Adds to any existing comment text rather than replacing it.
         /// </summary>
         public void addComments(int pRow, int pCol, string pComments)

@@ -7,10 +7,12 @@ using System.Windows.Forms;
 using DorraVan;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Enums;
 using JalvaVel.LordaliaWCF.Structs;
 
 namespace SharedUtils
 {
+    using ClosedXML = DorraVan.ClosedXML;
     public partial class SalesStockAnalysis : JalvaVel.FormTemplate
     {
         #region Analysis

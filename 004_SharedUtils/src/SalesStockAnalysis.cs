@@ -10,6 +10,7 @@ using JalvaVel.LordaliaWCF.Enums;
 
 namespace SharedUtils
 {
+    using ClosedXML = DorraVan.ClosedXML;
     public partial class SalesStockAnalysis : FormTemplate
     {
         public reportType		mReportType;

@@ -13,6 +13,7 @@ using System.Data.SqlClient;
 
 namespace SharedUtils
 {
+    using ClosedXML = DorraVan.ClosedXML;
     public partial class StockControl : JalvaVel.FormTemplate
     {
         public StockControl.reportType mReportType = StockControl.reportType.GrossProfit;

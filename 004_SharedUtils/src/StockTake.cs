@@ -12,6 +12,7 @@ using JalvaVel.LordaliaWCF.Enums;
 
 namespace SharedUtils
 {
+    using ClosedXML = DorraVan.ClosedXML;
     public partial class StockTake : FormTemplate
     {
         private int mStorageAreasID = 0;

@@ -613,7 +613,7 @@ namespace SharedUtils
 
                             if (lines.Count > 0)
                             {
-                                if (SdlDB.DBServer.PrintPosCashUp(mPosTerm, lines))
+                                if (printPosCashUp(mUserID, lines))
                                     SdlDB.DBServer.AddActivity("User Printed POS Cash Up " + cashUpID, ActivityCategory.Report, -1, SdlCache.ActiveUserID);
                             }
                         }
@@ -699,7 +699,7 @@ namespace SharedUtils
 
                                 if (lines.Count > 0)
                                 {
-                                    if (SdlDB.DBServer.PrintPosCashUp(mPosTerm, lines))
+                                    if (printPosCashUp(mUserID, lines))
                                         SdlDB.DBServer.AddActivity("User Printed POS Cash Up " + newCashID, ActivityCategory.Report, -1, SdlCache.ActiveUserID);
                                 }
                             }

@@ -11,6 +11,7 @@ using DorraVan;
 
 namespace SharedUtils
 {
+    using ClosedXML = DorraVan.ClosedXML;
     public partial class SuhCashUpManagement : FormTemplate
     {
         #region Private Members

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows.Forms;
 
 using JalvaVel;
-using SulUtils.Properties;
 
 using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Enums;

@@ -300,12 +300,12 @@ public partial class ReservationExportReport : JalvaVel.FormTemplate
             var sqlParams = new List<LordaliaWCF.Structs.DBParam> { };
             LordaliaWCF.Structs.DBParam sqlParam = new LordaliaWCF.Structs.DBParam();
             sqlParam.Name = "@DateArrival";
-            sqlParam.DBType = DbType.DateTime;
+            sqlParam.DBType = SqlDbType.DateTime;
             sqlParam.Value = Start;
             sqlParams.Add(sqlParam);
             sqlParam = new LordaliaWCF.Structs.DBParam();
             sqlParam.Name = "@DateDepart";
-            sqlParam.DBType = DbType.DateTime;
+            sqlParam.DBType = SqlDbType.DateTime;
             sqlParam.Value = End;
             sqlParams.Add(sqlParam);
 

@@ -113,7 +113,7 @@ namespace JalvaVel.LordaliaWCF.Enums
     public enum ProductTypeTypes
     {
         [EnumMember] Accomodation, [EnumMember] GolfCourse, [EnumMember] Main, [EnumMember] Product,
-        [EnumMember] Stock, [EnumMember] SubCategory, [EnumMember] cPTypeProduct
+        [EnumMember] Stock, [EnumMember] SubCategory, [EnumMember] cPTypeProduct, [EnumMember] Conference
     }
 
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]

@@ -10,6 +10,10 @@ namespace JalvaVel.LordaliaWCF
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
     public class AirbnbCancelReason
     {
+        [DataMember] public string Description { get; set; }
+        [DataMember] public int ReasonID { get; set; }
+        [DataMember] public int VenueID { get; set; }
+        [DataMember] public string WebResNumber { get; set; }
     }
 
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
@@ -190,6 +194,9 @@ namespace JalvaVel.LordaliaWCF
     public class CancelChannelRes
     {
         [DataMember] public string CancelReason { get; set; }
+        [DataMember] public int ReasonID { get; set; }
+        [DataMember] public int VenueID { get; set; }
+        [DataMember] public string WebResNumber { get; set; }
     }
 
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex")]
