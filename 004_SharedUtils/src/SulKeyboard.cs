@@ -32,10 +32,18 @@ namespace SharedUtils
                 b.Font = new Font("Arial", 14F, FontStyle.Bold);
                 b.BackColor = Color.FromArgb(26, 78, 133);
                 b.FlatStyle = FlatStyle.Flat;
-                b.SetBounds(2 + (i % 3) * 73, 2 + (i / 3) * 53, i == 12 ? 217 : 71, 51);
                 b.Click += (s, e) => press(((Button)s).Text);
                 Controls.Add(b);
             }
+        }
+
+        /// <summary>Three keys a row over the whole pad, Reset across the last row.</summary>
+        protected override void OnLayout(LayoutEventArgs e)
+        {
+            base.OnLayout(e);
+            int w = ClientSize.Width / 3, h = ClientSize.Height / 5;
+            for (int i = 0; i < Controls.Count; i++)
+                Controls[i].SetBounds((i % 3) * w + 1, (i / 3) * h + 1, (i == 12 ? 3 * w : w) - 2, h - 2);
         }
 
         private static void press(string pKey)

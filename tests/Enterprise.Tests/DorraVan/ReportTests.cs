@@ -6,7 +6,8 @@ using DorraVan;
 using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Enums;
 using Xunit;
-using static Enterprise.Tests.DorraVan.DocumentServer;
+using Enterprise.Tests.Support;
+using static Enterprise.Tests.Support.DocumentServer;
 
 namespace Enterprise.Tests.DorraVan
 {

@@ -6,7 +6,8 @@ using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Enums;
 using JalvaVel.LordaliaWCF.Structs;
 using Xunit;
-using static Enterprise.Tests.DorraVan.DocumentServer;
+using Enterprise.Tests.Support;
+using static Enterprise.Tests.Support.DocumentServer;
 
 namespace Enterprise.Tests.DorraVan
 {

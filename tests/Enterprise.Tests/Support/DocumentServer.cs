@@ -11,7 +11,7 @@ using JalvaVel;
 using JalvaVel.LordaliaWCF;
 using W = DocumentFormat.OpenXml.Wordprocessing;
 
-namespace Enterprise.Tests.DorraVan
+namespace Enterprise.Tests.Support
 {
     /// <summary>
     /// The server side of the documents: an in-test ILordaliaServer put where SdlDB keeps its channel, answering
