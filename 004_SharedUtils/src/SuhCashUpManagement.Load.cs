@@ -14,7 +14,8 @@ namespace SharedUtils
     {
         /// <summary>
         /// The cash-ups done between the two dates: number, user and time, for the chosen user
-        /// and, for all users, only those holding transactions of the ticked sources.
+        /// and, for all users, only those holding transactions of the ticked sources (rooms, with
+        /// the walk-in receipts as the cash-up report counts them, POS tables, conferences).
         /// </summary>
         private DataTable getCashUps(DateTime pFrom, DateTime pTo)
         {
@@ -33,7 +34,7 @@ namespace SharedUtils
             else if (!ShowAllCheckBox.Checked && SdlDB.CurrentApp != SdlDB.enApp.Conference && SdlDB.CurrentApp != SdlDB.enApp.Room)
             {
                 List<string> lSources = new List<string>();
-                if (AccomCheckBox.Checked) lSources.Add("(T.ReservationID IS NOT NULL AND T.PosTabID IS NULL)");
+                if (AccomCheckBox.Checked) lSources.Add("(T.Conf_ReservationID IS NULL AND (T.ReservationID IS NOT NULL OR (T.PosTabID IS NULL AND T.AccountID IS NULL)))");
                 if (POSCheckBox.Checked) lSources.Add("T.PosTabID IS NOT NULL");
                 if (ConfCheckBox.Checked) lSources.Add("T.Conf_ReservationID IS NOT NULL");
                 if (lSources.Count == 0) return new DataTable();

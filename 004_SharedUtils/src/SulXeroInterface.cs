@@ -41,7 +41,7 @@ namespace SharedUtils
             // The site, accounting type, reconciliation and user are passed for the server-side
             // page to use.
             string lQuery = "LO=" + SdlCache.ActiveVenueID + "&AccountingType=" + mAccountingType + "&ID=" + mReconID + "&UserID=" + SdlCache.ActiveUserID;
-            var uriBuilder = new UriBuilder("https://" + (SdlCache.IsLordaliaPC() ? "internal" : "services") + ".accounting-link.example/ConnectXero.aspx");
+            var uriBuilder = new UriBuilder(accountingLinkUrl() ?? "https://" + (SdlCache.IsLordaliaPC() ? "internal" : "services") + ".accounting-link.example/ConnectXero.aspx");
             uriBuilder.Query = lQuery;
             return uriBuilder.Uri.ToString();
         }

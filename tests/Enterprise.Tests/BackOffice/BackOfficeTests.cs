@@ -75,6 +75,8 @@ namespace Enterprise.Tests.BackOffice
             // The management screen sorts the same cash-up the same way: sales, postings, expenses,
             // revenue, cash, card, transfer, other, payouts, gratuities, balance, commissions.
             Assert.Equal(new[] { 300m, 0, 0, 300m, -100m, -150m, -40m, -10m, 20m, 0, 20m, 0 }, SuhCashUpManagement.CashUpFigures(11));
+            ListViewItem day = field<ListView>(new SuhCashUpManagement(), "CashUpListView").Items.Cast<ListViewItem>().Single();
+            Assert.Equal(new[] { today.ToString("dd/MM/yyyy"), "1" }, new[] { day.Text, day.SubItems[1].Text });
         }
 
         [Fact]
