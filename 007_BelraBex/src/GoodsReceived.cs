@@ -60,7 +60,7 @@ namespace BelraBex
             if (pData.Header == null || string.IsNullOrEmpty(pData.Header.OrderNumber))
                 return new Structs.ResponseStruct { MessageText = "The goods received note has no order number", CaptionText = "Goods received" };
             List<Structs.DetailsStruct> lDetails = pData.Details ?? new List<Structs.DetailsStruct>();
-            pData.Header.Save(pData.OldOrderNumber ?? pData.Header.OrderNumber);
+            pData.Header.Save(pData.OldOrderNumber ?? "");
             if (lDetails.Count > 0)
             {
                 GoodsReceivedDetails.Save(lDetails);
