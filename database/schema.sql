@@ -2904,6 +2904,29 @@ ALTER TABLE SdUsers ADD VenueID int NULL;
 ALTER TABLE SdUsers ADD LastVenueID int NULL;
 ALTER TABLE SdUsers ADD Nickname nvarchar(255) NULL;
 
+-- POS (027, issue 14): the tables' and lines' columns that MiraLor's table list, invoices and queries read.
+ALTER TABLE SdPosTabs ADD DateCreated datetime NULL;
+ALTER TABLE SdPosTabs ADD TableTypeID int NULL;
+ALTER TABLE SdPosTabs ADD ContactID int NULL;
+ALTER TABLE SdPosTabs ADD AccountID int NULL;
+ALTER TABLE SdPosTabs ADD OpenTerminalID nvarchar(255) NULL;
+ALTER TABLE SdPosTabs ADD HeldByUserID int NULL;
+ALTER TABLE SdPosTabs ADD Closed_Date datetime NULL;
+ALTER TABLE SdPosTabs ADD Closed_UserID int NULL;
+ALTER TABLE SdPosTabs ADD IsDeleted bit NULL;
+ALTER TABLE SdPosTabs ADD DocketPrintCount int NULL;
+ALTER TABLE SdPosTabs ADD TakeOutContactDetails nvarchar(max) NULL;
+ALTER TABLE SdPosTabs ADD ExternalResContactID int NULL;
+ALTER TABLE SdPosTabs ADD ExternalResAccountID int NULL;
+ALTER TABLE SdPosTabs ADD BuyerType int NULL;
+ALTER TABLE SdPosTabs ADD BuyerTPIN nvarchar(255) NULL;
+ALTER TABLE SdPosTabs ADD BuyerRegName nvarchar(255) NULL;
+ALTER TABLE SdPosTabs ADD BuyerTaxAccName nvarchar(255) NULL;
+ALTER TABLE SdPosTabs ADD BuyerAddress nvarchar(255) NULL;
+ALTER TABLE SdPosTabs ADD BuyerLPONumber nvarchar(255) NULL;
+ALTER TABLE SdTransactions ADD LevySource_TransactionID int NULL;
+ALTER TABLE SdTransactions ADD IsPrePaid bit NOT NULL DEFAULT 0;
+
 -- WEBHOST (037, issue 15): what the Web API's BelraBex classes store: a reservation's attachments, a guest's
 -- check-in details and photo, users' recent folios and calendar settings, the devices the programs run on.
 -- SsScripts (above) is keyed by the IDs the update scripts carry.

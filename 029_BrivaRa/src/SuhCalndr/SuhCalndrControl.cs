@@ -514,11 +514,11 @@ namespace SuhCalndr
 
         private void showMenu(int pRow, int pDay, BrameviaReservation pRes, Point pAt)
         {
-            ContextMenuStrip menu = new ContextMenuStrip();
+            ContextMenuStrip menu = pRes != null ? new SulUtils.SulCustomContextMenu(pRes) : new ContextMenuStrip();
             if (pRes != null)
             {
                 int resID = pRes.ReservationID;
-                menu.Items.Add("Open reservation " + resID, null, delegate { if (callerOpenResFunc != null) callerOpenResFunc(resID); });
+                menu.Items.Insert(0, new ToolStripMenuItem("Open reservation " + resID, null, delegate { if (callerOpenResFunc != null) callerOpenResFunc(resID); }));
             }
             else
             {
@@ -526,6 +526,7 @@ namespace SuhCalndr
                 if (mRows[pRow].ProductID > 0)
                     menu.Items.Add("New reservation...", null, delegate { mSelRow = pRow; mSelFrom = mSelTo = pDay; bookSelection(); });
                 menu.Items.Add("New group booking...", null, delegate { if (callerNewGroupFunc != null) callerNewGroupFunc(where.mDateArr, where.mRmID); });
+                menu.Items.Add("Quick book...", null, delegate { new ShSkins.QuickBook(where.mDateArr).ShowDialog(this); SulCalndr_UploadBooksDisplay(); });
                 menu.Items.Add("Raise quote...", null, delegate { askHost(where, 4); });
                 if (mRows[pRow].ProductID > 0)
                     menu.Items.Add("Room statuses...", null, delegate { askHost(where, 3); });
