@@ -982,7 +982,9 @@ CREATE TABLE SdlIssuedStock (
     ProductID int NULL,
     DateIssued datetime NULL,
     CostPrice decimal(18,2) NULL,
-    StorageAreaID int NULL
+    StorageAreaID int NULL,
+    UserID int NULL,
+    Reason nvarchar(max) NULL
 );
 
 CREATE TABLE SdlLevies (
@@ -1962,6 +1964,17 @@ CREATE TABLE SdSearchRows (
     SearchRowID int IDENTITY(1,1) PRIMARY KEY
 );
 
+CREATE TABLE SdSurveys (
+    ReservationID int NULL,
+    VenueID int NULL,
+    DateReceived datetime NULL,
+    GuestName nvarchar(255) NULL,
+    Source nvarchar(50) NULL,
+    Score decimal(18,2) NULL,
+    Comments nvarchar(max) NULL,
+    SurveyID int IDENTITY(1,1) PRIMARY KEY
+);
+
 CREATE TABLE SdTaskRecurrences (
     StartDate datetime NULL,
     EndDate datetime NULL,
@@ -2514,10 +2527,9 @@ CREATE TABLE SsRefreshes (
 );
 
 CREATE TABLE SsScripts (
-    SsScriptsWHERE nvarchar(max) NULL,
-    ScriptID int IDENTITY(1,1) PRIMARY KEY,
+    ScriptID int PRIMARY KEY,
     Name nvarchar(255) NULL,
-    ReplicationOnly nvarchar(255) NULL,
+    ReplicationOnly bit NULL,
     Script nvarchar(max) NULL,
     ProgramVersion nvarchar(255) NULL,
     RunMetaUpdate bit NULL,
@@ -2927,3 +2939,29 @@ ALTER TABLE SdPosTabs ADD BuyerAddress nvarchar(255) NULL;
 ALTER TABLE SdPosTabs ADD BuyerLPONumber nvarchar(255) NULL;
 ALTER TABLE SdTransactions ADD LevySource_TransactionID int NULL;
 ALTER TABLE SdTransactions ADD IsPrePaid bit NOT NULL DEFAULT 0;
+
+-- WEBHOST (037, issue 15): what the Web API's BelraBex classes store: a reservation's attachments, a guest's
+-- check-in details and photo, users' recent folios and calendar settings, the devices the programs run on.
+-- SsScripts (above) is keyed by the IDs the update scripts carry.
+ALTER TABLE SdAttachments ADD ReservationID int NULL;
+ALTER TABLE SdAttachments ADD UserID int NULL;
+ALTER TABLE SdAttachments ADD DateCreated datetime NULL;
+ALTER TABLE SdContacts ADD ContactText1ID int NULL;
+ALTER TABLE SdContacts ADD ContactText2ID int NULL;
+ALTER TABLE SdContacts ADD Photo int NULL;
+CREATE TABLE SdlRecentFolios (
+    UserID int NULL,
+    ReservationID int NULL,
+    DateOpened datetime NULL
+);
+CREATE TABLE SdlDevices (
+    DeviceID int IDENTITY(1,1) PRIMARY KEY,
+    MacAddress nvarchar(255) NULL,
+    AppType int NULL,
+    LastSeen datetime NULL
+);
+CREATE TABLE SdlUserCalendarProperties (
+    UserID int NULL,
+    CalendarType int NULL,
+    DaysShown int NULL
+);

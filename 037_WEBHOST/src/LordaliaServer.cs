@@ -1,0 +1,1 @@
+namespace LordaliaServer { public partial class LordaliaServer { } }
