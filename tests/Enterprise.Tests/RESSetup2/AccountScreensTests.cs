@@ -166,5 +166,48 @@ namespace Enterprise.Tests.RESSetup2
             Assert.Equal(new[] { "1", "1" }, mDb.Rows("SELECT ChannelID FROM SxChannelRooms"));
             Assert.Equal("Own website||||", ScreenDb.Rows(form)[1]);
         }
+    
+        [Fact]
+        public void GratuitiesAreListedWithWhatIsOwedAndRetainedThroughTheTipWindow()
+        {
+            SdlCache.Users.Add(new SdlUser { UserID = 8, Firstname = "Ben", Lastname = "Dube", IsActive = true });
+            try
+            {
+                mDb.Window.Server.Ops["LoadExpenseType"] = a => new SdlExpenseType();
+            int owed = Tran("UserID", 7, "Tip_UserID", 8, "Amount", 25m, "Comments", "Gratuity", "DateEffective", Today.AddHours(12), "TipPaid", false);
+                int paid = Tran("UserID", 7, "Tip_UserID", 8, "Amount", 30m, "Comments", "Gratuity", "DateEffective", Today.AddHours(10), "TipPaid", true);
+                int payout = Tran("UserID", 7, "Tip_UserID", 8, "Amount", -30m, "DateEffective", Today.AddHours(11), "TipPaid", true, "TipPaid_TransactionID", paid);
+                mDb.Sql("UPDATE SdTransactions SET TipPaid_TransactionID=@P WHERE TransactionID=@T", "@P", payout, "@T", paid);
+                Tran("UserID", 7, "Tip_UserID", 8, "Amount", 15m, "DateEffective", Today, "Cancel_TransactionID", 1);
+                Tran("UserID", 7, "Amount", 15m, "DateEffective", Today);
+                SuhTipsManagement form = mDb.Open(new SuhTipsManagement());
+                string day = Today.ToString("dd/MM/yyyy");
+                Assert.Equal(new[] { day + " 10:00|Ben Dube|Anna Botha|Gratuity|30.00|Paid", day + " 12:00|Ben Dube|Anna Botha|Gratuity|25.00|Owed" }, ScreenDb.Rows(form));
+
+                string[] tip = null;
+                Timer timer = new Timer { Interval = 50 };
+                timer.Tick += (o, e) =>
+                {
+                    Form window = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
+                    if (window == null) return;
+                    timer.Stop();
+                    tip = ScreenDb.Rows(window);
+                    ScreenDb.Click(window, "Retain Gratuity");
+                    window.Close();
+                };
+                timer.Start();
+                ScreenDb.Press(form, "Open", owed);
+                timer.Dispose();
+                Assert.Equal(new[] { "Anna Botha|Ben Dube|Gratuity|25.00" }, tip);
+                Assert.Equal("Retained", ScreenDb.Rows(form)[1].Split('|').Last());
+                ScreenDb.Find<CheckBox>(form).Checked = true;
+                ScreenDb.Press(form, "Refresh");
+                Assert.Empty(ScreenDb.Rows(form));
+            }
+            finally
+            {
+                SdlCache.Users.RemoveAll(u => u.UserID == 8);
+            }
+        }
     }
 }
