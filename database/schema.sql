@@ -2130,7 +2130,7 @@ CREATE TABLE SdTransactions (
     LevyRule int NULL,
     PMSProductID int NULL,
     d nvarchar(255) NULL,
-    TipPaid bit NULL,
+    TipPaid bit NULL DEFAULT 0,
     ExcludeMonthEnds bit NULL,
     ProductTypeType nvarchar(255) NULL,
     ESDExported bit NULL,
