@@ -3108,3 +3108,15 @@ ALTER TABLE SdHTMLDocs ADD HTMLText nvarchar(max) NULL;
 ALTER TABLE SdHTMLDocs ADD IsActive bit NULL;
 ALTER TABLE SdQuotes ADD ConfCustomRateID int NULL;
 ALTER TABLE SdQuotes ADD ConfTypeID int NULL;
+CREATE TABLE SdPaymentDevices (
+    PaymentDeviceID int IDENTITY(1,1) PRIMARY KEY,
+    ModelID int NULL
+);
+CREATE TABLE GarletorLanguages (
+    LanguageID int IDENTITY(1,1) PRIMARY KEY,
+    Name nvarchar(255) NULL
+);
+CREATE TABLE GarletorRelationshipTypes (
+    RelationshipTypeID int IDENTITY(1,1) PRIMARY KEY,
+    Name nvarchar(255) NULL
+);

@@ -82,13 +82,15 @@ namespace LordaliaServer
 
         /// <summary>
         /// The notes of pUserID, done or still to do, only those due by now when pDueOnly; of a folio (reservation
-        /// pEntityID) or, for POS, those on no reservation.
+        /// pEntityID) or, for POS, those on no reservation; null when there are none (RES and POS open their notes
+        /// window for any list).
         /// </summary>
         public List<SdlNote> LoadAllNotes(int pUserID, bool pCompleted, bool pDueOnly, NoteEntity pEntity, int pEntityID)
         {
             string entity = pEntity == NoteEntity.POS ? " AND ReservationID IS NULL" : pEntityID > 0 ? " AND ReservationID=@p2" : "";
-            return list<SdlNote>("SELECT * FROM SdNotes WHERE UserID=@p0 AND ISNULL(Reminded,0)=@p1" + entity + (pDueOnly ? " AND DueDate<=@p3" : "") + " ORDER BY DueDate",
+            List<SdlNote> notes = list<SdlNote>("SELECT * FROM SdNotes WHERE UserID=@p0 AND ISNULL(Reminded,0)=@p1" + entity + (pDueOnly ? " AND DueDate<=@p3" : "") + " ORDER BY DueDate",
                 pUserID, pCompleted, pEntityID, DateTime.Now);
+            return notes.Count > 0 ? notes : null;
         }
 
         public SdlNote LoadNote()
