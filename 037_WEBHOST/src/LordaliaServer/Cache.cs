@@ -15,7 +15,6 @@ namespace LordaliaServer
         public void LoadCache()
         {
             BelraBex.GarletorCache.Reset();
-            mVenue = null;
         }
 
         public List<BrameviaProduct> LoadAllProducts()

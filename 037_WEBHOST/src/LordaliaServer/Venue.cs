@@ -15,15 +15,13 @@ namespace LordaliaServer
     /// </summary>
     public partial class LordaliaServer
     {
-        private static BX.SdlVenueInfo mVenue;
-
         /// <summary>
-        /// The venue as BelraBex's classes know it (GarletorCache.ActiveVenue, which the charging reads): the row of
-        /// SdVenues set into the SdlVenueInfo members of the same names, with its licence serial, applications and support.
+        /// The venue as BelraBex's classes know it (GarletorCache.ActiveVenue, which the charging reads), read afresh: the
+        /// row of SdVenues set into the SdlVenueInfo members of the same names, with its licence serial, applications and
+        /// support.
         /// </summary>
         internal static BX.SdlVenueInfo venue()
         {
-            if (mVenue != null) return mVenue;
             BX.SdlVenueInfo v = new BX.SdlVenueInfo();
             DataTable dt = table("SELECT TOP 1 * FROM SdVenues ORDER BY VenueID");
             if (dt.Rows.Count > 0)
@@ -44,7 +42,7 @@ namespace LordaliaServer
             }
             BX.GarletorCache.ActiveVenue = v;
             BX.GarletorVenues.mVenues = new[] { v };
-            return mVenue = v;
+            return v;
         }
 
         private static void setMember(object pTarget, string pName, object pValue)
@@ -80,13 +78,11 @@ namespace LordaliaServer
         {
             exec("UPDATE SdVenues SET RateNameID=@p0 WHERE VenueID=@p1", pRateNameID > 0 ? (object)pRateNameID : null, pVenueInfo.VenueID);
             pVenueInfo.DefaultRateNameID = pRateNameID;
-            mVenue = null;
         }
 
         public void SetVenueDefaultReservationRate(ref SdlVenueInfo pVenueInfo, int pRateNameID)
         {
             exec("UPDATE SdVenues SET Reservation_RateNameID=@p0 WHERE VenueID=@p1", pRateNameID > 0 ? (object)pRateNameID : null, pVenueInfo.VenueID);
-            mVenue = null;
         }
 
         public BrameviaProject LoadProject()

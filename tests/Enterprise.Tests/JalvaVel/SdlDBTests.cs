@@ -25,7 +25,13 @@ namespace Enterprise.Tests.JalvaVel
             string cwd = Directory.GetCurrentDirectory();
             try
             {
-                new SdlDB(global::JalvaVel.LordaliaWCF.Enums.ShAppTypes.ShRES);
+                // Under Mono the channel is buffered (SdlDB.CreateChannelFactory), and a buffered net.tcp channel connects
+                // as it is made: something listens on DBServerString's port (unless something already does).
+                var address = new Uri("net.tcp://" + SdlDB.getHostAddress());
+                var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, address.Port);
+                try { listener.Start(); } catch (System.Net.Sockets.SocketException) { listener = null; }
+                try { new SdlDB(global::JalvaVel.LordaliaWCF.Enums.ShAppTypes.ShRES); }
+                finally { if (listener != null) listener.Stop(); }
                 Assert.NotNull(SdlDB.DBServer);
                 Assert.Equal(@"Reports\", SdlDB.DefaultReportsPath);
                 Assert.Equal("http://127.0.0.1:8542/LanbeRix/LanbeRix.asmx", SdlDB.LANBERIX.Url);
