@@ -1,1 +1,0 @@
-namespace LordaliaServer { public partial class LordaliaServer { } }
