@@ -982,7 +982,9 @@ CREATE TABLE SdlIssuedStock (
     ProductID int NULL,
     DateIssued datetime NULL,
     CostPrice decimal(18,2) NULL,
-    StorageAreaID int NULL
+    StorageAreaID int NULL,
+    UserID int NULL,
+    Reason nvarchar(max) NULL
 );
 
 CREATE TABLE SdlLevies (
@@ -1962,6 +1964,17 @@ CREATE TABLE SdSearchRows (
     SearchRowID int IDENTITY(1,1) PRIMARY KEY
 );
 
+CREATE TABLE SdSurveys (
+    ReservationID int NULL,
+    VenueID int NULL,
+    DateReceived datetime NULL,
+    GuestName nvarchar(255) NULL,
+    Source nvarchar(50) NULL,
+    Score decimal(18,2) NULL,
+    Comments nvarchar(max) NULL,
+    SurveyID int IDENTITY(1,1) PRIMARY KEY
+);
+
 CREATE TABLE SdTaskRecurrences (
     StartDate datetime NULL,
     EndDate datetime NULL,
@@ -2117,7 +2130,7 @@ CREATE TABLE SdTransactions (
     LevyRule int NULL,
     PMSProductID int NULL,
     d nvarchar(255) NULL,
-    TipPaid bit NULL,
+    TipPaid bit NULL DEFAULT 0,
     ExcludeMonthEnds bit NULL,
     ProductTypeType nvarchar(255) NULL,
     ESDExported bit NULL,
@@ -2904,6 +2917,29 @@ ALTER TABLE SdUsers ADD VenueID int NULL;
 ALTER TABLE SdUsers ADD LastVenueID int NULL;
 ALTER TABLE SdUsers ADD Nickname nvarchar(255) NULL;
 
+-- POS (027, issue 14): the tables' and lines' columns that MiraLor's table list, invoices and queries read.
+ALTER TABLE SdPosTabs ADD DateCreated datetime NULL;
+ALTER TABLE SdPosTabs ADD TableTypeID int NULL;
+ALTER TABLE SdPosTabs ADD ContactID int NULL;
+ALTER TABLE SdPosTabs ADD AccountID int NULL;
+ALTER TABLE SdPosTabs ADD OpenTerminalID nvarchar(255) NULL;
+ALTER TABLE SdPosTabs ADD HeldByUserID int NULL;
+ALTER TABLE SdPosTabs ADD Closed_Date datetime NULL;
+ALTER TABLE SdPosTabs ADD Closed_UserID int NULL;
+ALTER TABLE SdPosTabs ADD IsDeleted bit NULL;
+ALTER TABLE SdPosTabs ADD DocketPrintCount int NULL;
+ALTER TABLE SdPosTabs ADD TakeOutContactDetails nvarchar(max) NULL;
+ALTER TABLE SdPosTabs ADD ExternalResContactID int NULL;
+ALTER TABLE SdPosTabs ADD ExternalResAccountID int NULL;
+ALTER TABLE SdPosTabs ADD BuyerType int NULL;
+ALTER TABLE SdPosTabs ADD BuyerTPIN nvarchar(255) NULL;
+ALTER TABLE SdPosTabs ADD BuyerRegName nvarchar(255) NULL;
+ALTER TABLE SdPosTabs ADD BuyerTaxAccName nvarchar(255) NULL;
+ALTER TABLE SdPosTabs ADD BuyerAddress nvarchar(255) NULL;
+ALTER TABLE SdPosTabs ADD BuyerLPONumber nvarchar(255) NULL;
+ALTER TABLE SdTransactions ADD LevySource_TransactionID int NULL;
+ALTER TABLE SdTransactions ADD IsPrePaid bit NOT NULL DEFAULT 0;
+
 -- WEBHOST (037, issue 15): what the Web API's BelraBex classes store: a reservation's attachments, a guest's
 -- check-in details and photo, users' recent folios and calendar settings, the devices the programs run on.
 -- SsScripts (above) is keyed by the IDs the update scripts carry.
@@ -2982,27 +3018,8 @@ ALTER TABLE SxCategoryStorageArea ADD Printer nvarchar(255) NULL;
 ALTER TABLE SxCategoryStorageArea ADD Printer2 nvarchar(255) NULL;
 ALTER TABLE SxCategoryStorageArea ADD CombinedPrint bit NULL;
 ALTER TABLE SdlAgentRates ADD IsDefaultRate bit NULL;
-ALTER TABLE SdPosTabs ADD AccountID int NULL;
-ALTER TABLE SdPosTabs ADD ContactID int NULL;
-ALTER TABLE SdPosTabs ADD BuyerAddress nvarchar(255) NULL;
-ALTER TABLE SdPosTabs ADD BuyerLPONumber nvarchar(255) NULL;
-ALTER TABLE SdPosTabs ADD BuyerRegName nvarchar(255) NULL;
-ALTER TABLE SdPosTabs ADD BuyerTPIN nvarchar(255) NULL;
-ALTER TABLE SdPosTabs ADD BuyerTaxAccName nvarchar(255) NULL;
-ALTER TABLE SdPosTabs ADD BuyerType int NULL;
-ALTER TABLE SdPosTabs ADD Closed_Date datetime NULL;
-ALTER TABLE SdPosTabs ADD Closed_UserID int NULL;
-ALTER TABLE SdPosTabs ADD DocketPrintCount int NULL;
-ALTER TABLE SdPosTabs ADD ExternalResAccountID int NULL;
-ALTER TABLE SdPosTabs ADD ExternalResContactID int NULL;
-ALTER TABLE SdPosTabs ADD HeldByUserID int NULL;
-ALTER TABLE SdPosTabs ADD IsDeleted bit NULL;
-ALTER TABLE SdPosTabs ADD OpenTerminalID nvarchar(255) NULL;
 ALTER TABLE SdPosTabs ADD Rooms nvarchar(255) NULL;
 ALTER TABLE SdPosTabs ADD SeparatorIndexes nvarchar(255) NULL;
-ALTER TABLE SdPosTabs ADD TableTypeID int NULL;
-ALTER TABLE SdPosTabs ADD TakeOutContactDetails nvarchar(max) NULL;
-ALTER TABLE SdPosTabs ADD DateCreated datetime NULL;
 ALTER TABLE SdInvoices ADD BuyerAddress nvarchar(255) NULL;
 ALTER TABLE SdInvoices ADD BuyerLPONumber nvarchar(255) NULL;
 ALTER TABLE SdInvoices ADD BuyerRegName nvarchar(255) NULL;
@@ -3108,6 +3125,18 @@ ALTER TABLE SdHTMLDocs ADD HTMLText nvarchar(max) NULL;
 ALTER TABLE SdHTMLDocs ADD IsActive bit NULL;
 ALTER TABLE SdQuotes ADD ConfCustomRateID int NULL;
 ALTER TABLE SdQuotes ADD ConfTypeID int NULL;
+CREATE TABLE SdPaymentDevices (
+    PaymentDeviceID int IDENTITY(1,1) PRIMARY KEY,
+    ModelID int NULL
+);
+CREATE TABLE GarletorLanguages (
+    LanguageID int IDENTITY(1,1) PRIMARY KEY,
+    Name nvarchar(255) NULL
+);
+CREATE TABLE GarletorRelationshipTypes (
+    RelationshipTypeID int IDENTITY(1,1) PRIMARY KEY,
+    Name nvarchar(255) NULL
+);
 
 -- LordaliaServer's POS, stock and recipe operations (037 WEBHOST, issue 16): what a stock loss and a stock-take
 -- schedule record, who has a recipe open, each move of stock on hand, the order the POS shows its buttons in, the

@@ -9,7 +9,7 @@ using System.Runtime.Remoting.Proxies;
 using System.Runtime.Serialization;
 using System.Text.RegularExpressions;
 using System.Threading;
-using Enterprise.Tests.DorraVan;
+using Enterprise.Tests.Support;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Structs;
