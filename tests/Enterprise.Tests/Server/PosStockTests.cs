@@ -233,5 +233,28 @@ namespace Enterprise.Tests.Server
                 f.Sql("UPDATE SdVenues SET NightsBridgeBBID=NULL,ESDActive=0");
             }
         }
+        [Fact]
+        public void Tab_is_posted_to_the_remote_reservation_system_and_reversed()
+        {
+            Uri self = ((System.ServiceModel.IClientChannel)s).RemoteAddress.Uri;          // this server stands for the remote one
+            f.Sql("UPDATE SdVenues SET POSRemoteResIPAddress='127.0.0.1',POSRemoteResIPPort=" + self.Port, "INSERT INTO SdReservations (ReservationID,ProductID) VALUES (710,12)");
+            try
+            {
+                Assert.True(s.PosRemoteServerCanBeUsed());
+                BrameviaPosTab tab = Tab("Pool bar");
+                Line(tab.PosTabID, 20, 2, 50);
+                string error = null;
+                Assert.True(s.PostPosTabToRemoteServer(tab, 710, "", ref error, null), error);
+                Assert.Equal(710, s.LoadPosTab2(tab.PosTabID).ExternalReservationID);
+                Assert.Equal(50m, s.CalculateChargesOnReservation(710, true));
+                Assert.True(s.PosRemoteServerReverseBatch(tab, ref error), error);
+                Assert.Equal(0m, s.CalculateChargesOnReservation(710, true));
+                Assert.False(s.PostPosTabToRemoteServer(tab, -1, "NONE", ref error, null));
+            }
+            finally
+            {
+                f.Sql("UPDATE SdVenues SET POSRemoteResIPAddress=NULL");
+            }
+        }
     }
 }
