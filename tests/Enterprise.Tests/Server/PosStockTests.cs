@@ -216,6 +216,7 @@ namespace Enterprise.Tests.Server
                 Assert.True(s.ISESDConnected());
                 Assert.Equal("Acme Ltd", s.ValidateTaxPayer("1002").BuyerRegName);
                 Assert.Equal("", s.ValidateTaxPayer("9999").BuyerRegName ?? "");
+                Assert.Equal(145, new LordaliaServer.LordaliaServer().GetESDQRCode("ZRA-1002-77").Image.Width);   // 5 pixels a module; on the service object: an Image does not cross Mono's WCF
 
                 POSNightsBridgeInHouseRoom room = s.GetNightsBridgeGuests().Single();
                 Assert.Equal("Lee", room.Clients[0].Lastname);
