@@ -184,7 +184,7 @@ namespace LordaliaServer
         /// <summary>The link to the guest's online account (or registration form) for the stay, under the setting GuestOnlineUrl.</summary>
         public GOSWebLinkData GetGOSWebLinkData(int pReservationID, int pContactID, bool pIsRegForm)
         {
-            string url = ConfigurationManager.AppSettings["GuestOnlineUrl"] ?? "http://127.0.0.1:8564/guest/";
+            string url = ConfigurationManager.AppSettings["GuestOnlineUrl"] ?? "http://127.0.0.1:8566/guest/";
             return new GOSWebLinkData { WebLink = url + (pIsRegForm ? "register" : "account") + "?res=" + pReservationID + "&contact=" + pContactID,
                 VenueActivationText = (GetActiveVenue() ?? new SdlVenueInfo()).Name };
         }
