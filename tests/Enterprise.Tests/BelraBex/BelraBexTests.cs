@@ -22,6 +22,7 @@ namespace Enterprise.Tests.BelraBexTests
         {
             this.server = server;
             GarletorVenues.mVenues = new[] { venue };
+            GarletorCache.ActiveVenue = null;   // the older venue cache's, as when no server has picked one
             GarletorCache.Reset();
         }
 
