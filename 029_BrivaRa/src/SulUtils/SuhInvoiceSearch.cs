@@ -9,7 +9,8 @@ namespace SulUtils
     /// <summary>
     /// Invoices (right 809): finds the invoices produced by number, folio, the guest's names and the day they
     /// were issued; with pSales, the casual sales (invoices with no reservation or account) issued between two
-    /// days. It shows each one's amount and whether it was cancelled; a double-click opens its reservation.
+    /// days. It shows each one's amount charged (payments not counted) and whether it was cancelled; a
+    /// double-click opens its reservation.
     /// </summary>
     public class SuhInvoiceSearch : SulListForm
     {
@@ -50,7 +51,7 @@ namespace SulUtils
         protected override void LoadList()
         {
             string sql = "SELECT I.InvoiceID,I.IssueDate,I.ReservationID,I.IsCancelled,I.Cancel_UserID,C.FirstName,C.LastName,A.Name,"
-                         + "(SELECT SUM(X.Amount) FROM SxInvoiceTransaction X WHERE X.InvoiceID=I.InvoiceID) AS Amount FROM SdInvoices I LEFT JOIN "
+                         + "(SELECT SUM(X.Amount) FROM SxInvoiceTransaction X WHERE X.InvoiceID=I.InvoiceID AND ISNULL(X.IsPayment,0)=0) AS Amount FROM SdInvoices I LEFT JOIN "
                          + SdlCache.ContactTableName + " C ON C.ContactID=I.ContactID LEFT JOIN SdAccounts A ON A.AccountID=I.AccountID WHERE I.VenueID=@VenueID";
             int invoiceID = mSales ? -1 : number(InvoiceTextBox), folio = mSales ? -1 : number(FolioTextBox);
             if (mSales) sql += " AND I.AccountID IS NULL AND I.ReservationID IS NULL";

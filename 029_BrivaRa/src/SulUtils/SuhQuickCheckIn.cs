@@ -8,7 +8,7 @@ namespace SulUtils
 {
     /// <summary>
     /// Check-in (right 302): the reservations due to arrive on a day (today unless another is picked) that are
-    /// not yet in house; Check in sets the selected ones in house and has the chart redrawn. A double-click
+    /// not yet in house (not the rooms held out of service or for an account, which have no guest); Check in sets the selected ones in house and has the chart redrawn. A double-click
     /// opens the reservation.
     /// </summary>
     public class SuhQuickCheckIn : SulListForm
@@ -32,7 +32,7 @@ namespace SulUtils
         protected override void LoadList()
         {
             DataTable dt = Query(ResSelect("") + "WHERE R.VenueID=@VenueID AND R.IsActive=1 AND (R.NoShow IS NULL OR R.NoShow=0)"
-                                 + " AND R.ReservationStatusID IN (0,1) AND R.DateArrival>=@Day AND R.DateArrival<@Next ORDER BY R.DateArrival,R.ReservationID",
+                                 + " AND R.ContactID>0 AND R.ReservationStatusID IN (0,1) AND R.DateArrival>=@Day AND R.DateArrival<@Next ORDER BY R.DateArrival,R.ReservationID",
                                  "@VenueID", SdlCache.ActiveVenueID, "@Day", DayPicker.Value.Date, "@Next", DayPicker.Value.Date.AddDays(1));
             foreach (DataRow dr in dt.Rows)
                 AddResRow(dr, StatusName(SdlDB.SQLGetZeroId(dr["ReservationStatusID"])));

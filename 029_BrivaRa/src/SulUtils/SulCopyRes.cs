@@ -132,6 +132,7 @@ namespace SulUtils
                 return;
             }
             DialogResult = DialogResult.OK;
+            SdlDB.appsBookingsChanged(SdlCache.ActiveVenueID);   // the chart shows the copy
             if (callerOpenResFunc != null) callerOpenResFunc(copy.ReservationID);
         }
     }

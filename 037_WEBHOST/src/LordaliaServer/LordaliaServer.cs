@@ -289,9 +289,12 @@ namespace LordaliaServer
             foreach (PropertyInfo p in to.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.CanWrite && p.GetIndexParameters().Length == 0))
             {
                 PropertyInfo s = from.GetProperty(p.Name, BindingFlags.Public | BindingFlags.Instance);
+                FieldInfo sf = s == null ? from.GetField(p.Name, BindingFlags.Public | BindingFlags.Instance) : null;
                 if (s != null && s.CanRead && s.GetIndexParameters().Length == 0 && assignable(s.PropertyType, p.PropertyType))
                     try { p.SetValue(pTarget, castTo(s.GetValue(pSource, null), p.PropertyType), null); }
                     catch (TargetInvocationException) { }
+                else if (sf != null && assignable(sf.FieldType, p.PropertyType))
+                    p.SetValue(pTarget, castTo(sf.GetValue(pSource), p.PropertyType), null);   // a field of BelraBex's (a struct's) into the contract's property
             }
             foreach (FieldInfo f in to.GetFields(BindingFlags.Public | BindingFlags.Instance))
             {

@@ -26,7 +26,10 @@ namespace LordaliaServer
             return loadQuotes("WHERE QuoteID=@p0 AND ISNULL(IsActive,1)=1", pQuoteID).FirstOrDefault();
         }
 
-        /// <summary>Stores the quote and its products (replacing those it had); a new one gets its number and today's date.</summary>
+        /// <summary>
+        /// Stores the quote and its products (replacing those it had), each priced for the stay at the quote's rate as
+        /// its lines (SdQuoteTransactions); a new one gets its number and today's date.
+        /// </summary>
         public bool SaveQuote(ref BrameviaQuote pQuote, int pActiveUserID)
         {
             BrameviaQuote q = pQuote;
@@ -35,8 +38,16 @@ namespace LordaliaServer
             q.QuoteID = store("SdQuotes", "QuoteID", q.QuoteID, q, null, "IsActive", true, "VenueID", venueID);
             if (isNew) exec("UPDATE SdQuotes SET DateCreated=@p0 WHERE QuoteID=@p1", DateTime.Now, q.QuoteID);
             exec("DELETE FROM SdQuoteProducts WHERE QuoteID=@p0", q.QuoteID);
+            exec("DELETE FROM SdQuoteTransactions WHERE QuoteID=@p0", q.QuoteID);
             foreach (BrameviaQuoteProduct p in q.AccProducts ?? new List<BrameviaQuoteProduct>())
+            {
                 store("SdQuoteProducts", "QuoteProductID", -1, p, null, "QuoteID", q.QuoteID, "Accommodation", true);
+                BrameviaReservation stay = new BrameviaReservation { ReservationID = -1, ProductID = p.ProductID, RateNameID = q.RateNameID, Adults = p.Adults, Child1 = p.Child1,
+                    Child2 = p.Child2, Child3 = p.Child3, DateArrival = q.DateArrival, DateDeparture = q.DateDeparture };
+                foreach (BelraBex.BrameviaTransaction t in new BelraBex.BrameviaTransactionGenerate().ChargeReservation(toBelraBex(stay), false, q.RateNameID, pActiveUserID, false))
+                    save("SdQuoteTransactions", "QuoteTransactionID", -1, "QuoteID", q.QuoteID, "ProductID", t.ProductID, "DateEffective", t.DateEffective, "Quantity", t.Quantity,
+                        "Amount", t.Amount * t.Quantity, "Tax1", t.Tax1 * t.Quantity, "Tax1_TaxID", t.Tax1ID, "Comments", t.Comments, "UserID", pActiveUserID, "DateCreated", DateTime.Now, "VenueID", venueID);
+            }
             pQuote = LoadQuote(q.QuoteID);
             return true;
         }

@@ -139,6 +139,7 @@ namespace LordaliaServer
             BX.BrameviaRateName name = (BX.BrameviaRateName)copyInto(new BX.BrameviaRateName(), pRateName);
             name.Description = pRateName.PackageDetails ?? "";
             name.ProductIDs = pRateName.ProductIDs ?? new List<int>();
+            ensureSequence("SdMonthRates", "MonthRateID");
             name.Save();
             exec("UPDATE SdlRateNames SET IsMonthRate=@p0 WHERE RateNameID=@p1", pRateName.IsMonthRate, pRateName.RateNameID);
             BX.GarletorCache.Reset();

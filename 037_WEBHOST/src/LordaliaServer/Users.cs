@@ -88,7 +88,10 @@ namespace LordaliaServer
         public List<SdlNote> LoadAllNotes(int pUserID, bool pCompleted, bool pDueOnly, NoteEntity pEntity, int pEntityID)
         {
             string entity = pEntity == NoteEntity.POS ? " AND ReservationID IS NULL" : pEntityID > 0 ? " AND ReservationID=@p2" : "";
-            List<SdlNote> notes = list<SdlNote>("SELECT * FROM SdNotes WHERE UserID=@p0 AND ISNULL(Reminded,0)=@p1" + entity + (pDueOnly ? " AND DueDate<=@p3" : "") + " ORDER BY DueDate",
+            List<SdlNote> notes = list<SdlNote>("SELECT *,Reminded AS IsReminded,CASE WHEN ReservationID>0 THEN CAST(ReservationID AS nvarchar(20))+ISNULL(' - Room '+(SELECT P.Name FROM SdReservations R "
+                + "INNER JOIN SdlProducts P ON P.ProductID=R.ProductID WHERE R.ReservationID=SdNotes.ReservationID),'')+ISNULL(' '+(SELECT ISNULL(C.FirstName+' ','')+ISNULL(C.LastName,'') FROM SdReservations R "
+                + "INNER JOIN SdContacts C ON C.ContactID=R.ContactID WHERE R.ReservationID=SdNotes.ReservationID),'') WHEN AccountID>0 THEN (SELECT Name FROM SdAccounts A WHERE A.AccountID=SdNotes.AccountID) "
+                + "ELSE '' END AS EntityText FROM SdNotes WHERE UserID=@p0 AND ISNULL(Reminded,0)=@p1" + entity + (pDueOnly ? " AND DueDate<=@p3" : "") + " ORDER BY DueDate",
                 pUserID, pCompleted, pEntityID, DateTime.Now);
             return notes.Count > 0 ? notes : null;
         }
@@ -98,10 +101,13 @@ namespace LordaliaServer
             return new SdlNote { Description = "", DueDate = DateTime.Now, ReservationID = -1 };
         }
 
+        /// <summary>Stores the note (a new one when it has no number yet) for its user, the active user when it names none.</summary>
         public void SaveNote(ref SdlNote pNote, int pActiveUserID)
         {
-            save("SdNotes", "NoteID", -1, "Description", pNote.Description, "DueDate", pNote.DueDate, "ReservationID", pNote.ReservationID,
-                "UserID", pActiveUserID, "UserCreatedID", pActiveUserID, "Reminded", false);
+            bool isNew = pNote.NoteID <= 0;
+            pNote.NoteID = save("SdNotes", "NoteID", pNote.NoteID, "Description", pNote.Description, "DueDate", pNote.DueDate, "ReservationID", pNote.ReservationID,
+                "UserID", pNote.UserID > 0 ? pNote.UserID : pActiveUserID, "AccountID", pNote.AccountID, "QuoteID", pNote.QuoteID, "Reminded", pNote.IsReminded);
+            if (isNew) exec("UPDATE SdNotes SET UserCreatedID=@p0 WHERE NoteID=@p1", pActiveUserID, pNote.NoteID);
         }
 
         #endregion
