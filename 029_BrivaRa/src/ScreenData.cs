@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
+using System.Windows.Forms;
+using JalvaVel;
+using JalvaVel.LordaliaWCF.Structs;
+
+namespace BrivaRa
+{
+    /// <summary>
+    /// What the ribbon's setup, accounting, report and stock screens share: their SQL through LordaliaServer's
+    /// GetDataSet2/SetDataSet2 with the values as parameters (given as name, value pairs), and the few controls
+    /// they all lay out. A grid's columns named ...ID are the rows' keys, not shown.
+    /// </summary>
+    internal static class ScreenData
+    {
+        public static DataTable Table(string pSql, params object[] pParams)
+        {
+            return SdlDB.GetDataSetTable(SdlDB.DBServer.GetDataSet2(pSql, Params(pParams)));
+        }
+
+        public static int Execute(string pSql, params object[] pParams)
+        {
+            return SdlDB.DBServer.SetDataSet2(pSql, Params(pParams));
+        }
+
+        /// <summary>The first column of the first row, or null.</summary>
+        public static object Scalar(string pSql, params object[] pParams)
+        {
+            DataTable t = Table(pSql, pParams);
+            return t.Rows.Count > 0 && t.Columns.Count > 0 ? t.Rows[0][0] : null;
+        }
+
+        public static List<DBParam> Params(object[] pParams)
+        {
+            List<DBParam> list = new List<DBParam>();
+            for (int i = 0; i + 1 < pParams.Length; i += 2)
+            {
+                object v = pParams[i + 1] ?? DBNull.Value;
+                SqlDbType type = v is int ? SqlDbType.Int : v is decimal ? SqlDbType.Decimal : v is DateTime ? SqlDbType.DateTime
+                    : v is bool ? SqlDbType.Bit : v is double ? SqlDbType.Float : SqlDbType.NVarChar;
+                list.Add(new DBParam { Name = (string)pParams[i], DBType = type, Value = v });
+            }
+            return list;
+        }
+
+        /// <summary>A read-only grid of whole rows, one selected at a time.</summary>
+        public static DataGridView Grid(Control pParent, int pX, int pY, int pWidth, int pHeight)
+        {
+            DataGridView grid = new DataGridView();
+            grid.ReadOnly = true;
+            grid.AllowUserToAddRows = grid.AllowUserToDeleteRows = false;
+            grid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+            grid.MultiSelect = false;
+            grid.RowHeadersVisible = false;
+            grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
+            grid.BackgroundColor = SystemColors.Window;
+            grid.DataBindingComplete += (s, e) =>
+            {
+                foreach (DataGridViewColumn c in grid.Columns) if (c.Name.EndsWith("ID")) c.Visible = false;
+            };
+            grid.SetBounds(pX, pY, pWidth, pHeight);
+            grid.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            pParent.Controls.Add(grid);
+            return grid;
+        }
+
+        /// <summary>The value in column pColumn of the selected row, or null when no row is selected.</summary>
+        public static object Selected(DataGridView pGrid, string pColumn)
+        {
+            if (pGrid.CurrentRow == null || !(pGrid.CurrentRow.DataBoundItem is DataRowView)) return null;
+            return ((DataRowView)pGrid.CurrentRow.DataBoundItem).Row[pColumn];
+        }
+
+        public static Label Label(Control pParent, string pText, int pX, int pY, int pWidth = 100)
+        {
+            Label l = new Label();
+            l.Text = pText;
+            l.SetBounds(pX, pY + 3, pWidth, 20);
+            pParent.Controls.Add(l);
+            return l;
+        }
+
+        public static Button Button(Control pParent, string pText, int pX, int pY, EventHandler pClick, int pWidth = 90)
+        {
+            Button b = new Button();
+            b.Text = pText;
+            b.SetBounds(pX, pY, pWidth, 26);
+            if (pClick != null) b.Click += pClick;
+            pParent.Controls.Add(b);
+            return b;
+        }
+
+        public static T Add<T>(Control pParent, T pControl, int pX, int pY, int pWidth) where T : Control
+        {
+            pControl.SetBounds(pX, pY, pWidth, pControl.Height);
+            pParent.Controls.Add(pControl);
+            return pControl;
+        }
+
+        /// <summary>A window of the given size that keeps to its owner and closes on Escape.</summary>
+        public static void Window(Form pForm, string pText, int pWidth, int pHeight)
+        {
+            pForm.Text = pText;
+            pForm.StartPosition = FormStartPosition.CenterParent;
+            pForm.ShowInTaskbar = false;
+            pForm.MinimizeBox = false;
+            pForm.ClientSize = new Size(pWidth, pHeight);
+            pForm.KeyPreview = true;
+            pForm.KeyDown += (s, e) => { if (e.KeyCode == Keys.Escape) pForm.Close(); };
+        }
+
+        public static ComboBox List(Control pParent, int pX, int pY, int pWidth)
+        {
+            ComboBox c = new ComboBox();
+            c.DropDownStyle = ComboBoxStyle.DropDownList;
+            c.DisplayMember = "Value";
+            c.ValueMember = "Key";
+            return Add(pParent, c, pX, pY, pWidth);
+        }
+
+        /// <summary>Fills a list with id/name pairs; the list's SelectedValue is then the id.</summary>
+        public static void Fill(ComboBox pList, IEnumerable<KeyValuePair<int, string>> pItems)
+        {
+            pList.DataSource = new List<KeyValuePair<int, string>>(pItems);
+        }
+
+        public static int Id(ComboBox pList)
+        {
+            return pList.SelectedValue is int ? (int)pList.SelectedValue : -1;
+        }
+    }
+}

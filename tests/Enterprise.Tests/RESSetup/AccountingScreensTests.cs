@@ -1,0 +1,165 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Enterprise.Tests.RES;
+using Enterprise.Tests.SqlServer;
+using JalvaVel.LordaliaWCF;
+using SuAccounting;
+using Xunit;
+using static Enterprise.Tests.RESSetup.SetupServer;
+
+namespace Enterprise.Tests.RESSetup
+{
+    /// <summary>The accounting screens of the ribbon on the RES window's server, their data in the SQL Server stand-in.</summary>
+    [Collection("RES window")]
+    public class AccountingScreensTests : IClassFixture<SqlServerFixture>, IDisposable
+    {
+        private readonly SetupServer s;
+        private readonly DateTime today = DateTime.Today;
+
+        public AccountingScreensTests(ResWindow pWindow, SqlServerFixture pSql)
+        {
+            s = new SetupServer(pWindow, pSql);
+        }
+
+        public void Dispose() { s.Dispose(); }
+
+        private void reservation(int pFolio, string pFirst, string pLast, DateTime pArrival, int pNights, decimal pBalance)
+        {
+            s.Execute("INSERT INTO SdContacts (ContactID, FirstName, LastName) VALUES (@C, @F, @L)", "@C", pFolio + 1000, "@F", pFirst, "@L", pLast);
+            s.Execute("INSERT INTO SdReservations (ReservationID, ContactID, ProductID, IsActive, DateArrival, DateDepart, BalanceGuest, BalanceCompany) VALUES (@R, @C, 11, 1, @A, @D, @B, 0)",
+                "@R", pFolio, "@C", pFolio + 1000, "@A", pArrival, "@D", pArrival.AddDays(pNights), "@B", pBalance);
+        }
+
+        private void account(int pAccountID, string pName, params (decimal Amount, DateTime Date, int Invoice)[] pTransactions)
+        {
+            s.Execute("INSERT INTO SdAccounts (AccountID, AccountNumber, Name, IsActive, IsDebtor) VALUES (@A, @N, @Name, 1, 1)", "@A", pAccountID, "@N", "ACC" + pAccountID, "@Name", pName);
+            foreach (var t in pTransactions)
+                s.Execute("INSERT INTO SdTransactions (AccountID, Amount, DateEffective, InvoiceID, Comments) VALUES (@A, @Amount, @D, @I, 'Conference')", "@A", pAccountID, "@Amount", t.Amount, "@D", t.Date, "@I", t.Invoice);
+            s.Window.Server.Ops["LoadAccount"] = a =>
+            {
+                SdlAccount acc = DorraVan.DocumentServer.Blank<SdlAccount>();
+                acc.accountID = (int)a[0]; acc.name = pName; acc.AccountNumber = "ACC" + pAccountID;
+                return acc;
+            };
+        }
+
+        private static T Shown<T>(T pForm) where T : Form
+        {
+            pForm.Show();
+            Application.DoEvents();
+            return pForm;
+        }
+
+        [Fact]
+        public void AllReservationsListsThePeriodsStaysAndVerifyMendsTheBalancesThatDoNotMatch()
+        {
+            reservation(801, "Ben", "Moyo", today.AddDays(5), 2, 500m);
+            reservation(802, "Cara", "Dube", today.AddDays(40), 1, 0m);
+            s.Execute("INSERT INTO SdTransactions (ReservationID, Amount, DateEffective) VALUES (801, 300, @D)", "@D", today);
+            using (SuhAllReservations all = Shown(new SuhAllReservations(today.AddDays(4), today.AddDays(10))))
+            {
+                var row = Assert.Single(Rows(Find<DataGridView>(all)));
+                Assert.Equal(new[] { "801", "Ben Moyo", "101" }, row.Take(3));
+            }
+            using (SuhAllReservations verify = Shown(new SuhAllReservations(SuhAllReservations.FormType.VerifyRes)))
+            {
+                Assert.Equal("801", Assert.Single(Rows(Find<DataGridView>(verify)))[0]);
+                Click(verify, "Verify");
+                Assert.Equal(300m, s.Scalar("SELECT BalanceGuest FROM SdReservations WHERE ReservationID=801"));
+                Assert.Empty(Rows(Find<DataGridView>(verify)));
+            }
+        }
+
+        [Fact]
+        public void DebtorsAreAgedByMonthAndAPaymentReceivedLowersWhatTheAccountOwes()
+        {
+            account(61, "Acme Travel", (400m, today.AddDays(-3), 31), (250m, today.AddMonths(-2).AddDays(-2), 32));
+            int refreshed = 0;
+            SuhDebtorsLite.SuhCalndrRefreshFunc count = () => refreshed++;
+            SuhDebtorsLite.callerRefreshFunc += count;
+            try
+            {
+                using (SuhDebtorsLite debtors = Shown(new SuhDebtorsLite()))
+                {
+                    DataGridView grid = Find<DataGridView>(debtors);
+                    int acme = Rows(grid).FindIndex(r => r[1] == "Acme Travel");
+                    Assert.Equal(new[] { "ACC61", "Acme Travel", "650.00", "400.00", "0", "250.00", "0" }, Rows(grid)[acme].Select(c => c == "0.00" ? "0" : c));
+                    grid.CurrentCell = grid.Rows[acme].Cells[1];
+                    Find<NumericUpDown>(debtors).Value = 150m;
+                    Find<ComboBox>(debtors).SelectedValue = 2;
+                    Click(debtors, "Receive");
+                    Assert.Equal("500.00", Rows(grid).Single(r => r[1] == "Acme Travel")[2]);
+                }
+            }
+            finally { SuhDebtorsLite.callerRefreshFunc -= count; }
+            Assert.Equal(1, refreshed);
+            Assert.Equal(2, s.Scalar("SELECT PaymentTypeID FROM SdTransactions WHERE AccountID=61 AND Amount=-150"));
+        }
+
+        [Fact]
+        public void DebtorDetailsCarryTheBalanceForwardAndItsStatementListsTheInvoices()
+        {
+            account(62, "Blue Tours", (300m, today.AddMonths(-5), 41), (120m, today.AddDays(-2), 42), (-100m, today.AddDays(-1), 0));
+            using (SuhDebtorDetails details = Shown(new SuhDebtorDetails(62)))
+            {
+                var rows = Rows(Find<DataGridView>(details));
+                Assert.Equal(new[] { "Balance brought forward", "300.00" }, new[] { rows[0][1], rows[0][5] });
+                Assert.Equal(new[] { "42", "120.00", "420.00" }, new[] { rows[1][2], rows[1][3], rows[1][5] });
+                Assert.Equal(new[] { "100.00", "320.00" }, new[] { rows[2][4], rows[2][5] });
+                Click(details, "Statement");
+            }
+            string statement = Directory.GetFiles(s.Reports + "Temp", "Statement_62_*").Single();
+            string text = DorraVan.DocumentServer.Text(statement);
+            Assert.Contains("Blue Tours", text);
+            Assert.Contains("42", DorraVan.DocumentServer.AtBookmark(statement, "Details"));
+        }
+
+        [Fact]
+        public void AReservationDebtorsPaymentIsBookedOnTheReservationAndTheChartRefreshed()
+        {
+            reservation(811, "Dan", "Kruger", today.AddDays(-3), 2, 0m);
+            s.Execute("INSERT INTO SdTransactions (ReservationID, Amount, DateEffective) VALUES (811, 900, @D)", "@D", today.AddDays(-3));
+            s.Execute("UPDATE SdReservations SET BalanceGuest=900 WHERE ReservationID=811");
+            bool refreshed = false;
+            SuhReservationDebtors.SuhCalndrRefreshFunc mark = () => refreshed = true;
+            SuhReservationDebtors.callerRefreshFunc += mark;
+            try
+            {
+                using (SuhReservationDebtors debtors = Shown(new SuhReservationDebtors()))
+                {
+                    DataGridView grid = Find<DataGridView>(debtors);
+                    int dan = Rows(grid).FindIndex(r => r[0] == "811");
+                    Assert.Equal("Dan Kruger", Rows(grid)[dan][1]);
+                    grid.CurrentCell = grid.Rows[dan].Cells[0];
+                    Find<NumericUpDown>(debtors).Value = 900m;
+                    Click(debtors, "Receive");
+                    Assert.DoesNotContain(Rows(grid), r => r[0] == "811");
+                }
+            }
+            finally { SuhReservationDebtors.callerRefreshFunc -= mark; }
+            Assert.True(refreshed);
+            Assert.Equal(0m, s.Scalar("SELECT BalanceGuest FROM SdReservations WHERE ReservationID=811"));
+        }
+
+        [Fact]
+        public void ARefundIsPaidFromTheVenueAccountWithItsReason()
+        {
+            reservation(821, "Eve", "Naidoo", today.AddDays(-1), 1, -200m);
+            s.Execute("INSERT INTO SdTransactions (ReservationID, Amount, DateEffective) VALUES (821, -200, @D)", "@D", today.AddDays(-1));
+            using (SuhVenueAccount venue = Shown(new SuhVenueAccount()))
+            {
+                Click(venue, "Refund");
+                Assert.Equal("Enter a reservation's folio, the amount, how it is paid and the reason.", Find<Label>(venue, l => l.Text.StartsWith("Enter")).Text);
+                NumericUpDown[] numbers = venue.Controls.OfType<Panel>().Single().Controls.OfType<NumericUpDown>().ToArray();
+                numbers[0].Value = 821;
+                numbers[1].Value = 200m;
+                Find<TextBox>(venue).Text = "Stay cut short";
+                Click(venue, "Refund");
+                Assert.Equal(new[] { "821", "Refund", "Stay cut short", "Cash", "200.00" }, Rows(Find<DataGridView>(venue)).Single().Skip(1));
+            }
+            Assert.Equal(0m, s.Scalar("SELECT BalanceGuest FROM SdReservations WHERE ReservationID=821"));
+        }
+    }
+}
