@@ -18,7 +18,7 @@ namespace JalvaVel
         public enum TransactionViewConsts { OnePerline, OnePerTransaction, OnePerlinePerItem };
         public enum RateConsts { NONE, ACCOMMODATION, PACKAGE, PACK_INTERNET };
         // Rates by the number of adults (sliding), per person, or per unit.
-        public enum RateTypeConsts { RateTypeAdult, RateTypeAccom, RateTypeUnit, SLIDING = RateTypeAdult, PER_PERSON = RateTypeAccom, PER_UNIT = RateTypeUnit };
+        public enum RateTypeConsts { RateTypeUnit = 0, RateTypeAccom = 1, RateTypeAdult = 2, SLIDING = RateTypeAdult, PER_PERSON = RateTypeAccom, PER_UNIT = RateTypeUnit };
         public const int RateTypeAdult = (int)RateTypeConsts.RateTypeAdult;
         public const int RateTypeAccom = (int)RateTypeConsts.RateTypeAccom;
         public const int RateTypeUnit = (int)RateTypeConsts.RateTypeUnit;
@@ -71,6 +71,18 @@ namespace JalvaVel
                 if (mConnectionString == null) readConnectionString();
                 return mConnectionString;
             }
+        }
+
+        // Mono's System.Web puts its web configuration in the place of the program's own .config the first
+        // time a SOAP proxy is made; the program's is put back so that its settings (connection strings,
+        // the server channel's) are still the ones read.
+        private static readonly System.Reflection.FieldInfo mConfigurationField = typeof(System.Configuration.ConfigurationManager)
+            .GetField("configSystem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+        private static readonly object mProgramConfiguration = mConfigurationField == null ? null : mConfigurationField.GetValue(null);
+
+        private static void keepProgramConfiguration()
+        {
+            if (mProgramConfiguration != null) mConfigurationField.SetValue(null, mProgramConfiguration);
         }
 
         public static string Version

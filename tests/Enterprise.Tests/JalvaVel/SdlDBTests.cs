@@ -9,8 +9,18 @@ namespace Enterprise.Tests.JalvaVel
 {
     public class SdlDBTests
     {
+        // The start runs in its own application domain, so that the server channel and the statics it sets
+        // (SdlDB.DBServer, the current application) leave the other tests' untouched.
         [Fact]
         public void DesktopStartReadsTheConfigurationAndOpensTheServerChannel()
+        {
+            var setup = AppDomain.CurrentDomain.SetupInformation;
+            var domain = AppDomain.CreateDomain("desktop start", null, new AppDomainSetup { ApplicationBase = setup.ApplicationBase, ConfigurationFile = setup.ConfigurationFile });
+            try { domain.DoCallBack(startDesktop); }
+            finally { AppDomain.Unload(domain); }
+        }
+
+        static void startDesktop()
         {
             string cwd = Directory.GetCurrentDirectory();
             try
@@ -19,6 +29,7 @@ namespace Enterprise.Tests.JalvaVel
                 Assert.NotNull(SdlDB.DBServer);
                 Assert.Equal(@"Reports\", SdlDB.DefaultReportsPath);
                 Assert.Equal("http://127.0.0.1:8542/LanbeRix/LanbeRix.asmx", SdlDB.LANBERIX.Url);
+                Assert.NotNull(System.Configuration.ConfigurationManager.ConnectionStrings["Lordalia"]);
             }
             finally { Directory.SetCurrentDirectory(cwd); }
         }
@@ -108,7 +119,7 @@ namespace Enterprise.Tests.JalvaVel
 
             var mail = File.ReadAllText(Assert.Single(Directory.GetFiles(dir)));
             Assert.Contains("To: support@supportdesk.example", mail);
-            Assert.Contains("Subject: Lordalia Support:  - Disk full", mail);
+            Assert.Contains("Subject: Lordalia Support: " + SdlCache.ActiveVenueName + " - Disk full", mail);
             Assert.Contains("Backup failed", mail);
         }
     }
