@@ -11,7 +11,8 @@ namespace BrivaRa
     /// <summary>
     /// What the ribbon's setup, accounting, report and stock screens share: their SQL through LordaliaServer's
     /// GetDataSet2/SetDataSet2 with the values as parameters (given as name, value pairs), and the few controls
-    /// they all lay out. A grid's columns named ...ID are the rows' keys, not shown.
+    /// they all lay out. A grid's columns named ...ID are the rows' keys, not shown;
+    /// the others are headed by their names in words (IsActive: Active).
     /// </summary>
     internal static class ScreenData
     {
@@ -58,7 +59,11 @@ namespace BrivaRa
             grid.BackgroundColor = SystemColors.Window;
             grid.DataBindingComplete += (s, e) =>
             {
-                foreach (DataGridViewColumn c in grid.Columns) if (c.Name.EndsWith("ID")) c.Visible = false;
+                foreach (DataGridViewColumn c in grid.Columns)
+                {
+                    if (c.Name.EndsWith("ID")) c.Visible = false;
+                    else if (c.HeaderText == c.DataPropertyName) c.HeaderText = System.Text.RegularExpressions.Regex.Replace(c.HeaderText.StartsWith("Is") && c.HeaderText.Length > 2 && char.IsUpper(c.HeaderText[2]) ? c.HeaderText.Substring(2) : c.HeaderText, "(?<=[a-z0-9])(?=[A-Z])", " ");
+                }
             };
             grid.SetBounds(pX, pY, pWidth, pHeight);
             grid.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;

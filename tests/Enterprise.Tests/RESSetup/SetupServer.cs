@@ -72,6 +72,10 @@ namespace Enterprise.Tests.RESSetup
             SdlDB.DefaultReportsPath = Reports;
         }
 
+        /// <summary>
+        /// The rows of a query. A query of a table that database/schema.sql lacks (SdlCache's reload asks for
+        /// SdPaymentDevices) gets no rows, as the RES window's own server gives.
+        /// </summary>
         public DataSet Query(string pSql, List<DBParam> pParams)
         {
             using (SqlConnection c = Sql.Open())
@@ -79,7 +83,8 @@ namespace Enterprise.Tests.RESSetup
                 SqlCommand cmd = new SqlCommand(pSql, c);
                 foreach (DBParam p in pParams ?? new List<DBParam>()) cmd.Parameters.Add(p.Name, p.DBType).Value = p.Value ?? DBNull.Value;
                 DataSet ds = new DataSet();
-                new SqlDataAdapter(cmd).Fill(ds);
+                try { new SqlDataAdapter(cmd).Fill(ds); }
+                catch (SqlException e) when (e.Message.StartsWith("Invalid object name")) { ds.Tables.Add(); }
                 return ds;
             }
         }

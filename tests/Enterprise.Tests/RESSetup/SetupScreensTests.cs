@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Windows.Forms;
+using Enterprise.Tests.RES;
+using Enterprise.Tests.SqlServer;
+using JalvaVel;
+using JalvaVel.LordaliaWCF;
+using SulUtils;
+using Xunit;
+using static Enterprise.Tests.RESSetup.SetupServer;
+
+namespace Enterprise.Tests.RESSetup
+{
+    /// <summary>The setup screens of the ribbon on the RES window's server, their data in the SQL Server stand-in.</summary>
+    [Collection("RES window")]
+    public class SetupScreensTests : IClassFixture<SqlServerFixture>, IDisposable
+    {
+        private readonly SetupServer s;
+
+        public SetupScreensTests(ResWindow pWindow, SqlServerFixture pSql)
+        {
+            s = new SetupServer(pWindow, pSql);
+        }
+
+        public void Dispose() { s.Dispose(); }
+
+        private static T Shown<T>(T pForm) where T : Form
+        {
+            pForm.Show();
+            Application.DoEvents();
+            return pForm;
+        }
+
+        private static DataTable sheet(Form pForm, string pTitle)
+        {
+            TabControl tabs = Find<TabControl>(pForm);
+            return (DataTable)tabs.TabPages.Cast<TabPage>().Single(p => p.Text == pTitle).Controls.OfType<DataGridView>().Single().DataSource;
+        }
+
+        [Fact]
+        public void ASetupRowIsSavedReadBackAndChangedAndTheHostsCacheRefreshed()
+        {
+            int refreshed = 0;
+            SulTablesSetup.refreshCacheFunc count = () => refreshed++;
+            SulTablesSetup.refreshCache += count;
+            try
+            {
+                using (SulTablesSetup tables = Shown(new SulTablesSetup(SulTablesSetup.tableType.Tables)))
+                {
+                    sheet(tables, "Payment types").Rows.Add(null, "Voucher", "Gift vouchers");
+                    Click(tables, "Save");
+                    DataRow voucher = sheet(tables, "Payment types").Rows.Cast<DataRow>().Single(r => (string)r["Name"] == "Voucher");
+                    Assert.Equal(true, voucher["IsActive"]);
+                    voucher["Description"] = "Gift vouchers and coupons";
+                    Click(tables, "Save");
+                }
+                using (SulTablesSetup suppliers = Shown(new SulTablesSetup(SulTablesSetup.tableType.Suppliers)))
+                {
+                    sheet(suppliers, "Suppliers").Rows.Add(null, "S01", "Fresh Farms");
+                    sheet(suppliers, "Suppliers").Rows.Add(null, "S02", "Cellar Wines");
+                    Click(suppliers, "Save");
+                    Assert.Equal(new[] { "Fresh Farms", "Cellar Wines" }, sheet(suppliers, "Suppliers").Rows.Cast<DataRow>().Select(r => (string)r["Name"]));
+                }
+            }
+            finally { SulTablesSetup.refreshCache -= count; }
+            Assert.Equal(3, refreshed);
+            Assert.Equal("Gift vouchers and coupons", s.Scalar("SELECT Description FROM SdlPaymentTypes WHERE Name='Voucher'"));
+            Assert.Equal(new object[] { 1, 2 }, s.Table("SELECT AccountID FROM SdAccounts WHERE IsCreditor=1 ORDER BY AccountID").Rows.Cast<DataRow>().Select(r => r[0]));
+        }
+
+        [Fact]
+        public void AnEmployeeIsSavedThroughTheServersUserOperation()
+        {
+            SdlUser saved = null;
+            s.Window.Server.Ops["LoadAllUsers"] = a => new List<SdlUser> { new SdlUser { UserID = 7, Firstname = "Anna", Lastname = "Botha", LoginName = "anna", IsActive = true } };
+            s.Window.Server.Ops["SaveUser"] = a => { saved = (SdlUser)a[0]; return true; };
+            using (SulTablesSetup employees = Shown(new SulTablesSetup(SulTablesSetup.tableType.Employees)))
+            {
+                DataTable users = sheet(employees, "Employees");
+                users.Rows[0]["Lastname"] = "Botha-Smit";
+                Click(employees, "Save");
+            }
+            Assert.Equal(new object[] { 7, "Anna", "Botha-Smit", "anna", true }, new object[] { saved.UserID, saved.Firstname, saved.Lastname, saved.LoginName, saved.IsActive });
+        }
+
+        [Fact]
+        public void TheProductTypePickerGivesTheTypeOfTheRoomChosen()
+        {
+            using (SuhTreeViewProductTypesForm picker = Shown(new SuhTreeViewProductTypesForm(true)))
+            {
+                TreeView tree = Find<TreeView>(picker);
+                Assert.Equal(new[] { "Standard", "Suite" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                tree.SelectedNode = tree.Nodes[1].Nodes[0];
+                Click(picker, "OK");
+                Assert.Equal(2, picker.selectedItem().ProductTypeID);
+            }
+        }
+
+        [Fact]
+        public void TheSuperPasswordRefusesAnyOtherPassword()
+        {
+            using (SulSuperPassword password = Shown(new SulSuperPassword()))
+            {
+                Find<TextBox>(password).Text = "sem0";
+                Click(password, "OK");
+                Assert.False(password.passwordAccepted);
+                Assert.True(password.Visible);
+            }
+        }
+
+        [Fact]
+        public void HelpListsTheDocumentsOfThePart()
+        {
+            string help = Path.Combine(Application.StartupPath, "Help");
+            Directory.CreateDirectory(Path.Combine(help, "Accounting"));
+            File.WriteAllText(Path.Combine(help, "Accounting", "Debtors.html"), "<p>Debtors</p>");
+            File.WriteAllText(Path.Combine(help, "Setup.html"), "<p>Setup</p>");
+            try
+            {
+                using (SulHelpFiles files = Shown(new SulHelpFiles(SelectedTab.eHAccounting)))
+                    Assert.Equal(Path.Combine("Accounting", "Debtors.html"), Find<ListBox>(files).Items.Cast<string>().Single());
+            }
+            finally { Directory.Delete(help, true); }
+        }
+
+        [Fact]
+        public void KeyCardSettingsAreTestedAgainstTheEncoderAndSaved()
+        {
+            SdlVenueInfo saved = null;
+            s.Window.Server.Ops["SaveVenueInfo"] = a => { saved = (SdlVenueInfo)a[0]; return true; };
+            TcpListener encoder = new TcpListener(IPAddress.Loopback, 0);
+            encoder.Start();
+            int port = ((IPEndPoint)encoder.LocalEndpoint).Port;
+            try
+            {
+                using (global::BelsaTro.KeyCardSetup setup = Shown(new global::BelsaTro.KeyCardSetup()))
+                {
+                    Find<ComboBox>(setup).SelectedIndex = 2;
+                    Find<TextBox>(setup).Text = "127.0.0.1";
+                    Find<NumericUpDown>(setup).Value = port;
+                    Click(setup, "Test");
+                    Assert.Equal("The settings are not complete for VingCard Vision.", Find<Label>(setup, l => l.Text.StartsWith("The")).Text);
+                    Find<ComboBox>(setup).SelectedIndex = 1;
+                    Click(setup, "Test");
+                    Assert.EndsWith(" answers.", Find<Label>(setup, l => l.Text.StartsWith("The")).Text);
+                    Click(setup, "Save");
+                }
+            }
+            finally { encoder.Stop(); }
+            Assert.Equal(new object[] { 1, "127.0.0.1", port }, new object[] { saved.KeyCardProvider, saved.KeyCardHostName, saved.KeyCardPortNumber });
+        }
+    }
+}
