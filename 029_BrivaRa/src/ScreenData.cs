@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using JalvaVel;
 using JalvaVel.LordaliaWCF.Structs;
@@ -12,7 +13,7 @@ namespace BrivaRa
     /// What the ribbon's setup, accounting, report and stock screens share: their SQL through LordaliaServer's
     /// GetDataSet2/SetDataSet2 with the values as parameters (given as name, value pairs), and the few controls
     /// they all lay out. A grid's columns named ...ID are the rows' keys, not shown;
-    /// the others are headed by their names in words (IsActive: Active).
+    /// the others are headed by their names in words (IsActive: Active), amounts with two decimals.
     /// </summary>
     internal static class ScreenData
     {
@@ -62,12 +63,33 @@ namespace BrivaRa
                 foreach (DataGridViewColumn c in grid.Columns)
                 {
                     if (c.Name.EndsWith("ID")) c.Visible = false;
+                    if (c.ValueType == typeof(decimal)) c.DefaultCellStyle.Format = "0.00";
                     else if (c.HeaderText == c.DataPropertyName) c.HeaderText = System.Text.RegularExpressions.Regex.Replace(c.HeaderText.StartsWith("Is") && c.HeaderText.Length > 2 && char.IsUpper(c.HeaderText[2]) ? c.HeaderText.Substring(2) : c.HeaderText, "(?<=[a-z0-9])(?=[A-Z])", " ");
                 }
             };
             grid.SetBounds(pX, pY, pWidth, pHeight);
             grid.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             pParent.Controls.Add(grid);
+            return grid;
+        }
+
+        /// <summary>
+        /// An editable grid of lines of stock products (an order, a delivery): the table's ProductID column is picked
+        /// by product name, its other columns typed in; a new line is added at the bottom.
+        /// </summary>
+        public static DataGridView LinesGrid(Control pParent, int pX, int pY, int pWidth, int pHeight, DataTable pLines)
+        {
+            DataGridView grid = Grid(pParent, pX, pY, pWidth, pHeight);
+            grid.ReadOnly = false;
+            grid.AllowUserToAddRows = true;
+            grid.SelectionMode = DataGridViewSelectionMode.CellSelect;
+            grid.AutoGenerateColumns = false;
+            grid.DataError += (s, e) => e.ThrowException = false;
+            foreach (DataColumn c in pLines.Columns)
+                grid.Columns.Add(c.ColumnName == "ProductID"
+                    ? new DataGridViewComboBoxColumn { Name = c.ColumnName, HeaderText = "Product", DataPropertyName = c.ColumnName, DataSource = StockProducts().ToList(), ValueMember = "Key", DisplayMember = "Value" }
+                    : (DataGridViewColumn)new DataGridViewTextBoxColumn { Name = c.ColumnName, HeaderText = c.ColumnName, DataPropertyName = c.ColumnName });
+            grid.DataSource = pLines;
             return grid;
         }
 
@@ -129,6 +151,37 @@ namespace BrivaRa
         public static void Fill(ComboBox pList, IEnumerable<KeyValuePair<int, string>> pItems)
         {
             pList.DataSource = new List<KeyValuePair<int, string>>(pItems);
+        }
+
+        /// <summary>The venue's active stock products, by name.</summary>
+        public static IEnumerable<KeyValuePair<int, string>> StockProducts()
+        {
+            return SdlCache.Products.Where(p => p.IsActive && p.IsStockItem).OrderBy(p => p.Name).Select(p => new KeyValuePair<int, string>(p.ProductID, p.Name));
+        }
+
+        /// <summary>The venue's active storage areas (stores), by name.</summary>
+        public static IEnumerable<KeyValuePair<int, string>> Stores()
+        {
+            return SdlCache.StorageAreas.Where(a => a.IsActive).OrderBy(a => a.Name).Select(a => new KeyValuePair<int, string>(a.AreaID, a.Name));
+        }
+
+        /// <summary>The stock of each product in each store: its goods on hand added up.</summary>
+        public static decimal OnHand(int pProductID, int pStorageAreaID)
+        {
+            return SdlDB.SQLGetDecimal(Scalar("SELECT SUM(BalanceAvail) FROM SdlGoodsOnHand WHERE ProductID=@ProductID AND StorageAreaID=@StorageAreaID",
+                "@ProductID", pProductID, "@StorageAreaID", pStorageAreaID));
+        }
+
+        /// <summary>Shows a table in Excel (DorraVan's workbook), a header row and a row per row, keys left out.</summary>
+        public static void Excel(string pName, DataTable pTable)
+        {
+            List<DataColumn> columns = pTable.Columns.Cast<DataColumn>().Where(c => !c.ColumnName.EndsWith("ID")).ToList();
+            DorraVan.ClosedXML excel = new DorraVan.ClosedXML(pName);
+            for (int c = 0; c < columns.Count; c++) excel.setCellValue(1, c + 1, columns[c].ColumnName);
+            excel.setRowFontBold(1);
+            for (int r = 0; r < pTable.Rows.Count; r++)
+                for (int c = 0; c < columns.Count; c++) excel.setCellValue(r + 2, c + 1, pTable.Rows[r][columns[c]] == DBNull.Value ? "" : pTable.Rows[r][columns[c]]);
+            excel.showExcel();
         }
 
         public static int Id(ComboBox pList)

@@ -152,13 +152,7 @@ namespace SuReports
         {
             DataTable table = ResultGrid.DataSource as DataTable;
             if (table == null) return;
-            List<DataColumn> columns = table.Columns.Cast<DataColumn>().Where(c => !c.ColumnName.EndsWith("ID")).ToList();
-            DorraVan.ClosedXML excel = new DorraVan.ClosedXML(selected().Name);
-            for (int c = 0; c < columns.Count; c++) excel.setCellValue(1, c + 1, columns[c].ColumnName);
-            excel.setRowFontBold(1);
-            for (int r = 0; r < table.Rows.Count; r++)
-                for (int c = 0; c < columns.Count; c++) excel.setCellValue(r + 2, c + 1, table.Rows[r][columns[c]] == DBNull.Value ? "" : table.Rows[r][columns[c]]);
-            excel.showExcel();
+            ScreenData.Excel(selected().Name, table);
             MessageLabel.Text = selected().Name + " is in Excel.";
         }
 

@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Enterprise.Tests.RES;
+using Enterprise.Tests.SqlServer;
+using JalvaVel;
+using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Structs;
+using SulUtils;
+using Xunit;
+using static Enterprise.Tests.RESSetup.SetupServer;
+
+namespace Enterprise.Tests.RESSetup
+{
+    /// <summary>
+    /// The stock screens on the RES window's server: stores Bar (1) and Kitchen (2), stock products Beer (501) and
+    /// Wine (502); the server keeps stock as rows of SdlGoodsOnHand in the SQL Server stand-in.
+    /// </summary>
+    [Collection("RES window")]
+    public class StockScreensTests : IClassFixture<SqlServerFixture>, IDisposable
+    {
+        private readonly SetupServer s;
+        private readonly List<BrameviaProduct> mProducts = SdlCache.Products;
+        private readonly List<StorageArea> mStores = SdlCache.StorageAreas;
+        private GoodsReceivedHeader mHeader;
+        private List<DetailsStruct> mDetails;
+
+        public StockScreensTests(ResWindow pWindow, SqlServerFixture pSql)
+        {
+            s = new SetupServer(pWindow, pSql);
+            s.Execute("DELETE FROM SdlGoodsOnHand");
+            SdlCache.Products = mProducts.Concat(new[] { new BrameviaProduct { ProductID = 501, Name = "Beer", IsStockItem = true, IsActive = true, ReOrderLevel = 12 },
+                new BrameviaProduct { ProductID = 502, Name = "Wine", IsStockItem = true, IsActive = true, ReOrderLevel = 6 } }).ToList();
+            SdlCache.StorageAreas = new List<StorageArea> { new StorageArea { AreaID = 1, Name = "Bar", IsActive = true }, new StorageArea { AreaID = 2, Name = "Kitchen", IsActive = true } };
+            Dictionary<string, Func<object[], object>> ops = pWindow.Server.Ops;
+            ops["UpdateStockOnHand"] = a =>
+            {
+                s.Execute("INSERT INTO SdlGoodsOnHand (ProductID, StorageAreaID, BalanceAvail, OrderNumber) VALUES (@P, @S, @Q, @O)",
+                    "@P", a[0], "@S", a[1], "@Q", (bool)a[3] ? a[2] : -(decimal)a[2], "@O", a.Length > 6 ? a[6] : "");
+                return null;
+            };
+            ops["GetProductCurrentCostPrice"] = a => 9.5m;
+            ops["SaveGoodsReceivedHeader"] = a => { mHeader = (GoodsReceivedHeader)a[0]; mHeader.VenueAccountNumber = (string)a[1]; return null; };
+            ops["SaveGoodsReceivedDetails"] = a => { mDetails = (List<DetailsStruct>)a[0]; return null; };
+            int sequence = 40;
+            ops["GetnextValueSequence"] = a => ++sequence;
+        }
+
+        public void Dispose()
+        {
+            SdlCache.Taxes = new List<TaxInfo>();
+            SdlCache.Accounts.RemoveAll(a => a.mAccountID == 72);
+            SdlCache.Products = mProducts;
+            SdlCache.StorageAreas = mStores;
+            s.Dispose();
+        }
+
+        private void stock(int pProductID, int pStore, decimal pUnits)
+        {
+            s.Execute("INSERT INTO SdlGoodsOnHand (ProductID, StorageAreaID, BalanceAvail) VALUES (@P, @S, @Q)", "@P", pProductID, "@S", pStore, "@Q", pUnits);
+        }
+
+        private decimal onHand(int pProductID, int pStore)
+        {
+            return SdlDB.SQLGetDecimal(s.Scalar("SELECT SUM(BalanceAvail) FROM SdlGoodsOnHand WHERE ProductID=@P AND StorageAreaID=@S", "@P", pProductID, "@S", pStore));
+        }
+
+        private static T Shown<T>(T pForm) where T : Form
+        {
+            pForm.Show();
+            Application.DoEvents();
+            return pForm;
+        }
+
+        private static void choose(Form pForm, int pIndex, int pValue)
+        {
+            pForm.Controls.OfType<ComboBox>().ElementAt(pIndex).SelectedValue = pValue;
+        }
+
+        [Fact]
+        public void AStockTransferMovesTheUnitsBetweenStoresAndRefusesMoreThanTheStoreHas()
+        {
+            stock(501, 1, 24m);
+            using (StockTransfer transfer = Shown(new StockTransfer()))
+            {
+                choose(transfer, 0, 1);
+                choose(transfer, 1, 2);
+                choose(transfer, 2, 501);
+                Find<NumericUpDown>(transfer).Value = 30m;
+                Click(transfer, "Transfer");
+                Assert.Equal("Bar does not have 30 of Beer.", Find<Label>(transfer, l => l.Text.StartsWith("Bar")).Text);
+                Find<NumericUpDown>(transfer).Value = 10m;
+                Click(transfer, "Transfer");
+                Assert.Equal(new[] { "Beer", "Bar", "Kitchen", "10.00" }, Rows(Find<DataGridView>(transfer)).Single().Skip(1));
+            }
+            Assert.Equal(new[] { 14m, 10m }, new[] { onHand(501, 1), onHand(501, 2) });
+        }
+
+        [Fact]
+        public void GoodsReceivedPutTheLinesOnStockAtTheirCostBeforeTax()
+        {
+            s.Execute("INSERT INTO SdAccounts (AccountID, Name, IsActive, IsCreditor) VALUES (71, 'Fresh Farms', 1, 1)");
+            using (GoodsReceived goods = Shown(new GoodsReceived()))
+            {
+                choose(goods, 0, 71);
+                choose(goods, 1, 2);
+                Find<TextBox>(goods).Text = "INV-88";
+                Find<CheckBox>(goods).Checked = true;
+                Find<NumericUpDown>(goods).Value = 15m;
+                DataTable lines = (DataTable)goods.Controls.OfType<DataGridView>().First().DataSource;
+                lines.Rows.Add(501, 24m, 11.5m);
+                lines.Rows.Add(502, 6m, 115m);
+                Click(goods, "Receive");
+            }
+            Assert.Equal(new[] { 24m, 6m }, new[] { onHand(501, 2), onHand(502, 2) });
+            Assert.Equal(new object[] { "GRV41", 2, "INV-88", true }, new object[] { mHeader.OrderNumber, mHeader.StorageAreaID, mHeader.VenueAccountNumber, mHeader.InvoiceInclTax });
+            Assert.Equal(new[] { 10m, 100m }, mDetails.Select(d => d.UnitPrice));
+            Assert.Equal(2, s.Scalar("SELECT COUNT(*) FROM SdlGoodsOnHand WHERE OrderNumber='GRV41'"));
+        }
+
+        [Fact]
+        public void ACountSetsTheStockOfTheProductInItsStore()
+        {
+            stock(502, 1, 8m);
+            stock(502, 1, 4m);
+            using (StockOnHand stockOnHand = Shown(new StockOnHand()))
+            {
+                DataGridView grid = Find<DataGridView>(stockOnHand);
+                Assert.Equal(new[] { "Bar", "Wine", "12.00", "6.00" }, Rows(grid).Single());
+                Find<NumericUpDown>(stockOnHand).Value = 9m;
+                Find<TextBox>(stockOnHand).Text = "Breakage";
+                Click(stockOnHand, "Set stock");
+                Assert.Equal("9.00", Rows(grid).Single()[2]);
+            }
+            Assert.Equal(9m, onHand(502, 1));
+        }
+
+        [Fact]
+        public void IssuedStockLeavesTheStoreAtItsCost()
+        {
+            stock(501, 2, 20m);
+            SdlCache.IssueReasons = new List<string> { "Kitchen use" };
+            using (StockIssue issue = Shown(new StockIssue()))
+            {
+                choose(issue, 0, 2);
+                choose(issue, 1, 501);
+                Find<NumericUpDown>(issue).Value = 4m;
+                issue.Controls.OfType<ComboBox>().ElementAt(2).Text = "Kitchen use";
+                Click(issue, "Issue");
+            }
+            Assert.Equal(16m, onHand(501, 2));
+            Assert.Equal(9.5m, s.Scalar("SELECT CostPrice FROM SdlIssuedStock WHERE ProductID=501 AND StorageAreaID=2 AND Quantity=4"));
+        }
+
+        [Fact]
+        public void StockStatusShowsWhatIsToBeOrdered()
+        {
+            stock(501, 1, 30m);
+            stock(502, 1, 5m);
+            using (SulStockStatus status = Shown(new SulStockStatus(1)))
+            {
+                Find<CheckBox>(status).Checked = true;
+                Assert.Equal(new[] { "Wine", "5.00", "6.00", "0.00", "Re-order" }, Rows(Find<DataGridView>(status)).Single());
+            }
+        }
+
+        [Fact]
+        public void APurchaseOrderIsSavedUnderTheNextNumberAndPrinted()
+        {
+            s.Execute("INSERT INTO SdAccounts (AccountID, Name, IsActive, IsCreditor) VALUES (72, 'Cellar Wines', 1, 1)");
+            SdlCache.Accounts.Add(new AccountsStruct { mAccountID = 72, mName = "Cellar Wines", mIsActive = true });
+            SdlCache.Taxes = new List<TaxInfo> { new TaxInfo { mTaxID = SdlCache.GetDefaultTaxID(), mPercentage = 15 } };
+            using (PurchasedOrders orders = Shown(new PurchasedOrders()))
+            {
+                choose(orders, 0, 72);
+                DataGridView[] grids = orders.Controls.OfType<DataGridView>().ToArray();
+                ((DataTable)grids[1].DataSource).Rows.Add(502, 12m, 80m, "Red");
+                Click(orders, "Save order");
+                Assert.Equal(new[] { "PO41", "Cellar Wines" }, Rows(grids[0]).Single().Take(2));
+                Assert.Equal("960.00", Rows(grids[0]).Single()[3]);
+                Click(orders, "Print");
+            }
+            Assert.Contains("Cellar Wines", DorraVan.DocumentServer.Text(Directory.GetFiles(s.Reports + "Temp", "PurchaseOrder_PO41_*").Single()));
+        }
+    }
+}
