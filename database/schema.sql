@@ -851,6 +851,16 @@ CREATE TABLE SdlAttractions (
     IsActive bit NULL
 );
 
+-- The venue's monthly budget per sales category (SuhBudgets, issue 13).
+CREATE TABLE SdlBudgets (
+    BudgetID int IDENTITY(1,1) PRIMARY KEY,
+    VenueID int NULL,
+    BudgetYear int NULL,
+    BudgetMonth int NULL,
+    ProductTypeID int NULL,
+    Amount decimal(18,2) NULL
+);
+
 CREATE TABLE SdlCities (
     CityID int IDENTITY(1,1) PRIMARY KEY,
     Name nvarchar(255) NULL,

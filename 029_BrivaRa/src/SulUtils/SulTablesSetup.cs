@@ -22,78 +22,6 @@ namespace SulUtils
         public delegate void refreshCacheFunc();
         public static event refreshCacheFunc refreshCache;
 
-        /// <summary>One list: its rows as a table (the key column first) and how a changed or new row is stored.</summary>
-        private abstract class Sheet
-        {
-            public string Title;
-            public string Key;
-            public Dictionary<string, Func<IEnumerable<KeyValuePair<int, string>>>> Lookups = new Dictionary<string, Func<IEnumerable<KeyValuePair<int, string>>>>();
-            public abstract DataTable Load();
-            public abstract void Save(DataRow pRow);
-        }
-
-        /// <summary>A list kept as rows of a table; a new row takes the next key unless the table numbers it.</summary>
-        private class SqlSheet : Sheet
-        {
-            public string Table, Where = "1=1";
-            public bool Identity = true;
-            public string[] Columns;
-            public object[] Fixed = new object[0];
-
-            public override DataTable Load()
-            {
-                return ScreenData.Table("SELECT " + Key + ", " + string.Join(", ", Columns) + " FROM " + Table + " WHERE " + Where + " ORDER BY " + Columns[0], Fixed);
-            }
-
-            public override void Save(DataRow pRow)
-            {
-                List<object> values = new List<object>(Fixed);
-                foreach (string c in Columns) { values.Add("@" + c); values.Add(pRow[c] == DBNull.Value ? null : pRow[c]); }
-                if (pRow.RowState == DataRowState.Modified)
-                {
-                    values.Add("@Key"); values.Add(pRow[Key]);
-                    ScreenData.Execute("UPDATE " + Table + " SET " + string.Join(", ", Columns.Select(c => c + "=@" + c)) + " WHERE " + Key + "=@Key", values.ToArray());
-                    return;
-                }
-                string[] names = Columns.Concat(Enumerable.Range(0, Fixed.Length / 2).Select(i => ((string)Fixed[2 * i]).Substring(1))).ToArray();
-                ScreenData.Execute("INSERT INTO " + Table + " (" + (Identity ? "" : Key + ", ") + string.Join(", ", names) + ") " +
-                    "SELECT " + (Identity ? "" : "ISNULL(MAX(" + Key + "),0)+1, ") + string.Join(", ", names.Select(n => "@" + n)) + (Identity ? "" : " FROM " + Table), values.ToArray());
-            }
-        }
-
-        /// <summary>A list that the server loads and saves as objects; the columns are the objects' properties.</summary>
-        private class ObjectSheet<T> : Sheet where T : class, new()
-        {
-            public Func<IEnumerable<T>> LoadAll;
-            public Action<T> SaveOne;
-            public string[] Properties;
-            private List<T> mItems;
-
-            public override DataTable Load()
-            {
-                mItems = (LoadAll() ?? new T[0]).ToList();
-                DataTable table = new DataTable();
-                foreach (string p in new[] { Key }.Concat(Properties))
-                {
-                    Type type = typeof(T).GetProperty(p).PropertyType;
-                    table.Columns.Add(p, type.IsEnum ? typeof(int) : type);
-                }
-                foreach (T item in mItems) table.Rows.Add(table.Columns.Cast<DataColumn>().Select(c => typeof(T).GetProperty(c.ColumnName).GetValue(item, null)).ToArray());
-                table.AcceptChanges();
-                return table;
-            }
-
-            public override void Save(DataRow pRow)
-            {
-                PropertyInfo key = typeof(T).GetProperty(Key);
-                T item = pRow.RowState == DataRowState.Added ? new T() : mItems.First(i => key.GetValue(i, null).Equals(pRow[Key]));
-                if (pRow.RowState == DataRowState.Added) key.SetValue(item, -1, null);
-                foreach (string p in Properties)
-                    typeof(T).GetProperty(p).SetValue(item, pRow[p] == DBNull.Value ? null : pRow[p], null);
-                SaveOne(item);
-            }
-        }
-
         private tableType mType;
         private List<Sheet> mSheets;
         private TabControl SheetsTab;
@@ -182,34 +110,12 @@ namespace SulUtils
             {
                 TabPage page = new TabPage(sheet.Title);
                 SheetsTab.TabPages.Add(page);
-                DataGridView grid = ScreenData.Grid(page, 0, 0, page.ClientSize.Width, page.ClientSize.Height);
-                grid.Dock = DockStyle.Fill;
-                grid.ReadOnly = false;
-                grid.AllowUserToAddRows = true;
-                grid.SelectionMode = DataGridViewSelectionMode.CellSelect;
-                grid.Tag = sheet;
-                grid.DataError += (s, e) => { MessageLabel.Text = "Not a valid value: " + e.Exception.Message; e.ThrowException = false; };
-                grid.DataBindingComplete += (s, e) => lookups((DataGridView)s);
+                sheet.Grid(page).DataError += (s, e) => { MessageLabel.Text = "Not a valid value: " + e.Exception.Message; e.ThrowException = false; };
             }
             MessageLabel = ScreenData.Label(this, "", 12, 464, 540);
             MessageLabel.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
             ScreenData.Button(this, "Save", 562, 462, SaveButton_Click).Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             ScreenData.Button(this, "Close", 658, 462, (s, e) => Close()).Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-        }
-
-        /// <summary>A column of ids of another list shows and takes that list's names.</summary>
-        private static void lookups(DataGridView pGrid)
-        {
-            Sheet sheet = (Sheet)pGrid.Tag;
-            foreach (KeyValuePair<string, Func<IEnumerable<KeyValuePair<int, string>>>> lookup in sheet.Lookups)
-            {
-                DataGridViewColumn old = pGrid.Columns[lookup.Key];
-                if (old == null || old is DataGridViewComboBoxColumn) continue;
-                DataGridViewComboBoxColumn names = new DataGridViewComboBoxColumn { Name = lookup.Key + "Name", HeaderText = "Type", DataPropertyName = lookup.Key,
-                    DataSource = lookup.Value().ToList(), ValueMember = "Key", DisplayMember = "Value" };
-                pGrid.Columns.Insert(old.Index, names);
-                old.Visible = false;
-            }
         }
 
         private IEnumerable<DataGridView> grids()
@@ -219,7 +125,7 @@ namespace SulUtils
 
         private void loadSheets()
         {
-            foreach (DataGridView grid in grids()) grid.DataSource = ((Sheet)grid.Tag).Load();
+            foreach (DataGridView grid in grids()) ((Sheet)grid.Tag).Load(grid);
         }
 
         private void SaveButton_Click(object sender, EventArgs e)
@@ -227,20 +133,10 @@ namespace SulUtils
             int saved = 0;
             foreach (DataGridView grid in grids())
             {
-                grid.EndEdit();
-                DataTable table = (DataTable)grid.DataSource;
-                foreach (DataRow row in table.Rows.Cast<DataRow>().Where(r => r.RowState == DataRowState.Added || r.RowState == DataRowState.Modified).ToList())
-                {
-                    if (row.Table.Columns.Cast<DataColumn>().Any(c => c.DataType == typeof(string) && (c.ColumnName == "Name" || c.ColumnName == "LastName" || c.ColumnName == "Reason") && SdlDB.SQLGetString(row[c]).Trim() == ""))
-                    {
-                        MessageLabel.Text = "A row of " + ((Sheet)grid.Tag).Title + " needs a name.";
-                        return;
-                    }
-                    foreach (DataColumn c in table.Columns) if (c.DataType == typeof(bool) && row[c] == DBNull.Value) row[c] = row.RowState == DataRowState.Added && c.ColumnName == "IsActive";
-                    ((Sheet)grid.Tag).Save(row);
-                    saved++;
-                }
+                string refused = ((Sheet)grid.Tag).Refused(grid);
+                if (refused != null) { MessageLabel.Text = refused; return; }
             }
+            foreach (DataGridView grid in grids()) saved += ((Sheet)grid.Tag).SaveChanges(grid);
             loadSheets();
             MessageLabel.Text = saved + " rows saved.";
             if (saved > 0 && refreshCache != null) refreshCache();
