@@ -1,9 +1,11 @@
 using System;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Enterprise.Tests.RES;
 using Enterprise.Tests.SqlServer;
+using JalvaVel;
 using JalvaVel.LordaliaWCF;
 using SuAccounting;
 using Xunit;
@@ -160,6 +162,50 @@ namespace Enterprise.Tests.RESSetup
                 Assert.Equal(new[] { "821", "Refund", "Stay cut short", "Cash", "200.00" }, Rows(Find<DataGridView>(venue)).Single().Skip(1));
             }
             Assert.Equal(0m, s.Scalar("SELECT BalanceGuest FROM SdReservations WHERE ReservationID=821"));
+        }
+    
+        [Fact]
+        public void TheAccountingExportPostsByGLCodeAndTakesEachTransactionOnce()
+        {
+            DateTime day = new DateTime(2029, 4, 3);
+            s.Execute("INSERT INTO SdTransactions (Amount, ProductID, DateEffective) VALUES (1000, 11, @D)", "@D", day);
+            s.Execute("INSERT INTO SdTransactions (Amount, PaymentTypeID, DateEffective) VALUES (-600, 1, @D)", "@D", day);
+            s.Execute("INSERT INTO SdTransactions (Amount, PaymentTypeID, DateEffective) VALUES (-400, 2, @D)", "@D", day);
+            using (SulUtils.SuhGLCodes codes = Shown(new SulUtils.SuhGLCodes()))
+            {
+                DataTable[] kinds = Find<TabControl>(codes).TabPages.Cast<TabPage>().Select(p => (DataTable)p.Controls.OfType<DataGridView>().Single().DataSource).ToArray();
+                kinds[0].Rows.Cast<DataRow>().Single(r => (string)r["Item"] == "Standard")["GL account"] = "1000/010";
+                kinds[1].Rows.Cast<DataRow>().Single(r => (string)r["Item"] == "Cash")["GL account"] = "8400";
+                Click(codes, "Save");
+            }
+            using (SulUtils.SuhAccountingExport export = Shown(new SulUtils.SuhAccountingExport()))
+            {
+                DateTimePicker[] period = export.Controls.OfType<DateTimePicker>().ToArray();
+                period[0].Value = period[1].Value = day;
+                Click(export, "Preview");
+                Assert.Equal(new[] { new[] { "(no GL code)", "Card", "", "400.00", "1" }, new[] { "1000/010", "Sales categories", "1000.00", "", "1" }, new[] { "8400", "Payment types", "", "600.00", "1" } },
+                    Rows(Find<DataGridView>(export)));
+                Click(export, "Export");
+                Assert.Empty(Rows(Find<DataGridView>(export)));
+            }
+            Assert.Equal(3, s.Scalar("SELECT COUNT(*) FROM SdTransactions WHERE Pastel_ExportID=(SELECT MAX(AccountingExportID) FROM SdlAccountingExports)"));
+        }
+
+        [Fact]
+        public void AnExchangeRateIsSavedAndAmountsConvertedWithIt()
+        {
+            var currencies = new System.Collections.Generic.List<BrameviaCurrency> { new BrameviaCurrency { CurrencyID = 4, Name = "US dollar", Symbol = "$", ExchangeRate = 0.05m } };
+            BrameviaCurrency saved = null;
+            s.Window.Server.Ops["LoadAllCurrencies"] = a => currencies;
+            s.Window.Server.Ops["SaveCurrency"] = a => { saved = (BrameviaCurrency)a[0]; return true; };
+            using (SulUtils.SuhForeignExchange forex = Shown(new SulUtils.SuhForeignExchange()))
+            {
+                ((DataTable)Find<DataGridView>(forex).DataSource).Rows[0]["Exchange rate"] = 0.055m;
+                Click(forex, "Save");
+                Find<NumericUpDown>(forex).Value = 1000m;
+                Assert.Equal(SdlCache.GetCurrencyString(1000m) + " is 55.00 $", Find<Label>(forex, l => l.Text.Contains(" is ")).Text);
+            }
+            Assert.Equal(new object[] { 4, 0.055m }, new object[] { saved.CurrencyID, saved.ExchangeRate });
         }
     }
 }

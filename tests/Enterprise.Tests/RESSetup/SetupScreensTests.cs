@@ -154,5 +154,78 @@ namespace Enterprise.Tests.RESSetup
             finally { encoder.Stop(); }
             Assert.Equal(new object[] { 1, "127.0.0.1", port }, new object[] { saved.KeyCardProvider, saved.KeyCardHostName, saved.KeyCardPortNumber });
         }
+    
+        [Fact]
+        public void TheInvoiceLayoutIsSavedIntoTheVenuesSettings()
+        {
+            SdlVenueInfo saved = null;
+            s.Window.Server.Ops["SaveVenueInfo"] = a => { saved = (SdlVenueInfo)a[0]; return true; };
+            using (SuhInvoiceLayout layout = Shown(new SuhInvoiceLayout()))
+            {
+                Find<ComboBox>(layout, c => c.Name == "InvoiceFormat").SelectedItem = "HTML";
+                Find<TextBox>(layout, t => t.Name == "InvoiceMessage").Text = "Thank you for staying with us.";
+                Find<CheckBox>(layout, c => c.Name == "InvoiceBanking").Checked = true;
+                Click(layout, "Save");
+            }
+            Assert.Equal(new object[] { 3, "Thank you for staying with us.", true }, new object[] { saved.InvoiceFormat, saved.InvoiceMessage, saved.InvoiceBanking });
+        }
+
+        [Fact]
+        public void InterfacesTestAsksTheServerWhetherTheFiscalDeviceAnswers()
+        {
+            s.Window.Server.Ops["ISESDConnected"] = a => false;
+            s.Window.Server.Ops["GetActiveVenue"] = a => new SdlVenueInfo { Name = "Hill Lodge", ESDActive = true };
+            using (SulInterface interfaces = Shown(new SulInterface()))
+            {
+                Click(interfaces, "Test");
+                Assert.StartsWith("Fiscal device: does not answer. POS reservation server: not used.", Find<Label>(interfaces, l => l.Text.StartsWith("Fiscal device:")).Text);
+            }
+        }
+
+        [Fact]
+        public void AnExtraIsAddedForTheVenue()
+        {
+            using (ExtraProductSetup extras = Shown(new ExtraProductSetup()))
+            {
+                DataTable table = (DataTable)Find<DataGridView>(extras).DataSource;
+                table.Rows.Add(null, "BRK", "Breakfast", "Meal", 120m);
+                Click(extras, "Save");
+                Assert.Equal("BRK", Assert.Single(((DataTable)Find<DataGridView>(extras).DataSource).Rows.Cast<DataRow>())["Code"]);
+            }
+            Assert.Equal(1, s.Scalar("SELECT VenueID FROM SdProducts WHERE Code='BRK'"));
+        }
+
+        [Fact]
+        public void ARoomsStatusIsSetToOneOfTheHousekeepingStatuses()
+        {
+            s.Execute("INSERT INTO GarletorProducts (Name, ProductStatusID) VALUES ('101', NULL)");
+            int room = Convert.ToInt32(s.Scalar("SELECT MAX(ProductID) FROM GarletorProducts"));
+            using (SuhProductStatuses statuses = Shown(new SuhProductStatuses(room)))
+            {
+                DataTable table = (DataTable)Find<DataGridView>(statuses).DataSource;
+                table.Rows.Add(null, "CL", "Clean");
+                table.Rows.Add(null, "DI", "Dirty", false, true);
+                Click(statuses, "Save statuses");
+                Find<ComboBox>(statuses).SelectedIndex = 1;
+                Click(statuses, "Set");
+            }
+            Assert.Equal(2, s.Scalar("SELECT ProductStatusID FROM GarletorProducts WHERE ProductID=@P", "@P", room));
+        }
+
+        [Fact]
+        public void ABudgetIsSavedAndTheMonthsSalesShownAgainstIt()
+        {
+            s.Execute("INSERT INTO SdTransactions (ProductID, Amount, DateEffective) VALUES (11, 2500, @D)", "@D", new DateTime(2030, 2, 14));
+            using (SuhBudgets budgets = Shown(new SuhBudgets()))
+            {
+                Find<NumericUpDown>(budgets).Value = 2030;
+                DataGridView[] grids = Find<TabControl>(budgets).TabPages.Cast<TabPage>().Select(p => p.Controls.OfType<DataGridView>().Single()).ToArray();
+                DataRow standard = ((DataTable)grids[0].DataSource).Rows.Cast<DataRow>().Single(r => (string)r["Category"] == "Standard");
+                standard[3] = 10000m;
+                Click(budgets, "Save");
+                Assert.Equal("2500.00 (25 %)", ((DataTable)grids[1].DataSource).Rows.Cast<DataRow>().Single(r => (string)r["Category"] == "Standard")[3]);
+            }
+            Assert.Equal(10000m, s.Scalar("SELECT Amount FROM SdlBudgets WHERE BudgetYear=2030 AND BudgetMonth=2 AND ProductTypeID=1"));
+        }
     }
 }
