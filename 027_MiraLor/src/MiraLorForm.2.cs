@@ -9,17 +9,12 @@ using System.Media;
 using System.Data.OleDb;
 
 
-using DPUruNet;
 using System.Xml.Serialization;
 using System.Security.AccessControl;
 using JalvaVel;
 using SharedUtils;
-using SulUtils.Infrastructure.Logging;
 using SulUtils;
-using SulUtils.Infrastructure.Mail;
-using MiraLorAutomation;
 
-using NLog;
 
 #endregion Using Directives
 
