@@ -41,7 +41,8 @@ namespace BrivaRa
             {
                 object v = pParams[i + 1] ?? DBNull.Value;
                 SqlDbType type = v is int ? SqlDbType.Int : v is decimal ? SqlDbType.Decimal : v is DateTime ? SqlDbType.DateTime
-                    : v is bool ? SqlDbType.Bit : v is double ? SqlDbType.Float : SqlDbType.NVarChar;
+                    : v is bool ? SqlDbType.Bit : v is double ? SqlDbType.Float : v is float ? SqlDbType.Real : v is short ? SqlDbType.SmallInt
+                    : v is byte ? SqlDbType.TinyInt : v is long ? SqlDbType.BigInt : SqlDbType.NVarChar;
                 list.Add(new DBParam { Name = (string)pParams[i], DBType = type, Value = v });
             }
             return list;
