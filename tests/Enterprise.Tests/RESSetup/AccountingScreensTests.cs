@@ -41,7 +41,7 @@ namespace Enterprise.Tests.RESSetup
                 s.Execute("INSERT INTO SdTransactions (AccountID, Amount, DateEffective, InvoiceID, Comments) VALUES (@A, @Amount, @D, @I, 'Conference')", "@A", pAccountID, "@Amount", t.Amount, "@D", t.Date, "@I", t.Invoice);
             s.Window.Server.Ops["LoadAccount"] = a =>
             {
-                SdlAccount acc = DorraVan.DocumentServer.Blank<SdlAccount>();
+                SdlAccount acc = Support.DocumentServer.Blank<SdlAccount>();
                 acc.accountID = (int)a[0]; acc.name = pName; acc.AccountNumber = "ACC" + pAccountID;
                 return acc;
             };
@@ -113,9 +113,9 @@ namespace Enterprise.Tests.RESSetup
                 Click(details, "Statement");
             }
             string statement = Directory.GetFiles(s.Reports + "Temp", "Statement_62_*").Single();
-            string text = DorraVan.DocumentServer.Text(statement);
+            string text = Support.DocumentServer.Text(statement);
             Assert.Contains("Blue Tours", text);
-            Assert.Contains("42", DorraVan.DocumentServer.AtBookmark(statement, "Details"));
+            Assert.Contains("42", Support.DocumentServer.AtBookmark(statement, "Details"));
         }
 
         [Fact]

@@ -51,15 +51,15 @@ namespace Enterprise.Tests.RESSetup
             ops["LoadReservation1"] = a => new BrameviaReservation { ReservationID = Convert.ToInt32(Scalar("SELECT ISNULL(MAX(ReservationID),-1) FROM SdReservations WHERE ReservationID=@R", "@R", a[0])) };
             ops["GetContactID"] = a => Convert.ToInt32(Scalar("SELECT ISNULL(MAX(ContactID),-1) FROM SdReservations WHERE ReservationID=@R", "@R", a[0]));
             ops["AddActivity"] = a => null;
-            ops["LoadContact"] = a => DorraVan.DocumentServer.Blank<SdlContact>();
-            ops["LoadReservation"] = a => DorraVan.DocumentServer.Blank<BrameviaReservation>();
+            ops["LoadContact"] = a => Support.DocumentServer.Blank<SdlContact>();
+            ops["LoadReservation"] = a => Support.DocumentServer.Blank<BrameviaReservation>();
             ops["GetGroupReservations"] = a => null;
             foreach (System.Reflection.MethodInfo m in typeof(ILordaliaServer).GetMethods().Where(m => !ops.ContainsKey(m.Name)))
             {
                 Type type = m.ReturnType;
-                ops[m.Name] = a => DorraVan.DocumentServer.Blank(type);
+                ops[m.Name] = a => Support.DocumentServer.Blank(type);
             }
-            SdlVenueInfo venue = DorraVan.DocumentServer.Blank<SdlVenueInfo>();
+            SdlVenueInfo venue = Support.DocumentServer.Blank<SdlVenueInfo>();
             venue.Name = "Hill Lodge";
             venue.VenueID = 1;
             ops["GetActiveVenue"] = a => venue;

@@ -183,7 +183,7 @@ namespace Enterprise.Tests.RESSetup
                 Assert.Equal("960.00", Rows(grids[0]).Single()[3]);
                 Click(orders, "Print");
             }
-            Assert.Contains("Cellar Wines", DorraVan.DocumentServer.Text(Directory.GetFiles(s.Reports + "Temp", "PurchaseOrder_PO41_*").Single()));
+            Assert.Contains("Cellar Wines", Support.DocumentServer.Text(Directory.GetFiles(s.Reports + "Temp", "PurchaseOrder_PO41_*").Single()));
         }
     }
 }
