@@ -40,11 +40,18 @@ namespace SuReports
             new Report { Name = "Payments by type", Filter = ReportFilter.AccReports, Sql = "SELECT T.PaymentTypeID, COUNT(*) AS Payments, -SUM(T.Amount) AS Amount FROM SdTransactions T WHERE T.Cancel_TransactionID IS NULL AND T.Amount<0 AND T.PaymentTypeID>0 AND T.DateEffective>=@From AND T.DateEffective<@To GROUP BY T.PaymentTypeID" },
             new Report { Name = "Invoices", Filter = ReportFilter.AccReports, Sql = "SELECT I.InvoiceID AS Invoice, I.IssueDate AS Issued, I.ReservationID AS Folio, I.AccountID, (SELECT SUM(T.Amount) FROM SdTransactions T WHERE T.InvoiceID=I.InvoiceID) AS Total FROM SdInvoices I WHERE ISNULL(I.IsCancelled,0)=0 AND I.IssueDate>=@From AND I.IssueDate<@To ORDER BY I.InvoiceID" },
             new Report { Name = "Account balances", Filter = ReportFilter.AccReports, Sql = "SELECT A.AccountNumber AS Account, A.Name, SUM(T.Amount) AS Balance FROM SdAccounts A JOIN SdTransactions T ON T.AccountID=A.AccountID AND T.Cancel_TransactionID IS NULL WHERE T.DateEffective<@To GROUP BY A.AccountNumber, A.Name ORDER BY A.Name" },
-            new Report { Name = "Stock on hand", Filter = ReportFilter.ReportFilterStock, Sql = "SELECT G.StorageAreaID, G.ProductID, SUM(G.BalanceAvail) AS [On hand] FROM SdlGoodsOnHand G GROUP BY G.StorageAreaID, G.ProductID HAVING SUM(G.BalanceAvail)<>0 ORDER BY G.StorageAreaID, G.ProductID" },
-            new Report { Name = "Goods received", Filter = ReportFilter.ReportFilterStock, Sql = "SELECT H.DateTimeReceived AS Received, H.OrderNumber AS [Order], H.InvoiceNumber AS Invoice, H.SupplierID, H.StorageAreaID, H.InvoiceAmount AS Amount FROM SdlGoodsReceivedHeader H WHERE H.DateTimeReceived>=@From AND H.DateTimeReceived<@To ORDER BY H.DateTimeReceived" },
-            new Report { Name = "Stock transfers", Filter = ReportFilter.ReportFilterStock, Sql = "SELECT S.TransferDate AS Date, S.ProductID, S.FromStorageAreaID, S.ToStorageAreaID, S.Units FROM SdlStockTransfer S WHERE S.TransferDate>=@From AND S.TransferDate<@To ORDER BY S.TransferDate" },
-            new Report { Name = "Stock issued", Filter = ReportFilter.ReportFilterStock, Sql = "SELECT S.DateIssued AS Date, S.ProductID, S.StorageAreaID, S.Quantity, S.CostPrice AS [Cost price] FROM SdlIssuedStock S WHERE S.DateIssued>=@From AND S.DateIssued<@To ORDER BY S.DateIssued" },
+            new Report { Name = "Reservation export", Filter = ReportFilter.RsvReports, Screen = () => new ReservationExportReport() },
         };
+
+        /// <summary>The stock reports are those of the stock report engine (SharedUtils.StockControl), each a screen of its own.</summary>
+        static SuhReportForm()
+        {
+            foreach (SharedUtils.StockControl.reportType type in Enum.GetValues(typeof(SharedUtils.StockControl.reportType)).Cast<SharedUtils.StockControl.reportType>().Except(new[] { SharedUtils.StockControl.reportType.RecordStockTake,
+                SharedUtils.StockControl.reportType.StockListReport, SharedUtils.StockControl.reportType.GetOrderBy }))
+                mReports.Add(new Report { Name = System.Text.RegularExpressions.Regex.Replace(type.ToString(), "(?<=[a-z0-9])(?=[A-Z])", " ").ToLower().Replace("top20", "top 20"),
+                    Filter = ReportFilter.ReportFilterStock, Screen = () => new SharedUtils.StockControl(type) });
+            foreach (Report r in mReports) r.Name = char.ToUpper(r.Name[0]) + r.Name.Substring(1);
+        }
 
         private ReportFilter mFilter;
         private ListBox ReportsList;

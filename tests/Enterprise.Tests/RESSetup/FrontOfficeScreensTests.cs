@@ -165,5 +165,19 @@ namespace Enterprise.Tests.RESSetup
                 Assert.Equal("The database is backed up.", Find<Label>(support, l => l.Text.StartsWith("The database")).Text);
             }
         }
+    
+        [Fact]
+        public void AnOpenTipIsListedAndOpenedForPayingOut()
+        {
+            s.Execute("INSERT INTO SdTransactions (Tip_UserID, UserID, Amount, Comments, DateEffective, TipPaid) VALUES (7, 7, 50, 'Table 4', @D, 0), (7, 7, 30, 'Table 9', @D, 1)", "@D", DateTime.Today);
+            using (SuhTipsManagement tips = Shown(new SuhTipsManagement()))
+            {
+                DataGridView grid = Find<DataGridView>(tips);
+                Assert.Equal(new[] { "Anna Botha", "Table 4", "50.00", "Open" }, Rows(grid).Single().Skip(1));
+                string shown = null;
+                Dialogs(() => Click(tips, "Open"), f => shown = string.Join("|", Find<ListView>(f).Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text)));
+                Assert.Equal("Table 4", shown);
+            }
+        }
     }
 }

@@ -102,5 +102,19 @@ namespace Enterprise.Tests.RESSetup
             Assert.Equal(350m, s.Scalar("SELECT CloseBalance FROM SdlMonthEnds"));
             Assert.Equal(1, s.Scalar("SELECT COUNT(*) FROM SdTransactions WHERE MonthEndID IS NOT NULL"));
         }
+    
+        [Fact]
+        public void ReportsThatAreScreensOfTheirOwnOpenThem()
+        {
+            foreach (var report in new[] { (ReportFilter.RsvReports, "Reservation export", typeof(ReservationExportReport)), (ReportFilter.ReportFilterStock, "Gross profit", typeof(SharedUtils.StockControl)) })
+                using (SuhReportForm reports = Shown(new SuhReportForm(report.Item1)))
+                {
+                    ListBox list = Find<ListBox>(reports);
+                    list.SelectedItem = list.Items.Cast<object>().Single(i => i.ToString() == report.Item2);
+                    Type opened = null;
+                    Dialogs(() => Click(reports, "Run"), f => opened = f.GetType());
+                    Assert.Equal(report.Item3, opened);
+                }
+        }
     }
 }
