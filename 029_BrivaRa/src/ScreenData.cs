@@ -61,6 +61,18 @@ namespace BrivaRa
             grid.BackgroundColor = SystemColors.Window;
             grid.DataBindingComplete += (s, e) =>
             {
+                DataTable table = grid.DataSource as DataTable;
+                foreach (DataGridViewColumn c in grid.Columns.Cast<DataGridViewColumn>().ToList())
+                {
+                    string[] names = c is DataGridViewComboBoxColumn || table == null || !table.Columns.Contains(c.DataPropertyName) ? null : table.Columns[c.DataPropertyName].ExtendedProperties["Names"] as string[];
+                    if (names == null) continue;
+                    DataGridViewComboBoxColumn list = new DataGridViewComboBoxColumn { Name = c.Name, HeaderText = c.HeaderText, DataPropertyName = c.DataPropertyName };
+                    list.Items.AddRange(names);
+                    int at = grid.Columns[table.Columns[c.DataPropertyName].ExtendedProperties["IDColumn"].ToString()].DisplayIndex;
+                    grid.Columns.Remove(c);
+                    grid.Columns.Add(list);
+                    list.DisplayIndex = at;
+                }
                 foreach (DataGridViewColumn c in grid.Columns)
                 {
                     if (c.Name.EndsWith("ID")) c.Visible = false;
@@ -75,21 +87,36 @@ namespace BrivaRa
         }
 
         /// <summary>
+        /// Shows a table's column of ids of another list (pIDColumn) by the list's names: a column pTitle of names, kept in
+        /// step with the ids, that a grid of the table shows as a list to pick from (in the place of the ids).
+        /// </summary>
+        public static void Names(DataTable pTable, string pIDColumn, string pTitle, IEnumerable<KeyValuePair<int, string>> pItems)
+        {
+            List<KeyValuePair<int, string>> items = pItems.ToList();
+            DataColumn names = pTable.Columns.Add(pTitle, typeof(string));
+            names.ExtendedProperties["Names"] = items.Select(i => i.Value).ToArray();
+            names.ExtendedProperties["IDColumn"] = pIDColumn;
+            bool loaded = pTable.GetChanges() == null;
+            foreach (DataRow r in pTable.Rows) r[names] = items.Where(i => i.Key == SdlDB.SQLGetId(r[pIDColumn])).Select(i => i.Value).FirstOrDefault();
+            if (loaded) pTable.AcceptChanges();
+            pTable.ColumnChanged += (s, e) =>
+            {
+                if (e.Column == names) e.Row[pIDColumn] = items.Where(i => i.Value == e.ProposedValue as string).Select(i => (object)i.Key).FirstOrDefault() ?? DBNull.Value;
+            };
+        }
+
+        /// <summary>
         /// An editable grid of lines of stock products (an order, a delivery): the table's ProductID column is picked
         /// by product name, its other columns typed in; a new line is added at the bottom.
         /// </summary>
         public static DataGridView LinesGrid(Control pParent, int pX, int pY, int pWidth, int pHeight, DataTable pLines)
         {
+            Names(pLines, "ProductID", "Product", StockProducts());
             DataGridView grid = Grid(pParent, pX, pY, pWidth, pHeight);
             grid.ReadOnly = false;
             grid.AllowUserToAddRows = true;
             grid.SelectionMode = DataGridViewSelectionMode.CellSelect;
-            grid.AutoGenerateColumns = false;
             grid.DataError += (s, e) => e.ThrowException = false;
-            foreach (DataColumn c in pLines.Columns)
-                grid.Columns.Add(c.ColumnName == "ProductID"
-                    ? new DataGridViewComboBoxColumn { Name = c.ColumnName, HeaderText = "Product", DataPropertyName = c.ColumnName, DataSource = StockProducts().ToList(), ValueMember = "Key", DisplayMember = "Value" }
-                    : (DataGridViewColumn)new DataGridViewTextBoxColumn { Name = c.ColumnName, HeaderText = c.ColumnName, DataPropertyName = c.ColumnName });
             grid.DataSource = pLines;
             return grid;
         }

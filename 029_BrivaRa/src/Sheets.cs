@@ -11,7 +11,7 @@ namespace BrivaRa
     /// <summary>
     /// One editable list of a setup screen: its rows as a table (the key column first), shown in a grid where rows
     /// are changed and added, and how a changed or new row is stored. A column of ids of another list (Lookups)
-    /// shows and takes that list's names.
+    /// shows and takes that list's names (ScreenData.Names).
     /// </summary>
     internal abstract class Sheet
     {
@@ -29,26 +29,14 @@ namespace BrivaRa
             grid.AllowUserToAddRows = true;
             grid.SelectionMode = DataGridViewSelectionMode.CellSelect;
             grid.Tag = this;
-            grid.DataBindingComplete += (s, e) => lookups(grid);
             return grid;
         }
 
         public void Load(DataGridView pGrid)
         {
-            pGrid.DataSource = Load();
-        }
-
-        private void lookups(DataGridView pGrid)
-        {
-            foreach (KeyValuePair<string, Func<IEnumerable<KeyValuePair<int, string>>>> lookup in Lookups)
-            {
-                DataGridViewColumn old = pGrid.Columns[lookup.Key];
-                if (old == null || old is DataGridViewComboBoxColumn) continue;
-                DataGridViewComboBoxColumn names = new DataGridViewComboBoxColumn { Name = lookup.Key + "Name", HeaderText = "Type", DataPropertyName = lookup.Key,
-                    DataSource = lookup.Value().ToList(), ValueMember = "Key", DisplayMember = "Value" };
-                pGrid.Columns.Insert(old.Index, names);
-                old.Visible = false;
-            }
+            DataTable table = Load();
+            foreach (KeyValuePair<string, Func<IEnumerable<KeyValuePair<int, string>>>> lookup in Lookups) ScreenData.Names(table, lookup.Key, "Type", lookup.Value());
+            pGrid.DataSource = table;
         }
 
         private static IEnumerable<DataRow> changed(DataGridView pGrid)

@@ -32,12 +32,6 @@ namespace SulUtils
             ChannelsGrid.ReadOnly = false;
             ChannelsGrid.SelectionMode = DataGridViewSelectionMode.CellSelect;
             ChannelsGrid.DataError += (s, e) => { MessageLabel.Text = "Not a valid value."; e.ThrowException = false; };
-            ChannelsGrid.DataBindingComplete += (s, e) =>
-            {
-                if (ChannelsGrid.Columns["RateNameID"] == null || ChannelsGrid.Columns["Rate"] != null) return;
-                ChannelsGrid.Columns.Insert(ChannelsGrid.Columns["RateNameID"].Index, new DataGridViewComboBoxColumn { Name = "Rate", DataPropertyName = "RateNameID",
-                    DataSource = SdlCache.RateNames.Where(r => r.IsActive).Select(r => new KeyValuePair<int, string>(r.RateNameID, r.Name)).ToList(), ValueMember = "Key", DisplayMember = "Value" });
-            };
             ScreenData.Label(this, "Add", 12, 322, 35).Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
             NewChannelList = ScreenData.List(this, 50, 322, 200);
             NewChannelList.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
@@ -53,6 +47,7 @@ namespace SulUtils
             DataTable table = ScreenData.Table("SELECT VC.ChannelID, C.Name AS Channel, VC.RateNameID, VC.CommissionPerc AS [Commission %], VC.DepositPerc AS [Deposit %], VC.IncludedPriceText AS [Price includes] " +
                 "FROM SdVenueChannels VC JOIN SdChannels C ON C.ChannelID=VC.ChannelID WHERE VC.VenueID=@VenueID ORDER BY C.Name", "@VenueID", SdlCache.ActiveVenueID);
             table.Columns["Channel"].ReadOnly = true;
+            ScreenData.Names(table, "RateNameID", "Rate", SdlCache.RateNames.Where(r => r.IsActive).Select(r => new KeyValuePair<int, string>(r.RateNameID, r.Name)));
             ChannelsGrid.DataSource = table;
             List<int> linked = table.Rows.Cast<DataRow>().Select(r => SdlDB.SQLGetId(r["ChannelID"])).ToList();
             ScreenData.Fill(NewChannelList, ScreenData.Table("SELECT ChannelID, Name FROM SdChannels ORDER BY Name").Rows.Cast<DataRow>()

@@ -227,5 +227,21 @@ namespace Enterprise.Tests.RESSetup
             }
             Assert.Equal(10000m, s.Scalar("SELECT Amount FROM SdlBudgets WHERE BudgetYear=2030 AND BudgetMonth=2 AND ProductTypeID=1"));
         }
+    
+        [Fact]
+        public void ARoomIsAddedUnderTheTypePickedByName()
+        {
+            BrameviaProduct saved = null;
+            s.Window.Server.Ops["SaveProduct"] = a => { saved = (BrameviaProduct)a[0]; return true; };
+            using (SulTablesSetup rooms = Shown(new SulTablesSetup(SulTablesSetup.tableType.ProductType)))
+            {
+                DataRow room = sheet(rooms, "Rooms").NewRow();
+                room["Name"] = "104";
+                room["Type"] = "Standard";
+                sheet(rooms, "Rooms").Rows.Add(room);
+                Click(rooms, "Save");
+            }
+            Assert.Equal(new object[] { -1, "104", 1, true }, new object[] { saved.ProductID, saved.Name, saved.ProductTypeID, saved.IsActive });
+        }
     }
 }
