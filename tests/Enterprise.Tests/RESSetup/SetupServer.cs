@@ -17,7 +17,7 @@ namespace Enterprise.Tests.RESSetup
     /// The RES window's in-test LordaliaServer for the setup, accounting, report and stock screens: their SQL
     /// (GetDataSet/SetDataSet) runs on the SQL Server stand-in's database/schema.sql, and the typed operations they
     /// call are answered on the same tables (a saved transaction is a row of SdTransactions...), the others with blank
-    /// data. The window's ops are put back on Dispose.
+    /// data. It is SdlDB's server while it lives; the window's ops and SdlDB's server are put back on Dispose.
     /// </summary>
     public class SetupServer : IDisposable
     {
@@ -26,14 +26,26 @@ namespace Enterprise.Tests.RESSetup
         public readonly string Reports = Path.Combine(Path.GetTempPath(), "ressetup-" + Guid.NewGuid().ToString("N")) + "/";
         private readonly Dictionary<string, Func<object[], object>> mOld;
         private readonly string mOldReports = SdlDB.DefaultReportsPath;
+        private static readonly System.Reflection.FieldInfo mServer = typeof(SdlDB).GetField("mDBServer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+        private readonly object mOldServer = mServer.GetValue(null);
 
         public SetupServer(ResWindow pWindow, SqlServerFixture pSql)
         {
             Window = pWindow;
+            mServer.SetValue(null, pWindow.Server.GetTransparentProxy());
             pWindow.LogIn("anna", "Secret1");
+            // Other tests may leave no user active behind the logged-in window.
+            if (SdlCache.ActiveUser == null) SdlCache.ActiveUser = SdlCache.GetUserFromUserID(7);
             Sql = pSql;
             mOld = new Dictionary<string, Func<object[], object>>(pWindow.Server.Ops);
             Dictionary<string, Func<object[], object>> ops = pWindow.Server.Ops;
+            // The window's own answers stay (its lists, chart, project...); what other tests of the window set is undone.
+            string[] window = { "GetDataSet1", "GetDataSet2", "LoadCalendarReservations", "LoadProject", "MayRunApp", "CountRows", "LoadAllNotes", "LogOut", "SaveUser" };
+            foreach (System.Reflection.MethodInfo m in typeof(ILordaliaServer).GetMethods().Where(m => !m.Name.StartsWith("LoadAll") && !window.Contains(m.Name)))
+            {
+                Type type = m.ReturnType;
+                ops[m.Name] = a => Support.DocumentServer.Blank(type);
+            }
             ops["GetDataSet1"] = a => Query((string)a[0], null);
             ops["GetDataSet2"] = a => Query((string)a[0], (List<DBParam>)a[1]);
             ops["SetDataSet1"] = a => Execute((string)a[0]);
@@ -54,11 +66,6 @@ namespace Enterprise.Tests.RESSetup
             ops["LoadContact"] = a => Support.DocumentServer.Blank<SdlContact>();
             ops["LoadReservation"] = a => Support.DocumentServer.Blank<BrameviaReservation>();
             ops["GetGroupReservations"] = a => null;
-            foreach (System.Reflection.MethodInfo m in typeof(ILordaliaServer).GetMethods().Where(m => !ops.ContainsKey(m.Name)))
-            {
-                Type type = m.ReturnType;
-                ops[m.Name] = a => Support.DocumentServer.Blank(type);
-            }
             SdlVenueInfo venue = Support.DocumentServer.Blank<SdlVenueInfo>();
             venue.Name = "Hill Lodge";
             venue.VenueID = 1;
@@ -138,11 +145,12 @@ namespace Enterprise.Tests.RESSetup
 
         /// <summary>
         /// Runs pAction, answering each modal window it opens: pLook sees the window (shown, with its data), then it
-        /// is closed. The windows' titles, in order.
+        /// is closed (and disposed once pAction is done). The windows' titles, in order.
         /// </summary>
         public static List<string> Dialogs(Action pAction, Action<Form> pLook = null)
         {
             List<string> shown = new List<string>();
+            List<Form> forms = new List<Form>();
             Timer timer = new Timer { Interval = 50 };
             timer.Tick += (o, e) =>
             {
@@ -150,13 +158,18 @@ namespace Enterprise.Tests.RESSetup
                 {
                     timer.Stop();
                     shown.Add(form.Text);
+                    forms.Add(form);
                     try { if (pLook != null) pLook(form); }
                     finally { form.Close(); timer.Start(); }
                 }
             };
             timer.Start();
             try { pAction(); }
-            finally { timer.Dispose(); }
+            finally
+            {
+                timer.Dispose();
+                foreach (Form form in forms) form.Dispose();
+            }
             return shown;
         }
 
@@ -171,6 +184,7 @@ namespace Enterprise.Tests.RESSetup
             foreach (KeyValuePair<string, Func<object[], object>> op in mOld) Window.Server.Ops[op.Key] = op.Value;
             SdlDB.DefaultReportsPath = mOldReports;
             SdlCache.ResetVenue();
+            mServer.SetValue(null, mOldServer);
             Directory.Delete(Reports, true);
         }
     }
