@@ -27,6 +27,17 @@ namespace BrivaRa
             return SdlDB.DBServer.SetDataSet2(pSql, Params(pParams));
         }
 
+        /// <summary>
+        /// The next number of a sequence of LordaliaServer's (SsSequences, as the server numbers its tables' keys): a
+        /// sequence not there yet starts after the highest of pFirst (an SQL expression of the numbers used so far).
+        /// </summary>
+        public static int Next(string pSequence, string pFirst)
+        {
+            Execute("INSERT INTO SsSequences (TableName, NextValue, Increment) SELECT @Sequence, ISNULL((" + pFirst + "),0)+1, 1 WHERE NOT EXISTS (SELECT 1 FROM SsSequences WHERE TableName=@Sequence)",
+                "@Sequence", pSequence);
+            return SdlDB.DBServer.GetnextValueSequence(pSequence);
+        }
+
         /// <summary>The first column of the first row, or null.</summary>
         public static object Scalar(string pSql, params object[] pParams)
         {

@@ -69,7 +69,7 @@ namespace BrivaRa
         }
     }
 
-    /// <summary>A list kept as rows of a table; a new row takes the next key unless the table numbers it.</summary>
+    /// <summary>A list kept as rows of a table; a new row takes the next number of the table's sequence unless the table numbers it.</summary>
     internal class SqlSheet : Sheet
     {
         public string Table, Where = "1=1";
@@ -93,8 +93,13 @@ namespace BrivaRa
                 return;
             }
             string[] names = Columns.Concat(Enumerable.Range(0, Fixed.Length / 2).Select(i => ((string)Fixed[2 * i]).Substring(1))).ToArray();
-            ScreenData.Execute("INSERT INTO " + Table + " (" + (Identity ? "" : Key + ", ") + string.Join(", ", names) + ") " +
-                "SELECT " + (Identity ? "" : "ISNULL(MAX(" + Key + "),0)+1, ") + string.Join(", ", names.Select(n => "@" + n)) + (Identity ? "" : " FROM " + Table), values.ToArray());
+            if (!Identity)
+            {
+                names = new[] { Key }.Concat(names).ToArray();
+                values.Add("@" + Key);
+                values.Add(ScreenData.Next(Table, "SELECT MAX(" + Key + ") FROM " + Table));
+            }
+            ScreenData.Execute("INSERT INTO " + Table + " (" + string.Join(", ", names) + ") VALUES (" + string.Join(", ", names.Select(n => "@" + n)) + ")", values.ToArray());
         }
     }
 

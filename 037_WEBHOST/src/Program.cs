@@ -1,15 +1,12 @@
 using System;
-using Base;
 using System.Net.Http.Formatting;
 using ChannelManagement;
 using System.Configuration;
 using System.IO;
 using System.ServiceModel;
 using System.Xml;
-using CRSSyncAdapter;
 using DatabaseHandlers.DatabaseInterface;
 using DatabaseHandlers.SQLServerHandler;
-using SdlDatabaseHandler;
 using LordaliaServer;
 using BelraBex;
 using System.Data.Common;
@@ -33,7 +30,7 @@ namespace WEBHOST
       try
       {
         var baseUrl = "";
-        if (SdlCache.IsLordaliaDevelopmentPC())
+        if (JalvaVel.SdlCache.IsLordaliaDevelopmentPC())
         {
           baseUrl = "http://localhost:8523";
         }
@@ -51,10 +48,10 @@ namespace WEBHOST
         {
           var venueID = getVenueID(baseUrl);
           if (venueID > 0)
-            BelraBex.DBScripts.UpdateDBScripts(venueID);
+            WEBHOST.DBScripts.UpdateDBScripts(venueID);
         }
 
-        var scripts = new SdlDBScripts();
+        var scripts = new BelraBex.SdlDBScripts();
         scripts.DoMetaUpdate();
 
         // check if WCF must be started...
@@ -99,7 +96,7 @@ namespace WEBHOST
         {
         }
 
-        SdlCache sdlCacheLoad = new SdlCache();
+        BelraBex.SdlCache sdlCacheLoad = new BelraBex.SdlCache();
 
         var config = new HttpSelfHostConfiguration(baseUrl);
 

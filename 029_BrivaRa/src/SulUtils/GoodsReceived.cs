@@ -77,7 +77,7 @@ namespace SulUtils
                 MessageLabel.Text = "Choose the supplier and store, give the invoice number and a line per product received.";
                 return;
             }
-            string order = OrderTextBox.Text.Trim() == "" ? "GRV" + SdlDB.DBServer.GetnextValueSequence("GoodsReceived") : OrderTextBox.Text.Trim();
+            string order = OrderTextBox.Text.Trim() == "" ? "GRV" + ScreenData.Next("GoodsReceived", "SELECT COUNT(*) FROM SdlGoodsReceivedHeader") : OrderTextBox.Text.Trim();
             decimal tax = TaxUpDown.Value, total = 0;
             List<DetailsStruct> details = new List<DetailsStruct>();
             foreach (DataRow line in lines)

@@ -71,7 +71,7 @@ namespace SulUtils
                 MessageLabel.Text = "Choose the supplier and give a line per product ordered.";
                 return;
             }
-            string order = "PO" + SdlDB.DBServer.GetnextValueSequence("PurchaseOrders");
+            string order = "PO" + ScreenData.Next("PurchaseOrders", "SELECT COUNT(*) FROM SdlPurchaseOrderHeader");
             ScreenData.Execute("INSERT INTO SdlPurchaseOrderHeader (OrderNumber, SupplierID, SupplierContactID, DeliveryDateTime, TaxPercent, DiscountAmount, DiscountInclTax, DeliveryCost, DeliveryCostInclTax, InternalOrderNumber) " +
                 "VALUES (@Order, @SupplierID, NULL, @Delivery, @Tax, 0, 1, 0, 1, @Order)", "@Order", order, "@SupplierID", supplierID, "@Delivery", DeliveryPicker.Value.Date,
                 "@Tax", (decimal)(SdlCache.GetTaxInfo(SdlCache.GetDefaultTaxID()) ?? new TaxInfo()).mPercentage);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using BrivaRa;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Enums;
@@ -11,78 +10,83 @@ using JalvaVel.LordaliaWCF.Enums;
 namespace SulUtils
 {
     /// <summary>
-    /// Issues stock out of a store for use in the house (kitchen, housekeeping...): taken off the store's stock at
-    /// its cost and recorded as issued stock, with the reason logged. The day's issues are listed.
+    /// Issue stock (right 910, asked by the ribbon): the products on hand in a storage area. Issue takes the
+    /// quantity given of the selected product out of the area for the employee chosen, with the reason: the
+    /// issue is recorded at the product's present cost price (SdlIssuedStock, which the stock analyses read),
+    /// the stock on hand is lowered and the activity log tells who received it and why.
     /// </summary>
-    public class StockIssue : FormTemplate
+    public class StockIssue : SulListForm
     {
-        private ComboBox StoreList, ProductList, ReasonList;
+        private readonly List<int> mAreaIDs;
+        private readonly List<int> mUserIDs;
+        private readonly Dictionary<int, decimal> mOnHand = new Dictionary<int, decimal>();
+        private ComboBox AreaComboBox;
+        private ComboBox UserComboBox;
+        private ComboBox ReasonComboBox;
         private NumericUpDown QuantityUpDown;
-        private Label MessageLabel;
-        private DataGridView IssuesGrid;
 
         public StockIssue()
+            : base("Issue stock", 0, "Product|240", "On hand|90")
         {
-            InitializeComponent();
-            ScreenData.Fill(StoreList, ScreenData.Stores());
-            ScreenData.Fill(ProductList, ScreenData.StockProducts());
-            ReasonList.Items.AddRange(SdlCache.IssueReasons.ToArray());
-            loadIssues();
-        }
-
-        private void InitializeComponent()
-        {
-            ScreenData.Window(this, "Issue stock", 560, 440);
-            string[] labels = { "Store", "Product", "Quantity", "Reason" };
-            for (int i = 0; i < labels.Length; i++) ScreenData.Label(this, labels[i], 12, 12 + i * 30, 80);
-            StoreList = ScreenData.List(this, 95, 12, 200);
-            ProductList = ScreenData.List(this, 95, 42, 200);
-            QuantityUpDown = ScreenData.Add(this, new NumericUpDown(), 95, 72, 90);
+            Width += 240;
+            List<StorageArea> areas = SdlCache.StorageAreas.Where(a => a.IsActive).ToList();
+            mAreaIDs = areas.Select(a => a.AreaID).ToList();
+            AreaComboBox = AddFilter("Storage area", new ComboBox(), 150);
+            AreaComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
+            AreaComboBox.Items.AddRange(areas.Select(a => (object)a.Name).ToArray());
+            if (areas.Count > 0) AreaComboBox.SelectedIndex = 0;
+            AreaComboBox.SelectedIndexChanged += delegate { RefreshList(); };
+            List<SdlUser> users = SdlCache.Users.Where(u => u.IsActive).OrderBy(u => SdlCache.DisplayName(u)).ToList();
+            mUserIDs = users.Select(u => u.UserID).ToList();
+            UserComboBox = AddFilter("Issue to", new ComboBox(), 150);
+            UserComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
+            UserComboBox.Items.AddRange(users.Select(u => (object)SdlCache.DisplayName(u)).ToArray());
+            QuantityUpDown = AddFilter("Quantity", new NumericUpDown(), 70);
             QuantityUpDown.DecimalPlaces = 2;
-            QuantityUpDown.Maximum = 1000000;
-            ReasonList = ScreenData.Add(this, new ComboBox(), 95, 102, 200);
-            ScreenData.Button(this, "Issue", 305, 100, IssueButton_Click);
-            MessageLabel = ScreenData.Label(this, "", 12, 135, 536);
-            IssuesGrid = ScreenData.Grid(this, 12, 165, 536, 230);
-            ScreenData.Button(this, "Close", 458, 404, (s, e) => Close()).Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            QuantityUpDown.Maximum = 100000;
+            ReasonComboBox = AddFilter("Reason", new ComboBox(), 200);
+            ReasonComboBox.Items.AddRange(SdlCache.IssueReasons.Cast<object>().ToArray());
+            AddButton("Issue", new EventHandler(IssueButton_Click));
         }
 
-        private void loadIssues()
+        private int AreaID
         {
-            DataTable table = new DataTable();
-            foreach (string c in new[] { "Time", "Store", "Product" }) table.Columns.Add(c, typeof(string));
-            table.Columns.Add("Quantity", typeof(decimal));
-            table.Columns.Add("Cost", typeof(decimal));
-            foreach (DataRow r in ScreenData.Table("SELECT DateIssued, StorageAreaID, ProductID, Quantity, CostPrice FROM SdlIssuedStock WHERE DateIssued>=@Today ORDER BY DateIssued", "@Today", DateTime.Today).Rows)
-                table.Rows.Add(SdlDB.SQLGetDateTime(r[0]).ToShortTimeString(), SdlCache.GetStorageAreaName(SdlDB.SQLGetId(r[1])), SdlCache.GetProductName(SdlDB.SQLGetId(r[2])),
-                    SdlDB.SQLGetDecimal(r[3]), SdlDB.SQLGetDecimal(r[4]));
-            IssuesGrid.DataSource = table;
+            get { return AreaComboBox.SelectedIndex < 0 ? -1 : mAreaIDs[AreaComboBox.SelectedIndex]; }
+        }
+
+        protected override void LoadList()
+        {
+            DataTable dt = Query("SELECT ProductID,SUM(BalanceAvail) AS OnHand FROM SdlGoodsOnHand WHERE StorageAreaID=@AreaID GROUP BY ProductID HAVING SUM(BalanceAvail)>0",
+                                 "@AreaID", AreaID);
+            mOnHand.Clear();
+            foreach (DataRow dr in dt.Rows) mOnHand[SdlDB.SQLGetId(dr["ProductID"])] = SdlDB.SQLGetDecimal(dr["OnHand"]);
+            foreach (KeyValuePair<int, decimal> product in mOnHand.OrderBy(p => SdlCache.GetProductName(p.Key)))
+                AddRow(product.Key, SdlCache.GetProductName(product.Key), product.Value);
         }
 
         private void IssueButton_Click(object sender, EventArgs e)
         {
-            int store = ScreenData.Id(StoreList), productID = ScreenData.Id(ProductList);
             decimal quantity = QuantityUpDown.Value;
-            if (store <= 0 || productID <= 0 || quantity <= 0 || ReasonList.Text.Trim() == "")
+            if (SelectedID <= 0 || UserComboBox.SelectedIndex < 0 || quantity <= 0)
             {
-                MessageLabel.Text = "Choose the store, the product, the quantity and the reason.";
+                Message.Text = "Select the product, the employee and the quantity to issue.";
                 return;
             }
-            if (quantity > ScreenData.OnHand(productID, store))
+            BrameviaProduct product = SdlCache.GetProduct(SelectedID);
+            if (quantity > mOnHand[product.ProductID])
             {
-                MessageLabel.Text = SdlCache.GetStorageAreaName(store) + " does not have " + quantity.ToString("0.##") + " of " + SdlCache.GetProductName(productID) + ".";
+                Message.Text = "There are only " + mOnHand[product.ProductID].ToString("0.##") + " of " + product.Name + " on hand.";
                 return;
             }
-            BrameviaProduct product = SdlCache.Products.First(p => p.ProductID == productID);
-            decimal cost = SdlDB.DBServer.GetProductCurrentCostPrice(product, quantity, store);
-            SdlDB.DBServer.UpdateStockOnHand(productID, store, quantity, false, SdlCache.ActiveUserID, cost, "");
-            ScreenData.Execute("INSERT INTO SdlIssuedStock (Quantity, ProductID, DateIssued, CostPrice, StorageAreaID) VALUES (@Quantity, @ProductID, @Date, @Cost, @Store)",
-                "@Quantity", quantity, "@ProductID", productID, "@Date", DateTime.Now, "@Cost", cost, "@Store", store);
-            SdlDB.DBServer.AddActivity("Issued " + quantity.ToString("0.##") + " of " + product.Name + " from " + SdlCache.GetStorageAreaName(store) + ": " + ReasonList.Text.Trim(),
-                ActivityCategory.StockAdjustment, productID, SdlCache.ActiveUserID);
-            MessageLabel.Text = quantity.ToString("0.##") + " of " + product.Name + " issued.";
+            decimal costPrice = SdlDB.DBServer.GetProductCurrentCostPrice(product, quantity, AreaID);
+            Execute("INSERT INTO SdlIssuedStock (ProductID,Quantity,DateIssued,CostPrice,StorageAreaID) VALUES (@ProductID,@Quantity,@Date,@CostPrice,@AreaID)",
+                    "@ProductID", product.ProductID, "@Quantity", quantity, "@Date", DateTime.Now, "@CostPrice", costPrice, "@AreaID", AreaID);
+            SdlDB.DBServer.UpdateStockOnHand(product.ProductID, AreaID, quantity, false, SdlCache.ActiveUserID, costPrice);
+            string issue = "Issued " + quantity.ToString("0.##") + " x " + product.Name + " from " + AreaComboBox.Text + " to " + UserComboBox.Text;
+            SdlDB.DBServer.AddActivity(issue + (ReasonComboBox.Text.Trim().Length > 0 ? ": " + ReasonComboBox.Text.Trim() : ""), ActivityCategory.StockAdjustment, product.ProductID, SdlCache.ActiveUserID);
+            Message.Text = issue + ".";
             QuantityUpDown.Value = 0;
-            loadIssues();
+            RefreshList();
         }
     }
 }

@@ -1,99 +1,84 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using BrivaRa;
 using JalvaVel;
 
 namespace SulUtils
 {
     /// <summary>
-    /// Exports the period's transactions that no export has taken yet to the accounting package: totalled per GL
-    /// account (a charge by its product's sales category, a payment by its type, an expense by its type, a levy by
-    /// the levy; see SuhGLCodes). Export records the export, marks its transactions with it and opens its lines in
-    /// Excel for the accounting package's import.
+    /// Accounting close and post (right 111, asked by the ribbon): the exports made so far, with the number
+    /// and total of their transactions. Close and post puts every transaction not yet exported, up to the day
+    /// given, in a new export (SdlAccountingExports; the transactions' Pastel_ExportID) and writes its journal
+    /// for the accounting system: a CSV file in the reports folder, each line with the GL account mapped to
+    /// its product, payment type or expense type (SdlGLCodes). Write file writes the selected export's again.
     /// </summary>
-    public class SuhAccountingExport : FormTemplate
+    public class SuhAccountingExport : SulListForm
     {
-        private const string mWhere = " FROM SdTransactions WHERE Pastel_ExportID IS NULL AND Cancel_TransactionID IS NULL AND DateEffective>=@From AND DateEffective<@To";
-        private DateTimePicker FromPicker, ToPicker;
-        private DataGridView LinesGrid;
-        private Label MessageLabel;
+        private DateTimePicker ToPicker;
 
         public SuhAccountingExport()
+            : base("Accounting close and post", 0, "Export|60", "Date|130", "Transactions|90", "Amount|100")
         {
-            InitializeComponent();
-            preview();
+            ToPicker = AddDateFilter("Post up to", DateTime.Today);
+            AddButton("Write file", delegate { if (SelectedID > 0) Message.Text = "Written: " + writeFile(SelectedID); });
+            AddButton("Close and post", new EventHandler(PostButton_Click));
         }
 
-        private void InitializeComponent()
+        protected override void LoadList()
         {
-            ScreenData.Window(this, "Accounting export", 620, 460);
-            ScreenData.Label(this, "From", 12, 12, 40);
-            FromPicker = ScreenData.Add(this, new DateTimePicker(), 55, 12, 130);
-            ScreenData.Label(this, "To", 195, 12, 25);
-            ToPicker = ScreenData.Add(this, new DateTimePicker(), 222, 12, 130);
-            FromPicker.Format = ToPicker.Format = DateTimePickerFormat.Short;
-            FromPicker.Value = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(-1);
-            ToPicker.Value = DateTime.Today;
-            ScreenData.Button(this, "Preview", 365, 10, (s, e) => preview());
-            ScreenData.Button(this, "Export", 460, 10, ExportButton_Click);
-            LinesGrid = ScreenData.Grid(this, 12, 45, 596, 370);
-            MessageLabel = ScreenData.Label(this, "", 12, 426, 480);
-            MessageLabel.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
-            ScreenData.Button(this, "Close", 518, 424, (s, e) => Close()).Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            DataTable dt = Query("SELECT E.AccountingExportID,E.DateExported,(SELECT COUNT(*) FROM SdTransactions T WHERE T.Pastel_ExportID=E.AccountingExportID) AS Items,"
+                                 + "(SELECT SUM(T.Amount) FROM SdTransactions T WHERE T.Pastel_ExportID=E.AccountingExportID) AS Amount FROM SdlAccountingExports E ORDER BY E.AccountingExportID DESC");
+            foreach (DataRow dr in dt.Rows)
+                AddRow(SdlDB.SQLGetId(dr["AccountingExportID"]), dr["AccountingExportID"], dr["DateExported"], dr["Items"], SdlDB.SQLGetDecimal(dr["Amount"]));
         }
 
-        private object[] period()
+        private void PostButton_Click(object sender, EventArgs e)
         {
-            return new object[] { "@From", FromPicker.Value.Date, "@To", ToPicker.Value.Date.AddDays(1) };
-        }
-
-        /// <summary>The lines of the export: per GL account its description, debit and credit.</summary>
-        private DataTable lines()
-        {
-            Dictionary<string, Dictionary<int, string>> codes = SuhGLCodes.Kinds.ToDictionary(k => k.Value, k => SuhGLCodes.Codes(k.Value));
-            DataTable table = new DataTable();
-            table.Columns.Add("GL account", typeof(string));
-            table.Columns.Add("For", typeof(string));
-            table.Columns.Add("Debit", typeof(decimal));
-            table.Columns.Add("Credit", typeof(decimal));
-            table.Columns.Add("Transactions", typeof(int));
-            var posted = ScreenData.Table("SELECT Amount, ProductID, PaymentTypeID, ExpenseTypeID, LevyID" + mWhere, period()).Rows.Cast<DataRow>().Select(r =>
+            DateTime now = DateTime.Now;
+            int exportID = SdlDB.SQLGetId(Query("INSERT INTO SdlAccountingExports (DateExported) OUTPUT inserted.AccountingExportID VALUES (@Now)", "@Now", now).Rows[0][0]);
+            int posted = Execute("UPDATE SdTransactions SET Pastel_ExportID=@ExportID,ExportDate=@Now WHERE ISNULL(Pastel_ExportID,0)<=0 AND Cancel_TransactionID IS NULL AND DateEffective<@To",
+                                 "@ExportID", exportID, "@Now", now, "@To", ToPicker.Value.Date.AddDays(1));
+            if (posted <= 0)
             {
-                string column = SdlDB.SQLGetId(r["LevyID"]) > 0 ? "LevyID" : SdlDB.SQLGetId(r["PaymentTypeID"]) > 0 ? "PaymentTypeID" : SdlDB.SQLGetId(r["ExpenseTypeID"]) > 0 ? "ExpenseTypeID" : "CategoryID";
-                int item = column == "CategoryID" ? SdlCache.GetProductTypeID(SdlDB.SQLGetId(r["ProductID"])) : SdlDB.SQLGetId(r[column]);
-                string account = codes[column].ContainsKey(item) ? codes[column][item] : "";
-                string name = SuhGLCodes.Items(column).Where(i => i.Key == item).Select(i => i.Value).FirstOrDefault() ?? "";
-                return new { Account = account == "" ? "(no GL code)" : account, For = account == "" ? name : SuhGLCodes.Kinds.First(k => k.Value == column).Key, Amount = SdlDB.SQLGetDecimal(r["Amount"]) };
-            });
-            foreach (var account in posted.GroupBy(p => p.Account + "|" + p.For).OrderBy(g => g.Key))
-            {
-                decimal total = account.Sum(p => p.Amount);
-                table.Rows.Add(account.First().Account, account.First().For, total > 0 ? (object)total : null, total < 0 ? (object)(-total) : null, account.Count());
+                Execute("DELETE FROM SdlAccountingExports WHERE AccountingExportID=@ExportID", "@ExportID", exportID);
+                Message.Text = "There is nothing to post up to " + ToPicker.Value.ToString("dd/MM/yyyy") + ".";
+                return;
             }
-            return table;
+            RefreshList();
+            Message.Text = posted + " transaction(s) posted in export " + exportID + ": " + writeFile(exportID);
         }
 
-        private void preview()
+        /// <summary>The export's journal as a CSV file in the reports folder; the file's name.</summary>
+        private string writeFile(int pExportID)
         {
-            DataTable table = lines();
-            LinesGrid.DataSource = table;
-            int missing = table.Rows.Cast<DataRow>().Count(r => (string)r["GL account"] == "(no GL code)");
-            MessageLabel.Text = table.Rows.Cast<DataRow>().Sum(r => (int)r["Transactions"]) + " transactions to export" + (missing > 0 ? ", " + missing + " lines without a GL code." : ".");
+            DataTable dt = Query("SELECT T.TransactionID,T.DateEffective,T.ReservationID,T.ProductID,T.PaymentTypeID,T.ExpenseTypeID,T.Comments,T.Amount,T.Tax1,"
+                                 + "(SELECT TOP 1 G.GLAccount FROM SdlGLCodes G WHERE G.ProductID=T.ProductID OR G.PaymentTypeID=T.PaymentTypeID OR G.ExpenseTypeID=T.ExpenseTypeID) AS GLAccount"
+                                 + " FROM SdTransactions T WHERE T.Pastel_ExportID=@ExportID ORDER BY T.DateEffective,T.TransactionID", "@ExportID", pExportID);
+            List<string> lines = new List<string> { "Date,Reference,Folio,GL account,Description,Amount,Tax" };
+            foreach (DataRow dr in dt.Rows)
+            {
+                string text = SdlDB.SQLGetString(dr["Comments"]).Trim();
+                if (text.Length == 0)
+                    text = SdlDB.SQLGetId(dr["ProductID"]) > 0 ? SdlCache.GetProductName(SdlDB.SQLGetId(dr["ProductID"]))
+                         : SdlDB.SQLGetId(dr["PaymentTypeID"]) > 0 ? SdlCache.GetPaymentTypeName(SdlDB.SQLGetId(dr["PaymentTypeID"]))
+                         : SdlCache.GetExpenseTypeName(SdlDB.SQLGetId(dr["ExpenseTypeID"]));
+                lines.Add(string.Join(",", new object[] { ((DateTime)dr["DateEffective"]).ToString("yyyy-MM-dd"), dr["TransactionID"], dr["ReservationID"], dr["GLAccount"], text,
+                                                          SdlDB.SQLGetDecimal(dr["Amount"]).ToString("0.00", CultureInfo.InvariantCulture),
+                                                          SdlDB.SQLGetDecimal(dr["Tax1"]).ToString("0.00", CultureInfo.InvariantCulture) }
+                                                .Select(v => csv(Convert.ToString(v)))));
+            }
+            string file = SdlCache.GetReportPath() + "AccountingExport" + pExportID + ".csv";
+            File.WriteAllLines(file, lines);
+            return file;
         }
 
-        private void ExportButton_Click(object sender, EventArgs e)
+        private static string csv(string pValue)
         {
-            DataTable table = lines();
-            if (table.Rows.Count == 0) { MessageLabel.Text = "Nothing to export in this period."; return; }
-            int exportID = SdlDB.SQLGetId(ScreenData.Scalar("INSERT INTO SdlAccountingExports (DateExported) OUTPUT inserted.AccountingExportID VALUES (@Now)", "@Now", DateTime.Now));
-            int marked = ScreenData.Execute("UPDATE SdTransactions SET Pastel_ExportID=@ExportID, ExportDate=@Now" + mWhere.Substring(mWhere.IndexOf(" WHERE")),
-                new object[] { "@ExportID", exportID, "@Now", DateTime.Now }.Concat(period()).ToArray());
-            ScreenData.Excel("Accounting export " + exportID, table);
-            preview();
-            MessageLabel.Text = "Export " + exportID + ": " + marked + " transactions.";
+            return pValue.IndexOfAny(new[] { ',', '"', '\n' }) < 0 ? pValue : "\"" + pValue.Replace("\"", "\"\"") + "\"";
         }
     }
 }

@@ -3,94 +3,97 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using BrivaRa;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Enums;
+using JalvaVel.LordaliaWCF.Structs;
+using ExpenseTypes = BelraBex.BrameviaTransaction.ExpenseTypes;
+using Statuses = BelraBex.BrameviaReservation.Statuses;
 
 namespace SulUtils
 {
     /// <summary>
-    /// The commission owed to agents on stays that are over or cancelled: the commission transactions not yet paid,
-    /// for one agent's account or all (-1). Pay books against each selected one an equal and opposite transaction on
-    /// the agent's account (a write-off when so marked), with the reference, and marks both paid.
+    /// Commission management: the agents' commissions not yet paid (sales commission raised on reservations
+    /// checked out or cancelled, where the agent does not deduct it, not cancelled and on no invoice), for one
+    /// agent (pAccountID) or all. Pay, or Write off, books an expense against each selected commission that
+    /// reverses it, with the reference given, and marks both paid.
     /// </summary>
-    public class SuhPayCommissionForm : FormTemplate
+    public class SuhPayCommissionForm : SulListForm
     {
-        private static readonly int[] mCommissions = { (int)ExpenseTypeConsts.ReservationCommission, (int)ExpenseTypeConsts.ConferenceCommission };
-        private ComboBox AgentList;
-        private DataGridView CommissionGrid;
+        private readonly List<int> mAccountIDs = new List<int> { -1 };
+        private ComboBox AgentComboBox;
         private TextBox ReferenceTextBox;
-        private CheckBox WriteOffCheckBox;
-        private Label MessageLabel;
 
         public SuhPayCommissionForm(int pAccountID)
+            : base("Commission management", 0, "Agent|180", "Folio|60", "Date|90", "Commission|90")
         {
-            InitializeComponent();
-            ScreenData.Fill(AgentList, new[] { new KeyValuePair<int, string>(-1, "All agents") }.Concat(ScreenData.Table("SELECT DISTINCT A.AccountID, A.Name FROM SdAccounts A JOIN SdTransactions T ON T.AccountID=A.AccountID " +
-                "WHERE T.ExpenseTypeID IN (" + string.Join(",", mCommissions) + ") ORDER BY A.Name").Rows.Cast<DataRow>().Select(r => new KeyValuePair<int, string>(SdlDB.SQLGetId(r[0]), SdlDB.SQLGetString(r[1])))));
-            AgentList.SelectedValue = pAccountID;
-            if (AgentList.SelectedIndex < 0) AgentList.SelectedIndex = 0;
-            AgentList.SelectedIndexChanged += (s, e) => loadCommission();
-            loadCommission();
-        }
-
-        private void InitializeComponent()
-        {
-            ScreenData.Window(this, "Pay commission", 680, 460);
-            ScreenData.Label(this, "Agent", 12, 12, 45);
-            AgentList = ScreenData.List(this, 60, 12, 250);
-            CommissionGrid = ScreenData.Grid(this, 12, 45, 656, 320);
-            CommissionGrid.MultiSelect = true;
-            ScreenData.Label(this, "Reference", 12, 376, 65).Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
-            ReferenceTextBox = ScreenData.Add(this, new TextBox(), 80, 376, 250);
-            WriteOffCheckBox = ScreenData.Add(this, new CheckBox { Text = "Write off" }, 340, 376, 90);
-            Button pay = ScreenData.Button(this, "Pay", 440, 374, PayButton_Click);
-            foreach (Control c in new Control[] { ReferenceTextBox, WriteOffCheckBox, pay }) c.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
-            MessageLabel = ScreenData.Label(this, "", 12, 424, 550);
-            MessageLabel.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
-            ScreenData.Button(this, "Close", 578, 422, (s, e) => Close()).Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-        }
-
-        private void loadCommission()
-        {
-            int agent = ScreenData.Id(AgentList);
-            DataTable table = ScreenData.Table("SELECT T.TransactionID, A.Name AS Agent, T.ReservationID AS Folio, T.DateEffective AS Date, T.Comments AS Description, T.Amount " +
-                "FROM SdTransactions T JOIN SdAccounts A ON A.AccountID=T.AccountID JOIN SdReservations R ON R.ReservationID=T.ReservationID " +
-                "WHERE T.ExpenseTypeID IN (" + string.Join(",", mCommissions) + ") AND ISNULL(T.CommissionPaid,0)=0 AND T.Cancel_TransactionID IS NULL AND T.Amount>0 " +
-                "AND (R.DateDepart<=@Today OR R.CancelDate IS NOT NULL)" + (agent > 0 ? " AND T.AccountID=@AccountID" : "") + " ORDER BY A.Name, T.ReservationID",
-                "@Today", DateTime.Today.AddDays(1), "@AccountID", agent);
-            CommissionGrid.DataSource = table;
-            MessageLabel.Text = table.Rows.Count + " commissions owed, " + SdlCache.GetCurrencyString(table.Rows.Cast<DataRow>().Sum(r => SdlDB.SQLGetDecimal(r["Amount"]))) + ".";
-        }
-
-        private void PayButton_Click(object sender, EventArgs e)
-        {
-            List<int> selected = CommissionGrid.SelectedRows.Cast<DataGridViewRow>().Concat(CommissionGrid.SelectedCells.Cast<DataGridViewCell>().Select(c => c.OwningRow))
-                .Select(r => SdlDB.SQLGetId(((DataRowView)r.DataBoundItem)["TransactionID"])).Distinct().ToList();
-            if (selected.Count == 0 || ReferenceTextBox.Text.Trim() == "") { MessageLabel.Text = "Select the commissions and give the payment's reference."; return; }
-            decimal paid = 0;
-            foreach (int transactionID in selected)
+            AgentComboBox = AddFilter("Agent", new ComboBox(), 180);
+            AgentComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
+            AgentComboBox.Items.Add("All agents");
+            foreach (AccountsStruct account in SdlCache.Accounts.Where(a => a.mIsActive).OrderBy(a => a.mName))
             {
+                mAccountIDs.Add(account.mAccountID);
+                AgentComboBox.Items.Add(account.mName);
+            }
+            AgentComboBox.SelectedIndex = Math.Max(0, mAccountIDs.IndexOf(pAccountID));
+            AgentComboBox.SelectedIndexChanged += delegate { RefreshList(); };
+            ReferenceTextBox = AddFilter("Reference", new TextBox(), 160);
+            List.MultiSelect = true;
+            AddButton("Write off", delegate { pay(true); });
+            AddButton("Pay", delegate { pay(false); });
+        }
+
+        protected override void LoadList()
+        {
+            DataTable dt = Query("SELECT T.TransactionID,T.AccountID,T.ReservationID,T.DateEffective,T.Amount FROM SdTransactions T INNER JOIN SdReservations R ON R.ReservationID=T.ReservationID"
+                                 + " WHERE ISNULL(T.IsIncome,0)=0 AND T.ExpenseTypeID=@Sales AND ISNULL(T.CommissionPaid,0)=0"
+                                 + " AND ((R.Other_AccountID IS NOT NULL AND R.Agent_AccountID IS NULL AND (SELECT TOP 1 G.CommDeducted FROM SdlAgentRates G WHERE G.AccountID=T.AccountID AND G.RateNameID=R.RateNameID)=0)"
+                                 + " OR (R.Other_AccountID IS NOT NULL AND R.Agent_AccountID IS NOT NULL AND R.Other_AccountID<>R.Agent_AccountID))"
+                                 + " AND R.ReservationStatusID IN (@CheckedOut,@Cancelled) AND T.Cancel_TransactionID IS NULL"
+                                 + " AND T.TransactionID NOT IN (SELECT X.TransactionID FROM SxInvoiceTransaction X WHERE X.IsCancelled=0 AND X.TransactionID IS NOT NULL)"
+                                 + " AND (@AccountID<=0 OR T.AccountID=@AccountID) ORDER BY T.AccountID,T.ReservationID,T.DateEffective",
+                                 "@Sales", (int)ExpenseTypes.Sales, "@CheckedOut", (int)Statuses.Checkedout,
+                                 "@Cancelled", (int)Statuses.Cancelled, "@AccountID", mAccountIDs[Math.Max(0, AgentComboBox.SelectedIndex)]);
+            foreach (DataRow dr in dt.Rows)
+                AddRow(SdlDB.SQLGetId(dr["TransactionID"]), SdlCache.GetAccountName(SdlDB.SQLGetId(dr["AccountID"])), dr["ReservationID"], dr["DateEffective"], SdlDB.SQLGetDecimal(dr["Amount"]));
+        }
+
+        /// <summary>
+        /// Books the reversing expense (commission paid, or its adjustment when written off) for each selected
+        /// commission still unpaid, then marks the commission and the expense paid.
+        /// </summary>
+        private void pay(bool pWriteOff)
+        {
+            int paid = 0;
+            decimal total = 0;
+            foreach (int id in SelectedIDs)
+            {
+                if (SdlDB.SQLGetBoolean(Query("SELECT CommissionPaid FROM SdTransactions WHERE TransactionID=@ID", "@ID", id).Rows.Cast<DataRow>().Select(r => r[0]).FirstOrDefault()))
+                    continue;
                 BrameviaTransaction commission = SdlDB.DBServer.LoadTransaction(TransactionTypes.Expense);
-                if (!SdlDB.DBServer.LoadTransaction1(ref commission, transactionID)) continue;
+                if (!SdlDB.DBServer.LoadTransaction1(ref commission, id)) continue;
                 BrameviaTransaction payment = SdlDB.DBServer.LoadTransaction(TransactionTypes.Expense);
-                payment.ExpenseTypeID = commission.ExpenseTypeID;
+                payment.ExpenseTypeID = (int)(pWriteOff ? ExpenseTypes.Commission_Adjustment : ExpenseTypes.Commission);
+                payment.Amount = commission.Amount * -1;
+                payment.Tax1 = commission.Tax1 * -1;
+                payment.Tax1ID = commission.Tax1ID;
+                payment.Tax1Perc = commission.Tax1Perc;
                 payment.AccountID = commission.AccountID;
                 payment.ReservationID = commission.ReservationID;
-                payment.Amount = -commission.Amount;
-                payment.Tax1 = -commission.Tax1;
-                payment.Tax1ID = commission.Tax1ID;
+                payment.ProductID = commission.ProductID;
+                payment.PaymentTypeID = commission.PaymentTypeID;
                 payment.DateEffective = DateTime.Today;
-                payment.Comments = (WriteOffCheckBox.Checked ? "Commission written off: " : "Commission paid: ") + ReferenceTextBox.Text.Trim();
+                payment.Comments = ReferenceTextBox.Text.Trim();
                 payment.UserID = SdlCache.ActiveUserID;
                 if (!SdlDB.DBServer.SaveNewTransaction(ref payment, -1, -1, -1, -1, false, SdlCache.ActiveUserID)) continue;
-                ScreenData.Execute("UPDATE SdTransactions SET CommissionPaid=1, Comm_TransactionID=@PaymentID WHERE TransactionID=@TransactionID", "@PaymentID", payment.TransactionID, "@TransactionID", transactionID);
-                ScreenData.Execute("UPDATE SdTransactions SET CommissionPaid=1, Comm_TransactionID=@TransactionID WHERE TransactionID=@PaymentID", "@PaymentID", payment.TransactionID, "@TransactionID", transactionID);
-                paid += commission.Amount;
+                Execute("UPDATE SdTransactions SET CommissionPaid=@Paid,Comm_TransactionID=@CommissionID WHERE TransactionID=@ID",
+                        "@Paid", true, "@CommissionID", id, "@ID", payment.TransactionID);
+                Execute("UPDATE SdTransactions SET CommissionPaid=@Paid WHERE TransactionID=@ID", "@Paid", true, "@ID", id);
+                paid++;
+                total += commission.Amount;
             }
-            loadCommission();
-            MessageLabel.Text = (WriteOffCheckBox.Checked ? "Written off " : "Paid ") + SdlCache.GetCurrencyString(paid) + ".";
+            Message.Text = paid + " commission(s) " + (pWriteOff ? "written off" : "paid") + ": " + total.ToString("0.00");
+            RefreshList();
         }
     }
 }

@@ -1,79 +1,79 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using BrivaRa;
 using JalvaVel;
+using JalvaVel.LordaliaWCF;
 
 namespace SulUtils
 {
     /// <summary>
-    /// The room statuses of housekeeping (clean, dirty, out of order...), each with its code and whether a check-in
-    /// or check-out sets it; they are edited and added in place. Opened for a room (from the booking chart), it shows
-    /// the room's status and sets it to the one chosen.
+    /// Room status (clean, dirty, out of order...: GarletorProductStatuses): the rooms with their present
+    /// status, in its colours. Set status gives the selected rooms the status chosen. From the chart it opens
+    /// on one room (pProductID), else on all rooms.
     /// </summary>
-    public class SuhProductStatuses : FormTemplate
+    public class SuhProductStatuses : SulListForm
     {
-        private int mProductID;
-        private SqlSheet mStatuses;
-        private DataGridView StatusesGrid;
-        private ComboBox StatusList;
-        private Label MessageLabel;
+        private readonly int mProductID;
+        private readonly List<int> mStatusIDs = new List<int>();
+        private ComboBox StatusComboBox;
 
         public SuhProductStatuses(int pProductID)
+            : base("Room status", 0, "Room|120", "Room type|140", "Status|120", "Description|220")
         {
             mProductID = pProductID;
-            mStatuses = new SqlSheet { Title = "Statuses", Table = "GarletorProductStatuses", Key = "ProductStatusID", Identity = false, Columns = new[] { "Code", "Description", "OnCheckIn", "OnCheckOut", "IsActive" } };
-            InitializeComponent();
-            loadStatuses();
-        }
-
-        private void InitializeComponent()
-        {
-            ScreenData.Window(this, mProductID > 0 ? "Status of room " + SdlCache.GetProductName(mProductID) : "Room statuses", 560, 420);
-            Panel statuses = new Panel();
-            statuses.SetBounds(12, 12, 536, 300);
-            statuses.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            Controls.Add(statuses);
-            StatusesGrid = mStatuses.Grid(statuses);
-            StatusesGrid.DataError += (s, e) => { MessageLabel.Text = "Not a valid value."; e.ThrowException = false; };
-            ScreenData.Button(this, "Save statuses", 438, 318, SaveButton_Click, 110).Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            ScreenData.Label(this, "Room's status", 12, 352, 90).Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
-            StatusList = ScreenData.List(this, 105, 352, 200);
-            Button set = ScreenData.Button(this, "Set", 315, 350, SetButton_Click, 70);
-            StatusList.Anchor = set.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
-            StatusList.Enabled = set.Enabled = mProductID > 0;
-            MessageLabel = ScreenData.Label(this, "", 12, 388, 420);
-            MessageLabel.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
-            ScreenData.Button(this, "Close", 458, 384, (s, e) => Close()).Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-        }
-
-        private void loadStatuses()
-        {
-            mStatuses.Load(StatusesGrid);
-            ScreenData.Fill(StatusList, ((DataTable)StatusesGrid.DataSource).Rows.Cast<DataRow>().Where(r => SdlDB.SQLGetBoolean(r["IsActive"]))
-                .Select(r => new KeyValuePair<int, string>(SdlDB.SQLGetId(r["ProductStatusID"]), SdlDB.SQLGetString(r["Code"]) + " " + SdlDB.SQLGetString(r["Description"]))));
-            if (mProductID > 0)
+            List.MultiSelect = true;
+            StatusComboBox = AddFilter("Status", new ComboBox(), 200);
+            StatusComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
+            foreach (DataRow dr in Query("SELECT ProductStatusID,Code,Description FROM GarletorProductStatuses WHERE IsActive=1 ORDER BY Code").Rows)
             {
-                StatusList.SelectedValue = SdlDB.SQLGetId(ScreenData.Scalar("SELECT ProductStatusID FROM GarletorProducts WHERE ProductID=@ProductID", "@ProductID", mProductID));
-                if (ScreenData.Id(StatusList) < 0) StatusList.SelectedIndex = -1;
+                mStatusIDs.Add(SdlDB.SQLGetId(dr["ProductStatusID"]));
+                StatusComboBox.Items.Add(SdlDB.SQLGetString(dr["Code"]).Trim() + " - " + SdlDB.SQLGetString(dr["Description"]).Trim());
+            }
+            AddButton("Set status", new EventHandler(SetButton_Click));
+        }
+
+        protected override void LoadList()
+        {
+            Dictionary<int, DataRow> statuses = Query("SELECT * FROM GarletorProductStatuses").Rows.Cast<DataRow>()
+                .GroupBy(r => SdlDB.SQLGetId(r["ProductStatusID"])).ToDictionary(g => g.Key, g => g.First());
+            Dictionary<int, int> roomStatus = Query("SELECT ProductID,ProductStatusID FROM GarletorProducts WHERE ProductStatusID IS NOT NULL").Rows.Cast<DataRow>()
+                .GroupBy(r => SdlDB.SQLGetId(r["ProductID"])).ToDictionary(g => g.Key, g => SdlDB.SQLGetId(g.First()["ProductStatusID"]));
+            foreach (BrameviaProduct room in SdlCache.Products.Where(p => mProductID > 0 ? p.ProductID == mProductID : p.IsActive && SdlCache.IsAccommodation(p.ProductID)).OrderBy(p => p.Name))
+            {
+                int statusID;
+                DataRow status = roomStatus.TryGetValue(room.ProductID, out statusID) && statuses.ContainsKey(statusID) ? statuses[statusID] : null;
+                ListViewItem item = AddRow(room.ProductID, room.Name, SdlCache.GetProductTypeNameFromProductID(room.ProductID),
+                                           status == null ? "" : status["Code"], status == null ? "" : status["Description"]);
+                item.Selected = room.ProductID == mProductID;
+                if (status == null) continue;
+                item.UseItemStyleForSubItems = true;
+                item.ForeColor = colour(status, "ColFore");
+                item.BackColor = colour(status, "ColBack");
             }
         }
 
-        private void SaveButton_Click(object sender, EventArgs e)
+        private static Color colour(DataRow pStatus, string pPrefix)
         {
-            string refused = mStatuses.Refused(StatusesGrid);
-            if (refused != null) { MessageLabel.Text = refused; return; }
-            MessageLabel.Text = mStatuses.SaveChanges(StatusesGrid) + " statuses saved.";
-            loadStatuses();
+            return Color.FromArgb(SdlDB.SQLGetZeroId(pStatus[pPrefix + "R"]), SdlDB.SQLGetZeroId(pStatus[pPrefix + "G"]), SdlDB.SQLGetZeroId(pStatus[pPrefix + "B"]));
         }
 
         private void SetButton_Click(object sender, EventArgs e)
         {
-            if (ScreenData.Id(StatusList) < 0) { MessageLabel.Text = "Choose the room's status."; return; }
-            int rows = ScreenData.Execute("UPDATE GarletorProducts SET ProductStatusID=@StatusID WHERE ProductID=@ProductID", "@StatusID", ScreenData.Id(StatusList), "@ProductID", mProductID);
-            MessageLabel.Text = rows > 0 ? "Room " + SdlCache.GetProductName(mProductID) + " is now " + StatusList.Text + "." : "The room was not found.";
+            if (StatusComboBox.SelectedIndex < 0 || SelectedIDs.Count == 0)
+            {
+                Message.Text = "Select the rooms and the status to give them.";
+                return;
+            }
+            int statusID = mStatusIDs[StatusComboBox.SelectedIndex];
+            List<int> rooms = SelectedIDs;
+            List<string> missed = rooms.Where(id => Execute("UPDATE GarletorProducts SET ProductStatusID=@StatusID WHERE ProductID=@ProductID",
+                                                             "@StatusID", statusID, "@ProductID", id) == 0).Select(id => SdlCache.GetProductName(id)).ToList();
+            Message.Text = missed.Count == 0 ? "" : "Not found in the products table: " + string.Join(", ", missed) + ".";
+            RefreshList();
+            foreach (ListViewItem item in List.Items) item.Selected = rooms.Contains((int)item.Tag);
         }
     }
 }

@@ -1,60 +1,49 @@
 using System;
+using System.Data;
 using System.Windows.Forms;
-using BrivaRa;
 using JalvaVel;
-using JalvaVel.LordaliaWCF;
 
 namespace SulUtils
 {
     /// <summary>
-    /// The venue's links to other systems: the fiscal (ESD) device, the reservation server the POS posts to, the
-    /// NightsBridge booking system, the QR payment site, the SMS, guest-app and e-guest services and the user that
-    /// interfaces post as. Test asks the server whether the fiscal device and the POS reservation server answer;
-    /// Save stores the settings and reloads the venue into SdlCache.
+    /// Interfaces: what the telephone and POS interfaces posted between two days, newest first: the
+    /// transactions saved under the venue's interface user (call charges and the like) and the POS sales
+    /// posted to a reservation, with the folio, room and guest each was charged to.
     /// </summary>
-    public class SulInterface : FormTemplate
+    public class SulInterface : SulListForm
     {
-        private SdlVenueInfo mVenue;
-        private SettingsPanel InterfacePanel;
-        private Label MessageLabel;
+        private DateTimePicker FromPicker;
+        private DateTimePicker ToPicker;
+        private ComboBox SourceComboBox;
 
         public SulInterface()
+            : base("Interfaces", 0, "Date|120", "Source|80", "Folio|60", "Room|80", "Guest|160", "Description|200", "Amount|80")
         {
-            mVenue = SdlDB.DBServer.GetActiveVenue() ?? new SdlVenueInfo();
-            InitializeComponent();
+            FromPicker = AddDateFilter("From", DateTime.Today.AddDays(-7));
+            ToPicker = AddDateFilter("to", DateTime.Today);
+            SourceComboBox = AddFilter("Source", new ComboBox(), 100);
+            SourceComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
+            SourceComboBox.Items.AddRange(new object[] { "All", "Telephone", "POS" });
+            SourceComboBox.SelectedIndex = 0;
+            AddRefreshButton();
         }
 
-        private void InitializeComponent()
+        protected override void LoadList()
         {
-            ScreenData.Window(this, "Interfaces", 520, 500);
-            InterfacePanel = new SettingsPanel(mVenue, "Fiscal device (ESD)=ESDActive", "ESD device=ESDDeviceID", "ESD terminal=ESDTerminalID",
-                "POS reservation server=POSRemoteResIPAddress", "Its port=POSRemoteResIPPort", "Post casual sales to it=POSRemoteResPostCasualSales",
-                "NightsBridge BB ID=NightsBridgeBBID", "QR payment site=DaldefenSiteID", "QR payment merchant=DaldefenMerchantID",
-                "SMS service=AllowSMSWebservice", "Guest app=AllowGOA", "E-guest=AllowEGuest", "Interface user=InterfaceUserID");
-            InterfacePanel.SetBounds(12, 12, 496, 400);
-            InterfacePanel.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            Controls.Add(InterfacePanel);
-            MessageLabel = ScreenData.Label(this, "", 12, 420, 496);
-            MessageLabel.Height = 36;
-            MessageLabel.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
-            ScreenData.Button(this, "Test", 226, 462, TestButton_Click).Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            ScreenData.Button(this, "Save", 322, 462, SaveButton_Click).Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            ScreenData.Button(this, "Close", 418, 462, (s, e) => Close()).Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-        }
-
-        private void TestButton_Click(object sender, EventArgs e)
-        {
-            string esd = !mVenue.ESDActive ? "not used" : SdlDB.DBServer.ISESDConnected() ? "answers" : "does not answer";
-            string pos = string.IsNullOrEmpty(mVenue.POSRemoteResIPAddress) ? "not used" : SdlDB.DBServer.PosRemoteServerCanBeUsed() ? "answers" : "does not answer";
-            MessageLabel.Text = "Fiscal device: " + esd + ". POS reservation server: " + pos + ". (Saved settings.)";
-        }
-
-        private void SaveButton_Click(object sender, EventArgs e)
-        {
-            InterfacePanel.Save();
-            if (!SdlDB.DBServer.SaveVenueInfo(ref mVenue, SdlCache.ActiveUserID)) { MessageLabel.Text = "The settings were not saved."; return; }
-            SdlCache.ResetVenue();
-            MessageLabel.Text = "Saved.";
+            DataTable dt = Query("SELECT T.TransactionID,T.DateEffective,T.PosTabID,T.ReservationID,T.ProductID,T.Comments,T.Amount,R.ProductID AS RoomID,C.FirstName,C.LastName"
+                                 + " FROM SdTransactions T LEFT JOIN SdReservations R ON R.ReservationID=T.ReservationID LEFT JOIN " + SdlCache.ContactTableName + " C ON C.ContactID=R.ContactID"
+                                 + " WHERE T.Cancel_TransactionID IS NULL AND T.DateEffective>=@From AND T.DateEffective<@To"
+                                 + " AND ((@Source<>2 AND T.PosTabID IS NULL AND T.UserID=@InterfaceUserID) OR (@Source<>1 AND T.PosTabID IS NOT NULL AND T.ReservationID IS NOT NULL))"
+                                 + " ORDER BY T.DateEffective DESC,T.TransactionID DESC",
+                                 "@From", FromPicker.Value.Date, "@To", ToPicker.Value.Date.AddDays(1), "@Source", SourceComboBox.SelectedIndex,
+                                 "@InterfaceUserID", SdlCache.Interfaces.InterfaceUserID);
+            foreach (DataRow dr in dt.Rows)
+            {
+                string text = SdlDB.SQLGetString(dr["Comments"]).Trim();
+                AddRow(SdlDB.SQLGetId(dr["TransactionID"]), dr["DateEffective"], dr["PosTabID"] is DBNull ? "Telephone" : "POS", dr["ReservationID"],
+                       SdlCache.GetProductName(SdlDB.SQLGetId(dr["RoomID"])), Name(dr), text.Length > 0 ? text : SdlCache.GetProductName(SdlDB.SQLGetId(dr["ProductID"])),
+                       SdlDB.SQLGetDecimal(dr["Amount"]));
+            }
         }
     }
 }

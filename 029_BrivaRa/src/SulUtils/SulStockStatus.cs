@@ -3,74 +3,59 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using BrivaRa;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
 
 namespace SulUtils
 {
     /// <summary>
-    /// The stock status of every stock product in a store (or all stores, -1): on hand, re-order level, last price
-    /// paid and whether it is out, to be re-ordered or fine; optionally only those to order. Excel takes the list.
+    /// Stock status: each stock product's units on hand in each storage area (SdlGoodsOnHand) against its
+    /// re-order level; those at or below it are to be re-ordered. A storage area or "re-order only" narrows
+    /// the list; pProductID above 0 shows that product only.
     /// </summary>
-    public class SulStockStatus : FormTemplate
+    public class SulStockStatus : SulListForm
     {
-        private int mStorageAreaID;
-        private ComboBox StoreList;
-        private CheckBox ToOrderCheckBox;
-        private DataGridView StatusGrid;
-        private Label MessageLabel;
+        private readonly int mProductID;
+        private readonly List<int> mAreaIDs = new List<int> { -1 };
+        private ComboBox AreaComboBox;
+        private CheckBox ReorderCheckBox;
 
-        public SulStockStatus(int pStorageAreaID)
+        public SulStockStatus(int pProductID)
+            : base("Stock status", 0, "Product|200", "Storage area|140", "On hand|80", "Re-order level|90", "Status|100")
         {
-            mStorageAreaID = pStorageAreaID;
-            InitializeComponent();
-            ScreenData.Fill(StoreList, new[] { new KeyValuePair<int, string>(-1, "All stores") }.Concat(ScreenData.Stores()));
-            StoreList.SelectedValue = mStorageAreaID;
-            StoreList.SelectedIndexChanged += (s, e) => loadStatus();
-            ToOrderCheckBox.CheckedChanged += (s, e) => loadStatus();
-            loadStatus();
-        }
-
-        private void InitializeComponent()
-        {
-            ScreenData.Window(this, "Stock status", 640, 460);
-            ScreenData.Label(this, "Store", 12, 12, 45);
-            StoreList = ScreenData.List(this, 60, 12, 200);
-            ToOrderCheckBox = ScreenData.Add(this, new CheckBox(), 275, 12, 200);
-            ToOrderCheckBox.Text = "Only what is to be ordered";
-            StatusGrid = ScreenData.Grid(this, 12, 45, 616, 360);
-            MessageLabel = ScreenData.Label(this, "", 12, 426, 400);
-            MessageLabel.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
-            ScreenData.Button(this, "Excel", 442, 424, ExcelButton_Click).Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            ScreenData.Button(this, "Close", 538, 424, (s, e) => Close()).Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-        }
-
-        private void loadStatus()
-        {
-            int store = ScreenData.Id(StoreList);
-            Dictionary<int, decimal> onHand = ScreenData.Table("SELECT ProductID, SUM(BalanceAvail) FROM SdlGoodsOnHand" + (store > 0 ? " WHERE StorageAreaID=@StorageAreaID" : "") + " GROUP BY ProductID",
-                "@StorageAreaID", store).Rows.Cast<DataRow>().ToDictionary(r => SdlDB.SQLGetId(r[0]), r => SdlDB.SQLGetDecimal(r[1]));
-            DataTable table = new DataTable();
-            table.Columns.Add("Product", typeof(string));
-            table.Columns.Add("On hand", typeof(decimal));
-            table.Columns.Add("Re-order level", typeof(decimal));
-            table.Columns.Add("Last price", typeof(decimal));
-            table.Columns.Add("Status", typeof(string));
-            foreach (BrameviaProduct product in SdlCache.Products.Where(p => p.IsActive && p.IsStockItem).OrderBy(p => p.Name))
+            mProductID = pProductID;
+            AreaComboBox = AddFilter("Storage area", new ComboBox(), 150);
+            AreaComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
+            AreaComboBox.Items.Add("All");
+            foreach (StorageArea area in SdlCache.StorageAreas.Where(a => a.IsActive))
             {
-                decimal stock = onHand.ContainsKey(product.ProductID) ? onHand[product.ProductID] : 0;
-                string status = stock <= 0 ? "Out of stock" : stock <= product.ReOrderLevel ? "Re-order" : "In stock";
-                if (ToOrderCheckBox.Checked && status == "In stock") continue;
-                table.Rows.Add(product.Name, stock, product.ReOrderLevel, SdlDB.DBServer.GetProductLastPrice(product.ProductID), status);
+                mAreaIDs.Add(area.AreaID);
+                AreaComboBox.Items.Add(area.Name);
             }
-            StatusGrid.DataSource = table;
-            MessageLabel.Text = table.Rows.Cast<DataRow>().Count(r => (string)r["Status"] != "In stock") + " products to order.";
+            AreaComboBox.SelectedIndex = 0;
+            AreaComboBox.SelectedIndexChanged += delegate { RefreshList(); };
+            ReorderCheckBox = AddFilter("", new CheckBox(), 130);
+            ReorderCheckBox.Text = "Re-order only";
+            ReorderCheckBox.CheckedChanged += delegate { RefreshList(); };
         }
 
-        private void ExcelButton_Click(object sender, EventArgs e)
+        protected override void LoadList()
         {
-            ScreenData.Excel("Stock status", (DataTable)StatusGrid.DataSource);
+            int areaID = mAreaIDs[Math.Max(0, AreaComboBox.SelectedIndex)];
+            DataTable dt = Query("SELECT ProductID,StorageAreaID,SUM(BalanceAvail) AS OnHand FROM SdlGoodsOnHand WHERE (@AreaID<0 OR StorageAreaID=@AreaID)"
+                                 + " AND (@ProductID<=0 OR ProductID=@ProductID) GROUP BY ProductID,StorageAreaID", "@AreaID", areaID, "@ProductID", mProductID);
+            ILookup<int, DataRow> onHand = dt.Rows.Cast<DataRow>().ToLookup(r => SdlDB.SQLGetId(r["ProductID"]));
+            foreach (BrameviaProduct product in SdlCache.Products.Where(p => mProductID > 0 ? p.ProductID == mProductID : p.IsStockItem && p.IsActive).OrderBy(p => p.Name))
+            {
+                List<KeyValuePair<int, decimal>> areas = onHand[product.ProductID].Select(r => new KeyValuePair<int, decimal>(SdlDB.SQLGetId(r["StorageAreaID"]), SdlDB.SQLGetDecimal(r["OnHand"]))).ToList();
+                if (areas.Count == 0) areas.Add(new KeyValuePair<int, decimal>(areaID, 0));
+                foreach (KeyValuePair<int, decimal> area in areas)
+                {
+                    string status = area.Value <= 0 ? "Out of stock" : area.Value <= product.ReOrderLevel ? "Re-order" : "In stock";
+                    if (ReorderCheckBox.Checked && status == "In stock") continue;
+                    AddRow(product.ProductID, product.Name, area.Key < 0 ? "" : SdlCache.GetStorageAreaName(area.Key), area.Value, product.ReOrderLevel, status);
+                }
+            }
         }
     }
 }

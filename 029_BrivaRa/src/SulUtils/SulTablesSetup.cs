@@ -65,7 +65,7 @@ namespace SulUtils
                 case tableType.MasterTables:
                     Sheet subCategories = objects<SubCategory>("Sub categories", () => SdlDB.DBServer.LoadAllSubCategories(), s => SdlDB.DBServer.SaveSubCategory(ref s), "SubCategoryID", "Name", "Description", "ProductTypeID", "IsActive");
                     subCategories.Lookups["ProductTypeID"] = productTypes;
-                    return new List<Sheet> { new SqlSheet { Title = "Storage areas", Table = "GarletorStorageAreas", Key = "AreaID", Identity = false, Columns = new[] { "Name" } }, subCategories,
+                    return new List<Sheet> { new SqlSheet { Title = "Storage areas", Table = "SdlStorageAreas", Key = "AreaID", Identity = false, Columns = new[] { "Name", "IsActive" } }, subCategories,
                         new SqlSheet { Title = "Issue reasons", Table = "GarletorIssueReasons", Key = "ReasonID", Identity = false, Columns = new[] { "Reason", "IsActive" } } };
                 case tableType.Employees:
                     return new List<Sheet> { objects<SdlUser>("Employees", () => SdlDB.DBServer.LoadAllUsers(), u => SdlDB.DBServer.SaveUser(ref u, true), "UserID",

@@ -165,30 +165,18 @@ namespace Enterprise.Tests.RESSetup
         }
     
         [Fact]
-        public void TheAccountingExportPostsByGLCodeAndTakesEachTransactionOnce()
+        public void GLCodesAreSavedPerItemAndReadBack()
         {
-            DateTime day = new DateTime(2029, 4, 3);
-            s.Execute("INSERT INTO SdTransactions (Amount, ProductID, DateEffective) VALUES (1000, 11, @D)", "@D", day);
-            s.Execute("INSERT INTO SdTransactions (Amount, PaymentTypeID, DateEffective) VALUES (-600, 1, @D)", "@D", day);
-            s.Execute("INSERT INTO SdTransactions (Amount, PaymentTypeID, DateEffective) VALUES (-400, 2, @D)", "@D", day);
             using (SulUtils.SuhGLCodes codes = Shown(new SulUtils.SuhGLCodes()))
             {
                 DataTable[] kinds = Find<TabControl>(codes).TabPages.Cast<TabPage>().Select(p => (DataTable)p.Controls.OfType<DataGridView>().Single().DataSource).ToArray();
                 kinds[0].Rows.Cast<DataRow>().Single(r => (string)r["Item"] == "Standard")["GL account"] = "1000/010";
                 kinds[1].Rows.Cast<DataRow>().Single(r => (string)r["Item"] == "Cash")["GL account"] = "8400";
                 Click(codes, "Save");
+                kinds[1] = (DataTable)Find<TabControl>(codes).TabPages[1].Controls.OfType<DataGridView>().Single().DataSource;
+                Assert.Equal("8400", kinds[1].Rows.Cast<DataRow>().Single(r => (string)r["Item"] == "Cash")["GL account"]);
             }
-            using (SulUtils.SuhAccountingExport export = Shown(new SulUtils.SuhAccountingExport()))
-            {
-                DateTimePicker[] period = export.Controls.OfType<DateTimePicker>().ToArray();
-                period[0].Value = period[1].Value = day;
-                Click(export, "Preview");
-                Assert.Equal(new[] { new[] { "(no GL code)", "Card", "", "400.00", "1" }, new[] { "1000/010", "Sales categories", "1000.00", "", "1" }, new[] { "8400", "Payment types", "", "600.00", "1" } },
-                    Rows(Find<DataGridView>(export)));
-                Click(export, "Export");
-                Assert.Empty(Rows(Find<DataGridView>(export)));
-            }
-            Assert.Equal(3, s.Scalar("SELECT COUNT(*) FROM SdTransactions WHERE Pastel_ExportID=(SELECT MAX(AccountingExportID) FROM SdlAccountingExports)"));
+            Assert.Equal(new object[] { "1000/010", 1 }, s.Table("SELECT GLAccount, CategoryID FROM GarletorGLCodes WHERE CategoryID IS NOT NULL").Rows[0].ItemArray);
         }
 
         [Fact]

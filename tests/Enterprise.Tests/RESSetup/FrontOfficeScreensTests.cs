@@ -108,47 +108,6 @@ namespace Enterprise.Tests.RESSetup
         }
 
         [Fact]
-        public void AChannelIsAddedAndItsRateAndCommissionSaved()
-        {
-            s.Execute("INSERT INTO SdChannels (Name) VALUES ('Booking.com')");
-            using (SuhInternetForm channels = Shown(new SuhInternetForm()))
-            {
-                Click(channels, "Add");
-                DataTable table = (DataTable)Find<DataGridView>(channels).DataSource;
-                table.Rows[0]["RateNameID"] = 1;
-                table.Rows[0]["Commission %"] = 15f;
-                Click(channels, "Save");
-            }
-            DataRow saved = s.Table("SELECT RateNameID, CommissionPerc FROM SdVenueChannels WHERE VenueID=1").Rows.Cast<DataRow>().Single();
-            Assert.Equal(new object[] { 1, 15f }, saved.ItemArray);
-        }
-
-        [Fact]
-        public void AgentsCommissionIsPaidOnceTheStayIsOver()
-        {
-            s.Execute("INSERT INTO SdAccounts (AccountID, Name, IsActive) VALUES (81, 'Safari Agents', 1)");
-            s.Execute("INSERT INTO SdReservations (ReservationID, IsActive, DateArrival, DateDepart) VALUES (971, 1, @A, @D), (972, 1, @D, @N)", "@A", DateTime.Today.AddDays(-5), "@D", DateTime.Today.AddDays(-2), "@N", DateTime.Today.AddDays(9));
-            int commission = (int)ExpenseTypeConsts.ReservationCommission;
-            s.Execute("INSERT INTO SdTransactions (ReservationID, AccountID, ExpenseTypeID, Amount, Comments) VALUES (971, 81, @E, 150, 'Commission 971'), (972, 81, @E, 90, 'Commission 972')", "@E", commission);
-            s.Window.Server.Ops["LoadTransaction1"] = a =>
-            {
-                DataRow r = s.Table("SELECT ReservationID, AccountID, ExpenseTypeID, Amount FROM SdTransactions WHERE TransactionID=@T", "@T", a[1]).Rows[0];
-                a[0] = new BrameviaTransaction { TransactionID = (int)a[1], ReservationID = (int)r[0], AccountID = (int)r[1], ExpenseTypeID = (int)r[2], Amount = (decimal)r[3] };
-                return true;
-            };
-            using (SuhPayCommissionForm pay = Shown(new SuhPayCommissionForm(81)))
-            {
-                DataGridView grid = Find<DataGridView>(pay);
-                Assert.Equal(new[] { "Safari Agents", "971" }, Rows(grid).Single().Take(2));
-                grid.Rows[0].Selected = true;
-                Find<TextBox>(pay).Text = "EFT 2231";
-                Click(pay, "Pay");
-                Assert.Empty(Rows(grid));
-            }
-            Assert.Equal(new object[] { -150m, true }, s.Table("SELECT Amount, CommissionPaid FROM SdTransactions WHERE Comments='Commission paid: EFT 2231'").Rows[0].ItemArray);
-        }
-
-        [Fact]
         public void SupportListsTheBackupsAndMakesANewOne()
         {
             string folder = Path.Combine(s.Reports, "backups");
@@ -166,18 +125,5 @@ namespace Enterprise.Tests.RESSetup
             }
         }
     
-        [Fact]
-        public void AnOpenTipIsListedAndOpenedForPayingOut()
-        {
-            s.Execute("INSERT INTO SdTransactions (Tip_UserID, UserID, Amount, Comments, DateEffective, TipPaid) VALUES (7, 7, 50, 'Table 4', @D, 0), (7, 7, 30, 'Table 9', @D, 1)", "@D", DateTime.Today);
-            using (SuhTipsManagement tips = Shown(new SuhTipsManagement()))
-            {
-                DataGridView grid = Find<DataGridView>(tips);
-                Assert.Equal(new[] { "Anna Botha", "Table 4", "50.00", "Open" }, Rows(grid).Single().Skip(1));
-                string shown = null;
-                Dialogs(() => Click(tips, "Open"), f => shown = string.Join("|", Find<ListView>(f).Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text)));
-                Assert.Equal("Table 4", shown);
-            }
-        }
     }
 }

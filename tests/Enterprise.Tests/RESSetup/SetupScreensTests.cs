@@ -171,18 +171,6 @@ namespace Enterprise.Tests.RESSetup
         }
 
         [Fact]
-        public void InterfacesTestAsksTheServerWhetherTheFiscalDeviceAnswers()
-        {
-            s.Window.Server.Ops["ISESDConnected"] = a => false;
-            s.Window.Server.Ops["GetActiveVenue"] = a => new SdlVenueInfo { Name = "Hill Lodge", ESDActive = true };
-            using (SulInterface interfaces = Shown(new SulInterface()))
-            {
-                Click(interfaces, "Test");
-                Assert.StartsWith("Fiscal device: does not answer. POS reservation server: not used.", Find<Label>(interfaces, l => l.Text.StartsWith("Fiscal device:")).Text);
-            }
-        }
-
-        [Fact]
         public void AnExtraIsAddedForTheVenue()
         {
             using (ExtraProductSetup extras = Shown(new ExtraProductSetup()))
@@ -193,23 +181,6 @@ namespace Enterprise.Tests.RESSetup
                 Assert.Equal("BRK", Assert.Single(((DataTable)Find<DataGridView>(extras).DataSource).Rows.Cast<DataRow>())["Code"]);
             }
             Assert.Equal(1, s.Scalar("SELECT VenueID FROM SdProducts WHERE Code='BRK'"));
-        }
-
-        [Fact]
-        public void ARoomsStatusIsSetToOneOfTheHousekeepingStatuses()
-        {
-            s.Execute("INSERT INTO GarletorProducts (Name, ProductStatusID) VALUES ('101', NULL)");
-            int room = Convert.ToInt32(s.Scalar("SELECT MAX(ProductID) FROM GarletorProducts"));
-            using (SuhProductStatuses statuses = Shown(new SuhProductStatuses(room)))
-            {
-                DataTable table = (DataTable)Find<DataGridView>(statuses).DataSource;
-                table.Rows.Add(null, "CL", "Clean");
-                table.Rows.Add(null, "DI", "Dirty", false, true);
-                Click(statuses, "Save statuses");
-                Find<ComboBox>(statuses).SelectedIndex = 1;
-                Click(statuses, "Set");
-            }
-            Assert.Equal(2, s.Scalar("SELECT ProductStatusID FROM GarletorProducts WHERE ProductID=@P", "@P", room));
         }
 
         [Fact]

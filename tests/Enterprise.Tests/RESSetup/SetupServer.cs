@@ -63,6 +63,12 @@ namespace Enterprise.Tests.RESSetup
             ops["LoadReservation1"] = a => new BrameviaReservation { ReservationID = Convert.ToInt32(Scalar("SELECT ISNULL(MAX(ReservationID),-1) FROM SdReservations WHERE ReservationID=@R", "@R", a[0])) };
             ops["GetContactID"] = a => Convert.ToInt32(Scalar("SELECT ISNULL(MAX(ContactID),-1) FROM SdReservations WHERE ReservationID=@R", "@R", a[0]));
             ops["AddActivity"] = a => null;
+            ops["GetnextValueSequence"] = a =>
+            {
+                int next = Convert.ToInt32(Scalar("SELECT NextValue FROM SsSequences WHERE TableName=@T", "@T", a[0]));
+                Execute("UPDATE SsSequences SET NextValue=NextValue+1 WHERE TableName=@T", "@T", a[0]);
+                return next;
+            };
             ops["LoadContact"] = a => Support.DocumentServer.Blank<SdlContact>();
             ops["LoadReservation"] = a => Support.DocumentServer.Blank<BrameviaReservation>();
             ops["GetGroupReservations"] = a => null;
@@ -80,8 +86,8 @@ namespace Enterprise.Tests.RESSetup
         }
 
         /// <summary>
-        /// The rows of a query. A query of a table that database/schema.sql lacks (SdlCache's reload asks for
-        /// SdPaymentDevices) gets no rows, as the RES window's own server gives.
+        /// The rows of a query. A query of a table that database/schema.sql lacks gets no rows, as the RES window's
+        /// own server gives.
         /// </summary>
         public DataSet Query(string pSql, List<DBParam> pParams)
         {

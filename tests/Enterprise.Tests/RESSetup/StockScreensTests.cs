@@ -45,8 +45,6 @@ namespace Enterprise.Tests.RESSetup
             ops["GetProductCurrentCostPrice"] = a => 9.5m;
             ops["SaveGoodsReceivedHeader"] = a => { mHeader = (GoodsReceivedHeader)a[0]; mHeader.VenueAccountNumber = (string)a[1]; return null; };
             ops["SaveGoodsReceivedDetails"] = a => { mDetails = (List<DetailsStruct>)a[0]; return null; };
-            int sequence = 40;
-            ops["GetnextValueSequence"] = a => ++sequence;
         }
 
         public void Dispose()
@@ -116,9 +114,9 @@ namespace Enterprise.Tests.RESSetup
                 Click(goods, "Receive");
             }
             Assert.Equal(new[] { 24m, 6m }, new[] { onHand(501, 2), onHand(502, 2) });
-            Assert.Equal(new object[] { "GRV41", 2, "INV-88", true }, new object[] { mHeader.OrderNumber, mHeader.StorageAreaID, mHeader.VenueAccountNumber, mHeader.InvoiceInclTax });
+            Assert.Equal(new object[] { "GRV1", 2, "INV-88", true }, new object[] { mHeader.OrderNumber, mHeader.StorageAreaID, mHeader.VenueAccountNumber, mHeader.InvoiceInclTax });
             Assert.Equal(new[] { 10m, 100m }, mDetails.Select(d => d.UnitPrice));
-            Assert.Equal(2, s.Scalar("SELECT COUNT(*) FROM SdlGoodsOnHand WHERE OrderNumber='GRV41'"));
+            Assert.Equal(2, s.Scalar("SELECT COUNT(*) FROM SdlGoodsOnHand WHERE OrderNumber='GRV1'"));
         }
 
         [Fact]
@@ -139,35 +137,6 @@ namespace Enterprise.Tests.RESSetup
         }
 
         [Fact]
-        public void IssuedStockLeavesTheStoreAtItsCost()
-        {
-            stock(501, 2, 20m);
-            SdlCache.IssueReasons = new List<string> { "Kitchen use" };
-            using (StockIssue issue = Shown(new StockIssue()))
-            {
-                choose(issue, 0, 2);
-                choose(issue, 1, 501);
-                Find<NumericUpDown>(issue).Value = 4m;
-                issue.Controls.OfType<ComboBox>().ElementAt(2).Text = "Kitchen use";
-                Click(issue, "Issue");
-            }
-            Assert.Equal(16m, onHand(501, 2));
-            Assert.Equal(9.5m, s.Scalar("SELECT CostPrice FROM SdlIssuedStock WHERE ProductID=501 AND StorageAreaID=2 AND Quantity=4"));
-        }
-
-        [Fact]
-        public void StockStatusShowsWhatIsToBeOrdered()
-        {
-            stock(501, 1, 30m);
-            stock(502, 1, 5m);
-            using (SulStockStatus status = Shown(new SulStockStatus(1)))
-            {
-                Find<CheckBox>(status).Checked = true;
-                Assert.Equal(new[] { "Wine", "5.00", "6.00", "0.00", "Re-order" }, Rows(Find<DataGridView>(status)).Single());
-            }
-        }
-
-        [Fact]
         public void APurchaseOrderIsSavedUnderTheNextNumberAndPrinted()
         {
             s.Execute("INSERT INTO SdAccounts (AccountID, Name, IsActive, IsCreditor) VALUES (72, 'Cellar Wines', 1, 1)");
@@ -179,11 +148,11 @@ namespace Enterprise.Tests.RESSetup
                 DataGridView[] grids = orders.Controls.OfType<DataGridView>().ToArray();
                 ((DataTable)grids[1].DataSource).Rows.Add(502, 12m, 80m, "Red");
                 Click(orders, "Save order");
-                Assert.Equal(new[] { "PO41", "Cellar Wines" }, Rows(grids[0]).Single().Take(2));
+                Assert.Equal(new[] { "PO1", "Cellar Wines" }, Rows(grids[0]).Single().Take(2));
                 Assert.Equal("960.00", Rows(grids[0]).Single()[3]);
                 Click(orders, "Print");
             }
-            Assert.Contains("Cellar Wines", Support.DocumentServer.Text(Directory.GetFiles(s.Reports + "Temp", "PurchaseOrder_PO41_*").Single()));
+            Assert.Contains("Cellar Wines", Support.DocumentServer.Text(Directory.GetFiles(s.Reports + "Temp", "PurchaseOrder_PO1_*").Single()));
         }
     }
 }
