@@ -3093,8 +3093,8 @@ CREATE TABLE SdlReservationText3s (
     IsActive bit NULL
 );
 CREATE TABLE SdlPOSRateRules (
-    POSRateRuleID int IDENTITY(1,1) PRIMARY KEY,
-    ActiveRuleID int NULL,
+    POSRateRuleID int NULL,
+    ActiveRuleID int IDENTITY(1,1) PRIMARY KEY,
     Description nvarchar(max) NULL,
     ProductID int NULL,
     ProductTypeID int NULL,
@@ -3175,4 +3175,50 @@ CREATE TABLE GarletorLanguages (
 CREATE TABLE GarletorRelationshipTypes (
     RelationshipTypeID int IDENTITY(1,1) PRIMARY KEY,
     Name nvarchar(255) NULL
+);
+
+-- LordaliaServer's POS, stock and recipe operations (037 WEBHOST, issue 16): what a stock loss and a stock-take
+-- schedule record, who has a recipe open, each move of stock on hand, the order the POS shows its buttons in, the
+-- venue's Daldefen, NightsBridge and fiscal-device settings, and the lines a tab posted to the remote system.
+ALTER TABLE SdlStockLoss ADD Quantity smallint NULL;
+ALTER TABLE SdlStockLoss ADD Reason nvarchar(max) NULL;
+ALTER TABLE SdlStockLoss ADD SalesDepartmentID int NULL;
+ALTER TABLE SdlStockSchedule ADD StockListDateTime datetime NULL;
+ALTER TABLE SdlStockSchedule ADD StockListUserID int NULL;
+ALTER TABLE SdlStockSchedule ADD StockTakenUserID int NULL;
+CREATE TABLE SsOpenRecipes (
+    RecipeID int NULL,
+    UserID int NULL
+);
+CREATE TABLE SdlStockMovements (
+    StockMovementID int IDENTITY(1,1) PRIMARY KEY,
+    ProductID int NULL,
+    StorageAreaID int NULL,
+    Quantity decimal(18,4) NULL,
+    OrderNumber nvarchar(255) NULL,
+    CostPrice decimal(18,4) NULL,
+    IsStockTake bit NULL,
+    Reason nvarchar(max) NULL,
+    TransactionID int NULL,
+    UserID int NULL,
+    DateCreated datetime NULL
+);
+CREATE TABLE SdlPOSDisplaySequences (
+    POSTerminalID int NULL,
+    ProductTypeID int NULL,
+    SubCategoryID int NULL,
+    ProductID int NULL,
+    DisplaySequence int NULL
+);
+ALTER TABLE SdVenues ADD DaldefenMerchantID int NULL;
+ALTER TABLE SdVenues ADD DaldefenKey uniqueidentifier NULL;
+ALTER TABLE SdVenues ADD DaldefenToken uniqueidentifier NULL;
+ALTER TABLE SdVenues ADD NightsBridgeBBID nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD ESDActive bit NULL;
+ALTER TABLE SdVenues ADD ESDDeviceID int NULL;
+ALTER TABLE SdVenues ADD ESDTerminalID nvarchar(255) NULL;
+CREATE TABLE SdlPOSRemoteTransactions (
+    PosTabID int NULL,
+    TransactionID int NULL,
+    RemoteTransactionID int NULL
 );
