@@ -851,6 +851,16 @@ CREATE TABLE SdlAttractions (
     IsActive bit NULL
 );
 
+-- The venue's monthly budget per sales category (SuhBudgets, issue 13).
+CREATE TABLE SdlBudgets (
+    BudgetID int IDENTITY(1,1) PRIMARY KEY,
+    VenueID int NULL,
+    BudgetYear int NULL,
+    BudgetMonth int NULL,
+    ProductTypeID int NULL,
+    Amount decimal(18,2) NULL
+);
+
 CREATE TABLE SdlCities (
     CityID int IDENTITY(1,1) PRIMARY KEY,
     Name nvarchar(255) NULL,
@@ -2336,7 +2346,7 @@ CREATE TABLE SdVenues (
     ProFormaHeader nvarchar(max) NULL,
     DepositHeader nvarchar(255) NULL,
     WaitlistHeader nvarchar(max) NULL,
-    QuotationHeader bit NULL,
+    QuotationHeader nvarchar(max) NULL,
     InvoiceBanking bit NULL,
     ProFormaBanking bit NULL,
     DepositBanking bit NULL,
@@ -2423,6 +2433,35 @@ CREATE TABLE SdVenues (
     InvSummarisePackages nvarchar(255) NULL,
     SMSWebService nvarchar(255) NULL
 );
+
+-- The venue's settings the RES setup screens keep (key cards, bank, invoice layout; issue 13).
+ALTER TABLE SdVenues ADD KeyCardProvider int NULL;
+ALTER TABLE SdVenues ADD KeyCardHostName nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD KeyCardPortNumber int NULL;
+ALTER TABLE SdVenues ADD KeyCardLicenseCode nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD KeyCardApplicationName nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD KeyCardUserGroup nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD KeyCardUserType nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD KeyCardDeviceID nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD KeyCardTrackOnly bit NULL;
+ALTER TABLE SdVenues ADD AllowDuplicateKeyCards bit NULL;
+ALTER TABLE SdVenues ADD BankName nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD BankBranchName nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD BankBranchCode nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD BankAccountHolder nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD BankAccountNumber nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD BankSwiftCode nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD InvoiceFormat int NULL;
+ALTER TABLE SdVenues ADD ProformaFormat int NULL;
+ALTER TABLE SdVenues ADD QuotationFormat int NULL;
+ALTER TABLE SdVenues ADD DepositFormat int NULL;
+ALTER TABLE SdVenues ADD InvoicePackage bit NULL;
+ALTER TABLE SdVenues ADD InvoiceStandardSummary bit NULL;
+ALTER TABLE SdVenues ADD InvoiceSummarisePackages bit NULL;
+ALTER TABLE SdVenues ADD InvoiceSummarisePackagesByDay bit NULL;
+ALTER TABLE SdVenues ADD ShowSubTotals bit NULL;
+ALTER TABLE SdVenues ADD ShowSummary bit NULL;
+ALTER TABLE SdVenues ADD LevyHeading nvarchar(255) NULL;
 
 CREATE TABLE SdWaitlistProducts (
     WaitlistID int NULL,
