@@ -1,116 +1,56 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
-using System.Data.SqlClient;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using Enterprise.Tests.SqlServer;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Enums;
-using JalvaVel.LordaliaWCF.Structs;
 using SulUtils;
 using Xunit;
 
 namespace Enterprise.Tests.RES
 {
     /// <summary>
-    /// The front-desk screens of SulUtils in the RES window, their lists read from the database (schema.sql on the
-    /// SQL Server stand-in) through the in-test server's GetDataSet2, their reservations loaded and saved there
-    /// too. Guests: Cara Jones (contact 9101), Carl Jonas (9102); rooms 101 (11), 102 (12), 103 (13); Ann Smith
-    /// holds 101 from tomorrow for two nights on the chart.
+    /// The front-desk screens of SulUtils in the RES window on LordaliaServer, their lists read from the database
+    /// through its raw SQL, their reservations loaded and saved through it too. Guests: Cara Jones (contact 9101),
+    /// Carl Jonas (9102); rooms 101 (11), 102 (12), 103 (13); Ann Smith holds 101 from tomorrow for two nights.
     /// </summary>
     [Collection("RES window")]
-    public class ResUtilsTests : IClassFixture<SqlServerFixture>, IDisposable
+    public class ResUtilsTests : IDisposable
     {
         private readonly ResWindow mWindow;
-        private readonly SqlServerFixture mDb;
-        private readonly Dictionary<string, Func<object[], object>> mOps;
+        private readonly RealRes mRes;
         private readonly List<KeyValuePair<FieldInfo, object>> mDetached = new List<KeyValuePair<FieldInfo, object>>();
         private readonly List<Form> mForms = new List<Form>();
         private static readonly DateTime Today = DateTime.Today;
 
-        public ResUtilsTests(ResWindow pWindow, SqlServerFixture pDb)
+        public ResUtilsTests(ResWindow pWindow)
         {
             mWindow = pWindow;
-            mDb = pDb;
-            Assert.True(mWindow.LogIn("anna", "Secret1"));
-            foreach (string table in new[] { "SdReservations", "SdContacts", "SdTransactions", "SxInvoiceTransaction", "SdInvoices" }) Sql("DELETE FROM " + table);
-            mOps = new Dictionary<string, Func<object[], object>>(mWindow.Server.Ops);
-            var ops = mWindow.Server.Ops;
-            ops["GetDataSet2"] = a => run((string)a[0], (List<DBParam>)a[1], true);
-            ops["SetDataSet2"] = a => run((string)a[0], (List<DBParam>)a[1], false);
-            ops["LoadReservation1"] = a =>
-            {
-                DataRow r = SdlDB.GetDataSetTable((DataSet)ops["GetDataSet2"](new object[] { "SELECT * FROM SdReservations WHERE ReservationID=" + a[0], null })).Rows[0];
-                return new BrameviaReservation { ReservationID = (int)r["ReservationID"], ProductID = (int)r["ProductID"], ContactID = (int)r["ContactID"],
-                    ReservationStatusID = (int)r["ReservationStatusID"], DateArrival = (DateTime)r["DateArrival"], DateDeparture = (DateTime)r["DateDepart"],
-                    IsActive = (bool)r["IsActive"], NoShow = SdlDB.SQLGetBoolean(r["NoShow"]), BalanceGuest = SdlDB.SQLGetDecimal(r["BalanceGuest"]) };
-            };
-            ops["SaveReservation"] = a =>
-            {
-                BrameviaReservation res = (BrameviaReservation)a[0];
-                Saved.Add(res);
-                if (res.ReservationID <= 0) res.ReservationID = 777;
-                else Sql("UPDATE SdReservations SET ReservationStatusID=@S,IsActive=@A,NoShow=@N WHERE ReservationID=@ID",
-                         "@S", res.ReservationStatusID, "@A", res.IsActive, "@N", res.NoShow, "@ID", res.ReservationID);
-                return true;
-            };
+            mRes = new RealRes(pWindow);
         }
-
-        private readonly List<BrameviaReservation> Saved = new List<BrameviaReservation>();
 
         public void Dispose()
         {
             foreach (Form f in mForms) f.Dispose();
             foreach (var d in mDetached) d.Key.SetValue(null, d.Value);
-            mWindow.Server.Ops.Clear();
-            foreach (var op in mOps) mWindow.Server.Ops[op.Key] = op.Value;
-        }
-
-        /// <summary>The in-test server's GetDataSet2 (pQuery) and SetDataSet2: pSql run on the database.</summary>
-        private object run(string pSql, List<DBParam> pParams, bool pQuery)
-        {
-            using (SqlConnection c = mDb.Open())
-            {
-                SqlCommand cmd = new SqlCommand(pSql, c);
-                foreach (DBParam p in pParams ?? new List<DBParam>()) cmd.Parameters.Add(p.Name, p.DBType).Value = p.Value;
-                if (!pQuery) return cmd.ExecuteNonQuery();
-                DataSet ds = new DataSet();
-                new SqlDataAdapter(cmd).Fill(ds);
-                return ds;
-            }
-        }
-
-        private void Sql(string pSql, params object[] pParams)
-        {
-            using (SqlConnection c = mDb.Open())
-            {
-                SqlCommand cmd = new SqlCommand(pSql, c);
-                for (int i = 0; i < pParams.Length; i += 2) cmd.Parameters.AddWithValue((string)pParams[i], pParams[i + 1]);
-                cmd.ExecuteNonQuery();
-            }
-        }
-
-        /// <summary>Sets the columns pMore of the row of pTable where pKey is pID, given as name and value pairs.</summary>
-        private void Set(string pTable, string pKey, int pID, object[] pMore)
-        {
-            for (int i = 0; i < pMore.Length; i += 2) Sql("UPDATE " + pTable + " SET " + pMore[i] + "=@V WHERE " + pKey + "=@ID", "@V", pMore[i + 1], "@ID", pID);
-        }
-
-        /// <summary>A reservation of the venue (0), active unless pMore says otherwise.</summary>
-        private void Res(int pID, int pContactID, int pRoom, DateTime pArrival, int pNights, int pStatus, params object[] pMore)
-        {
-            Sql("INSERT INTO SdReservations (ReservationID,VenueID,ContactID,ProductID,DateArrival,DateDepart,ReservationStatusID,IsActive) VALUES (@ID,0,@C,@P,@A,@D,@S,1)",
-                "@ID", pID, "@C", pContactID, "@P", pRoom, "@A", pArrival, "@D", pArrival.AddDays(pNights), "@S", pStatus);
-            Set("SdReservations", "ReservationID", pID, pMore);
+            mRes.Dispose();
         }
 
         private void Contact(int pID, string pFirst, string pLast, params object[] pMore)
         {
-            Sql("INSERT INTO SdContacts (ContactID,FirstName,LastName,IsActive) VALUES (@ID,@F,@L,1)", "@ID", pID, "@F", pFirst, "@L", pLast);
-            Set("SdContacts", "ContactID", pID, pMore);
+            mRes.Contact(pID, pFirst, pLast, pMore);
+        }
+
+        private void Res(int pID, int pContactID, int pRoom, DateTime pArrival, int pNights, int pStatus, params object[] pMore)
+        {
+            mRes.Res(pID, pContactID, pRoom, pArrival, pNights, pStatus, pMore);
+        }
+
+        private BrameviaReservation Load(int pID)
+        {
+            return mRes.S.LoadReservation1(pID);
         }
 
         private T Open<T>(T pForm) where T : Form
@@ -173,11 +113,12 @@ namespace Enterprise.Tests.RES
             Res(601, 9101, 12, Today, 2, 0);
             Res(602, 9101, 13, Today.AddDays(1), 1, 0);
             Res(603, 9101, 13, Today, 1, 1, "NoShow", true);
+            Res(604, 9101, 11, Today, 1, 0, "ContactID", null, "GroupName", "Out of service");
             SuhQuickCheckIn form = Open(new SuhQuickCheckIn());
             Assert.Equal(new[] { new[] { "601", "Cara Jones", "102", D(Today), D(Today.AddDays(2)), "Confirmed" } }, Rows(form));
 
             Press(form, "Check in", 601);
-            Assert.Equal(2, Saved.Single().ReservationStatusID);
+            Assert.Equal(2, Load(601).ReservationStatusID);
             Assert.Empty(Rows(form));
         }
 
@@ -192,7 +133,7 @@ namespace Enterprise.Tests.RES
             Assert.Equal(new[] { "612|150.00", "611|0.00" }, Rows(form).Select(r => r[0] + "|" + r[5]));
 
             Press(form, "Check out", 611, 612);
-            Assert.Equal(new[] { "611:3", "612:4" }, Saved.Select(r => r.ReservationID + ":" + r.ReservationStatusID).OrderBy(s => s));
+            Assert.Equal(new[] { 3, 4 }, new[] { Load(611).ReservationStatusID, Load(612).ReservationStatusID });
             Assert.Equal("Folio 612 has a balance of 150.00: made Active Out.", Message(form).Trim());
             Assert.Empty(Rows(form));
         }
@@ -208,7 +149,7 @@ namespace Enterprise.Tests.RES
             Assert.Equal(new[] { new[] { "621", "Cara Jones", "102", D(Today.AddDays(-2)), D(Today), "200.00", "0.00" } }, Rows(form));
 
             Press(form, "Reinstate", 621);
-            Assert.False(Saved.Single().NoShow);
+            Assert.False(Load(621).NoShow);
             Assert.Empty(Rows(form));
         }
 
@@ -223,10 +164,10 @@ namespace Enterprise.Tests.RES
             Assert.Equal("632", Rows(form)[1][0]);
 
             Press(form, "Restore", 631);
-            Assert.Empty(Saved);
+            Assert.False(Load(631).IsActive);
             Assert.Equal("101 is no longer free for this stay: reservation 631 cannot be restored.", Message(form));
             Press(form, "Restore", 632);
-            Assert.True(Saved.Single().IsActive);
+            Assert.True(Load(632).IsActive);
             Assert.Equal(new[] { "631" }, Rows(form).Select(r => r[0]));
         }
 
@@ -250,9 +191,9 @@ namespace Enterprise.Tests.RES
             Contact(9101, "Cara", "Jones");
             Res(651, 9101, 12, Today.AddDays(10), 2, 0, "DepositAmount", 500m, "ResDepositDate", Today.AddDays(-1));
             Res(652, 9101, 13, Today.AddDays(10), 2, 0, "DepositAmount", 300m, "ResDepositDate", Today.AddDays(3));
-            Sql("INSERT INTO SdTransactions (ReservationID,Amount,PaymentTypeID) VALUES (651,-200,1)");
-            Sql("INSERT INTO SdTransactions (ReservationID,Amount,PaymentTypeID,Cancel_TransactionID) VALUES (651,-300,1,99)");
-            Sql("INSERT INTO SdTransactions (ReservationID,Amount,PaymentTypeID) VALUES (652,-300,2)");
+            mRes.Sql("INSERT INTO SdTransactions (ReservationID,Amount,PaymentTypeID) VALUES (651,-200,1)");
+            mRes.Sql("INSERT INTO SdTransactions (ReservationID,Amount,PaymentTypeID,Cancel_TransactionID) VALUES (651,-300,1,99)");
+            mRes.Sql("INSERT INTO SdTransactions (ReservationID,Amount,PaymentTypeID) VALUES (652,-300,2)");
             SuhAccountTrack form = Open(new SuhAccountTrack());
             Assert.Equal(new[] { new[] { "651", "Cara Jones", "102", D(Today.AddDays(10)), D(Today.AddDays(12)), D(Today.AddDays(-1)), "500.00", "200.00", "300.00" } }, Rows(form));
             Assert.Equal(System.Drawing.Color.Firebrick, List(form).Items[0].ForeColor);
@@ -263,28 +204,16 @@ namespace Enterprise.Tests.RES
         {
             Contact(9101, "Cara", "Jones");
             Res(661, 9101, 12, Today.AddDays(-3), 2, 3);
-            Sql("INSERT INTO SdTransactions (ReservationID,Amount,ProductID) VALUES (661,100,5)");
-            Sql("INSERT INTO SdTransactions (ReservationID,Amount,ProductID,AccountID) VALUES (661,250,5,40)");
-            Sql("INSERT INTO SdTransactions (ReservationID,Amount,ProductID) VALUES (661,80,5)");
-            Sql("INSERT INTO SxInvoiceTransaction (InvoiceID,TransactionID,IsCancelled) SELECT 1,MAX(TransactionID),0 FROM SdTransactions WHERE ReservationID=661");
-            List<BrameviaInvoice> invoices = new List<BrameviaInvoice>();
-            mWindow.Server.Ops["LoadInvoice"] = a => new BrameviaInvoice();
-            mWindow.Server.Ops["GetContactID"] = a => 9101;
-            mWindow.Server.Ops["GetGuestName"] = a => "Cara Jones";
-            mWindow.Server.Ops["LoadTransaction1"] = a => { ((BrameviaTransaction)a[0]).TransactionID = (int)a[1]; return true; };
-            mWindow.Server.Ops["SaveInvoice"] = a =>
-            {
-                BrameviaInvoice inv = (BrameviaInvoice)a[0];
-                invoices.Add(inv);
-                foreach (BrameviaTransaction t in inv.Transactions) Sql("INSERT INTO SxInvoiceTransaction (InvoiceID,TransactionID,IsCancelled) VALUES (2,@T,0)", "@T", t.TransactionID);
-                return true;
-            };
+            mRes.Sql("INSERT INTO SdTransactions (ReservationID,Amount,ProductID,Quantity) VALUES (661,100,31,1)");
+            mRes.Sql("INSERT INTO SdTransactions (ReservationID,Amount,ProductID,Quantity,AccountID) VALUES (661,250,31,1,41)");
+            mRes.Sql("INSERT INTO SdTransactions (ReservationID,Amount,ProductID,Quantity) VALUES (661,80,31,1)");
+            mRes.Sql("INSERT INTO SxInvoiceTransaction (InvoiceID,TransactionID,IsCancelled) SELECT 1,MAX(TransactionID),0 FROM SdTransactions WHERE ReservationID=661");
             SuhUninvoiced form = Open(new SuhUninvoiced());
             Assert.Equal(new[] { new[] { "661", "Cara Jones", "102", D(Today.AddDays(-3)), D(Today.AddDays(-1)), "Checked out", "2", "350.00" } }, Rows(form));
 
             Press(form, "Invoice", 661);
-            Assert.Equal(new[] { "-1:9101:Folio: 661 - Cara Jones:1", "40:-1:Folio: 661 - :1" },
-                invoices.Select(i => i.AccountID + ":" + i.ContactID + ":" + i.Comments + ":" + i.Transactions.Count).OrderBy(s => s));
+            Assert.Equal(new object[] { "-1:9101:Folio: 661 - Cara Jones:1", "41:-1:Folio: 661 - Sun Tours:1" }, mRes.Column("SELECT CAST(ISNULL(AccountID,-1) AS nvarchar(9))+':'+CAST(ISNULL(ContactID,-1) AS nvarchar(9))"
+                + "+':'+Comments+':'+CAST((SELECT COUNT(*) FROM SxInvoiceTransaction X WHERE X.InvoiceID=I.InvoiceID) AS nvarchar(9)) AS Bill FROM SdInvoices I ORDER BY Bill"));
             Assert.Empty(Rows(form));
         }
 
@@ -292,8 +221,8 @@ namespace Enterprise.Tests.RES
         public void InvoicesAreFoundByGuestAndCasualSalesByDay()
         {
             Contact(9101, "Cara", "Jones");
-            Sql("INSERT INTO SdInvoices (VenueID,ReservationID,ContactID,IssueDate) VALUES (0,661,9101,@D)", "@D", Today);
-            Sql("INSERT INTO SdInvoices (VenueID,IssueDate,Cancel_UserID) VALUES (0,@D,7)", "@D", Today.AddDays(-1));
+            mRes.Sql("INSERT INTO SdInvoices (VenueID,ReservationID,ContactID,IssueDate) VALUES (1,661,9101,@D)", "@D", Today);
+            mRes.Sql("INSERT INTO SdInvoices (VenueID,IssueDate,Cancel_UserID) VALUES (1,@D,7)", "@D", Today.AddDays(-1));
             SuhInvoiceSearch search = Open(new SuhInvoiceSearch(false));
             Assert.Equal(2, Rows(search).Length);
             all(search).OfType<TextBox>().ElementAt(3).Text = "jon";
@@ -312,14 +241,6 @@ namespace Enterprise.Tests.RES
             SuhSearchContactForm form = Open(new SuhSearchContactForm("", "jon"));
             Assert.Equal(new[] { "Carl Jonas|carl@example.org", "Cara Jones|" }, Rows(form).Select(r => r[0] + "|" + r[1]));
 
-            mWindow.Server.Ops["LoadContact"] = a => new SdlContact();
-            mWindow.Server.Ops["InitNewContact"] = a => null;
-            mWindow.Server.Ops["SaveContact"] = a =>
-            {
-                SdlContact c = (SdlContact)a[0];
-                Contact(c.ContactID = 9103, c.Firstname, c.Lastname);
-                return true;
-            };
             all(form).OfType<TextBox>().First().Text = "Dan";
             all(form).OfType<TextBox>().Last().Text = "Jonker";
             Press(form, "New guest");
@@ -327,7 +248,7 @@ namespace Enterprise.Tests.RES
             Assert.True(List(form).Items[0].Selected);
             all(form).OfType<Button>().First(b => b.Text == "Make reservation").PerformClick();
             Assert.True(form.MakeRes);
-            Assert.Equal(9103, form.CustID);
+            Assert.Equal(mRes.Column("SELECT ContactID FROM SdContacts WHERE LastName='Jonker'").Single(), form.CustID);
         }
 
         [Fact]
@@ -343,52 +264,39 @@ namespace Enterprise.Tests.RES
         [Fact]
         public void NotesListTheUsersOpenNotesAndKeepWhatIsDoneAndWritten()
         {
-            List<object[]> loads = new List<object[]>();
-            List<SdlNote> saved = new List<SdlNote>();
-            mWindow.Server.Ops["LoadAllNotes"] = a =>
-            {
-                loads.Add(a);
-                return new List<SdlNote> {
-                    new SdlNote { NoteID = 1, UserID = 7, Description = "Call Cara about the deposit", DueDate = Today.AddDays(-1), EntityText = "651 - Room 102 Cara Jones" },
-                    new SdlNote { NoteID = 2, UserID = 7, Description = "Order flowers", DueDate = Today.AddDays(7) } };
-            };
-            mWindow.Server.Ops["SaveNote"] = a => { saved.Add((SdlNote)a[0]); return null; };
+            Contact(9101, "Cara", "Jones");
+            Res(651, 9101, 12, Today.AddDays(10), 2, 0);
+            mRes.Sql("INSERT INTO SdNotes (NoteID,UserID,Description,DueDate,ReservationID,Reminded) VALUES (1,7,'Call Cara about the deposit',@D,651,0),(2,7,'Order flowers',@E,NULL,0)",
+                "@D", Today.AddDays(-1), "@E", Today.AddDays(7));
             SulNotesForm form = Open(new SulNotesForm());
-            Assert.Equal(new object[] { 7, false, false, NoteEntity.Folio, -1 }, loads.Single());
             Assert.Equal(new[] { D(Today.AddDays(-1)), "Call Cara about the deposit", "651 - Room 102 Cara Jones", "Anna Botha" }, Rows(form)[0]);
             Assert.Equal(System.Drawing.Color.Firebrick, List(form).Items[0].ForeColor);
             Assert.NotEqual(System.Drawing.Color.Firebrick, List(form).Items[1].ForeColor);
 
             Press(form, "Mark done", 1);
-            Assert.True(saved.Single().IsReminded && saved.Single().NoteID == 1);
+            Assert.Equal(new object[] { 1, 2 }, mRes.Column("SELECT NoteID FROM SdNotes ORDER BY Reminded DESC,NoteID"));
+            Assert.Equal(new[] { "Order flowers" }, Rows(form).Select(r => r[1]));
 
-            mWindow.Server.Ops["GetGuestName"] = a => "Cara Jones";
             SulNoteForm note = Open(new SulNoteForm(new SdlNote { UserID = 7, ReservationID = 651, DueDate = Today }));
             Assert.Contains(all(note).OfType<Label>(), l => l.Text == "Folio 651 Cara Jones");
             all(note).OfType<TextBox>().Single(t => t.Multiline).Text = "Fruit basket in 102";
             all(note).OfType<Button>().First(b => b.Text == "Save").PerformClick();
-            Assert.Equal(new object[] { "Fruit basket in 102", Today, 7, 651, DialogResult.OK },
-                new object[] { saved[1].Description, saved[1].DueDate, saved[1].UserID, saved[1].ReservationID, note.DialogResult });
+            Assert.Equal(new object[] { "Fruit basket in 102", Today, 7, 651, false }, mRes.S.GetDataSet1("SELECT Description,DueDate,UserID,ReservationID,Reminded FROM SdNotes WHERE NoteID>2").Tables[0].Rows[0].ItemArray);
+            Assert.Equal(DialogResult.OK, note.DialogResult);
         }
 
         [Fact]
         public void TheActivityLogShowsWhatWasDoneAndOpensTheTransactionsOfATransactionsActivity()
         {
-            List<object[]> loads = new List<object[]>();
-            mWindow.Server.Ops["LoadActivities"] = a =>
-            {
-                loads.Add(a);
-                return new List<SdlActivity> {
-                    new SdlActivity { DateCreated = Today.AddHours(9.5), UserID = 7, Category = ActivityCategory.TRANSACTION, Activity = "User edited a transaction", LinkID = 88 },
-                    new SdlActivity { DateCreated = Today.AddHours(8), UserID = 7, Category = ActivityCategory.Report, Activity = "User printed a report", LinkID = -1 } };
-            };
-            mWindow.Server.Ops["LoadTransaction1"] = a => { ((BrameviaTransaction)a[0]).ReservationID = 651; return true; };
+            mRes.Sql("INSERT INTO SdTransactions (ReservationID,Amount) VALUES (651,20)");
+            int tran = (int)mRes.Column("SELECT MAX(TransactionID) FROM SdTransactions").Single();
+            mRes.Sql("INSERT INTO SdlActivityLog (VenueID,UserID,Category,Description,ReferenceID,DateCreated) VALUES (1,7,@C,'User edited a transaction',@T,@D),(1,7,@R,'User printed a report',NULL,@E)",
+                "@C", (int)ActivityCategory.TRANSACTION, "@T", tran, "@D", Today.AddHours(9.5), "@R", (int)ActivityCategory.Report, "@E", Today.AddHours(8));
             Detach(typeof(SulActivityLog), "openTransFunc");
             List<int> opened = new List<int>();
             SulActivityLog.openTransFunc += id => opened.Add(id);
             SulActivityLog form = Open(new SulActivityLog());
-            Assert.Equal(new object[] { Today, Today.AddDays(1) }, loads.Single());
-            Assert.Equal(new[] { Today.AddHours(9.5).ToString("dd/MM/yyyy HH:mm"), "Anna Botha", "TRANSACTION", "User edited a transaction", "88" }, Rows(form)[0]);
+            Assert.Equal(new[] { Today.AddHours(9.5).ToString("dd/MM/yyyy HH:mm"), "Anna Botha", "TRANSACTION", "User edited a transaction", tran + "" }, Rows(form)[0]);
 
             List(form).Items[0].Selected = true;
             typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(List(form), new object[] { EventArgs.Empty });
@@ -413,14 +321,13 @@ namespace Enterprise.Tests.RES
             Detach(typeof(SulCopyRes), "callerOpenResFunc");
             List<int> opened = new List<int>();
             SulCopyRes.callerOpenResFunc += id => opened.Add(id);
-            mWindow.Server.Ops["GetGuestName"] = a => "Gina Cole";
             SulCopyRes copy = Open(new SulCopyRes(671));
             Assert.Equal(new[] { "102", "103" }, all(copy).OfType<ComboBox>().Single().Items.Cast<string>());
             all(copy).OfType<ComboBox>().Single().SelectedIndex = 1;
             all(copy).OfType<Button>().First(b => b.Text == "Copy").PerformClick();
-            BrameviaReservation saved = Saved.Single();
+            BrameviaReservation saved = Load((int)mRes.Column("SELECT ReservationID FROM SdReservations WHERE ReservationID NOT IN (500,671,672,673)").Single());
             Assert.Equal(new object[] { 13, Today.AddDays(1), Today.AddDays(3), 0, 9106, true }, new object[] { saved.ProductID, saved.DateArrival, saved.DateDeparture, saved.ReservationStatusID, saved.ContactID, saved.IsActive });
-            Assert.Equal(new[] { 777 }, opened);
+            Assert.Equal(new[] { saved.ReservationID }, opened);
         }
     }
 }

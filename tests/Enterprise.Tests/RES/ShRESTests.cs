@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Enterprise.Tests.JalvaVel;
+using Enterprise.Tests.Server;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Enums;
@@ -18,12 +19,41 @@ namespace Enterprise.Tests.RES
     /// <summary>
     /// The RES window as the program starts it (SdlCache loaded, ShRESForm shown), on an in-test LordaliaServer:
     /// a venue with three standard rooms and a suite, user anna, and Ann Smith in room 101 for two nights from
-    /// tomorrow.
+    /// tomorrow. Real is LordaliaServer itself holding the same (RealRes puts the window on it).
     /// </summary>
     public class ResWindow : IDisposable
     {
         public readonly FakeServer Server = FakeServer.Install();
         public readonly ShRESForm Form;
+        private ServerFixture mReal;
+
+        /// <summary>
+        /// ServerFixture's Hill Lodge, started when first asked, with the window's rooms (Standard 101-103, Suite 1),
+        /// Dinner at 250 of the Bar, user anna, VAT at 15% in every price, the Rack rate (a Standard night 1000, the
+        /// suite 1800) and the agent Sun Tours (41).
+        /// </summary>
+        public ServerFixture Real
+        {
+            get
+            {
+                if (mReal != null) return mReal;
+                mReal = new ServerFixture();
+                string standard = string.Join(",", Enumerable.Repeat("1000", 31)), suite = string.Join(",", Enumerable.Repeat("1800", 31));
+                mReal.Sql("INSERT INTO SdlProductTypes (ProductTypeID,Name,ProductTypeType,IsActive) VALUES (3,'Suite','1',1)",
+                    "INSERT INTO SdlProducts (ProductID,Name,ProductTypeID,IsActive,Price) VALUES (13,'103',1,1,0),(21,'Suite 1',3,1,0),(31,'Dinner',2,1,250)",
+                    "INSERT INTO SdUsers (UserID,Firstname,Lastname,LoginName,LoginPassword,IsActive,IsSuperUser) VALUES (7,'Anna','Botha','anna','Secret1',1,1)",
+                    "INSERT INTO SdlTaxes (TaxID,Name,Percentage,IsActive) VALUES (1,'VAT',15,1)",
+                    "INSERT INTO SxProductTypeTax (ProductTypeID,TaxID) VALUES (1,1),(2,1),(3,1)",
+                    "INSERT INTO SdlRateNames (RateNameID,Name,IsActive,IsPackage,IsMonthRate) VALUES (1,'Rack',1,0,1)",
+                    "UPDATE SdVenues SET RateNameID=1",
+                    "INSERT INTO SdAccounts (AccountID,Name) VALUES (41,'Sun Tours')");
+                for (DateTime m = DateTime.Today.AddDays(-40); m < DateTime.Today.AddDays(70); m = m.AddMonths(1))
+                    mReal.Sql("INSERT INTO SdMonthRates (MonthVal,YearVal,RateNameID,ProductTypeID,RateType,IsActive,IsPackage,Unit) VALUES (" + m.Month + "," + m.Year + ",1,1,0,1,0,'" + standard + "'),("
+                        + m.Month + "," + m.Year + ",1,3,0,1,0,'" + suite + "')");
+                mReal.Server.LoadCache();
+                return mReal;
+            }
+        }
 
         public ResWindow()
         {
@@ -101,6 +131,7 @@ namespace Enterprise.Tests.RES
         public void Dispose()
         {
             Form.Dispose();
+            if (mReal != null) mReal.Dispose();
         }
     }
 
@@ -110,14 +141,22 @@ namespace Enterprise.Tests.RES
     {
     }
 
+    /// <summary>The window on LordaliaServer: login, the chart of the stored stays, the ribbon's views, booking from the chart.</summary>
     [Collection("RES window")]
-    public class ShRESTests
+    public class ShRESTests : IDisposable
     {
         private readonly ResWindow mWindow;
+        private readonly RealRes mRes;
 
         public ShRESTests(ResWindow pWindow)
         {
             mWindow = pWindow;
+            mRes = new RealRes(pWindow);
+        }
+
+        public void Dispose()
+        {
+            mRes.Dispose();
         }
 
         [Fact]

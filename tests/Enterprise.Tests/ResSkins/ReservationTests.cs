@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Enterprise.Tests.RES;
@@ -7,24 +8,30 @@ using ShSkins;
 using ShWizards;
 using SuhCalndr;
 using Xunit;
-using static Enterprise.Tests.ResSkins.ResStore;
+using static Enterprise.Tests.RES.RealRes;
 
 namespace Enterprise.Tests.ResSkins
 {
-    /// <summary>The reservation path: wizard or quick book, the chart, the folio, its charges, payment and invoice.</summary>
+    /// <summary>The reservation path on LordaliaServer: wizard or quick book, the chart, the folio, its charges, payment and invoice.</summary>
     [Collection("RES window")]
     public class ReservationTests : IDisposable
     {
-        private readonly ResStore mStore;
+        private readonly RealRes mRes;
 
         public ReservationTests(ResWindow pWindow)
         {
-            mStore = new ResStore(pWindow);
+            mRes = new RealRes(pWindow);
         }
 
         public void Dispose()
         {
-            mStore.Dispose();
+            mRes.Dispose();
+        }
+
+        /// <summary>The stays but Ann Smith's, by folio.</summary>
+        private BrameviaReservation[] made()
+        {
+            return mRes.Column("SELECT ReservationID FROM SdReservations WHERE ReservationID<>500 ORDER BY ReservationID").Select(id => mRes.S.LoadReservation1((int)id)).ToArray();
         }
 
         [Fact]
@@ -46,24 +53,25 @@ namespace Enterprise.Tests.ResSkins
             Get<TextBox>(wizard, "LastnameText").Text = "Dube";
             Click(wizard, "FinishButton");
             Assert.Equal(DialogResult.OK, wizard.DialogResult);
-            BrameviaReservation res = mStore.Reservations.Values.Single(r => r.ReservationID != 500);
+            BrameviaReservation res = made().Single();
             Assert.Equal(new object[] { 13, DateTime.Today, DateTime.Today.AddDays(2), (short)2, 1, 1, "Ben Dube" },
-                new object[] { res.ProductID, res.DateArrival, res.DateDeparture, res.Adults, res.RateNameID, res.ReservationStatusID, mStore.Contacts[res.ContactID].Firstname + " " + mStore.Contacts[res.ContactID].Lastname });
-            Assert.Equal("Ben Dube", mStore.ChartToday("103"));
+                new object[] { res.ProductID, res.DateArrival, res.DateDeparture, res.Adults, res.RateNameID, res.ReservationStatusID, mRes.S.GetContactNameSurname(res.ContactID) });
+            Assert.Equal("Ben Dube", mRes.ChartToday("103"));
 
             SuhReserSkin1 folio = new SuhReserSkin1(res.ReservationID);
             folio.Show();
             Assert.Equal("Folio #" + res.ReservationID + " - Ben Dube", folio.Text);
             Click(folio, "CheckInButton");
-            Assert.Equal(2, mStore.Reservations[res.ReservationID].ReservationStatusID);
+            Assert.Equal(2, mRes.S.LoadReservation1(res.ReservationID).ReservationStatusID);
 
-            SuhCharge charge = new SuhCharge(mStore.Reservations[res.ReservationID], -1, true);
+            SuhCharge charge = new SuhCharge(mRes.S.LoadReservation1(res.ReservationID), -1, true);
             charge.Show();
             Assert.Equal("Total: 2,000.00", Get<Label>(charge, "TotalLabel").Text);
             Click(charge, "PostButton");
-            Assert.Equal(new[] { DateTime.Today, DateTime.Today.AddDays(1) }, mStore.Transactions.Select(t => t.DateEffective));
+            List<BrameviaTransaction> nights = mRes.S.LoadTransactions(null, "ReservationID=" + res.ReservationID);
+            Assert.Equal(new[] { DateTime.Today, DateTime.Today.AddDays(1) }, nights.Select(t => t.DateEffective));
             // 15% VAT held in each night's 1000.
-            Assert.All(mStore.Transactions, t => Assert.Equal(130.43m, Math.Round(t.Tax1, 2)));
+            Assert.All(nights, t => Assert.Equal(130.43m, Math.Round(t.Tax1, 2)));
             Assert.Equal("The stay is charged already.", Get<Label>(new SuhCharge(res, -1, true), "MessageLabel").Text);
 
             SuhTransSkin1 account = new SuhTransSkin1(res.ReservationID);
@@ -72,14 +80,15 @@ namespace Enterprise.Tests.ResSkins
             Click(account, "PayButton");
             Assert.Contains("Balance 0.00", Get<Label>(account, "TotalsLabel").Text);
             Click(account, "InvoiceButton");
-            BrameviaInvoice invoice = mStore.Invoices.Single();
+            BrameviaInvoice invoice = new BrameviaInvoice();
+            mRes.S.LoadInvoice1(ref invoice, (int)mRes.Column("SELECT InvoiceID FROM SdInvoices").Single());
             Assert.Equal(new object[] { res.ReservationID, res.ContactID, 3, 0m }, new object[] { invoice.ReservationID, invoice.ContactID, invoice.Transactions.Count, invoice.Transactions.Sum(t => t.Amount) });
             Assert.Equal("Invoice " + invoice.InvoiceID + " made.", Get<Label>(account, "MessageLabel").Text);
             Click(account, "InvoiceButton");
-            Assert.Single(mStore.Invoices);
+            Assert.Single(mRes.Column("SELECT InvoiceID FROM SdInvoices"));
 
             Click(folio, "CheckOutButton");
-            Assert.Equal(3, mStore.Reservations[res.ReservationID].ReservationStatusID);
+            Assert.Equal(3, mRes.S.LoadReservation1(res.ReservationID).ReservationStatusID);
             Assert.Equal("Checked out", Get<Label>(folio, "StatusLabel").Text);
         }
 
@@ -97,20 +106,21 @@ namespace Enterprise.Tests.ResSkins
             Assert.Equal("101 is booked on some of these days.", Get<Label>(folio, "MessageLabel").Text);
             Get<DateTimePicker>(folio, "ArrivalPicker").Value = DateTime.Today.AddDays(3);
             Click(folio, "SaveButton");
-            BrameviaReservation res = mStore.Reservations.Values.Single(r => r.ReservationID != 500);
-            Assert.Equal(new object[] { 11, DateTime.Today.AddDays(3), "Cara" }, new object[] { res.ProductID, res.DateArrival, mStore.Contacts[res.ContactID].Firstname });
+            BrameviaReservation res = made().Single();
+            Assert.Equal(new object[] { 11, DateTime.Today.AddDays(3), "Cara" }, new object[] { res.ProductID, res.DateArrival, mRes.S.LoadContact(res.ContactID).Firstname });
             Assert.Equal("Folio #" + res.ReservationID + " - Cara", folio.Text);
             Click(folio, "CheckInButton");
             Assert.Equal("The guest arrives on " + DateTime.Today.AddDays(3).ToString("dd MMM yyyy") + ".", Get<Label>(folio, "MessageLabel").Text);
-            Assert.Equal(1, mStore.Reservations[res.ReservationID].ReservationStatusID);
+            Assert.Equal(1, mRes.S.LoadReservation1(res.ReservationID).ReservationStatusID);
 
             SuhCharge charge = new SuhCharge(res, -1, false);
             charge.Show();
-            Get<ComboBox>(charge, "ProductCombo").SelectedIndex = 0;
+            Get<ComboBox>(charge, "ProductCombo").SelectedIndex = 1;   // Dinner, after Beer
             Get<NumericUpDown>(charge, "QuantityNumber").Value = 2;
             Click(charge, "AddButton");
             Click(charge, "PostButton");
-            Assert.Equal(new object[] { 31, (short)2, 500m }, new object[] { mStore.Transactions[0].ProductID, mStore.Transactions[0].Quantity, mStore.Transactions[0].Amount });
+            BrameviaTransaction dinner = mRes.S.LoadTransactions(null, "ReservationID=" + res.ReservationID).Single();
+            Assert.Equal(new object[] { 31, (short)2, 500m }, new object[] { dinner.ProductID, dinner.Quantity, dinner.Amount });
 
             SuhTransSkin1 account = new SuhTransSkin1(res.ReservationID);
             account.Show();
@@ -139,7 +149,7 @@ namespace Enterprise.Tests.ResSkins
             Get<TextBox>(quick, "LastnameText").Text = "Khumalo";
             Get<TextBox>(quick, "GroupnameText").Text = "Choir";
             Click(quick, "BookButton");
-            BrameviaReservation[] rooms = mStore.Reservations.Values.Where(r => r.ReservationID != 500).OrderBy(r => r.ReservationID).ToArray();
+            BrameviaReservation[] rooms = made();
             Assert.Equal(new[] { 12, 13 }, rooms.Select(r => r.ProductID));
             Assert.All(rooms, r => Assert.Equal(new object[] { rooms[0].ReservationID, "Choir", DateTime.Today.AddDays(1) }, new object[] { r.GroupReservationFolio, r.GroupName, r.DateArrival }));
             // The host opened the group.

@@ -8,24 +8,30 @@ using JalvaVel.LordaliaWCF;
 using ShSkins;
 using ShWizards;
 using Xunit;
-using static Enterprise.Tests.ResSkins.ResStore;
+using static Enterprise.Tests.RES.RealRes;
 
 namespace Enterprise.Tests.ResSkins
 {
-    /// <summary>The groups, quotes, search, room holds, rates and sales screens, each doing its job on the in-test store.</summary>
+    /// <summary>The groups, quotes, search, room holds, rates and sales screens, each doing its job on LordaliaServer.</summary>
     [Collection("RES window")]
     public class ScreenTests : IDisposable
     {
-        private readonly ResStore mStore;
+        private readonly RealRes mRes;
 
         public ScreenTests(ResWindow pWindow)
         {
-            mStore = new ResStore(pWindow);
+            mRes = new RealRes(pWindow);
         }
 
         public void Dispose()
         {
-            mStore.Dispose();
+            mRes.Dispose();
+        }
+
+        /// <summary>The stays but Ann Smith's, by folio.</summary>
+        private BrameviaReservation[] made()
+        {
+            return mRes.Column("SELECT ReservationID FROM SdReservations WHERE ReservationID<>500 ORDER BY ReservationID").Select(id => mRes.S.LoadReservation1((int)id)).ToArray();
         }
 
         private static string[] column(ListView pList, int pColumn)
@@ -36,12 +42,12 @@ namespace Enterprise.Tests.ResSkins
         /// <summary>Clicks the ribbon button of a command, on whichever tab holds it.</summary>
         private void press(string pCommand)
         {
-            Elegant.Ui.Ribbon ribbon = mStore.Window.Find<Elegant.Ui.Ribbon>(c => true);
+            Elegant.Ui.Ribbon ribbon = mRes.Window.Find<Elegant.Ui.Ribbon>(c => true);
             foreach (Elegant.Ui.RibbonTabPage page in ribbon.TabPages.Where(p => p.Text != "Log Off"))
             {
                 ribbon.CurrentTabPage = page;
                 Application.DoEvents();
-                Elegant.Ui.Button button = mStore.Window.Find<Elegant.Ui.Button>(b => b.CommandName == pCommand && b.CanSelect);
+                Elegant.Ui.Button button = mRes.Window.Find<Elegant.Ui.Button>(b => b.CommandName == pCommand && b.CanSelect);
                 if (button == null) continue;
                 button.PerformClick();
                 return;
@@ -80,7 +86,7 @@ namespace Enterprise.Tests.ResSkins
 
             // A double-click on Ann Smith's stay tomorrow in 101 (the chart's second row).
             typeof(Control).GetMethod("OnMouseDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(mStore.Chart, new object[] { new MouseEventArgs(MouseButtons.Left, 2, 150 + 46 + 20, 30 + 34 + 20 + 10, 0) });
+                .Invoke(mRes.Chart, new object[] { new MouseEventArgs(MouseButtons.Left, 2, 150 + 46 + 20, 30 + 34 + 20 + 10, 0) });
             Assert.Contains(Application.OpenForms.Cast<Form>(), f => f is SuhReserSkin1 && f.Text == "Folio #500 - Ann Smith");
         }
 
@@ -97,8 +103,8 @@ namespace Enterprise.Tests.ResSkins
             Get<TextBox>(book, "LastnameText").Text = "Khumalo";
             Click(book, "BookButton");
             Assert.Equal(DialogResult.OK, book.DialogResult);
-            int folio = mStore.Reservations.Keys.Where(k => k != 500).Min();
-            Assert.Equal(new[] { 13, 21 }, mStore.Reservations.Values.Where(r => r.GroupReservationFolio == folio).Select(r => r.ProductID));
+            int folio = made()[0].ReservationID;
+            Assert.Equal(new[] { 13, 21 }, made().Where(r => r.GroupReservationFolio == folio).Select(r => r.ProductID));
 
             SuhManageGroupsForm groups = new SuhManageGroupsForm();
             Assert.Equal(new[] { folio.ToString(), "Choir", "Khumalo", "2" }, new[] { 0, 1, 2, 5 }.Select(c => Get<ListView>(groups, "GroupsList").Items[0].SubItems[c].Text));
@@ -111,7 +117,7 @@ namespace Enterprise.Tests.ResSkins
             Assert.Equal("The group folio stays in the group while it has other rooms.", Get<Label>(manage, "MessageLabel").Text);
             Click(manage, "CheckInButton");
             Assert.Equal("2 rooms checked in.", Get<Label>(manage, "MessageLabel").Text);
-            Assert.All(mStore.Reservations.Values.Where(r => r.GroupReservationFolio == folio), r => Assert.Equal(2, r.ReservationStatusID));
+            Assert.All(made(), r => Assert.Equal(2, r.ReservationStatusID));
 
             SuhGroupList list = new SuhGroupList(folio);
             list.Show();
@@ -120,34 +126,37 @@ namespace Enterprise.Tests.ResSkins
             guests.Rows[1].Cells[3].Value = "Mokoena";
             Click(list, "SaveButton");
             Assert.Equal("1 rooms have their guest named.", Get<Label>(list, "MessageLabel").Text);
-            Assert.Equal(new[] { "Khumalo", "Mokoena" }, mStore.Reservations.Values.Where(r => r.GroupReservationFolio == folio).OrderBy(r => r.ProductID).Select(r => mStore.Contacts[r.ContactID].Lastname));
+            Assert.Equal(new[] { "Khumalo", "Mokoena" }, made().Select(r => mRes.S.LoadContact(r.ContactID).Lastname));
 
             SuhGroupSkin2 groupFolio = new SuhGroupSkin2(folio);
             groupFolio.Show();
             Get<TextBox>(groupFolio, "GroupText").Text = "Youth choir";
             Click(groupFolio, "SaveButton");
-            Assert.All(mStore.Reservations.Values.Where(r => r.GroupReservationFolio == folio), r => Assert.Equal("Youth choir", r.GroupName));
+            Assert.All(made(), r => Assert.Equal("Youth choir", r.GroupName));
         }
 
         [Fact]
         public void QuoteIsListedBookedAsReservationsAndPickedForANote()
         {
-            SdlContact guest = new SdlContact { ContactID = 77, Firstname = "Lebo", Lastname = "Nkosi" };
-            mStore.Contacts[77] = guest;
-            mStore.Quotes[80] = new BrameviaQuote { QuoteID = 80, ContactID = 77, RateNameID = 1, DateArrival = DateTime.Today.AddDays(1), DateDeparture = DateTime.Today.AddDays(3),
+            mRes.Contact(77, "Lebo", "Nkosi");
+            BrameviaQuote q = new BrameviaQuote { QuoteID = -1, ContactID = 77, RateNameID = 1, DateArrival = DateTime.Today.AddDays(1), DateDeparture = DateTime.Today.AddDays(3),
                 AccProducts = new List<BrameviaQuoteProduct> { new BrameviaQuoteProduct { ProductID = 11, Adults = 2 } } };
-            mStore.Quotes[81] = new BrameviaQuote { QuoteID = 81, ContactID = 77, IsWaitlist = true, DateArrival = DateTime.Today, DateDeparture = DateTime.Today.AddDays(1) };
+            BrameviaQuote wait = new BrameviaQuote { QuoteID = -1, ContactID = 77, IsWaitlist = true, DateArrival = DateTime.Today, DateDeparture = DateTime.Today.AddDays(1) };
+            mRes.S.SaveQuote(ref q, 7);
+            mRes.S.SaveQuote(ref wait, 7);
 
             SuhQuotes quotes = new SuhQuotes(false, true);
             quotes.Show();
-            Assert.Equal(new[] { "80" }, column(Get<ListView>(quotes, "QuotesList"), 0));
+            Assert.Equal(new[] { q.QuoteID + "" }, column(Get<ListView>(quotes, "QuotesList"), 0));
             Get<ListView>(quotes, "QuotesList").Items[0].Selected = true;
             Click(quotes, "SelectButton");
-            Assert.Equal(80, quotes.QuoteID);
+            Assert.Equal(q.QuoteID, quotes.QuoteID);
 
-            SuhQuote quote = new SuhQuote(80);
+            SuhQuote quote = new SuhQuote(q.QuoteID);
             quote.Show();
             Assert.Equal("Lebo", Get<TextBox>(quote, "FirstnameText").Text);
+            // Two nights at the Rack rate.
+            Assert.Equal("Total: 2,000.00", Get<Label>(quote, "TotalLabel").Text);
             ListView rooms = Get<ListView>(quote, "RoomsList");
             Assert.Equal(new[] { "101" }, rooms.CheckedItems.Cast<ListViewItem>().Select(i => i.Text));
             // Ann Smith has 101.
@@ -157,17 +166,18 @@ namespace Enterprise.Tests.ResSkins
             rooms.Items[0].Checked = false;
             rooms.Items[1].Checked = true;
             Click(quote, "BookButton");
-            BrameviaReservation res = mStore.Reservations.Values.Single(r => r.ReservationID != 500);
+            BrameviaReservation res = made().Single();
             Assert.Equal(new object[] { 12, 77, DateTime.Today.AddDays(1), (short)2 }, new object[] { res.ProductID, res.ContactID, res.DateArrival, res.Adults });
-            Assert.False(mStore.Quotes.ContainsKey(80));
+            Assert.Null(mRes.S.LoadQuote(q.QuoteID));
             Assert.Equal(DialogResult.OK, quote.DialogResult);
         }
 
         [Fact]
         public void SearchFindsByGuestOpensAndReinstatesACancelledReservation()
         {
-            BrameviaReservation cancelled = mStore.Add(12, 1, 1, "Ann", "Smith", 0);
-            cancelled.IsActive = false;
+            mRes.Contact(901, "Ann", "Smith");
+            mRes.Res(900, 901, 12, DateTime.Today.AddDays(1), 1, 0, "IsActive", false);
+            BrameviaReservation cancelled = mRes.S.LoadReservation1(900);
             SuhSearchForm search = new SuhSearchForm();
             search.Show();
             Get<TextBox>(search, "SearchText").Text = "Smith";
@@ -179,7 +189,7 @@ namespace Enterprise.Tests.ResSkins
             Assert.Equal(new[] { cancelled.ReservationID + "" }, column(found, 0));
             found.Items[0].Selected = true;
             Click(search, "ReinstateButton");
-            Assert.True(mStore.Reservations[cancelled.ReservationID].IsActive);
+            Assert.True(mRes.S.LoadReservation1(900).IsActive);
             Assert.Equal("Folio " + cancelled.ReservationID + " is active again.", Get<Label>(search, "MessageLabel").Text);
 
             SuhSearchForm pick = new SuhSearchForm(true);
@@ -202,25 +212,25 @@ namespace Enterprise.Tests.ResSkins
             Assert.Equal("Give the reason.", Get<Label>(block, "MessageLabel").Text);
             Get<TextBox>(block, "ReasonText").Text = "Painting";
             Click(block, "HoldButton");
-            BrameviaReservation hold = mStore.Reservations.Values.Single(r => r.ReservationID != 500);
+            BrameviaReservation hold = made().Single();
             Assert.Equal(new object[] { 12, -1, "Out of service", "Painting" }, new object[] { hold.ProductID, hold.ContactID, hold.GroupName, hold.Remarks });
-            Assert.Equal("Out of service", mStore.ChartToday("102"));
+            Assert.Equal("Out of service", mRes.ChartToday("102"));
             Assert.DoesNotContain("102", column(free, 0));
 
             SuhAllocForm alloc = new SuhAllocForm();
             alloc.Show();
-            Get<ComboBox>(alloc, "AccountCombo").SelectedIndex = 0;
+            Get<ComboBox>(alloc, "AccountCombo").SelectedIndex = 1;   // after the venue's own account
             Assert.Empty(Get<ListView>(alloc, "HoldsList").Items);
             Get<ListView>(alloc, "RoomsList").Items[0].Checked = true;
             Click(alloc, "HoldButton");
             Assert.Equal(new[] { "101", "Sun Tours" }, new[] { 1, 4 }.Select(c => Get<ListView>(alloc, "HoldsList").Items[0].SubItems[c].Text));
-            Assert.Equal(41, mStore.Reservations.Values.Single(r => r.GroupName == "Allocation").AgentID);
+            Assert.Equal(41, made().Single(r => r.GroupName == "Allocation").AgentID);
 
             ListView holds = Get<ListView>(block, "HoldsList");
             Assert.Equal(new[] { "102" }, column(holds, 1));
             holds.Items[0].Selected = true;
             Click(block, "ReleaseButton");
-            Assert.False(mStore.Reservations[hold.ReservationID].IsActive);
+            Assert.False(mRes.S.LoadReservation1(hold.ReservationID).IsActive);
             Assert.Empty(holds.Items);
         }
 
@@ -238,38 +248,42 @@ namespace Enterprise.Tests.ResSkins
             Assert.Equal("The new price of Suite is not an amount.", Get<Label>(rates, "MessageLabel").Text);
             prices.Rows[1].Cells[2].Value = "1800";
             Click(rates, "SaveButton");
-            BrameviaRateName winter = mStore.RateNames.Single();
-            Assert.Equal(new object[] { "Winter", true, false }, new object[] { winter.Name, winter.IsActive, winter.IsPackage });
-            Assert.Equal(new[] { "-1 2 " + winter.RateNameID + " 12 1800" }, mStore.Prices);
+            BrameviaRateName winter = mRes.S.LoadAllRateNames().Single(r => r.Name == "Winter");
+            Assert.Equal(new object[] { true, false }, new object[] { winter.IsActive, winter.IsPackage });
+            // The suite at 1800 a night for twelve months from this one.
+            Assert.Equal(new object[] { 12, "1800," }, mRes.S.GetDataSet1("SELECT COUNT(*),MAX(SUBSTRING(Unit,1,5)) FROM SdMonthRates WHERE ProductTypeID=3 AND RateNameID=" + winter.RateNameID).Tables[0].Rows[0].ItemArray);
             Assert.Contains(SdlCache.RateNames, r => r.RateNameID == winter.RateNameID);
 
             PackageWizard packages = new PackageWizard();
             packages.Show();
             Get<TextBox>(packages, "NameText").Text = "Dinner, bed and breakfast";
-            Get<ListView>(packages, "ProductsList").Items[0].Checked = true;
+            Get<ListView>(packages, "ProductsList").Items.Cast<ListViewItem>().Single(i => i.Text == "Dinner").Checked = true;
             Click(packages, "SaveButton");
-            BrameviaRateName package = mStore.RateNames.Last();
+            BrameviaRateName package = mRes.S.LoadAllRateNames().Single(r => r.Name == "Dinner, bed and breakfast");
             Assert.Equal(new object[] { true, 31 }, new object[] { package.IsPackage, package.ProductIDs.Single() });
-            SdlCache.RateNames.RemoveAll(r => r.RateNameID >= 600);
         }
 
         [Fact]
         public void SalesAreChargedToAnInHouseGuestOrPaidAndInvoicedAsACashSale()
         {
-            BrameviaReservation guest = mStore.Add(12, 0, 2, "Sipho", "Dlamini", 2);
+            mRes.Contact(911, "Sipho", "Dlamini");
+            mRes.Res(910, 911, 12, DateTime.Today, 2, 2);
             CasualSaleWizard sales = new CasualSaleWizard();
             sales.Show();
-            Assert.Equal("102 - Sipho Dlamini (folio " + guest.ReservationID + ")", Get<ComboBox>(sales, "GuestCombo").Text);
-            Get<ComboBox>(sales, "ProductCombo").SelectedIndex = 0;
+            Assert.Equal("102 - Sipho Dlamini (folio 910)", Get<ComboBox>(sales, "GuestCombo").Text);
+            ComboBox products = Get<ComboBox>(sales, "ProductCombo");
+            products.SelectedIndex = products.FindStringExact("Dinner");
             Click(sales, "AddButton");
             Click(sales, "FinishButton");
-            Assert.Equal(new object[] { guest.ReservationID, 250m, false }, new object[] { mStore.Transactions[0].ReservationID, mStore.Transactions[0].Amount, mStore.Transactions[0].IsCashSale });
+            BrameviaTransaction dinner = mRes.S.LoadTransactions(null, "ReservationID=910").Single();
+            Assert.Equal(new object[] { 250m, false }, new object[] { dinner.Amount, dinner.IsCashSale });
 
             Get<RadioButton>(sales, "CasualRadio").Checked = true;
             Get<NumericUpDown>(sales, "QuantityNumber").Value = 2;
             Click(sales, "AddButton");
             Click(sales, "FinishButton");
-            BrameviaInvoice invoice = mStore.Invoices.Single();
+            BrameviaInvoice invoice = new BrameviaInvoice();
+            mRes.S.LoadInvoice1(ref invoice, (int)mRes.Column("SELECT InvoiceID FROM SdInvoices").Single());
             Assert.Equal(new object[] { -1, 2, 0m }, new object[] { invoice.ReservationID, invoice.Transactions.Count, invoice.Transactions.Sum(t => t.Amount) });
             Assert.All(invoice.Transactions, t => Assert.True(t.IsCashSale));
             Assert.Equal("Cash sale invoice " + invoice.InvoiceID + " made.", Get<Label>(sales, "MessageLabel").Text);
