@@ -223,11 +223,14 @@ namespace Enterprise.Tests.RES
             Contact(9101, "Cara", "Jones");
             mRes.Sql("INSERT INTO SdInvoices (VenueID,ReservationID,ContactID,IssueDate) VALUES (1,661,9101,@D)", "@D", Today);
             mRes.Sql("INSERT INTO SdInvoices (VenueID,IssueDate,Cancel_UserID) VALUES (1,@D,7)", "@D", Today.AddDays(-1));
+            // The guest's invoice: 300 charged and paid.
+            mRes.Sql("INSERT INTO SxInvoiceTransaction (InvoiceID,TransactionID,Amount,IsPayment) SELECT InvoiceID,1,300,0 FROM SdInvoices WHERE ReservationID=661;"
+                + "INSERT INTO SxInvoiceTransaction (InvoiceID,TransactionID,Amount,IsPayment) SELECT InvoiceID,2,-300,1 FROM SdInvoices WHERE ReservationID=661");
             SuhInvoiceSearch search = Open(new SuhInvoiceSearch(false));
             Assert.Equal(2, Rows(search).Length);
             all(search).OfType<TextBox>().ElementAt(3).Text = "jon";
             all(search).OfType<Button>().First(b => b.Text == "Search").PerformClick();
-            Assert.Equal(new[] { new[] { D(Today), "661", "Cara Jones", "0.00", "" } }, Rows(search).Select(r => r.Skip(1).ToArray()));
+            Assert.Equal(new[] { new[] { D(Today), "661", "Cara Jones", "300.00", "" } }, Rows(search).Select(r => r.Skip(1).ToArray()));
 
             SuhInvoiceSearch sales = Open(new SuhInvoiceSearch(true));
             Assert.Equal(new[] { new[] { D(Today.AddDays(-1)), "", "", "0.00", "Yes" } }, Rows(sales).Select(r => r.Skip(1).ToArray()));
@@ -325,6 +328,7 @@ namespace Enterprise.Tests.RES
             Assert.Equal(new[] { "102", "103" }, all(copy).OfType<ComboBox>().Single().Items.Cast<string>());
             all(copy).OfType<ComboBox>().Single().SelectedIndex = 1;
             all(copy).OfType<Button>().First(b => b.Text == "Copy").PerformClick();
+            Assert.Equal("Gina Cole", mRes.Chart.CellText(3, 1));   // 103 tomorrow, on the chart at once
             BrameviaReservation saved = Load((int)mRes.Column("SELECT ReservationID FROM SdReservations WHERE ReservationID NOT IN (500,671,672,673)").Single());
             Assert.Equal(new object[] { 13, Today.AddDays(1), Today.AddDays(3), 0, 9106, true }, new object[] { saved.ProductID, saved.DateArrival, saved.DateDeparture, saved.ReservationStatusID, saved.ContactID, saved.IsActive });
             Assert.Equal(new[] { saved.ReservationID }, opened);

@@ -235,14 +235,22 @@ namespace Enterprise.Tests.ResSkins
         }
 
         [Fact]
-        public void RatesAndPackagesAreSavedWithTheirPrices()
+        public void PackagesAndRatesAreSavedWithTheirPrices()
         {
+            PackageWizard packages = new PackageWizard();
+            packages.Show();
+            Get<TextBox>(packages, "NameText").Text = "Dinner, bed and breakfast";
+            Get<ListView>(packages, "ProductsList").Items.Cast<ListViewItem>().Single(i => i.Text == "Dinner").Checked = true;
+            Click(packages, "SaveButton");
+            BrameviaRateName package = mRes.S.LoadAllRateNames().Single(r => r.Name == "Dinner, bed and breakfast");
+            Assert.Equal(new object[] { true, 31 }, new object[] { package.IsPackage, package.ProductIDs.Single() });
+
             RateWizard rates = new RateWizard(true);
             rates.Show();
+            DataGridView prices = Get<DataGridView>(rates, "PricesGrid");
+            Assert.Equal(new object[] { "Standard:1,000.00", "Suite:1,800.00" }, prices.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + ":" + r.Cells[1].Value));   // Rack today
             Click(rates, "NewButton");
             Get<TextBox>(rates, "NameText").Text = "Winter";
-            DataGridView prices = Get<DataGridView>(rates, "PricesGrid");
-            Assert.Equal(new object[] { "Standard", "Suite" }, prices.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value));
             prices.Rows[1].Cells[2].Value = "abc";
             Click(rates, "SaveButton");
             Assert.Equal("The new price of Suite is not an amount.", Get<Label>(rates, "MessageLabel").Text);
@@ -253,14 +261,6 @@ namespace Enterprise.Tests.ResSkins
             // The suite at 1800 a night for twelve months from this one.
             Assert.Equal(new object[] { 12, "1800," }, mRes.S.GetDataSet1("SELECT COUNT(*),MAX(SUBSTRING(Unit,1,5)) FROM SdMonthRates WHERE ProductTypeID=3 AND RateNameID=" + winter.RateNameID).Tables[0].Rows[0].ItemArray);
             Assert.Contains(SdlCache.RateNames, r => r.RateNameID == winter.RateNameID);
-
-            PackageWizard packages = new PackageWizard();
-            packages.Show();
-            Get<TextBox>(packages, "NameText").Text = "Dinner, bed and breakfast";
-            Get<ListView>(packages, "ProductsList").Items.Cast<ListViewItem>().Single(i => i.Text == "Dinner").Checked = true;
-            Click(packages, "SaveButton");
-            BrameviaRateName package = mRes.S.LoadAllRateNames().Single(r => r.Name == "Dinner, bed and breakfast");
-            Assert.Equal(new object[] { true, 31 }, new object[] { package.IsPackage, package.ProductIDs.Single() });
         }
 
         [Fact]
