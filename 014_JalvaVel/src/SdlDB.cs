@@ -847,6 +847,7 @@ namespace JalvaVel
                     }
                 }
                 mDBServer = cf.CreateChannel();
+                if (Type.GetType("Mono.Runtime") != null) mDBServer = (ILordaliaServer)new OneCallAtATime(mDBServer).GetTransparentProxy();
             }
             catch (Exception)
             {

@@ -4,40 +4,64 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
+using Enterprise.Tests.Server;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
+using JalvaVel.LordaliaWCF.Enums;
+using JalvaVel.LordaliaWCF.Structs;
 using MiraLor;
 using Xunit;
+using Timer = System.Windows.Forms.Timer;
 
 namespace Enterprise.Tests.POS
 {
     /// <summary>
-    /// The POS window against the in-test server: log on, tables, charging, orders and dockets on the printer
-    /// stand-in, payments, the cash drawer stand-in, closing to an invoice and payouts. Dialogs are answered
-    /// by a script, in the order they open.
+    /// The POS window against LordaliaServer (ServerFixture): log on, tables, charging, orders and dockets on the
+    /// printer stand-in, payments, the cash drawer stand-in, closing to an invoice, payouts and the cash-up. The
+    /// venue's users, products, payment types and terminal are put in through the service's raw SQL. Dialogs are
+    /// answered by a script, in the order they open.
     /// </summary>
-    public class PosTests : IClassFixture<PosServer>, IDisposable
+    public class PosTests : IClassFixture<ServerFixture>, IDisposable
     {
-        private readonly PosServer mServer;
+        private readonly ServerFixture f;
         private readonly MiraLorForm mForm;
+        private readonly string mPrinters = Path.Combine(Path.GetTempPath(), "pos-printers-" + Guid.NewGuid().ToString("N"));
         private readonly Queue<Action<Form>> mScript = new Queue<Action<Form>>();
         private readonly List<string> mDialogs = new List<string>();
         private readonly HashSet<Form> mAnswered = new HashSet<Form>();
         private readonly Timer mTimer = new Timer { Interval = 50 };
+        private static readonly FieldInfo mCurrentApp = typeof(SdlDB).GetField("mCurrentApp", BindingFlags.NonPublic | BindingFlags.Static);
 
-        public PosTests(PosServer pServer)
+        public PosTests(ServerFixture pFixture)
         {
-            mServer = pServer;
+            f = pFixture;
+            Directory.CreateDirectory(mPrinters);
+            Environment.SetEnvironmentVariable("ENTERPRISE_PRINTER_DIR", mPrinters);
+            if (f.Server.CountRows("SdUsers", "WHERE UserID=1") == 0)
+            {
+                f.Sql("INSERT INTO SdUsers (UserID,Firstname,Lastname,LoginName,LoginPassword,IsActive,IsSuperUser) VALUES (1,'Anna','Manager','anna','1234',1,1),(2,'Ben','Waiter','ben','5678',1,0),(3,'Cy','Barman','cy','4321',1,0)",
+                    "INSERT INTO SdlRateNames (RateNameID,Name,IsActive,IsPackage) VALUES (1,'Standard',1,0)",
+                    "UPDATE SdVenues SET CurrencySymbol='R',RateNameID=1",
+                    "INSERT INTO SdlProducts (ProductID,Name,Description,ProductTypeID,IsActive,Price,BarCode) VALUES (100,'COKE','Coke 330ml',2,1,15,'6001'),(101,'BURGER','Beef Burger',2,1,85,'6002')",
+                    "UPDATE SdlPaymentTypes SET PosSelectable=1",
+                    "INSERT INTO SdlPaymentTypes (PaymentTypeID,Name,IsActive,PosSelectable) VALUES (2,'Credit Card',1,1),(20,'Payout',1,0)",
+                    "INSERT INTO SdPosTerminals (PosTerminalID,TerminalNo,TerminalName,Printer,IsActive,ProductTypes) VALUES (1,'T1','Bar','Bar',1,'2')",
+                    "INSERT INTO SxCategoryStorageArea (PosTerminalID,CategoryID,StorageAreaID,Printer) VALUES (1,2,1,'Kitchen')");
+                f.Server.SetDataSet2("UPDATE SdUsers SET Fingerprint3=@f WHERE UserID=2", new List<DBParam> { new DBParam { Name = "@f", DBType = SqlDbType.VarBinary, Value = new byte[] { 7, 7, 7 } } });
+                f.Server.LoadCache();
+            }
+            SdlDB.Active = true;
+            mCurrentApp.SetValue(null, ShAppTypes.POS);
             new SdlCache(true);
             SdlCache.ActiveUser = null;
-            SdlCache.ActiveTerminal = new SdlCache.POSTerminal { POSTerminalID = 1, TerminalNo = "T1", RateNameID = 1, PrintLocal = true, PrintLocalOrders = true,
-                CashDrawerExist = true, ScalePort = "", ESDPortName = "", CombinedPrinter = "", FooterInvoice = "" };
+            SdlCache.ActiveTerminal = new SdlCache.POSTerminal { POSTerminalID = 1, TerminalNo = "T1", RateNameID = 1, CashDrawerExist = true,
+                ScalePort = "", ESDPortName = "", CombinedPrinter = "", FooterInvoice = "" };
             typeof(MiraLorForm).GetField("mSplash", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new SulWaitDiag("Loading", "POS"));
             unsubscribe();
             mTimer.Tick += (s, e) => answer();
             mTimer.Start();
-            foreach (string f in Directory.GetFiles(mServer.Printers)) File.Delete(f);
             mForm = new MiraLorForm();
             mForm.Show();
             Application.DoEvents();
@@ -48,6 +72,8 @@ namespace Enterprise.Tests.POS
             mTimer.Dispose();
             unsubscribe();
             mForm.Dispose();
+            SdlDB.Active = false;
+            mCurrentApp.SetValue(null, ShAppTypes.ShBOS);
         }
 
         /// <summary>The login's events are static: windows of other tests stay subscribed to them.</summary>
@@ -126,8 +152,8 @@ namespace Enterprise.Tests.POS
             logIn(pUser, pPin);
             type("textBoxName", pName, "buttonOK");
             click("buttonNewTable");
-            ((Button)field<Panel>("panelCategories").Controls["CategoriesButton1"]).PerformClick();
-            ((Button)field<Panel>("panelProducts").Controls["ProductsButton1"]).PerformClick();
+            field<Panel>("panelCategories").Controls.OfType<Button>().Single(b => b.Text == "Bar").PerformClick();
+            field<Panel>("panelProducts").Controls.OfType<Button>().Single(b => b.Text == "Coke 330ml").PerformClick();
             field<TextBox>("textBoxBarCode").Text = "6002";
             call("textBoxBarCode_KeyPress", mForm, new KeyPressEventArgs('\r'));
             int tab = selectedTab;
@@ -147,12 +173,16 @@ namespace Enterprise.Tests.POS
 
         private DataTable rows(string pSql)
         {
-            return mServer.query(pSql, null).Tables[0];
+            return f.Server.GetDataSet1(pSql).Tables[0];
         }
 
-        private string printed()
+        /// <summary>What the printer stand-in holds for the printer, once it holds pExpected (or after 5 s).</summary>
+        private string printed(string pPrinter, string pExpected)
         {
-            return string.Concat(Directory.GetFiles(mServer.Printers, "*.prn").Select(File.ReadAllText));
+            string file = Path.Combine(mPrinters, pPrinter), text = "";
+            for (int i = 0; i < 50 && !text.Contains(pExpected); i++, Thread.Sleep(100))
+                if (File.Exists(file)) text = File.ReadAllText(file, System.Text.Encoding.GetEncoding(28591));
+            return text;
         }
 
         [Fact]
@@ -188,56 +218,80 @@ namespace Enterprise.Tests.POS
             int tab = openTableWithOrder("ben", "5678", "Table 5", false);
             Assert.True(tab > 0);
             Assert.True(field<Control>("panelTabTrans").Visible);
-            DataTable lines = rows("SELECT ProductID, Amount, UserID, IsPOSPrinted FROM SdTransactions WHERE PosTabID=" + tab + " ORDER BY TransactionID");
-            Assert.Equal(new[] { 100, 101 }, lines.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])));
-            Assert.Equal(new[] { 15m, 85m }, lines.Rows.Cast<DataRow>().Select(r => Convert.ToDecimal(r[1])));
+            DataTable lines = rows("SELECT ProductID, Amount, UserID FROM SdTransactions WHERE PosTabID=" + tab + " ORDER BY TransactionID");
+            Assert.Equal(new[] { "100 15 2", "101 85 2" }, lines.Rows.Cast<DataRow>().Select(r => r[0] + " " + Convert.ToDecimal(r[1]).ToString("0") + " " + r[2]));
             Assert.Equal(2, field<ListView>("TransactionsListView").Items.Count);
             Assert.Equal("Table 5", rows("SELECT Name FROM SdPosTabs WHERE PosTabID=" + tab).Rows[0][0]);
         }
 
         [Fact]
-        public void SendsTheOrderAndPrintsTheDocketOnTheSlipPrinter()
+        public void SendsTheOrderToTheCategoryPrinterAndPrintsTheDocketOnTheTerminals()
         {
             int tab = openTableWithOrder("ben", "5678", "Table 6", true);
-            Assert.Equal(2, rows("SELECT COUNT(*) FROM SdTransactions WHERE IsPOSPrinted=1 AND PosTabID=" + tab).Rows[0][0]);
+            Assert.Equal(2, f.Server.CountRows("SdTransactions", "WHERE IsPOSPrinted=1 AND PosTabID=" + tab));
             Assert.True(field<Control>("panelPosTab").Visible);
-            Assert.Contains("ORDER Table 6", printed());
-            Assert.Contains("1 X Beef Burger  85.00", printed());
-            Assert.Contains("\x1b@\x1dV\x01", printed());
+            Assert.Contains("1 X Beef Burger", printed("Kitchen.prn", "Beef Burger"));
+            Assert.Contains("\x1b@\x1dV\x01", printed("Kitchen.prn", "\x1dV"));
 
             click("buttonDocketHome");
-            Assert.Contains("DOCKET Table : Table 6   Covers : 0", printed());
-            Assert.Contains("TOTAL 100.00", printed());
+            string docket = printed("Bar.prn", "Due");
+            Assert.Contains("Table : Table 6   Covers : 0", docket);
+            Assert.Matches(@"Due +100\.00", docket);
         }
 
         [Fact]
         public void TakesCashOpensTheDrawerAndClosesTheTableToAnInvoice()
         {
             int tab = openTableWithOrder("anna", "1234", "Table 7", true);
-            press("buttonPayment1").type("textBoxTendered", "200", "buttonOK").press("buttonOK").press("buttonYes").press("buttonYes");
+            type("textBoxTendered", "200", "buttonOK").press("buttonOK").press("buttonYes").press("buttonYes");
             click("buttonCashHome");
             Assert.Contains("ErrorAlertBox: Change : 100.00", mDialogs);
             Assert.Equal(-100m, rows("SELECT Amount FROM SdTransactions WHERE PaymentTypeID=1 AND PosTabID=" + tab).Rows[0][0]);
-            Assert.Contains("DrawerOpen 7", File.ReadAllText(Path.Combine(mServer.Printers, "USBCR.drawer")));
-            Assert.Contains("\x1bp0\x19\xfa", File.ReadAllText(Path.Combine(mServer.Printers, "Bar.prn"), System.Text.Encoding.GetEncoding(28591)));
+            Assert.Contains("DrawerOpen 7", File.ReadAllText(Path.Combine(mPrinters, "USBCR.drawer")));
+            Assert.Contains("\x1bp0\x19\xfa", printed("Bar.prn", "\x1bp0"));
             Assert.True(Convert.ToBoolean(rows("SELECT Closed FROM SdPosTabs WHERE PosTabID=" + tab).Rows[0][0]));
-            Assert.Equal(3, rows("SELECT COUNT(*) FROM SxInvoiceTransaction X JOIN SdTransactions T ON T.TransactionID=X.TransactionID WHERE T.PosTabID=" + tab).Rows[0][0]);
-            Assert.Contains("TOTAL 0.00", printed());
+            Assert.Equal(3, f.Server.CountRows("SdTransactions", "WHERE InvoiceID>0 AND PosTabID=" + tab));
+            Assert.Matches(@"Paid +100\.00", printed("Bar.prn", "Paid"));
         }
 
         [Fact]
         public void PaysOutWhatWasOverpaidAndClosesTheTable()
         {
             int tab = openTableWithOrder("anna", "1234", "Table 8", true);
-            press("buttonPayment2").type("textBoxTendered", "120", "buttonOK");
-            click("buttonCashHome");
+            type("textBoxTendered", "120", "buttonOK");
+            click("buttonCreditCardHome");
             Assert.Equal(-20m, MiraLorForm.GetTabBalanceFromDatabase(tab));
             select(tab);
             press("buttonYes").press("buttonYes").press("buttonNo");
             click("PayoutButton");
             Assert.Contains("PosMessageBox: A payout amount of R20.00 will be added to this table", mDialogs);
             Assert.Equal(20m, rows("SELECT Amount FROM SdTransactions WHERE PaymentTypeID=20 AND PosTabID=" + tab).Rows[0][0]);
+            Assert.Equal(0m, MiraLorForm.GetTabBalanceFromDatabase(tab));
             Assert.True(Convert.ToBoolean(rows("SELECT Closed FROM SdPosTabs WHERE PosTabID=" + tab).Rows[0][0]));
+        }
+
+        [Fact]
+        public void CashesUpTheUsersSalesAndPrintsTheSlipOnTheTerminalPrinter()
+        {
+            int tab = openTableWithOrder("cy", "4321", "Table 9", true);
+            click("buttonLogOff");
+            logIn("anna", "1234");
+            select(tab);
+            type("textBoxTendered", "100", "buttonOK").press("buttonYes").press("buttonNo");
+            click("buttonCashHome");
+            then(d =>
+            {
+                ListViewItem cy = ((ListView)d.Controls.Find("UsersListView", true)[0]).Items.Cast<ListViewItem>().Single(i => (int)i.Tag == 3);
+                cy.Selected = cy.Focused = true;
+                d.GetType().GetMethod("UsersListView_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(d, new object[] { null, EventArgs.Empty });
+                ((Button)d.Controls.Find("CashUpButton", true)[0]).PerformClick();
+                d.Close();
+            }).then(d => d.Controls.OfType<Button>().Single(b => b.Text.Replace("&", "") == "Yes").PerformClick());
+            click("buttonCashUp");
+            Assert.Equal(0, f.Server.CountRows("SdTransactions", "WHERE UserID=3 AND CashUpNumber IS NULL"));
+            string slip = printed("Bar.prn", "Total Sales");
+            Assert.Contains(":Cy Barman", slip);
+            Assert.Contains("Total Sales : R100.00", slip);
         }
     }
 }
