@@ -12,6 +12,13 @@ namespace MiraLor
     /// </summary>
     public partial class MiraLorForm
     {
+        /// <summary>The window's timers and other components go with it.</summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && components != null) components.Dispose();
+            base.Dispose(disposing);
+        }
+
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
