@@ -81,7 +81,7 @@ namespace SulUtils
             decimal costPrice = SdlDB.DBServer.GetProductCurrentCostPrice(product, quantity, AreaID);
             Execute("INSERT INTO SdlIssuedStock (ProductID,Quantity,DateIssued,CostPrice,StorageAreaID) VALUES (@ProductID,@Quantity,@Date,@CostPrice,@AreaID)",
                     "@ProductID", product.ProductID, "@Quantity", quantity, "@Date", DateTime.Now, "@CostPrice", costPrice, "@AreaID", AreaID);
-            SdlDB.DBServer.UpdateStockOnHand(product.ProductID, AreaID, quantity, false, SdlCache.ActiveUserID, costPrice);
+            SdlDB.DBServer.UpdateStockOnHand(product.ProductID, AreaID, -quantity, true, SdlCache.ActiveUserID, costPrice);
             string issue = "Issued " + quantity.ToString("0.##") + " x " + product.Name + " from " + AreaComboBox.Text + " to " + UserComboBox.Text;
             SdlDB.DBServer.AddActivity(issue + (ReasonComboBox.Text.Trim().Length > 0 ? ": " + ReasonComboBox.Text.Trim() : ""), ActivityCategory.StockAdjustment, product.ProductID, SdlCache.ActiveUserID);
             Message.Text = issue + ".";

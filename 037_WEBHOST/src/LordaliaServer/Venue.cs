@@ -58,7 +58,7 @@ namespace LordaliaServer
 
         public SdlVenueInfo GetActiveVenue()
         {
-            DataTable dt = table("SELECT TOP 1 *,RateNameID AS DefaultRateNameID,Logo_ImageID AS LogoImageID FROM SdVenues ORDER BY VenueID");
+            DataTable dt = table("SELECT TOP 1 *,RateNameID AS DefaultRateNameID,Logo_ImageID AS LogoImageID,Int_UserID AS InterfaceUserID FROM SdVenues ORDER BY VenueID");
             if (dt.Rows.Count == 0) return null;
             SdlVenueInfo info = (SdlVenueInfo)fill(new SdlVenueInfo(), dt.Rows[0]);
             DataTable acc = table("SELECT AddressWorkAddress,AddressWorkCity,AddressWorkCntryID,AddressWorkCode,AddressWorkProv,TelNumberWork AS TelBusiness,"
