@@ -148,12 +148,12 @@ namespace Enterprise.Tests.RESSetup2
         [Fact]
         public void GratuitiesAreListedWithWhatIsOwedAndRetainedThroughTheTipWindow()
         {
-            Tran(9001, "UserID", 7, "Tip_UserID", 7, "Amount", 25m, "Comments", "Gratuity", "DateEffective", Today.AddHours(12), "TipPaid", false);
-            Tran(9002, "UserID", 7, "Tip_UserID", 7, "Amount", 30m, "Comments", "Gratuity", "DateEffective", Today.AddHours(10), "TipPaid", true, "TipPaid_TransactionID", 9003);
+            Tran(9001, "UserID", 99, "Tip_UserID", 7, "Amount", 25m, "Comments", "Gratuity", "DateEffective", Today.AddHours(12), "TipPaid", false);
+            Tran(9002, "UserID", 99, "Tip_UserID", 7, "Amount", 30m, "Comments", "Gratuity", "DateEffective", Today.AddHours(10), "TipPaid", true, "TipPaid_TransactionID", 9003);
             Tran(9003, "UserID", 7, "Tip_UserID", 7, "Amount", -30m, "DateEffective", Today.AddHours(11), "TipPaid", true, "TipPaid_TransactionID", 9002);
             SuhTipsManagement form = ScreenDb.Open(new SuhTipsManagement());
             string day = Today.ToString("dd/MM/yyyy");
-            Assert.Equal(new[] { day + " 10:00|Anna Botha|Anna Botha|Gratuity|30.00|Paid", day + " 12:00|Anna Botha|Anna Botha|Gratuity|25.00|Owed" }, ScreenDb.Rows(form));
+            Assert.Equal(new[] { day + " 10:00|Anna Botha||Gratuity|30.00|Paid", day + " 12:00|Anna Botha||Gratuity|25.00|Owed" }, ScreenDb.Rows(form));
 
             string[] tip = null;
             Timer timer = new Timer { Interval = 50 };
@@ -169,7 +169,7 @@ namespace Enterprise.Tests.RESSetup2
             timer.Start();
             ScreenDb.Press(form, "Open", 9001);
             timer.Dispose();
-            Assert.Equal(new[] { "Anna Botha|Anna Botha|Gratuity|25.00" }, tip);
+            Assert.Equal(new[] { "|Anna Botha|Gratuity|25.00" }, tip);
             Assert.Equal("Retained", ScreenDb.Rows(form)[1].Split('|').Last());
             Assert.Equal(new object[] { "User retained gratuity from: Anna Botha" }, mDb.Res.Column("SELECT Description FROM SdlActivityLog"));
         }
