@@ -93,10 +93,10 @@ namespace BelraBex
             }
         }
 
-        /// <summary>What pQuantity of the product costs at its current cost price.</summary>
+        /// <summary>The cost of one unit of the product when pQuantity is taken out: its current cost price (callers multiply by the quantity).</summary>
         public static decimal GetProductCurrentCostPrice(BrameviaProduct pProduct, decimal pQuantity, int pStorageAreaID)
         {
-            return pProduct == null ? 0 : pProduct.CostPrice * pQuantity;
+            return pProduct == null ? 0 : pProduct.CostPrice;
         }
 
         /// <summary>True when any month rate prices the product.</summary>

@@ -43,13 +43,15 @@ namespace SuReports
             new Report { Name = "Reservation export", Filter = ReportFilter.RsvReports, Screen = () => new ReservationExportReport() },
         };
 
-        /// <summary>The stock reports are those of the stock report engine (SharedUtils.StockControl), each a screen of its own.</summary>
+        /// <summary>The stock reports are those of the stock report engine (SharedUtils.StockControl) and the sales and stock analyses, each a screen of its own.</summary>
         static SuhReportForm()
         {
             foreach (SharedUtils.StockControl.reportType type in Enum.GetValues(typeof(SharedUtils.StockControl.reportType)).Cast<SharedUtils.StockControl.reportType>().Except(new[] { SharedUtils.StockControl.reportType.RecordStockTake,
                 SharedUtils.StockControl.reportType.StockListReport, SharedUtils.StockControl.reportType.GetOrderBy }))
                 mReports.Add(new Report { Name = System.Text.RegularExpressions.Regex.Replace(type.ToString(), "(?<=[a-z0-9])(?=[A-Z])", " ").ToLower().Replace("top20", "top 20"),
                     Filter = ReportFilter.ReportFilterStock, Screen = () => new SharedUtils.StockControl(type) });
+            foreach (SharedUtils.SalesStockAnalysis.reportType type in Enum.GetValues(typeof(SharedUtils.SalesStockAnalysis.reportType)))
+                mReports.Add(new Report { Name = "Sales & stock analysis: " + type, Filter = ReportFilter.ReportFilterStock, Screen = () => new SharedUtils.SalesStockAnalysis(type) });
             foreach (Report r in mReports) r.Name = char.ToUpper(r.Name[0]) + r.Name.Substring(1);
         }
 

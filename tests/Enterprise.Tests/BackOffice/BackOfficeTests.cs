@@ -1,12 +1,15 @@
-// The rules behind the back-office forms (004, 033), run through the forms' own code against an in-test
-// server whose SQL goes to the SQL Server stand-in.
+// The rules behind the back-office forms (004, 031, 033, 034), run through the forms' own code against
+// LordaliaServer (ServerFixture): the venue's rows go in through the service's raw SQL, results are read back
+// through the service.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using ClosedXML.Excel;
+using Enterprise.Tests.Server;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Enums;
@@ -14,33 +17,69 @@ using JalvaVel.LordaliaWCF.Structs;
 using SharedUtils;
 using SulUtils;
 using Xunit;
-using static Enterprise.Tests.BackOffice.BackOfficeServer;
+using Timer = System.Windows.Forms.Timer;
 
 namespace Enterprise.Tests.BackOffice
 {
-    public class BackOfficeTests : IClassFixture<BackOfficeDatabase>, IDisposable
+    public class BackOfficeTests : IClassFixture<ServerFixture>, IDisposable
     {
-        readonly BackOfficeServer s;
-        readonly BackOfficeDatabase db;
+        readonly ServerFixture f;
+        readonly ILordaliaServer s;
         readonly DateTime today = DateTime.Today.AddHours(10);
+        readonly string reports = Path.Combine(Path.GetTempPath(), "backoffice-" + Guid.NewGuid().ToString("N")) + "/";
+        readonly string oldReports = SdlDB.DefaultReportsPath;
+        static readonly FieldInfo mCurrentApp = typeof(SdlDB).GetField("mCurrentApp", BindingFlags.NonPublic | BindingFlags.Static);
 
-        public BackOfficeTests(BackOfficeDatabase pDb)
+        public BackOfficeTests(ServerFixture pFixture)
         {
-            db = pDb;
-            s = new BackOfficeServer(pDb);
-            SdlCache.ProductTypes = new List<BrameviaProductType> { new BrameviaProductType { ProductTypeID = 1001, Name = "Beverages", IsActive = true, ProductTypeType = ProductTypeTypes.cPTypeProduct } };
-            SdlCache.Products = new List<BrameviaProduct> {
-                Product(10, "Cola", p => { p.IsStockItem = true; p.Price = 25; }),
-                Product(11, "Corkage", p => p.Price = 50),
-                Product(20, "Red Wine", p => { p.IsStockItem = true; p.MeasurementTypeID = 2; p.SalesQuantity = 1000; p.SmallUnitsProductID = 21; }),
-                Product(21, "Wine Glass", p => { p.IsSmallProduct = true; p.MasterProductID = 20; p.MeasurementTypeID = 2; p.SalesQuantity = 250; }),
-                Product(22, "Beef Patty", p => p.IsStockItem = true),
-                Product(23, "Salt", p => p.IsStockItem = true),
-                Product(30, "Burger", p => { p.IsRecipe = true; p.Price = 95; p.IsTaxable = true; }),
-                Product(31, "Sauce", p => p.IsRecipe = true) };
+            f = pFixture;
+            s = pFixture.Server;
+            if (s.CountRows("SdUsers", "WHERE UserID=1") == 0)
+                f.Sql("INSERT INTO SdUsers (UserID,Firstname,Lastname,LoginName,LoginPassword,IsActive,IsSuperUser) VALUES (1,'Ann','Manager','ann','1234',1,1)",
+                    "INSERT INTO SdlPaymentTypes (PaymentTypeID,Name,IsActive) VALUES (2,'Card',1),(3,'Voucher',1),(4,'EFT',1),(20,'Payout',1)",
+                    "UPDATE SdlProductTypes SET IsMiniBar=0 WHERE ProductTypeID=2",
+                    "INSERT INTO SdlStorageAreas (AreaID,Name,IsActive) VALUES (1,'Bar store',1)",
+                    "INSERT INTO SdlTaxes (TaxID,Name,Percentage,IsActive,VenueID) VALUES (1,'VAT',15,1,1)",
+                    "INSERT INTO SxProductTypeTax (LinkID,ProductTypeID,TaxID) VALUES (1,2,1)",
+                    "INSERT INTO SdlProducts (ProductID,Name,Description,ProductTypeID,IsActive,StockItem,Price,CostPrice,MeasurementTypeId,SalesQuantity,SmallUnitProductID,IsSmallProduct,MasterProductID,IsRecipe,IsTaxable,IsBulkProduct) VALUES " +
+                    "(40,'Cola','Can',2,1,'1',25,8,0,1,NULL,0,NULL,0,1,0),(41,'Corkage','Fee',2,1,'0',50,0,0,1,NULL,0,NULL,0,1,0),(42,'Red Wine','Bottle',2,1,'1',0,120,2,1000,43,0,NULL,0,1,0)," +
+                    "(43,'Wine Glass','Glass',2,1,'0',0,0,2,250,NULL,1,42,0,1,0),(44,'Beef Patty','Patty',2,1,'1',0,14,0,1,NULL,0,NULL,0,1,0),(45,'Salt','Salt',2,1,'1',0,2,0,1,NULL,0,NULL,0,1,0)," +
+                    "(46,'Burger','Burger',2,1,'0',95,0,0,1,NULL,0,NULL,1,1,0),(47,'Sauce','Sauce',2,1,'0',0,0,0,1,NULL,0,NULL,1,1,0)");
+            s.LoadCache();
+            SdlDB.Active = true;
+            new SdlCache(true);
+            SdlCache.ActiveUser = SdlCache.GetUserFromUserID(1);
+            Directory.CreateDirectory(reports + "Custom/Temp");
+            Directory.CreateDirectory(reports + "Temp");
+            foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Reports")))
+                File.Copy(file, reports + Path.GetFileName(file));
+            SdlDB.DefaultReportsPath = reports;
         }
 
-        public void Dispose() { s.Dispose(); }
+        public void Dispose()
+        {
+            mCurrentApp.SetValue(null, ShAppTypes.ShBOS);
+            SdlDB.DefaultReportsPath = oldReports;
+            SdlDB.Active = false;
+            SdlCache.ActiveUser = null;
+        }
+
+        /// <summary>Raw SQL through the service, the values given as @0, @1... written in as literals.</summary>
+        void sql(string pSql, params object[] pValues)
+        {
+            for (int i = pValues.Length - 1; i >= 0; i--)
+            {
+                object v = pValues[i];
+                string literal = v is DateTime ? "'" + ((DateTime)v).ToString("yyyy-MM-ddTHH:mm:ss") + "'" : v is string ? "'" + v + "'" : Convert.ToString(v, CultureInfo.InvariantCulture);
+                pSql = pSql.Replace("@" + i, literal);
+            }
+            s.SetDataSet1(pSql);
+        }
+
+        object value(string pSql)
+        {
+            return s.GetDataSet1(pSql).Tables[0].Rows[0][0];
+        }
 
         static T field<T>(object pObject, string pName)
         {
@@ -54,18 +93,17 @@ namespace Enterprise.Tests.BackOffice
 
         IXLWorksheet workbook(string pPrefix)
         {
-            string file = Directory.GetFiles(s.Server.Reports + "Custom/Temp", pPrefix + "_*.xlsx").Single();
+            string file = Directory.GetFiles(reports + "Custom/Temp", pPrefix + "_*.xlsx").Single();
             return new XLWorkbook(file).Worksheet(1);
         }
 
         [Fact]
         public void CashUpTotalsEachPaymentTypeApart()
         {
-            db.Exec("SET IDENTITY_INSERT SdlPaymentTypes ON; INSERT INTO SdlPaymentTypes (PaymentTypeID, Name, IsActive) VALUES (1,'Cash',1),(2,'Card',1),(3,'Voucher',1),(4,'EFT',1),(20,'Payout',1)");
-            db.Exec("INSERT INTO SdTransactions (UserID, ProductID, Amount, Quantity, CashUpNumber, DateCashedUp) VALUES (1,10,300,12,11,@0)", today);
+            sql("INSERT INTO SdTransactions (UserID, ProductID, Amount, Quantity, CashUpNumber, DateCashedUp) VALUES (1,40,300,12,11,@0)", today);
             foreach (var pay in new[] { new object[] { 1, -100m }, new object[] { 2, -150m }, new object[] { 4, -40m }, new object[] { 3, -10m }, new object[] { 20, 20m } })
-                db.Exec("INSERT INTO SdTransactions (UserID, PaymentTypeID, Amount, CashUpNumber, DateCashedUp) VALUES (1,@0,@1,11,@2)", pay[0], pay[1], today);
-            s.App(ShAppTypes.POS);
+                sql("INSERT INTO SdTransactions (UserID, PaymentTypeID, Amount, CashUpNumber, DateCashedUp) VALUES (1,@0,@1,11,@2)", pay[0], pay[1], today);
+            mCurrentApp.SetValue(null, ShAppTypes.POS);
 
             SuhCashUp.Totals totals;
             new SuhCashUp(1, new BrameviaTerminal()).SummaryReportForPOS(1, 11, true, out totals);
@@ -82,9 +120,8 @@ namespace Enterprise.Tests.BackOffice
         [Fact]
         public void StockTakeVarianceIsCostedAndAnAdjustmentRecordsTheNewCount()
         {
-            db.Exec("INSERT INTO SdlStockSchedule (ScheduleID, IsActive, StorageAreaID, ScheduledDateTime, IsCompleted) VALUES (5,1,1,@0,0)", today);
-            db.Exec("INSERT INTO SdlStockTake (ProductID, ScheduleID, StorageAreaID, BalanceAvailable, UnitsRecorded, StockTakeDateTime, CostPrice) VALUES (10,5,1,24,20,@0,8)", today);
-            s.Answers["GetProductCurrentCostPrice"] = a => 8m;
+            sql("INSERT INTO SdlStockSchedule (ScheduleID, IsActive, StorageAreaID, ScheduledDateTime, IsCompleted) VALUES (5,1,1,@0,0)", today);
+            sql("INSERT INTO SdlStockTake (ProductID, ScheduleID, StorageAreaID, BalanceAvailable, UnitsRecorded, StockTakeDateTime, CostPrice) VALUES (40,5,1,24,20,@0,8)", today);
 
             var variance = new StockTakeVariance(5, 1);
             ListViewItem cola = field<ListView>(variance, "VarianceListView").Items[0];
@@ -96,47 +133,37 @@ namespace Enterprise.Tests.BackOffice
             row.Cells[field<DataGridViewColumn>(adjust, "hdrUnitsRecorded").Index].Value = 22m;
             Assert.StartsWith("-2", (string)row.Cells[field<DataGridViewColumn>(adjust, "hdrVariance").Index].Value);
             using (new Dialogs(DialogResult.Yes)) click(adjust, "CompleteButton_Click");
-            Assert.Equal(22m, db.Query("SELECT UnitsRecorded FROM SdlStockTake WHERE ScheduleID=5").Tables[0].Rows[0][0]);
+            Assert.Equal(22m, Convert.ToDecimal(value("SELECT UnitsRecorded FROM SdlStockTake WHERE ScheduleID=5")));
         }
 
         [Fact]
         public void RecipesAreCostedFromLastPricesSmallerUnitsAndNestedRecipes()
         {
-            var sauce = new RecipeStruct { RecipeID = 31, Name = "Sauce", Products = new List<RecipeProductDetails> { new RecipeProductDetails { ProductId = 23, Qty = 3, Units = 3 } } };
-            var burger = new RecipeStruct { RecipeID = 30, Name = "Burger", Products = new List<RecipeProductDetails> {
-                new RecipeProductDetails { ProductId = 22, Qty = 2, Units = 2 }, new RecipeProductDetails { ProductId = 21, Qty = 250, Units = 1 }, new RecipeProductDetails { ProductId = 31, Qty = 1, Units = 1, IsRecipe = true } } };
-            foreach (var r in new[] { sauce, burger }) r.CostPriceDate = today;
-            var prices = new Dictionary<int, decimal> { { 22, 14m }, { 20, 120m }, { 23, 2m } };
-            List<RecipeStruct> saved = null;
-            s.Answers["LoadRecipes"] = a => new List<RecipeStruct> { burger, sauce };
-            s.Answers["GetProductLastPrice"] = a => prices[(int)a[0]];
-            s.Answers["SaveAllRecipes"] = a => { saved = (List<RecipeStruct>)a[0]; return null; };
+            s.SaveRecipeNew(47, 0, new List<RecipeProductDetails> { new RecipeProductDetails { ProductId = 45, Qty = 3, Units = 3, MeasurementTypeId = 0 } });
+            s.SaveRecipeNew(46, 0, new List<RecipeProductDetails> { new RecipeProductDetails { ProductId = 44, Qty = 2, Units = 2, MeasurementTypeId = 0 },
+                new RecipeProductDetails { ProductId = 43, Qty = 250, Units = 1, MeasurementTypeId = 0 }, new RecipeProductDetails { ProductId = 47, Qty = 1, Units = 1, IsRecipe = true, MeasurementTypeId = 0 } });
 
             using (new Dialogs(DialogResult.Yes)) click(new ManageRecipes(), "ReCalcAll_Button_Click");
 
-            // Two patties at 14, a glass that is a quarter of a 120 bottle, and the sauce's three salts at 2.
-            Assert.Equal(new[] { 28m, 30m, 6m }, saved[0].Products.Select(p => p.CostPrice));
-            Assert.Equal(new[] { 64m, 6m }, saved.Select(r => r.CostPrice));
-            SdlCache.Taxes = new List<TaxInfo> { new TaxInfo { mTaxID = 1, mPercentage = 15 } };
-            s.Answers["GetProductTaxID"] = a => 1;
-            SdlCache.CalculationType costing = SuhRecipesCosting.Costing(saved[0]);
+            // A glass that is a quarter of a 120 bottle, two patties at 14, and the sauce's three salts at 2.
+            RecipeStruct burger = s.LoadRecipe(46, DateTime.Now);
+            Assert.Equal(new[] { 30m, 28m, 6m }, burger.Products.OrderBy(p => p.ProductId).Select(p => p.CostPrice));
+            Assert.Equal(new[] { 64m, 6m }, new[] { 46, 47 }.Select(id => Convert.ToDecimal(value("SELECT CostPrice FROM SdlProducts WHERE ProductID=" + id))));
+            SdlCache.CalculationType costing = SuhRecipesCosting.Costing(burger);
             Assert.Equal(new[] { 82.61m, 18.61m, 22.53m }, new[] { costing.mPriceExcl, costing.mProfit, costing.mGpPercentage }.Select(d => Math.Round(d, 2)));
         }
 
         [Fact]
         public void UnprocessedSalesListOnlyStockItemsNotYetTakenOffStock()
         {
-            db.Exec("INSERT INTO SdlProductTypes (ProductTypeType, Name, IsActive, IsMiniBar) VALUES (@0,'Beverages',1,0)", (int)ProductTypeTypes.cPTypeProduct);
-            int category = Convert.ToInt32(db.Query("SELECT MAX(ProductTypeID) FROM SdlProductTypes").Tables[0].Rows[0][0]);
-            db.Exec("SET IDENTITY_INSERT SdlProducts ON; INSERT INTO SdlProducts (ProductID, Name, Description, ProductTypeID, StockItem, IsSmallProduct, IsRecipe) VALUES (10,'Cola','Can',@0,'1',0,0),(11,'Corkage','Fee',@0,'0',0,0)", category);
-            foreach (var sale in new[] { new object[] { 10, 2, 50m, "0" }, new object[] { 10, 1, 27m, "0" }, new object[] { 10, 4, 100m, "1" }, new object[] { 11, 1, 50m, "0" } })
-                db.Exec("INSERT INTO SdTransactions (ReservationID, ProductID, CategoryID, Quantity, UnitPrice, Amount, StockUpdated, DateEffective) VALUES (501,@0,@4,@1,@2/@1,@2,@3,@5)", sale[0], sale[1], sale[2], sale[3], category, today);
+            foreach (var sale in new[] { new object[] { 40, 2, 50m, "0" }, new object[] { 40, 1, 27m, "0" }, new object[] { 40, 4, 100m, "1" }, new object[] { 41, 1, 50m, "0" } })
+                sql("INSERT INTO SdTransactions (ReservationID, ProductID, CategoryID, Quantity, UnitPrice, Amount, StockUpdated, DateEffective) VALUES (501,@0,2,@1,@2/@1,@2,@3,@4)", sale[0], sale[1], sale[2], sale[3], today);
 
             new SalesStockAnalysis(SalesStockAnalysis.reportType.UnProcessedSales, new SalesStockAnalysis.StockAnalysisDayEndDetails { StartDate = today });
 
             IXLWorksheet sheet = workbook("Sales & Stock Analysis - Unprocessed Sales");
             IXLRow cola = sheet.RowsUsed().Single(r => r.Cell(3).GetString() == "Cola");
-            Assert.Equal(new[] { "501", "Beverages" }, new[] { cola.Cell(1).GetString(), cola.Cell(5).GetString() });
+            Assert.Equal(new[] { "501", "Bar" }, new[] { cola.Cell(1).GetString(), cola.Cell(5).GetString() });
             Assert.Equal(new[] { 3m, 77m }, new[] { cola.Cell(7).GetValue<decimal>(), cola.Cell(8).GetValue<decimal>() });
             Assert.DoesNotContain(sheet.RowsUsed(), r => r.Cell(3).GetString() == "Corkage");
         }
@@ -144,44 +171,78 @@ namespace Enterprise.Tests.BackOffice
         [Fact]
         public void GrossProfitReportSetsSalesAgainstCostWithinTheDates()
         {
-            db.Exec("INSERT INTO SdTransactions (ProductID, Quantity, Amount, Tax, CostPrice, DateCreated) VALUES (10,4,115,15,10,@0),(10,2,57.5,7.5,10,@0),(10,9,999,0,1,@1)", today, today.AddDays(-3));
+            sql("INSERT INTO SdTransactions (ProductID, Quantity, Amount, Tax, CostPrice, DateCreated) VALUES (42,4,115,15,10,@0),(42,2,57.5,7.5,10,@0),(42,9,999,0,1,@1)", today, today.AddDays(-3));
             var report = new StockControl(StockControl.reportType.GrossProfit);
             field<DateTimePicker>(report, "EndDatePicker").Value = DateTime.Today.AddDays(1);
             using (new Dialogs()) click(report, "GenerateButton_Click");
 
-            IXLRow cola = workbook("Gross Profit").RowsUsed().Single(r => r.Cell(1).GetString() == "Cola");
+            IXLRow wine = workbook("Gross Profit").RowsUsed().Single(r => r.Cell(1).GetString() == "Red Wine");
             // 6 sold for 172.50 with 22.50 tax against a cost of 60.
-            Assert.Equal(new[] { 6m, 172.5m, 22.5m, 150m, 60m, 90m, 60m }, Enumerable.Range(3, 7).Select(c => cola.Cell(c).GetValue<decimal>()));
+            Assert.Equal(new[] { 6m, 172.5m, 22.5m, 150m, 60m, 90m, 60m }, Enumerable.Range(3, 7).Select(c => wine.Cell(c).GetValue<decimal>()));
         }
 
         [Fact]
         public void CancellingAReservationKeepsItsRules()
         {
-            var venue = s.Server.Venue;
-            ProcessCancellationStruct? processed = null;
-            BrameviaReservation saved = null;
-            s.Answers["ProcessCancellation"] = a => { processed = (ProcessCancellationStruct)a[0]; return null; };
-            s.Answers["SaveReservation"] = a => { saved = (BrameviaReservation)a[0]; return true; };
-            s.Answers["GetGroupReservations"] = a => new List<BrameviaReservation> { new BrameviaReservation(), new BrameviaReservation() };
-            Func<Action<BrameviaReservation>, bool> cancel = pSet =>
+            sql("INSERT INTO SdReservations (ReservationID,ProductID,IsActive,ReservationStatusID,Group_ReservationID,DateArrival,DateDepart) VALUES (700,11,1,1,700,@0,@1),(701,12,1,1,700,@0,@1),(702,11,1,2,NULL,@0,@1),(703,12,1,1,NULL,@0,@1),(704,11,1,1,NULL,@0,@1)",
+                today.AddDays(30), today.AddDays(31));
+            sql("INSERT INTO SdTransactions (ReservationID,PaymentTypeID,Amount,DateEffective) VALUES (703,1,-200,@0)", today);
+            SdlVenueInfo venue = s.GetActiveVenue();
+            Func<int, bool> cancel = pID =>
             {
-                var res = Support.DocumentServer.Blank<BrameviaReservation>();
-                res.ReservationID = 700; res.IsActive = true;
-                pSet(res);
-                using (var dialogs = new Dialogs(DialogResult.OK)) return SuhDataAccess.CancelReservation(res, "Guest asked", null, venue);
+                using (new Dialogs(DialogResult.OK)) return SuhDataAccess.CancelReservation(s.LoadReservation1(pID), "Guest asked", null, venue);
             };
 
-            Assert.False(cancel(r => r.GroupReservationFolio = 700));          // the group's master room
-            Assert.False(cancel(r => r.ReservationStatusID = 2));              // already in house
-            s.Answers["CalculatePaymentsOnReservation"] = a => -200m;
-            Assert.False(cancel(r => { }));                                    // paid, and the venue keeps paid bookings
-            Assert.Null(processed);
+            Assert.False(cancel(700));          // the group's master room
+            Assert.False(cancel(702));          // already in house
+            Assert.False(cancel(703));          // paid, and the venue keeps paid bookings
+            Assert.True(s.LoadReservation1(703).IsActive);
 
-            s.Answers.Remove("CalculatePaymentsOnReservation");
-            Assert.True(cancel(r => r.ReservationStatusID = 1));
-            Assert.Equal(new object[] { 700, "Guest asked" }, new object[] { processed.Value.Res.ReservationID, processed.Value.CancelReason });
-            Assert.False(saved.IsActive);
-            Assert.Equal("Guest asked", saved.CancelReason);
+            Assert.True(cancel(704));
+            BrameviaReservation cancelled = s.LoadReservation1(704);
+            Assert.False(cancelled.IsActive);
+            Assert.Equal("Guest asked", cancelled.CancelReason);
+        }
+
+        /// <summary>Opens report pReport of the list and reads the screen it shows.</summary>
+        static string opened(SuReports.SuhReportForm pList, string pReport, Func<Form, string> pRead)
+        {
+            ListBox list = field<ListBox>(pList, "ReportsList");
+            list.SelectedItem = list.Items.Cast<object>().Single(i => i.ToString() == pReport);
+            string seen = null;
+            using (var timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (o, e) =>
+                {
+                    Form shown = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal && x != pList);
+                    if (shown == null) return;
+                    timer.Stop();
+                    seen = shown.GetType().Name + ": " + pRead(shown);
+                    shown.Close();
+                };
+                timer.Start();
+                pList.GetType().GetMethod("run", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(pList, null);
+            }
+            return seen;
+        }
+
+        [Fact]
+        public void FormsOpenWithTheirData()
+        {
+            sql("INSERT INTO SdPosTerminals (PosTerminalID,TerminalNo,TerminalName,Printer,IsActive) VALUES (1,'T1','Bar','bar',1)");
+            sql("INSERT INTO SdlMonthEnds (MonthEndID,MonthEndDate,OpenBalance,CloseBalance) VALUES (3,@0,1250,900)", today);
+            sql("INSERT INTO SdSalesRecon (SalesReconID,SalesReconDate,DayEndTotal,CreatedUserID,CreatedDate) VALUES (9,@0,500,1,@0)", today);
+            sql("INSERT INTO SdClosingStock (DayEndID,ProductID,UnitsAvailable,CostPrice) VALUES (9,40,12,8)");
+            sql("INSERT INTO SdlStockSchedule (ScheduleID,IsActive,StorageAreaID,ScheduledDateTime,IsCompleted) VALUES (6,1,1,@0,0)", today);
+            s.LoadCache();
+            new SdlCache(true);
+
+            Assert.Equal(new[] { "Bar T1" }, field<ListView>(new SuhTerminalsForm(), "TerminalsListView").Items.Cast<ListViewItem>().Select(i => i.Text + " " + i.SubItems[1].Text));
+            Assert.Equal("1250.00", field<TextBox>(new SuhOpeningBalance(3, true), "txtValue").Text);
+            Assert.Contains(field<ListView>(new StockTake(), "ScheduleListView").Items.Cast<ListViewItem>(), i => (int)i.Tag == 6 && i.Text == "Bar store");
+            // The stock reports of the ribbon offer the sales and stock analysis, with the day ends to choose from.
+            Assert.Equal("SalesStockAnalysis: 9 - " + today.ToString("dd/MM/yyyy HH:mm:ss"),
+                opened(new SuReports.SuhReportForm(SuReports.ReportFilter.ReportFilterStock), "Sales & stock analysis: Product", x => field<ComboBox>(x, "comboBoxFromDayEnd").Items[0].ToString()));
         }
     }
 }
