@@ -234,12 +234,20 @@ namespace Enterprise.Tests.BackOffice
             sql("INSERT INTO SdSalesRecon (SalesReconID,SalesReconDate,DayEndTotal,CreatedUserID,CreatedDate) VALUES (9,@0,500,1,@0)", today);
             sql("INSERT INTO SdClosingStock (DayEndID,ProductID,UnitsAvailable,CostPrice) VALUES (9,40,12,8)");
             sql("INSERT INTO SdlStockSchedule (ScheduleID,IsActive,StorageAreaID,ScheduledDateTime,IsCompleted) VALUES (6,1,1,@0,0)", today);
+            sql("INSERT INTO SdlCashDenominations (CashDenominationType,Value,IsActive) VALUES (2,100,1),(1,5,1)");
+            s.AddProductToStockList(6, 1, 40);
+            s.SaveStockTakeList(6, 1, 1);
+            s.SaveRecipeNew(47, 0, new List<RecipeProductDetails> { new RecipeProductDetails { ProductId = 45, Qty = 3, Units = 3 } });
             s.LoadCache();
             new SdlCache(true);
 
             Assert.Equal(new[] { "Bar T1" }, field<ListView>(new SuhTerminalsForm(), "TerminalsListView").Items.Cast<ListViewItem>().Select(i => i.Text + " " + i.SubItems[1].Text));
             Assert.Equal("1250.00", field<TextBox>(new SuhOpeningBalance(3, true), "txtValue").Text);
             Assert.Contains(field<ListView>(new StockTake(), "ScheduleListView").Items.Cast<ListViewItem>(), i => (int)i.Tag == 6 && i.Text == "Bar store");
+            Assert.Equal("Cola", field<DataGridView>(new StockTakeRecord(6, 1), "ProductsGridView").Rows[0].Cells["hdrProduct"].Value);
+            Assert.Equal("Salt", field<ListView>(new EditRecipes(47, "Sauce"), "RecipeProductsListView").Items.Cast<ListViewItem>().Single().Text);
+            DataGridViewRow cash = field<DataGridView>(new SulCashOnHand("Ann"), "dataGridViewCashOnHand").Rows[0];
+            Assert.Equal(new object[] { "5.00", "100.00" }, new[] { cash.Cells[0].Value, cash.Cells[2].Value });
             // The stock reports of the ribbon offer the sales and stock analysis, with the day ends to choose from.
             Assert.Equal("SalesStockAnalysis: 9 - " + today.ToString("dd/MM/yyyy HH:mm:ss"),
                 opened(new SuReports.SuhReportForm(SuReports.ReportFilter.ReportFilterStock), "Sales & stock analysis: Product", x => field<ComboBox>(x, "comboBoxFromDayEnd").Items[0].ToString()));
