@@ -3,7 +3,7 @@
 // through the service.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -62,18 +62,14 @@ namespace Enterprise.Tests.BackOffice
             SdlDB.DefaultReportsPath = oldReports;
             SdlDB.Active = false;
             SdlCache.ActiveUser = null;
+            Directory.Delete(reports, true);
         }
 
-        /// <summary>Raw SQL through the service, the values given as @0, @1... written in as literals.</summary>
+        /// <summary>Raw SQL through the service, its values given as @0, @1...</summary>
         void sql(string pSql, params object[] pValues)
         {
-            for (int i = pValues.Length - 1; i >= 0; i--)
-            {
-                object v = pValues[i];
-                string literal = v is DateTime ? "'" + ((DateTime)v).ToString("yyyy-MM-ddTHH:mm:ss") + "'" : v is string ? "'" + v + "'" : Convert.ToString(v, CultureInfo.InvariantCulture);
-                pSql = pSql.Replace("@" + i, literal);
-            }
-            s.SetDataSet1(pSql);
+            s.SetDataSet2(pSql, pValues.Select((v, i) => new DBParam { Name = "@" + i, Value = v,
+                DBType = v is DateTime ? SqlDbType.DateTime : v is decimal ? SqlDbType.Decimal : v is int ? SqlDbType.Int : SqlDbType.NVarChar }).ToList());
         }
 
         object value(string pSql)
