@@ -234,6 +234,8 @@ namespace Enterprise.Tests.BackOffice
             s.AddProductToStockList(6, 1, 40);
             s.SaveStockTakeList(6, 1, 1);
             s.SaveRecipeNew(47, 0, new List<RecipeProductDetails> { new RecipeProductDetails { ProductId = 45, Qty = 3, Units = 3 } });
+            sql("INSERT INTO SdSurveys (VenueID,DateReceived,ReservationID,GuestName,Source,Score,Comments) VALUES (1,@0,704,'Lee Ng','Booking.com',9.5,'Lovely')", today);
+            sql("INSERT INTO SdTransactions (UserID,Tip_UserID,Comments,Amount,DateEffective) VALUES (1,1,'Tip',30,@0)", today);
             s.LoadCache();
             new SdlCache(true);
 
@@ -244,6 +246,14 @@ namespace Enterprise.Tests.BackOffice
             Assert.Equal("Salt", field<ListView>(new EditRecipes(47, "Sauce"), "RecipeProductsListView").Items.Cast<ListViewItem>().Single().Text);
             DataGridViewRow cash = field<DataGridView>(new SulCashOnHand("Ann"), "dataGridViewCashOnHand").Rows[0];
             Assert.Equal(new object[] { "5.00", "100.00" }, new[] { cash.Cells[0].Value, cash.Cells[2].Value });
+            int tip = Convert.ToInt32(value("SELECT MAX(TransactionID) FROM SdTransactions WHERE Comments='Tip'"));
+            Assert.Equal("Ann Manager", field<ListView>(new SuAccounting.SuhTipTrans(tip), "DetailsListView").Items[0].Text);
+            using (var surveys = new SulSurveysList())
+            using (new Dialogs(DialogResult.OK))
+            {
+                surveys.Show();
+                Assert.Equal("Lee Ng", field<ListView>(field<SulSurveys>(surveys, "SulSurveys"), "SurveysListView").Items[0].SubItems[2].Text);
+            }
             // The stock reports of the ribbon offer the sales and stock analysis, with the day ends to choose from.
             Assert.Equal("SalesStockAnalysis: 9 - " + today.ToString("dd/MM/yyyy HH:mm:ss"),
                 opened(new SuReports.SuhReportForm(SuReports.ReportFilter.ReportFilterStock), "Sales & stock analysis: Product", x => field<ComboBox>(x, "comboBoxFromDayEnd").Items[0].ToString()));
