@@ -36,8 +36,9 @@ namespace MiraLor
             Controls.Add(mCovers);
             mName.Enabled = mCovers.Enabled = !pRoomsOnly;
             mRooms = addList("listViewRooms", 16, 60, 488, 400, true, "Room:150", "Guest:230", "Folio:90");
-            mRooms.Visible = pRoomsOnly || (pShowRooms && !SdlCache.ActiveTerminal.ExcludeResSystem);
-            if (mRooms.Visible)
+            bool showRooms = pRoomsOnly || (pShowRooms && !SdlCache.ActiveTerminal.ExcludeResSystem);
+            mRooms.Visible = showRooms;
+            if (showRooms)
             {
                 DBParam status = new DBParam { Name = "@Status", DBType = SqlDbType.Int, Value = LANREVO.Row_ReservationStatus.InHouse };
                 string sql = "SELECT R.ReservationID, R.ContactID, (SELECT P.Name FROM SdlProducts P (NOLOCK) WHERE P.ProductID=R.ProductID)," +

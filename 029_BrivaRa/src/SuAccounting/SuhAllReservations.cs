@@ -74,7 +74,7 @@ namespace SuAccounting
             foreach (DataRow row in table.Rows)
             {
                 row["Room"] = SdlCache.GetProductName(SdlDB.SQLGetId(row["ProductID"]));
-                row["Status"] = SdlCache.GetReservationStatus(SdlDB.SQLGetId(row["ReservationStatusID"])).Description;
+                row["Status"] = ShSkins.Skin.StatusName(SdlDB.SQLGetId(row["ReservationStatusID"]));
                 total += SdlDB.SQLGetDecimal(row["Guest balance"]) + SdlDB.SQLGetDecimal(row["Company balance"]);
             }
             table.Columns.Remove("ProductID");
