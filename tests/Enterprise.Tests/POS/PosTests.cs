@@ -271,6 +271,31 @@ namespace Enterprise.Tests.POS
         }
 
         [Fact]
+        public void OpensATableForAGuestInHouseAndClosesItToTheRoom()
+        {
+            f.Sql("INSERT INTO SdContacts (ContactID,FirstName,LastName,IsActive) VALUES (900,'Bob','Jones',1)",
+                "INSERT INTO SdReservations (ReservationID,VenueID,ContactID,ProductID,DateArrival,DateDepart,ReservationStatusID,IsActive,Adults,RateNameID) VALUES (900,1,900,12,'"
+                + DateTime.Today.ToString("yyyy-MM-dd") + "','" + DateTime.Today.AddDays(2).ToString("yyyy-MM-dd") + "',2,1,2,1)");
+            logIn("anna", "1234");
+            then(d =>
+            {
+                ((ListView)d.Controls.Find("listViewRooms", true)[0]).Items.Cast<ListViewItem>().Single(i => i.SubItems[1].Text == "Bob Jones").Checked = true;
+                ((Button)d.Controls.Find("buttonOK", true)[0]).PerformClick();
+            });
+            click("buttonNewInHouseTables");
+            int tab = Convert.ToInt32(rows("SELECT PosTabID FROM SdPosTabs WHERE Name='102 - Bob Jones'").Rows[0][0]);
+            select(tab);
+            call("TabsListView_DoubleClick", mForm, EventArgs.Empty);
+            field<Panel>("panelCategories").Controls.OfType<Button>().Single(b => b.Text == "Bar").PerformClick();
+            field<Panel>("panelProducts").Controls.OfType<Button>().Single(b => b.Text == "Coke 330ml").PerformClick();
+            click("buttonSendOrder");
+            select(tab);
+            press("buttonYes").press("buttonNo");
+            click("buttonCloseRoom");
+            Assert.Equal(15m, rows("SELECT SUM(Amount) FROM SdTransactions WHERE ReservationID=900").Rows[0][0]);
+        }
+
+        [Fact]
         public void CashesUpTheUsersSalesAndPrintsTheSlipOnTheTerminalPrinter()
         {
             int tab = openTableWithOrder("cy", "4321", "Table 9", true);
