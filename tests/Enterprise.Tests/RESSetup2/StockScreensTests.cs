@@ -46,7 +46,7 @@ namespace Enterprise.Tests.RESSetup2
         }
 
         [Fact]
-        public void IssuingStockRecordsItAtCostAndLowersWhatIsOnHand()
+        public void IssuingStockRecordsItAtUnitCostAndLowersWhatIsOnHand()
         {
             StockIssue form = ScreenDb.Open(new StockIssue());
             Assert.Equal(new[] { "Cola|5.00" }, ScreenDb.Rows(form));
@@ -55,7 +55,7 @@ namespace Enterprise.Tests.RESSetup2
             ScreenDb.Find<ComboBox>(form, 2).Text = "Staff meal";
 
             ScreenDb.Press(form, "Issue", 1001);
-            Assert.Equal(new[] { "1001|3.00|7.50|1" }, mDb.Rows("SELECT ProductID,Quantity,CostPrice,StorageAreaID FROM SdlIssuedStock"));
+            Assert.Equal(new[] { "1001|3.00|2.50|1" }, mDb.Rows("SELECT ProductID,Quantity,CostPrice,StorageAreaID FROM SdlIssuedStock"));
             Assert.Equal(new[] { "Issued 3 x Cola from Bar to Anna Botha: Staff meal" }, mDb.Res.Column("SELECT Description FROM SdlActivityLog"));
             Assert.Equal(new[] { "Cola|2.00" }, ScreenDb.Rows(form));
 
