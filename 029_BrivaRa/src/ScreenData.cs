@@ -54,7 +54,7 @@ namespace BrivaRa
                 SqlDbType type = v is int ? SqlDbType.Int : v is decimal ? SqlDbType.Decimal : v is DateTime ? SqlDbType.DateTime
                     : v is bool ? SqlDbType.Bit : v is double ? SqlDbType.Float : v is float ? SqlDbType.Real : v is short ? SqlDbType.SmallInt
                     : v is byte ? SqlDbType.TinyInt : v is long ? SqlDbType.BigInt : SqlDbType.NVarChar;
-                list.Add(new DBParam { Name = (string)pParams[i], DBType = type, Value = v });
+                list.Add(new DBParam { Name = (string)pParams[i], DBType = type, Value = v is DBNull ? null : v });
             }
             return list;
         }

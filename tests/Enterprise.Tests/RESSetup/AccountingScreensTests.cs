@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Enterprise.Tests.RES;
-using Enterprise.Tests.SqlServer;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
 using SuAccounting;
@@ -13,45 +12,36 @@ using static Enterprise.Tests.RESSetup.SetupServer;
 
 namespace Enterprise.Tests.RESSetup
 {
-    /// <summary>The accounting screens of the ribbon on the RES window's server, their data in the SQL Server stand-in.</summary>
+    /// <summary>The accounting screens of the ribbon, each doing its job on LordaliaServer.</summary>
     [Collection("RES window")]
-    public class AccountingScreensTests : IClassFixture<SqlServerFixture>, IDisposable
+    public class AccountingScreensTests : IDisposable
     {
         private readonly SetupServer s;
         private readonly DateTime today = DateTime.Today;
 
-        public AccountingScreensTests(ResWindow pWindow, SqlServerFixture pSql)
+        public AccountingScreensTests(ResWindow pWindow)
         {
-            s = new SetupServer(pWindow, pSql);
+            s = new SetupServer(pWindow);
         }
 
         public void Dispose() { s.Dispose(); }
 
         private void reservation(int pFolio, string pFirst, string pLast, DateTime pArrival, int pNights, decimal pBalance)
         {
-            s.Execute("INSERT INTO SdContacts (ContactID, FirstName, LastName) VALUES (@C, @F, @L)", "@C", pFolio + 1000, "@F", pFirst, "@L", pLast);
-            s.Execute("INSERT INTO SdReservations (ReservationID, ContactID, ProductID, IsActive, DateArrival, DateDepart, BalanceGuest, BalanceCompany) VALUES (@R, @C, 11, 1, @A, @D, @B, 0)",
-                "@R", pFolio, "@C", pFolio + 1000, "@A", pArrival, "@D", pArrival.AddDays(pNights), "@B", pBalance);
+            s.R.Contact(pFolio + 1000, pFirst, pLast);
+            s.R.Res(pFolio, pFolio + 1000, 11, pArrival, pNights, 1, "BalanceGuest", pBalance, "BalanceCompany", 0m);
+        }
+
+        private void paid(int pFolio, decimal pAmount, DateTime pDate)
+        {
+            s.R.Sql("INSERT INTO SdTransactions (ReservationID, Amount, DateEffective) VALUES (@R, @A, @D)", "@R", pFolio, "@A", pAmount, "@D", pDate);
         }
 
         private void account(int pAccountID, string pName, params (decimal Amount, DateTime Date, int Invoice)[] pTransactions)
         {
-            s.Execute("INSERT INTO SdAccounts (AccountID, AccountNumber, Name, IsActive, IsDebtor) VALUES (@A, @N, @Name, 1, 1)", "@A", pAccountID, "@N", "ACC" + pAccountID, "@Name", pName);
+            s.R.Sql("INSERT INTO SdAccounts (AccountID, AccountNumber, Name, IsActive, IsDebtor) VALUES (@A, @N, @Name, 1, 1)", "@A", pAccountID, "@N", "ACC" + pAccountID, "@Name", pName);
             foreach (var t in pTransactions)
-                s.Execute("INSERT INTO SdTransactions (AccountID, Amount, DateEffective, InvoiceID, Comments) VALUES (@A, @Amount, @D, @I, 'Conference')", "@A", pAccountID, "@Amount", t.Amount, "@D", t.Date, "@I", t.Invoice);
-            s.Window.Server.Ops["LoadAccount"] = a =>
-            {
-                SdlAccount acc = Support.DocumentServer.Blank<SdlAccount>();
-                acc.accountID = (int)a[0]; acc.name = pName; acc.AccountNumber = "ACC" + pAccountID;
-                return acc;
-            };
-        }
-
-        private static T Shown<T>(T pForm) where T : Form
-        {
-            pForm.Show();
-            Application.DoEvents();
-            return pForm;
+                s.R.Sql("INSERT INTO SdTransactions (AccountID, Amount, DateEffective, InvoiceID, Comments) VALUES (@A, @Amount, @D, @I, 'Conference')", "@A", pAccountID, "@Amount", t.Amount, "@D", t.Date, "@I", t.Invoice);
         }
 
         [Fact]
@@ -59,7 +49,7 @@ namespace Enterprise.Tests.RESSetup
         {
             reservation(801, "Ben", "Moyo", today.AddDays(5), 2, 500m);
             reservation(802, "Cara", "Dube", today.AddDays(40), 1, 0m);
-            s.Execute("INSERT INTO SdTransactions (ReservationID, Amount, DateEffective) VALUES (801, 300, @D)", "@D", today);
+            paid(801, 300m, today);
             using (SuhAllReservations all = Shown(new SuhAllReservations(today.AddDays(4), today.AddDays(10))))
             {
                 var row = Assert.Single(Rows(Find<DataGridView>(all)));
@@ -90,14 +80,14 @@ namespace Enterprise.Tests.RESSetup
                     Assert.Equal(new[] { "ACC61", "Acme Travel", "650.00", "400.00", "0", "250.00", "0" }, Rows(grid)[acme].Select(c => c == "0.00" ? "0" : c));
                     grid.CurrentCell = grid.Rows[acme].Cells[1];
                     Find<NumericUpDown>(debtors).Value = 150m;
-                    Find<ComboBox>(debtors).SelectedValue = 2;
+                    Find<ComboBox>(debtors).SelectedValue = 1;
                     Click(debtors, "Receive");
                     Assert.Equal("500.00", Rows(grid).Single(r => r[1] == "Acme Travel")[2]);
                 }
             }
             finally { SuhDebtorsLite.callerRefreshFunc -= count; }
             Assert.Equal(1, refreshed);
-            Assert.Equal(2, s.Scalar("SELECT PaymentTypeID FROM SdTransactions WHERE AccountID=61 AND Amount=-150"));
+            Assert.Equal(1, s.Scalar("SELECT PaymentTypeID FROM SdTransactions WHERE AccountID=61 AND Amount=-150"));
         }
 
         [Fact]
@@ -122,8 +112,8 @@ namespace Enterprise.Tests.RESSetup
         public void AReservationDebtorsPaymentIsBookedOnTheReservationAndTheChartRefreshed()
         {
             reservation(811, "Dan", "Kruger", today.AddDays(-3), 2, 0m);
-            s.Execute("INSERT INTO SdTransactions (ReservationID, Amount, DateEffective) VALUES (811, 900, @D)", "@D", today.AddDays(-3));
-            s.Execute("UPDATE SdReservations SET BalanceGuest=900 WHERE ReservationID=811");
+            paid(811, 900m, today.AddDays(-3));
+            s.R.Sql("UPDATE SdReservations SET BalanceGuest=900 WHERE ReservationID=811");
             bool refreshed = false;
             SuhReservationDebtors.SuhCalndrRefreshFunc mark = () => refreshed = true;
             SuhReservationDebtors.callerRefreshFunc += mark;
@@ -149,7 +139,7 @@ namespace Enterprise.Tests.RESSetup
         public void ARefundIsPaidFromTheVenueAccountWithItsReason()
         {
             reservation(821, "Eve", "Naidoo", today.AddDays(-1), 1, -200m);
-            s.Execute("INSERT INTO SdTransactions (ReservationID, Amount, DateEffective) VALUES (821, -200, @D)", "@D", today.AddDays(-1));
+            paid(821, -200m, today.AddDays(-1));
             using (SuhVenueAccount venue = Shown(new SuhVenueAccount()))
             {
                 Click(venue, "Refund");
@@ -176,24 +166,20 @@ namespace Enterprise.Tests.RESSetup
                 kinds[1] = (DataTable)Find<TabControl>(codes).TabPages[1].Controls.OfType<DataGridView>().Single().DataSource;
                 Assert.Equal("8400", kinds[1].Rows.Cast<DataRow>().Single(r => (string)r["Item"] == "Cash")["GL account"]);
             }
-            Assert.Equal(new object[] { "1000/010", 1 }, s.Table("SELECT GLAccount, CategoryID FROM GarletorGLCodes WHERE CategoryID IS NOT NULL").Rows[0].ItemArray);
+            Assert.Equal(new object[] { "1000/010", 1 }, s.R.S.GetDataSet1("SELECT GLAccount, CategoryID FROM GarletorGLCodes WHERE CategoryID IS NOT NULL").Tables[0].Rows[0].ItemArray);
         }
 
         [Fact]
         public void AnExchangeRateIsSavedAndAmountsConvertedWithIt()
         {
-            var currencies = new System.Collections.Generic.List<BrameviaCurrency> { new BrameviaCurrency { CurrencyID = 4, Name = "US dollar", Symbol = "$", ExchangeRate = 0.05m } };
-            BrameviaCurrency saved = null;
-            s.Window.Server.Ops["LoadAllCurrencies"] = a => currencies;
-            s.Window.Server.Ops["SaveCurrency"] = a => { saved = (BrameviaCurrency)a[0]; return true; };
             using (SulUtils.SuhForeignExchange forex = Shown(new SulUtils.SuhForeignExchange()))
             {
-                ((DataTable)Find<DataGridView>(forex).DataSource).Rows[0]["Exchange rate"] = 0.055m;
+                ((DataTable)Find<DataGridView>(forex).DataSource).Rows.Add(null, "US dollar", "$", 0.055m);
                 Click(forex, "Save");
                 Find<NumericUpDown>(forex).Value = 1000m;
                 Assert.Equal(SdlCache.GetCurrencyString(1000m) + " is 55.00 $", Find<Label>(forex, l => l.Text.Contains(" is ")).Text);
             }
-            Assert.Equal(new object[] { 4, 0.055m }, new object[] { saved.CurrencyID, saved.ExchangeRate });
+            Assert.Equal(0.055m, s.R.S.LoadAllCurrencies().Single(c => c.Name == "US dollar").ExchangeRate);
         }
     }
 }

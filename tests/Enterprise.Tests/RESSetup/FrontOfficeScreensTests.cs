@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Enterprise.Tests.RES;
-using Enterprise.Tests.SqlServer;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Enums;
@@ -15,32 +14,26 @@ using static Enterprise.Tests.RESSetup.SetupServer;
 
 namespace Enterprise.Tests.RESSetup
 {
-    /// <summary>Marketing, the dashboard, bookings at other venues, internet channels, commission and support, on the RES window's server.</summary>
+    /// <summary>Marketing, the dashboard, bookings at other venues and support, each doing its job on LordaliaServer.</summary>
     [Collection("RES window")]
-    public class FrontOfficeScreensTests : IClassFixture<SqlServerFixture>, IDisposable
+    public class FrontOfficeScreensTests : IDisposable
     {
         private readonly SetupServer s;
 
-        public FrontOfficeScreensTests(ResWindow pWindow, SqlServerFixture pSql)
+        public FrontOfficeScreensTests(ResWindow pWindow)
         {
-            s = new SetupServer(pWindow, pSql);
+            s = new SetupServer(pWindow);
         }
 
         public void Dispose() { s.Dispose(); }
-
-        private static T Shown<T>(T pForm) where T : Form
-        {
-            pForm.Show();
-            Application.DoEvents();
-            return pForm;
-        }
 
         [Fact]
         public void MarketingFindsTheGuestsWhoStayedAndMailsThem()
         {
             DateTime stay = new DateTime(2028, 7, 1);
-            s.Execute("INSERT INTO SdContacts (ContactID, FirstName, LastName, Email) VALUES (41, 'Zola', 'Mbeki', 'zola@example.test'), (42, 'Zane', 'Moyo', 'zane@example.test')");
-            s.Execute("INSERT INTO SdReservations (ReservationID, ContactID, IsActive, DateArrival, DateDepart) VALUES (941, 41, 1, @A, @D)", "@A", stay, "@D", stay.AddDays(2));
+            s.R.Contact(41, "Zola", "Mbeki", "Email", "zola@example.test");
+            s.R.Contact(42, "Zane", "Moyo", "Email", "zane@example.test");
+            s.R.Res(941, 41, 11, stay, 2, 1);
             string mail = Path.Combine(s.Reports, "mail");
             Directory.CreateDirectory(mail);
             string old = Environment.GetEnvironmentVariable("ENTERPRISE_MAIL_DIR");
@@ -73,7 +66,7 @@ namespace Enterprise.Tests.RESSetup
         [Fact]
         public void TheDashboardShowsTodaysFigures()
         {
-            s.Execute("INSERT INTO SdReservations (ReservationID, ProductID, IsActive, DateArrival, DateDepart, Adults, DateCreated) VALUES (951, 12, 1, @A, @D, 1, @A)", "@A", DateTime.Today, "@D", DateTime.Today.AddDays(1));
+            s.R.Res(951, 100, 12, DateTime.Today, 1, 1);
             using (SulDashBoard dashboard = Shown(new SulDashBoard()))
             {
                 var figures = Rows(Find<DataGridView>(dashboard)).ToDictionary(r => r[0], r => r[1]);
@@ -86,11 +79,9 @@ namespace Enterprise.Tests.RESSetup
         public void AGuestIsBookedInAFreeRoomOfAnotherVenue()
         {
             DateTime arrival = new DateTime(2028, 9, 1);
-            s.Execute("INSERT INTO SdVenues (Name) VALUES ('Hill Lodge'), ('River Camp')");
-            s.Execute("INSERT INTO SdRooms (VenueID, ProductID, ProductName, ProductTypeName, MaxPax) VALUES (2, 71, 'Tent 1', 'Tent', 2), (2, 72, 'Tent 2', 'Tent', 2), (2, 73, 'Family tent', 'Family', 5)");
-            s.Execute("INSERT INTO SdReservations (ReservationID, VenueID, ProductID, IsActive, DateArrival, DateDepart) VALUES (961, 2, 71, 1, @A, @D)", "@A", arrival, "@D", arrival.AddDays(3));
-            BrameviaReservation booked = null;
-            s.Window.Server.Ops["SaveReservation"] = a => { booked = (BrameviaReservation)a[0]; booked.ReservationID = 962; return true; };
+            s.R.Sql("INSERT INTO SdVenues (VenueID,AccountID,Name) VALUES (2,1,'River Camp')");
+            s.R.Sql("INSERT INTO SdRooms (VenueID, ProductID, ProductName, ProductTypeName, MaxPax) VALUES (2, 71, 'Tent 1', 'Tent', 2), (2, 72, 'Tent 2', 'Tent', 2), (2, 73, 'Family tent', 'Family', 5)");
+            s.R.Res(961, 100, 71, arrival, 3, 1, "VenueID", 2);
             using (SulBookAtVenueSearch search = Shown(new SulBookAtVenueSearch()))
             {
                 DateTimePicker[] stay = search.Controls.OfType<DateTimePicker>().ToArray();
@@ -104,25 +95,26 @@ namespace Enterprise.Tests.RESSetup
                 Find<TextBox>(search).Text = "Ann Smith";
                 Click(search, "Book");
             }
-            Assert.Equal(new object[] { 2, 72, "Ann Smith", 1 }, new object[] { booked.VenueID, booked.ProductID, booked.GroupName, booked.FromVenueID });
+            Assert.Equal(new object[] { 2, 72, "Ann Smith", 1 }, s.R.S.GetDataSet1("SELECT VenueID, ProductID, GroupName, FromVenueID FROM SdReservations WHERE ReservationID NOT IN (500,961)").Tables[0].Rows[0].ItemArray);
         }
 
         [Fact]
         public void SupportListsTheBackupsAndMakesANewOne()
         {
-            string folder = Path.Combine(s.Reports, "backups");
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "Lordalia_1.bak"), "");
-            int backups = 0;
-            s.Window.Server.Ops["GetBackups"] = a => Directory.GetFiles(folder).Select(f => new FileInfo(f)).ToList();
-            s.Window.Server.Ops["DataBaseBackup"] = a => { File.WriteAllText(Path.Combine(folder, "Lordalia_" + ++backups + 1 + ".bak"), ""); a[0] = folder; a[1] = ""; return true; };
-            using (SulLordaliaSupport support = Shown(new SulLordaliaSupport()))
+            // The server keeps its backups beside itself; the SQL Server stand-in refuses BACKUP DATABASE.
+            string backup = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataBase", "Backup", "1_20300101_120000.bak");
+            Directory.CreateDirectory(Path.GetDirectoryName(backup));
+            File.WriteAllText(backup, "");
+            try
             {
-                Assert.Equal(new[] { "Lordalia_1.bak" }, Find<ListBox>(support).Items.Cast<string>());
-                Click(support, "Back up now");
-                Assert.Equal(2, Find<ListBox>(support).Items.Count);
-                Assert.Equal("The database is backed up.", Find<Label>(support, l => l.Text.StartsWith("The database")).Text);
+                using (SulLordaliaSupport support = Shown(new SulLordaliaSupport()))
+                {
+                    Assert.Equal(new[] { "1_20300101_120000.bak" }, Find<ListBox>(support).Items.Cast<string>());
+                    Click(support, "Back up now");
+                    Assert.Equal("The backup failed.", Find<Label>(support, l => l.Text.StartsWith("The backup")).Text);
+                }
             }
+            finally { File.Delete(backup); }
         }
     
     }

@@ -2,43 +2,36 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using Enterprise.Tests.RES;
-using Enterprise.Tests.SqlServer;
 using SuReports;
 using Xunit;
 using static Enterprise.Tests.RESSetup.SetupServer;
 
 namespace Enterprise.Tests.RESSetup
 {
-    /// <summary>The report and analysis screens on the RES window's server, their data in the SQL Server stand-in.</summary>
+    /// <summary>The report and analysis screens, each doing its job on LordaliaServer.</summary>
     [Collection("RES window")]
-    public class ReportScreensTests : IClassFixture<SqlServerFixture>, IDisposable
+    public class ReportScreensTests : IDisposable
     {
         private readonly SetupServer s;
 
-        public ReportScreensTests(ResWindow pWindow, SqlServerFixture pSql)
+        public ReportScreensTests(ResWindow pWindow)
         {
-            s = new SetupServer(pWindow, pSql);
+            s = new SetupServer(pWindow);
         }
 
         public void Dispose() { s.Dispose(); }
 
         private void transaction(DateTime pDate, decimal pAmount, int pProductID, int pPaymentTypeID, int pAccountID = -1)
         {
-            s.Execute("INSERT INTO SdTransactions (Amount, ProductID, PaymentTypeID, AccountID, DateEffective) VALUES (@A, @P, @T, @Acc, @D)",
+            s.R.Sql("INSERT INTO SdTransactions (Amount, ProductID, PaymentTypeID, AccountID, DateEffective) VALUES (@A, @P, @T, @Acc, @D)",
                 "@A", pAmount, "@P", pProductID, "@T", pPaymentTypeID, "@Acc", pAccountID, "@D", pDate);
-        }
-
-        private static T Shown<T>(T pForm) where T : Form
-        {
-            pForm.Show();
-            Application.DoEvents();
-            return pForm;
         }
 
         [Fact]
         public void AReportRunsOverItsPeriodAndTheUsersOwnReportsAreKept()
         {
             DateTime day = new DateTime(2031, 3, 10);
+            s.R.Sql("INSERT INTO SdlPaymentTypes (PaymentTypeID,Name,IsActive) VALUES (2,'Card',1)");
             transaction(day, -300m, 0, 1);
             transaction(day.AddHours(5), -200m, 0, 1);
             transaction(day, -50m, 0, 2);
@@ -66,7 +59,7 @@ namespace Enterprise.Tests.RESSetup
         public void DayEndAnalysesTheDayAndClosesItsTransactions()
         {
             DateTime day = new DateTime(2032, 6, 1);
-            s.Execute("INSERT INTO SdReservations (ReservationID, ProductID, IsActive, DateArrival, DateDepart, Adults) VALUES (901, 11, 1, @A, @D, 2)", "@A", day, "@D", day.AddDays(3));
+            s.R.Res(901, 100, 11, day, 3, 1);
             transaction(day.AddHours(9), 500m, 11, 0);
             transaction(day.AddHours(10), -300m, 0, 1);
             using (SuhDayEndAnalysis dayEnd = Shown(new SuhDayEndAnalysis()))
@@ -83,7 +76,7 @@ namespace Enterprise.Tests.RESSetup
                 Assert.Equal("All reservations", Dialogs(() => Click(dayEnd, "Day's reservations"), f => folio = Rows(Find<DataGridView>(f)).Single()[0]).Single());
                 Assert.Equal("901", folio);
             }
-            Assert.Equal(2, s.Scalar("SELECT COUNT(*) FROM SdTransactions WHERE InDayEnd=@D", "@D", "2032-06-01"));
+            Assert.Equal(2, s.Scalar("SELECT COUNT(*) FROM SdTransactions WHERE InDayEnd='2032-06-01'"));
         }
 
         [Fact]

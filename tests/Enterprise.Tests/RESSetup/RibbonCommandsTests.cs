@@ -3,7 +3,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Enterprise.Tests.RES;
-using Enterprise.Tests.SqlServer;
 using Xunit;
 using static Enterprise.Tests.RESSetup.SetupServer;
 
@@ -11,13 +10,13 @@ namespace Enterprise.Tests.RESSetup
 {
     /// <summary>Each ribbon command of the setup, accounting, report and stock screens written here opens its screen from the RES window.</summary>
     [Collection("RES window")]
-    public class RibbonCommandsTests : IClassFixture<SqlServerFixture>, IDisposable
+    public class RibbonCommandsTests : IDisposable
     {
         private readonly SetupServer s;
 
-        public RibbonCommandsTests(ResWindow pWindow, SqlServerFixture pSql)
+        public RibbonCommandsTests(ResWindow pWindow)
         {
-            s = new SetupServer(pWindow, pSql);
+            s = new SetupServer(pWindow);
         }
 
         public void Dispose() { s.Dispose(); }

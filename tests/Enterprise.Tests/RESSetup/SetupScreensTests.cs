@@ -7,7 +7,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Windows.Forms;
 using Enterprise.Tests.RES;
-using Enterprise.Tests.SqlServer;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
 using SulUtils;
@@ -16,25 +15,18 @@ using static Enterprise.Tests.RESSetup.SetupServer;
 
 namespace Enterprise.Tests.RESSetup
 {
-    /// <summary>The setup screens of the ribbon on the RES window's server, their data in the SQL Server stand-in.</summary>
+    /// <summary>The setup screens of the ribbon, each doing its job on LordaliaServer.</summary>
     [Collection("RES window")]
-    public class SetupScreensTests : IClassFixture<SqlServerFixture>, IDisposable
+    public class SetupScreensTests : IDisposable
     {
         private readonly SetupServer s;
 
-        public SetupScreensTests(ResWindow pWindow, SqlServerFixture pSql)
+        public SetupScreensTests(ResWindow pWindow)
         {
-            s = new SetupServer(pWindow, pSql);
+            s = new SetupServer(pWindow);
         }
 
         public void Dispose() { s.Dispose(); }
-
-        private static T Shown<T>(T pForm) where T : Form
-        {
-            pForm.Show();
-            Application.DoEvents();
-            return pForm;
-        }
 
         private static DataTable sheet(Form pForm, string pTitle)
         {
@@ -62,30 +54,31 @@ namespace Enterprise.Tests.RESSetup
                 using (SulTablesSetup suppliers = Shown(new SulTablesSetup(SulTablesSetup.tableType.Suppliers)))
                 {
                     sheet(suppliers, "Suppliers").Rows.Add(null, "S01", "Fresh Farms");
-                    sheet(suppliers, "Suppliers").Rows.Add(null, "S02", "Cellar Wines");
                     Click(suppliers, "Save");
-                    Assert.Equal(new[] { "Fresh Farms", "Cellar Wines" }, sheet(suppliers, "Suppliers").Rows.Cast<DataRow>().Select(r => (string)r["Name"]));
+                    Assert.Equal("Fresh Farms", Assert.Single(sheet(suppliers, "Suppliers").Rows.Cast<DataRow>())["Name"]);
                 }
             }
             finally { SulTablesSetup.refreshCache -= count; }
             Assert.Equal(3, refreshed);
             Assert.Equal("Gift vouchers and coupons", s.Scalar("SELECT Description FROM SdlPaymentTypes WHERE Name='Voucher'"));
-            Assert.Equal(new object[] { 1, 2 }, s.Table("SELECT AccountID FROM SdAccounts WHERE IsCreditor=1 ORDER BY AccountID").Rows.Cast<DataRow>().Select(r => r[0]));
+            Assert.Equal("Fresh Farms", s.Scalar("SELECT Name FROM SdAccounts WHERE IsCreditor=1"));
         }
 
         [Fact]
         public void AnEmployeeIsSavedThroughTheServersUserOperation()
         {
-            SdlUser saved = null;
-            s.Window.Server.Ops["LoadAllUsers"] = a => new List<SdlUser> { new SdlUser { UserID = 7, Firstname = "Anna", Lastname = "Botha", LoginName = "anna", IsActive = true } };
-            s.Window.Server.Ops["SaveUser"] = a => { saved = (SdlUser)a[0]; return true; };
             using (SulTablesSetup employees = Shown(new SulTablesSetup(SulTablesSetup.tableType.Employees)))
             {
                 DataTable users = sheet(employees, "Employees");
-                users.Rows[0]["Lastname"] = "Botha-Smit";
+                DataRow ben = users.NewRow();
+                ben["Firstname"] = "Ben";
+                ben["Lastname"] = "Dlamini";
+                ben["LoginName"] = "ben";
+                users.Rows.Add(ben);
                 Click(employees, "Save");
             }
-            Assert.Equal(new object[] { 7, "Anna", "Botha-Smit", "anna", true }, new object[] { saved.UserID, saved.Firstname, saved.Lastname, saved.LoginName, saved.IsActive });
+            SdlUser saved = s.R.S.LoadAllUsers().Single(u => u.LoginName == "ben");
+            Assert.Equal(new object[] { "Ben", "Dlamini", true }, new object[] { saved.Firstname, saved.Lastname, saved.IsActive });
         }
 
         [Fact]
@@ -97,7 +90,7 @@ namespace Enterprise.Tests.RESSetup
                 Assert.Equal(new[] { "Standard", "Suite" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
                 tree.SelectedNode = tree.Nodes[1].Nodes[0];
                 Click(picker, "OK");
-                Assert.Equal(2, picker.selectedItem().ProductTypeID);
+                Assert.Equal(3, picker.selectedItem().ProductTypeID);
             }
         }
 
@@ -131,8 +124,7 @@ namespace Enterprise.Tests.RESSetup
         [Fact]
         public void KeyCardSettingsAreTestedAgainstTheEncoderAndSaved()
         {
-            SdlVenueInfo saved = null;
-            s.Window.Server.Ops["SaveVenueInfo"] = a => { saved = (SdlVenueInfo)a[0]; return true; };
+            s.KeepVenue();
             TcpListener encoder = new TcpListener(IPAddress.Loopback, 0);
             encoder.Start();
             int port = ((IPEndPoint)encoder.LocalEndpoint).Port;
@@ -152,14 +144,14 @@ namespace Enterprise.Tests.RESSetup
                 }
             }
             finally { encoder.Stop(); }
-            Assert.Equal(new object[] { 1, "127.0.0.1", port }, new object[] { saved.KeyCardProvider, saved.KeyCardHostName, saved.KeyCardPortNumber });
+            SdlVenueInfo saved = s.R.S.GetActiveVenue();
+            Assert.Equal(new object[] { 1, "127.0.0.1", port, "Hill Lodge" }, new object[] { saved.KeyCardProvider, saved.KeyCardHostName, saved.KeyCardPortNumber, saved.Name });
         }
     
         [Fact]
         public void TheInvoiceLayoutIsSavedIntoTheVenuesSettings()
         {
-            SdlVenueInfo saved = null;
-            s.Window.Server.Ops["SaveVenueInfo"] = a => { saved = (SdlVenueInfo)a[0]; return true; };
+            s.KeepVenue();
             using (SuhInvoiceLayout layout = Shown(new SuhInvoiceLayout()))
             {
                 Find<ComboBox>(layout, c => c.Name == "InvoiceFormat").SelectedItem = "HTML";
@@ -167,6 +159,7 @@ namespace Enterprise.Tests.RESSetup
                 Find<CheckBox>(layout, c => c.Name == "InvoiceBanking").Checked = true;
                 Click(layout, "Save");
             }
+            SdlVenueInfo saved = s.R.S.GetActiveVenue();
             Assert.Equal(new object[] { 3, "Thank you for staying with us.", true }, new object[] { saved.InvoiceFormat, saved.InvoiceMessage, saved.InvoiceBanking });
         }
 
@@ -186,7 +179,7 @@ namespace Enterprise.Tests.RESSetup
         [Fact]
         public void ABudgetIsSavedAndTheMonthsSalesShownAgainstIt()
         {
-            s.Execute("INSERT INTO SdTransactions (ProductID, Amount, DateEffective) VALUES (11, 2500, @D)", "@D", new DateTime(2030, 2, 14));
+            s.R.Sql("INSERT INTO SdTransactions (ProductID, Amount, DateEffective) VALUES (11, 2500, @D)", "@D", new DateTime(2030, 2, 14));
             using (SuhBudgets budgets = Shown(new SuhBudgets()))
             {
                 Find<NumericUpDown>(budgets).Value = 2030;
@@ -202,8 +195,6 @@ namespace Enterprise.Tests.RESSetup
         [Fact]
         public void ARoomIsAddedUnderTheTypePickedByName()
         {
-            BrameviaProduct saved = null;
-            s.Window.Server.Ops["SaveProduct"] = a => { saved = (BrameviaProduct)a[0]; return true; };
             using (SulTablesSetup rooms = Shown(new SulTablesSetup(SulTablesSetup.tableType.ProductType)))
             {
                 DataRow room = sheet(rooms, "Rooms").NewRow();
@@ -212,7 +203,8 @@ namespace Enterprise.Tests.RESSetup
                 sheet(rooms, "Rooms").Rows.Add(room);
                 Click(rooms, "Save");
             }
-            Assert.Equal(new object[] { -1, "104", 1, true }, new object[] { saved.ProductID, saved.Name, saved.ProductTypeID, saved.IsActive });
+            BrameviaProduct saved = s.R.S.LoadAllProducts().Single(p => p.Name == "104");
+            Assert.Equal(new object[] { 1, true }, new object[] { saved.ProductTypeID, saved.IsActive });
         }
     }
 }

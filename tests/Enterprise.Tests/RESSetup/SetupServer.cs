@@ -1,83 +1,29 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
-using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Enterprise.Tests.RES;
-using Enterprise.Tests.SqlServer;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
-using JalvaVel.LordaliaWCF.Structs;
 
 namespace Enterprise.Tests.RESSetup
 {
     /// <summary>
-    /// The RES window's in-test LordaliaServer for the setup, accounting, report and stock screens: their SQL
-    /// (GetDataSet/SetDataSet) runs on the SQL Server stand-in's database/schema.sql, and the typed operations they
-    /// call are answered on the same tables (a saved transaction is a row of SdTransactions...), the others with blank
-    /// data. It is SdlDB's server while it lives; the window's ops and SdlDB's server are put back on Dispose.
+    /// The RES window on LordaliaServer (RealRes) for the setup, accounting, report and stock screens, with the
+    /// report templates in a folder of the test's own. What these screens add beyond ServerFixture's venue (payment
+    /// types, accounts, users, rooms, stock, budgets...) is taken out again when the test is done.
     /// </summary>
     public class SetupServer : IDisposable
     {
-        public readonly ResWindow Window;
-        public readonly SqlServerFixture Sql;
+        public readonly RealRes R;
         public readonly string Reports = Path.Combine(Path.GetTempPath(), "ressetup-" + Guid.NewGuid().ToString("N")) + "/";
-        private readonly Dictionary<string, Func<object[], object>> mOld;
         private readonly string mOldReports = SdlDB.DefaultReportsPath;
-        private static readonly System.Reflection.FieldInfo mServer = typeof(SdlDB).GetField("mDBServer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-        private readonly object mOldServer = mServer.GetValue(null);
+        private SdlVenueInfo mVenue;
 
-        public SetupServer(ResWindow pWindow, SqlServerFixture pSql)
+        public SetupServer(ResWindow pWindow)
         {
-            Window = pWindow;
-            mServer.SetValue(null, pWindow.Server.GetTransparentProxy());
-            pWindow.LogIn("anna", "Secret1");
-            // Other tests may leave no user active behind the logged-in window.
-            if (SdlCache.ActiveUser == null) SdlCache.ActiveUser = SdlCache.GetUserFromUserID(7);
-            Sql = pSql;
-            mOld = new Dictionary<string, Func<object[], object>>(pWindow.Server.Ops);
-            Dictionary<string, Func<object[], object>> ops = pWindow.Server.Ops;
-            // The window's own answers stay (its lists, chart, project...); what other tests of the window set is undone.
-            string[] window = { "GetDataSet1", "GetDataSet2", "LoadCalendarReservations", "LoadProject", "MayRunApp", "CountRows", "LoadAllNotes", "LogOut", "SaveUser" };
-            foreach (System.Reflection.MethodInfo m in typeof(ILordaliaServer).GetMethods().Where(m => !m.Name.StartsWith("LoadAll") && !window.Contains(m.Name)))
-            {
-                Type type = m.ReturnType;
-                ops[m.Name] = a => Support.DocumentServer.Blank(type);
-            }
-            ops["GetDataSet1"] = a => Query((string)a[0], null);
-            ops["GetDataSet2"] = a => Query((string)a[0], (List<DBParam>)a[1]);
-            ops["SetDataSet1"] = a => Execute((string)a[0]);
-            ops["SetDataSet2"] = a => Execute((string)a[0], ((List<DBParam>)a[1]).SelectMany(p => new[] { p.Name, p.Value }).ToArray());
-            ops["LoadTransaction"] = a => new BrameviaTransaction { AccountID = -1, ReservationID = -1, DateEffective = DateTime.Now };
-            ops["SaveNewTransaction"] = a =>
-            {
-                BrameviaTransaction t = (BrameviaTransaction)a[0];
-                t.TransactionID = Convert.ToInt32(Scalar("INSERT INTO SdTransactions (ReservationID, AccountID, ContactID, Amount, PaymentTypeID, ExpenseTypeID, ProductID, Comments, PayoutReason, DateEffective, UserID, Tip_UserID, TipPaid) " +
-                    "OUTPUT inserted.TransactionID VALUES (@R, @A, @C, @Amount, @P, @E, @Prod, @Comments, @Reason, @Date, @U, @Tip, 0)", "@R", t.ReservationID, "@A", t.AccountID, "@C", t.ContactID,
-                    "@Amount", t.Amount, "@P", t.PaymentTypeID, "@E", t.ExpenseTypeID, "@Prod", t.ProductID, "@Comments", t.Comments, "@Reason", t.PayoutReason, "@Date", t.DateEffective, "@U", t.UserID, "@Tip", t.Tip_UserID));
-                return true;
-            };
-            ops["UpdateBalances"] = a => { Execute("UPDATE SdReservations SET BalanceGuest=(SELECT ISNULL(SUM(Amount),0) FROM SdTransactions T WHERE T.ReservationID=SdReservations.ReservationID), BalanceCompany=0 WHERE ReservationID=@R", "@R", a[0]); return null; };
-            ops["LoadReservation1"] = a => new BrameviaReservation { ReservationID = Convert.ToInt32(Scalar("SELECT ISNULL(MAX(ReservationID),-1) FROM SdReservations WHERE ReservationID=@R", "@R", a[0])) };
-            ops["GetContactID"] = a => Convert.ToInt32(Scalar("SELECT ISNULL(MAX(ContactID),-1) FROM SdReservations WHERE ReservationID=@R", "@R", a[0]));
-            ops["AddActivity"] = a => null;
-            ops["GetnextValueSequence"] = a =>
-            {
-                int next = Convert.ToInt32(Scalar("SELECT NextValue FROM SsSequences WHERE TableName=@T", "@T", a[0]));
-                Execute("UPDATE SsSequences SET NextValue=NextValue+1 WHERE TableName=@T", "@T", a[0]);
-                return next;
-            };
-            ops["LoadContact"] = a => Support.DocumentServer.Blank<SdlContact>();
-            ops["LoadReservation"] = a => Support.DocumentServer.Blank<BrameviaReservation>();
-            ops["GetGroupReservations"] = a => null;
-            SdlVenueInfo venue = Support.DocumentServer.Blank<SdlVenueInfo>();
-            venue.Name = "Hill Lodge";
-            venue.VenueID = 1;
-            ops["GetActiveVenue"] = a => venue;
-            SdlCache.ResetVenue();
-            SdlCache.Payments = new List<SdlPaymentType> { new SdlPaymentType { PaymentTypeID = 1, Name = "Cash", IsActive = true }, new SdlPaymentType { PaymentTypeID = 2, Name = "Card", IsActive = true } };
+            R = new RealRes(pWindow);
             Directory.CreateDirectory(Reports + "Temp");
             Directory.CreateDirectory(Reports + "Custom/Temp");
             foreach (string f in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Reports")))
@@ -85,49 +31,21 @@ namespace Enterprise.Tests.RESSetup
             SdlDB.DefaultReportsPath = Reports;
         }
 
-        /// <summary>
-        /// The rows of a query. A query of a table that database/schema.sql lacks gets no rows, as the RES window's
-        /// own server gives.
-        /// </summary>
-        public DataSet Query(string pSql, List<DBParam> pParams)
+        public ResWindow Window
         {
-            using (SqlConnection c = Sql.Open())
-            {
-                SqlCommand cmd = new SqlCommand(pSql, c);
-                foreach (DBParam p in pParams ?? new List<DBParam>()) cmd.Parameters.Add(p.Name, p.DBType).Value = p.Value ?? DBNull.Value;
-                DataSet ds = new DataSet();
-                try { new SqlDataAdapter(cmd).Fill(ds); }
-                catch (SqlException e) when (e.Message.StartsWith("Invalid object name")) { ds.Tables.Add(); }
-                return ds;
-            }
+            get { return R.Window; }
         }
 
-        /// <summary>Runs SQL with name, value pairs as its parameters; the rows it changed.</summary>
-        public int Execute(string pSql, params object[] pParams)
+        /// <summary>The venue's settings as they are now are put back when the test is done.</summary>
+        public void KeepVenue()
         {
-            using (SqlConnection c = Sql.Open()) return command(c, pSql, pParams).ExecuteNonQuery();
+            mVenue = R.S.GetActiveVenue();
         }
 
-        public object Scalar(string pSql, params object[] pParams)
+        /// <summary>The first value pSql reads through the service.</summary>
+        public object Scalar(string pSql)
         {
-            using (SqlConnection c = Sql.Open()) return command(c, pSql, pParams).ExecuteScalar();
-        }
-
-        public DataTable Table(string pSql, params object[] pParams)
-        {
-            using (SqlConnection c = Sql.Open())
-            {
-                DataSet ds = new DataSet();
-                new SqlDataAdapter(command(c, pSql, pParams)).Fill(ds);
-                return ds.Tables[0];
-            }
-        }
-
-        private static SqlCommand command(SqlConnection pConnection, string pSql, object[] pParams)
-        {
-            SqlCommand cmd = new SqlCommand(pSql, pConnection);
-            for (int i = 0; i + 1 < pParams.Length; i += 2) cmd.Parameters.AddWithValue((string)pParams[i], pParams[i + 1] ?? DBNull.Value);
-            return cmd;
+            return R.Column(pSql).FirstOrDefault();
         }
 
         /// <summary>The rows a grid of the screen shows, each as its cells' texts.</summary>
@@ -147,6 +65,13 @@ namespace Enterprise.Tests.RESSetup
                 if (found != null) return found;
             }
             return null;
+        }
+
+        public static T Shown<T>(T pForm) where T : Form
+        {
+            pForm.Show();
+            Application.DoEvents();
+            return pForm;
         }
 
         /// <summary>
@@ -182,15 +107,18 @@ namespace Enterprise.Tests.RESSetup
         public static void Click(Control pParent, string pButton)
         {
             Find<Button>(pParent, b => b.Text == pButton).PerformClick();
+            Application.DoEvents();
         }
 
         public void Dispose()
         {
-            Window.Server.Ops.Clear();
-            foreach (KeyValuePair<string, Func<object[], object>> op in mOld) Window.Server.Ops[op.Key] = op.Value;
+            if (mVenue != null) R.S.SaveVenueInfo(ref mVenue, 7);
+            R.Sql(string.Join(";", "DELETE FROM SdlPaymentTypes WHERE PaymentTypeID>1", "DELETE FROM SdAccounts WHERE AccountID NOT IN (1,41)", "DELETE FROM SdUsers WHERE UserID<>7",
+                "DELETE FROM SdlProducts WHERE ProductID>=500 OR Name='104'", "DELETE FROM SdProducts", "DELETE FROM SdlBudgets", "DELETE FROM GarletorGLCodes", "DELETE FROM SdlGoodsOnHand",
+                "DELETE FROM SdlGoodsReceivedHeader", "DELETE FROM SdlGoodsReceivedDetail", "DELETE FROM SdlPurchaseOrderHeader", "DELETE FROM SdlPurchaseOrderDetail", "DELETE FROM SdlMonthEnds",
+                "DELETE FROM SdlCurrencies", "DELETE FROM SdlStorageAreas", "DELETE FROM SdlStockTransfer", "DELETE FROM SdlStockMovements", "DELETE FROM SdVenues WHERE VenueID>1", "DELETE FROM SdRooms"));
             SdlDB.DefaultReportsPath = mOldReports;
-            SdlCache.ResetVenue();
-            mServer.SetValue(null, mOldServer);
+            R.Dispose();
             Directory.Delete(Reports, true);
         }
     }

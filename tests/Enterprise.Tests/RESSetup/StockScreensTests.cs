@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Enterprise.Tests.RES;
-using Enterprise.Tests.SqlServer;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Structs;
@@ -16,61 +15,39 @@ using static Enterprise.Tests.RESSetup.SetupServer;
 namespace Enterprise.Tests.RESSetup
 {
     /// <summary>
-    /// The stock screens on the RES window's server: stores Bar (1) and Kitchen (2), stock products Beer (501) and
-    /// Wine (502); the server keeps stock as rows of SdlGoodsOnHand in the SQL Server stand-in.
+    /// The stock screens, each doing its job on LordaliaServer: stores Bar (1) and Kitchen (2), stock products Beer
+    /// (501) and Wine (502) of the Bar type; the server keeps stock as rows of SdlGoodsOnHand.
     /// </summary>
     [Collection("RES window")]
-    public class StockScreensTests : IClassFixture<SqlServerFixture>, IDisposable
+    public class StockScreensTests : IDisposable
     {
         private readonly SetupServer s;
-        private readonly List<BrameviaProduct> mProducts = SdlCache.Products;
-        private readonly List<StorageArea> mStores = SdlCache.StorageAreas;
-        private GoodsReceivedHeader mHeader;
-        private List<DetailsStruct> mDetails;
 
-        public StockScreensTests(ResWindow pWindow, SqlServerFixture pSql)
+        public StockScreensTests(ResWindow pWindow)
         {
-            s = new SetupServer(pWindow, pSql);
-            s.Execute("DELETE FROM SdlGoodsOnHand");
-            SdlCache.Products = mProducts.Concat(new[] { new BrameviaProduct { ProductID = 501, Name = "Beer", IsStockItem = true, IsActive = true, ReOrderLevel = 12 },
-                new BrameviaProduct { ProductID = 502, Name = "Wine", IsStockItem = true, IsActive = true, ReOrderLevel = 6 } }).ToList();
+            s = new SetupServer(pWindow);
+            s.R.Sql("INSERT INTO SdlProducts (ProductID,Name,ProductTypeID,IsActive,IsStockItem,ReOrderLevel) VALUES (501,'Beer',2,1,1,12),(502,'Wine',2,1,1,6);"
+                + "INSERT INTO SdlStorageAreas (AreaID,Name,IsActive) VALUES (1,'Bar',1),(2,'Kitchen',1)");
+            s.R.S.LoadCache();
+            SdlCache.Products = SdlCache.Products.Concat(new[] { new BrameviaProduct { ProductID = 501, Name = "Beer", ProductTypeID = 2, IsStockItem = true, IsActive = true, ReOrderLevel = 12 },
+                new BrameviaProduct { ProductID = 502, Name = "Wine", ProductTypeID = 2, IsStockItem = true, IsActive = true, ReOrderLevel = 6 } }).ToList();
             SdlCache.StorageAreas = new List<StorageArea> { new StorageArea { AreaID = 1, Name = "Bar", IsActive = true }, new StorageArea { AreaID = 2, Name = "Kitchen", IsActive = true } };
-            Dictionary<string, Func<object[], object>> ops = pWindow.Server.Ops;
-            ops["UpdateStockOnHand"] = a =>
-            {
-                s.Execute("INSERT INTO SdlGoodsOnHand (ProductID, StorageAreaID, BalanceAvail, OrderNumber) VALUES (@P, @S, @Q, @O)",
-                    "@P", a[0], "@S", a[1], "@Q", (bool)a[3] ? a[2] : -(decimal)a[2], "@O", a.Length > 6 ? a[6] : "");
-                return null;
-            };
-            ops["GetProductCurrentCostPrice"] = a => 9.5m;
-            ops["SaveGoodsReceivedHeader"] = a => { mHeader = (GoodsReceivedHeader)a[0]; mHeader.VenueAccountNumber = (string)a[1]; return null; };
-            ops["SaveGoodsReceivedDetails"] = a => { mDetails = (List<DetailsStruct>)a[0]; return null; };
         }
 
         public void Dispose()
         {
-            SdlCache.Taxes = new List<TaxInfo>();
-            SdlCache.Accounts.RemoveAll(a => a.mAccountID == 72);
-            SdlCache.Products = mProducts;
-            SdlCache.StorageAreas = mStores;
             s.Dispose();
+            s.R.S.LoadCache();
         }
 
         private void stock(int pProductID, int pStore, decimal pUnits)
         {
-            s.Execute("INSERT INTO SdlGoodsOnHand (ProductID, StorageAreaID, BalanceAvail) VALUES (@P, @S, @Q)", "@P", pProductID, "@S", pStore, "@Q", pUnits);
+            s.R.Sql("INSERT INTO SdlGoodsOnHand (ProductID, StorageAreaID, BalanceAvail) VALUES (@P, @S, @Q)", "@P", pProductID, "@S", pStore, "@Q", pUnits);
         }
 
         private decimal onHand(int pProductID, int pStore)
         {
-            return SdlDB.SQLGetDecimal(s.Scalar("SELECT SUM(BalanceAvail) FROM SdlGoodsOnHand WHERE ProductID=@P AND StorageAreaID=@S", "@P", pProductID, "@S", pStore));
-        }
-
-        private static T Shown<T>(T pForm) where T : Form
-        {
-            pForm.Show();
-            Application.DoEvents();
-            return pForm;
+            return SdlDB.SQLGetDecimal(s.Scalar("SELECT SUM(BalanceAvail) FROM SdlGoodsOnHand WHERE ProductID=" + pProductID + " AND StorageAreaID=" + pStore));
         }
 
         private static void choose(Form pForm, int pIndex, int pValue)
@@ -100,7 +77,7 @@ namespace Enterprise.Tests.RESSetup
         [Fact]
         public void GoodsReceivedPutTheLinesOnStockAtTheirCostBeforeTax()
         {
-            s.Execute("INSERT INTO SdAccounts (AccountID, Name, IsActive, IsCreditor) VALUES (71, 'Fresh Farms', 1, 1)");
+            s.R.Sql("INSERT INTO SdAccounts (AccountID, Name, IsActive, IsCreditor) VALUES (71, 'Fresh Farms', 1, 1)");
             using (GoodsReceived goods = Shown(new GoodsReceived()))
             {
                 choose(goods, 0, 71);
@@ -114,8 +91,8 @@ namespace Enterprise.Tests.RESSetup
                 Click(goods, "Receive");
             }
             Assert.Equal(new[] { 24m, 6m }, new[] { onHand(501, 2), onHand(502, 2) });
-            Assert.Equal(new object[] { "GRV1", 2, "INV-88", true }, new object[] { mHeader.OrderNumber, mHeader.StorageAreaID, mHeader.VenueAccountNumber, mHeader.InvoiceInclTax });
-            Assert.Equal(new[] { 10m, 100m }, mDetails.Select(d => d.UnitPrice));
+            Assert.Equal(new object[] { "GRV1", 2, "INV-88", true }, s.R.S.GetDataSet1("SELECT OrderNumber, StorageAreaID, InvoiceNumber, InvoiceInclTax FROM SdlGoodsReceivedHeader").Tables[0].Rows[0].ItemArray);
+            Assert.Equal(new object[] { 10m, 100m }, s.R.Column("SELECT UnitPrice FROM SdlGoodsReceivedDetail ORDER BY ProductID"));
             Assert.Equal(2, s.Scalar("SELECT COUNT(*) FROM SdlGoodsOnHand WHERE OrderNumber='GRV1'"));
         }
 
@@ -139,9 +116,8 @@ namespace Enterprise.Tests.RESSetup
         [Fact]
         public void APurchaseOrderIsSavedUnderTheNextNumberAndPrinted()
         {
-            s.Execute("INSERT INTO SdAccounts (AccountID, Name, IsActive, IsCreditor) VALUES (72, 'Cellar Wines', 1, 1)");
+            s.R.Sql("INSERT INTO SdAccounts (AccountID, Name, IsActive, IsCreditor) VALUES (72, 'Cellar Wines', 1, 1)");
             SdlCache.Accounts.Add(new AccountsStruct { mAccountID = 72, mName = "Cellar Wines", mIsActive = true });
-            SdlCache.Taxes = new List<TaxInfo> { new TaxInfo { mTaxID = SdlCache.GetDefaultTaxID(), mPercentage = 15 } };
             using (PurchasedOrders orders = Shown(new PurchasedOrders()))
             {
                 choose(orders, 0, 72);
