@@ -40,7 +40,7 @@ namespace LordaliaServer
 
         public SdlContact LoadContact(int pContactID)
         {
-            return loadContacts("WHERE ContactID=@p0", pContactID).FirstOrDefault();
+            return loadContacts("WHERE ContactID=@p0", pContactID).FirstOrDefault() ?? LoadContact();
         }
 
         public bool LoadContact2(ref SdlContact pContact, int pContactID)

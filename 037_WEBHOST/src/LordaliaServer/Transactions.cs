@@ -91,7 +91,7 @@ namespace LordaliaServer
 
         /// <summary>
         /// Saves pTran as a new row for pUserID: one unit at least, its unit price from its amount, a payment stored
-        /// negative (a payout, money out, positive), its comment the product's or payment type's name when it has none. A product charge first takes
+        /// negative (a payout or a refund with its reason, money out, positive), its comment the product's or payment type's name when it has none. A product charge first takes
         /// the levies of its rate (BelraBex's BrameviaTransaction.GenerateLevyTrans): those in the price lower its
         /// amount and tax, and each is saved after it on the same folio. A payment gets its receipt. The folio's balances
         /// are worked out again.
@@ -105,7 +105,7 @@ namespace LordaliaServer
                 t.Comments = t.ProductID > 0 ? scalarString("SELECT CASE WHEN ISNULL(Description,'')='' THEN Name ELSE Description END FROM SdlProducts WHERE ProductID=@p0", t.ProductID)
                     : t.PaymentTypeID > 0 ? scalarString("SELECT CASE WHEN ISNULL(Description,'')='' THEN Name ELSE Description END FROM SdlPaymentTypes WHERE PaymentTypeID=@p0", t.PaymentTypeID)
                     : t.ExpenseTypeID == 2 ? "Commission on Folio " + t.ReservationID : "";
-            if (t.PaymentTypeID > 0 && t.PaymentTypeID != (int)PaymentMethod.PayOut && t.ExpenseTypeID <= 0 && t.Amount > 0 && t.CancelTransactionID <= 0)
+            if (t.PaymentTypeID > 0 && t.PaymentTypeID != (int)PaymentMethod.PayOut && string.IsNullOrEmpty(t.PayoutReason) && t.ExpenseTypeID <= 0 && t.Amount > 0 && t.CancelTransactionID <= 0)
             {
                 t.Amount = -t.Amount;
                 t.Tax1 = -t.Tax1;

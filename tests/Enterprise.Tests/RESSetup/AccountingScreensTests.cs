@@ -151,7 +151,7 @@ namespace Enterprise.Tests.RESSetup
                 Click(venue, "Refund");
                 Assert.Equal(new[] { "821", "Refund", "Stay cut short", "Cash", "200.00" }, Rows(Find<DataGridView>(venue)).Single().Skip(1));
             }
-            Assert.Equal(0m, s.Scalar("SELECT BalanceGuest FROM SdReservations WHERE ReservationID=821"));
+            Assert.Equal(0m, s.Scalar("SELECT BalanceGuest+BalanceCompany FROM SdReservations WHERE ReservationID=821"));
         }
     
         [Fact]

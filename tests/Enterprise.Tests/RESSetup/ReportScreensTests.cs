@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using Enterprise.Tests.RES;
+using JalvaVel;
+using JalvaVel.LordaliaWCF;
 using SuReports;
 using Xunit;
 using static Enterprise.Tests.RESSetup.SetupServer;
@@ -32,6 +34,7 @@ namespace Enterprise.Tests.RESSetup
         {
             DateTime day = new DateTime(2031, 3, 10);
             s.R.Sql("INSERT INTO SdlPaymentTypes (PaymentTypeID,Name,IsActive) VALUES (2,'Card',1)");
+            SdlCache.Payments.Add(new SdlPaymentType { PaymentTypeID = 2, Name = "Card", IsActive = true });
             transaction(day, -300m, 0, 1);
             transaction(day.AddHours(5), -200m, 0, 1);
             transaction(day, -50m, 0, 2);
@@ -76,7 +79,7 @@ namespace Enterprise.Tests.RESSetup
                 Assert.Equal("All reservations", Dialogs(() => Click(dayEnd, "Day's reservations"), f => folio = Rows(Find<DataGridView>(f)).Single()[0]).Single());
                 Assert.Equal("901", folio);
             }
-            Assert.Equal(2, s.Scalar("SELECT COUNT(*) FROM SdTransactions WHERE InDayEnd='2032-06-01'"));
+            Assert.Equal(new object[] { "2032-06-01", "2032-06-01" }, s.R.Column("SELECT InDayEnd FROM SdTransactions"));
         }
 
         [Fact]
