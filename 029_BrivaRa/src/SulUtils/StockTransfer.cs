@@ -82,7 +82,7 @@ namespace SulUtils
             }
             BrameviaProduct product = SdlCache.Products.First(p => p.ProductID == productID);
             decimal cost = SdlDB.DBServer.GetProductCurrentCostPrice(product, units, from);
-            SdlDB.DBServer.UpdateStockOnHand(productID, from, units, false, SdlCache.ActiveUserID, cost, "");
+            SdlDB.DBServer.UpdateStockOnHand(productID, from, -units, false, SdlCache.ActiveUserID, cost, "");
             SdlDB.DBServer.UpdateStockOnHand(productID, to, units, true, SdlCache.ActiveUserID, cost, "");
             ScreenData.Execute("INSERT INTO SdlStockTransfer (Units, ProductID, FromStorageAreaID, TransferDate, ToStorageAreaID) VALUES (@Units, @ProductID, @From, @Date, @To)",
                 "@Units", units, "@ProductID", productID, "@From", from, "@Date", DateTime.Now, "@To", to);

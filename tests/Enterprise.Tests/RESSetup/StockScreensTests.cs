@@ -26,7 +26,7 @@ namespace Enterprise.Tests.RESSetup
         public StockScreensTests(ResWindow pWindow)
         {
             s = new SetupServer(pWindow);
-            s.R.Sql("INSERT INTO SdlProducts (ProductID,Name,ProductTypeID,IsActive,IsStockItem,ReOrderLevel) VALUES (501,'Beer',2,1,1,12),(502,'Wine',2,1,1,6);"
+            s.R.Sql("INSERT INTO SdlProducts (ProductID,Name,ProductTypeID,IsActive,ReOrderLevel) VALUES (501,'Beer',2,1,12),(502,'Wine',2,1,6);"
                 + "INSERT INTO SdlStorageAreas (AreaID,Name,IsActive) VALUES (1,'Bar',1),(2,'Kitchen',1)");
             s.R.S.LoadCache();
             SdlCache.Products = SdlCache.Products.Concat(new[] { new BrameviaProduct { ProductID = 501, Name = "Beer", ProductTypeID = 2, IsStockItem = true, IsActive = true, ReOrderLevel = 12 },
@@ -40,9 +40,9 @@ namespace Enterprise.Tests.RESSetup
             s.R.S.LoadCache();
         }
 
-        private void stock(int pProductID, int pStore, decimal pUnits)
+        private void stock(int pProductID, int pStore, decimal pUnits, string pOrder = "")
         {
-            s.R.Sql("INSERT INTO SdlGoodsOnHand (ProductID, StorageAreaID, BalanceAvail) VALUES (@P, @S, @Q)", "@P", pProductID, "@S", pStore, "@Q", pUnits);
+            s.R.Sql("INSERT INTO SdlGoodsOnHand (ProductID, StorageAreaID, BalanceAvail, OrderNumber) VALUES (@P, @S, @Q, @O)", "@P", pProductID, "@S", pStore, "@Q", pUnits, "@O", pOrder);
         }
 
         private decimal onHand(int pProductID, int pStore)
@@ -99,7 +99,7 @@ namespace Enterprise.Tests.RESSetup
         [Fact]
         public void ACountSetsTheStockOfTheProductInItsStore()
         {
-            stock(502, 1, 8m);
+            stock(502, 1, 8m, "GRV7");
             stock(502, 1, 4m);
             using (StockOnHand stockOnHand = Shown(new StockOnHand()))
             {
