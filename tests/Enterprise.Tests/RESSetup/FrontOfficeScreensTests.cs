@@ -99,7 +99,7 @@ namespace Enterprise.Tests.RESSetup
         }
 
         [Fact]
-        public void SupportListsTheBackupsAndMakesANewOne()
+        public void SupportListsTheBackupsAndTellsOfARefusedBackup()
         {
             // The server keeps its backups beside itself; the SQL Server stand-in refuses BACKUP DATABASE.
             string backup = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataBase", "Backup", "1_20300101_120000.bak");
