@@ -164,6 +164,22 @@ namespace Enterprise.Tests.RESSetup
         }
 
         [Fact]
+        public void TheVenuesGeneralSettingsAreSavedAndAVenueNeedsAName()
+        {
+            s.KeepVenue();
+            using (SuhVenueForm venue = Shown(new SuhVenueForm()))
+            {
+                Find<TextBox>(venue, t => t.Name == "Name").Text = "";
+                Click(venue, "Save");
+                Assert.Equal("The venue needs a name.", Find<Label>(venue, l => l.Text.StartsWith("The")).Text);
+                Find<TextBox>(venue, t => t.Name == "Name").Text = "Hill Lodge";
+                Find<TextBox>(venue, t => t.Name == "TimeArrive").Text = "15:00";
+                Click(venue, "Save");
+            }
+            Assert.Equal("15:00", s.R.S.GetActiveVenue().TimeArrive);
+        }
+
+        [Fact]
         public void AnExtraIsAddedForTheVenue()
         {
             using (ExtraProductSetup extras = Shown(new ExtraProductSetup()))
