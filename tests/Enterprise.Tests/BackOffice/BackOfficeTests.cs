@@ -223,6 +223,20 @@ namespace Enterprise.Tests.BackOffice
         }
 
         [Fact]
+        public void StockTakeIsScheduledForAStoreOnADay()
+        {
+            using (var schedule = new SharedUtils.StockTakeSchedule())
+            {
+                schedule.Show();
+                field<ComboBox>(schedule, "StorageAreaComboBox").SelectedIndex = 0;
+                field<DateTimePicker>(schedule, "ScheduleDatePicker").Value = today.AddDays(2);
+                field<Button>(schedule, "CreateButton").PerformClick();
+                Assert.True(schedule.DoReload);
+                Assert.Equal(new object[] { 1, today.Date.AddDays(2) }, s.GetDataSet1("SELECT StorageAreaID,ScheduledDateTime FROM SdlStockSchedule WHERE ScheduleID=" + schedule.ScheduleID).Tables[0].Rows[0].ItemArray);
+            }
+        }
+
+        [Fact]
         public void FormsOpenWithTheirData()
         {
             sql("INSERT INTO SdPosTerminals (PosTerminalID,TerminalNo,TerminalName,Printer,IsActive) VALUES (1,'T1','Bar','bar',1)");
