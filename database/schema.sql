@@ -3217,6 +3217,11 @@ ALTER TABLE SdVenues ADD NightsBridgeBBID nvarchar(255) NULL;
 ALTER TABLE SdVenues ADD ESDActive bit NULL;
 ALTER TABLE SdVenues ADD ESDDeviceID int NULL;
 ALTER TABLE SdVenues ADD ESDTerminalID nvarchar(255) NULL;
+ALTER TABLE SdVenues ADD ReviewCleanScore decimal(18,2) NULL;
+ALTER TABLE SdVenues ADD ReviewComfortScore decimal(18,2) NULL;
+ALTER TABLE SdVenues ADD ReviewLocationScore decimal(18,2) NULL;
+ALTER TABLE SdVenues ADD ReviewValueScore decimal(18,2) NULL;
+ALTER TABLE SdVenues ADD ReviewTotalScore decimal(18,2) NULL;
 CREATE TABLE SdlPOSRemoteTransactions (
     PosTabID int NULL,
     TransactionID int NULL,

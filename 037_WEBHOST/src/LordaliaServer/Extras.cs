@@ -6,6 +6,8 @@ using System.Linq;
 using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Enums;
 using JalvaVel.LordaliaWCF.Structs;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using BX = BelraBex;
 
 namespace LordaliaServer
@@ -13,7 +15,7 @@ namespace LordaliaServer
     /// <summary>
     /// The rest of a stay's life: cancellation with refunds and fees, deposits received online, conferences, the
     /// products a guest may take at the POS, quotes; the channels (availability sync, Booking.com reports through
-    /// LANREVO's RateRule); the guest's online account; and the remote reservation server a POS posts to.
+    /// LANREVO's RateRule; Airbnb's cancellations and Booking.com's review scores through their services at settings); the guest's online account; and the remote reservation server a POS posts to.
     /// </summary>
     public partial class LordaliaServer
     {
@@ -158,23 +160,41 @@ namespace LordaliaServer
             }
         }
 
-        /// <summary>Airbnb's reasons come from the Airbnb channel service, which this venue's server is not joined to: none.</summary>
+        private const string cAirbnb = "http://127.0.0.1:8567/airbnb/", cBookingComReviews = "http://127.0.0.1:8568/bookingcom/";
+
+        /// <summary>Airbnb's reasons for cancelling the stay pWebResNumber (all, or the one numbered pReasonID), from its service at the setting AirbnbApiUrl; none when it does not answer.</summary>
         public List<AirbnbCancelReason> GetAirbnbCancelReasons(int pVenueID, int pReasonID, string pWebResNumber)
         {
-            return new List<AirbnbCancelReason>();
+            string answer = callService("AirbnbApiUrl", cAirbnb, "reasons?venue=" + pVenueID + "&reservation=" + Uri.EscapeDataString(pWebResNumber ?? "") + (pReasonID > 0 ? "&reason=" + pReasonID : ""));
+            List<AirbnbCancelReason> reasons = answer == null ? new List<AirbnbCancelReason>() : JsonConvert.DeserializeObject<List<AirbnbCancelReason>>(answer);
+            foreach (AirbnbCancelReason r in reasons) { r.VenueID = pVenueID; r.WebResNumber = pWebResNumber; }
+            return reasons;
         }
 
-        /// <summary>The stay is cancelled on the venue's side only: no channel service is joined to it, so no channel number comes back.</summary>
+        /// <summary>Tells Airbnb's service the stay is cancelled for the reason chosen; pResNumber is the channel's number of the stay it cancelled, empty when it did not answer.</summary>
         public void CancelChannelReservation(out string pResNumber, CancelChannelRes pCancel)
         {
-            pResNumber = "";
+            string answer = callService("AirbnbApiUrl", cAirbnb, "cancellations", pCancel);
+            pResNumber = answer == null ? "" : (string)JObject.Parse(answer)["ResNumber"] ?? "";
         }
 
-        /// <summary>Booking.com's guest review scores come from its service, which this server is not joined to: none.</summary>
+        /// <summary>
+        /// The venue's guest review scores from Booking.com's service (setting BookingComReviewsUrl), kept in the venue's Review*Score
+        /// columns, where the venue's info gives them; pPropertyScoresJson is the service's answer, else why there is none.
+        /// </summary>
         public bool RetrieveBDCGRPropertyScores(out string pPropertyScoresJson)
         {
-            pPropertyScoresJson = "";
-            return false;
+            SdlVenueInfo v = GetActiveVenue();
+            pPropertyScoresJson = v == null ? null : callService("BookingComReviewsUrl", cBookingComReviews, "scores?venue=" + v.VenueID);
+            if (pPropertyScoresJson == null)
+            {
+                pPropertyScoresJson = "Booking.com's guest review service did not answer.";
+                return false;
+            }
+            JObject s = JObject.Parse(pPropertyScoresJson);
+            exec("UPDATE SdVenues SET ReviewCleanScore=@p0,ReviewComfortScore=@p1,ReviewLocationScore=@p2,ReviewValueScore=@p3,ReviewTotalScore=@p4 WHERE VenueID=@p5",
+                (decimal)s["Clean"], (decimal)s["Comfort"], (decimal)s["Location"], (decimal)s["Value"], (decimal)s["Total"], v.VenueID);
+            return true;
         }
 
         #endregion

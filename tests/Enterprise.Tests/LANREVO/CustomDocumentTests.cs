@@ -1,12 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 using LANREVO;
 using Stubs.ReportServer;
 using Xunit;
@@ -14,55 +9,43 @@ using Xunit;
 namespace Enterprise.Tests.LANREVO
 {
     /// <summary>
-    /// A custom document rendered by the report server (stand-in) and mailed as a PDF to an SMTP sink on
-    /// 127.0.0.1:25. It runs in an application domain of its own: under Mono, the first SOAP client made in a
-    /// domain hands the domain's configuration over to System.Web, after which the app.config is no longer read.
+    /// A custom document rendered by the report server (stand-in) and mailed as a PDF to the mail server stand-in on
+    /// 127.0.0.1:25; a text message sent to the SMS gateway stand-in. Each is sent from an application domain of its
+    /// own: under Mono, the first SOAP client made in a domain hands the domain's configuration over to System.Web,
+    /// after which the app.config is no longer read.
     /// </summary>
-    public class CustomDocumentTests
+    public class CustomDocumentTests : IDisposable
     {
-        /// <summary>A plain SMTP server that keeps each message it is given.</summary>
-        sealed class SmtpSink : IDisposable
-        {
-            readonly TcpListener mListener = new TcpListener(IPAddress.Loopback, 25);
-            public readonly List<string> Messages = new List<string>();
-
-            public SmtpSink()
-            {
-                mListener.Start();
-                new Thread(() =>
-                {
-                    try
-                    {
-                        while (true)
-                            using (TcpClient c = mListener.AcceptTcpClient())
-                            {
-                                var r = new StreamReader(c.GetStream());
-                                var w = new StreamWriter(c.GetStream()) { NewLine = "\r\n", AutoFlush = true };
-                                w.WriteLine("220 sink");
-                                for (string line; (line = r.ReadLine()) != null && !line.StartsWith("QUIT", StringComparison.OrdinalIgnoreCase);)
-                                {
-                                    if (!line.Equals("DATA", StringComparison.OrdinalIgnoreCase)) { w.WriteLine("250 ok"); continue; }
-                                    w.WriteLine("354 go on");
-                                    var message = new StringBuilder();
-                                    while ((line = r.ReadLine()) != ".") message.AppendLine(line);
-                                    lock (Messages) Messages.Add(message.ToString());
-                                    w.WriteLine("250 kept");
-                                }
-                                w.WriteLine("221 bye");
-                            }
-                    }
-                    catch (SocketException) { }
-                    catch (ObjectDisposedException) { }
-                }) { IsBackground = true }.Start();
-            }
-
-            public void Dispose() => mListener.Stop();
-        }
-
         public class DocumentSender : MarshalByRefObject
         {
             public bool Send() => CustomDocuments.EmailDocument("Sea View", "desk@venue.example", "ann@guest.example", "12", "3", "Pro forma", "ann",
                 false, "<p>Your document</p>", false);
+            public bool Sms() => SdlSMS.SendSMS("Ann", "0821234567", "Sea View", "Room 12 is ready");
+        }
+
+        static bool inDomain(Func<DocumentSender, bool> pSend)
+        {
+            AppDomain domain = AppDomain.CreateDomain("EmailDocument", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                return pSend((DocumentSender)domain.CreateInstanceAndUnwrap(typeof(DocumentSender).Assembly.FullName, typeof(DocumentSender).FullName));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        readonly string kept = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+
+        public void Dispose() => Directory.Delete(kept, true);
+
+        [Fact]
+        public void SmsIsTakenByTheGateway()
+        {
+            using (new SmsServer.SmsGateway(SmsServer.SmsGateway.DefaultPrefix, kept))
+                Assert.True(inDomain(d => d.Sms()));
+            Assert.EndsWith("To: Ann <0821234567>\n\nRoom 12 is ready", File.ReadAllText(Directory.GetFiles(kept).Single()));
         }
 
         [Fact]
@@ -74,20 +57,10 @@ namespace Enterprise.Tests.LANREVO
             try
             {
                 using (new ReportServerStandIn("http://127.0.0.1:8545/ReportServer_LORDALIA/"))
-                using (var smtp = new SmtpSink())
+                using (new MailServer.SmtpServer(25, kept))
                 {
-                    AppDomain domain = AppDomain.CreateDomain("EmailDocument", null, AppDomain.CurrentDomain.SetupInformation);
-                    try
-                    {
-                        var sender = (DocumentSender)domain.CreateInstanceAndUnwrap(typeof(DocumentSender).Assembly.FullName, typeof(DocumentSender).FullName);
-                        Assert.True(sender.Send());
-                    }
-                    finally
-                    {
-                        AppDomain.Unload(domain);
-                    }
-
-                    string mail = smtp.Messages.Single();
+                    Assert.True(inDomain(d => d.Send()));
+                    string mail = File.ReadAllText(Directory.GetFiles(kept, "*.eml").Single());
                     Assert.Contains("Subject: Pro forma", mail);
                     Assert.Matches("(?i)name=\"?Sea View_[0-9_]+\\.pdf", mail);
                     string attachment = Regex.Match(mail, @"(?i)Content-Transfer-Encoding: base64\r?\n(?:[^\r\n]+\r?\n)*?\r?\n((?:[A-Za-z0-9+/=]+\r?\n)+)", RegexOptions.RightToLeft).Groups[1].Value;
