@@ -15,7 +15,8 @@ namespace LordaliaServer
     /// <summary>
     /// The rest of a stay's life: cancellation with refunds and fees, deposits received online, conferences, the
     /// products a guest may take at the POS, quotes; the channels (availability sync, Booking.com reports through
-    /// LANREVO's RateRule; Airbnb's cancellations and Booking.com's review scores through their services at settings); the guest's online account; and the remote reservation server a POS posts to.
+    /// LANREVO's RateRule; Airbnb's cancellations and Booking.com's review scores through their services at settings);
+    /// the guest's online account; and the remote reservation server a POS posts to.
     /// </summary>
     public partial class LordaliaServer
     {
