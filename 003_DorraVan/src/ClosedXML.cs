@@ -73,7 +73,7 @@ namespace DorraVan
                 // The name ends in day_month_year_hour_minute_second. The parts are not
                 // zero-padded, so two reports with the same name built in the same second share a
                 // path.
-                mFileName = JalvaVel.SdlDB.DefaultReportsPath + "Custom\\Temp\\" + pReportName + "_";
+                mFileName = JalvaVel.SdlDB.DefaultReportsPath + "Custom" + Path.DirectorySeparatorChar + "Temp" + Path.DirectorySeparatorChar + pReportName + "_";
                 mFileName += DateTime.Now.Day + "_";
                 mFileName += DateTime.Now.Month + "_";
                 mFileName += DateTime.Now.Year + "_";

@@ -24,8 +24,8 @@ namespace DorraVan
         {
             try
             {
-                if (!Directory.Exists(SdlCache.GetReportPath(pReportProductID) + @"Temp\"))
-                    Directory.CreateDirectory(SdlCache.GetReportPath(pReportProductID) + @"Temp\");
+                if (!Directory.Exists(SdlCache.GetReportPath(pReportProductID) + "Temp" + Path.DirectorySeparatorChar))
+                    Directory.CreateDirectory(SdlCache.GetReportPath(pReportProductID) + "Temp" + Path.DirectorySeparatorChar);
 
                 mFileName = pFileName;
 
@@ -50,7 +50,7 @@ namespace DorraVan
 
                 // Drops the last four characters as the extension, expecting ".doc" or similar. A
                 // name shorter than four characters throws and ends in the catch below.
-                object oTemp = SdlCache.GetReportPath(pReportProductID) + @"Temp\" +
+                object oTemp = SdlCache.GetReportPath(pReportProductID) + "Temp" + Path.DirectorySeparatorChar +
                                      mFileName.Trim().Substring(0, mFileName.Trim().Length - 4) + "_";
                 oTemp += pResID + "_";
                 oTemp += DateTime.Now.Day + "_";

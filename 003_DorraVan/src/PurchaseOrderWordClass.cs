@@ -47,7 +47,7 @@ namespace DorraVan
             {
                 try
                 {
-                    File.Copy(SdlCache.GetReportPath() + "Templates\\" + mDocName, SdlCache.GetReportPath() + mDocName);
+                    File.Copy(SdlCache.GetReportPath() + "Templates" + Path.DirectorySeparatorChar + mDocName, SdlCache.GetReportPath() + mDocName);
                 }
                 catch
                 {
@@ -87,7 +87,7 @@ namespace DorraVan
 
             // The last four characters are removed as the extension. The order number is cleaned
             // because it may hold characters a file name cannot.
-            object oTemp = SdlCache.GetReportPath() + @"Temp\" +
+            object oTemp = SdlCache.GetReportPath() + "Temp" + Path.DirectorySeparatorChar +
                                           strFileName.Substring(0, strFileName.Trim().Length - 4) + "_" +
                                           cleanFileName(mOrderNo) + "_";
             oTemp += DateTime.Now.Day + "_";
@@ -98,8 +98,8 @@ namespace DorraVan
             oTemp += DateTime.Now.Second.ToString();
             oTemp += ".doc";
 
-            if (!Directory.Exists(SdlCache.GetReportPath() + @"Temp\"))
-                Directory.CreateDirectory(SdlCache.GetReportPath() + @"Temp\");
+            if (!Directory.Exists(SdlCache.GetReportPath() + "Temp" + Path.DirectorySeparatorChar))
+                Directory.CreateDirectory(SdlCache.GetReportPath() + "Temp" + Path.DirectorySeparatorChar);
 
             // File.Copy will not overwrite, and a second run within the same second produces the
             // same name.

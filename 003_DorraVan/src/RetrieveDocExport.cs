@@ -45,7 +45,7 @@ namespace DorraVan
                 request.Credentials = new System.Net.NetworkCredential("<ftp-user>", "<ftp-password>");
                 // The file lands in the Temp folder of the reservation product's report path under
                 // the typed name. A later download with the same name overwrites it.
-                string pathString = SdlCache.GetReportPath(mRes.ProductID) + "Temp\\" + textBoxDocName.Text;
+                string pathString = SdlCache.GetReportPath(mRes.ProductID) + "Temp" + Path.DirectorySeparatorChar + textBoxDocName.Text;
                 Uri ftpUrl = new Uri(string.Format("ftp://{0}/{1}",
                                         textBoxHost.Text,
                                         textBoxDocName.Text));

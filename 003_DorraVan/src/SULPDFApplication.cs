@@ -375,7 +375,7 @@ namespace DorraVan
                     vLogoWidth = siLogo.Image.Width;
                     vLogoHeight = siLogo.Image.Height;
                     getImageSize(ref vLogoHeight, ref vLogoWidth);
-                    siLogo.Image.Save(SdlCache.GetReportPath() + "Temp\\" + "Logo.bmp", ImageFormat.Bmp);
+                    siLogo.Image.Save(SdlCache.GetReportPath() + "Temp" + Path.DirectorySeparatorChar + "Logo.bmp", ImageFormat.Bmp);
                 }
             }
 
@@ -386,7 +386,7 @@ namespace DorraVan
                 // mRow is moved down by the logo height (less 10) so the image sits below the
                 // current position, since images are drawn upward from their y coordinate.
                 mRow = mRow - (vLogoHeight - 10);
-                mDoc.addImageReference(SdlCache.GetReportPath() + "Temp\\" + "Logo.bmp", "ex");
+                mDoc.addImageReference(SdlCache.GetReportPath() + "Temp" + Path.DirectorySeparatorChar + "Logo.bmp", "ex");
                 mPage.addImage(mDoc.getImageReference("ex"), (mMaxRight - vLogoWidth + 30) / 2, mRow, vLogoHeight, vLogoWidth);
             }
             else

@@ -152,7 +152,7 @@ namespace DorraVan
         private void Open(string strFileName)
         {
             object oMissing = System.Reflection.Missing.Value;
-            object object_ref_strFileName = SdlCache.GetReportPath(mReportProductID) + "Temp\\" + strFileName.Trim().Substring(0, strFileName.Trim().Length - 4) + "_";
+            object object_ref_strFileName = SdlCache.GetReportPath(mReportProductID) + "Temp" + System.IO.Path.DirectorySeparatorChar + strFileName.Trim().Substring(0, strFileName.Trim().Length - 4) + "_";
             object_ref_strFileName = object_ref_strFileName + mRes.ConfResID.ToString() + "_";
             object_ref_strFileName = object_ref_strFileName + DateTime.Now.Day.ToString() + "_";
             object_ref_strFileName = object_ref_strFileName + DateTime.Now.Month.ToString() + "_";
@@ -162,9 +162,9 @@ namespace DorraVan
             object_ref_strFileName = object_ref_strFileName + DateTime.Now.Second.ToString();
             object_ref_strFileName = object_ref_strFileName + ".doc";
 
-            if (!System.IO.Directory.Exists(SdlCache.GetReportPath(mReportProductID) + "Temp\\"))
+            if (!System.IO.Directory.Exists(SdlCache.GetReportPath(mReportProductID) + "Temp" + System.IO.Path.DirectorySeparatorChar))
             {
-                System.IO.Directory.CreateDirectory(SdlCache.GetReportPath(mReportProductID) + "Temp\\");
+                System.IO.Directory.CreateDirectory(SdlCache.GetReportPath(mReportProductID) + "Temp" + System.IO.Path.DirectorySeparatorChar);
             }
 
             if (System.IO.File.Exists(object_ref_strFileName.ToString()))

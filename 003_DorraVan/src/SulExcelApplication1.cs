@@ -138,7 +138,7 @@ namespace DorraVan
                     // example, "Sales_3_7_2014_9_5_2" for 3 July at 09:05:02. Two reports with the
                     // same name created in the same second share a path. The parts are not
                     // zero-padded.
-                    mFileName = SdlDB.DefaultReportsPath+"Custom\\Temp\\" + pReportName + "_";
+                    mFileName = SdlDB.DefaultReportsPath+"Custom" + Path.DirectorySeparatorChar + "Temp" + Path.DirectorySeparatorChar + pReportName + "_";
                     mFileName += System.DateTime.Now.Day + "_";
                     mFileName += System.DateTime.Now.Month + "_";
                     mFileName += System.DateTime.Now.Year + "_";

@@ -71,7 +71,7 @@ namespace DorraVan
             // four-character extension such as ".doc". The pieces are then appended as
             // name_ResID_day_month_year_hour_minute_second.doc.
             object strFileName =
-                        JalvaVel.SdlCache.GetReportPath(mReportProductID) + @"Temp\" +
+                        JalvaVel.SdlCache.GetReportPath(mReportProductID) + "Temp" + System.IO.Path.DirectorySeparatorChar +
                         mDocName.Substring(0, mDocName.Trim().Length - 4) + @"_";
 
             strFileName += mRes.ReservationID + "_";
@@ -90,9 +90,9 @@ namespace DorraVan
 
             // The Temp folder is created on demand because File.Copy below fails when the target
             // directory is missing.
-            if (!System.IO.Directory.Exists(JalvaVel.SdlCache.GetReportPath(mReportProductID) + @"Temp\"))
+            if (!System.IO.Directory.Exists(JalvaVel.SdlCache.GetReportPath(mReportProductID) + "Temp" + System.IO.Path.DirectorySeparatorChar))
             {
-                System.IO.Directory.CreateDirectory(JalvaVel.SdlCache.GetReportPath(mReportProductID) + @"Temp\");
+                System.IO.Directory.CreateDirectory(JalvaVel.SdlCache.GetReportPath(mReportProductID) + "Temp" + System.IO.Path.DirectorySeparatorChar);
             }
             if (pContact == null)
             {

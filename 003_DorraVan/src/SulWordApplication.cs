@@ -780,7 +780,7 @@ namespace DorraVan
 			if (!mForceDefaultPath) path = SC.GetReportPath(mRes.ProductID) ;
 			// The path is built by plain concatenation, so GetReportPath must return a path ending
 			// in a separator.
-			return path + "Temp\\" ;
+			return path + "Temp" + Path.DirectorySeparatorChar ;
 		}
 
 		private string getPath()

@@ -130,7 +130,7 @@ namespace DorraVan
             object nullobj = System.Type.Missing;
 
             // Make a copy of the Form to alter and place the copy in the same directory.
-            object copyFileName = SdlCache.GetReportPath() + "Temp\\" + strFileName.Trim().Substring(0, strFileName.Trim().Length - 4) + "_";
+            object copyFileName = SdlCache.GetReportPath() + "Temp" + Path.DirectorySeparatorChar + strFileName.Trim().Substring(0, strFileName.Trim().Length - 4) + "_";
             copyFileName = copyFileName + sRef + "_";
             copyFileName = copyFileName.ToString() + System.DateTime.Now.Day + "_";
             copyFileName = copyFileName.ToString() + System.DateTime.Now.Month + "_";
@@ -140,9 +140,9 @@ namespace DorraVan
             copyFileName = copyFileName.ToString() + System.DateTime.Now.Second;
             copyFileName = copyFileName + ".doc";
 
-            if (!Directory.Exists(SdlCache.GetReportPath() + "Temp\\"))
+            if (!Directory.Exists(SdlCache.GetReportPath() + "Temp" + Path.DirectorySeparatorChar))
             {
-                Directory.CreateDirectory(SdlCache.GetReportPath() + "Temp\\");
+                Directory.CreateDirectory(SdlCache.GetReportPath() + "Temp" + Path.DirectorySeparatorChar);
             }
 
             // File.Copy fails when the target exists, so an earlier copy with the same name is

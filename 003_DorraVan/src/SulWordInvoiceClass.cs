@@ -326,7 +326,7 @@ namespace DorraVan
             Object Missing = Type.Missing;
             // Removes the last four characters, assuming the name ends in a three-letter extension
             // such as ".doc".
-            Object FileName = SdlCache.GetReportPath(mReportProductID) + "Temp\\" + strFileName.Trim().Substring(0, strFileName.Trim().Length - 4) + "_";
+            Object FileName = SdlCache.GetReportPath(mReportProductID) + "Temp" + Path.DirectorySeparatorChar + strFileName.Trim().Substring(0, strFileName.Trim().Length - 4) + "_";
             FileName = FileName.ToString() + mRes.ReservationID + "_";
             FileName = FileName.ToString() + DateTime.Now.Day + "_";
             FileName = FileName.ToString() + DateTime.Now.Month + "_";
@@ -334,8 +334,8 @@ namespace DorraVan
             FileName = FileName.ToString() + DateTime.Now.Hour + "_";
             FileName = FileName.ToString() + DateTime.Now.Minute + "_";
             FileName = FileName + DateTime.Now.Second.ToString() + ".doc";
-            if (!Directory.Exists(SdlCache.GetReportPath(mReportProductID) + "Temp\\"))
-                Directory.CreateDirectory(SdlCache.GetReportPath(mReportProductID) + "Temp\\");
+            if (!Directory.Exists(SdlCache.GetReportPath(mReportProductID) + "Temp" + Path.DirectorySeparatorChar))
+                Directory.CreateDirectory(SdlCache.GetReportPath(mReportProductID) + "Temp" + Path.DirectorySeparatorChar);
 
             if (File.Exists(FileName.ToString()))
                 File.Delete(FileName.ToString());

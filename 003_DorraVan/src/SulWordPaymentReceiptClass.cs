@@ -61,7 +61,7 @@ namespace DorraVan
         {
             Object Missing = Type.Missing;
             // Removes the last four characters, assuming a three-letter extension such as ".doc".
-            Object FileName = SdlCache.GetReportPath() + "Temp\\" + strFileName.Trim().Substring(0, strFileName.Trim().Length - 4) + "_";
+            Object FileName = SdlCache.GetReportPath() + "Temp" + Path.DirectorySeparatorChar + strFileName.Trim().Substring(0, strFileName.Trim().Length - 4) + "_";
             FileName = FileName.ToString() + mContact.ContactID + "_";
             FileName = FileName.ToString() + DateTime.Now.Day + "_";
             FileName = FileName.ToString() + DateTime.Now.Month + "_";
@@ -69,9 +69,9 @@ namespace DorraVan
             FileName = FileName.ToString() + DateTime.Now.Hour + "_";
             FileName = FileName.ToString() + DateTime.Now.Minute + "_";
             FileName = FileName + DateTime.Now.Second.ToString() + ".doc";
-            if (!Directory.Exists(SdlCache.GetReportPath() + "Temp\\"))
+            if (!Directory.Exists(SdlCache.GetReportPath() + "Temp" + Path.DirectorySeparatorChar))
             {
-                Directory.CreateDirectory(SdlCache.GetReportPath() + "Temp\\");
+                Directory.CreateDirectory(SdlCache.GetReportPath() + "Temp" + Path.DirectorySeparatorChar);
             }
             if (File.Exists(FileName.ToString()))
             {

@@ -93,7 +93,7 @@ namespace DorraVan
             // the time to the second. The template itself is never edited. Two runs within the
             // same second for the same account map to the same file, and the earlier file is
             // deleted.
-            object path = SdlCache.GetReportPath() + "Temp\\" + strFileName.Trim().Substring(0, strFileName.Trim().Length - 4) + "_";
+            object path = SdlCache.GetReportPath() + "Temp" + Path.DirectorySeparatorChar + strFileName.Trim().Substring(0, strFileName.Trim().Length - 4) + "_";
 
             path = path + (mAcc.accountID <= 0 ? mContact.ContactID + "_" : mAcc.accountID + "_");
             path = path + DateTime.Now.Day.ToString() + "_";
@@ -103,9 +103,9 @@ namespace DorraVan
             path = path + DateTime.Now.Minute.ToString() + "_";
             path = path + DateTime.Now.Second.ToString();
             path = path + ".doc";
-            if (!System.IO.Directory.Exists(SdlCache.GetReportPath() + "Temp\\"))
+            if (!System.IO.Directory.Exists(SdlCache.GetReportPath() + "Temp" + Path.DirectorySeparatorChar))
             {
-                System.IO.Directory.CreateDirectory(SdlCache.GetReportPath() + "Temp\\");
+                System.IO.Directory.CreateDirectory(SdlCache.GetReportPath() + "Temp" + Path.DirectorySeparatorChar);
             }
             if (File.Exists(path.ToString()))
             {

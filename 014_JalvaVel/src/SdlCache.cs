@@ -332,7 +332,7 @@ namespace JalvaVel
             string path = SdlDB.DefaultReportsPath;
             BrameviaProduct product = GetProduct(pProductID);
             if (product != null && !string.IsNullOrEmpty(product.Name) && Directory.Exists(path + product.Name.Trim()))
-                return path + product.Name.Trim() + @"\";
+                return path + product.Name.Trim() + Path.DirectorySeparatorChar;
             return path;
         }
 

@@ -487,7 +487,7 @@ namespace JalvaVel
         {
             get
             {
-                if (!mReportsPath.EndsWith("\\")) mReportsPath = mReportsPath + @"\";
+                if (!mReportsPath.EndsWith(Path.DirectorySeparatorChar.ToString())) mReportsPath = mReportsPath + Path.DirectorySeparatorChar;
                 return mReportsPath;
             }
             set
@@ -933,7 +933,7 @@ namespace JalvaVel
         private void readIXVIZOConfig()
         {
             string val = "";
-            string fn = Path.GetDirectoryName(new Uri(Assembly.GetAssembly(typeof(SdlDB)).CodeBase).LocalPath) + "\\LordaliaIXVIZO.config";
+            string fn = Path.GetDirectoryName(new Uri(Assembly.GetAssembly(typeof(SdlDB)).CodeBase).LocalPath) + Path.DirectorySeparatorChar + "LordaliaIXVIZO.config";
             fn = fn.Replace("file:\\", "");
             try
             {
@@ -1032,14 +1032,14 @@ namespace JalvaVel
                 if ((pLogType == LogType.GOA) || (pLogType == LogType.eGuest))
                     pMessage = GuestAPI.Url + " -- " + pMessage;
 
-                string logFile = Application.StartupPath + "\\Logs";
+                string logFile = Path.Combine(Application.StartupPath, "Logs");
 
                 if (!Directory.Exists(logFile))
                 {
                     Directory.CreateDirectory(logFile);
                 }
 
-                logFile = logFile + @"\";
+                logFile = logFile + Path.DirectorySeparatorChar;
 
                 switch (pLogType)
                 {

@@ -62,7 +62,7 @@ namespace DorraVan
                     // The CSV file is opened here and held open until showExcel closes it. The
                     // name ends with day_month_year_hour_minute_second, for example
                     // Stock_5_3_2021_14_7_9.csv.
-                    mFileName = JalvaVel.SdlDB.DefaultReportsPath + "Custom\\Temp\\" + pReportName + "_";
+                    mFileName = JalvaVel.SdlDB.DefaultReportsPath + "Custom" + Path.DirectorySeparatorChar + "Temp" + Path.DirectorySeparatorChar + pReportName + "_";
                     mFileName = mFileName + System.DateTime.Now.Day.ToString() + "_";
                     mFileName = mFileName + System.DateTime.Now.Month.ToString() + "_";
                     mFileName = mFileName + System.DateTime.Now.Year.ToString() + "_";

@@ -425,7 +425,7 @@ namespace DorraVan
                     System.IO.Directory.CreateDirectory(tempPath + "Temp");
                 // File name is the report name followed by day_month_year_hour_minute_second, e.g.
                 // a report named Sales at 5 Mar 2021 14:07:09 becomes Sales5_3_2021_14_7_9.html.
-                tempPath = tempPath + "Temp\\" + mReportName;
+                tempPath = tempPath + "Temp" + System.IO.Path.DirectorySeparatorChar + mReportName;
                 tempPath = tempPath + System.DateTime.Now.Day.ToString() + "_";
                 tempPath = tempPath + System.DateTime.Now.Month.ToString() + "_";
                 tempPath = tempPath + System.DateTime.Now.Year.ToString() + "_";

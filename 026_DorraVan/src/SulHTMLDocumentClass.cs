@@ -116,7 +116,7 @@ namespace DorraVan
             {
                 // The file is named from the current time down to the second, with no zero
                 // padding. Day 1 of month 12 gives "1_12_", and day 11 of month 2 gives "11_2_".
-                string tTempPath = JalvaVel.SdlCache.GetReportPath() + @"Temp\";
+                string tTempPath = JalvaVel.SdlCache.GetReportPath() + "Temp" + Path.DirectorySeparatorChar;
                 tTempPath = tTempPath + System.DateTime.Now.Day.ToString() + "_";
                 tTempPath = tTempPath + System.DateTime.Now.Month.ToString() + "_";
                 tTempPath = tTempPath + System.DateTime.Now.Year.ToString() + "_";
@@ -208,7 +208,7 @@ namespace DorraVan
                 if (Directory.Exists(JalvaVel.SdlCache.GetReportPath() + "Temp"))
                 {
                     SdlImage aImage = SdlDB.DBServer.LoadImage(mActiveVenue.LogoImageID);
-                    aImage.Image.Save(JalvaVel.SdlCache.GetReportPath() + "Temp\\Logo.bmp", ImageFormat.Bmp);
+                    aImage.Image.Save(JalvaVel.SdlCache.GetReportPath() + "Temp" + Path.DirectorySeparatorChar + "Logo.bmp", ImageFormat.Bmp);
                 }
             }
 
@@ -226,7 +226,7 @@ namespace DorraVan
             tInv += "<td width=40% rowspan=6>";
             if (mActiveVenue.LogoImageID > 0)
             {
-                tInv += "<IMG SRC=\"" + JalvaVel.SdlCache.GetReportPath() + "Temp\\Logo.bmp" + "\" WIDTH=265 HEIGHT=130 ALT=\"Logo\">";
+                tInv += "<IMG SRC=\"" + JalvaVel.SdlCache.GetReportPath() + "Temp" + Path.DirectorySeparatorChar + "Logo.bmp" + "\" WIDTH=265 HEIGHT=130 ALT=\"Logo\">";
             }
             tInv += "</td>";
             tInv += "<td width=30%, valign=\"bottom\", align=\"right\"><small>" + tDetail + "</small></td>";

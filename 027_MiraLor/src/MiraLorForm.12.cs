@@ -302,9 +302,9 @@ namespace MiraLor
 
                 // Only the first line of postill.txt is used. An empty or blank first line makes
                 // the method return false without sending anything.
-                if (File.Exists(Application.StartupPath + "\\postill.txt"))
+                if (File.Exists(Path.Combine(Application.StartupPath, "postill.txt")))
                 {
-                    using (StreamReader sr = new StreamReader(Application.StartupPath + "\\postill.txt"))
+                    using (StreamReader sr = new StreamReader(Path.Combine(Application.StartupPath, "postill.txt")))
                     {
                         poscmd = sr.ReadLine();
                         if (poscmd == null || poscmd.Trim() == "")
@@ -370,9 +370,9 @@ namespace MiraLor
 
                 // Only the first line of poscut.txt is used; a blank line sends no cut at all
                 // rather than the default.
-                if (File.Exists(Application.StartupPath + "\\poscut.txt"))
+                if (File.Exists(Path.Combine(Application.StartupPath, "poscut.txt")))
                 {
-                    using (StreamReader sr = new StreamReader(Application.StartupPath + "\\poscut.txt"))
+                    using (StreamReader sr = new StreamReader(Path.Combine(Application.StartupPath, "poscut.txt")))
                     {
                         poscmd = sr.ReadLine();
                         if (poscmd == null || poscmd.Trim() == "")

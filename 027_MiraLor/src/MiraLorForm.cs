@@ -127,8 +127,8 @@ namespace MiraLor
             // box unchanged and does not stop the form from opening.
             try
             {
-                if (System.IO.File.Exists(Application.StartupPath + "\\Plogo.png"))
-                    pictureBox1.Image = Image.FromFile(Application.StartupPath + "\\Plogo.png");
+                if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "Plogo.png")))
+                    pictureBox1.Image = Image.FromFile(System.IO.Path.Combine(Application.StartupPath, "Plogo.png"));
             }
             catch
             {

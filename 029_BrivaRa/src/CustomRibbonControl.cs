@@ -32,7 +32,7 @@ namespace BrivaRa
         /// </summary>
         private bool mIgnoreEvents = true;
         private string mPilotPath = "C:\\Program Files\\Pilot\\touchpos.exe";
-        private string mLordaliaPOSPath = Application.StartupPath + "\\MiraLor.exe";
+        private string mLordaliaPOSPath = Path.Combine(Application.StartupPath, "MiraLor.exe");
 
         private System.ComponentModel.IContainer components = null;
 

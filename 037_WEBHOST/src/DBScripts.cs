@@ -61,7 +61,7 @@ namespace WEBHOST
         }
       }
       
-      var scriptxml = System.AppDomain.CurrentDomain.BaseDirectory + "\\UpdateDB.xml";
+      var scriptxml = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "UpdateDB.xml");
       if (!File.Exists(scriptxml))
       {
         Utils.WriteLog("Error executing scripts", Utils.LogType.Fatal);

@@ -157,9 +157,7 @@ namespace PrintingService.SlipPrinters
             try
             {
                 var byteCodes = "27,64,29,86,1";
-                // BaseDirectory normally ends with a separator, so this path contains a doubled
-                // backslash. Windows accepts that.
-                var url = AppDomain.CurrentDomain.BaseDirectory + @"\" + "poscut.txt";
+                var url = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "poscut.txt");
 
                 if (File.Exists(url))
                 {
