@@ -114,7 +114,7 @@ namespace Microsoft.Office.Interop.Excel
             object WriteResPassword = null, object IgnoreReadOnlyRecommended = null, object Origin = null, object Delimiter = null,
             object Editable = null, object Notify = null, object Converter = null, object AddToMru = null, object Local = null, object CorruptLoad = null)
         {
-            string path = Filename.ToString();
+            string path = Filename.ToString().Replace('\\', Path.DirectorySeparatorChar);   // a backslash separates folders, as on Windows
             return add(new Workbook(mApp, new XLWorkbook(path), path));
         }
 

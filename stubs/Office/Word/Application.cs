@@ -3,7 +3,7 @@
 // .docx package, whatever its extension) into memory, the edits go through Range/Selection (Range.cs, Story.cs),
 // and the document is written back to its file when Word would hand it to the user (Visible = true), when it is
 // closed, or by SaveAs. SaveAs as wdFormatPDF converts through LibreOffice (libreoffice --headless) when that is
-// installed, and throws otherwise.
+// installed, and throws otherwise. A backslash in a file name separates folders, as it does for Word on Windows.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -85,7 +85,7 @@ namespace Microsoft.Office.Interop.Word
 
         Document open(object FileName)
         {
-            var d = new Document(mApp, Arg.Str(FileName));
+            var d = new Document(mApp, Arg.FileName(FileName));
             List.Add(d);
             mApp.Activate(d);
             return d;
@@ -181,7 +181,7 @@ namespace Microsoft.Office.Interop.Word
             ref object SaveNativePictureFormat, ref object SaveFormsData, ref object SaveAsAOCELetter, ref object Encoding,
             ref object InsertLineBreaks, ref object AllowSubstitutions, ref object LineEnding, ref object AddBiDiMarks)
         {
-            string path = Arg.Str(FileName) ?? FullName;
+            string path = Arg.FileName(FileName) ?? FullName;
             if (Arg.Int(FileFormat, 0) == (int)WdSaveFormat.wdFormatPDF) { SavePdf(path); return; }
             Save(path);
             FullName = path;

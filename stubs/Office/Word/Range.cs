@@ -18,6 +18,8 @@ namespace Microsoft.Office.Interop.Word
     {
         internal static bool Given(object o) { return o != null && !(o is System.Reflection.Missing); }
         internal static string Str(object o) { return Given(o) ? o.ToString() : null; }
+        /// <summary>A file name as Word on Windows takes it, where a backslash separates folders as a slash does.</summary>
+        internal static string FileName(object o) { return Given(o) ? o.ToString().Replace('\\', System.IO.Path.DirectorySeparatorChar) : null; }
         internal static int Int(object o, int pDefault)
         {
             if (!Given(o)) return pDefault;
