@@ -69,9 +69,11 @@ namespace LordaliaServer
                 pFrom.Date, pTo.Date, cStatusCancelled);
         }
 
+        /// <summary>The group's active stays; null for no group (a folio of 0 or less) or none, as BelraBex's getGroupResers answers.</summary>
         public List<BrameviaReservation> GetGroupReservations(int pGroupReservationFolio)
         {
-            return loadReservations("WHERE Group_ReservationID=@p0 AND ISNULL(IsActive,1)=1 ORDER BY ReservationID", pGroupReservationFolio);
+            List<BrameviaReservation> list = pGroupReservationFolio > 0 ? loadReservations("WHERE Group_ReservationID=@p0 AND ISNULL(IsActive,1)=1 ORDER BY ReservationID", pGroupReservationFolio) : null;
+            return list != null && list.Count > 0 ? list : null;
         }
 
         public bool SaveReservation(ref BrameviaReservation pRes)
@@ -83,7 +85,7 @@ namespace LordaliaServer
         /// Stores the reservation (a new one takes the next folio number) with its guests, whose new contacts are
         /// stored first. As BelraBex's BrameviaReservation.save does, a stay is refused (false) when another active stay
         /// holds its room on one of its nights, unless it is a no-show or in temporary storage; a single guest is the
-        /// main guest.
+        /// main guest; a stay in no group (folio 0 or less) is stored with no group folio (NULL).
         /// </summary>
         public bool SaveReservation(ref BrameviaReservation pRes, int pActiveUserID)
         {
@@ -108,7 +110,8 @@ namespace LordaliaServer
                 if (res.VenueID <= 0) res.VenueID = venueID;
             }
             res.ReservationID = store("SdReservations", "ReservationID", res.ReservationID, res, cResMap, "Is24Hours", !res.IsConfRoom, "NoShow", res.NoShow,
-                "TempStorage", res.IsTempStorage, "IsActive", res.IsActive && res.ReservationStatusID != cStatusCancelled);
+                "TempStorage", res.IsTempStorage, "IsActive", res.IsActive && res.ReservationStatusID != cStatusCancelled,
+                "Group_ReservationID", res.GroupReservationFolio > 0 ? (object)res.GroupReservationFolio : null);
             if (isNew && res.IsConference && res.ConfResID <= 0)
             {
                 res.ConfResID = res.ReservationID;
