@@ -10,5 +10,4 @@ packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //'
 bin=tests/Enterprise.Tests/bin/Debug
 cp "$packages"/xunit.runner.console/2.9.3/tools/net472/{xunit.console.exe,xunit.abstractions.dll,xunit.runner.reporters.net452.dll,xunit.runner.utility.net452.dll} "$bin/"
 cp "$bin/Enterprise.Tests.dll.config" "$bin/xunit.console.exe.config"
-export MONO_IOMAP=all
 exec xvfb-run -a mono "$bin/xunit.console.exe" "$bin/Enterprise.Tests.dll" -noappdomain -parallel none "$@"
