@@ -159,7 +159,7 @@ namespace LANREVO
 
             // Development takes priority over debug when both flags are set; the same choice
             // selects the report folder below.
-            string finalPath = @"C:\LordaliaServices\LITE2WEBNEW" + ((pIsDevelopment) ? "DEV" : pIsDebug ? "DEBUG" : "") + @"\Email Documents\" + fileName;
+            string finalPath = Path.Combine("C:" + Path.DirectorySeparatorChar + "LordaliaServices", "LITE2WEBNEW" + ((pIsDevelopment) ? "DEV" : pIsDebug ? "DEBUG" : ""), "Email Documents", fileName);
 
             //1. create default pdf
             sharpPDF.pdfDocument doc = new sharpPDF.pdfDocument("Lordalia", "Lordalia");

@@ -33,7 +33,7 @@ namespace Enterprise.Tests.JalvaVel
                 try { new SdlDB(global::JalvaVel.LordaliaWCF.Enums.ShAppTypes.ShRES); }
                 finally { if (listener != null) listener.Stop(); }
                 Assert.NotNull(SdlDB.DBServer);
-                Assert.Equal(@"Reports\", SdlDB.DefaultReportsPath);
+                Assert.Equal("Reports/", SdlDB.DefaultReportsPath);
                 Assert.Equal("http://127.0.0.1:8542/LanbeRix/LanbeRix.asmx", SdlDB.LANBERIX.Url);
                 Assert.NotNull(System.Configuration.ConfigurationManager.ConnectionStrings["Lordalia"]);
             }

@@ -68,7 +68,7 @@ namespace Enterprise.Tests.LANREVO
         [Fact]
         public void DocumentIsRenderedAndMailedAsPdf()
         {
-            // The document is written to C:\LordaliaServices\LITE2WEBNEW\Email Documents\, under MONO_IOMAP a folder "C:" here.
+            // The document is written to C:\LordaliaServices\LITE2WEBNEW\Email Documents\, here under a folder "C:".
             bool made = !Directory.Exists("C:");
             Directory.CreateDirectory(Path.Combine("C:", "LordaliaServices", "LITE2WEBNEW", "Email Documents"));
             try
