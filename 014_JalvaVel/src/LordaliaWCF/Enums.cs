@@ -105,8 +105,10 @@ namespace JalvaVel.LordaliaWCF.Enums
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum PosTableType
     {
-        [EnumMember] CashSale, [EnumMember] Closed, [EnumMember] Delivery, [EnumMember] Room,
-        [EnumMember] Sitting, [EnumMember] TakeOut
+        // SdPosTabs.TableTypeID. A table the POS names itself from the room and guest is 4, which Rename Table
+        // refuses; an ordinary table (New Table, a split-off table) is 0.
+        [EnumMember] Sitting = 0, [EnumMember] TakeOut = 1, [EnumMember] Delivery = 2, [EnumMember] CashSale = 3,
+        [EnumMember] Room = 4, [EnumMember] Closed = 5
     }
 
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]

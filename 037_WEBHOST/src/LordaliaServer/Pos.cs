@@ -17,10 +17,11 @@ namespace LordaliaServer
     {
         #region Tabs
 
-        /// <summary>A new open tab: no IDs, no rooms.</summary>
+        /// <summary>A new open tab: no IDs, no rooms, an ordinary (sitting) table.</summary>
         public void InitialisePosTab(ref BrameviaPosTab pPosTab)
         {
             pPosTab = blank<BrameviaPosTab>();
+            pPosTab.TableTypeID = (int)PosTableType.Sitting;
         }
 
         public void LoadPosTab1(ref BrameviaPosTab pTab, int pSelectedPosTabID)
