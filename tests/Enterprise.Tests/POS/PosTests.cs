@@ -23,7 +23,7 @@ namespace Enterprise.Tests.POS
     /// venue's users, products, payment types and terminal are put in through the service's raw SQL. Dialogs are
     /// answered by a script, in the order they open.
     /// </summary>
-    public class PosTests : IClassFixture<ServerFixture>, IDisposable
+    public partial class PosTests : IClassFixture<ServerFixture>, IDisposable
     {
         private readonly ServerFixture f;
         private readonly MiraLorForm mForm;

@@ -1,0 +1,58 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using JalvaVel;
+using Xunit;
+
+namespace Enterprise.Tests.POS
+{
+    /// <summary>The POS's keypad, rename and credit-note dialogs.</summary>
+    public partial class PosTests
+    {
+        [Fact]
+        public void ChangesCoversWithAKeypadDigitPressedFirst()
+        {
+            int tab = openTableWithOrder("ben", "5678", "Table 20", true);
+            then(d =>
+            {
+                typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(d.Controls.Find("sulKeyboardNumpad", true)[0].Controls.OfType<Button>().Single(b => b.Text == "3"), new object[] { EventArgs.Empty });
+                ((Button)d.Controls.Find("buttonOK", true)[0]).PerformClick();
+            });
+            click("buttonChangeCovers");
+            Assert.Equal(3, Convert.ToInt32(rows("SELECT Covers FROM SdPosTabs WHERE PosTabID=" + tab).Rows[0][0]));
+        }
+
+        [Fact]
+        public void RenamesATableMadeWithNewTable()
+        {
+            int tab = openTableWithOrder("ben", "5678", "Table 21", true);
+            type("textBoxName", "Patio 2", "buttonOK");
+            click("buttonRenameTable");
+            Assert.Equal("Patio 2", rows("SELECT Name FROM SdPosTabs WHERE PosTabID=" + tab).Rows[0][0]);
+        }
+
+        [Fact]
+        public void CompletesACreditNoteWithItsOKButton()
+        {
+            int tab = openTableWithOrder("anna", "1234", "Table 22", true);
+            type("textBoxTendered", "100", "buttonOK").press("buttonYes").press("buttonNo");
+            click("buttonCashHome");
+            SdlCache.Interfaces.ESDDeviceID = 2;
+            click("buttonClosed");
+            select(tab);
+            call("TabsListView_DoubleClick", mForm, EventArgs.Empty);
+            field<ListView>("TransactionsListView").Items[0].Checked = true;
+            type("textBoxPassword", "1234", "buttonOK").then(d =>
+            {
+                Button ok = (Button)d.Controls.Find("buttonOK", true)[0];
+                Assert.True(d.ClientRectangle.Contains(d.RectangleToClient(ok.RectangleToScreen(ok.ClientRectangle))));
+                d.Controls.Find("textBoxReason", true)[0].Text = "Wrong order";
+                ok.PerformClick();
+            });
+            click("buttonVoid");
+            Assert.Equal(-15m, rows("SELECT Amount FROM SdTransactions WHERE ChangeReason='Wrong order'").Rows[0][0]);
+        }
+    }
+}
