@@ -1,6 +1,7 @@
 // Stand-in for the Elegant.Ui ribbon tab page and group (the library is not served; own code written
-// from its callers): a tab page lays its groups out left to right; a group lays its controls out left
-// to right at full height, each as wide as its text and image need.
+// from its callers): a tab page lays its groups out left to right and scrolls sideways when they are
+// wider than it; a group lays its controls out left to right at full height, each as wide as its text
+// and image need.
 using System.ComponentModel;
 using System.Drawing;
 using WF = System.Windows.Forms;
@@ -48,15 +49,25 @@ namespace Elegant.Ui
             if (Visible) PerformLayout();
         }
 
+        public RibbonTabPage()
+        {
+            AutoScroll = true;
+        }
+
         protected override void OnLayout(WF.LayoutEventArgs e)
         {
-            int x = 1;
+            // Groups past the right edge are reached with a scroll bar under them.
+            int width = 1, x = 1 + AutoScrollPosition.X;
+            foreach (WF.Control group in Controls)
+                if (group.Visible) width += group.Width + 2;
+            int height = Height - 2 - (width > Width ? WF.SystemInformation.HorizontalScrollBarHeight : 0);
             foreach (WF.Control group in Controls)
             {
                 if (!group.Visible) continue;
-                group.SetBounds(x, 1, 0, ClientSize.Height - 2, WF.BoundsSpecified.Location | WF.BoundsSpecified.Height);
+                group.SetBounds(x, 1, 0, height, WF.BoundsSpecified.Location | WF.BoundsSpecified.Height);
                 x += group.Width + 2;
             }
+            base.OnLayout(e);
         }
     }
 
