@@ -3045,6 +3045,7 @@ ALTER TABLE SdlProducts ADD ReOrderLevel decimal(18,4) NULL;
 ALTER TABLE SdlProducts ADD ScaleProductID int NULL;
 ALTER TABLE SdlProducts ADD ScaleProductPrice decimal(18,2) NULL;
 ALTER TABLE SdlProducts ADD SoldViaScale bit NULL;
+ALTER TABLE SdlProducts ADD ProductStatusID int NULL;
 ALTER TABLE SdlProductTypes ADD BlockPOS bit NULL;
 ALTER TABLE SdlProductTypes ADD InternetDescription nvarchar(max) NULL;
 ALTER TABLE SdlPaymentTypes ADD PosSelectable bit NULL;

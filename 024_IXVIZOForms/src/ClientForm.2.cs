@@ -99,6 +99,20 @@ namespace IXVIZO.Forms
 				ContactsDataGridView.Columns.Add(lName, lName);
 			}
 			ContactsDataGridView.Columns.Add(new DataGridViewComboBoxColumn { Name = "Position", HeaderText = "Position", DataSource = contactTypesBindingSource, ValueMember = "ContactTypeID", DisplayMember = "Name" });
+			// Mono's combo cell keeps the name picked, not its ValueMember, and shows the id as it is: the cell is given
+			// the position's id and shows its name.
+			ContactsDataGridView.CellValueChanged += (s, e) => {
+				DataGridViewCell lCell = e.RowIndex < 0 ? null : ContactsDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex];
+				DBCommands.ContactTypes lType = lCell != null && lCell.OwningColumn.Name == "Position" && lCell.Value is string ? Array.Find(DBCommands.ContactTypes.mContactTypes, t => t.Name == (string)lCell.Value) : null;
+				if (lType != null) lCell.Value = lType.ContactTypeID;
+			};
+			ContactsDataGridView.CellFormatting += (s, e) => {
+				DBCommands.ContactTypes lType = ContactsDataGridView.Columns[e.ColumnIndex].Name == "Position" && e.Value is int ? Array.Find(DBCommands.ContactTypes.mContactTypes, t => t.ContactTypeID == (int)e.Value) : null;
+				if (lType != null) {
+					e.Value = lType.Name;
+					e.FormattingApplied = true;
+				}
+			};
 		}
 
 		/// <summary>

@@ -10,9 +10,11 @@ namespace ShSkins
 {
     /// <summary>
     /// The reservation folio: its guest, room, stay, rate and remarks, its status and balance. Save keeps the
-    /// changes (the room must be free for the stay); Check in and Check out move the guest in and out; Charge
-    /// posts a product, Charge stay the nights at the reservation's rate; Transactions opens the folio's
-    /// account. Made from a place on the chart (SuhWhere) it is a new reservation until saved.
+    /// changes (the room must be free for the stay); Check in and Check out move the guest in and out (Check in
+    /// then encodes the key cards, BelsaTro.CheckInGuest); Charge posts a product, Charge stay the nights at the
+    /// reservation's rate; Transactions opens the folio's account; Cancel reservation cancels it
+    /// (SuhDataAccess.CancelReservation). Made from a place on the chart (SuhWhere) it is a new reservation until
+    /// saved.
     /// </summary>
     public class SuhReserSkin1 : FormTemplate
     {
@@ -26,7 +28,7 @@ namespace ShSkins
         private DateTimePicker ArrivalPicker, DeparturePicker;
         private NumericUpDown AdultsNumber, ChildrenNumber;
         private Label StatusLabel, BalanceLabel, MessageLabel;
-        private Button SaveButton, CheckInButton, CheckOutButton, ChargeButton, ChargeStayButton, TransactionsButton;
+        private Button SaveButton, CheckInButton, CheckOutButton, ChargeButton, ChargeStayButton, TransactionsButton, CancelResButton;
 
         public SuhReserSkin1(int pReservationID)
         {
@@ -109,6 +111,7 @@ namespace ShSkins
             ChargeButton = Skin.Button(this, "ChargeButton", "Charge...", 320, 310, delegate { charge(false); });
             ChargeStayButton = Skin.Button(this, "ChargeStayButton", "Charge stay...", 420, 310, delegate { charge(true); });
             TransactionsButton = Skin.Button(this, "TransactionsButton", "Transactions", 520, 310, new EventHandler(TransactionsButton_Click), 130);
+            CancelResButton = Skin.Button(this, "CancelResButton", "Cancel reservation", 10, 352, new EventHandler(CancelResButton_Click), 130);
             Button close = Skin.Button(this, "CloseButton", "Close", 560, 352, delegate { Close(); });
             CancelButton = close;
         }
@@ -138,7 +141,7 @@ namespace ShSkins
             BalanceLabel.Text = saved ? "Balance: " + Skin.Money(Skin.Balance(mRes.ReservationID)) : "";
             CheckInButton.Enabled = saved && mRes.IsActive && (mRes.ReservationStatusID == Skin.Confirmed || mRes.ReservationStatusID == Skin.Provisional);
             CheckOutButton.Enabled = saved && mRes.IsActive && mRes.ReservationStatusID == Skin.InHouse;
-            ChargeButton.Enabled = ChargeStayButton.Enabled = TransactionsButton.Enabled = saved && mRes.IsActive;
+            ChargeButton.Enabled = ChargeStayButton.Enabled = TransactionsButton.Enabled = CancelResButton.Enabled = saved && mRes.IsActive;
         }
 
         private BrameviaReservation withGuest()
@@ -210,6 +213,7 @@ namespace ShSkins
             string message = Skin.CheckInOut(this, mRes, pIn);
             MessageLabel.Text = message ?? "";
             if (message != null) return;
+            if (pIn) BelsaTro.BelsaTro.CheckInGuest(mRes.ReservationID);
             showStatus();
             refreshHost();
         }
@@ -229,6 +233,13 @@ namespace ShSkins
             SuhTransSkin1 frm = new SuhTransSkin1(mRes.ReservationID);
             frm.FormClosed += delegate { if (!IsDisposed) showStatus(); };
             frm.Show();
+        }
+
+        private void CancelResButton_Click(object sender, EventArgs e)
+        {
+            if (!SulUtils.SuhDataAccess.CancelReservation(mRes, this, SdlDB.DBServer.GetActiveVenue())) return;
+            showStatus();
+            refreshHost();
         }
 
         private static void refreshHost()

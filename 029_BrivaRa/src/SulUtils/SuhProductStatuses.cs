@@ -10,7 +10,7 @@ using JalvaVel.LordaliaWCF;
 namespace SulUtils
 {
     /// <summary>
-    /// Room status (clean, dirty, out of order...: GarletorProductStatuses): the rooms with their present
+    /// Room status (clean, dirty, out of order...: GarletorProductStatuses): the rooms (SdlProducts) with their present
     /// status, in its colours. Set status gives the selected rooms the status chosen. From the chart it opens
     /// on one room (pProductID), else on all rooms.
     /// </summary>
@@ -39,7 +39,7 @@ namespace SulUtils
         {
             Dictionary<int, DataRow> statuses = Query("SELECT * FROM GarletorProductStatuses").Rows.Cast<DataRow>()
                 .GroupBy(r => SdlDB.SQLGetId(r["ProductStatusID"])).ToDictionary(g => g.Key, g => g.First());
-            Dictionary<int, int> roomStatus = Query("SELECT ProductID,ProductStatusID FROM GarletorProducts WHERE ProductStatusID IS NOT NULL").Rows.Cast<DataRow>()
+            Dictionary<int, int> roomStatus = Query("SELECT ProductID,ProductStatusID FROM SdlProducts WHERE ProductStatusID IS NOT NULL").Rows.Cast<DataRow>()
                 .GroupBy(r => SdlDB.SQLGetId(r["ProductID"])).ToDictionary(g => g.Key, g => SdlDB.SQLGetId(g.First()["ProductStatusID"]));
             foreach (BrameviaProduct room in SdlCache.Products.Where(p => mProductID > 0 ? p.ProductID == mProductID : p.IsActive && SdlCache.IsAccommodation(p.ProductID)).OrderBy(p => p.Name))
             {
@@ -69,7 +69,7 @@ namespace SulUtils
             }
             int statusID = mStatusIDs[StatusComboBox.SelectedIndex];
             List<int> rooms = SelectedIDs;
-            List<string> missed = rooms.Where(id => Execute("UPDATE GarletorProducts SET ProductStatusID=@StatusID WHERE ProductID=@ProductID",
+            List<string> missed = rooms.Where(id => Execute("UPDATE SdlProducts SET ProductStatusID=@StatusID WHERE ProductID=@ProductID",
                                                              "@StatusID", statusID, "@ProductID", id) == 0).Select(id => SdlCache.GetProductName(id)).ToList();
             Message.Text = missed.Count == 0 ? "" : "Not found in the products table: " + string.Join(", ", missed) + ".";
             RefreshList();

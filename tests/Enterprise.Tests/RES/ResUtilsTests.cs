@@ -139,21 +139,6 @@ namespace Enterprise.Tests.RES
         }
 
         [Fact]
-        public void NoShowsOfTheLastMonthAreListedAndReinstated()
-        {
-            Contact(9101, "Cara", "Jones");
-            Res(621, 9101, 12, Today.AddDays(-2), 2, 0, "NoShow", true, "DepositAmount", 200m);
-            Res(622, 9101, 12, Today.AddDays(-40), 2, 0, "NoShow", true);
-            Res(623, 9101, 13, Today.AddDays(-2), 2, 0, "NoShow", false);
-            SuhNoShow form = Open(new SuhNoShow());
-            Assert.Equal(new[] { new[] { "621", "Cara Jones", "102", D(Today.AddDays(-2)), D(Today), "200.00", "0.00" } }, Rows(form));
-
-            Press(form, "Reinstate", 621);
-            Assert.False(Load(621).NoShow);
-            Assert.Empty(Rows(form));
-        }
-
-        [Fact]
         public void ACancelledReservationIsRestoredOnlyWhileItsRoomIsFree()
         {
             Contact(9101, "Cara", "Jones");

@@ -69,7 +69,7 @@ namespace Enterprise.Tests.RESSetup2
         {
             mDb.Res.Db.Sql("INSERT INTO GarletorProductStatuses (ProductStatusID,IsActive,Code,Description,ColForeR,ColForeG,ColForeB,ColBackR,ColBackG,ColBackB) VALUES"
                 + " (1,1,'CL','Clean',0,0,0,200,255,200),(2,1,'DI','Dirty',255,255,255,200,0,0),(3,0,'OO','Out of order',0,0,0,0,0,0);"
-                + "INSERT INTO GarletorProducts (ProductID,Name,ProductStatusID) VALUES (11,'101',2)");
+                + "UPDATE SdlProducts SET ProductStatusID=CASE WHEN ProductID=11 THEN 2 END");
             SuhProductStatuses form = ScreenDb.Open(new SuhProductStatuses(11));
             Assert.Equal(new[] { "101|Standard|DI|Dirty" }, ScreenDb.Rows(form));
             Assert.Equal(Color.FromArgb(200, 0, 0), ScreenDb.Find<ListView>(form).Items[0].BackColor);
@@ -77,7 +77,7 @@ namespace Enterprise.Tests.RESSetup2
 
             ScreenDb.Find<ComboBox>(form).SelectedIndex = 0;
             ScreenDb.Press(form, "Set status", 11);
-            Assert.Equal(new[] { "11|1" }, mDb.Rows("SELECT ProductID,ProductStatusID FROM GarletorProducts"));
+            Assert.Equal(new[] { "11|1" }, mDb.Rows("SELECT ProductID,ProductStatusID FROM SdlProducts WHERE ProductStatusID>0"));
             Assert.Equal(new[] { "101|Standard|CL|Clean", "102|Standard||", "103|Standard||", "Suite 1|Suite||" }, ScreenDb.Rows(ScreenDb.Open(new SuhProductStatuses(-1))));
         }
     }
