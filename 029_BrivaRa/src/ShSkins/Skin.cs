@@ -187,13 +187,13 @@ namespace ShSkins
 
         /// <summary>
         /// The rooms of a type (-1: all types) that no active reservation other than pIgnoreResID takes on any
-        /// night from pArrival to pDeparture.
+        /// night from pArrival to pDeparture (a no-show takes none, as the service's availability has it).
         /// </summary>
         public static List<BrameviaProduct> FreeRooms(int pTypeID, DateTime pArrival, DateTime pDeparture, int pIgnoreResID)
         {
             List<BrameviaReservation> taken = SdlDB.DBServer.LoadCalendarReservations(pArrival.Date, pDeparture.Date > pArrival.Date ? pDeparture.Date : pArrival.Date.AddDays(1))
                 ?? new List<BrameviaReservation>();
-            return Rooms(pTypeID).Where(p => !taken.Any(r => r.ProductID == p.ProductID && r.ReservationID != pIgnoreResID)).ToList();
+            return Rooms(pTypeID).Where(p => !taken.Any(r => r.ProductID == p.ProductID && r.ReservationID != pIgnoreResID && !r.NoShow)).ToList();
         }
 
         public static List<BrameviaRateName> Rates()

@@ -23,7 +23,7 @@ namespace Enterprise.Tests.RES
 
         public FrontDeskTests(ResWindow pWindow) : base(pWindow) { }
 
-        /// <summary>Closes dialogs (by accept button if any), keeping messages' texts.</summary>
+        /// <summary>Closes dialogs, keeping messages' texts.</summary>
         internal static Timer Answer()
         {
             Texts.Clear();
@@ -72,7 +72,7 @@ namespace Enterprise.Tests.RES
         }
 
         [Fact]
-        public void NoShowIsMarkedLeavesArrivalsAndIsReinstated()
+        public void NoShowIsMarkedAndReinstated()
         {
             Res.Res(603, 100, 12, DateTime.Today, 1, 0);
             SuhNoShow form = Open(new SuhNoShow());
@@ -80,7 +80,7 @@ namespace Enterprise.Tests.RES
             Press(form, "No-show", 603);
             Assert.Equal(8, Res.S.LoadReservation1(603).ReservationStatusID);
             Assert.Contains("|No-show|", Rows(form).Single());
-            Assert.Empty(Rows(Open(new SuhQuickCheckIn())));
+            Assert.Equal(3, Find<DataGridView>(Open(new QuickBook(DateTime.Today))).Rows[0].Cells[1].Value);
             Press(form, "Reinstate", 603);
             Assert.False(Res.S.LoadReservation1(603).NoShow);
         }
