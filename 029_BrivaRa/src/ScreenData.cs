@@ -60,9 +60,9 @@ namespace BrivaRa
         }
 
         /// <summary>A read-only grid of whole rows, one selected at a time.</summary>
-        public static DataGridView Grid(Control pParent, int pX, int pY, int pWidth, int pHeight)
+        public static DataGridView Grid(Control pParent, int pX, int pY, int pWidth, int pHeight, DataGridView pGrid = null)
         {
-            DataGridView grid = new DataGridView();
+            DataGridView grid = pGrid ?? new DataGridView();
             grid.ReadOnly = true;
             grid.AllowUserToAddRows = grid.AllowUserToDeleteRows = false;
             grid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;

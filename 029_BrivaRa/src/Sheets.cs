@@ -23,7 +23,7 @@ namespace BrivaRa
 
         public DataGridView Grid(Control pParent)
         {
-            DataGridView grid = ScreenData.Grid(pParent, 0, 0, 100, 100);
+            DataGridView grid = ScreenData.Grid(pParent, 0, 0, 100, 100, new SheetGrid());
             grid.Dock = DockStyle.Fill;
             grid.ReadOnly = false;
             grid.AllowUserToAddRows = true;
@@ -42,14 +42,14 @@ namespace BrivaRa
         private static IEnumerable<DataRow> changed(DataGridView pGrid)
         {
             pGrid.EndEdit();
-            return ((DataTable)pGrid.DataSource).Rows.Cast<DataRow>().Where(r => r.RowState == DataRowState.Added || r.RowState == DataRowState.Modified).ToList();
+            return ((DataTable)pGrid.DataSource).Rows.Cast<DataRow>().Where(r => r.RowState == DataRowState.Added && r.ItemArray.Any(v => v != DBNull.Value) || r.RowState == DataRowState.Modified).ToList();
         }
 
         /// <summary>Why the grid's changes cannot be saved (a row without its name), or null.</summary>
         public string Refused(DataGridView pGrid)
         {
             foreach (DataRow row in changed(pGrid))
-                if (row.Table.Columns.Cast<DataColumn>().Any(c => c.DataType == typeof(string) && (c.ColumnName == "Name" || c.ColumnName == "LastName" || c.ColumnName == "Reason"
+                if (row.Table.Columns.Cast<DataColumn>().Any(c => c.DataType == typeof(string) && (c.ColumnName == "Name" || c.ColumnName.Equals("LastName", StringComparison.OrdinalIgnoreCase) || c.ColumnName == "Reason"
                     || c.ColumnName == "Code" || c.ColumnName == "Description" && !row.Table.Columns.Contains("Name")) && SdlDB.SQLGetString(row[c]).Trim() == ""))
                     return "A row of " + Title + " needs a name.";
             return null;
@@ -66,6 +66,23 @@ namespace BrivaRa
                 saved++;
             }
             return saved;
+        }
+    }
+
+    /// <summary>
+    /// A sheet's grid. Mono's grid keeps a row typed into its new row as the table view's pending new row and cancels
+    /// it (and loses step with its rows) as the edit moves on; under Mono the new row, once entered, is a row of the
+    /// table from the start. A row left as it was entered (nothing typed) is no change of the sheet.
+    /// </summary>
+    internal class SheetGrid : DataGridView
+    {
+        protected override void OnUserAddedRow(DataGridViewRowEventArgs e)
+        {
+            DataTable table = DataSource as DataTable;
+            if (table == null || Type.GetType("Mono.Runtime") == null) { base.OnUserAddedRow(e); return; }
+            DataRow last = table.Rows.Count > 0 ? table.Rows[table.Rows.Count - 1] : null;
+            if (last == null || last.RowState != DataRowState.Added || last.ItemArray.Any(v => v != DBNull.Value)) table.Rows.Add(table.NewRow());
+            CurrentCell = Rows[NewRowIndex - 1].Cells[CurrentCellAddress.X];
         }
     }
 

@@ -95,7 +95,7 @@ namespace SulUtils
                         p => SdlDB.DBServer.SaveProduct(ref p), "ProductID", "Name", "Description", "ProductTypeID", "Price", "IsActive");
                     products.Lookups["ProductTypeID"] = () => SdlDB.DBServer.LoadAllProductTypes1().Where(mine).Select(t => new KeyValuePair<int, string>(t.ProductTypeID, t.Name));
                     return new List<Sheet> { objects<BrameviaProductType>(activities ? "Activity types" : "Room types", () => SdlDB.DBServer.LoadAllProductTypes1().Where(mine),
-                        t => { if (t.ProductTypeID < 0 && !activities) t.IsAccommodation = true; SdlDB.DBServer.SaveProductType(ref t); }, "ProductTypeID", "Name", "Description", "Is24Hours", "IsActive"), products };
+                        t => { if (t.ProductTypeID < 0 && !activities) t.ProductTypeType = JalvaVel.LordaliaWCF.Enums.ProductTypeTypes.Accomodation; SdlDB.DBServer.SaveProductType(ref t); }, "ProductTypeID", "Name", "Description", "Is24Hours", "IsActive"), products };
             }
         }
 

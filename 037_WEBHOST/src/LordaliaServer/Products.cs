@@ -49,7 +49,7 @@ namespace LordaliaServer
         /// <summary>Stores the category and the storage areas its stock is kept in (SxCategoryStorageArea rows of no terminal).</summary>
         public bool SaveProductType(ref BrameviaProductType pProductType)
         {
-            pProductType.ProductTypeID = store("SdlProductTypes", "ProductTypeID", pProductType.ProductTypeID, pProductType, null, "ProductTypeType", pProductType.ProductTypeType.ToString());
+            pProductType.ProductTypeID = store("SdlProductTypes", "ProductTypeID", pProductType.ProductTypeID, pProductType, null, "ProductTypeType", ((int)pProductType.ProductTypeType).ToString());
             exec("DELETE FROM SxCategoryStorageArea WHERE CategoryID=@p0 AND PosTerminalID IS NULL", pProductType.ProductTypeID);
             foreach (int areaID in pProductType.StorageAreas ?? new List<int>())
                 exec("INSERT INTO SxCategoryStorageArea (CategoryID,StorageAreaID) VALUES (@p0,@p1)", pProductType.ProductTypeID, areaID);
