@@ -2291,6 +2291,7 @@ CREATE TABLE SdVenues (
     AllowTransEditAny bit NULL,
     AllowTransReverseAny bit NULL,
     AllowInvoiceCancel bit NULL,
+    ManageByInvoiceControl bit NULL,
     UseProductTypeRate bit NULL,
     PromptCashup bit NULL,
     ProtectReports bit NULL,
@@ -2585,6 +2586,31 @@ CREATE TABLE SsSequences (
     TableName nvarchar(255) NULL,
     SequenceID int IDENTITY(1,1) PRIMARY KEY
 );
+
+-- The row of every sequence the code takes record numbers from (SdlSequence, cSequences, GetnextValueSequence,
+-- ScreenData.Next, the server's newID), so each first use works on a fresh database; the support database's
+-- sequences (IXVIZOSequence, LanteLio's Sequence) are rows of Sequences.
+INSERT INTO SsSequences (TableName,NextValue,Increment) VALUES
+    ('GarletorContactText1s',1,1),('GarletorContactText2s',1,1),('GarletorGLCodes',1,1),('GarletorIssueReasons',1,1),
+    ('GarletorIssuedStock',1,1),('GarletorProductTypes',1,1),('GarletorProducts',1,1),('GarletorProfileClasses',1,1),
+    ('GarletorProfileInstances',1,1),('GarletorReservationReasons',1,1),('GarletorReservationTypes',1,1),
+    ('GarletorViewColumns',1,1),('GoodsReceived',1,1),('PurchaseOrders',1,1),('SXCashUps',1,1),('SdAccounts',1,1),
+    ('SdAttachments',1,1),('SdBankPayments',1,1),('SdBanks',1,1),('SdBilkers',1,1),('SdCCards',1,1),
+    ('SdConferenceReservations',1,1),('SdContacts',1,1),('SdCustomRates',1,1),('SdDependants',1,1),
+    ('SdEmailAddresses',1,1),('SdFaxAttachments',1,1),('SdImages',1,1),('SdLastUsedViews',1,1),
+    ('SdLetterAttachments',1,1),('SdLetters',1,1),('SdMonthRates',1,1),('SdNotes',1,1),('SdPosSetup',1,1),
+    ('SdPosTabs',1,1),('SdPosTerminals',1,1),('SdQuoteProducts',1,1),('SdQuoteTransactions',1,1),('SdQuotes',1,1),
+    ('SdReceipts',1,1),('SdReservations',1,1),('SdSearchRows',1,1),('SdSearches',1,1),('SdTaskRecurrences',1,1),
+    ('SdTimeAndAttendance',1,1),('SdTransactions',1,1),('SdTreeLayouts',1,1),('SdTreeNodes',1,1),
+    ('SdlAgentRates',1,1),('SdlConferenceSetups',1,1),('SdlConferenceTypes',1,1),('SdlExpenseTypes',1,1),
+    ('SdlGoodsReceivedDetail',1,1),('SdlLevies',1,1),('SdlMarketCategories',1,1),('SdlMonthEnds',1,1),
+    ('SdlPaymentTypes',1,1),('SdlRateNames',1,1),('SdlRecipeProductsQty',1,1),('SdlReferals',1,1),
+    ('SdlReportFavorites',1,1),('SdlReservationStatuses',1,1),('SdlSemperApps',1,1),('SdlStockSchedule',1,1),
+    ('SdlStorageAreas',1,1),('SdlTaxes',1,1),('SxConferenceSetup',1,1),('SxConsCashup',1,1),
+    ('SxContactProfileInstance',1,1),('SxInvoiceTransaction',1,1),('SxLevyTax',1,1),('SxProductTypeTax',1,1),
+    ('SxRateNameLevy',1,1),('SxReservationBillAccounts',1,1),('SxReservationContacts',1,1),
+    ('SxTransactionRecipeProducts',1,1),('SxUserAppSecurity',1,1);
+INSERT INTO Sequences (TableName,NextValue,Increment) VALUES ('SMSs',1,1),('BidvestTransactions',1,1);
 
 CREATE TABLE SsTables (
     Name nvarchar(255) NULL,

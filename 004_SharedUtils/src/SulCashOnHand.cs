@@ -60,6 +60,9 @@ namespace SharedUtils
         private void populateDataGrid()
         {
             //get denominations but first clear grid
+            // Mono's grid raises CellValueChanged for the values of each row added (.NET's does not): the totals
+            // are not worked out while the grid is filled, else they land in the row added last.
+            mIgnoreEvents = true;
             dataGridViewCashOnHand.Rows.Clear();
 
             List<SdlCashDenominations> lstCashDenominations = SdlDB.DBServer.LoadAllCashDemoninations(false);
@@ -97,6 +100,7 @@ namespace SharedUtils
             //make that last line bold
             int _lastRowIndex = dataGridViewCashOnHand.Rows.Count - 1;
             dataGridViewCashOnHand.Rows[_lastRowIndex].DefaultCellStyle.Font = new System.Drawing.Font(dataGridViewCashOnHand.ColumnHeadersDefaultCellStyle.Font, FontStyle.Bold);
+            mIgnoreEvents = false;
 
             // Selects the first count cell so the numpad has a target straight away.
             if (dataGridViewCashOnHand.Rows != null && dataGridViewCashOnHand.Rows.Count > 0 && dataGridViewCashOnHand.Rows[0].Cells != null && dataGridViewCashOnHand.Rows[0].Cells.Count > 0)

@@ -29,12 +29,13 @@ namespace BrivaRa
 
         /// <summary>
         /// The next number of a sequence of LordaliaServer's (SsSequences, as the server numbers its tables' keys): a
-        /// sequence not there yet starts after the highest of pFirst (an SQL expression of the numbers used so far).
+        /// sequence not there yet (or behind) starts after the highest of pFirst (an SQL expression of the numbers used so far).
         /// </summary>
         public static int Next(string pSequence, string pFirst)
         {
             Execute("INSERT INTO SsSequences (TableName, NextValue, Increment) SELECT @Sequence, ISNULL((" + pFirst + "),0)+1, 1 WHERE NOT EXISTS (SELECT 1 FROM SsSequences WHERE TableName=@Sequence)",
                 "@Sequence", pSequence);
+            Execute("UPDATE SsSequences SET NextValue=(" + pFirst + ")+1 WHERE TableName=@Sequence AND NextValue<=(" + pFirst + ")", "@Sequence", pSequence);
             return SdlDB.DBServer.GetnextValueSequence(pSequence);
         }
 

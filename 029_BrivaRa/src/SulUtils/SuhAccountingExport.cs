@@ -14,7 +14,8 @@ namespace SulUtils
     /// and total of their transactions. Close and post puts every transaction not yet exported, up to the day
     /// given, in a new export (SdlAccountingExports; the transactions' Pastel_ExportID) and writes its journal
     /// for the accounting system: a CSV file in the reports folder, each line with the GL account mapped to
-    /// its product, payment type or expense type (SdlGLCodes). Write file writes the selected export's again.
+    /// its product, payment type, expense type or levy (GarletorGLCodes, as Map GL codes keeps them). Write file writes
+    /// the selected export's again.
     /// </summary>
     public class SuhAccountingExport : SulListForm
     {
@@ -56,7 +57,7 @@ namespace SulUtils
         private string writeFile(int pExportID)
         {
             DataTable dt = Query("SELECT T.TransactionID,T.DateEffective,T.ReservationID,T.ProductID,T.PaymentTypeID,T.ExpenseTypeID,T.Comments,T.Amount,T.Tax1,"
-                                 + "(SELECT TOP 1 G.GLAccount FROM SdlGLCodes G WHERE G.ProductID=T.ProductID OR G.PaymentTypeID=T.PaymentTypeID OR G.ExpenseTypeID=T.ExpenseTypeID) AS GLAccount"
+                                 + "(SELECT TOP 1 G.GLAccount FROM GarletorGLCodes G WHERE G.ProductID=T.ProductID OR G.PaymentTypeID=T.PaymentTypeID OR G.ExpenseTypeID=T.ExpenseTypeID OR G.LevyID=T.LevyID) AS GLAccount"
                                  + " FROM SdTransactions T WHERE T.Pastel_ExportID=@ExportID ORDER BY T.DateEffective,T.TransactionID", "@ExportID", pExportID);
             List<string> lines = new List<string> { "Date,Reference,Folio,GL account,Description,Amount,Tax" };
             foreach (DataRow dr in dt.Rows)

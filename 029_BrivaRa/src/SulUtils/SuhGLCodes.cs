@@ -9,7 +9,7 @@ using JalvaVel;
 namespace SulUtils
 {
     /// <summary>
-    /// Maps what the venue sells and takes to the accounts of its general ledger: each sales category, payment
+    /// Maps what the venue sells and takes to the accounts of its general ledger: each product, payment
     /// type, expense type and levy gets a GL account (and its description), kept per venue in GarletorGLCodes. The
     /// accounting export posts by these accounts.
     /// </summary>
@@ -17,7 +17,7 @@ namespace SulUtils
     {
         /// <summary>The kinds of item mapped: the tab, the GL table's column of the item, and the venue's items.</summary>
         internal static readonly KeyValuePair<string, string>[] Kinds = {
-            new KeyValuePair<string, string>("Sales categories", "CategoryID"), new KeyValuePair<string, string>("Payment types", "PaymentTypeID"),
+            new KeyValuePair<string, string>("Products", "ProductID"), new KeyValuePair<string, string>("Payment types", "PaymentTypeID"),
             new KeyValuePair<string, string>("Expense types", "ExpenseTypeID"), new KeyValuePair<string, string>("Levies", "LevyID") };
 
         private TabControl KindsTab;
@@ -33,7 +33,7 @@ namespace SulUtils
         {
             switch (pColumn)
             {
-                case "CategoryID": return SdlCache.ProductTypes.Select(t => new KeyValuePair<int, string>(t.ProductTypeID, t.Name));
+                case "ProductID": return SdlCache.Products.Select(p => new KeyValuePair<int, string>(p.ProductID, p.Name));
                 case "PaymentTypeID": return SdlCache.Payments.Select(p => new KeyValuePair<int, string>(p.PaymentTypeID, p.Name));
                 case "ExpenseTypeID": return SdlCache.ExpenseTypes.Select(x => new KeyValuePair<int, string>(x.ExpenseTypeID, x.Name));
                 default: return SdlCache.Levies.Select(l => new KeyValuePair<int, string>(l.mLevyID, l.mName));

@@ -262,11 +262,12 @@ namespace LordaliaServer
             return BelraBex.SdlSequence.GetNextValue(pTable);
         }
 
-        /// <summary>pTable's sequence in SsSequences, started after its highest pKey when it has none yet.</summary>
+        /// <summary>pTable's sequence in SsSequences, started (or moved on) after its highest pKey when it has none yet (or is behind it).</summary>
         internal static void ensureSequence(string pTable, string pKey)
         {
             exec("INSERT INTO SsSequences (TableName,NextValue,Increment) SELECT @p0,ISNULL((SELECT MAX(" + pKey + ") FROM " + pTable + "),0)+1,1 "
                 + "WHERE NOT EXISTS (SELECT 1 FROM SsSequences WHERE TableName=@p0)", pTable);
+            exec("UPDATE SsSequences SET NextValue=(SELECT MAX(" + pKey + ") FROM " + pTable + ")+1 WHERE TableName=@p0 AND NextValue<=(SELECT MAX(" + pKey + ") FROM " + pTable + ")", pTable);
         }
 
         /// <summary>"1,2,3" of pIDs, for an IN (...) list; "-1" when there are none.</summary>

@@ -203,11 +203,10 @@ namespace LordaliaServer
 
         #endregion
 
-        /// <summary>Starts the sequence (SsSequences) BelraBex numbers pTable's rows from, after its highest pKey, when it has none yet.</summary>
+        /// <summary>Starts (or moves on) the sequence (SsSequences) BelraBex numbers pTable's rows from, after its highest pKey.</summary>
         private static void sequence(string pTable, string pKey)
         {
-            exec("INSERT INTO SsSequences (TableName,NextValue,Increment) SELECT @p0,ISNULL((SELECT MAX(" + pKey + ") FROM " + pTable + "),0)+1,1 "
-                + "WHERE NOT EXISTS (SELECT 1 FROM SsSequences WHERE TableName=@p0)", pTable);
+            ensureSequence(pTable, pKey);
         }
     }
 }

@@ -104,7 +104,7 @@ namespace Enterprise.Tests.BelraBexTests
         [Fact]
         public void Goods_received_are_saved_through_SBase()
         {
-            Exec("INSERT INTO SsSequences (TableName,NextValue,Increment) VALUES ('SdlGoodsReceivedDetail',40,1)");
+            Exec("UPDATE SsSequences SET NextValue=40 WHERE TableName='SdlGoodsReceivedDetail'");
             var header = new GoodsReceivedHeader
             {
                 OrderNumber = "PO-7", InvoiceNumber = "INV-3", Supplier = new SdlAccount { accountID = 9 }, VenueAccountNumber = "K01",

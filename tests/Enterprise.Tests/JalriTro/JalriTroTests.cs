@@ -79,7 +79,7 @@ namespace Enterprise.Tests.JalriTroTests
         public void Converted_user_and_guest_are_stored_with_their_details()
         {
             using (SqlConnection c = server.Open())
-                new SqlCommand("INSERT INTO SsSequences (TableName,NextValue,Increment) VALUES ('SdContacts',100,1)", c).ExecuteNonQuery();
+                new SqlCommand("UPDATE SsSequences SET NextValue=100 WHERE TableName='SdContacts'", c).ExecuteNonQuery();
 
             var user = new SdlContact(-1, false);   // the converter's first user
             user.ContactTypeID = 2; user.UserID = -1; user.IsSuperUser = true; user.VenueID = 4; user.LastVenueID = 4;

@@ -160,13 +160,13 @@ namespace Enterprise.Tests.RESSetup
             using (SulUtils.SuhGLCodes codes = Shown(new SulUtils.SuhGLCodes()))
             {
                 DataTable[] kinds = Find<TabControl>(codes).TabPages.Cast<TabPage>().Select(p => (DataTable)p.Controls.OfType<DataGridView>().Single().DataSource).ToArray();
-                kinds[0].Rows.Cast<DataRow>().Single(r => (string)r["Item"] == "Standard")["GL account"] = "1000/010";
+                kinds[0].Rows.Cast<DataRow>().Single(r => (string)r["Item"] == "Suite 1")["GL account"] = "1000/010";
                 kinds[1].Rows.Cast<DataRow>().Single(r => (string)r["Item"] == "Cash")["GL account"] = "8400";
                 Click(codes, "Save");
                 kinds[1] = (DataTable)Find<TabControl>(codes).TabPages[1].Controls.OfType<DataGridView>().Single().DataSource;
                 Assert.Equal("8400", kinds[1].Rows.Cast<DataRow>().Single(r => (string)r["Item"] == "Cash")["GL account"]);
             }
-            Assert.Equal(new object[] { "1000/010", 1 }, s.R.S.GetDataSet1("SELECT GLAccount, CategoryID FROM GarletorGLCodes WHERE CategoryID IS NOT NULL").Tables[0].Rows[0].ItemArray);
+            Assert.Equal(new object[] { "1000/010", 21 }, s.R.S.GetDataSet1("SELECT GLAccount, ProductID FROM GarletorGLCodes WHERE ProductID IS NOT NULL").Tables[0].Rows[0].ItemArray);
         }
 
         [Fact]

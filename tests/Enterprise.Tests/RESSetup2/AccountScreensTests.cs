@@ -84,7 +84,7 @@ namespace Enterprise.Tests.RESSetup2
             SdlDB.DefaultReportsPath = System.IO.Path.GetTempPath();
             try
             {
-                mDb.Res.Sql("INSERT INTO SdlGLCodes (GLAccount,ProductID) VALUES ('1000/000',21);INSERT INTO SdlGLCodes (GLAccount,PaymentTypeID) VALUES ('8400/000',1)");
+                mDb.Res.Sql("INSERT INTO GarletorGLCodes (GLAccount,ProductID) VALUES ('1000/000',21);INSERT INTO GarletorGLCodes (GLAccount,PaymentTypeID) VALUES ('8400/000',1)");
                 Tran(9001, "ReservationID", 701, "ProductID", 21, "Amount", 300m, "Tax1", 39.13m, "DateEffective", Today.AddHours(10));
                 Tran(9002, "ReservationID", 701, "PaymentTypeID", 1, "Amount", -300m, "Comments", "Card, Visa", "DateEffective", Today.AddHours(11));
                 Tran(9003, "ReservationID", 701, "ProductID", 21, "Amount", 300m, "DateEffective", Today.AddDays(1));

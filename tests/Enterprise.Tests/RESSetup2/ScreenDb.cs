@@ -19,7 +19,7 @@ namespace Enterprise.Tests.RESSetup2
         {
             Res = new RealRes(pWindow);
             Res.Db.Sql(string.Join(";", new[] { "SdlGoodsOnHand", "SdlIssuedStock", "SdlStorageAreas", "SdlAgentRates", "GarletorProducts", "GarletorProductStatuses",
-                "SdlAccountingExports", "SdlGLCodes", "SdChannels", "SdVenueChannels", "SxChannelRooms" }.Select(t => "DELETE FROM " + t)));
+                "SdlAccountingExports", "GarletorGLCodes", "SdChannels", "SdVenueChannels", "SxChannelRooms" }.Select(t => "DELETE FROM " + t)));
         }
 
         /// <summary>The rows pSql reads through the service, each as its values joined by "|".</summary>

@@ -148,7 +148,7 @@ namespace Enterprise.Tests.WEBHOST
         [Fact]
         public void Goods_received_go_on_hand_in_the_note_storage_area_with_their_cost_price()
         {
-            host.Exec("INSERT INTO SsSequences (TableName,NextValue,Increment) VALUES ('SdlGoodsReceivedDetail',60,1)",
+            host.Exec("UPDATE SsSequences SET NextValue=60 WHERE TableName='SdlGoodsReceivedDetail'",
                 "INSERT INTO SdlProducts (ProductID,Name,IsActive,CostPrice) VALUES (61,'Cola',1,1)");
 
             host.PostOk("SaveGoodsReceivedOnHand", "{\"Header\":{\"OrderNumber\":\"GRV-6\",\"InvoiceNumber\":\"INV-6\",\"Supplier\":{\"accountID\":9},\"StorageAreaID\":3,\"DeliveryDate\":\"2024-03-05T00:00:00\"}," +
