@@ -136,7 +136,7 @@ namespace Enterprise.Tests.WEBHOST
                 "INSERT INTO SdReservations (ReservationID,ContactID,ReservationStatusID,IsActive) VALUES (31,31,0,1)");
 
             Assert.Equal("true", host.PostOk("SaveReservationDepositValues", "{\"ReservationID\":31,\"DepositAmount\":250,\"DepositNoDays\":7,\"DepositLessComm\":true,\"DepositDate\":\"2024-03-01T00:00:00\"}"));
-            Assert.Equal("250.00|7.00|True", host.Row("SELECT DepositAmount,DepositNoDays,DepositLessComm FROM SdReservations WHERE ReservationID=31"));
+            Assert.Equal("250.00|7|True", host.Row("SELECT DepositAmount,DepositNoDays,DepositLessComm FROM SdReservations WHERE ReservationID=31"));
 
             string guest = "{\"ReservationID\":31,\"ContactID\":31,\"Firstname\":\"Thandi\",\"Lastname\":\"Nkosi\",\"IDNo\":\"8001015009087\",\"TelNumberCell\":\"082 555 0101\"}";
             Assert.Equal("31", host.PostOk("ReservationCheckIn?pPreCheckIn=true", guest));

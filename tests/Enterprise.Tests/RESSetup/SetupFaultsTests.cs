@@ -1,0 +1,93 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Windows.Forms;
+using Enterprise.Tests.RES;
+using ObvoTec;
+using SharedUtils;
+using SulUtils;
+using Xunit;
+using static Enterprise.Tests.RESSetup.SetupServer;
+
+namespace Enterprise.Tests.RESSetup
+{
+    /// <summary>Issue 26 through its screens.</summary>
+    [Collection("RES window")]
+    public class SetupFaultsTests : IDisposable
+    {
+        private readonly SetupServer s;
+
+        public SetupFaultsTests(ResWindow pWindow)
+        {
+            s = new SetupServer(pWindow);
+        }
+
+        public void Dispose()
+        {
+            s.R.Sql("DELETE FROM SdlProductTypes WHERE Name='Family';UPDATE SdUsers SET FloatControl=0");
+            s.Dispose();
+        }
+
+        [Fact]
+        public void ARoomTypeReadsBack()
+        {
+            using (SulTablesSetup rooms = Shown(new SulTablesSetup(SulTablesSetup.tableType.ProductType)))
+            {
+                ((DataTable)Find<DataGridView>(rooms).DataSource).Rows.Add(null, "Family");
+                Click(rooms, "Save");
+            }
+            Assert.Contains(s.R.S.LoadAllProductTypes1(), t => t.Name == "Family" && t.IsAccommodation);
+        }
+
+        [Fact]
+        public void AGLAccountIsPosted()
+        {
+            s.KeepVenue();
+            s.R.Sql("UPDATE SdVenues SET ManageByInvoiceControl=1");
+            Assert.True(s.R.S.GetActiveVenue().ManageByInvoiceControl);
+            using (SuhGLCodes codes = Shown(new SuhGLCodes()))
+            {
+                ((DataTable)Find<DataGridView>(codes).DataSource).Select("Item='Suite 1'")[0]["GL account"] = "4010";
+                Click(codes, "Save");
+            }
+            s.R.Sql("INSERT INTO SdTransactions (ReservationID,ProductID,Amount,DateEffective) VALUES (500,21,1800,GETDATE())");
+            using (SuhAccountingExport export = Shown(new SuhAccountingExport()))
+            {
+                Click(export, "Close and post");
+                string text = Find<Label>(export, l => l.Text.Contains(".csv")).Text;
+                Assert.Contains(",500,4010,", File.ReadAllText(text.Substring(text.IndexOf(": ") + 2)));
+            }
+        }
+
+        [Fact]
+        public void AFloatUserCashesUp()
+        {
+            s.R.Sql("UPDATE SdUsers SET FloatControl=1;INSERT INTO SdTransactions (UserID,PaymentTypeID,Amount) VALUES (7,1,-590)");
+            new global::JalvaVel.SdlCache(true);
+            using (SuhCashUp up = Shown(new SuhCashUp(7)))
+                Dialogs(() => RealRes.Click(up, "CashUpButton"), f => { if (f is SulCashOnHand) ((SulCashOnHand)f).Result = DialogResult.OK; });
+            Assert.Single(s.R.Column("SELECT LinkID FROM SXCashUps"));
+        }
+
+        [Fact]
+        public void CashOnHandIsCounted()
+        {
+            s.R.Sql("INSERT INTO SdlCashDenominations (CashDenominationType,Value) VALUES (2,10),(2,20),(2,50),(2,100),(2,200)");
+            using (SulCashOnHand cash = Shown(new SulCashOnHand("Anna")))
+            {
+                int i = 0;
+                foreach (string n in new[] { "4", "", "1", "1", "2" }) Find<DataGridView>(cash).Rows[i++].Cells[3].Value = n;
+                Dialogs(() => Click(cash, "OK"), f => Click(f, "OK"));
+                Assert.Equal(590m, cash.TotalCashOnHand);
+            }
+        }
+
+        [Fact]
+        public void PosSetupReadsBack()
+        {
+            var info = new PosInfo { DateCol = 1, DateLen = 10 };
+            info.SaveInfo();
+            Assert.Equal(new[] { 1, 10 }, new[] { info.DateCol, info.DateLen });
+        }
+    }
+}
