@@ -60,7 +60,7 @@ namespace BrivaRa
             return list;
         }
 
-        /// <summary>A read-only grid of whole rows, one selected at a time.</summary>
+        /// <summary>A read-only grid of whole rows, one selected at a time (pGrid, when given, is the grid so set up).</summary>
         public static DataGridView Grid(Control pParent, int pX, int pY, int pWidth, int pHeight, DataGridView pGrid = null)
         {
             DataGridView grid = pGrid ?? new DataGridView();
@@ -76,8 +76,10 @@ namespace BrivaRa
                 DataTable table = grid.DataSource as DataTable;
                 foreach (DataGridViewColumn c in grid.Columns.Cast<DataGridViewColumn>().ToList())
                 {
-                    string[] names = c is DataGridViewComboBoxColumn || table == null || !table.Columns.Contains(c.DataPropertyName) ? null : table.Columns[c.DataPropertyName].ExtendedProperties["Names"] as string[];
+                    string[] names = table == null || !table.Columns.Contains(c.DataPropertyName) ? null : table.Columns[c.DataPropertyName].ExtendedProperties["Names"] as string[];
                     if (names == null) continue;
+                    // A table bound again (after a save) keeps the list column, which takes the names as they are now.
+                    if (c is DataGridViewComboBoxColumn) { ((DataGridViewComboBoxColumn)c).Items.Clear(); ((DataGridViewComboBoxColumn)c).Items.AddRange(names); continue; }
                     DataGridViewComboBoxColumn list = new DataGridViewComboBoxColumn { Name = c.Name, HeaderText = c.HeaderText, DataPropertyName = c.DataPropertyName };
                     list.Items.AddRange(names);
                     int at = grid.Columns[table.Columns[c.DataPropertyName].ExtendedProperties["IDColumn"].ToString()].DisplayIndex;
