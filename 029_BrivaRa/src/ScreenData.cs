@@ -29,12 +29,13 @@ namespace BrivaRa
 
         /// <summary>
         /// The next number of a sequence of LordaliaServer's (SsSequences, as the server numbers its tables' keys): a
-        /// sequence not there yet starts after the highest of pFirst (an SQL expression of the numbers used so far).
+        /// sequence not there yet (or behind) starts after the highest of pFirst (an SQL expression of the numbers used so far).
         /// </summary>
         public static int Next(string pSequence, string pFirst)
         {
             Execute("INSERT INTO SsSequences (TableName, NextValue, Increment) SELECT @Sequence, ISNULL((" + pFirst + "),0)+1, 1 WHERE NOT EXISTS (SELECT 1 FROM SsSequences WHERE TableName=@Sequence)",
                 "@Sequence", pSequence);
+            Execute("UPDATE SsSequences SET NextValue=(" + pFirst + ")+1 WHERE TableName=@Sequence AND NextValue<=(" + pFirst + ")", "@Sequence", pSequence);
             return SdlDB.DBServer.GetnextValueSequence(pSequence);
         }
 
@@ -59,10 +60,10 @@ namespace BrivaRa
             return list;
         }
 
-        /// <summary>A read-only grid of whole rows, one selected at a time.</summary>
-        public static DataGridView Grid(Control pParent, int pX, int pY, int pWidth, int pHeight)
+        /// <summary>A read-only grid of whole rows, one selected at a time (pGrid, when given, is the grid so set up).</summary>
+        public static DataGridView Grid(Control pParent, int pX, int pY, int pWidth, int pHeight, DataGridView pGrid = null)
         {
-            DataGridView grid = new DataGridView();
+            DataGridView grid = pGrid ?? new DataGridView();
             grid.ReadOnly = true;
             grid.AllowUserToAddRows = grid.AllowUserToDeleteRows = false;
             grid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
@@ -75,8 +76,10 @@ namespace BrivaRa
                 DataTable table = grid.DataSource as DataTable;
                 foreach (DataGridViewColumn c in grid.Columns.Cast<DataGridViewColumn>().ToList())
                 {
-                    string[] names = c is DataGridViewComboBoxColumn || table == null || !table.Columns.Contains(c.DataPropertyName) ? null : table.Columns[c.DataPropertyName].ExtendedProperties["Names"] as string[];
+                    string[] names = table == null || !table.Columns.Contains(c.DataPropertyName) ? null : table.Columns[c.DataPropertyName].ExtendedProperties["Names"] as string[];
                     if (names == null) continue;
+                    // A table bound again (after a save) keeps the list column, which takes the names as they are now.
+                    if (c is DataGridViewComboBoxColumn) { ((DataGridViewComboBoxColumn)c).Items.Clear(); ((DataGridViewComboBoxColumn)c).Items.AddRange(names); continue; }
                     DataGridViewComboBoxColumn list = new DataGridViewComboBoxColumn { Name = c.Name, HeaderText = c.HeaderText, DataPropertyName = c.DataPropertyName };
                     list.Items.AddRange(names);
                     int at = grid.Columns[table.Columns[c.DataPropertyName].ExtendedProperties["IDColumn"].ToString()].DisplayIndex;

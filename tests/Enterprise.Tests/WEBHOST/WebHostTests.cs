@@ -136,7 +136,7 @@ namespace Enterprise.Tests.WEBHOST
                 "INSERT INTO SdReservations (ReservationID,ContactID,ReservationStatusID,IsActive) VALUES (31,31,0,1)");
 
             Assert.Equal("true", host.PostOk("SaveReservationDepositValues", "{\"ReservationID\":31,\"DepositAmount\":250,\"DepositNoDays\":7,\"DepositLessComm\":true,\"DepositDate\":\"2024-03-01T00:00:00\"}"));
-            Assert.Equal("250.00|7.00|True", host.Row("SELECT DepositAmount,DepositNoDays,DepositLessComm FROM SdReservations WHERE ReservationID=31"));
+            Assert.Equal("250.00|7|True", host.Row("SELECT DepositAmount,DepositNoDays,DepositLessComm FROM SdReservations WHERE ReservationID=31"));
 
             string guest = "{\"ReservationID\":31,\"ContactID\":31,\"Firstname\":\"Thandi\",\"Lastname\":\"Nkosi\",\"IDNo\":\"8001015009087\",\"TelNumberCell\":\"082 555 0101\"}";
             Assert.Equal("31", host.PostOk("ReservationCheckIn?pPreCheckIn=true", guest));
@@ -148,7 +148,7 @@ namespace Enterprise.Tests.WEBHOST
         [Fact]
         public void Goods_received_go_on_hand_in_the_note_storage_area_with_their_cost_price()
         {
-            host.Exec("INSERT INTO SsSequences (TableName,NextValue,Increment) VALUES ('SdlGoodsReceivedDetail',60,1)",
+            host.Exec("UPDATE SsSequences SET NextValue=60 WHERE TableName='SdlGoodsReceivedDetail'",
                 "INSERT INTO SdlProducts (ProductID,Name,IsActive,CostPrice) VALUES (61,'Cola',1,1)");
 
             host.PostOk("SaveGoodsReceivedOnHand", "{\"Header\":{\"OrderNumber\":\"GRV-6\",\"InvoiceNumber\":\"INV-6\",\"Supplier\":{\"accountID\":9},\"StorageAreaID\":3,\"DeliveryDate\":\"2024-03-05T00:00:00\"}," +
