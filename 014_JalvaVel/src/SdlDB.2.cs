@@ -95,16 +95,13 @@ namespace JalvaVel
             return oleDbConnection(ConnectionString);
         }
 
-        // Mono has no OLE DB: its OleDbConnection throws from the constructor and again from the finalizer,
-        // which ends the process, so none is made there. While the database is not Active (a server such as WEBHOST
-        // never makes it so) the older layer returns before it uses its connection, so it gets none.
+        // Mono has no OLE DB: its OleDbConnection and OleDbCommand throw from the constructor and again from the
+        // finalizer, which ends the process. So no connection is made there, and the call that asks for one throws
+        // before the older layer can make a command on it.
         private static OleDbConnection oleDbConnection(string pConnectionString)
         {
             if (Type.GetType("Mono.Runtime") != null)
-            {
-                if (!Active) return null;
                 throw new NotSupportedException("OLE DB connections are not available on this runtime.");
-            }
             return new OleDbConnection(pConnectionString);
         }
 
