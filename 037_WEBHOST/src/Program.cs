@@ -4,6 +4,7 @@ using ChannelManagement;
 using System.Configuration;
 using System.IO;
 using System.ServiceModel;
+using System.Reflection;
 using System.Xml;
 using DatabaseHandlers.DatabaseInterface;
 using DatabaseHandlers.SQLServerHandler;
@@ -83,10 +84,16 @@ namespace WEBHOST
               doc.Save(System.AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
 
               // Reloads the edited section so the ServiceHost picks up the new address rather than
-              // the cached one.
+              // the cached one. Mono's RefreshSection does nothing: there the configuration read at start is
+              // dropped, so that the file is read again.
               ConfigurationManager.RefreshSection("system.serviceModel");
+              object configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null);
+              configSystem?.GetType().GetField("cfg", BindingFlags.NonPublic | BindingFlags.Instance)?.SetValue(configSystem, null);
               mWCFHost = new ServiceHost(typeof(LordaliaServer.LordaliaServer));
               mWCFHost.Open();
+              // Mono's Open leaves an ambient transaction on this thread, which the database connections opened
+              // on it later would join and keep open.
+              System.Transactions.Transaction.Current = null;
               WCFHosted = true;
             }
           }
@@ -96,7 +103,8 @@ namespace WEBHOST
         {
         }
 
-        BelraBex.SdlCache sdlCacheLoad = new BelraBex.SdlCache();
+        // The venue the host serves, as the service loads it for each call (the older cache needs OLE DB).
+        LordaliaServer.LordaliaServer.venue();
 
         var config = new HttpSelfHostConfiguration(baseUrl);
 
