@@ -10,8 +10,8 @@ using BX = BelraBex;
 namespace LordaliaServer
 {
     /// <summary>
-    /// Database upkeep: backups (in DataBase/Backup beside the server, and the vendor's backup store that
-    /// SdlDB.DownloadBackupFile reads), restore, the update scripts (BelraBex's SdlDBScripts), sequences; and
+    /// Database upkeep: backups (in DataBase/Backup beside the server, and the backup store of app setting
+    /// WebBackupsUrl), restore, the update scripts (BelraBex's SdlDBScripts), sequences; and
     /// attachments, images, devices and the accounting reconciliation's opening balances.
     /// </summary>
     public partial class LordaliaServer
@@ -69,15 +69,30 @@ namespace LordaliaServer
             }
         }
 
-        private const string cWebBackups = "ftp://files.vendor.example:21/Client_Backups/";
-
-        /// <summary>A backup fetched from the vendor's backup store into DataBase/Backup (SdlDB.DownloadBackupFile).</summary>
-        public void DownloadBackupFile(string pBackupName)
+        /// <summary>The backup store: app setting WebBackupsUrl, by default an FTP server on this machine.</summary>
+        private static string cWebBackups
         {
-            JalvaVel.SdlDB.DownloadBackupFile(pBackupName);
+            get { return System.Configuration.ConfigurationManager.AppSettings["WebBackupsUrl"] ?? "ftp://127.0.0.1:8565/Client_Backups/"; }
         }
 
-        /// <summary>A backup sent to the vendor's backup store, where DownloadBackupFile fetches it from.</summary>
+        /// <summary>A backup fetched from the backup store into DataBase/Backup; a failure is logged (as SdlDB.DownloadBackupFile does).</summary>
+        public void DownloadBackupFile(string pBackupName)
+        {
+            try
+            {
+                using (WebClient client = new WebClient())
+                {
+                    client.Credentials = new NetworkCredential("FTP_USER_PLACEHOLDER", "FTP_PASSWORD_PLACEHOLDER");
+                    client.DownloadFile(new Uri(cWebBackups + pBackupName + ".zip"), backupFolder() + pBackupName + ".zip");
+                }
+            }
+            catch (WebException e)
+            {
+                JalvaVel.SdlDB.WriteLog(e, JalvaVel.SdlDB.LogType.System);
+            }
+        }
+
+        /// <summary>A backup sent to the backup store, where DownloadBackupFile fetches it from.</summary>
         public void UploadBackupFile(string pFilePath, string pFileName)
         {
             using (WebClient client = new WebClient())
@@ -87,7 +102,7 @@ namespace LordaliaServer
             }
         }
 
-        /// <summary>The venue's backups in the vendor's backup store, as "name.zip|name.zip".</summary>
+        /// <summary>The venue's backups in the backup store, as "name.zip|name.zip".</summary>
         public string GetWebBackups(int pVenueID)
         {
             FtpWebRequest request = (FtpWebRequest)WebRequest.Create(cWebBackups);
