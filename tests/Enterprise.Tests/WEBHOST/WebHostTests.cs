@@ -48,12 +48,12 @@ namespace Enterprise.Tests.WEBHOST
             listener.Start();
             Url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
+            Exec("INSERT INTO SdVenues (VenueID,Name,RateNameID) VALUES (1,'Kruger Lodge',22)");   // the venue Main loads at start
             Console.SetIn(new EnterAtEnd(mQuit));
             MethodInfo main = typeof(global::WEBHOST.DBScripts).Assembly.GetType("WEBHOST.Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
             mMain = new Thread(() => main.Invoke(null, new object[] { new[] { Url } })) { IsBackground = true };
             mMain.Start();
             for (int i = 0; i < 100 && !Post("AddRecentFolio?pReservationID=0&pUserID=0", "").IsSuccessStatusCode; i++) Thread.Sleep(100);
-            BelraBex.GarletorVenues.mVenues = new[] { new BelraBex.SdlVenueInfo { VenueID = 1, Name = "Kruger Lodge" } };   // the server's venue
         }
 
         public HttpResponseMessage Post(string pAction, string pJson)
@@ -91,6 +91,7 @@ namespace Enterprise.Tests.WEBHOST
         public void Dispose()
         {
             BelraBex.GarletorVenues.mVenues = null;
+            BelraBex.GarletorCache.ActiveVenue = null;
             mQuit.Set();
             mMain.Join(10000);
             mClient.Dispose();
@@ -121,7 +122,7 @@ namespace Enterprise.Tests.WEBHOST
             host.Exec("INSERT INTO SdlProductTypes (ProductTypeID,ProductTypeType,IsActive,Name) VALUES (21,'4',1,'Extras')",
                 "INSERT INTO SdlProducts (ProductID,Name,ProductTypeID,IsActive) VALUES (21,'Breakfast',21,1)",
                 "INSERT INTO SdlRateNames (RateNameID,Name,IsActive,IsPackage) VALUES (21,'Rack',1,0)",
-                "INSERT INTO SdMonthRates (MonthVal,YearVal,RateNameID,ProductID,ProductTypeID,RateType,IsActive,IsPackage,Unit) VALUES (3,2024,21,21,21,0,1,0,'" + Days(95) + "')");
+                "INSERT INTO SdMonthRates (MonthRateID,MonthVal,YearVal,RateNameID,ProductID,ProductTypeID,RateType,IsActive,IsPackage,Unit) VALUES (21,3,2024,21,21,21,0,1,0,'" + Days(95) + "')");
 
             string prices = host.PostOk("GetPerUnitPrice", "{\"ActiveTerminalID\":\"T1\",\"RateNameID\":21,\"ProductID\":21,\"EffectiveDate\":\"2024-03-10T00:00:00\",\"ReservationID\":-1,\"CustomRateID\":-1}");
 
@@ -173,6 +174,22 @@ namespace Enterprise.Tests.WEBHOST
             var result = JArray.Parse(host.PostOk("UpdateRecipesRateTable", "[{\"RecipeName\":\"Punch\",\"CostPrice\":3,\"SellingPrice\":30,\"Profit\":27}]")).Single();
             Assert.Equal("Punch must be linked to the default rate\nbefore updating the master rate !", result.Value<string>("ResultMessage"));
             Assert.Equal("20.00", host.Row("SELECT Price FROM SdlProducts WHERE ProductID=70"));
+
+            host.Exec("INSERT INTO SdlRateNames (RateNameID,Name,IsActive,IsPackage) VALUES (22,'Bar',1,0)");   // now the venue's default rate is there
+            Assert.True(JArray.Parse(host.PostOk("UpdateRecipesRateTable", "[{\"RecipeName\":\"Punch\",\"CostPrice\":3,\"SellingPrice\":30,\"Profit\":27}]")).Single().Value<bool>("Saved"));
+            Assert.Equal("30.00|3.0000", host.Row("SELECT Price,CostPrice FROM SdlProducts WHERE ProductID=70"));
+        }
+
+        [Fact]
+        public void Reservation_bodies_and_the_OLE_DB_layer_leave_the_host_running()
+        {
+            string res = "{\"mReservationID\":41,\"mContactID\":41,\"mRateNameID\":21,\"mProductID\":41,\"mStartTime\":\"\",\"mEndTime\":\"\",\"mDateArrival\":\"2024-03-01T00:00:00\",\"mDateDeparture\":\"2024-03-03T00:00:00\",\"mIs24Hours\":true}";
+            Assert.False(host.Post("ReservationDoAllChecks", res).IsSuccessStatusCode);   // each needs OLE DB and answers an error
+            Assert.False(host.Post("CountReservationsOnProduct?pDateArrival=2024-03-01&pDateDeparture=2024-03-03", "[41]").IsSuccessStatusCode);
+            Assert.False(host.Post("SaveNewTransaction?pAccountID=-1&pResID=41&pProductID=41&pPaymentID=-1&pIsCashSale=false&pActiveUserID=1", "{\"Amount\":10}").IsSuccessStatusCode);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();   // a half-made OleDbCommand would end the process here
+            Assert.Contains("\"Result\":true", host.PostOk("CheckEnforcedFields", res));
         }
 
         [Fact]
