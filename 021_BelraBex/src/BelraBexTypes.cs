@@ -34,6 +34,10 @@ namespace BelraBex
 	/// <summary>The payment types a bank-switch card payment is saved with (SdlPaymentTypes IDs).</summary>
 	public enum PaymentType : byte { ptVisaCC = 2, ptBankCC = 4 }
 
+	/// <summary>The applications a licence serial (SdlSerial) may grant, as flags.</summary>
+	[Flags]
+	public enum ApplicationTypes { Web_Booking = 1, SBE = 2, Time_Engine = 4, Point_Of_Sale = 8 }
+
 	public partial class BrameviaReservation
 	{
 		/// <summary>SdReservations.ReservationStatusID.</summary>

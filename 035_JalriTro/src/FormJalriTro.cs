@@ -9,7 +9,6 @@ using BelraBex;
 using JalvaVel;
 using TorbeTec;
 // The older names of the classes this converter was written against.
-using SdlSerial = TorbeTec.GarletorSerial;
 using SdlBankAccount = BelraBex.GarletorBankAccount;
 using SdlCCardAccount = BelraBex.GarletorCCardAccount;
 using SdlLookupElement = BelraBex.GarletorLookupElement;

@@ -99,7 +99,7 @@ namespace LordaliaServer
         #region Licence
 
         /// <summary>
-        /// The venue may run the application pApp: its stored licence serial passes GarletorSerial's check for the
+        /// The venue may run the application pApp: its stored licence serial passes BelraBex's SdlSerial check (expiry included) for the
         /// venue's name and its number of reservations, and the application is one of the venue's (SdVenues.MayRun).
         /// </summary>
         public bool MayRunApp(ShAppTypes pApp)
@@ -112,7 +112,7 @@ namespace LordaliaServer
             BX.SdlVenueInfo v = venue();
             if (v.VenueID <= 0) return false;
             int reservations = CountRows("SdReservations", "");
-            return new TorbeTec.GarletorSerial().checkSerial(v.ExpireValue, v.Name ?? "", reservations)
+            return new BX.SdlSerial().checkSerial(v.ExpireValue, v.Name ?? "", reservations)
                 && v.mayRunApp((TorbeTec.GarletorSerial.ShAppTypes)pAppFlag);
         }
 
