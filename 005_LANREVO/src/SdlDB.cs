@@ -215,8 +215,8 @@ namespace LANREVO
 
         #region Queries
 
-        /// <summary>Counts the rows of pTable matching pWhere (which starts with WHERE), opening and closing pConn.</summary>
-        public static int countRows(string pTable, string pWhere, SqlConnection pConn)
+        /// <summary>Counts the rows of pTable matching pWhere (which starts with WHERE, its values as pParams), opening and closing pConn.</summary>
+        public static int countRows(string pTable, string pWhere, SqlConnection pConn, params SqlParameter[] pParams)
         {
             bool lOpened = pConn.State != ConnectionState.Open;
             try
@@ -224,6 +224,7 @@ namespace LANREVO
                 if (lOpened) pConn.Open();
                 using (SqlCommand lCmd = new SqlCommand("SELECT COUNT(*) FROM " + pTable + " " + pWhere, pConn))
                 {
+                    lCmd.Parameters.AddRange(pParams);
                     return Convert.ToInt32(lCmd.ExecuteScalar());
                 }
             }

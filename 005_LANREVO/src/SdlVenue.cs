@@ -91,8 +91,9 @@ namespace LANREVO
         /// <summary>Active reservations of pStatusID on the room, other than the PMS reservation pExcludeReservationID.</summary>
         public static int CountReservationStatusOnProduct(int pProductID, int pStatusID, int pExcludeReservationID, int pVenueID)
         {
-            return SdlDB.countRows("SdReservations", "WHERE VenueID=" + pVenueID + " AND ProductID=" + pProductID + " AND ReservationStatusID=" + pStatusID +
-                " AND IsActive=" + SdlDB.SQLBoolean(true) + " AND ISNULL(ReservationID,-1)<>" + pExcludeReservationID, SdlDB.newConnection());
+            return SdlDB.countRows("SdReservations", "WHERE VenueID=@VenueID AND ProductID=@ProductID AND ReservationStatusID=@StatusID AND IsActive=" + SdlDB.SQLBoolean(true) +
+                " AND ISNULL(ReservationID,-1)<>@ExcludeID", SdlDB.newConnection(), new SqlParameter("@VenueID", pVenueID), new SqlParameter("@ProductID", pProductID),
+                new SqlParameter("@StatusID", pStatusID), new SqlParameter("@ExcludeID", pExcludeReservationID));
         }
 
         /// <summary>The venue's rate type (SdlVenueConfig.LevyRateTypes) of levy 1, or of levy 2.</summary>

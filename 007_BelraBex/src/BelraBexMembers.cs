@@ -78,7 +78,8 @@ namespace BelraBex
             }
             BrameviaMonthRates rates = new BrameviaMonthRates();
             foreach (int productID in ProductIDs.Distinct())
-                if (SBase.Utils.CountRows("SdMonthRates", "WHERE ProductID=" + productID + " AND RateNameID=" + RateNameID) <= 0)
+                if (SBase.Utils.CountRows("SdMonthRates", "WHERE ProductID=@ProductID AND RateNameID=@RateNameID",
+                    new System.Data.SqlClient.SqlParameter("@ProductID", productID), new System.Data.SqlClient.SqlParameter("@RateNameID", RateNameID)) <= 0)
                     rates.AddNewProductRates(productID, -1, RateNameID);
             return true;
         }
@@ -232,7 +233,7 @@ namespace BelraBex
         /// </summary>
         private string sqlWhere(string pColumn)
         {
-            string reconDate = mIsDayEnd ? "(SELECT SalesReconDate FROM SdSalesRecon WHERE SalesReconID=" + mReconID + ")" : "(SELECT MonthEndDate FROM SdlMonthEnds WHERE MonthEndID=" + mReconID + ")";
+            string reconDate = mIsDayEnd ? "(SELECT SalesReconDate FROM SdSalesRecon WHERE SalesReconID=SdTransactions.SalesReconID)" : "(SELECT MonthEndDate FROM SdlMonthEnds WHERE MonthEndID=SdTransactions.MonthEndID)";
             return getChargesSQL(mIsDayEnd).Replace("SdTransactions.ProductID", "SdTransactions." + pColumn).Replace("?", reconDate);
         }
 

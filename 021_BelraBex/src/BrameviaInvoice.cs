@@ -68,8 +68,14 @@ namespace BelraBex
 		public static bool isResTransInvoiced(BrameviaReservation pRes)
 		{
 			if (pRes == null || pRes.ReservationID <= 0) return false;
-			return SdlDB.countRows("SxInvoiceTransaction", "WHERE IsCancelled=" + SdlDB.SQLBoolean(false)
-				+ " AND TransactionID IN (SELECT TransactionID FROM SdTransactions WHERE ReservationID=" + pRes.ReservationID + ")") > 0;
+			using (OleDbConnection conn = SdlDB.newConnection())
+			{
+				OleDbCommand cmd = new OleDbCommand("SELECT COUNT(*) FROM SxInvoiceTransaction WHERE IsCancelled=" + SdlDB.SQLBoolean(false)
+					+ " AND TransactionID IN (SELECT TransactionID FROM SdTransactions WHERE ReservationID=?)", conn);
+				cmd.Parameters.Add("ReservationID", OleDbType.Integer).Value = pRes.ReservationID;
+				conn.Open();
+				return Convert.ToInt32(cmd.ExecuteScalar()) > 0;
+			}
 		}
 
 		/// <summary>

@@ -73,8 +73,7 @@ namespace MiraLor
             DataTable last = SdlDB.GetDataSetTable(DBServer.GetDataSet2("SELECT TOP 1 PosTabID FROM SdPosTabs (NOLOCK) WHERE TableTypeID=@TableTypeID" +
                                                    " AND PosTabID<>@PosTabID AND TakeOutContactDetails LIKE @Phone ORDER BY PosTabID DESC", parms));
             if (last.Rows.Count == 0) return new List<BrameviaTransaction>();
-            return DBServer.LoadTransactions(DBServer.LoadTransaction(TransactionTypes.Generic), "WHERE PosTabID=" + SQLGetId(last.Rows[0][0]) +
-                                             " AND Cancel_TransactionID IS NULL AND ProductID IS NOT NULL") ?? new List<BrameviaTransaction>();
+            return (DBServer.GetPosTableTransactionsWeb(SQLGetId(last.Rows[0][0])) ?? new List<BrameviaTransaction>()).Where(t => t.ProductID > 0).ToList();
         }
     }
 }

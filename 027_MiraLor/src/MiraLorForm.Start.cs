@@ -133,7 +133,8 @@ namespace MiraLor
             BrameviaPosTab tab = new BrameviaPosTab();
             DBServer.LoadPosTab1(ref tab, pPosTabID);
             return tab.PosTabID > 0 && tab.Closed && !tab.IsDeleted && tab.CNOrigPosTabID <= 0
-                && DBServer.CountRows("SdPosTabs", "WHERE CNOrigPosTabID=" + SQLSetIdParm(pPosTabID)) <= 0;
+                && SQLGetId(SdlDB.GetDataSetTable(DBServer.GetDataSet2("SELECT COUNT(*) FROM SdPosTabs WHERE CNOrigPosTabID=@PosTabID",
+                    new List<DBParam> { new DBParam { Name = "@PosTabID", DBType = SqlDbType.Int, Value = pPosTabID } })).Rows[0][0]) <= 0;
         }
 
         /// <summary>
@@ -175,8 +176,8 @@ namespace MiraLor
             string sql = "SELECT T.PosTabID, T.Name, T.Covers, T.DateCreated, T.UserID, T.Closed_Date," +
                 " (SELECT SUM(X.Amount) FROM SdTransactions X (NOLOCK) WHERE X.PosTabID=T.PosTabID AND X.Cancel_TransactionID IS NULL" +
                 " AND X.ReservationID IS NULL AND X.AccountID IS NULL)" +
-                " FROM SdPosTabs T (NOLOCK) WHERE T.Closed=" + SQLBoolean(mShowDeletedTables);
-            List<DBParam> parms = new List<DBParam>();
+                " FROM SdPosTabs T (NOLOCK) WHERE T.Closed=@closed";
+            List<DBParam> parms = new List<DBParam> { new DBParam { Name = "@closed", DBType = SqlDbType.Bit, Value = mShowDeletedTables } };
             if (mShowDeletedTables)
             {
                 sql += ClosedOnRadioButton.Checked ? " AND T.Closed_Date >= @start AND T.Closed_Date < @end" : " AND T.DateCreated >= @start AND T.DateCreated < @end";

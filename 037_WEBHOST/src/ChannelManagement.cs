@@ -254,7 +254,7 @@ namespace ChannelManagement
       using (SqlConnection conn = LANREVO.SdlDB.newConnection())
       {
         conn.Open();
-        string sql = LANREVO.SdlDB.countRows("SdVenues", "WHERE VenueID=" + mVenueID, conn) > 0
+        string sql = LANREVO.SdlDB.countRows("SdVenues", "WHERE VenueID=@VenueID", conn, new SqlParameter("@VenueID", mVenueID)) > 0
           ? "UPDATE SdVenues SET Name=@Name,Email=@Email WHERE VenueID=@VenueID"
           : "INSERT INTO SdVenues (VenueID,Name,Email) VALUES (@VenueID,@Name,@Email)";
         SqlCommand cmd = new SqlCommand(sql, conn);

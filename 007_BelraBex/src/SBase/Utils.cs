@@ -117,13 +117,14 @@ namespace SBase
         #region Row counts
 
         /// <summary>
-        /// Number of rows of pTable that pWhere (a WHERE clause or empty) selects.
+        /// Number of rows of pTable that pWhere (a WHERE clause or empty, its values as pParams) selects.
         /// </summary>
-        public static int CountRows(string pTable, string pWhere)
+        public static int CountRows(string pTable, string pWhere, params SqlParameter[] pParams)
         {
             using (SqlConnection lCon = newConnection())
             using (SqlCommand lComm = new SqlCommand("SELECT COUNT(*) FROM " + pTable + " " + pWhere, lCon))
             {
+                lComm.Parameters.AddRange(pParams);
                 lCon.Open();
                 return Convert.ToInt32(lComm.ExecuteScalar());
             }
