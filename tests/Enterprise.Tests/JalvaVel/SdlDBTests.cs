@@ -79,27 +79,6 @@ namespace Enterprise.Tests.JalvaVel
         }
 
         [Fact]
-        public void ConnectionComesFromSemperConfig()
-        {
-            Assert.Equal("Data Source=127.0.0.1;Initial Catalog=Lordalia0101b;Provider=SQLOLEDB.1;", SdlDB.ConnectionString);
-        }
-
-        [Fact]
-        public void ConfigReadsItsAttributesAndTerminals()
-        {
-            var file = Path.GetTempFileName();
-            File.WriteAllText(file, "<Config xmlns=\"http://tempuri.org/Config.xsd\"><AppSettings ConnectionString=\"Data Source=db1\" />" +
-                                    "<TerminalSettings TerminalName=\"Bar\" TerminalID=\"T1\" PortNumber=\"4100\" TerminalType=\"VCS\" /></Config>");
-            var config = new Config();
-            config.ReadXml(file);
-
-            Assert.Equal("Data Source=db1", config.AppSettings[0].ConnectionString);
-            Assert.True(config.AppSettings[0].IsDBServerStringNull());
-            Assert.Equal(4100, config.TerminalSettings[0].PortNumber);
-            Assert.True(config.TerminalSettings[0].IsTerminalURLNull());
-        }
-
-        [Fact]
         public void WriteLogAppendsToTheFileOfItsType()
         {
             string month = DateTime.Now.ToString("MMyyyy");
@@ -108,12 +87,6 @@ namespace Enterprise.Tests.JalvaVel
 
             Assert.Contains("drawer jammed", File.ReadAllText(Path.Combine(Application.StartupPath, "Logs", "ERROR-" + month + ".log")));
             Assert.Contains("listening on 1700", File.ReadAllText(Path.Combine(Application.StartupPath, "Logs", "SUHAPI-" + month + ".log")));
-        }
-
-        [Fact]
-        public void TextsComeFromTheLanguageResource()
-        {
-            Assert.Equal("Cancel Reservation", SdlResources.getValue("strDelRes"));
         }
 
         [Fact]

@@ -48,6 +48,20 @@ namespace Enterprise.Tests.LANREVO
         }
 
         [Fact]
+        public void WaitlistEntryIsSavedLoadedBackAndChanged()
+        {
+            var entry = new BrameviaWaitlist(-1) { ContactID = 12, RateNameID = RateName, UserID = 7, GroupName = "Smith party", ChannelID = Channel, VenueID = mDb.NewVenue(),
+                DateArrival = new DateTime(2024, 5, 10, 15, 30, 0), DateDeparture = new DateTime(2024, 5, 12) };
+            Assert.True(entry.save());
+            var back = new BrameviaWaitlist(entry.WaitlistID);
+            Assert.Equal(new object[] { 12, -1, "Smith party", "", true, false, new DateTime(2024, 5, 10), -1, -1, entry.VenueID },
+                new object[] { back.ContactID, back.OtherAccID, back.GroupName, back.Remarks, back.IsActive, back.IsWaitlist, back.DateArrival, back.BookedByContactID, back.ReferralID, back.VenueID });
+            back.GroupName = "Jones";
+            Assert.True(back.save());
+            Assert.Equal("Jones", new BrameviaWaitlist(entry.WaitlistID).GroupName);
+        }
+
+        [Fact]
         public void FreeRoomsAreBundledIntoRunsOfOneCount()
         {
             int venue = mDb.NewVenue();
