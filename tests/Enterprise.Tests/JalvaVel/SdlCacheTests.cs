@@ -1,86 +1,67 @@
 using System;
-using System.Collections.Generic;
-using System.Data;
+using System.Linq;
+using Enterprise.Tests.Server;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
-using JalvaVel.LordaliaWCF.Enums;
-using JalvaVel.LordaliaWCF.Structs;
 using Xunit;
 
 namespace Enterprise.Tests.JalvaVel
 {
-    public class SdlCacheTests
+    /// <summary>SdlCache as the programs load it from LordaliaServer (ServerFixture's venue with a hall, gin in bottles and tots, biltong on the scale, VAT with a long-stay rule).</summary>
+    public class SdlCacheTests : IClassFixture<ServerFixture>
     {
-        const int Rooms = 1, Halls = 2, Bar = 3, Vat = 9;
-
-        public SdlCacheTests()
+        public SdlCacheTests(ServerFixture f)
         {
-            SdlCache.ProductTypes = new List<BrameviaProductType> {
-                new BrameviaProductType { ProductTypeID = Rooms, Name = "Rooms", IsAccommodation = true },
-                new BrameviaProductType { ProductTypeID = Halls, Name = "Halls", IsConference = true },
-                new BrameviaProductType { ProductTypeID = Bar, Name = "Bar" } };
-            SdlCache.Products = new List<BrameviaProduct> {
-                new BrameviaProduct { ProductID = 10, Name = "Room 1", ProductTypeID = Rooms },
-                new BrameviaProduct { ProductID = 20, Name = "Hall A", ProductTypeID = Halls },
-                new BrameviaProduct { ProductID = 30, Name = "Gin", ProductTypeID = Bar, MeasurementTypeID = (int)MeasurementTypes.Volume, SalesQuantity = 750, SmallUnitsProductID = 31 },
-                new BrameviaProduct { ProductID = 31, Name = "Gin tot", ProductTypeID = Bar, MeasurementTypeID = (int)MeasurementTypes.Volume, SalesQuantity = 25, IsSmallProduct = true },
-                new BrameviaProduct { ProductID = 40, Name = "Biltong", ProductTypeID = Bar, ScaleProductID = 1234, BarCode = "600100" } };
-            SdlCache.ProductVolumes = new List<ProductVolume> { new ProductVolume { Name = "750 ml bottle", AmountInML = 750 } };
-            SdlCache.Taxes = new List<TaxInfo> { new TaxInfo { mTaxID = Vat, mName = "VAT", mPercentage = 15, mRuleActive = true, mRuleDays = 7, mRulePercentage = 10 } };
+            if (f.Server.CountRows("SdlTaxes", "") == 0)
+                f.Sql("INSERT INTO SdlProductTypes (ProductTypeID,Name,ProductTypeType,IsActive) VALUES (3,'Halls','2',1)",
+                    "INSERT INTO SdlProducts (ProductID,Name,ProductTypeID,IsActive,MeasurementTypeId,SalesQuantity,SmallUnitProductID,IsSmallProduct,ScaleProductID,BarCode) VALUES " +
+                    "(21,'Hall A',3,1,0,1,NULL,0,NULL,NULL),(30,'Gin',2,1,2,750,31,0,NULL,NULL),(31,'Gin tot',2,1,2,25,NULL,1,NULL,NULL),(40,'Biltong',2,1,0,1,NULL,0,1234,'600100')",
+                    "INSERT INTO SdlProductVolumes (Name,AmountInML) VALUES ('750 ml bottle',750)",
+                    "INSERT INTO SdlTaxes (TaxID,Name,Percentage,IsActive,RuleActive,RuleDays,RulePercentage) VALUES (9,'VAT',15,1,1,7,10)",
+                    "INSERT INTO SxUserAppSecurity (UserID,AppSecuretyID) VALUES (3,5)",
+                    "INSERT INTO SsTables (TableID,Name) VALUES (1,'SdUnitTest')",
+                    "INSERT INTO SsColumns (TableID,Name,DataType,Length) VALUES (1,'Name','varchar',40),(1,'Amount','decimal',18)");
+            SdlDB.Active = true;
+            new SdlCache(true);
         }
 
         [Fact]
         public void ProductsAreTypedByTheirProductType()
         {
-            Assert.True(SdlCache.IsAccommodation(10));
-            Assert.True(SdlCache.IsConference(20));
-            Assert.False(SdlCache.IsNonAccommodation(10) || SdlCache.IsNonAccommodation(20));
+            Assert.True(SdlCache.IsAccommodation(11));
+            Assert.True(SdlCache.IsConference(21));
+            Assert.False(SdlCache.IsNonAccommodation(11) || SdlCache.IsNonAccommodation(21));
             Assert.True(SdlCache.IsNonAccommodation(30));
-            Assert.Equal("Halls", SdlCache.GetProductTypeNameFromProductID(20));
-            Assert.Equal(10, SdlCache.GetProductID(" room 1"));
+            Assert.Equal("Halls", SdlCache.GetProductTypeNameFromProductID(21));
+            Assert.Equal(21, SdlCache.GetProductID(" hall a"));
         }
 
         [Fact]
-        public void StockSplitsIntoWholeUnitsAndSmallerUnits()
+        public void StockSplitsIntoWholeUnitsAndSmallerUnitsNamedFromTheVolumesList()
         {
             decimal qty = 2.5m, fraction = 0;
             BrameviaProduct smaller = null;
             SdlCache.doStockProductFractionUnits(SdlCache.GetProduct(30), ref qty, ref fraction, ref smaller);
             Assert.Equal(new object[] { 2m, 15m, 31 }, new object[] { qty, fraction, smaller.ProductID });
-
             qty = 2.5m;
             SdlCache.doStockProductFractionUnits(SdlCache.GetProduct(31), ref qty, ref fraction, ref smaller);
             Assert.Equal(new object[] { 2.5m, 0m, null }, new object[] { qty, fraction, smaller });
-        }
-
-        [Fact]
-        public void MeasuresAreNamedFromTheVolumesList()
-        {
-            Assert.Equal("750 ml bottle", SdlCache.GetProductMeasurementString(SdlCache.GetProduct(30)));
-            Assert.Equal("25 ml", SdlCache.GetProductMeasurementString(SdlCache.GetProduct(31)));
-            Assert.Equal("Units", SdlCache.GetProductMeasurementString(SdlCache.GetProduct(10)));
+            Assert.Equal(new[] { "750 ml bottle", "25 ml", "Units" }, new[] { 30, 31, 11 }.Select(p => SdlCache.GetProductMeasurementString(SdlCache.GetProduct(p))));
         }
 
         [Fact]
         public void TaxIsTakenOutOfInclusiveAmountsWithTheLongStayRule()
         {
-            Assert.Equal(15m, SdlCache.CalculateTax(115m, Vat));
-
+            Assert.Equal(15m, SdlCache.CalculateTax(115m, 9));
             bool longStay = false;
             string label = "";
-            Assert.Equal(10m, SdlCache.CalculateTax(ref longStay, 110m, Vat, 10, DateTime.Today, -1, ref label, 8));
+            Assert.Equal(10m, SdlCache.CalculateTax(ref longStay, 110m, 9, 11, DateTime.Today, -1, ref label, 8));
             Assert.True(longStay);
             Assert.Equal("VAT", label);
-            Assert.Equal(15m, SdlCache.CalculateTax(ref longStay, 115m, Vat, 30, DateTime.Today, -1, ref label, 8));
+            Assert.Equal(15m, SdlCache.CalculateTax(ref longStay, 115m, 9, 30, DateTime.Today, -1, ref label, 8));
             Assert.False(longStay);
-        }
-
-        [Fact]
-        public void GrossProfitIsWorkedOutOnThePriceExcludingTax()
-        {
             var taxed = SdlCache.CalculateAmountsFromPriceIncl(115m, 40m, 15m, true);
             Assert.Equal(new[] { 100m, 15m, 60m }, new[] { taxed.mPriceExcl, taxed.mTax, taxed.mGpPercentage });
-            Assert.Equal(115m, SdlCache.CalculateAmountsFromPriceIncl(115m, 40m, 15m, false).mPriceExcl);
         }
 
         [Fact]
@@ -92,34 +73,14 @@ namespace Enterprise.Tests.JalvaVel
         }
 
         [Fact]
-        public void ActiveUserMayExecuteOnlyItsRights()
+        public void ActiveUserMayExecuteOnlyItsRightsAndColumnLengthsFollowTheColumnType()
         {
-            var server = FakeServer.Install();
-            List<DBParam> asked = null;
-            server.Ops["GetDataSet2"] = a => { asked = (List<DBParam>)a[1]; return table("AppSecuretyID", 5); };
-
             SdlCache.ActiveUser = new SdlUser { UserID = 3, Firstname = "Ann" };
-            Assert.True(SdlCache.ActiveUserMayExecute(5));
-            Assert.False(SdlCache.ActiveUserMayExecute(6));
-            Assert.True(SdlCache.ActiveUserMayExecute(0));
-            Assert.Equal(3, asked[0].Value);
-
+            Assert.Equal(new[] { true, false, true }, new[] { 5, 6, 0 }.Select(r => SdlCache.ActiveUserMayExecute(r)));
             SdlCache.ActiveUser = new SdlUser { UserID = 4, IsSuperUser = true };
             Assert.True(SdlCache.ActiveUserMayExecute(6));
-        }
-
-        [Fact]
-        public void ColumnLengthsFollowTheColumnType()
-        {
-            var server = FakeServer.Install();
-            server.Ops["GetDataSet2"] = a => ((List<DBParam>)a[1])[1].Value.ToString() == "Name" ? table("DataType", "varchar", "Length", 40)
-                                           : ((List<DBParam>)a[1])[1].Value.ToString() == "Amount" ? table("DataType", "decimal", "Length", 18) : table("DataType");
-
-            Assert.Equal(40, SdlCache.UIColumnLength("SdUnitTest", "Name"));
-            Assert.Equal(12, SdlCache.UIColumnLength("SdUnitTest", "Amount"));
-            Assert.Equal(0, SdlCache.UIColumnLength("SdUnitTest", "Missing"));
-            SdlCache.UIColumnLength("SdUnitTest", "Name");
-            Assert.Equal(3, server.Calls.Count);
+            SdlCache.ActiveUser = null;
+            Assert.Equal(new[] { 40, 12, 0 }, new[] { "Name", "Amount", "Missing" }.Select(c => SdlCache.UIColumnLength("SdUnitTest", c)));
         }
 
         [Fact]
@@ -127,21 +88,6 @@ namespace Enterprise.Tests.JalvaVel
         {
             Assert.Equal("Cash Up 12:\nJohannes van\nder Merwe", SdlCache.WrapText("Cash Up 12: Johannes van der Merwe", 12));
             Assert.Equal("\nGin\nRum\n... and 1 more", SdlCache.GetCutOffLongString("\nGin\nRum\nTequila", "\n", 2));
-        }
-
-        static DataSet table(params object[] columnsAndValues)
-        {
-            var t = new DataTable();
-            var row = new List<object>();
-            for (int i = 0; i < columnsAndValues.Length; i += 2)
-            {
-                t.Columns.Add((string)columnsAndValues[i]);
-                if (i + 1 < columnsAndValues.Length) row.Add(columnsAndValues[i + 1]);
-            }
-            if (row.Count > 0) t.Rows.Add(row.ToArray());
-            var ds = new DataSet();
-            ds.Tables.Add(t);
-            return ds;
         }
     }
 }

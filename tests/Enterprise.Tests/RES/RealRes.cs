@@ -17,7 +17,7 @@ namespace Enterprise.Tests.RES
     /// The RES window on LordaliaServer itself (ResWindow.Real) while a test runs: the stays, guests, transactions,
     /// invoices, quotes, notes and activities of the last test are gone, Ann Smith (contact 100) holds 101 from
     /// tomorrow for two nights as folio 500, SdlCache is the server's and anna is logged in. Disposing closes the
-    /// test's screens and gives the window its in-test server back.
+    /// test's screens and gives SdlDB the server it had before.
     /// </summary>
     public class RealRes : IDisposable
     {

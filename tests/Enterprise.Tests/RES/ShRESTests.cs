@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using Enterprise.Tests.JalvaVel;
 using Enterprise.Tests.Server;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
@@ -17,73 +15,31 @@ using Xunit;
 namespace Enterprise.Tests.RES
 {
     /// <summary>
-    /// The RES window as the program starts it (SdlCache loaded, ShRESForm shown), on an in-test LordaliaServer:
-    /// a venue with three standard rooms and a suite, user anna, and Ann Smith in room 101 for two nights from
-    /// tomorrow. Real is LordaliaServer itself holding the same (RealRes puts the window on it).
+    /// The RES window as the program starts it (SdlCache loaded, ShRESForm shown) on LordaliaServer (Real, ServerFixture's
+    /// Hill Lodge) with the window's rooms (Standard 101-103, Suite 1), Dinner at 250 of the Bar, user anna, VAT at 15% in
+    /// every price, the Rack rate (a Standard night 1000, the suite 1800) and the agent Sun Tours (41). RealRes puts each
+    /// test's stays on it.
     /// </summary>
     public class ResWindow : IDisposable
     {
-        public readonly FakeServer Server = FakeServer.Install();
         public readonly ShRESForm Form;
-        private ServerFixture mReal;
-
-        /// <summary>
-        /// ServerFixture's Hill Lodge, started when first asked, with the window's rooms (Standard 101-103, Suite 1),
-        /// Dinner at 250 of the Bar, user anna, VAT at 15% in every price, the Rack rate (a Standard night 1000, the
-        /// suite 1800) and the agent Sun Tours (41).
-        /// </summary>
-        public ServerFixture Real
-        {
-            get
-            {
-                if (mReal != null) return mReal;
-                mReal = new ServerFixture();
-                string standard = string.Join(",", Enumerable.Repeat("1000", 31)), suite = string.Join(",", Enumerable.Repeat("1800", 31));
-                mReal.Sql("INSERT INTO SdlProductTypes (ProductTypeID,Name,ProductTypeType,IsActive) VALUES (3,'Suite','1',1)",
-                    "INSERT INTO SdlProducts (ProductID,Name,ProductTypeID,IsActive,Price) VALUES (13,'103',1,1,0),(21,'Suite 1',3,1,0),(31,'Dinner',2,1,250)",
-                    "INSERT INTO SdUsers (UserID,Firstname,Lastname,LoginName,LoginPassword,IsActive,IsSuperUser) VALUES (7,'Anna','Botha','anna','Secret1',1,1)",
-                    "INSERT INTO SdlTaxes (TaxID,Name,Percentage,IsActive) VALUES (1,'VAT',15,1)",
-                    "INSERT INTO SxProductTypeTax (ProductTypeID,TaxID) VALUES (1,1),(2,1),(3,1)",
-                    "INSERT INTO SdlRateNames (RateNameID,Name,IsActive,IsPackage,IsMonthRate) VALUES (1,'Rack',1,0,1)",
-                    "UPDATE SdVenues SET RateNameID=1",
-                    "INSERT INTO SdAccounts (AccountID,Name) VALUES (41,'Sun Tours')");
-                for (DateTime m = DateTime.Today.AddDays(-40); m < DateTime.Today.AddDays(70); m = m.AddMonths(1))
-                    mReal.Sql("INSERT INTO SdMonthRates (MonthVal,YearVal,RateNameID,ProductTypeID,RateType,IsActive,IsPackage,Unit) VALUES (" + m.Month + "," + m.Year + ",1,1,0,1,0,'" + standard + "'),("
-                        + m.Month + "," + m.Year + ",1,3,0,1,0,'" + suite + "')");
-                mReal.Server.LoadCache();
-                return mReal;
-            }
-        }
+        public readonly ServerFixture Real = new ServerFixture();
 
         public ResWindow()
         {
-            foreach (MethodInfo m in typeof(ILordaliaServer).GetMethods().Where(m => m.Name.StartsWith("LoadAll")))
-            {
-                Type type = m.ReturnType;
-                Server.Ops[m.Name] = a => Activator.CreateInstance(type);
-            }
-            Server.Ops["GetDataSet1"] = Server.Ops["GetDataSet2"] = a => { DataSet ds = new DataSet(); ds.Tables.Add(); return ds; };
-            Server.Ops["GetActiveVenue"] = a => new SdlVenueInfo { Name = "Hill Lodge", DefaultRateNameID = 1 };
-            Server.Ops["LoadAllRateNames"] = a => new List<BrameviaRateName> { new BrameviaRateName { RateNameID = 1, IsMonthRate = true, IsActive = true } };
-            Server.Ops["LoadAllUsers"] = a => new List<SdlUser> {
-                new SdlUser { UserID = 7, LoginName = "anna", LoginPassword = "Secret1", Firstname = "Anna", Lastname = "Botha", IsActive = true, IsSuperUser = true } };
-            Server.Ops["LoadAllProductTypes1"] = a => new List<BrameviaProductType> {
-                new BrameviaProductType { ProductTypeID = 2, Name = "Suite", IsAccommodation = true, IsActive = true },
-                new BrameviaProductType { ProductTypeID = 1, Name = "Standard", IsAccommodation = true, IsActive = true } };
-            Server.Ops["LoadAllProducts"] = a => new List<BrameviaProduct> {
-                new BrameviaProduct { ProductID = 21, Name = "Suite 1", ProductTypeID = 2, IsActive = true },
-                new BrameviaProduct { ProductID = 12, Name = "102", ProductTypeID = 1, IsActive = true },
-                new BrameviaProduct { ProductID = 11, Name = "101", ProductTypeID = 1, IsActive = true },
-                new BrameviaProduct { ProductID = 13, Name = "103", ProductTypeID = 1, IsActive = true } };
-            BrameviaReservation ann = new BrameviaReservation { ReservationID = 500, ProductID = 11, IsActive = true, DateArrival = DateTime.Today.AddDays(1),
-                DateDeparture = DateTime.Today.AddDays(3), Contacts = new List<SdlContact> { new SdlContact { Firstname = "Ann", Lastname = "Smith" } } };
-            Server.Ops["LoadCalendarReservations"] = a => new List<BrameviaReservation> { ann }.Where(r => r.DateArrival < (DateTime)a[1] && r.DateDeparture > (DateTime)a[0]).ToList();
-            Server.Ops["LoadProject"] = a => new BrameviaProject();
-            Server.Ops["MayRunApp"] = a => false;
-            Server.Ops["CountRows"] = a => 0;
-            Server.Ops["LoadAllNotes"] = a => null;
-            Server.Ops["LogOut"] = a => null;
-            Server.Ops["SaveUser"] = a => true;
+            string standard = string.Join(",", Enumerable.Repeat("1000", 31)), suite = string.Join(",", Enumerable.Repeat("1800", 31));
+            Real.Sql("INSERT INTO SdlProductTypes (ProductTypeID,Name,ProductTypeType,IsActive) VALUES (3,'Suite','1',1)",
+                "INSERT INTO SdlProducts (ProductID,Name,ProductTypeID,IsActive,Price) VALUES (13,'103',1,1,0),(21,'Suite 1',3,1,0),(31,'Dinner',2,1,250)",
+                "INSERT INTO SdUsers (UserID,Firstname,Lastname,LoginName,LoginPassword,IsActive,IsSuperUser) VALUES (7,'Anna','Botha','anna','Secret1',1,1)",
+                "INSERT INTO SdlTaxes (TaxID,Name,Percentage,IsActive) VALUES (1,'VAT',15,1)",
+                "INSERT INTO SxProductTypeTax (ProductTypeID,TaxID) VALUES (1,1),(2,1),(3,1)",
+                "INSERT INTO SdlRateNames (RateNameID,Name,IsActive,IsPackage,IsMonthRate) VALUES (1,'Rack',1,0,1)",
+                "UPDATE SdVenues SET RateNameID=1",
+                "INSERT INTO SdAccounts (AccountID,Name) VALUES (41,'Sun Tours')");
+            for (DateTime m = DateTime.Today.AddDays(-40); m < DateTime.Today.AddDays(70); m = m.AddMonths(1))
+                Real.Sql("INSERT INTO SdMonthRates (MonthVal,YearVal,RateNameID,ProductTypeID,RateType,IsActive,IsPackage,Unit) VALUES (" + m.Month + "," + m.Year + ",1,1,0,1,0,'" + standard + "'),("
+                    + m.Month + "," + m.Year + ",1,3,0,1,0,'" + suite + "')");
+            Real.Server.LoadCache();
             typeof(SdlDB).GetField("mCurrentApp", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, ShAppTypes.ShRES);
             SdlDB.Active = true;
             SdlCache.ActiveUser = null;
@@ -131,7 +87,7 @@ namespace Enterprise.Tests.RES
         public void Dispose()
         {
             Form.Dispose();
-            if (mReal != null) mReal.Dispose();
+            Real.Dispose();
         }
     }
 
