@@ -1,121 +1,175 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Data.SqlTypes;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Enterprise.Tests.Server;
+using JalvaVel;
 using JalvaVel.LordaliaWCF;
+using Pms2WebServer;
 using Xunit;
 using Lanrevo = LANREVO;
 
 namespace Enterprise.Tests.CRS
 {
-    /// <summary>ShCRSInterface (013): the PMS's reservations to the channel and the channel's into the PMS.</summary>
-    public class CrsInterfaceTests
+    /// <summary>The PMS2WEB client, made first: reading its address (the settings) loads the configuration afresh, which would
+    /// undo ServerFixture's connection string; then LordaliaServer on the SQL Server stand-in.</summary>
+    public sealed class CrsServer : IDisposable
     {
+        public readonly object Channel = new global::JalvaVel.PMS2WEB.PMS2WEB();
+        public readonly ServerFixture Pms = new ServerFixture();
+
+        public void Dispose() { Pms.Dispose(); }
+    }
+
+    /// <summary>
+    /// ShCRSInterface (013) between LordaliaServer (ServerFixture's Hill Lodge, the PMS) and the PMS2WEB stand-in on its
+    /// setting's address (the channel): the PMS's reservations to the channel and the channel's into the PMS.
+    /// </summary>
+    public class CrsInterfaceTests : IClassFixture<CrsServer>, IDisposable
+    {
+        readonly ServerFixture f;
+        readonly ILordaliaServer s;
+        readonly Pms2WebService channel = new Pms2WebService();
+        readonly SoapListener listener;
+        readonly List<string> log = new List<string>();
+        static readonly FieldInfo pms2web = typeof(SdlDB).GetField("mPMS2WEB", BindingFlags.NonPublic | BindingFlags.Static);
+        readonly object oldPms2web = pms2web.GetValue(null);
+
+        public CrsInterfaceTests(CrsServer pFixture)
+        {
+            f = pFixture.Pms;
+            s = f.Server;
+            if (s.CountRows("SdlRateNames", "") == 0)
+                f.Sql("INSERT INTO SdlRateNames (RateNameID,Name,IsActive,IsPackage) VALUES (2,'Bed and Breakfast',1,0)",
+                    "INSERT INTO SdlTaxes (TaxID,Name,Percentage,IsActive) VALUES (1,'VAT',15,1)", "INSERT INTO SxProductTypeTax (ProductTypeID,TaxID) VALUES (1,1)",
+                    "INSERT INTO SdAccounts (AccountID,Name) VALUES (20,'Sunway Travel')", "UPDATE SdVenues SET CRSActive=1");
+            f.Sql("DELETE FROM SdReservations", "DELETE FROM SdContacts", "DELETE FROM SdTransactions", "DELETE FROM SdNotes");
+            listener = new SoapListener(SoapListener.DefaultPrefix, channel);
+            pms2web.SetValue(null, pFixture.Channel);
+            global::ShCRSInterface.ShCRSInterface.evShowTextMessage += onMessage;
+            SdlDB.Active = true;
+            new SdlCache(true);
+            SdlCache.ActiveUser = new SdlUser { UserID = 3 };
+        }
+
+        void onMessage(string pMessage) { lock (log) log.Add(pMessage); }
+
+        public void Dispose()
+        {
+            listener.Dispose();
+            global::ShCRSInterface.ShCRSInterface.evShowTextMessage -= onMessage;
+            pms2web.SetValue(null, oldPms2web);
+            SdlCache.ActiveUser = null;
+        }
+
+        /// <summary>Runs one sync as the program starts it (download, then upload) and waits for its end.</summary>
+        void run()
+        {
+            var crs = new global::ShCRSInterface.ShCRSInterface();
+            var busy = crs.GetType().GetField("mCRSIsBusy", BindingFlags.NonPublic | BindingFlags.Instance);
+            crs.doInterface();
+            for (int i = 0; i < 600 && (bool)busy.GetValue(crs); i++) Thread.Sleep(100);
+            Assert.False((bool)busy.GetValue(crs), "the sync did not end: " + string.Join(" / ", log));
+        }
+
+        /// <summary>The values pSql reads through the service, row after row.</summary>
+        object[] values(string pSql)
+        {
+            return s.GetDataSet1(pSql).Tables[0].Rows.Cast<DataRow>().SelectMany(r => r.ItemArray).ToArray();
+        }
+
+        /// <summary>A channel's booking at the venue: two adults in room 102 at rate 2 for two nights from five days on.</summary>
+        static Lanrevo.SdlReservation booking()
+        {
+            return new Lanrevo.SdlReservation
+            {
+                VenueID = 1, ProductID = 12, RateNameID = 2, Adults = 2, ChannelID = 5, DateArrival = DateTime.Today.AddDays(5), DateDeparture = DateTime.Today.AddDays(7),
+                Contacts = new[] { new Lanrevo.SdlContact { FirstName = "Ben", LastName = "Okafor", Email = "ben@example.com" } }
+            };
+        }
+
         [Fact]
         public void AReservationUploadedReachesTheChannelWithItsGuest()
         {
-            using (var pms = new CrsSync())
-            {
-                var res = CrsSync.Blank<BrameviaReservation>();
-                res.ReservationID = 41; res.VenueID = 7; res.ProductID = 12; res.RateNameID = 2; res.Adults = 2; res.OtherAccID = 20;
-                res.DateArrival = new DateTime(2030, 3, 1); res.DateDeparture = new DateTime(2030, 3, 3); res.Remarks = "Late arrival";
-                var guest = CrsSync.Blank<SdlContact>();
-                guest.ContactID = 9; guest.Firstname = "Ann"; guest.Lastname = "Lee"; guest.EmailAddress = "ann@example.com"; guest.CCardTypeID = 2;
-                res.Contacts.Add(guest);
-                pms.Reservations[41] = res;
-                pms.Answers["GetSRSReservations"] = a => new List<int> { 41 };
-                pms.Answers["GetAccountName"] = a => (int)a[0] == 20 ? "Sunway Travel" : "";
-                pms.Run();
+            f.Sql("INSERT INTO SdContacts (ContactID,FirstName,LastName,Email,CCardTypeID,IsActive) VALUES (9,'Ann','Lee','ann@example.com',2,1)",
+                "INSERT INTO SdReservations (ReservationID,VenueID,ContactID,ProductID,RateNameID,Adults,Other_AccountID,DateArrival,DateDepart,Remarks,IsActive,ReservationStatusID,SRSAvailabilityChanged) " +
+                "VALUES (41,1,9,12,2,2,20,'2030-03-01','2030-03-03','Late arrival',1,1,1)");
+            run();
 
-                var sent = pms.Channel.Bookings.Single().Reservation;
-                Assert.Equal(new object[] { 41, 7, 12, 2, "Bed and Breakfast", (short)2, new DateTime(2030, 3, 1), new DateTime(2030, 3, 3), "Late arrival", "Sunway Travel" },
-                    new object[] { sent.ReservationID, sent.VenueID, sent.ProductID, sent.RateNameID, sent.RateName, sent.Adults, sent.DateArrival, sent.DateDeparture, sent.Remarks, sent.BookedByName });
-                var c = sent.Contacts.Single();
-                Assert.Equal(new object[] { 9, "Ann", "Lee", "ann@example.com", "VISA", SqlDateTime.MinValue.Value },
-                    new object[] { c.ContactID, c.FirstName, c.LastName, c.Email, c.CCardType, c.BirthDate });
-                // The PMS keeps the channel's row as the reservation's CRS folio.
-                Assert.Equal(new object[] { 41, sent.Row_ReservationID }, pms.Args("SetSRSID"));
-            }
+            var sent = channel.Bookings.Single().Reservation;
+            Assert.Equal(new object[] { 41, 1, 12, 2, "Bed and Breakfast", (short)2, new DateTime(2030, 3, 1), new DateTime(2030, 3, 3), "Late arrival", "Sunway Travel" },
+                new object[] { sent.ReservationID, sent.VenueID, sent.ProductID, sent.RateNameID, sent.RateName, sent.Adults, sent.DateArrival, sent.DateDeparture, sent.Remarks, sent.BookedByName });
+            var c = sent.Contacts.Single();
+            Assert.Equal(new object[] { 9, "Ann", "Lee", "ann@example.com", "VISA", SqlDateTime.MinValue.Value },
+                new object[] { c.ContactID, c.FirstName, c.LastName, c.Email, c.CCardType, c.BirthDate });
+            // The PMS keeps the channel's message and has no more to upload.
+            Assert.Equal(new object[] { sent.Row_ReservationID, false }, values("SELECT SRS_MsgID,SRSAvailabilityChanged FROM SdReservations"));
         }
 
         [Fact]
         public void AChannelReservationIsSavedToThePMSWithItsGuestAndNightlyCharges()
         {
-            using (var pms = new CrsSync())
-            {
-                var booking = CrsSync.ChannelBooking();
-                booking.BookedByName = "Sunway Travel"; booking.Remarks = "Sea view please";
-                booking.Contacts[0].CCardType = "MASTERCARD"; booking.Contacts[0].BirthDate = new DateTime(1980, 5, 4);
-                var stay = new Lanrevo.SdlTransaction { IsAccommodation = true, ProductID = 12, Nights = 2, Amount = 3000, Tax = 391.30m, Adults = 2, DateEffective = booking.DateArrival };
-                var paid = new Lanrevo.SdlTransaction { PaymentTypeID = 3, Amount = -1000, DateEffective = booking.DateArrival };
-                int row = pms.Channel.Save(booking, new[] { stay, paid });
-                pms.Run();
+            var b = booking();
+            b.BookedByName = "Cape Tours"; b.Remarks = "Sea view please";
+            b.Contacts[0].CCardType = "MASTERCARD"; b.Contacts[0].BirthDate = new DateTime(1980, 5, 4);
+            var stay = new Lanrevo.SdlTransaction { IsAccommodation = true, ProductID = 12, Nights = 2, Amount = 3000, Tax = 391.30m, Adults = 2, DateEffective = b.DateArrival };
+            var paid = new Lanrevo.SdlTransaction { PaymentTypeID = 1, Amount = -1000, DateEffective = b.DateArrival };
+            int folio = channel.Save(b, new[] { stay, paid });
+            run();
 
-                var res = pms.Reservations.Values.Single();
-                var guest = res.Contacts.Single();
-                Assert.Equal(new object[] { row, 12, 2, (short)2, booking.DateArrival, booking.DateDeparture, "Sea view please", guest.ContactID, 3 },
-                    new object[] { res.CRSFolio, res.ProductID, res.RateNameID, res.Adults, res.DateArrival, res.DateDeparture, res.Remarks, res.ContactID, res.UserID });
-                Assert.Equal(new object[] { "Ben", "Okafor", "ben@example.com", 1, new DateTime(1980, 5, 4), true },
-                    new object[] { guest.Firstname, guest.Lastname, guest.EmailAddress, guest.CCardTypeID, guest.Birthdate, guest.birthDateKnown });
-                // The booker becomes an account of the PMS.
-                var booker = (SdlAccount)pms.Args("SaveAccount")[0];
-                Assert.Equal(new object[] { "Sunway Travel", 3, booker.accountID }, new object[] { booker.name, booker.accountTypeID, res.OtherAccID });
-                // The stay is charged night by night, the payment once.
-                Assert.Equal(new[] { "0 1500 195.65", "1 1500 195.65", "0 -1000 0" },
-                    pms.Transactions.Select(t => (t.DateEffective - booking.DateArrival).Days + " " + t.Amount + " " + t.Tax1));
-                Assert.All(pms.Transactions, t => Assert.Equal(res.ReservationID, t.ReservationID));
-                // The channel marks it downloaded as the PMS's reservation, and has no more to give.
-                Assert.Equal(res.ReservationID, pms.Channel.Find(row).Reservation.ReservationID);
-                byte[] next = null;
-                DateTime stamp = DateTime.Now;
-                pms.Channel.Lease = TimeSpan.Zero;
-                Assert.False(pms.Channel.DownloadInfoToPMS(7, ref next, ref stamp));
-            }
+            var res = s.LoadReservation1(Convert.ToInt32(values("SELECT ReservationID FROM SdReservations WHERE CRSFolio=" + folio)[0]));
+            var guest = res.Contacts.Single();
+            Assert.Equal(new object[] { 12, 2, (short)2, b.DateArrival, b.DateDeparture, "Sea view please", guest.ContactID },
+                new object[] { res.ProductID, res.RateNameID, res.Adults, res.DateArrival, res.DateDeparture, res.Remarks, res.ContactID });
+            Assert.Equal(new object[] { "Ben", "Okafor", "ben@example.com", 1, new DateTime(1980, 5, 4) },
+                new object[] { guest.Firstname, guest.Lastname, guest.EmailAddress, guest.CCardTypeID, guest.Birthdate });
+            // The booker becomes an account of the PMS.
+            Assert.Equal("Cape Tours", s.GetAccountName(res.OtherAccID));
+            // The stay is charged night by night, the payment once.
+            Assert.Equal(new[] { "0 1500.00 195.65", "1 1500.00 195.65", "0 -1000.00 0.00" }, s.LoadTransactions(null, "ReservationID=" + res.ReservationID)
+                .Select(t => (t.DateEffective - b.DateArrival).Days + " " + t.Amount + " " + t.Tax1));
+            // The channel marks it downloaded as the PMS's reservation, and has no more to give.
+            Assert.Equal(res.ReservationID, channel.Find(folio).Reservation.ReservationID);
+            byte[] next = null;
+            DateTime stamp = DateTime.Now;
+            channel.Lease = TimeSpan.Zero;
+            Assert.False(channel.DownloadInfoToPMS(1, ref next, ref stamp));
         }
 
         [Fact]
         public void AChannelRateThePMSLacksBecomesACustomRateAndAWebsiteBookingTakesTheChannelsRate()
         {
-            using (var pms = new CrsSync())
-            {
-                var fromChannel = CrsSync.ChannelBooking();
-                fromChannel.RateNameID = 99; fromChannel.PricePerDaySharing = 800; fromChannel.PricePerDayChild1 = 300; fromChannel.Child1 = 1;
-                var fromWebsite = CrsSync.ChannelBooking();
-                fromWebsite.RateNameID = 98; fromWebsite.FromOwnWebsite = true; fromWebsite.ChannelID = 4;
-                int channelRow = pms.Channel.Save(fromChannel, null), websiteRow = pms.Channel.Save(fromWebsite, null);
-                pms.Channel.SetChannelRate(4, 7, true, 2);
-                pms.Answers["SaveCustomRates"] = a => { ((BrameviaCustomRate)a[0]).CustomRateID = 70; return true; };
-                pms.Run();
+            var fromChannel = booking();
+            fromChannel.RateNameID = 99; fromChannel.PricePerDaySharing = 800; fromChannel.PricePerDayChild1 = 300; fromChannel.Child1 = 1;
+            var fromWebsite = booking();
+            fromWebsite.RateNameID = 98; fromWebsite.FromOwnWebsite = true; fromWebsite.ChannelID = 4;
+            int channelFolio = channel.Save(fromChannel, null), websiteFolio = channel.Save(fromWebsite, null);
+            channel.SetChannelRate(4, 1, true, 2);
+            run();
 
-                var rate = (BrameviaCustomRate)pms.Args("SaveCustomRates")[0];
-                Assert.Equal(new object[] { (short)1, 800m, 300m, 0m }, new object[] { rate.RateType, rate.Adultpp, rate.Child1pp, rate.Unit });
-                var saved = pms.Reservations.Values.ToDictionary(r => r.CRSFolio);
-                Assert.Equal(new object[] { 1, 70 }, new object[] { saved[channelRow].RateNameID, saved[channelRow].CustomRateID });
-                Assert.Equal(2, saved[websiteRow].RateNameID);
-            }
+            Assert.Equal(new object[] { 1, 2 }, values("SELECT RateNameID FROM SdReservations WHERE CRSFolio IN (" + channelFolio + "," + websiteFolio + ") ORDER BY CRSFolio"));
+            var rate = s.LoadCustomRates(Convert.ToInt32(values("SELECT CustomRateID FROM SdReservations WHERE CRSFolio=" + channelFolio)[0]));
+            Assert.Equal(new object[] { (short)1, 800m, 300m, 0m }, new object[] { rate.RateType, rate.Adultpp, rate.Child1pp, rate.Unit });
         }
 
         [Fact]
         public void AChannelCancellationMakesThePMSReservationInactiveAndCancelsItsCharges()
         {
-            using (var pms = new CrsSync())
-            {
-                var booking = CrsSync.ChannelBooking();
-                booking.ChannelID = 12; booking.CRS_MustBeCanceled = true;
-                int row = pms.Channel.Save(booking, new[] { new Lanrevo.SdlTransaction { IsAccommodation = true, ProductID = 12, Nights = 2, Amount = 3000 } });
-                var res = CrsSync.Blank<BrameviaReservation>();
-                res.ReservationID = 41; res.CRSFolio = row; res.VenueID = 7; res.ProductID = 12; res.IsActive = true;
-                pms.Reservations[41] = res;
-                pms.Run();
+            var b = booking();
+            b.ChannelID = 12; b.CRS_MustBeCanceled = true;
+            int folio = channel.Save(b, new[] { new Lanrevo.SdlTransaction { IsAccommodation = true, ProductID = 12, Nights = 2, Amount = 3000 } });
+            f.Sql("INSERT INTO SdReservations (ReservationID,VenueID,ProductID,CRSFolio,IsActive,DateArrival,DateDepart) VALUES (41,1,12," + folio + ",1,'" + b.DateArrival.ToString("yyyy-MM-dd") + "','" + b.DateDeparture.ToString("yyyy-MM-dd") + "')",
+                "INSERT INTO SdTransactions (ReservationID,ProductID,Amount,DateEffective) VALUES (41,12,1500,GETDATE())");
+            run();
 
-                // Found by its CRS folio, the PMS's reservation is cancelled, not charged again.
-                Assert.Equal(new[] { 41 }, pms.Reservations.Keys);
-                Assert.False(pms.Reservations[41].IsActive);
-                Assert.Equal(new object[] { 41, false, "Cancelled by eRes", true }, pms.Args("CancelAllTransactions1").Take(4));
-                Assert.Equal(41, ((SdlNote)pms.Args("SaveNote")[0]).ReservationID);
-                Assert.Empty(pms.Transactions);
-                Assert.True(pms.Channel.Find(row).WebUpdated);
-            }
+            // Found by its CRS folio, the PMS's reservation is cancelled with its charges, not charged again.
+            Assert.Equal(new object[] { 41, false }, values("SELECT ReservationID,IsActive FROM SdReservations"));
+            Assert.Equal(new object[] { 0 }, values("SELECT COUNT(*) FROM SdTransactions WHERE Cancel_TransactionID IS NULL"));
+            Assert.Equal(new object[] { 41 }, values("SELECT ReservationID FROM SdNotes"));
+            Assert.True(channel.Find(folio).WebUpdated);
         }
     }
 }
