@@ -2455,6 +2455,7 @@ ALTER TABLE SdVenues ADD InvoiceFormat int NULL;
 ALTER TABLE SdVenues ADD ProformaFormat int NULL;
 ALTER TABLE SdVenues ADD QuotationFormat int NULL;
 ALTER TABLE SdVenues ADD DepositFormat int NULL;
+ALTER TABLE SdVenues ADD WordInvoiceTemplate int NULL;
 ALTER TABLE SdVenues ADD InvoicePackage bit NULL;
 ALTER TABLE SdVenues ADD InvoiceStandardSummary bit NULL;
 ALTER TABLE SdVenues ADD InvoiceSummarisePackages bit NULL;

@@ -1,152 +1,171 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using ClosedXML.Excel;
 using DorraVan;
+using Enterprise.Tests.Server;
+using JalvaVel;
 using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Enums;
 using JalvaVel.LordaliaWCF.Structs;
 using Xunit;
-using Enterprise.Tests.Support;
-using static Enterprise.Tests.Support.DocumentServer;
+using static Enterprise.Tests.Support.Word;
 
 namespace Enterprise.Tests.DorraVan
 {
-    /// <summary>Word documents: each job merges its template from Reports into a Temp copy that holds the data.</summary>
-    public class WordDocumentTests : IDisposable
+    /// <summary>
+    /// The documents on LordaliaServer (ServerFixture's venue, named Lakeside Lodge, with Ann Smith as contact 3): Word
+    /// merges of the templates of Reports into a Temp copy that holds the data, HTML documents handed to the browser
+    /// ("iexplore.exe" on PATH records them), and the report writer's workbooks and CSV files.
+    /// </summary>
+    public class WordDocumentTests : IClassFixture<ServerFixture>, IDisposable
     {
-        readonly DocumentServer server = new DocumentServer();
+        readonly ILordaliaServer s;
+        readonly string reports = Path.Combine(Path.GetTempPath(), "dorravan-" + Guid.NewGuid().ToString("N")) + "/";
+        readonly string oldReports = SdlDB.DefaultReportsPath, oldPath = Environment.GetEnvironmentVariable("PATH");
 
-        public void Dispose() { server.Dispose(); }
-
-        static List<BrameviaTransaction> Sale()
+        public WordDocumentTests(ServerFixture f)
         {
-            var t = Blank<BrameviaTransaction>();
-            t.Comments = "Lunch buffet"; t.Amount = 115m; t.Tax1 = 15m; t.DateEffective = new DateTime(2026, 3, 1);
+            s = f.Server;
+            if (s.CountRows("SdlTaxes", "") == 0)
+                f.Sql("INSERT INTO SdlTaxes (TaxID,Name,Percentage,IsActive) VALUES (1,'VAT',15,1)", "INSERT INTO SdlProductTypes (ProductTypeID,Name,ProductTypeType,IsActive) VALUES (3,'Halls','2',1)",
+                    "INSERT INTO SdlProducts (ProductID,Name,Description,ProductTypeID,IsActive) VALUES (51,'Superior Room','Sea view',1,1),(52,'Boardroom','Seats 20',3,1)",
+                    "INSERT INTO SdContacts (ContactID,FirstName,LastName,Email,IsActive) VALUES (3,'Ann','Smith','ann@example.test',1)",
+                    "UPDATE SdVenues SET Name='Lakeside Lodge',CurrencySymbol='R'");
+            Directory.CreateDirectory(reports + "Custom/Temp");
+            Directory.CreateDirectory(reports + "Temp");
+            Directory.CreateDirectory(reports + "bin");
+            foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Reports")))
+                File.Copy(file, reports + Path.GetFileName(file));
+            File.WriteAllText(reports + "bin/iexplore.exe", "#!/bin/sh\nprintf '%s\\n' \"$*\" >> " + reports + "displayed\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + reports + "bin/iexplore.exe").WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", reports + "bin:" + oldPath);
+            SdlDB.DefaultReportsPath = reports;
+            SdlDB.Active = true;
+            new SdlCache(true);
+            SdlCache.ActiveUser = new SdlUser { UserID = 7, Firstname = "Anna" };
+        }
+
+        public void Dispose()
+        {
+            SdlDB.DefaultReportsPath = oldReports;
+            Environment.SetEnvironmentVariable("PATH", oldPath);
+            SdlCache.ActiveUser = null;
+            Directory.Delete(reports, true);
+        }
+
+        /// <summary>The venue's settings, changed by pSet, saved through the service as the setup screens save them.</summary>
+        void venue(Action<SdlVenueInfo> pSet)
+        {
+            SdlVenueInfo v = s.GetActiveVenue();
+            pSet(v);
+            Assert.True(s.SaveVenueInfo(ref v, 7));
+            SdlCache.ResetVenue();
+        }
+
+        /// <summary>A transaction of 1 March 2026 as the service makes one.</summary>
+        List<BrameviaTransaction> sale(string pComments = "Lunch buffet", decimal pAmount = 115m, decimal pTax = 15m, int pProductID = -1, int pPaymentTypeID = -1)
+        {
+            BrameviaTransaction t = s.LoadTransaction();
+            t.Comments = pComments; t.Amount = pAmount; t.UnitPrice = pAmount; t.Quantity = 1; t.Tax1 = pTax; t.ProductID = pProductID; t.PaymentTypeID = pPaymentTypeID;
+            t.DateEffective = new DateTime(2026, 3, 1);
             return new List<BrameviaTransaction> { t };
+        }
+
+        /// <summary>Reservation pID of Ann Smith (contact 3) in the Boardroom for the Smith party, a group of its own, put in through the service.</summary>
+        BrameviaReservation stay(int pID)
+        {
+            s.SetDataSet1("INSERT INTO SdReservations (ReservationID,VenueID,ContactID,ProductID,GroupName,Group_ReservationID,Conf_ReservationID,DateArrival,DateDepart,IsActive) VALUES ("
+                + pID + ",1,3,52,'Smith party'," + pID + "," + pID + ",'2026-05-04','2026-05-05',1)");
+            return s.LoadReservation1(pID);
+        }
+
+        /// <summary>The one file made in Temp whose name starts with pPrefix, once its text holds pText; waited for up to 10 s, as some documents are made on a thread of their own.</summary>
+        string made(string pPrefix, string pText, string pExtension = ".doc")
+        {
+            for (int i = 0; i < 100; i++, System.Threading.Thread.Sleep(100))
+            {
+                string file = Directory.GetFiles(reports + "Temp", pPrefix + "*" + pExtension).SingleOrDefault();
+                try { if (file != null && (pExtension == ".doc" ? Text(file) : File.ReadAllText(file)).Contains(pText)) return file; }
+                catch (IOException) { }
+            }
+            throw new FileNotFoundException(pPrefix + "*" + pExtension + " holding " + pText + " was not made");
         }
 
         [Fact]
         public void CasualInvoiceAndProFormaInWordFillTheirRows()
         {
-            server.Venue.InvoiceFormat = InvoiceFormatClass.InvWord;
-            server.Venue.ProformaFormat = InvoiceFormatClass.InvWord;
-            new SulWordCasualInvoiceClass(42, Sale());
-            new SulWordCasualProformaClass("Table 7", Sale());
+            venue(v => v.InvoiceFormat = v.ProformaFormat = InvoiceFormatClass.InvWord);
+            new SulWordCasualInvoiceClass(42, sale());
+            new SulWordCasualProformaClass("Table 7", sale());
 
-            var invoice = server.Made("CasualInvoice_42_", "Invoice 42");
-            Assert.Contains("Invoice 42", Text(invoice));
+            string invoice = made("CasualInvoice_42_", "Invoice 42");
             Assert.Equal("Date\t\tDescription\tVAT\tAmount\t", AtBookmark(invoice, "TR_Hd"));
             Assert.StartsWith(new DateTime(2026, 3, 1).ToShortDateString() + "\t\tLunch buffet\t15.00\t115.00", AtBookmark(invoice, "TR_001"));
-            var proForma = server.Made("CasualProforma_Table 7_", "Lunch");
-            Assert.Contains("Lunch buffet\t15.00\t115.00", AtBookmark(proForma, "TR_001"));
-        }
-    
-        static BrameviaReservation Booking()
-        {
-            var r = Blank<BrameviaReservation>();
-            r.ReservationID = 501; r.ContactID = 3; r.GroupName = "Smith party"; r.ProductID = 2;
-            return r;
-        }
-
-        SdlContact Guest(string pEmail = "")
-        {
-            var c = Blank<SdlContact>();
-            c.ContactID = 3; c.Firstname = "Ann"; c.Lastname = "Smith"; c.EmailAddress = pEmail;
-            server.Answers["LoadContact"] = a => (int)a[0] == 3 ? c : Blank<SdlContact>();
-            return c;
+            Assert.Contains("Lunch buffet\t15.00\t115.00", AtBookmark(made("CasualProforma_Table 7_", "Lunch"), "TR_001"));
         }
 
         [Fact]
-        public void GuestInvoiceAndProFormaFillTheChargeRows()
+        public void GuestInvoiceAndProFormaFillTheChargeRowsOfTheStay()
         {
-            server.Venue.InvoiceFormat = server.Venue.ProformaFormat = InvoiceConsts.WORD;
-            Guest();
-            server.Layout(Line("Room 12", 1150m, 150m), Line("Cash", -500m, 0m, 0, 1));
-            new SulWordInvoiceClass(77, false, false, Booking(), 3, null, Sale(), null, InvoiceTypeConsts.FOR_GUEST, false, false);
-            new SulWordInvoiceClass(-1, true, false, Booking(), 3, null, Sale(), null, InvoiceTypeConsts.FOR_GUEST, false, false);
+            venue(v => v.InvoiceFormat = v.ProformaFormat = InvoiceConsts.WORD);
+            BrameviaReservation res = stay(501);
+            foreach (BrameviaTransaction t in sale("Room 12", 1150m, 150m, 51).Concat(sale("Cash", -500m, 0m, -1, 1)))
+            {
+                BrameviaTransaction line = t;
+                line.ReservationID = res.ReservationID;
+                Assert.True(s.SaveNewTransaction(ref line, -1, -1, line.ProductID, -1, false, 7));
+            }
+            List<BrameviaTransaction> folio = s.LoadTransactions(null, "ReservationID=" + res.ReservationID);
+            new SulWordInvoiceClass(77, false, false, res, 3, null, folio, null, InvoiceTypeConsts.FOR_GUEST, false, false);
+            new SulWordInvoiceClass(-1, true, false, res, 3, null, folio, null, InvoiceTypeConsts.FOR_GUEST, false, false);
 
-            var invoice = server.Made("InvoiceGuest_501_", "Room 12");
+            string invoice = made("InvoiceGuest_" + res.ReservationID + "_", "Room 12");
             Assert.Contains("Invoice 77", Text(invoice));
             Assert.Contains("Guest Smith party", Text(invoice));
-            var rows = AtBookmark(invoice, "TR_001");
+            string rows = AtBookmark(invoice, "TR_001");
             Assert.Contains("Room 12\t150.00\t1150.00", rows);
             Assert.DoesNotContain("Cash", rows);
-            Assert.Contains("Room 12", AtBookmark(server.Made("ProFormaGuest_501_", "Room 12"), "TR_001"));
+            Assert.Contains("Room 12", AtBookmark(made("ProFormaGuest_" + res.ReservationID + "_", "Room 12"), "TR_001"));
         }
 
         [Fact]
-        public void StatementListsTheDebtorsInvoicesWithTheRunningBalance()
+        public void ReceiptIsMergedFromThePaymentWithItsNumber()
         {
-            var acc = Blank<SdlAccount>();
-            acc.accountID = 9; acc.name = "Acme Travel";
-            var debtor = Blank<BrameviaDebtor>();
-            debtor.AccountID = 9;
-            debtor.DebtorInvoices.Add(new DebtorInvoice { mInvoiceID = 31, mDate = DateTime.Today, mTotal = 400m, balance = 400m, mDescription = "Conference" });
-            debtor.DebtorInvoices.Add(new DebtorInvoice { mInvoiceID = 32, mDate = DateTime.Today, mTotal = 250m, balance = 250m, mDescription = "Dinner" });
-            new SulWordStatementClass(acc, debtor, Guest(), true, false, SulWordStatementClass.StatementType.All);
+            BrameviaTransaction pay = sale("Card payment", -300m, 0m, -1, 1)[0];
+            pay.TransactionID = 88; pay.AccountID = -1;
+            s.SetDataSet1("INSERT INTO SdReceipts (ReceiptID,TransactionID) VALUES (1234,88)");
+            new SulWordPaymentReceiptClass(pay, false, false, s.LoadContact(3));
 
-            var statement = server.Made("Statement_9_", "Acme");
-            Assert.Contains("Statement Acme Travel", Text(statement));
-            var details = AtBookmark(statement, "Details");
-            Assert.Contains("31      \tConference\t400.00\t400.00", details);
-            Assert.Contains("32      \tDinner\t250.00\t650.00", details);
-        }
-
-        [Fact]
-        public void ReceiptIsMergedFromThePayment()
-        {
-            var pay = Blank<BrameviaTransaction>();
-            pay.TransactionID = 88; pay.Amount = -300m; pay.Comments = "Card payment"; pay.AccountID = -1;
-            server.Answers["GetReceiptID"] = a => 1234;
-            new SulWordPaymentReceiptClass(pay, false, false, Guest("ann@example.test"));
-
-            var receipt = Text(server.Made("PaymentReceipt_3_", "1234"));
+            string receipt = Text(made("PaymentReceipt_3_", "1234"));
             Assert.Contains("Receipt 1234", receipt);
             Assert.Contains("Amount -R300.00", receipt);
             Assert.Contains("For -Card payment", receipt);
         }
-    
-        [Fact]
-        public void QuotationForAGuestUsesTheGuestTemplate()
-        {
-            server.Venue.QuotationFormat = InvoiceConsts.WORD;
-            Guest();
-            server.Layout(Line("Superior Room", 2300m, 300m));
-            var quote = Blank<BrameviaQuote>();
-            quote.QuoteID = 61; quote.ContactID = 3; quote.BookedByContactID = -1; quote.GroupName = "Smith wedding";
-            new SulWordApplication(quote, true, false);
-
-            var doc = server.Made("QuoteGuest_61_", "Smith wedding");
-            Assert.Contains("Superior Room\tR300.00\tR2300.00", AtBookmark(doc, "TR_001"));
-        }
 
         [Fact]
-        public void PurchaseOrderFillsItsLinesAndTotals()
+        public void QuotationForAGuestListsItsStoredLinesOnTheGuestTemplate()
         {
-            server.Rows("SdlPurchaseOrderHeader", new object[] { 5, 15m, DateTime.Today, 0m, false, 9, 100m, false, "INT-7" });
-            server.Rows("SdlPurchaseOrderDetail", new object[] { 1, "", 2m, 230m, false }, new object[] { 2, "Deliver by noon", 1m, 115m, false });
-            new PurchaseOrderWordClass("PO/12", false, false);
+            venue(v => v.QuotationFormat = InvoiceConsts.WORD);
+            BrameviaQuote quote = new BrameviaQuote { QuoteID = -1, ContactID = 3, BookedByContactID = -1, GroupName = "Smith wedding", DateArrival = DateTime.Today,
+                DateDeparture = DateTime.Today.AddDays(1), AccProducts = new List<BrameviaQuoteProduct>() };
+            Assert.True(s.SaveQuote(ref quote, 7));
+            s.SetDataSet1("INSERT INTO SdQuoteTransactions (QuoteID,ProductID,Comments,Amount,Quantity,Tax1,DateEffective) VALUES (" + quote.QuoteID + ",51,'Superior Room',2300,1,300,'2026-03-01')");
+            new SulWordApplication(s.LoadQuote(quote.QuoteID), true, false);
 
-            var order = server.Made("PurchaseOrder_PO-12_", "Superior Room");
-            Assert.Contains("Order PO/12", Text(order));
-            var lines = Text(order).Split('\n');
-            Assert.Contains("Superior Room | Sea view | 2 | R30.00 | R230.00", lines);
-            Assert.Contains(" |  ** Deliver by noon |  |  | ", lines);
-            Assert.Contains(" |  | Total | R460.00", lines);
+            Assert.Contains("Superior Room\tR300.00\tR2300.00", AtBookmark(made("QuoteGuest_" + quote.QuoteID + "_", "Smith wedding"), "TR_001"));
         }
 
         [Fact]
         public void ConferenceQuotationListsTheVenuesWithTheirCharges()
         {
-            var conf = Booking();
-            conf.ConfResID = 900;
-            var hall = Blank<BrameviaReservation>();
-            hall.ProductID = 2; hall.Adults = 20; hall.DateArrival = new DateTime(2026, 5, 4);
-            server.Layout(Line("Boardroom hire", 1500m, 195m, 2));
-            server.Answers["GetGroupReservations"] = a => new List<BrameviaReservation> { conf };
-            new SulConferenceReports("Conference.doc", SulConferenceReports.ConfReports.confEnquiry, conf, new[] { hall }, null, Sale());
+            BrameviaReservation conf = stay(900);
+            BrameviaReservation hall = s.LoadReservation();
+            hall.ProductID = 52; hall.Adults = 20; hall.DateArrival = new DateTime(2026, 5, 4);
+            new SulConferenceReports("Conference.doc", SulConferenceReports.ConfReports.confEnquiry, conf, new[] { hall }, null, sale("Boardroom hire", 1500m, 195m, 52));
 
-            var doc = server.Made("Conference_900_", "Venue Hire");
+            string doc = made("Conference_900_", "Venue Hire");
             Assert.Contains("Venue Hire | " + hall.DateArrival.ToShortDateString() + " - Boardroom  | 20  | R  | R1500.00 ", AtBookmark(doc, "ven"));
             Assert.Equal("Total Due | R  | 1500.00 ", AtBookmark(doc, "tot"));
         }
@@ -154,20 +173,67 @@ namespace Enterprise.Tests.DorraVan
         [Fact]
         public void Version6CasualInvoiceAndThePosPdfCopyFillTheTemplate()
         {
-            server.Venue.InvoiceFormat = InvoiceFormatClass.InvVer6Word;
-            server.Venue.WordInvoiceTemplate = 6;
-            server.Layout(Line("Superior Room", 1150m, 150m));
-            new SulWordCasualInvoiceClass(42, Sale(), true, "12", "Sit Down: Table 4");
+            venue(v => { v.InvoiceFormat = InvoiceFormatClass.InvVer6Word; v.WordInvoiceTemplate = 6; });
+            new SulWordCasualInvoiceClass(42, sale("Superior Room", 1150m, 150m, 51), true, "12", "Sit Down: Table 4");
 
-            var doc = server.Made("Template6_0_", "Superior Room");
+            string doc = made("Template6_-1_", "Superior Room");
             Assert.Contains("01/03/2026 | Superior Room | 1 | R1,000.00 | R1,150.00 | ", Text(doc));
-            Assert.Contains("Reference : 0 Room : 12", Text(doc));
+            Assert.Contains("Reference : -1 Room : 12", Text(doc));
             File.Delete(doc);
-
-            string pdf = SulWordCasualInvoiceClass.SaveCasualInvoicePDF(-1, 42, Sale(), 5, "Sale : Cash", false, "Thank you", "");
-            var copy = server.Made("Template6_0_", "Thank you");
-            Assert.Contains("Invoice No. : 42 Sale : Cash", Text(copy));
+            string pdf = SulWordCasualInvoiceClass.SaveCasualInvoicePDF(-1, 42, sale(), 5, "Sale : Cash", false, "Thank you", "");
+            Assert.Contains("Invoice No. : 42 Sale : Cash", Text(made("Template6_-1_", "Thank you")));
             Assert.True(pdf == "" || File.Exists(pdf), "the PDF is made where LibreOffice is installed");
+        }
+
+        [Fact]
+        public void HtmlInvoicesAreTaxInvoicesWrittenAndShown()
+        {
+            venue(v => { v.InvoiceFormat = InvoiceFormatClass.InvNewHTML; v.InvoiceHeader = "TAX INVOICE"; });
+            new SulWordCasualInvoiceClass(42, sale("Lunch buffet", 115m, 15m, 20));
+            string html = made("", "Lunch buffet", ".html");
+            Assert.Contains("TAX INVOICE", File.ReadAllText(html));
+            for (int i = 0; i < 50 && !File.Exists(reports + "displayed"); i++) System.Threading.Thread.Sleep(100);
+            Assert.EndsWith(".html", File.ReadAllLines(reports + "displayed").Last().Trim());
+            File.Delete(html);
+
+            venue(v => v.InvoiceFormat = InvoiceConsts.HTML);
+            new SulWordInvoiceClass(77, false, false, stay(502), 3, null, sale("Superior Room", 1150m, 150m, 51), null, InvoiceTypeConsts.FOR_GUEST, false, false);
+            Assert.Contains("TAX INVOICE", File.ReadAllText(made("", "Superior Room", ".html")));
+        }
+
+        [Fact]
+        public void ReportWriterMakesAWorkbookOrACsvFile()
+        {
+            string name = "Occupancy " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            SulExcelApplication1.mReportFormatType = ReportFormatTypes.Excel;
+            var report = new SulExcelApplication1(name);
+            report.setCellValue(1, 1, "Room");
+            report.setCellValue(2, 1, "12");
+            report.setCellValue(2, 2, "3");
+            report.setCellValue(3, 2, "4");
+            report.setCellSumFormula(4, 2, 2, 2, 3, 2);
+            report.mergeAndCenter(1, 1, 1, 2);
+            report.showExcel();
+            string xlsx = Path.Combine(Path.GetTempPath(), "Excel", name + ".xlsx");
+            using (var book = new XLWorkbook(xlsx))
+            {
+                var sheet = book.Worksheet(name);
+                Assert.Equal("12", sheet.Cell(2, 1).GetString());
+                Assert.Equal(7, sheet.Cell(4, 2).GetValue<int>());
+                Assert.True(sheet.Range("A1:B1").IsMerged());
+            }
+            File.Delete(xlsx);
+
+            SulExcelApplication1.mReportFormatType = ReportFormatTypes.CSV;
+            report = new SulExcelApplication1("Arrivals");
+            report.setCellValue(1, 1, "Guest");
+            report.setCellValue(1, 2, "Room");
+            report.setCellValue(3, 1, "Ann Smith");
+            report.setCellValue(3, 2, "12");
+            try { report.showExcel(); }
+            catch (System.ComponentModel.Win32Exception) { } // no program here opens a .csv
+            Assert.Equal(new[] { "Guest,Room", "", "Ann Smith,12" }, File.ReadAllLines(Directory.GetFiles(reports + "Custom/Temp", "Arrivals_*.csv").Single()));
+            SulExcelApplication1.mReportFormatType = ReportFormatTypes.MSExcel;
         }
     }
 }

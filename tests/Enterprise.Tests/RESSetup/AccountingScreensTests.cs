@@ -103,9 +103,9 @@ namespace Enterprise.Tests.RESSetup
                 Click(details, "Statement");
             }
             string statement = Directory.GetFiles(s.Reports + "Temp", "Statement_62_*").Single();
-            string text = Support.DocumentServer.Text(statement);
+            string text = Support.Word.Text(statement);
             Assert.Contains("Blue Tours", text);
-            Assert.Contains("42", Support.DocumentServer.AtBookmark(statement, "Details"));
+            Assert.Contains("42", Support.Word.AtBookmark(statement, "Details"));
         }
 
         [Fact]

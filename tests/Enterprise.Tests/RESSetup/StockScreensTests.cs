@@ -128,7 +128,7 @@ namespace Enterprise.Tests.RESSetup
                 Assert.Equal("960.00", Rows(grids[0]).Single()[3]);
                 Click(orders, "Print");
             }
-            Assert.Contains("Cellar Wines", Support.DocumentServer.Text(Directory.GetFiles(s.Reports + "Temp", "PurchaseOrder_PO1_*").Single()));
+            Assert.Contains("Cellar Wines", Support.Word.Text(Directory.GetFiles(s.Reports + "Temp", "PurchaseOrder_PO1_*").Single()));
         }
     }
 }
