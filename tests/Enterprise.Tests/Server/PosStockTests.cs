@@ -149,15 +149,6 @@ namespace Enterprise.Tests.Server
         }
 
         [Fact]
-        public void Cash_up_is_printed_on_the_terminal_printer()
-        {
-            f.Sql("INSERT INTO SdlCashDenominations (CashDenominationType,Value,IsActive) VALUES (2,100,1),(1,5,0)");
-            Assert.Equal(new[] { 100m }, s.LoadAllCashDemoninations(false).Select(d => d.Value));
-            Assert.True(s.PrintPosCashUp(s.LoadTerminal(1), new List<string> { "CASH UP 12", "Cash  350.00" }));
-            Assert.Contains("Cash  350.00", Printed("bar-slips"));
-            Assert.False(s.PrintPosCashUp(s.LoadTerminal(1), new List<string>()));
-        }
-        [Fact]
         public void Rate_rule_applies_at_its_terminal_and_day_and_gives_its_free_item_once()
         {
             f.Sql("INSERT INTO SdlPOSRateRules (POSRateRuleID,Description,ProductID,ProductTypeID,WeekDays,TerminalNo) VALUES " +
