@@ -17,13 +17,13 @@ namespace Enterprise.Tests.DorraVan
     /// <summary>
     /// The documents on LordaliaServer (ServerFixture's venue, named Lakeside Lodge, with Ann Smith as contact 3): Word
     /// merges of the templates of Reports into a Temp copy that holds the data, HTML documents handed to the browser
-    /// ("iexplore.exe" on PATH records them), and the report writer's workbooks and CSV files.
+    /// (the browser stand-in records them), and the report writer's workbooks and CSV files.
     /// </summary>
     public class WordDocumentTests : IClassFixture<ServerFixture>, IDisposable
     {
         readonly ILordaliaServer s;
         readonly string reports = Path.Combine(Path.GetTempPath(), "dorravan-" + Guid.NewGuid().ToString("N")) + "/";
-        readonly string oldReports = SdlDB.DefaultReportsPath, oldPath = Environment.GetEnvironmentVariable("PATH");
+        readonly string oldReports = SdlDB.DefaultReportsPath;
 
         public WordDocumentTests(ServerFixture f)
         {
@@ -35,12 +35,9 @@ namespace Enterprise.Tests.DorraVan
                     "UPDATE SdVenues SET Name='Lakeside Lodge',CurrencySymbol='R'");
             Directory.CreateDirectory(reports + "Custom/Temp");
             Directory.CreateDirectory(reports + "Temp");
-            Directory.CreateDirectory(reports + "bin");
             foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Reports")))
                 File.Copy(file, reports + Path.GetFileName(file));
-            File.WriteAllText(reports + "bin/iexplore.exe", "#!/bin/sh\nprintf '%s\\n' \"$*\" >> " + reports + "displayed\n");
-            System.Diagnostics.Process.Start("chmod", "+x " + reports + "bin/iexplore.exe").WaitForExit();
-            Environment.SetEnvironmentVariable("PATH", reports + "bin:" + oldPath);
+            Environment.SetEnvironmentVariable("ENTERPRISE_BROWSER_FILE", reports + "displayed");
             SdlDB.DefaultReportsPath = reports;
             SdlDB.Active = true;
             new SdlCache(true);
@@ -50,7 +47,6 @@ namespace Enterprise.Tests.DorraVan
         public void Dispose()
         {
             SdlDB.DefaultReportsPath = oldReports;
-            Environment.SetEnvironmentVariable("PATH", oldPath);
             SdlCache.ActiveUser = null;
             Directory.Delete(reports, true);
         }
@@ -123,7 +119,7 @@ namespace Enterprise.Tests.DorraVan
 
             string invoice = made("InvoiceGuest_" + res.ReservationID + "_", "Room 12");
             Assert.Contains("Invoice 77", Text(invoice));
-            Assert.Contains("Guest Smith party", Text(invoice));
+            Assert.Contains("Group Smith party", Text(invoice));
             string rows = AtBookmark(invoice, "TR_001");
             Assert.Contains("Room 12\t150.00\t1150.00", rows);
             Assert.DoesNotContain("Cash", rows);

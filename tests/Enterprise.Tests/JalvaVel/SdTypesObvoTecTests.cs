@@ -31,7 +31,7 @@ namespace Enterprise.Tests.JalvaVel
         [Fact]
         public void PosSetupIsSavedForTheVenueAndLoadedBack()
         {
-            f.Sql("INSERT INTO SsSequences (TableName,NextValue,Increment) VALUES ('SdPosSetup',7,1)");
+            f.Sql("UPDATE SsSequences SET NextValue=7 WHERE TableName='SdPosSetup'");
             Assert.True(new PosInfo { FileTypeID = 1, Directory = @"C:\pos", Delimiter = ";", DateCol = 5, RecCol = 22, Port = 1700 }.SaveInfo());
             var info = new PosInfo();
             Assert.True(info.LoadAll());

@@ -3,7 +3,6 @@ using System.Data;
 using System.IO;
 using System.Windows.Forms;
 using Enterprise.Tests.RES;
-using ObvoTec;
 using SharedUtils;
 using SulUtils;
 using Xunit;
@@ -80,14 +79,6 @@ namespace Enterprise.Tests.RESSetup
                 Dialogs(() => Click(cash, "OK"), f => Click(f, "OK"));
                 Assert.Equal(590m, cash.TotalCashOnHand);
             }
-        }
-
-        [Fact]
-        public void PosSetupReadsBack()
-        {
-            var info = new PosInfo { DateCol = 1, DateLen = 10 };
-            info.SaveInfo();
-            Assert.Equal(new[] { 1, 10 }, new[] { info.DateCol, info.DateLen });
         }
     }
 }
