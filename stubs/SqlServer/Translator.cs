@@ -212,6 +212,7 @@ namespace SqlServerStandIn
             Scope(t);
             t = Functions(t);
             Concat(t);
+            CaseTypes(t);
             ForXml(t);
             Top(t);
             var n = new SqlNode();
@@ -396,6 +397,20 @@ namespace SqlServerStandIn
             if (t[i].T == TT.Word && i + 1 < t.Count && t[i + 1].Is("(")) return Lexer.Match(t, i + 1) + 1;
             if (t[i].IsName) { while (i + 2 < t.Count && t[i + 1].Is(".") && t[i + 2].IsName) i += 2; return i + 1; }
             return t[i].T is TT.Num or TT.Str or TT.Var ? i + 1 : a;
+        }
+
+        // ---- a CASE mixing text and number results gives the number, as SQL Server's type precedence does -----
+
+        void CaseTypes(List<Tok> t)
+        {
+            for (int i = t.Count - 1; i >= 0; i--)
+            {
+                if (!t[i].Is("CASE")) continue;
+                var r = CaseType(t, i, t.Count, out int next, out bool text);
+                if (!text || r == null || !r.IsNumber) continue;
+                t.Insert(next, new Tok(TT.Sym, ")"));
+                t.InsertRange(i, new[] { W("TSQL_CONVERT"), new Tok(TT.Sym, "("), new Tok(TT.Str, r.Name), new Tok(TT.Sym, ",") });
+            }
         }
 
         // ---- SELECT ... FOR XML PATH('') string aggregation -----------------------------------
@@ -759,19 +774,7 @@ namespace SqlServerStandIn
                 i = m + 1; return r;
             }
             if (k.Is("NULL")) { i++; return null; }
-            if (k.Is("CASE"))
-            {
-                int d = 0, j = i; SqlType r = null; int start = -1;
-                for (; j < b; j++)
-                {
-                    if (t[j].Is("(")) { j = Lexer.Match(t, j); continue; }
-                    if (t[j].Is("CASE")) { d++; if (d > 1) continue; }
-                    if (d == 1 && (t[j].Is("THEN") || t[j].Is("ELSE"))) { start = j + 1; continue; }
-                    if (d == 1 && start >= 0 && (t[j].Is("WHEN") || t[j].Is("ELSE") || t[j].Is("END"))) { r = SqlType.Max(r, ExprType(t, start, j)); start = -1; if (t[j].Is("ELSE")) start = j + 1; }
-                    if (t[j].Is("END") && --d == 0) break;
-                }
-                i = j + 1; return r;
-            }
+            if (k.Is("CASE")) return CaseType(t, i, b, out i, out _);
             if (k.T == TT.Word && i + 1 < b && t[i + 1].Is("("))
             {
                 int m = Lexer.Match(t, i + 1); var args = Lexer.Split(t, i + 2, m);
@@ -786,6 +789,21 @@ namespace SqlServerStandIn
                 return ColumnType(qual, col);
             }
             i++; return null;
+        }
+
+        /// <summary>The type of the CASE at t[i] (the highest of its results), the index after its END, and whether a result is text.</summary>
+        SqlType CaseType(List<Tok> t, int i, int b, out int next, out bool text)
+        {
+            int d = 0, j = i, start = -1; SqlType r = null; text = false;
+            for (; j < b; j++)
+            {
+                if (t[j].Is("(")) { j = Lexer.Match(t, j); continue; }
+                if (t[j].Is("CASE")) { d++; if (d > 1) continue; }
+                if (d == 1 && start >= 0 && (t[j].Is("WHEN") || t[j].Is("ELSE") || t[j].Is("END"))) { var x = ExprType(t, start, j); text |= x != null && x.IsString; r = SqlType.Max(r, x); start = -1; }
+                if (d == 1 && (t[j].Is("THEN") || t[j].Is("ELSE"))) { start = j + 1; continue; }
+                if (t[j].Is("END") && --d == 0) break;
+            }
+            next = j + 1; return r;
         }
 
         SqlType FuncType(string f, List<Tok> t, List<(int A, int B)> args)
