@@ -300,7 +300,6 @@ private void InitializeComponent()
     // 
     this.TipPaymentTypeComboBox.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
     this.TipPaymentTypeComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-    this.TipPaymentTypeComboBox.ItemHeight = 13;
     this.TipPaymentTypeComboBox.Location = new System.Drawing.Point(12, 151);
     this.TipPaymentTypeComboBox.Name = "TipPaymentTypeComboBox";
     this.TipPaymentTypeComboBox.Size = new System.Drawing.Size(180, 21);
