@@ -1,16 +1,17 @@
 using System;
 using System.Data;
 using System.Windows.Forms;
+using MonthEndAnalysisClass = BelraBex.MonthEndAnalysisClass;
 using BrivaRa;
 using JalvaVel;
-using JalvaVel.LordaliaWCF.Enums;
 
 namespace SuReports
 {
     /// <summary>
     /// The month-end analysis of a month: the figures of the day-end analysis over the month and the accounts'
-    /// balance at its start and end. Close month records the month end and puts the month's transactions that are in
-    /// no month end into it. All reservations opens the host's reservation list.
+    /// balance at its start and end. Close month runs BelraBex's MonthEndAnalysisClass (its checks, the month end and
+    /// its balances) and puts the month's transactions that are in no month end into it. All reservations opens the
+    /// host's reservation list.
     /// </summary>
     public class SuhMonthEndAnalysis : FormTemplate
     {
@@ -62,18 +63,35 @@ namespace SuReports
             table.Rows.Add("Accounts", "Balance at the start", SdlCache.GetCurrencyString(mOpenBalance));
             table.Rows.Add("Accounts", "Balance at the end", SdlCache.GetCurrencyString(mCloseBalance));
             AnalysisGrid.DataSource = table;
-            object closed = ScreenData.Scalar("SELECT MAX(DateCreated) FROM SdlMonthEnds WHERE MonthEndDate=@End", "@End", to.AddDays(-1));
+            object closed = ScreenData.Scalar("SELECT MAX(DateCreated) FROM SdlMonthEnds WHERE MonthEndDate>=@From AND MonthEndDate<@To", "@From", from, "@To", to);
             MessageLabel.Text = closed == null || closed == DBNull.Value ? "This month is not closed." : "This month was closed on " + SdlDB.SQLGetDateTime(closed).ToShortDateString() + ".";
         }
 
         private void CloseMonthButton_Click(object sender, EventArgs e)
         {
             DateTime from = monthStart, to = monthStart.AddMonths(1);
-            int monthEndID = SdlDB.SQLGetId(ScreenData.Scalar("INSERT INTO SdlMonthEnds (MonthEndDate, DateCreated, UserID, OpenBalance, CloseBalance) OUTPUT inserted.MonthEndID " +
-                "VALUES (@End, @Now, @UserID, @Open, @Close)", "@End", to.AddDays(-1), "@Now", DateTime.Now, "@UserID", SdlCache.ActiveUserID, "@Open", mOpenBalance, "@Close", mCloseBalance));
-            int closed = ScreenData.Execute("UPDATE SdTransactions SET MonthEndID=@MonthEndID WHERE MonthEndID IS NULL AND ISNULL(ExcludeMonthEnds,0)=0 AND DateEffective>=@From AND DateEffective<@To",
+            if (BelraBex.SdlCache.ActiveVenue == null) BelraBex.SdlCache.ActiveVenue = new BelraBex.SdlVenueInfo { AccountID = SdlCache.ActiveVenueAccountID };
+            BelraBex.Structs.ResponseStruct check = MonthEndAnalysisClass.allowMonthEndPreCheckLoadData(MonthEndAnalysisClass.getMonthEndDateTime(from), true);
+            if (check.Result) check = MonthEndAnalysisClass.allowMonthEndNotPreCheckLoadData(from, true);
+            if (!check.Result)
+            {
+                MessageBox.Show(this, check.MessageText, check.CaptionText, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
+            if (check.MessageText.Length > 0 && MessageBox.Show(this, check.MessageText, check.CaptionText, MessageBoxButtons.YesNo, MessageBoxIcon.Information) == DialogResult.Yes)
+            {
+                if (callerOpenSuhAllReservationsFunc != null) callerOpenSuhAllReservationsFunc();
+                return;
+            }
+            // The month's month end, when it was closed before, takes the month's later transactions; a new one is
+            // numbered from its sequence, started as the server starts its own.
+            ScreenData.Execute("INSERT INTO SsSequences (TableName,NextValue,Increment) SELECT 'SdlMonthEnds',ISNULL((SELECT MAX(MonthEndID) FROM SdlMonthEnds),0)+1,1 " +
+                "WHERE NOT EXISTS (SELECT 1 FROM SsSequences WHERE TableName='SdlMonthEnds')");
+            int monthEndID = SdlDB.SQLGetId(ScreenData.Scalar("SELECT MAX(MonthEndID) FROM SdlMonthEnds WHERE MonthEndDate>=@From AND MonthEndDate<@To", "@From", from, "@To", to));
+            MonthEndAnalysisClass.doMonthEnd(ref monthEndID, from, false, BelraBex.Enums.MonthEndFilter.All, false, SdlCache.ActiveUserID);
+            ScreenData.Execute("UPDATE SdTransactions SET MonthEndID=@MonthEndID WHERE MonthEndID IS NULL AND ISNULL(ExcludeMonthEnds,0)=0 AND DateEffective>=@From AND DateEffective<@To",
                 "@MonthEndID", monthEndID, "@From", from, "@To", to);
-            SdlDB.DBServer.AddActivity("Month end of " + from.ToString("MMMM yyyy") + ": " + closed + " transactions", ActivityCategory.Posting, monthEndID, SdlCache.ActiveUserID);
+            MonthEndAnalysisClass.GenerateBalances(monthEndID);
             analyse();
         }
     }
