@@ -147,7 +147,7 @@ namespace BelraBex
                             decimal mQty = mDb.SQLGetDecimal(mReader, 1);
                             decimal mUnits = mQty;
                             int mMeasureId = mDb.SQLGetId(mReader, 4);
-                            bool mIsBulkProduct = mReader.GetBoolean(5);
+                            bool mIsBulkProduct = mDb.SQLGetBoolean(mReader, 5);
                             decimal mSalesQuantity = mDb.SQLGetDecimal(mReader, 6);
                             // Stored quantities for measurement type 2 are held at a thousand
                             // times the entered value (see SaveRecipe). Dividing here restores the

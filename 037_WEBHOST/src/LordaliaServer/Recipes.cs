@@ -126,15 +126,15 @@ namespace LordaliaServer
         }
 
         /// <summary>
-        /// Opens the recipe for pActiveUserID: refused while pUserID (another user) holds it, unless pRetryHoldRecipe
-        /// takes it over from them.
+        /// Whether the recipe stays held by pUserID (another user, not taken over by pRetryHoldRecipe), so the editor
+        /// closes; otherwise pActiveUserID now holds it (false).
         /// </summary>
         public bool RecipeExist(int pRecipeID, int pUserID, bool pRetryHoldRecipe, int pActiveUserID)
         {
-            if (pUserID > 0 && pUserID != pActiveUserID && !pRetryHoldRecipe) return false;
+            if (pUserID > 0 && pUserID != pActiveUserID && !pRetryHoldRecipe) return true;
             exec("DELETE FROM SsOpenRecipes WHERE RecipeID=@p0", pRecipeID);
             exec("INSERT INTO SsOpenRecipes (RecipeID,UserID) VALUES (@p0,@p1)", pRecipeID, pActiveUserID);
-            return true;
+            return false;
         }
 
         /// <summary>The user closed the recipe.</summary>

@@ -111,10 +111,10 @@ namespace Enterprise.Tests.Server
             s.UpdatePOSPrinted(tab.PosTabID);
             Assert.Equal(4500m, s.GetProductBalanceInStorageArea(32, 1));     // 2 x 250 ml of 5 litres
 
-            Assert.True(s.RecipeExist(31, -1, false, 7));
+            Assert.False(s.RecipeExist(31, -1, false, 7));
             Assert.Equal(7, s.GetOpenRecipeUserID(31, 8));
-            Assert.False(s.RecipeExist(31, 7, false, 8));                       // held by 7 until taken over
-            Assert.True(s.RecipeExist(31, 7, true, 8));
+            Assert.True(s.RecipeExist(31, 7, false, 8));                        // held by 7 until taken over
+            Assert.False(s.RecipeExist(31, 7, true, 8));
             s.RemoveRecipe(31, 8);
             Assert.False(s.CheckActiveRecipes());
         }
