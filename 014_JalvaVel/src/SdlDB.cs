@@ -370,7 +370,7 @@ namespace JalvaVel
             {
             WebClient client = new WebClient();
             client.Credentials = new NetworkCredential("FTP_USER_PLACEHOLDER", "FTP_PASSWORD_PLACEHOLDER");
-            client.DownloadFile(new Uri(String.Format("ftp://{0}:{1}/{2}", "files.vendor.example", 21, "Client_Backups/" + pFilename + ".zip")), AppDomain.CurrentDomain.BaseDirectory + "\\DataBase\\Backup\\" + pFilename + ".zip");
+            client.DownloadFile(new Uri(String.Format("ftp://{0}:{1}/{2}", "files.vendor.example", 21, "Client_Backups/" + pFilename + ".zip")), Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataBase", "Backup", pFilename + ".zip"));
 
                  WriteLog("Database uploaded succesfully", SdlDB.LogType.System);
                  return true;

@@ -1,6 +1,6 @@
 // SQL Server stand-in: one client connection: pre-login (no encryption), login with SQL authentication,
 // then SQL batches, sp_executesql RPCs and transaction requests, each answered with result sets, row
-// counts and errors as SQL Server sends them.
+// counts and errors as SQL Server sends them; BACKUP and RESTORE DATABASE copy the database to and from a file.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -191,7 +191,22 @@ namespace SqlServerStandIn
                 case TranNode t: Tran(t.Op); break;
                 case NoCountNode c: nocount = c.On; break;
                 case ReturnNode: stop = true; break;
+                case BackupNode b: Backup(b.Restore, Scalar(b.Disk) as string); break;
             }
+        }
+
+        /// <summary>BACKUP DATABASE writes the database to the file (one backup a file); RESTORE DATABASE puts the file's back.</summary>
+        void Backup(bool restore, string file)
+        {
+            if (tx != null) throw new SqlError(3021, "Cannot perform a backup or restore operation within a transaction.");
+            if (string.IsNullOrEmpty(file) || (restore && !File.Exists(file)) || (!restore && !Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(file)))))
+                throw new SqlError(3201, "Cannot open backup device '" + file + "'. Operating system error 2(The system cannot find the file specified.).");
+            if (!restore) File.Delete(file);
+            using var other = new SqliteConnection("Data Source=" + file + ";Pooling=False" + (restore ? ";Mode=ReadOnly" : ""));
+            other.Open();
+            if (restore) { other.BackupDatabase(con); return; }
+            con.BackupDatabase(other);
+            using var single = other.CreateCommand(); single.CommandText = "PRAGMA journal_mode=DELETE"; single.ExecuteNonQuery(); // the file alone, no -wal/-shm beside it
         }
 
         static object Assign(SqlType t, object v) => v == null || v is DBNull ? DBNull.Value : SqlType.ToSqlite(t.Convert(v));

@@ -1,8 +1,9 @@
 // SQL Server stand-in: turns a T-SQL batch into steps run on SQLite. Only the T-SQL the suite's code
 // sends is translated: TOP, ISNULL, GETDATE/DATEADD/DATEDIFF..., CAST/CONVERT, + on strings, table hints,
 // N'...', [names], #temp tables, OUTPUT inserted.X, UPDATE ... FROM, SELECT ... INTO, FOR XML PATH(''),
-// DECLARE/SET/IF/WHILE, and the DDL of database/schema.sql. It also works out the SQL Server type of
-// each result column from the catalog, so readers get int, decimal, bit, datetime... as declared.
+// DECLARE/SET/IF/WHILE, BACKUP/RESTORE DATABASE with a file, and the DDL of database/schema.sql. It also
+// works out the SQL Server type of each result column from the catalog, so readers get int, decimal, bit,
+// datetime... as declared.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,6 +26,7 @@ namespace SqlServerStandIn
     sealed class TranNode : Node { public int Op; } // 0 begin, 1 commit, 2 rollback
     sealed class NoCountNode : Node { public bool On; }
     sealed class ReturnNode : Node { }
+    sealed class BackupNode : Node { public bool Restore; public SqlNode Disk; } // BACKUP/RESTORE DATABASE name TO/FROM DISK = path
     sealed class NoopNode : Node { }
 
     sealed class Translator
@@ -43,7 +45,7 @@ namespace SqlServerStandIn
 
         static readonly HashSet<string> Starts = new(StringComparer.Ordinal) {
             "SELECT", "INSERT", "UPDATE", "DELETE", "DECLARE", "SET", "IF", "ELSE", "BEGIN", "END", "COMMIT", "ROLLBACK",
-            "CREATE", "ALTER", "DROP", "TRUNCATE", "EXEC", "EXECUTE", "PRINT", "RETURN", "WHILE", "GO" };
+            "CREATE", "ALTER", "DROP", "TRUNCATE", "EXEC", "EXECUTE", "PRINT", "RETURN", "WHILE", "GO", "BACKUP", "RESTORE" };
 
         static List<List<Tok>> Units(List<Tok> t)
         {
@@ -178,6 +180,13 @@ namespace SqlServerStandIn
                         if (args.Count >= 2) { string table = args[0], to = args[1]; return new SqlNode { Sql = "ALTER TABLE \"" + table + "\" RENAME TO \"" + to + "\"" }; }
                     }
                     throw new SqlError(2812, "Could not find stored procedure '" + (u.Count > 1 ? u[1].S : "") + "'.");
+                case "BACKUP": case "RESTORE":
+                {
+                    int disk = u.FindIndex(x => x.Is("DISK")), with = FindTop(u, 1, u.Count, "WITH");
+                    if (u.Count < 3 || !u[1].Is("DATABASE") || disk < 0 || disk + 2 >= u.Count || !u[disk + 1].Is("="))
+                        throw new SqlError(102, "Incorrect syntax near '" + u[^1].S + "'.");
+                    return new BackupNode { Restore = u[0].Is("RESTORE"), Disk = Rewrite(Select(u.GetRange(disk + 2, (with < 0 ? u.Count : with) - disk - 2))) };
+                }
                 case "TRUNCATE":
                     return Rewrite(new List<Tok> { W("DELETE"), W("FROM") }.Concat(u.Skip(2)).ToList());
                 default:
