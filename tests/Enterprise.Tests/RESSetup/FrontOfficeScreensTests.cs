@@ -99,9 +99,9 @@ namespace Enterprise.Tests.RESSetup
         }
 
         [Fact]
-        public void SupportListsTheBackupsAndTellsOfARefusedBackup()
+        public void SupportListsTheBackupsAndBacksUp()
         {
-            // The server keeps its backups beside itself; the SQL Server stand-in refuses BACKUP DATABASE.
+            // The server keeps its backups beside itself.
             string backup = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataBase", "Backup", "1_20300101_120000.bak");
             Directory.CreateDirectory(Path.GetDirectoryName(backup));
             File.WriteAllText(backup, "");
@@ -111,10 +111,10 @@ namespace Enterprise.Tests.RESSetup
                 {
                     Assert.Equal(new[] { "1_20300101_120000.bak" }, Find<ListBox>(support).Items.Cast<string>());
                     Click(support, "Back up now");
-                    Assert.Equal("The backup failed.", Find<Label>(support, l => l.Text.StartsWith("The backup")).Text);
+                    Assert.Equal("The database is backed up.", Find<Label>(support, l => l.Text.StartsWith("The backup")).Text);
                 }
             }
-            finally { File.Delete(backup); }
+            finally { Directory.Delete(Path.GetDirectoryName(backup), true); }
         }
     
     }

@@ -29,7 +29,7 @@ namespace Enterprise.Tests.Server
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
-            host.AddServiceEndpoint(typeof(ILordaliaServer), new NetTcpBinding(SecurityMode.None) { TransferMode = TransferMode.Buffered, MaxReceivedMessageSize = int.MaxValue },
+            host.AddServiceEndpoint(typeof(ILordaliaServer), new NetTcpBinding(SecurityMode.None) { TransferMode = TransferMode.Buffered, MaxReceivedMessageSize = int.MaxValue, ReaderQuotas = { MaxStringContentLength = int.MaxValue } },
                 "net.tcp://127.0.0.1:" + port + "/LordaliaServer");
             host.Open();
             SdlDB.CreateChannelFactory("127.0.0.1:" + port + "/LordaliaServer");
