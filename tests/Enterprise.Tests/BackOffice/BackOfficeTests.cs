@@ -21,7 +21,7 @@ using Timer = System.Windows.Forms.Timer;
 
 namespace Enterprise.Tests.BackOffice
 {
-    public class BackOfficeTests : IClassFixture<ServerFixture>, IDisposable
+    public partial class BackOfficeTests : IClassFixture<ServerFixture>, IDisposable
     {
         readonly ServerFixture f;
         readonly ILordaliaServer s;

@@ -114,7 +114,7 @@ namespace Enterprise.Tests.RESSetup
                     Assert.Equal("The database is backed up.", Find<Label>(support, l => l.Text.StartsWith("The backup")).Text);
                 }
             }
-            finally { Directory.Delete(Path.GetDirectoryName(backup), true); }
+            finally { File.Delete(backup); }
         }
     
     }
