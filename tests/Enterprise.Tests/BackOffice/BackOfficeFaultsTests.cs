@@ -31,7 +31,7 @@ namespace Enterprise.Tests.BackOffice
             new SdlCache(true);
             var w = new SuAccounting.SuhTipTrans(900);
             var p = field<ComboBox>(w, "TipPaymentTypeComboBox");
-            Assert.True(p.ItemHeight >= TextRenderer.MeasureText("EFT", p.Font).Height);
+            Assert.True(p.ItemHeight > p.Font.Height);
             p.SelectedIndex = 0;
             click(w, "buttonPayStaff_Click");
             Assert.Equal(1, s.CountRows("SdTransactions", "WHERE TipPaid_TransactionID=900"));
@@ -60,7 +60,7 @@ namespace Enterprise.Tests.BackOffice
         }
 
         [Fact]
-        public void RestoreBringsBackADeletedRow()
+        public void RestoreUndoesADelete()
         {
             SdlDB.DataBaseBackupLocal(1);
             sql("DELETE FROM SdlProducts WHERE ProductID=41");

@@ -111,10 +111,10 @@ namespace Enterprise.Tests.RESSetup
                 {
                     Assert.Equal(new[] { "1_20300101_120000.bak" }, Find<ListBox>(support).Items.Cast<string>());
                     Click(support, "Back up now");
-                    Assert.Equal("The database is backed up.", Find<Label>(support, l => l.Text.StartsWith("The backup")).Text);
+                    Assert.Equal("The database is backed up.", Find<Label>(support, l => l.Text.StartsWith("The d")).Text);
                 }
             }
-            finally { File.Delete(backup); }
+            finally { Directory.Delete(Path.GetDirectoryName(backup), true); }
         }
     
     }

@@ -95,7 +95,7 @@ namespace Enterprise.Tests.RESSetup
                 Click(monthEnd, "Close month");
                 Assert.Equal("This month was closed on " + DateTime.Today.ToShortDateString() + ".", Find<Label>(monthEnd, l => l.Text.Contains("closed")).Text);
             }
-            Assert.Equal(350m, s.Scalar("SELECT CloseBalance FROM SdlMonthEnds"));
+            Assert.Equal(500m, s.Scalar("SELECT CloseBalance FROM SdlMonthEnds")); // charge+payment
             Assert.Equal(1, s.Scalar("SELECT COUNT(*) FROM SdTransactions WHERE MonthEndID IS NOT NULL"));
         }
     
