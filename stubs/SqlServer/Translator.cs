@@ -1,8 +1,9 @@
 // SQL Server stand-in: turns a T-SQL batch into steps run on SQLite. Only the T-SQL the suite's code
 // sends is translated: TOP, ISNULL, GETDATE/DATEADD/DATEDIFF..., CAST/CONVERT, + on strings, table hints,
 // N'...', [names], #temp tables, OUTPUT inserted.X, UPDATE ... FROM, SELECT ... INTO, FOR XML PATH(''),
-// DECLARE/SET/IF/WHILE, and the DDL of database/schema.sql. It also works out the SQL Server type of
-// each result column from the catalog, so readers get int, decimal, bit, datetime... as declared.
+// DECLARE/SET/IF/WHILE, BACKUP/RESTORE DATABASE with a file, and the DDL of database/schema.sql. It also
+// works out the SQL Server type of each result column from the catalog, so readers get int, decimal, bit,
+// datetime... as declared.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,6 +26,7 @@ namespace SqlServerStandIn
     sealed class TranNode : Node { public int Op; } // 0 begin, 1 commit, 2 rollback
     sealed class NoCountNode : Node { public bool On; }
     sealed class ReturnNode : Node { }
+    sealed class BackupNode : Node { public bool Restore; public SqlNode Disk; } // BACKUP/RESTORE DATABASE name TO/FROM DISK = path
     sealed class NoopNode : Node { }
 
     sealed class Translator
@@ -43,7 +45,7 @@ namespace SqlServerStandIn
 
         static readonly HashSet<string> Starts = new(StringComparer.Ordinal) {
             "SELECT", "INSERT", "UPDATE", "DELETE", "DECLARE", "SET", "IF", "ELSE", "BEGIN", "END", "COMMIT", "ROLLBACK",
-            "CREATE", "ALTER", "DROP", "TRUNCATE", "EXEC", "EXECUTE", "PRINT", "RETURN", "WHILE", "GO" };
+            "CREATE", "ALTER", "DROP", "TRUNCATE", "EXEC", "EXECUTE", "PRINT", "RETURN", "WHILE", "GO", "BACKUP", "RESTORE" };
 
         static List<List<Tok>> Units(List<Tok> t)
         {
@@ -178,6 +180,13 @@ namespace SqlServerStandIn
                         if (args.Count >= 2) { string table = args[0], to = args[1]; return new SqlNode { Sql = "ALTER TABLE \"" + table + "\" RENAME TO \"" + to + "\"" }; }
                     }
                     throw new SqlError(2812, "Could not find stored procedure '" + (u.Count > 1 ? u[1].S : "") + "'.");
+                case "BACKUP": case "RESTORE":
+                {
+                    int disk = u.FindIndex(x => x.Is("DISK")), with = FindTop(u, 1, u.Count, "WITH");
+                    if (u.Count < 3 || !u[1].Is("DATABASE") || disk < 0 || disk + 2 >= u.Count || !u[disk + 1].Is("="))
+                        throw new SqlError(102, "Incorrect syntax near '" + u[^1].S + "'.");
+                    return new BackupNode { Restore = u[0].Is("RESTORE"), Disk = Rewrite(Select(u.GetRange(disk + 2, (with < 0 ? u.Count : with) - disk - 2))) };
+                }
                 case "TRUNCATE":
                     return Rewrite(new List<Tok> { W("DELETE"), W("FROM") }.Concat(u.Skip(2)).ToList());
                 default:
@@ -212,6 +221,7 @@ namespace SqlServerStandIn
             Scope(t);
             t = Functions(t);
             Concat(t);
+            CaseTypes(t);
             ForXml(t);
             Top(t);
             var n = new SqlNode();
@@ -396,6 +406,20 @@ namespace SqlServerStandIn
             if (t[i].T == TT.Word && i + 1 < t.Count && t[i + 1].Is("(")) return Lexer.Match(t, i + 1) + 1;
             if (t[i].IsName) { while (i + 2 < t.Count && t[i + 1].Is(".") && t[i + 2].IsName) i += 2; return i + 1; }
             return t[i].T is TT.Num or TT.Str or TT.Var ? i + 1 : a;
+        }
+
+        // ---- a CASE mixing text and number results gives the number, as SQL Server's type precedence does -----
+
+        void CaseTypes(List<Tok> t)
+        {
+            for (int i = t.Count - 1; i >= 0; i--)
+            {
+                if (!t[i].Is("CASE")) continue;
+                var r = CaseType(t, i, t.Count, out int next, out bool text);
+                if (!text || r == null || !r.IsNumber) continue;
+                t.Insert(next, new Tok(TT.Sym, ")"));
+                t.InsertRange(i, new[] { W("TSQL_CONVERT"), new Tok(TT.Sym, "("), new Tok(TT.Str, r.Name), new Tok(TT.Sym, ",") });
+            }
         }
 
         // ---- SELECT ... FOR XML PATH('') string aggregation -----------------------------------
@@ -759,19 +783,7 @@ namespace SqlServerStandIn
                 i = m + 1; return r;
             }
             if (k.Is("NULL")) { i++; return null; }
-            if (k.Is("CASE"))
-            {
-                int d = 0, j = i; SqlType r = null; int start = -1;
-                for (; j < b; j++)
-                {
-                    if (t[j].Is("(")) { j = Lexer.Match(t, j); continue; }
-                    if (t[j].Is("CASE")) { d++; if (d > 1) continue; }
-                    if (d == 1 && (t[j].Is("THEN") || t[j].Is("ELSE"))) { start = j + 1; continue; }
-                    if (d == 1 && start >= 0 && (t[j].Is("WHEN") || t[j].Is("ELSE") || t[j].Is("END"))) { r = SqlType.Max(r, ExprType(t, start, j)); start = -1; if (t[j].Is("ELSE")) start = j + 1; }
-                    if (t[j].Is("END") && --d == 0) break;
-                }
-                i = j + 1; return r;
-            }
+            if (k.Is("CASE")) return CaseType(t, i, b, out i, out _);
             if (k.T == TT.Word && i + 1 < b && t[i + 1].Is("("))
             {
                 int m = Lexer.Match(t, i + 1); var args = Lexer.Split(t, i + 2, m);
@@ -786,6 +798,21 @@ namespace SqlServerStandIn
                 return ColumnType(qual, col);
             }
             i++; return null;
+        }
+
+        /// <summary>The type of the CASE at t[i] (the highest of its results), the index after its END, and whether a result is text.</summary>
+        SqlType CaseType(List<Tok> t, int i, int b, out int next, out bool text)
+        {
+            int d = 0, j = i, start = -1; SqlType r = null; text = false;
+            for (; j < b; j++)
+            {
+                if (t[j].Is("(")) { j = Lexer.Match(t, j); continue; }
+                if (t[j].Is("CASE")) { d++; if (d > 1) continue; }
+                if (d == 1 && start >= 0 && (t[j].Is("WHEN") || t[j].Is("ELSE") || t[j].Is("END"))) { var x = ExprType(t, start, j); text |= x != null && x.IsString; r = SqlType.Max(r, x); start = -1; }
+                if (d == 1 && (t[j].Is("THEN") || t[j].Is("ELSE"))) { start = j + 1; continue; }
+                if (t[j].Is("END") && --d == 0) break;
+            }
+            next = j + 1; return r;
         }
 
         SqlType FuncType(string f, List<Tok> t, List<(int A, int B)> args)

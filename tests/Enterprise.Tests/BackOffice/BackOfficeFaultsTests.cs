@@ -1,0 +1,73 @@
+using System.Linq;
+using System.Windows.Forms;
+using JalvaVel;
+using JalvaVel.LordaliaWCF.Structs;
+using SharedUtils;
+using Xunit;
+
+namespace Enterprise.Tests.BackOffice
+{
+    public partial class BackOfficeTests
+    {
+        [Fact]
+        public void RecipeIsCostedInEditor()
+        {
+            s.SaveRecipeNew(47, 28, new[] { new RecipeProductDetails { ProductId = 20, Qty = 2, CostPrice = 28 } }.ToList());
+            var e = new SulUtils.EditRecipes(47, "");
+            e.Show();
+            var t = field<TreeView>(e, "ProductsTreeView");
+            t.SelectedNode = t.Nodes.Cast<TreeNode>().Single(n => n.Text == "Salt");
+            field<TextBox>(e, "QtyTextBox").Text = "3";
+            field<TextBox>(e, "CostPriceTextBox").Text = "2";
+            click(e, "AddButton_Click");
+            Assert.True(e.Visible);
+            Assert.Equal("34.00", field<TextBox>(e, "TotalCostTextBox").Text);
+        }
+
+        [Fact]
+        public void TipIsPaidToStaff()
+        {
+            sql("INSERT INTO SdlExpenseTypes (ExpenseTypeID,Name) VALUES (18,'EFT'); INSERT INTO SdTransactions (TransactionID,Tip_UserID,Amount,TipPaid) VALUES (900,1,30,0)");
+            new SdlCache(true);
+            var w = new SuAccounting.SuhTipTrans(900);
+            var p = field<ComboBox>(w, "TipPaymentTypeComboBox");
+            Assert.True(p.ItemHeight > p.Font.Height);
+            p.SelectedIndex = 0;
+            click(w, "buttonPayStaff_Click");
+            Assert.Equal(1, s.CountRows("SdTransactions", "WHERE TipPaid_TransactionID=900"));
+        }
+
+        [Fact]
+        public void MonthEndWaitsForTips()
+        {
+            sql("INSERT INTO SdTransactions (ExpenseTypeID,TipPaid,DateEffective) VALUES (27,0,@0)", today.AddDays(-today.Day));
+            var m = new SuReports.SuhMonthEndAnalysis();
+            using (var d = new Dialogs()) { click(m, "CloseMonthButton_Click"); Assert.Contains("gratuities", d.Texts.Single()); }
+            sql("UPDATE SdTransactions SET TipPaid=1");
+            click(m, "CloseMonthButton_Click");
+            click(m, "CloseMonthButton_Click");
+            Assert.Equal(1, s.CountRows("SdlMonthEnds", "WHERE UserID=1"));
+        }
+
+        [Fact]
+        public void AnalysisListsTheProduct()
+        {
+            sql("INSERT INTO SdlProducts (ProductID,Name,ProductTypeID,IsRecipe,StockItem) VALUES (1001,'Soda',1,0,1); INSERT INTO SdClosingStock (DayEndID,ProductID,UnitsAvailable) VALUES (9,1001,17); INSERT INTO SdTransactions (ProductID,Quantity,Amount,SalesReconID,StorageAreaID,StockUpdated) VALUES (1001,3,75,9,1,'1')");
+            new SdlCache(true);
+            new SalesStockAnalysis(SalesStockAnalysis.reportType.Product, new SalesStockAnalysis.StockAnalysisDayEndDetails { FirstSalesReconID = 9, LastSalesReconID = 9, StartDate = today, EndDate = today });
+            var r = workbook("*By Product").RowsUsed().Single(x => x.Cell(1).GetString() == "Soda");
+            Assert.Equal("17 x Units|17 x Units|0|25", string.Join("|", r.Cells(5, 8).Select(c => c.GetString())));
+        }
+
+        [Fact]
+        public void RestoreUndoesADelete()
+        {
+            SdlDB.DataBaseBackupLocal(1);
+            sql("DELETE FROM SdlProducts WHERE ProductID=41");
+            var b = s.GetBackups(1).First();
+            s.RestoreDatabase(out _, b.Name, false);
+            b.Delete();
+            Assert.Equal(1, s.CountRows("SdlProducts", "WHERE ProductID=41"));
+        }
+    }
+}
