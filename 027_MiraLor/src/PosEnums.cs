@@ -36,9 +36,10 @@ namespace MiraLor
     public enum PaymentTypeEnum { Cash = Tran_Type.Cash, CreditCard = Tran_Type.CreditCard, Cheque = Tran_Type.Cheque }
 
     /// <summary>
-    /// The expense types (SdlExpenseTypes.ExpenseTypeID) of gratuities and POS discounts.
+    /// The expense types (SdlExpenseTypes.ExpenseTypeID) of gratuities and POS discounts; a gratuity is the fixed
+    /// type BelraBex's month end looks for (Enums.ExpenseType.Tip).
     /// </summary>
-    public enum ExpenseTypeEnum { Tip = 4 }
+    public enum ExpenseTypeEnum { Tip = 27 }
 
     public enum ExpenseTypesIDs { POSDiscounts = 5 }
 

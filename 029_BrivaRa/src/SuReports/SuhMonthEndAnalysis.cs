@@ -84,9 +84,7 @@ namespace SuReports
                 return;
             }
             // The month's month end, when it was closed before, takes the month's later transactions; a new one is
-            // numbered from its sequence, started as the server starts its own.
-            ScreenData.Execute("INSERT INTO SsSequences (TableName,NextValue,Increment) SELECT 'SdlMonthEnds',ISNULL((SELECT MAX(MonthEndID) FROM SdlMonthEnds),0)+1,1 " +
-                "WHERE NOT EXISTS (SELECT 1 FROM SsSequences WHERE TableName='SdlMonthEnds')");
+            // numbered from its sequence.
             int monthEndID = SdlDB.SQLGetId(ScreenData.Scalar("SELECT MAX(MonthEndID) FROM SdlMonthEnds WHERE MonthEndDate>=@From AND MonthEndDate<@To", "@From", from, "@To", to));
             MonthEndAnalysisClass.doMonthEnd(ref monthEndID, from, false, BelraBex.Enums.MonthEndFilter.All, false, SdlCache.ActiveUserID);
             ScreenData.Execute("UPDATE SdTransactions SET MonthEndID=@MonthEndID WHERE MonthEndID IS NULL AND ISNULL(ExcludeMonthEnds,0)=0 AND DateEffective>=@From AND DateEffective<@To",
