@@ -71,6 +71,8 @@ namespace Enterprise.Tests.POS
         {
             mTimer.Dispose();
             unsubscribe();
+            // The window's balance threads end in an Invoke on it, answered only while its messages are pumped.
+            for (int i = 0; i < 50; i++, Thread.Sleep(20)) Application.DoEvents();
             mForm.Dispose();
             SdlDB.Active = false;
             mCurrentApp.SetValue(null, ShAppTypes.ShBOS);
