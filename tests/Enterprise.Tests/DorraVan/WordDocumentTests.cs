@@ -47,6 +47,7 @@ namespace Enterprise.Tests.DorraVan
         public void Dispose()
         {
             SdlDB.DefaultReportsPath = oldReports;
+            Environment.SetEnvironmentVariable("ENTERPRISE_BROWSER_FILE", null);
             SdlCache.ActiveUser = null;
             Directory.Delete(reports, true);
         }
