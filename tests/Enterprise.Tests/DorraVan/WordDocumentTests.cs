@@ -22,7 +22,7 @@ namespace Enterprise.Tests.DorraVan
     public class WordDocumentTests : IClassFixture<ServerFixture>, IDisposable
     {
         readonly ILordaliaServer s;
-        readonly string reports = Path.Combine(Path.GetTempPath(), "dorravan-" + Guid.NewGuid().ToString("N")) + "/";
+        readonly string reports = Path.Combine(Path.GetTempPath(), "dorravan-" + Guid.NewGuid().ToString("N")) + "/", displayed = Path.GetTempFileName();
         readonly string oldReports = SdlDB.DefaultReportsPath;
 
         public WordDocumentTests(ServerFixture f)
@@ -37,7 +37,7 @@ namespace Enterprise.Tests.DorraVan
             Directory.CreateDirectory(reports + "Temp");
             foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Reports")))
                 File.Copy(file, reports + Path.GetFileName(file));
-            Environment.SetEnvironmentVariable("ENTERPRISE_BROWSER_FILE", reports + "displayed");
+            Environment.SetEnvironmentVariable("ENTERPRISE_BROWSER_FILE", displayed);
             SdlDB.DefaultReportsPath = reports;
             SdlDB.Active = true;
             new SdlCache(true);
@@ -47,7 +47,6 @@ namespace Enterprise.Tests.DorraVan
         public void Dispose()
         {
             SdlDB.DefaultReportsPath = oldReports;
-            Environment.SetEnvironmentVariable("ENTERPRISE_BROWSER_FILE", null);
             SdlCache.ActiveUser = null;
             Directory.Delete(reports, true);
         }
@@ -189,8 +188,8 @@ namespace Enterprise.Tests.DorraVan
             new SulWordCasualInvoiceClass(42, sale("Lunch buffet", 115m, 15m, 20));
             string html = made("", "Lunch buffet", ".html");
             Assert.Contains("TAX INVOICE", File.ReadAllText(html));
-            for (int i = 0; i < 50 && !File.Exists(reports + "displayed"); i++) System.Threading.Thread.Sleep(100);
-            Assert.EndsWith(".html", File.ReadAllLines(reports + "displayed").Last().Trim());
+            for (int i = 0; i < 50 && new FileInfo(displayed).Length == 0; i++) System.Threading.Thread.Sleep(100);
+            Assert.EndsWith(".html", File.ReadAllLines(displayed).Last().Trim());
             File.Delete(html);
 
             venue(v => v.InvoiceFormat = InvoiceConsts.HTML);
