@@ -20,6 +20,8 @@ namespace JalvaVel
 
 		public string PromptLabelText {get {return (PromptLabel.Text != null ? PromptLabel.Text : "");}}
 		System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
+		// Set once the dialog's thread has made its window, so kill() closes it there and not while it is being made.
+		private readonly System.Threading.ManualResetEvent mLoaded = new System.Threading.ManualResetEvent(false);
 		public SulWaitDiag(string pText, string pHeaderText)
 		{
 			InitializeComponent();
@@ -137,9 +139,11 @@ namespace JalvaVel
 			t.Interval = 20;
 			t.Tick += new EventHandler(timer1_Tick);
 			t.Start();
+			mLoaded.Set();
 		}
 		public void kill()
 		{
+			mLoaded.WaitOne(10000);
 			// Exceptions are swallowed, so calling kill after the form is already closed does
 			// nothing.
 			try
