@@ -139,7 +139,7 @@ namespace Enterprise.Tests.BackOffice
             s.SaveRecipeNew(46, 0, new List<RecipeProductDetails> { new RecipeProductDetails { ProductId = 44, Qty = 2, Units = 2, MeasurementTypeId = 0 },
                 new RecipeProductDetails { ProductId = 43, Qty = 250, Units = 1, MeasurementTypeId = 0 }, new RecipeProductDetails { ProductId = 47, Qty = 1, Units = 1, IsRecipe = true, MeasurementTypeId = 0 } });
 
-            // Disposed here: its wait dialog is owned by it, and a finalizer laying it out at exit ends the runner.
+            // Disposed here: its message box is owned by it, and a finalizer laying it out at exit ends the runner.
             using (var recipes = new ManageRecipes()) using (new Dialogs(DialogResult.Yes)) click(recipes, "ReCalcAll_Button_Click");
 
             // A glass that is a quarter of a 120 bottle, two patties at 14, and the sauce's three salts at 2.
