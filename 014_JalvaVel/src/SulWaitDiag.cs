@@ -20,8 +20,10 @@ namespace JalvaVel
 
 		public string PromptLabelText {get {return (PromptLabel.Text != null ? PromptLabel.Text : "");}}
 		System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
-		// Set once the dialog's thread has made its window, so kill() closes it there and not while it is being made.
+		// kill() before the dialog's thread shows it leaves it unshown; once it is being shown, kill() waits until its
+		// window is made and closes it on the dialog's thread.
 		private readonly System.Threading.ManualResetEvent mLoaded = new System.Threading.ManualResetEvent(false);
+		private bool mKilled, mShowing;
 		public SulWaitDiag(string pText, string pHeaderText)
 		{
 			InitializeComponent();
@@ -37,6 +39,7 @@ namespace JalvaVel
 
 		private void ShowForm()
 		{
+			lock (mLoaded) { if (mKilled) return; mShowing = true; }
 			this.ShowDialog();
 		}
 
@@ -143,6 +146,7 @@ namespace JalvaVel
 		}
 		public void kill()
 		{
+			lock (mLoaded) { mKilled = true; if (!mShowing) return; }
 			mLoaded.WaitOne(10000);
 			// Exceptions are swallowed, so calling kill after the form is already closed does
 			// nothing.
