@@ -99,15 +99,15 @@ namespace IXVIZO.Forms
 				ContactsDataGridView.Columns.Add(lName, lName);
 			}
 			ContactsDataGridView.Columns.Add(new DataGridViewComboBoxColumn { Name = "Position", HeaderText = "Position", DataSource = contactTypesBindingSource, ValueMember = "ContactTypeID", DisplayMember = "Name" });
-			// Mono's combo cell keeps the name picked, not its ValueMember, and shows the id as it is: the cell is given
-			// the position's id and shows its name.
+			// Mono's combo cell keeps the name picked, not its ValueMember, reads it with the converter of the value the
+			// cell holds and shows the id as it is: the cell is given the position's id as text and shows its name.
 			ContactsDataGridView.CellValueChanged += (s, e) => {
 				DataGridViewCell lCell = e.RowIndex < 0 ? null : ContactsDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex];
 				DBCommands.ContactTypes lType = lCell != null && lCell.OwningColumn.Name == "Position" && lCell.Value is string ? Array.Find(DBCommands.ContactTypes.mContactTypes, t => t.Name == (string)lCell.Value) : null;
-				if (lType != null) lCell.Value = lType.ContactTypeID;
+				if (lType != null) lCell.Value = lType.ContactTypeID.ToString();
 			};
 			ContactsDataGridView.CellFormatting += (s, e) => {
-				DBCommands.ContactTypes lType = ContactsDataGridView.Columns[e.ColumnIndex].Name == "Position" && e.Value is int ? Array.Find(DBCommands.ContactTypes.mContactTypes, t => t.ContactTypeID == (int)e.Value) : null;
+				DBCommands.ContactTypes lType = ContactsDataGridView.Columns[e.ColumnIndex].Name == "Position" && e.Value != null ? Array.Find(DBCommands.ContactTypes.mContactTypes, t => t.ContactTypeID.ToString() == e.Value.ToString()) : null;
 				if (lType != null) {
 					e.Value = lType.Name;
 					e.FormattingApplied = true;
@@ -188,7 +188,7 @@ namespace IXVIZO.Forms
 			ContactsDataGridView.Rows.Clear();
 			if (mClient.Contacts == null) return;
 			foreach (LanteLio.Client.Contact lContact in mClient.Contacts) {
-				ContactsDataGridView.Rows.Add(lContact.ContactID, lContact.Invoices, lContact.FirstName, lContact.LastName, lContact.Tel, lContact.Cell, lContact.Fax, lContact.Email, lContact.ContactTypeID);
+				ContactsDataGridView.Rows.Add(lContact.ContactID, lContact.Invoices, lContact.FirstName, lContact.LastName, lContact.Tel, lContact.Cell, lContact.Fax, lContact.Email, lContact.ContactTypeID.ToString());
 			}
 		}
 

@@ -66,11 +66,15 @@ namespace LanberixServer
                 });
                 pContext.Response.StatusCode = 500;
             }
-            byte[] lBytes = Encoding.UTF8.GetBytes(lResponse);
-            pContext.Response.ContentType = "text/xml; charset=utf-8";
-            pContext.Response.ContentLength64 = lBytes.Length;
-            pContext.Response.OutputStream.Write(lBytes, 0, lBytes.Length);
-            pContext.Response.Close();
+            try {
+                byte[] lBytes = Encoding.UTF8.GetBytes(lResponse);
+                pContext.Response.ContentType = "text/xml; charset=utf-8";
+                pContext.Response.ContentLength64 = lBytes.Length;
+                pContext.Response.OutputStream.Write(lBytes, 0, lBytes.Length);
+                pContext.Response.Close();
+            } catch (Exception) {
+                // The client has gone before its answer: the call ends here.
+            }
         }
 
         private string invoke(XmlElement pCall)

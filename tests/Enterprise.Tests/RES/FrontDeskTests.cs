@@ -104,12 +104,16 @@ namespace Enterprise.Tests.RES
                 get("SuppAreaNameComboBox").SelectedIndex = 0;
                 DataGridView grid = get("ContactsDataGridView");
                 grid.Rows.Add(null, false, "A", "L", "1", "", "", "a@b.c");
-                grid.CurrentCell = grid.Rows[0].Cells["Position"];
-                grid.BeginEdit(true);
-                ((ComboBox)grid.EditingControl).SelectedIndex = 2;
-                grid.EndEdit();
-                get("buttonSave").PerformClick();
-                Assert.Equal(3, mCrm.Store.Clients.Single(c => c.Name == "Cove").Contacts[0].ContactTypeID);
+                // The second pick is on the contact as the service gave it back.
+                foreach (int index in new[] { 2, 3 })
+                {
+                    grid.CurrentCell = grid.Rows[0].Cells["Position"];
+                    grid.BeginEdit(true);
+                    ((ComboBox)grid.EditingControl).SelectedIndex = index;
+                    grid.EndEdit();
+                    get("buttonSave").PerformClick();
+                    Assert.Equal(index + 1, mCrm.Store.Clients.Single(c => c.Name == "Cove").Contacts[0].ContactTypeID);
+                }
             }
         }
     }
