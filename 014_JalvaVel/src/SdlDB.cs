@@ -847,6 +847,9 @@ namespace JalvaVel
                     }
                 }
                 mDBServer = cf.CreateChannel();
+                // Mono's CreateChannel leaves an ambient transaction on this thread, which the database connections
+                // opened on it later (BelraBex's) would join and keep open.
+                System.Transactions.Transaction.Current = null;
                 if (Type.GetType("Mono.Runtime") != null) mDBServer = (ILordaliaServer)new OneCallAtATime(mDBServer).GetTransparentProxy();
             }
             catch (Exception)

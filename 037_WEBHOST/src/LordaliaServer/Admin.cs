@@ -51,10 +51,12 @@ namespace LordaliaServer
             return new DirectoryInfo(backupFolder()).GetFiles(pVenueID + "_*").OrderByDescending(f => f.LastWriteTimeUtc).ToList();
         }
 
-        /// <summary>Restores a backup of DataBase/Backup (SQL Server's RESTORE DATABASE); the answer is the database server's message.</summary>
+        /// <summary>Restores a backup of DataBase/Backup (SQL Server's RESTORE DATABASE); the answer is the database server's message.
+        /// An empty name (the restore window closed with nothing chosen) restores nothing.</summary>
         public string RestoreDatabase(out bool pDoRestart, string pFile, bool pFromInternet)
         {
             pDoRestart = false;
+            if (string.IsNullOrEmpty(pFile)) return "No backup was chosen: nothing was restored.";
             if (pFromInternet) DownloadBackupFile(pFile);
             string file = Directory.GetFiles(backupFolder(), Path.GetFileName(pFile) + "*").FirstOrDefault() ?? backupFolder() + pFile;
             try

@@ -1,9 +1,13 @@
+using System;
 using System.Linq;
+using System.ServiceModel;
+using System.Transactions;
 using System.Windows.Forms;
 using JalvaVel;
 using JalvaVel.LordaliaWCF.Structs;
 using SharedUtils;
 using Xunit;
+using Timer = System.Windows.Forms.Timer;
 
 namespace Enterprise.Tests.BackOffice
 {
@@ -40,12 +44,18 @@ namespace Enterprise.Tests.BackOffice
         [Fact]
         public void MonthEndWaitsForTips()
         {
+            // RES makes its channel on the thread that later opens BelraBex's own connections: no transaction is left there for them to join.
+            Uri address = field<ServiceHost>(f, "host").Description.Endpoints[0].Address.Uri;
+            SdlDB.CreateChannelFactory(address.Authority + address.AbsolutePath);
+            Assert.Null(Transaction.Current);
             sql("INSERT INTO SdTransactions (ExpenseTypeID,TipPaid,DateEffective) VALUES (27,0,@0)", today.AddDays(-today.Day));
             var m = new SuReports.SuhMonthEndAnalysis();
             using (var d = new Dialogs()) { click(m, "CloseMonthButton_Click"); Assert.Contains("gratuities", d.Texts.Single()); }
             sql("UPDATE SdTransactions SET TipPaid=1");
             click(m, "CloseMonthButton_Click");
             click(m, "CloseMonthButton_Click");
+            // Disposed here: its message box is owned by it, and a finalizer laying it out at exit ends the runner.
+            m.Dispose();
             Assert.Equal(1, s.CountRows("SdlMonthEnds", "WHERE UserID=1"));
         }
 
@@ -64,9 +74,33 @@ namespace Enterprise.Tests.BackOffice
         {
             SdlDB.DataBaseBackupLocal(1);
             sql("DELETE FROM SdlProducts WHERE ProductID=41");
-            var b = s.GetBackups(1).First();
-            s.RestoreDatabase(out _, b.Name, false);
-            b.Delete();
+            // The restore window closed with nothing chosen restores nothing; the newest backup chosen is restored.
+            Func<string, bool> restore = pButton =>
+            {
+                bool restart;
+                SulBackupDiag d = null;
+                using (new Dialogs())
+                using (var timer = new Timer { Interval = 50 })
+                {
+                    timer.Tick += (o, e) =>
+                    {
+                        if ((d = Application.OpenForms.OfType<SulBackupDiag>().FirstOrDefault()) == null) return;
+                        timer.Stop();
+                        ListViewItem newest = field<ListView>(d, "BackupListView").Items[0];
+                        newest.Selected = newest.Focused = pButton == "RestoreButton_Click";
+                        click(d, pButton);
+                    };
+                    timer.Start();
+                    SdlDB.DataBaseRestore(1, out restart);
+                }
+                // Disposed here: its message box is owned by it, and a finalizer laying it out at exit ends the runner.
+                d.Dispose();
+                return restart;
+            };
+            Assert.False(restore("CloseButton_Click"));
+            Assert.Equal(0, s.CountRows("SdlProducts", "WHERE ProductID=41"));
+            Assert.True(restore("RestoreButton_Click"));
+            s.GetBackups(1).First().Delete();
             Assert.Equal(1, s.CountRows("SdlProducts", "WHERE ProductID=41"));
         }
     }
