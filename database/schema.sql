@@ -851,7 +851,7 @@ CREATE TABLE SdlAttractions (
     IsActive bit NULL
 );
 
--- The venue's monthly budget per sales category (SuhBudgets, issue 13).
+-- The venue's monthly budget per sales category (SuhBudgets).
 CREATE TABLE SdlBudgets (
     BudgetID int IDENTITY(1,1) PRIMARY KEY,
     VenueID int NULL,
@@ -2435,7 +2435,7 @@ CREATE TABLE SdVenues (
     SMSWebService nvarchar(255) NULL
 );
 
--- The venue's settings the RES setup screens keep (key cards, bank, invoice layout; issue 13).
+-- The venue's settings the RES setup screens keep (key cards, bank, invoice layout).
 ALTER TABLE SdVenues ADD KeyCardProvider int NULL;
 ALTER TABLE SdVenues ADD KeyCardHostName nvarchar(255) NULL;
 ALTER TABLE SdVenues ADD KeyCardPortNumber int NULL;
@@ -2831,7 +2831,7 @@ CREATE TABLE UnitDetails (
     Name nvarchar(255) NULL
 );
 
--- LANREVO (005/030, issue 6): columns that the booking engine's own classes (SdlContact, SdlVenue, SdlVenues,
+-- LANREVO (005/030): columns that the booking engine's own classes (SdlContact, SdlVenue, SdlVenues,
 -- SdlChannels, SdlAccount) and its commission look-up read, added to the tables above.
 ALTER TABLE SdAccounts ADD AccountType nvarchar(255) NULL;
 ALTER TABLE SdAccounts ADD ChannelID int NULL;
@@ -2883,7 +2883,7 @@ ALTER TABLE SdVenues ADD SendGuestConfirmationSMS bit NULL;
 ALTER TABLE SdVenues ADD SendVenueConfirmationSMS bit NULL;
 ALTER TABLE SxAccountRateNames ADD ChannelID int NULL;
 
--- BelraBex (021/007/002, issue 7): the columns and tables that the newer layer's own classes (month rates,
+-- BelraBex (021/007/002): the columns and tables that the newer layer's own classes (month rates,
 -- custom rates, products, reservations, users, contacts, accounts' credit limits, activity log, terminals,
 -- invoice layouts, accounting exports) read and write, added to the tables above.
 ALTER TABLE SdlProducts ADD CostPrice decimal(18,4) NULL;
@@ -2971,7 +2971,7 @@ CREATE TABLE SdlUserCashupPayments (
     Amount decimal(18,2) NULL
 );
 
--- JalriTro (035, issue 18): the contact's further details and the user's venue, nickname and super user flag,
+-- JalriTro (035): the contact's further details and the user's venue, nickname and super user flag,
 -- which the LorreRex converter writes through SdlContact.
 ALTER TABLE SdContacts ADD CountryID int NULL;
 ALTER TABLE SdContacts ADD AddressHomeAddress nvarchar(max) NULL;
@@ -2983,7 +2983,7 @@ ALTER TABLE SdUsers ADD VenueID int NULL;
 ALTER TABLE SdUsers ADD LastVenueID int NULL;
 ALTER TABLE SdUsers ADD Nickname nvarchar(255) NULL;
 
--- POS (027, issue 14): the tables' and lines' columns that MiraLor's table list, invoices and queries read.
+-- POS (027): the tables' and lines' columns that MiraLor's table list, invoices and queries read.
 ALTER TABLE SdPosTabs ADD DateCreated datetime NULL;
 ALTER TABLE SdPosTabs ADD TableTypeID int NULL;
 ALTER TABLE SdPosTabs ADD ContactID int NULL;
@@ -3006,7 +3006,7 @@ ALTER TABLE SdPosTabs ADD BuyerLPONumber nvarchar(255) NULL;
 ALTER TABLE SdTransactions ADD LevySource_TransactionID int NULL;
 ALTER TABLE SdTransactions ADD IsPrePaid bit NOT NULL DEFAULT 0;
 
--- WEBHOST (037, issue 15): what the Web API's BelraBex classes store: a reservation's attachments, a guest's
+-- WEBHOST (037): what the Web API's BelraBex classes store: a reservation's attachments, a guest's
 -- check-in details and photo, users' recent folios and calendar settings, the devices the programs run on.
 -- SsScripts (above) is keyed by the IDs the update scripts carry.
 ALTER TABLE SdAttachments ADD ReservationID int NULL;
@@ -3032,7 +3032,7 @@ CREATE TABLE SdlUserCalendarProperties (
     DaysShown int NULL
 );
 
--- LordaliaServer (037 WEBHOST, issue 16): the columns and tables behind the service's data contracts that the
+-- LordaliaServer (037 WEBHOST): the columns and tables behind the service's data contracts that the
 -- tables above lack (users' settings, POS tabs, invoices' buyer and fiscal details, the POS's lists), added to them.
 ALTER TABLE SdUsers ADD CommCalculateExclTaxes bit NULL;
 ALTER TABLE SdUsers ADD CommDeductCCPerc float NULL;
@@ -3205,7 +3205,7 @@ CREATE TABLE GarletorRelationshipTypes (
     Name nvarchar(255) NULL
 );
 
--- LordaliaServer's POS, stock and recipe operations (037 WEBHOST, issue 16): what a stock loss and a stock-take
+-- LordaliaServer's POS, stock and recipe operations (037 WEBHOST): what a stock loss and a stock-take
 -- schedule record, who has a recipe open, each move of stock on hand, the order the POS shows its buttons in, the
 -- venue's Daldefen, NightsBridge and fiscal-device settings, and the lines a tab posted to the remote system.
 ALTER TABLE SdlStockLoss ADD Quantity smallint NULL;

@@ -32,7 +32,7 @@ namespace BelraBex
             return loadWhere("RateNameID=@RateNameID AND MonthVal=@Month AND YearVal=@Year", pRateNameID, pMonth, pYear);
         }
 
-        private bool loadWhere(string pWhere, int pRateNameID, int pMonth, int pYear)
+        private bool loadWhere(string pWhere, int pRateNameID, int pMonth, int pYear, int pVenueID = 0)
         {
             mRateVals = null;
             if (pRateNameID <= 0) return false;
@@ -43,6 +43,7 @@ namespace BelraBex
                 db.AddParameter("@RateNameID", DbType.Int32, pRateNameID, ParameterDirection.Input);
                 db.AddParameter("@Month", DbType.Int32, pMonth, ParameterDirection.Input);
                 db.AddParameter("@Year", DbType.Int32, pYear, ParameterDirection.Input);
+                db.AddParameter("@VenueID", DbType.Int32, pVenueID, ParameterDirection.Input);
                 using (DbDataReader dr = db.ExecuteReader())
                 {
                     while (dr.Read())
@@ -114,7 +115,7 @@ namespace BelraBex
         {
             BrameviaMonthRates rates = new BrameviaMonthRates();
             rates.loadWhere("RateNameID=@RateNameID AND ProductID IS NOT NULL AND IsPackage=" + DatabaseHandler.SQLBoolean(true)
-                + (pVenueID > 0 ? " AND (VenueID IS NULL OR VenueID=" + pVenueID + ")" : ""), pRateNameID, 0, 0);
+                + (pVenueID > 0 ? " AND (VenueID IS NULL OR VenueID=@VenueID)" : ""), pRateNameID, 0, 0, pVenueID);
             return rates;
         }
 

@@ -102,7 +102,7 @@ namespace BelraBex
         /// <summary>True when any month rate prices the product.</summary>
         public static bool IsProductLinkedToRate(int pProductID)
         {
-            return SBase.Utils.CountRows("SdMonthRates", "WHERE ProductID=" + SBase.Utils.SQLSetIdStr(pProductID)) > 0;
+            return SBase.Utils.CountRows("SdMonthRates", "WHERE ProductID=@ProductID", new System.Data.SqlClient.SqlParameter("@ProductID", pProductID)) > 0;
         }
 
         /// <summary>

@@ -157,14 +157,17 @@ namespace BelraBex
         public static List<CalendarReservation> LoadAllReservations(DateTime pStartDate, DateTime pEndDate, CalendarType pCalendarType, List<int> pProductIDs)
         {
             List<CalendarReservation> lReservations = new List<CalendarReservation>();
+            string lProducts = "";
+            for (int i = 0; pProductIDs != null && i < pProductIDs.Count; i++) lProducts += (i == 0 ? "" : ",") + "@Product" + i;
             using (IDatabase lDb = DatabaseHandler.GetDatabaseHandler())
             {
                 lDb.CreateCommand("SELECT R.ReservationID,R.Group_ReservationID,R.ProductID,R.ReservationStatusID,C.FirstName,C.LastName,R.DateArrival,R.DateDepart FROM SdReservations R LEFT JOIN SdContacts C ON C.ContactID=R.ContactID " +
                                   "WHERE R.IsActive=1 AND R.DateArrival<@End AND R.DateDepart>@Start AND ISNULL(R.IsConference,0)=@Conference" +
-                                  (pProductIDs != null && pProductIDs.Count > 0 ? " AND R.ProductID IN (" + string.Join(",", pProductIDs) + ")" : "") + " ORDER BY R.DateArrival,R.ReservationID");
+                                  (lProducts.Length > 0 ? " AND R.ProductID IN (" + lProducts + ")" : "") + " ORDER BY R.DateArrival,R.ReservationID");
                 lDb.AddParameter("@Start", DbType.DateTime, pStartDate, ParameterDirection.Input);
                 lDb.AddParameter("@End", DbType.DateTime, pEndDate, ParameterDirection.Input);
                 lDb.AddParameter("@Conference", DbType.Boolean, pCalendarType == CalendarType.Conferences, ParameterDirection.Input);
+                for (int i = 0; pProductIDs != null && i < pProductIDs.Count; i++) lDb.AddParameter("@Product" + i, DbType.Int32, pProductIDs[i], ParameterDirection.Input);
                 using (DbDataReader lDr = lDb.ExecuteReader())
                     while (lDr.Read())
                         lReservations.Add(new CalendarReservation

@@ -50,6 +50,7 @@ namespace BelraBex
                     lSQL += exludeUploaded("Link_TransactionID", "SxInvoiceTransaction.TransactionID");
 
                     lDB.CreateCommand(lSQL);
+                    addIDParameters(lDB, pStartExportID, pExportID);
                     // A timeout of 0 removes the time limit for this correlated query.
                     lDB.SetCommandTimeout(0);
                     using (System.Data.Common.DbDataReader lDR = lDB.ExecuteReader())

@@ -64,9 +64,7 @@ namespace JalvaVel
             public string LocalPath { get { return (string)this["LocalPath"]; } set { this["LocalPath"] = value; } }
             public string AutoSave { get { return (string)this["AutoSave"]; } set { this["AutoSave"] = value; } }
             public bool IsDBServerStringNull() { return IsNull("DBServerString"); }
-            public bool IsConnectionStringNull() { return IsNull("ConnectionString"); }
             public bool IsReportsPathNull() { return IsNull("ReportsPath"); }
-            public bool IsLocalPathNull() { return IsNull("LocalPath"); }
             public bool IsAutoSaveNull() { return IsNull("AutoSave"); }
         }
 

@@ -45,6 +45,7 @@ namespace BelraBex {
                             "(SELECT TOP 1 SdlPastelMappings.InternalGuid FROM SdlPastelMappings WHERE SdlPastelMappings.InvoiceID = I.InvoiceID),(SELECT TOP 1 SdlPastelMappings.Pastel_InternalID FROM SdlPastelMappings WHERE SdlPastelMappings.PosRevenueID IS NOT NULL AND SdlPastelMappings.PosRevenueID = " + pInv_PosRevIDsQry + ")," + pInv_PosRevIDsQry +
                             ",(SELECT TOP 1 G2.GLAccount FROM SdlGLCodes G2 WHERE G2.PosRevenueID = " + pInv_PosRevIDsQry + ") FROM SdInvoices I WHERE " + getIDString("I", pStartExportID, pExportID) + exludeUploaded("InvoiceID", "I.InvoiceID") + (pAccountID > 0 ? " AND I.AccountID=" + pAccountID.ToString() : "") + " AND I.Pastel_ExportID = 1";
                         DBI.CreateCommand(sql, null);
+                        addIDParameters(DBI, pStartExportID, pExportID);
                         DBI.SetCommandTimeout(0);
                         // @Date is the cut-off for allocated transactions counted into the opening
                         // balance; unallocated amounts are always counted.
@@ -215,6 +216,7 @@ namespace BelraBex {
                     sql += " ORDER BY I.InvoiceID";
                     int prevInvoiceID = -1;
                     DBI.CreateCommand(sql, null);
+                    addIDParameters(DBI, pStartExportID, pExportID);
                     DBI.SetCommandTimeout(0);
                     using (DbDataReader DR = DBI.ExecuteReader()) {
                         while (DR.Read()) {

@@ -200,10 +200,16 @@ namespace BelraBex
             }
         }
 
-        /// <summary>The exports from pStartExportID to pExportID: "Pastel_ExportID&gt;=1 AND Pastel_ExportID&lt;=4".</summary>
+        /// <summary>The exports from pStartExportID to pExportID: "Pastel_ExportID&gt;=@StartExportID AND Pastel_ExportID&lt;=@ExportID", the parameters addIDParameters gives.</summary>
         private static string getIDString(int pStartExportID, int pExportID)
         {
-            return "Pastel_ExportID>=" + pStartExportID + " AND Pastel_ExportID<=" + pExportID;
+            return "Pastel_ExportID>=@StartExportID AND Pastel_ExportID<=@ExportID";
+        }
+
+        private static void addIDParameters(IDatabase pDB, int pStartExportID, int pExportID)
+        {
+            pDB.AddParameter("@StartExportID", DbType.Int32, pStartExportID, ParameterDirection.Input);
+            pDB.AddParameter("@ExportID", DbType.Int32, pExportID, ParameterDirection.Input);
         }
 
         private static string getIDString(string pAlias, int pStartExportID, int pExportID)

@@ -123,7 +123,6 @@ namespace SuhCalndr
             }
         }
 
-        public int RowCount { get { return mRows.Count; } }
         public int DayCount { get { return mDays; } }
         public string View { get { return mView; } }
 
@@ -223,11 +222,6 @@ namespace SuhCalndr
             if (row.ProductID < 0) return mView == "Avail" ? freeRooms(row.ProductTypeID, date).ToString() : "";
             BrameviaReservation res = bookingAt(row.ProductID, date);
             return res == null ? "" : bookingText(res);
-        }
-
-        public string RowName(int pRow)
-        {
-            return mRows[pRow].Name;
         }
 
         #endregion

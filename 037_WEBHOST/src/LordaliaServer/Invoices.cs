@@ -37,7 +37,9 @@ namespace LordaliaServer
         {
             if (pInvoice.Transactions == null) pInvoice.Transactions = new List<BrameviaTransaction>();
             List<int> have = pInvoice.Transactions.Select(t => t.TransactionID).ToList();
-            pInvoice.Transactions.AddRange(loadTrans("WHERE TransactionID IN (" + idList(pTransIDs) + ") AND " + cLive + " ORDER BY TransactionID").Where(t => !have.Contains(t.TransactionID)));
+            List<object> args = new List<object>();
+            string ids = idList(pTransIDs, args);
+            pInvoice.Transactions.AddRange(loadTrans("WHERE TransactionID IN (" + ids + ") AND " + cLive + " ORDER BY TransactionID", args.ToArray()).Where(t => !have.Contains(t.TransactionID)));
         }
 
         /// <summary>

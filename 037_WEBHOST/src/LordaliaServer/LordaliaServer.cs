@@ -270,11 +270,12 @@ namespace LordaliaServer
             exec("UPDATE SsSequences SET NextValue=(SELECT MAX(" + pKey + ") FROM " + pTable + ")+1 WHERE TableName=@p0 AND NextValue<=(SELECT MAX(" + pKey + ") FROM " + pTable + ")", pTable);
         }
 
-        /// <summary>"1,2,3" of pIDs, for an IN (...) list; "-1" when there are none.</summary>
-        internal static string idList(IEnumerable<int> pIDs)
+        /// <summary>"@p4,@p5,@p6" for an IN (...) list: pIDs (-1 when there are none) added to pArgs as those parameters.</summary>
+        internal static string idList(IEnumerable<int> pIDs, List<object> pArgs)
         {
-            string s = pIDs == null ? "" : string.Join(",", pIDs.Select(i => i.ToString()));
-            return s.Length == 0 ? "-1" : s;
+            List<int> ids = pIDs == null ? new List<int>() : pIDs.ToList();
+            if (ids.Count == 0) ids.Add(-1);
+            return string.Join(",", ids.Select(i => { pArgs.Add(i); return "@p" + (pArgs.Count - 1); }));
         }
 
         /// <summary>A copy of pSource's public members into a new T's members of the same name and type.</summary>

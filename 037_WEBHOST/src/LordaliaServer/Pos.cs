@@ -92,9 +92,9 @@ namespace LordaliaServer
         /// <summary>Moves the lines (and their levies) to another tab.</summary>
         public void TransferPOSTrans(List<int> pTransIDs, int pPosTabID, int pActiveUserID, int pSuperVisorUserID)
         {
-            string ids = idList(pTransIDs);
-            exec("UPDATE SdTransactions SET PosTabID=@p0,DateChanged=@p1,Change_UserID=@p2,ChangeReason=@p3 WHERE (TransactionID IN (" + ids + ") OR Levy_SourceID IN (" + ids + ")) AND " + cLive,
-                pPosTabID, DateTime.Now, pActiveUserID, "POS Tab changed" + (pSuperVisorUserID > 0 ? " (supervisor " + pSuperVisorUserID + ")" : ""));
+            List<object> args = new List<object> { pPosTabID, DateTime.Now, pActiveUserID, "POS Tab changed" + (pSuperVisorUserID > 0 ? " (supervisor " + pSuperVisorUserID + ")" : "") };
+            string ids = idList(pTransIDs, args);
+            exec("UPDATE SdTransactions SET PosTabID=@p0,DateChanged=@p1,Change_UserID=@p2,ChangeReason=@p3 WHERE (TransactionID IN (" + ids + ") OR Levy_SourceID IN (" + ids + ")) AND " + cLive, args.ToArray());
         }
 
         public void TransferPOSToAccount(List<int> pTransIDs, int pAccountID, int pActiveUserID, bool pIsTip, string pLocation)
@@ -108,11 +108,11 @@ namespace LordaliaServer
         /// </summary>
         public void TransferPOSTransactions(List<int> pTransIDs, int pContactID, int pAccountID, int pResID, int pActiveUserID, bool pIsTip, string pLocation)
         {
-            string ids = idList(pTransIDs);
+            List<object> args = new List<object> { pResID > 0 ? (object)pResID : null, pAccountID > 0 ? (object)pAccountID : null, pContactID > 0 ? (object)pContactID : null, DateTime.Now, pActiveUserID, pLocation ?? "" };
+            string ids = idList(pTransIDs, args);
             exec("UPDATE SdTransactions SET ReservationID=@p0,TransferedFrom_ReservationID=ISNULL(TransferedFrom_ReservationID,@p0),AccountID=@p1,ContactID=@p2,IsCashSale=0,IsTransferred=1,"
                 + "Conf_ReservationID=CASE WHEN @p5='Conf' THEN @p0 ELSE Conf_ReservationID END,DateChanged=@p3,Change_UserID=@p4" + (pIsTip ? ",Tip_AccountID=@p1" : "")
-                + " WHERE (TransactionID IN (" + ids + ") OR Levy_SourceID IN (" + ids + ")) AND " + cLive,
-                pResID > 0 ? (object)pResID : null, pAccountID > 0 ? (object)pAccountID : null, pContactID > 0 ? (object)pContactID : null, DateTime.Now, pActiveUserID, pLocation ?? "");
+                + " WHERE (TransactionID IN (" + ids + ") OR Levy_SourceID IN (" + ids + ")) AND " + cLive, args.ToArray());
             updateBalances(pResID);
         }
 
@@ -192,7 +192,8 @@ namespace LordaliaServer
         public void PosPlateNow(ref string pResp, PosPlateDetails pPlateDetails)
         {
             List<BrameviaTransaction> trans = pPlateDetails.TransToPlate ?? new List<BrameviaTransaction>();
-            exec("UPDATE SdTransactions SET HasBeenPlated=1 WHERE TransactionID IN (" + idList(trans.Select(t => t.TransactionID)) + ")");
+            List<object> args = new List<object>();
+            exec("UPDATE SdTransactions SET HasBeenPlated=1 WHERE TransactionID IN (" + idList(trans.Select(t => t.TransactionID), args) + ")", args.ToArray());
             string slip = slipHeader("Plated") + "Table : " + scalarString("SELECT Name FROM SdPosTabs WHERE PosTabID=@p0", pPlateDetails.PosTabID) + "\n" + new string('-', 40) + "\n"
                 + string.Concat(trans.Select(t => t.Quantity + " X " + t.Comments + "\n"));
             pResp = trans.Count == 0 ? "" : printSlip(terminalPrinter(pPlateDetails.PosTerminal), slip);
@@ -246,7 +247,9 @@ namespace LordaliaServer
         public bool GeneratePOSCreditNote(ref BrameviaInvoice pCreditInvoice, ref string pSmartPay, BrameviaPosTab pPosTab, List<int> pTranList, int pActiveUserID, string pReason)
         {
             pSmartPay = "";
-            List<BrameviaTransaction> trans = loadTrans("WHERE TransactionID IN (" + idList(pTranList) + ") AND " + cLive);
+            List<object> args = new List<object>();
+            string ids = idList(pTranList, args);
+            List<BrameviaTransaction> trans = loadTrans("WHERE TransactionID IN (" + ids + ") AND " + cLive, args.ToArray());
             if (pPosTab == null || pPosTab.PosTabID <= 0 || trans.Count == 0) return false;
             List<BrameviaTransaction> reversals = new List<BrameviaTransaction>();
             foreach (BrameviaTransaction t in trans)
@@ -265,6 +268,7 @@ namespace LordaliaServer
             foreach (BrameviaTransaction rev in reversals)
                 exec("INSERT INTO SxInvoiceTransaction (InvoiceID,TransactionID,Amount,IsPayment,IsCancelled,DateCreated,VenueID) VALUES (@p0,@p1,@p2,0,0,@p3,@p4)",
                     inv.InvoiceID, rev.TransactionID, rev.Amount, DateTime.Now, venueID);
+            exec("UPDATE SdTransactions SET InvoiceID=@p0 WHERE TransactionID IN (SELECT TransactionID FROM SxInvoiceTransaction WHERE InvoiceID=@p0)", inv.InvoiceID);
             reversals.ForEach(r => r.InvoiceID = inv.InvoiceID);
             inv.Transactions = reversals;
             inv.IssueDate = inv.DateCreated = DateTime.Now;

@@ -83,7 +83,7 @@ namespace LordaliaServer
 
         public List<SubCategory> GetSubCategoryDisplaySequences(int pPOSTerminalID, int pProductTypeID)
         {
-            Dictionary<int, int> order = displaySequences(pPOSTerminalID, "SubCategoryID", "ProductID IS NULL AND ProductTypeID=" + pProductTypeID);
+            Dictionary<int, int> order = displaySequences(pPOSTerminalID, "SubCategoryID", "ProductID IS NULL AND ProductTypeID=@p1", pProductTypeID);
             return list<SubCategory>("SELECT * FROM SdlSubCategories WHERE ProductTypeID=@p0", pProductTypeID)
                 .OrderBy(s => order.ContainsKey(s.SubCategoryID) ? order[s.SubCategoryID] : int.MaxValue).ThenBy(s => s.Name).ToList();
         }
@@ -91,16 +91,17 @@ namespace LordaliaServer
         /// <summary>The category's products (of the subcategory in any of their five, when one is given) in the terminal's display order.</summary>
         public List<BrameviaProduct> GetProductDisplaySequences(int pPOSTerminalID, int pProductTypeID, int pSubCategoryID)
         {
-            Dictionary<int, int> order = displaySequences(pPOSTerminalID, "ProductID", "ProductTypeID=" + pProductTypeID + " AND ISNULL(SubCategoryID,-1)=" + pSubCategoryID);
+            Dictionary<int, int> order = displaySequences(pPOSTerminalID, "ProductID", "ProductTypeID=@p1 AND ISNULL(SubCategoryID,-1)=@p2", pProductTypeID, pSubCategoryID);
             string where = pSubCategoryID > 0 ? " AND @p1 IN (SubCategoryID,SubCategoryID2,SubCategoryID3,SubCategoryID4,SubCategoryID5)" : "";
             return load<BrameviaProduct>("SELECT * FROM SdlProducts WHERE ProductTypeID=@p0" + where, cProductMap, pProductTypeID, pSubCategoryID)
                 .OrderBy(p => order.ContainsKey(p.ProductID) ? order[p.ProductID] : int.MaxValue).ThenBy(p => p.Name).ToList();
         }
 
-        private static Dictionary<int, int> displaySequences(int pPOSTerminalID, string pColumn, string pWhere)
+        /// <summary>pColumn's display sequences on the terminal (@p0) where pWhere holds, its values @p1, @p2.</summary>
+        private static Dictionary<int, int> displaySequences(int pPOSTerminalID, string pColumn, string pWhere, params object[] pArgs)
         {
             Dictionary<int, int> order = new Dictionary<int, int>();
-            foreach (DataRow row in table("SELECT " + pColumn + ",DisplaySequence FROM SdlPOSDisplaySequences WHERE POSTerminalID=@p0 AND " + pWhere, pPOSTerminalID).Rows)
+            foreach (DataRow row in table("SELECT " + pColumn + ",DisplaySequence FROM SdlPOSDisplaySequences WHERE POSTerminalID=@p0 AND " + pWhere, new object[] { pPOSTerminalID }.Concat(pArgs).ToArray()).Rows)
                 order[Convert.ToInt32(row[0])] = row[1] == DBNull.Value ? int.MaxValue : Convert.ToInt32(row[1]);
             return order;
         }

@@ -2,7 +2,7 @@ using JalvaVel.LordaliaWCF;
 
 namespace LordaliaServer
 {
-    /// <summary>The operations the RES setup screens (issue 13) save through: the venue's settings and the currencies.</summary>
+    /// <summary>The operations the RES setup screens save through: the venue's settings and the currencies.</summary>
     public partial class LordaliaServer
     {
         /// <summary>

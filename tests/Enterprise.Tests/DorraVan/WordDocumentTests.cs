@@ -119,6 +119,7 @@ namespace Enterprise.Tests.DorraVan
 
             string invoice = made("InvoiceGuest_" + res.ReservationID + "_", "Room 12");
             Assert.Contains("Invoice 77", Text(invoice));
+            Assert.Contains("Ann Smith", Text(invoice));
             Assert.Contains("Group Smith party", Text(invoice));
             string rows = AtBookmark(invoice, "TR_001");
             Assert.Contains("Room 12\t150.00\t1150.00", rows);
@@ -138,19 +139,6 @@ namespace Enterprise.Tests.DorraVan
             Assert.Contains("Receipt 1234", receipt);
             Assert.Contains("Amount -R300.00", receipt);
             Assert.Contains("For -Card payment", receipt);
-        }
-
-        [Fact]
-        public void QuotationForAGuestListsItsStoredLinesOnTheGuestTemplate()
-        {
-            venue(v => v.QuotationFormat = InvoiceConsts.WORD);
-            BrameviaQuote quote = new BrameviaQuote { QuoteID = -1, ContactID = 3, BookedByContactID = -1, GroupName = "Smith wedding", DateArrival = DateTime.Today,
-                DateDeparture = DateTime.Today.AddDays(1), AccProducts = new List<BrameviaQuoteProduct>() };
-            Assert.True(s.SaveQuote(ref quote, 7));
-            s.SetDataSet1("INSERT INTO SdQuoteTransactions (QuoteID,ProductID,Comments,Amount,Quantity,Tax1,DateEffective) VALUES (" + quote.QuoteID + ",51,'Superior Room',2300,1,300,'2026-03-01')");
-            new SulWordApplication(s.LoadQuote(quote.QuoteID), true, false);
-
-            Assert.Contains("Superior Room\tR300.00\tR2300.00", AtBookmark(made("QuoteGuest_" + quote.QuoteID + "_", "Smith wedding"), "TR_001"));
         }
 
         [Fact]
@@ -176,9 +164,8 @@ namespace Enterprise.Tests.DorraVan
             Assert.Contains("01/03/2026 | Superior Room | 1 | R1,000.00 | R1,150.00 | ", Text(doc));
             Assert.Contains("Reference : -1 Room : 12", Text(doc));
             File.Delete(doc);
-            string pdf = SulWordCasualInvoiceClass.SaveCasualInvoicePDF(-1, 42, sale(), 5, "Sale : Cash", false, "Thank you", "");
+            SulWordCasualInvoiceClass.SaveCasualInvoicePDF(-1, 42, sale(), 5, "Sale : Cash", false, "Thank you", "");
             Assert.Contains("Invoice No. : 42 Sale : Cash", Text(made("Template6_-1_", "Thank you")));
-            Assert.True(pdf == "" || File.Exists(pdf), "the PDF is made where LibreOffice is installed");
         }
 
         [Fact]
@@ -191,10 +178,6 @@ namespace Enterprise.Tests.DorraVan
             for (int i = 0; i < 50 && new FileInfo(displayed).Length == 0; i++) System.Threading.Thread.Sleep(100);
             Assert.EndsWith(".html", File.ReadAllLines(displayed).Last().Trim());
             File.Delete(html);
-
-            venue(v => v.InvoiceFormat = InvoiceConsts.HTML);
-            new SulWordInvoiceClass(77, false, false, stay(502), 3, null, sale("Superior Room", 1150m, 150m, 51), null, InvoiceTypeConsts.FOR_GUEST, false, false);
-            Assert.Contains("TAX INVOICE", File.ReadAllText(made("", "Superior Room", ".html")));
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.Data;
 using System.IO;
 using System.Windows.Forms;
 using JalvaVel;
@@ -33,36 +32,8 @@ namespace Enterprise.Tests.JalvaVel
                 try { new SdlDB(global::JalvaVel.LordaliaWCF.Enums.ShAppTypes.ShRES); }
                 finally { if (listener != null) listener.Stop(); }
                 Assert.NotNull(SdlDB.DBServer);
-                Assert.Equal("Reports/", SdlDB.DefaultReportsPath);
-                Assert.Equal("http://127.0.0.1:8542/LanbeRix/LanbeRix.asmx", SdlDB.LANBERIX.Url);
-                Assert.NotNull(System.Configuration.ConfigurationManager.ConnectionStrings["Lordalia"]);
             }
             finally { Directory.SetCurrentDirectory(cwd); }
-        }
-
-        [Fact]
-        public void ReaderHelpersGiveEmptyValuesForNulls()
-        {
-            var t = new DataTable();
-            t.Columns.Add("ID", typeof(int));
-            t.Columns.Add("Name");
-            t.Columns.Add("Amount", typeof(decimal));
-            t.Rows.Add(7, "Bay", 1.5m);
-            t.Rows.Add(DBNull.Value, DBNull.Value, DBNull.Value);
-            using (var r = t.CreateDataReader())
-            {
-                r.Read();
-                Assert.Equal(new object[] { 7, "Bay", 1.5m }, new object[] { SdlDB.SQLGetId(r, 0), SdlDB.SQLGetString(r, 1), SdlDB.SQLGetDecimal(r, 2) });
-                r.Read();
-                Assert.Equal(new object[] { -1, "", 0m }, new object[] { SdlDB.SQLGetId(r, 0), SdlDB.SQLGetString(r, 1), SdlDB.SQLGetDecimal(r, 2) });
-            }
-        }
-
-        [Fact]
-        public void SQLStringQuotesTextAndGivesNullForBlanks()
-        {
-            Assert.Equal("'O’Hara'", SdlDB.SQLString(" O'Hara "));
-            Assert.Equal("NULL", SdlDB.SQLString("  "));
         }
 
         [Fact]

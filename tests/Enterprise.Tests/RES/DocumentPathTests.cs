@@ -60,36 +60,27 @@ namespace Enterprise.Tests.RES
         public void QuotationIsMadeFromItsTemplate()
         {
             r.Sql("UPDATE SdVenues SET QuotationFormat=1");
-            var q = new BrameviaQuote { QuoteID = -1, ContactID = 100, DateArrival = DateTime.Today.AddDays(5), DateDeparture = DateTime.Today.AddDays(6),
+            var q = new BrameviaQuote { QuoteID = -1, ContactID = 100, RateNameID = 1, DateArrival = DateTime.Today.AddDays(5), DateDeparture = DateTime.Today.AddDays(6),
                 AccProducts = new List<BrameviaQuoteProduct> { new BrameviaQuoteProduct { ProductID = 21 } } };
             r.S.SaveQuote(ref q, 7);
             var s = new SuhQuote(q.QuoteID);
             s.Show();
             Click(s, "PrintButton");
-            Assert.Matches("Quotation " + q.QuoteID + ".*Ann Smith.*Suite 1", Word(Made("QuoteGuest_" + q.QuoteID + "_*.doc")));
+            string doc = Made("QuoteGuest_" + q.QuoteID + "_*.doc");
+            Assert.Matches("Quotation " + q.QuoteID + ".*Ann Smith.*Suite 1", Word(doc));
+            Assert.Matches("234.78\t.*1800.00", Support.Word.AtBookmark(doc, "TR_001"));
         }
 
         [Fact]
-        public void WordInvoiceIsSavedInTemp()
-        {
-            Assert.Contains("Ann Smith", Word(Invoice(1, "InvoiceGuest_500_*.doc")));
-        }
-
-        [Fact]
-        public void HtmlInvoiceIsShownInTheBrowser()
-        {
-            string page = Invoice(3, "*.html");
-            Thread.Sleep(2000);
-            Assert.EndsWith("\t" + page + "\n", File.ReadAllText(shown));
-        }
-
-        [Fact]
-        public void HtmlInvoiceHasTheStaysOwnDates()
+        public void HtmlInvoiceIsShownWithTheStaysOwnDates()
         {
             var o = r.S.LoadReservation();
             o.ProductID = 12; o.GroupReservationFolio = 0;
             r.S.SaveReservation(ref o, 7);
-            Assert.Contains(DateTime.Today.AddDays(1).ToString("dddd dd MMMM yyyy"), File.ReadAllText(Invoice(3, "*.html")));
+            string page = Invoice(3, "*.html");
+            Assert.Contains(DateTime.Today.AddDays(1).ToString("dddd dd MMMM yyyy"), File.ReadAllText(page));
+            Thread.Sleep(2000);
+            Assert.EndsWith("\t" + page + "\n", File.ReadAllText(shown));
         }
     }
 }

@@ -116,7 +116,14 @@ namespace Enterprise.Tests.RES
         public string ChartToday(string pRoom)
         {
             Chart.SulCalndr_UploadBooksDisplay();
-            return Chart.CellText(Enumerable.Range(0, Chart.RowCount).First(r => Chart.RowName(r) == pRoom), 0);
+            return Chart.CellText(Array.IndexOf(ChartRows(Chart), pRoom), 0);
+        }
+
+        /// <summary>The names on the chart's rows (room types and their rooms), as the chart holds them.</summary>
+        public static string[] ChartRows(SuhCalndrControl pChart)
+        {
+            return ((IEnumerable)typeof(SuhCalndrControl).GetField("mRows", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pChart)).Cast<object>()
+                .Select(r => (string)r.GetType().GetField("Name").GetValue(r)).ToArray();
         }
 
         /// <summary>The control named on a form (or its pages and groups).</summary>

@@ -130,7 +130,7 @@ namespace Enterprise.Tests.RES
             Assert.Equal("User: Anna Botha (super user)", mWindow.Find<SuhStatusBar>(c => true).Items[0].Text);
 
             SuhCalndrControl chart = mWindow.Find<SuhCalndrControl>(c => true);
-            Assert.Equal(new[] { "Standard", "101", "102", "103", "Suite", "Suite 1" }, Enumerable.Range(0, chart.RowCount).Select(chart.RowName));
+            Assert.Equal(new[] { "Standard", "101", "102", "103", "Suite", "Suite 1" }, RealRes.ChartRows(chart));
             // Two nights from tomorrow: not today, not the day of departure.
             Assert.Equal(new[] { "", "Ann Smith", "Ann Smith", "" }, Enumerable.Range(0, 4).Select(d => chart.CellText(1, d)));
             Assert.Equal("", chart.CellText(2, 1));

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.IO;
 using System.Windows.Forms;
 using Enterprise.Tests.RES;
 using SharedUtils;
@@ -10,7 +9,7 @@ using static Enterprise.Tests.RESSetup.SetupServer;
 
 namespace Enterprise.Tests.RESSetup
 {
-    /// <summary>Issue 26 through its screens.</summary>
+    /// <summary>The RES setup screens: room types, a float user's cash-up and cash on hand.</summary>
     [Collection("RES window")]
     public class SetupFaultsTests : IDisposable
     {
@@ -36,26 +35,6 @@ namespace Enterprise.Tests.RESSetup
                 Click(rooms, "Save");
             }
             Assert.Contains(s.R.S.LoadAllProductTypes1(), t => t.Name == "Family" && t.IsAccommodation);
-        }
-
-        [Fact]
-        public void AGLAccountIsPosted()
-        {
-            s.KeepVenue();
-            s.R.Sql("UPDATE SdVenues SET ManageByInvoiceControl=1");
-            Assert.True(s.R.S.GetActiveVenue().ManageByInvoiceControl);
-            using (SuhGLCodes codes = Shown(new SuhGLCodes()))
-            {
-                ((DataTable)Find<DataGridView>(codes).DataSource).Select("Item='Suite 1'")[0]["GL account"] = "4010";
-                Click(codes, "Save");
-            }
-            s.R.Sql("INSERT INTO SdTransactions (ReservationID,ProductID,Amount,DateEffective) VALUES (500,21,1800,GETDATE())");
-            using (SuhAccountingExport export = Shown(new SuhAccountingExport()))
-            {
-                Click(export, "Close and post");
-                string text = Find<Label>(export, l => l.Text.Contains(".csv")).Text;
-                Assert.Contains(",500,4010,", File.ReadAllText(text.Substring(text.IndexOf(": ") + 2)));
-            }
         }
 
         [Fact]

@@ -84,6 +84,8 @@ namespace Enterprise.Tests.RESSetup2
             SdlDB.DefaultReportsPath = System.IO.Path.GetTempPath();
             try
             {
+                mDb.Res.Sql("UPDATE SdVenues SET ManageByInvoiceControl=1");
+                Assert.True(mDb.Res.S.GetActiveVenue().ManageByInvoiceControl);
                 mDb.Res.Sql("INSERT INTO GarletorGLCodes (GLAccount,ProductID) VALUES ('1000/000',21);INSERT INTO GarletorGLCodes (GLAccount,PaymentTypeID) VALUES ('8400/000',1)");
                 Tran(9001, "ReservationID", 701, "ProductID", 21, "Amount", 300m, "Tax1", 39.13m, "DateEffective", Today.AddHours(10));
                 Tran(9002, "ReservationID", 701, "PaymentTypeID", 1, "Amount", -300m, "Comments", "Card, Visa", "DateEffective", Today.AddHours(11));
@@ -108,6 +110,7 @@ namespace Enterprise.Tests.RESSetup2
             finally
             {
                 SdlDB.DefaultReportsPath = reports;
+                mDb.Res.Sql("UPDATE SdVenues SET ManageByInvoiceControl=0");
             }
         }
 

@@ -187,7 +187,8 @@ namespace Enterprise.Tests.Server
             BrameviaInvoice invoice = null;
             string smartPay = null;
             Assert.True(s.GeneratePOSCreditNote(ref invoice, ref smartPay, cn, new List<int> { beer.TransactionID }, 7, "Wrong order"));
-            Assert.Equal(-50m, s.GetPosTableTransactionsWeb(cn.PosTabID).Single().Amount);
+            BrameviaTransaction reversal = s.GetPosTableTransactionsWeb(cn.PosTabID).Single();
+            Assert.Equal(new[] { -50m, invoice.InvoiceID }, new[] { reversal.Amount, reversal.InvoiceID });
             Assert.Equal(1, s.CountRows("SxInvoiceTransaction", "WHERE InvoiceID=" + invoice.InvoiceID + " AND Amount=-50"));
             Assert.True(s.LoadPosTab2(cn.PosTabID).Closed);
         }
