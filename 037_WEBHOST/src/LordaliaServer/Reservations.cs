@@ -167,10 +167,11 @@ namespace LordaliaServer
         public int CountReservationsOnProduct1(DateTime pDateArrival, DateTime pDateDeparture, string pWhere, string pStatusIDs, int pProductID, int pReservationID)
         {
             if (pProductID <= 0) return 0;
+            List<object> args = new List<object> { pDateArrival.Date, pDateDeparture.Date.AddDays(-1), pProductID, pReservationID };
             return scalarInt("SELECT COUNT(ReservationID) FROM SdReservations WHERE ISNULL(IsActive,1)=1 AND ISNULL(NoShow,0)=0 AND ISNULL(TempStorage,0)=0"
                 + " AND DateDepart>@p0 AND DateArrival<=@p1 AND ProductID=@p2 AND ReservationID<>@p3"
-                + (string.IsNullOrEmpty(pStatusIDs) ? "" : " AND ReservationStatusID IN (" + pStatusIDs + ")") + (string.IsNullOrEmpty(pWhere) ? "" : " AND " + pWhere),
-                pDateArrival.Date, pDateDeparture.Date.AddDays(-1), pProductID, pReservationID);
+                + (string.IsNullOrEmpty(pStatusIDs) ? "" : " AND ReservationStatusID IN (" + idList(pStatusIDs.Split(',').Select(s => int.Parse(s.Trim())), args) + ")")
+                + (string.IsNullOrEmpty(pWhere) ? "" : " AND " + pWhere), args.ToArray());
         }
 
         public List<DateTime> GetDates1(DateTime pDateArrival, DateTime pDateDeparture, bool pIsConfRoom)
