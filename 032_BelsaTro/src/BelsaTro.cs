@@ -278,6 +278,67 @@ namespace BelsaTro
             return false;
         }
 
+        /// <summary>
+        /// Provider 0 means no key cards. Providers 1, 2 and 3 each need a different set of
+        /// settings. Provider 1 rejects port 0 but provider 3 accepts it, and any other provider
+        /// number counts as active. When no venue is passed, the active venue is loaded.
+        /// </summary>
+        public static bool KeyCardActive(JalvaVel.LordaliaWCF.SdlVenueInfo pActiveVenue = null)
+        {
+            if(pActiveVenue == null)
+                pActiveVenue = SdlDB.DBServer.GetActiveVenue();
+            switch(pActiveVenue.KeyCardProvider)
+            {
+                case 0:
+                    return false;
+                case 1:
+                    if (string.IsNullOrEmpty(pActiveVenue.KeyCardHostName) ||
+                        pActiveVenue.KeyCardPortNumber <= 0)
+                    {
+                        return false;
+                    }
+                    break;
+                case 2:
+                    if (string.IsNullOrEmpty(pActiveVenue.KeyCardHostName) ||
+                        pActiveVenue.KeyCardPortNumber <= 0 ||
+                        string.IsNullOrEmpty(pActiveVenue.KeyCardLicenseCode) ||
+                        string.IsNullOrEmpty(pActiveVenue.KeyCardApplicationName) ||
+                        string.IsNullOrEmpty(pActiveVenue.KeyCardUserGroup) ||
+                        string.IsNullOrEmpty(pActiveVenue.KeyCardUserType))
+                    {
+                        return false;
+                    }
+                    break;
+                case 3:
+                    if (string.IsNullOrEmpty(pActiveVenue.KeyCardHostName) ||
+                        pActiveVenue.KeyCardPortNumber < 0 ||
+                        string.IsNullOrEmpty(pActiveVenue.KeyCardApplicationName) ||
+                        string.IsNullOrEmpty(pActiveVenue.KeyCardUserGroup) ||
+                        string.IsNullOrEmpty(pActiveVenue.KeyCardUserType))
+                    {
+                        return false;
+                    }
+                    break;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Cuts the key cards of a guest checked in on the venue's encoder (KeyCardProvider), each over its own
+        /// interface: 1 Salto, 2 VingCard Vision, 3 Adel, 4 Miwa, 5 HotelTronix. With none chosen nothing is sent.
+        /// </summary>
+        public static void CheckInGuestOnEncoder(int pResID)
+        {
+            switch (SdlCache.Interfaces.KeyCardProvider)
+            {
+                case 1: SuhSaltoCardInterface.CheckInGuest(pResID); break;
+                case 2: CheckInGuest(pResID); break;
+                case 3: SolberexAdelCardInterface.CheckInGuest(pResID, SdlCache.Interfaces); break;
+                case 4: Miwa.CheckInGuest(pResID); break;
+                case 5: HotelTronix.CheckInGuest(pResID); break;
+            }
+        }
+
         #endregion
 
         #region Private Methods

@@ -11,7 +11,7 @@ namespace ShSkins
     /// <summary>
     /// The reservation folio: its guest, room, stay, rate and remarks, its status and balance. Save keeps the
     /// changes (the room must be free for the stay); Check in and Check out move the guest in and out (Check in
-    /// then encodes the key cards, BelsaTro.CheckInGuest); Charge posts a product, Charge stay the nights at the
+    /// then encodes the key cards on the venue's encoder, BelsaTro.CheckInGuestOnEncoder); Charge posts a product, Charge stay the nights at the
     /// reservation's rate; Transactions opens the folio's account; Cancel reservation cancels it
     /// (SuhDataAccess.CancelReservation). Made from a place on the chart (SuhWhere) it is a new reservation until
     /// saved.
@@ -213,7 +213,7 @@ namespace ShSkins
             string message = Skin.CheckInOut(this, mRes, pIn);
             MessageLabel.Text = message ?? "";
             if (message != null) return;
-            if (pIn) BelsaTro.BelsaTro.CheckInGuest(mRes.ReservationID);
+            if (pIn) BelsaTro.BelsaTro.CheckInGuestOnEncoder(mRes.ReservationID);
             showStatus();
             refreshHost();
         }

@@ -9,7 +9,7 @@ namespace SulUtils
     /// <summary>
     /// Check-in (right 302): the reservations due to arrive on a day (today unless another is picked) that are
     /// not yet in house (not the rooms held out of service or for an account, which have no guest); Check in sets the selected ones in house (and
-    /// encodes their key cards, BelsaTro.CheckInGuest) and has the chart redrawn. A double-click
+    /// encodes their key cards on the venue's encoder, BelsaTro.CheckInGuestOnEncoder) and has the chart redrawn. A double-click
     /// opens the reservation.
     /// </summary>
     public class SuhQuickCheckIn : SulListForm
@@ -56,7 +56,7 @@ namespace SulUtils
                 if (!SdlDB.DBServer.SaveReservation(ref res, SdlCache.ActiveUserID))
                     Message.Text += "Reservation " + id + " could not be checked in. ";
                 else
-                    BelsaTro.BelsaTro.CheckInGuest(id);
+                    BelsaTro.BelsaTro.CheckInGuestOnEncoder(id);
             }
             if (callerRefreshFunc != null) callerRefreshFunc();
             RefreshList();
