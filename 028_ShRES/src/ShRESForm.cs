@@ -110,6 +110,7 @@ namespace ShRES
             SuhTransSkin1.callerRefreshFunc += new SuhTransSkin1.SuhCalndrRefreshFunc(ResForm_Refresh);
             SuhManageGroupForm.callerRefreshFunc += new SuhManageGroupForm.SuhCalndrRefreshFunc(ResForm_Refresh);
             SuhQuickCheckIn.callerRefreshFunc += new SuhQuickCheckIn.SuhCalndrRefreshFunc(ResForm_Refresh);
+            SuhNoShow.callerRefreshFunc += new SuhNoShow.SuhCalndrRefreshFunc(ResForm_Refresh);
             SuhQuickCheckOut.callerRefreshFunc += new SuhQuickCheckOut.SuhCalndrRefreshFunc(ResForm_Refresh);
             CustomRibbonControl.callerRefreshFunc += new CustomRibbonControl.SuhCalndrRefreshFunc(ResForm_Refresh);
             SuAccounting.SuhReservationDebtors.callerRefreshFunc += new SuAccounting.SuhReservationDebtors.SuhCalndrRefreshFunc(ResForm_Refresh);

@@ -95,7 +95,7 @@ namespace SuhCalndr
             loadFreeRooms();
         }
 
-        /// <summary>The rooms of the type that no reservation takes on any day of the stay.</summary>
+        /// <summary>The rooms of the type that no reservation takes on any day of the stay (a no-show takes none).</summary>
         private void loadFreeRooms()
         {
             DateTime arrival = ArrivalPicker.Value.Date, departure = DeparturePicker.Value.Date;
@@ -104,7 +104,7 @@ namespace SuhCalndr
             if (departure >= arrival)
                 bookings = SdlDB.DBServer.LoadCalendarReservations(arrival, departure > arrival ? departure : arrival.AddDays(1)) ?? bookings;
             mFreeRooms = (SdlCache.Products ?? new List<BrameviaProduct>())
-                .Where(p => p.IsActive && p.ProductTypeID == mWhere.mRmTypeID && !bookings.Any(r => r.ProductID == p.ProductID))
+                .Where(p => p.IsActive && p.ProductTypeID == mWhere.mRmTypeID && !bookings.Any(r => r.ProductID == p.ProductID && !r.NoShow))
                 .OrderBy(p => p.Name).ToList();
             RoomComboBox.Items.Clear();
             foreach (BrameviaProduct room in mFreeRooms) RoomComboBox.Items.Add(room.Name);

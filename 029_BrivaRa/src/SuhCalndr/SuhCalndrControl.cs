@@ -260,10 +260,11 @@ namespace SuhCalndr
             updateScroll();
         }
 
+        /// <summary>The stay in the room on the day; a no-show holds no room, as in the service's availability.</summary>
         private BrameviaReservation bookingAt(int pProductID, DateTime pDate)
         {
             foreach (BrameviaReservation res in mBookings)
-                if (res.ProductID == pProductID && staysOn(res, pDate)) return res;
+                if (res.ProductID == pProductID && !res.NoShow && staysOn(res, pDate)) return res;
             return null;
         }
 

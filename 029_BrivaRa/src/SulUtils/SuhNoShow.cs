@@ -11,13 +11,15 @@ namespace SulUtils
     /// No-shows (right 306): the reservations due to arrive between two days that are recorded as no-shows, or
     /// were due by today and have not arrived. No-show marks the selected guests as no-shows (the NoShow flag and
     /// the no-show status, which the arrivals and availability leave out; a Booking.com stay is reported to it);
-    /// Reinstate puts the selected no-shows back as expected guests; a double-click opens the reservation, where a
-    /// no-show is charged or cancelled.
+    /// Reinstate puts the selected no-shows back as expected guests; both have the chart redrawn. A double-click opens
+    /// the reservation, where a no-show is charged or cancelled.
     /// </summary>
     public class SuhNoShow : SulListForm
     {
         public delegate void doubleClickFunc(int reservationID);
         public static event doubleClickFunc callerClickFunc;
+        public delegate void SuhCalndrRefreshFunc();
+        public static event SuhCalndrRefreshFunc callerRefreshFunc;
 
         private DateTimePicker FromPicker;
         private DateTimePicker ToPicker;
@@ -64,6 +66,7 @@ namespace SulUtils
                 else if (res.ChannelID == (int)SdlConstants.Channels.Booking && SdlDB.DBServer.CanReportToBookingCom(res, BookingComReportType.NoShow, DateTime.MinValue))
                     SdlDB.DBServer.ReportToBookingCom(res, BookingComReportType.NoShow, false);
             }
+            if (callerRefreshFunc != null) callerRefreshFunc();
             RefreshList();
         }
 
@@ -79,6 +82,7 @@ namespace SulUtils
                 if (!SdlDB.DBServer.SaveReservation(ref res, SdlCache.ActiveUserID))
                     Message.Text += "Reservation " + id + " could not be reinstated. ";
             }
+            if (callerRefreshFunc != null) callerRefreshFunc();
             RefreshList();
         }
     }

@@ -79,7 +79,7 @@ namespace SulUtils
             Controls.AddRange(new Control[] { fromLabel, ArrivalPicker, DeparturePicker, RoomComboBox, MessageLabel, CopyButton, CancelButton });
         }
 
-        /// <summary>The rooms of the reservation's room type that no reservation takes on any night of the new stay.</summary>
+        /// <summary>The rooms of the reservation's room type that no reservation takes on any night of the new stay (a no-show takes none).</summary>
         private void loadFreeRooms()
         {
             DateTime arrival = ArrivalPicker.Value.Date, departure = DeparturePicker.Value.Date;
@@ -87,7 +87,7 @@ namespace SulUtils
             int typeID = SdlCache.GetProductTypeID(mRes.ProductID);
             List<BrameviaReservation> stays = departure > arrival ? SdlDB.DBServer.LoadCalendarReservations(arrival, departure) ?? new List<BrameviaReservation>() : new List<BrameviaReservation>();
             mFreeRooms = (SdlCache.Products ?? new List<BrameviaProduct>())
-                .Where(p => p.IsActive && p.ProductTypeID == typeID && !stays.Any(r => r.ProductID == p.ProductID))
+                .Where(p => p.IsActive && p.ProductTypeID == typeID && !stays.Any(r => r.ProductID == p.ProductID && !r.NoShow))
                 .OrderBy(p => p.Name).ToList();
             RoomComboBox.Items.Clear();
             foreach (BrameviaProduct room in mFreeRooms) RoomComboBox.Items.Add(room.Name);
