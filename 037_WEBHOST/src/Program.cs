@@ -3,7 +3,9 @@ using System.Net.Http.Formatting;
 using ChannelManagement;
 using System.Configuration;
 using System.IO;
+using System.Linq;
 using System.ServiceModel;
+using System.ServiceModel.Dispatcher;
 using System.Reflection;
 using System.Xml;
 using DatabaseHandlers.DatabaseInterface;
@@ -94,6 +96,15 @@ namespace WEBHOST
               // Mono's Open leaves an ambient transaction on this thread, which the database connections opened
               // on it later would join and keep open.
               System.Transactions.Transaction.Current = null;
+              // Mono's channel dispatchers take their timeouts from WCF's defaults instead of the binding's, so a
+              // client's session left idle for the default receive timeout (10 minutes) was closed: each dispatcher
+              // is given its endpoint's binding.
+              foreach (ChannelDispatcher dispatcher in mWCFHost.ChannelDispatchers)
+              {
+                var endpoint = mWCFHost.Description.Endpoints.FirstOrDefault(e => e.ListenUri == dispatcher.Listener.Uri);
+                if (endpoint != null)
+                  typeof(ChannelDispatcher).GetField("timeouts", BindingFlags.NonPublic | BindingFlags.Instance)?.SetValue(dispatcher, endpoint.Binding);
+              }
               WCFHosted = true;
             }
           }

@@ -9,12 +9,13 @@ using IXVIZO.Forms;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
 using ShSkins;
+using SuhCalndr;
 using SulUtils;
 using Xunit;
 
 namespace Enterprise.Tests.RES
 {
-    /// <summary>Folio key cards and cancel, and no-shows, on LordaliaServer.</summary>
+    /// <summary>Key cards at check-in, folio cancel, and no-shows, on LordaliaServer.</summary>
     [Collection("RES window")]
     public class FrontDeskTests : ScreenDb
     {
@@ -46,16 +47,31 @@ namespace Enterprise.Tests.RES
             return Open(new SuhReserSkin1(pID));
         }
 
-        [Fact]
-        public void FolioCheckInEncodesTheKeyCard()
+        static void Encoder(int pProvider, int pPort)
         {
-            using (var encoder = new Stubs.KeyCards.VingCardEncoder(0))
+            typeof(SdlCache).GetField("mActiveVenue", Any).SetValue(null, new SdlVenueInfo { VenueID = 1, KeyCardProvider = pProvider,
+                KeyCardHostName = "127.0.0.1", KeyCardPortNumber = pPort, KeyCardLicenseCode = "1", KeyCardApplicationName = "1", KeyCardUserGroup = "1", KeyCardUserType = "1" });
+        }
+
+        [Fact]
+        public void CheckInEncodesTheKeyCardOnTheVenuesEncoder()
+        {
+            using (var vingCard = new Stubs.KeyCards.VingCardEncoder(0))
+            using (var salto = new Stubs.KeyCards.SaltoEncoder(0))
+            using (var miwa = new Stubs.KeyCards.MiwaEncoder(0))
             using (Answer())
             {
-                typeof(SdlCache).GetField("mActiveVenue", Any).SetValue(null, new SdlVenueInfo { KeyCardProvider = 2,
-                    KeyCardHostName = "127.0.0.1", KeyCardPortNumber = encoder.Port, KeyCardLicenseCode = "1", KeyCardApplicationName = "1", KeyCardUserGroup = "1", KeyCardUserType = "1" });
+                Encoder(2, vingCard.Port);
                 Click(folio(601, 0), "Check in");
-                Assert.Contains(encoder.Requests, r => r.Contains("R102"));
+                Assert.Contains(vingCard.Requests, r => r.Contains("R102"));
+                Encoder(1, salto.Port);
+                Res.Res(604, 100, 11, DateTime.Today, 1, 0);
+                Click(Open(new SuhReserSkin1(604)), "Check in");
+                Assert.StartsWith("CN", salto.Requests.Single());
+                Encoder(4, miwa.Port);
+                Res.Res(605, 100, 13, DateTime.Today, 1, 0);
+                Press(Open(new SuhQuickCheckIn()), "Check in", 605);
+                Assert.StartsWith("DIC", miwa.Requests.Last());
             }
         }
 
@@ -71,18 +87,31 @@ namespace Enterprise.Tests.RES
             Assert.StartsWith("602|", Rows(Open(new SuhCancelledRes())).Single());
         }
 
+        /// <summary>A no-show's room (102 today) is free on the chart, which the screen redraws, and in every room picker.</summary>
         [Fact]
         public void NoShowIsMarkedAndReinstated()
         {
             Res.Res(603, 100, 12, DateTime.Today, 1, 0);
             SuhNoShow form = Open(new SuhNoShow());
             Assert.Contains("|Confirmed|", Rows(form).Single());
+            Res.Chart.SulCalndr_UploadBooksDisplay();
             Press(form, "No-show", 603);
             Assert.Equal(8, Res.S.LoadReservation1(603).ReservationStatusID);
             Assert.Contains("|No-show|", Rows(form).Single());
+            Assert.Equal("", Res.Chart.CellText(2, 0));
             Assert.Equal(3, Find<DataGridView>(Open(new QuickBook(DateTime.Today))).Rows[0].Cells[1].Value);
+            Assert.Contains("102", Find<ComboBox>(Open(new SuhCalndrBook(new SuhWhere { mRmID = -1, mRmTypeID = 1, mDateArr = DateTime.Today, mDateDep = DateTime.Today.AddDays(1) }))).Items.Cast<string>());
+            SulCopyRes copy = Open(new SulCopyRes(603));
+            Find<DateTimePicker>(copy).Value = DateTime.Today;
+            Assert.Contains("102", Find<ComboBox>(copy).Items.Cast<string>());
+            Res.Contact(101, "Ben", "Dube");
+            Res.Res(606, 101, 12, DateTime.Today, 1, 0);
+            Res.Chart.SulCalndr_UploadBooksDisplay();
+            Assert.Equal("Ben Dube", Res.Chart.CellText(2, 0));
+            Res.Sql("DELETE FROM SdReservations WHERE ReservationID=606");
             Press(form, "Reinstate", 603);
             Assert.False(Res.S.LoadReservation1(603).NoShow);
+            Assert.Equal("Ann Smith", Res.Chart.CellText(2, 0));
         }
     }
 

@@ -5,14 +5,18 @@ using System.Configuration;
 using System.Globalization;
 using System.Linq;
 using System.Data.SqlClient;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
+using System.ServiceModel;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Enterprise.Tests.SqlServer;
+using JalvaVel.LordaliaWCF;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -208,6 +212,48 @@ namespace Enterprise.Tests.WEBHOST
             host.PostOk("UploadSemperChannelSpecials?pVenueID=91&pChannelID=2&pActiveUserID=1", "[{\"RateNameID\":4,\"SpecialID\":5,\"StartDate\":\"2024-06-01T00:00:00\"}]");
 
             Assert.Equal("1|4|5", host.Row("SELECT COUNT(*),MAX(RateNameID),MAX(SpecialID) FROM SdChannelVenueSpecials WHERE VenueID=91"));
+        }
+
+        static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        /// <summary>WEBHOST.exe hosting the WCF service (old.host beside it), its net.tcp binding with a receive timeout of two seconds.</summary>
+        [Fact]
+        public void Wcf_session_stays_open_while_the_bindings_receive_timeout_lets_it()
+        {
+            string bin = AppDomain.CurrentDomain.BaseDirectory, dir = Path.Combine(Path.GetTempPath(), "webhost-" + Guid.NewGuid().ToString("N"));
+            int tcp = FreePort();
+            Directory.CreateDirectory(dir);
+            File.Copy(Path.Combine(bin, "WEBHOST.exe"), Path.Combine(dir, "WEBHOST.exe"));
+            File.WriteAllText(Path.Combine(dir, "old.host"), FreePort().ToString());
+            string config = Regex.Replace(File.ReadAllText(Path.Combine(bin, "WEBHOST.exe.config")), "127.0.0.1,[0-9]+", "127.0.0.1," + host.Db.Port);
+            File.WriteAllText(Path.Combine(dir, "WEBHOST.exe.config"), Regex.Replace(config, "net.tcp://127.0.0.1:[0-9]+", "net.tcp://127.0.0.1:" + tcp)
+                .Replace("receiveTimeout=\"4.00:00:00\"", "receiveTimeout=\"00:00:02\""));
+            // A base URL ending in "/" names no venue: the database is not updated.
+            var start = new ProcessStartInfo("mono", "WEBHOST.exe http://127.0.0.1:" + FreePort() + "/") { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
+            start.EnvironmentVariables["MONO_PATH"] = bin;   // its libraries, beside the tests
+            using (Process webhost = Process.Start(start))
+                try
+                {
+                    webhost.StandardOutput.ReadLine();   // "Web Server running ...", once the WCF service is open
+                    ILordaliaServer client = new ChannelFactory<ILordaliaServer>(new NetTcpBinding(SecurityMode.None), "net.tcp://127.0.0.1:" + tcp + "/LordaliaServer").CreateChannel();
+                    Assert.Equal("Kruger Lodge", client.GetActiveVenue().Name);
+                    Thread.Sleep(1000);
+                    Assert.Equal("Kruger Lodge", client.GetActiveVenue().Name);
+                    Thread.Sleep(4000);   // idle past the binding's receive timeout: the service has closed the session
+                    Assert.ThrowsAny<Exception>(() => client.GetActiveVenue());
+                }
+                finally
+                {
+                    webhost.Kill();
+                    Directory.Delete(dir, true);
+                }
         }
     }
 }
