@@ -7,7 +7,6 @@ using JalvaVel;
 using JalvaVel.LordaliaWCF.Structs;
 using SharedUtils;
 using Xunit;
-using Timer = System.Windows.Forms.Timer;
 
 namespace Enterprise.Tests.BackOffice
 {
@@ -78,23 +77,14 @@ namespace Enterprise.Tests.BackOffice
             Func<string, bool> restore = pButton =>
             {
                 bool restart;
-                SulBackupDiag d = null;
-                using (new Dialogs())
-                using (var timer = new Timer { Interval = 50 })
+                using (new Dialogs(DialogResult.Yes, f =>
                 {
-                    timer.Tick += (o, e) =>
-                    {
-                        if ((d = Application.OpenForms.OfType<SulBackupDiag>().FirstOrDefault()) == null) return;
-                        timer.Stop();
-                        ListViewItem newest = field<ListView>(d, "BackupListView").Items[0];
-                        newest.Selected = newest.Focused = pButton == "RestoreButton_Click";
-                        click(d, pButton);
-                    };
-                    timer.Start();
+                    if (!(f is SulBackupDiag)) return;
+                    ListViewItem newest = field<ListView>(f, "BackupListView").Items[0];
+                    newest.Selected = newest.Focused = pButton == "RestoreButton_Click";
+                    click(f, pButton);
+                }))
                     SdlDB.DataBaseRestore(1, out restart);
-                }
-                // Disposed here: its message box is owned by it, and a finalizer laying it out at exit ends the runner.
-                d.Dispose();
                 return restart;
             };
             Assert.False(restore("CloseButton_Click"));

@@ -51,30 +51,14 @@ namespace Enterprise.Tests.BelsaTro
             SdlCache.ActiveUser = null;
         }
 
-        /// <summary>Runs pAction; the key-card count dialog gets pCopies and OK, every message box is read and closed.</summary>
+        /// <summary>Runs pAction; the key-card count dialog gets pCopies and OK, every message box is read and answered No.</summary>
         private static List<string> Answering(Action pAction, int pCopies = 1)
         {
-            var shown = new List<string>();
-            var timer = new Timer { Interval = 20 };
-            timer.Tick += (s, e) =>
+            using (var dialogs = new Dialogs(DialogResult.No, f => { if (f is KeyCardCopies) { f.Controls.OfType<NumericUpDown>().Single().Value = pCopies; ((Button)f.AcceptButton).PerformClick(); } }))
             {
-                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
-                {
-                    if (form is KeyCardCopies)
-                    {
-                        form.Controls.OfType<NumericUpDown>().Single().Value = pCopies;
-                        ((Button)form.AcceptButton).PerformClick();
-                        continue;
-                    }
-                    var text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                    shown.Add(text == null ? form.Text : (string)text.GetValue(form));
-                    form.Close();
-                }
-            };
-            timer.Start();
-            try { pAction(); }
-            finally { timer.Dispose(); }
-            return shown;
+                pAction();
+                return dialogs.Texts;
+            }
         }
 
         [Fact]

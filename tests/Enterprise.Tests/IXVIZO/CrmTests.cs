@@ -41,33 +41,6 @@ namespace Enterprise.Tests.IXVIZO
             mService = pService;
         }
 
-        /// <summary>
-        /// Answers every message box that opens while it lives (with No where it may, else OK) and keeps
-        /// their texts.
-        /// </summary>
-        private sealed class Dialogs : IDisposable
-        {
-            public readonly List<string> Texts = new List<string>();
-            private readonly Timer mTimer = new Timer { Interval = 50 };
-
-            public Dialogs()
-            {
-                mTimer.Tick += (s, e) => {
-                    foreach (Form lBox in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList()) {
-                        Texts.Add((string)lBox.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lBox));
-                        Button[] lButtons = (Button[])lBox.GetType().GetField("buttons", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lBox);
-                        (lButtons.FirstOrDefault(b => b != null && b.DialogResult == DialogResult.No) ?? lButtons.First(b => b != null)).PerformClick();
-                    }
-                };
-                mTimer.Start();
-            }
-
-            public void Dispose()
-            {
-                mTimer.Dispose();
-            }
-        }
-
         private static T control<T>(Form pForm, string pName) where T : Control
         {
             return (T)pForm.GetType().GetField(pName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pForm);
@@ -105,7 +78,7 @@ namespace Enterprise.Tests.IXVIZO
         [Fact]
         public void ClientFormSavesANewClientWithItsContact()
         {
-            using (Dialogs lDialogs = new Dialogs())
+            using (Dialogs lDialogs = new Dialogs(DialogResult.No))
             using (ClientForm lForm = newClientForm("Harbour Inn")) {
                 control<DataGridView>(lForm, "ContactsDataGridView").Rows.Add(null, true, "Ann", "Lee", "021 555 0101", "", "", "ann@harbour.example", 2);
                 control<Button>(lForm, "buttonSave").PerformClick();
@@ -123,7 +96,7 @@ namespace Enterprise.Tests.IXVIZO
         [Fact]
         public void ClientFormRefusesAnEmptyNameAndAContactWithoutEmail()
         {
-            using (Dialogs lDialogs = new Dialogs())
+            using (Dialogs lDialogs = new Dialogs(DialogResult.No))
             using (ClientForm lForm = newClientForm("")) {
                 control<Button>(lForm, "buttonSave").PerformClick();
                 Assert.Equal(new[] { "You must specify the Client Name !" }, lDialogs.Texts);
@@ -141,7 +114,7 @@ namespace Enterprise.Tests.IXVIZO
         public void TicketRaisedForAClientShowsInItsTicketList()
         {
             int lClientID = storeClient("River Lodge");
-            using (Dialogs lDialogs = new Dialogs())
+            using (Dialogs lDialogs = new Dialogs(DialogResult.No))
             using (TicketForm lForm = new TicketForm(-1, lClientID)) {
                 lForm.Show();
                 control<TextBox>(lForm, "ContactNameTextBox").Text = "Piet";
@@ -167,7 +140,7 @@ namespace Enterprise.Tests.IXVIZO
         public void ActionSentOnAClientShowsInItsActionsAndIsDue()
         {
             int lClientID = storeClient("Bay Hotel");
-            using (Dialogs lDialogs = new Dialogs())
+            using (Dialogs lDialogs = new Dialogs(DialogResult.No))
             using (MessageForm lForm = new MessageForm(-1, lClientID, false)) {
                 lForm.Show();
                 control<TextBox>(lForm, "MessageTextBox").Text = "Call about renewal";

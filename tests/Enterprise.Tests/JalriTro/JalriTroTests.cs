@@ -37,24 +37,12 @@ namespace Enterprise.Tests.JalriTroTests
                 Field<TextBox>(form, "textBoxLOnumber").Text = "4";
                 Field<TextBox>(form, "textBoxTSServer").Text = "127.0.0.1";
                 Field<TextBox>(form, "textBoxTSDB").Text = "LorreRex";
-                var shown = new List<string>();
-                using (var timer = new Timer { Interval = 20 })
-                {
-                    timer.Tick += (s, e) =>
-                    {
-                        foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
-                        {
-                            shown.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
-                            box.Close();
-                        }
-                    };
-                    timer.Start();
-                    Field<Button>(form, "buttonInstall").PerformClick();
-                }
+                var dialogs = new Dialogs();
+                using (dialogs) Field<Button>(form, "buttonInstall").PerformClick();
                 GC.Collect();
                 GC.WaitForPendingFinalizers();   // an OleDbConnection made under Mono would end the process here
 
-                Assert.Equal(new[] { "Unable to connect.\nPlease check server and database names." }, shown);
+                Assert.Equal(new[] { "Unable to connect.\nPlease check server and database names." }, dialogs.Texts);
                 Assert.Equal("", Field<RichTextBox>(form, "richTextBox").Text);
                 Assert.All(form.Controls.Cast<Control>(), c => Assert.True(c.Enabled));
             }

@@ -55,7 +55,7 @@ namespace Enterprise.Tests.LANREVO
         {
             using (var bookingCom = new BookingComService())
             using (var surveys = new SulUtils.SulSurveysList())
-            using (new BackOffice.Dialogs())
+            using (new Dialogs())
             {
                 bookingCom.Scores["1"] = JObject.Parse("{Clean:8.46,Comfort:9,Location:7,Value:8,Total:8.1}");
                 bookingCom.Start("http://127.0.0.1:8568/");

@@ -20,25 +20,13 @@ namespace Enterprise.Tests.RES
     public class FrontDeskTests : ScreenDb
     {
         internal const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-        static readonly List<string> Texts = new List<string>();
 
         public FrontDeskTests(ResWindow pWindow) : base(pWindow) { }
 
-        /// <summary>Closes dialogs, keeping messages' texts.</summary>
-        internal static Timer Answer()
+        /// <summary>Answers message boxes No and confirms another window by its accept button.</summary>
+        internal static Dialogs Answer()
         {
-            Texts.Clear();
-            var timer = new Timer { Interval = 30, Enabled = true };
-            timer.Tick += delegate
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                {
-                    var text = f.GetType().GetField("msgbox_text", Any);
-                    if (text != null) Texts.Add((string)text.GetValue(f));
-                    if (f.AcceptButton != null && text == null) f.AcceptButton.PerformClick(); else f.Close();
-                }
-            };
-            return timer;
+            return new Dialogs(DialogResult.No, f => { if (f.AcceptButton != null && f.GetType().Name != "MessageBoxForm") f.AcceptButton.PerformClick(); });
         }
 
         SuhReserSkin1 folio(int pID, int pArrival)
@@ -80,8 +68,9 @@ namespace Enterprise.Tests.RES
         {
             Res.Sql("INSERT INTO SdPosTabs (Name,Rooms,Closed) VALUES ('T1','602',0)");
             SuhReserSkin1 form = folio(602, 2);
-            using (Answer()) Click(form, "Cancel reservation");
-            Assert.Contains("POS", Texts.Single());
+            Dialogs dialogs = Answer();
+            using (dialogs) Click(form, "Cancel reservation");
+            Assert.Contains("POS", dialogs.Texts.Single());
             Res.Sql("UPDATE SdPosTabs SET Closed=1");
             using (Answer()) Click(form, "Cancel reservation");
             Assert.StartsWith("602|", Rows(Open(new SuhCancelledRes())).Single());

@@ -76,7 +76,7 @@ namespace Enterprise.Tests.RESSetup
                 Click(dayEnd, "Close day");
                 // The RES window opens the day's reservations.
                 string folio = null;
-                Assert.Equal("All reservations", Dialogs(() => Click(dayEnd, "Day's reservations"), f => folio = Rows(Find<DataGridView>(f)).Single()[0]).Single());
+                Assert.Equal("All reservations", Dialogs.Run(() => Click(dayEnd, "Day's reservations"), f => folio = Rows(Find<DataGridView>(f)).Single()[0]).Single());
                 Assert.Equal("901", folio);
             }
             Assert.Equal(new object[] { "2032-06-01", "2032-06-01" }, s.R.Column("SELECT InDayEnd FROM SdTransactions"));
@@ -108,7 +108,7 @@ namespace Enterprise.Tests.RESSetup
                     ListBox list = Find<ListBox>(reports);
                     list.SelectedItem = list.Items.Cast<object>().Single(i => i.ToString() == report.Item2);
                     Type opened = null;
-                    Dialogs(() => Click(reports, "Run"), f => opened = f.GetType());
+                    Dialogs.Run(() => Click(reports, "Run"), f => opened = f.GetType());
                     Assert.Equal(report.Item3, opened);
                 }
         }

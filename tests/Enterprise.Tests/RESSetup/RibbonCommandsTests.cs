@@ -28,7 +28,7 @@ namespace Enterprise.Tests.RESSetup
             if (pTab != null) ribbon.CurrentTabPage = ribbon.TabPages.First(p => p.Text == pTab);
             Elegant.Ui.Button button = ribbon.TabPages.Select(p => Find<Elegant.Ui.Button>(p, b => b.CommandName == pCommand)).FirstOrDefault(b => b != null);
             MethodInfo runCommand = typeof(Elegant.Ui.Button).GetMethod("RunCommand", BindingFlags.NonPublic | BindingFlags.Instance);
-            return Dialogs(() => runCommand.Invoke(button, null)).ToArray();
+            return Dialogs.Run(() => runCommand.Invoke(button, null)).ToArray();
         }
 
         [Fact]

@@ -43,7 +43,7 @@ namespace Enterprise.Tests.RESSetup
             s.R.Sql("UPDATE SdUsers SET FloatControl=1;INSERT INTO SdTransactions (UserID,PaymentTypeID,Amount) VALUES (7,1,-590)");
             new global::JalvaVel.SdlCache(true);
             using (SuhCashUp up = Shown(new SuhCashUp(7)))
-                Dialogs(() => RealRes.Click(up, "CashUpButton"), f => { if (f is SulCashOnHand) ((SulCashOnHand)f).Result = DialogResult.OK; });
+                Dialogs.Run(() => RealRes.Click(up, "CashUpButton"), f => { if (f is SulCashOnHand) ((SulCashOnHand)f).Result = DialogResult.OK; });
             Assert.Single(s.R.Column("SELECT LinkID FROM SXCashUps"));
         }
 
@@ -55,7 +55,7 @@ namespace Enterprise.Tests.RESSetup
             {
                 int i = 0;
                 foreach (string n in new[] { "4", "", "1", "1", "2" }) Find<DataGridView>(cash).Rows[i++].Cells[3].Value = n;
-                Dialogs(() => Click(cash, "OK"), f => Click(f, "OK"));
+                Dialogs.Run(() => Click(cash, "OK"), f => Click(f, "OK"));
                 Assert.Equal(590m, cash.TotalCashOnHand);
             }
         }

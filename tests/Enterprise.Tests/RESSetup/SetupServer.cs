@@ -74,36 +74,6 @@ namespace Enterprise.Tests.RESSetup
             return pForm;
         }
 
-        /// <summary>
-        /// Runs pAction, answering each modal window it opens: pLook sees the window (shown, with its data), then it
-        /// is closed (and disposed once pAction is done). The windows' titles, in order.
-        /// </summary>
-        public static List<string> Dialogs(Action pAction, Action<Form> pLook = null)
-        {
-            List<string> shown = new List<string>();
-            List<Form> forms = new List<Form>();
-            Timer timer = new Timer { Interval = 50 };
-            timer.Tick += (o, e) =>
-            {
-                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToArray())
-                {
-                    timer.Stop();
-                    shown.Add(form.Text);
-                    forms.Add(form);
-                    try { if (pLook != null) pLook(form); }
-                    finally { form.Close(); timer.Start(); }
-                }
-            };
-            timer.Start();
-            try { pAction(); }
-            finally
-            {
-                timer.Dispose();
-                foreach (Form form in forms) form.Dispose();
-            }
-            return shown;
-        }
-
         public static void Click(Control pParent, string pButton)
         {
             Find<Button>(pParent, b => b.Text == pButton).PerformClick();
