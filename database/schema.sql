@@ -2455,6 +2455,7 @@ ALTER TABLE SdVenues ADD BankSwiftCode nvarchar(255) NULL;
 ALTER TABLE SdVenues ADD InvoiceFormat int NULL;
 ALTER TABLE SdVenues ADD ProformaFormat int NULL;
 ALTER TABLE SdVenues ADD QuotationFormat int NULL;
+ALTER TABLE SdVenues ADD WaitlistFormat int NULL;
 ALTER TABLE SdVenues ADD DepositFormat int NULL;
 ALTER TABLE SdVenues ADD WordInvoiceTemplate int NULL;
 ALTER TABLE SdVenues ADD InvoicePackage bit NULL;
@@ -3250,6 +3251,7 @@ ALTER TABLE SdVenues ADD ReviewComfortScore decimal(18,2) NULL;
 ALTER TABLE SdVenues ADD ReviewLocationScore decimal(18,2) NULL;
 ALTER TABLE SdVenues ADD ReviewValueScore decimal(18,2) NULL;
 ALTER TABLE SdVenues ADD ReviewTotalScore decimal(18,2) NULL;
+ALTER TABLE SdVenues ADD AllowEGuest bit NULL;
 CREATE TABLE SdlPOSRemoteTransactions (
     PosTabID int NULL,
     TransactionID int NULL,

@@ -12,9 +12,9 @@ namespace ShSkins
     /// The reservation folio: its guest, room, stay, rate and remarks, its status and balance. Save keeps the
     /// changes (the room must be free for the stay); Check in and Check out move the guest in and out (Check in
     /// then encodes the key cards, BelsaTro.CheckInGuest); Charge posts a product, Charge stay the nights at the
-    /// reservation's rate; Transactions opens the folio's account; Cancel reservation cancels it
-    /// (SuhDataAccess.CancelReservation). Made from a place on the chart (SuhWhere) it is a new reservation until
-    /// saved.
+    /// reservation's rate; Transactions opens the folio's account; Documents opens the stay's documents
+    /// (DorraVan.SulWordApplication); Cancel reservation cancels it (SuhDataAccess.CancelReservation). Made from a
+    /// place on the chart (SuhWhere) it is a new reservation until saved.
     /// </summary>
     public class SuhReserSkin1 : FormTemplate
     {
@@ -28,7 +28,7 @@ namespace ShSkins
         private DateTimePicker ArrivalPicker, DeparturePicker;
         private NumericUpDown AdultsNumber, ChildrenNumber;
         private Label StatusLabel, BalanceLabel, MessageLabel;
-        private Button SaveButton, CheckInButton, CheckOutButton, ChargeButton, ChargeStayButton, TransactionsButton, CancelResButton;
+        private Button SaveButton, CheckInButton, CheckOutButton, ChargeButton, ChargeStayButton, TransactionsButton, DocumentsButton, CancelResButton;
 
         public SuhReserSkin1(int pReservationID)
         {
@@ -112,6 +112,7 @@ namespace ShSkins
             ChargeStayButton = Skin.Button(this, "ChargeStayButton", "Charge stay...", 420, 310, delegate { charge(true); });
             TransactionsButton = Skin.Button(this, "TransactionsButton", "Transactions", 520, 310, new EventHandler(TransactionsButton_Click), 130);
             CancelResButton = Skin.Button(this, "CancelResButton", "Cancel reservation", 10, 352, new EventHandler(CancelResButton_Click), 130);
+            DocumentsButton = Skin.Button(this, "DocumentsButton", "Documents...", 150, 352, new EventHandler(DocumentsButton_Click));
             Button close = Skin.Button(this, "CloseButton", "Close", 560, 352, delegate { Close(); });
             CancelButton = close;
         }
@@ -142,6 +143,7 @@ namespace ShSkins
             CheckInButton.Enabled = saved && mRes.IsActive && (mRes.ReservationStatusID == Skin.Confirmed || mRes.ReservationStatusID == Skin.Provisional);
             CheckOutButton.Enabled = saved && mRes.IsActive && mRes.ReservationStatusID == Skin.InHouse;
             ChargeButton.Enabled = ChargeStayButton.Enabled = TransactionsButton.Enabled = CancelResButton.Enabled = saved && mRes.IsActive;
+            DocumentsButton.Enabled = saved;
         }
 
         private BrameviaReservation withGuest()
@@ -233,6 +235,18 @@ namespace ShSkins
             SuhTransSkin1 frm = new SuhTransSkin1(mRes.ReservationID);
             frm.FormClosed += delegate { if (!IsDisposed) showStatus(); };
             frm.Show();
+        }
+
+        /// <summary>
+        /// The stored stay's documents: for its guest, mailed to whoever booked it (else the guest), with its transactions
+        /// and its group's stays.
+        /// </summary>
+        private void DocumentsButton_Click(object sender, EventArgs e)
+        {
+            BrameviaReservation res = SdlDB.DBServer.LoadReservation1(mRes.ReservationID);
+            using (DorraVan.SulWordApplication frm = new DorraVan.SulWordApplication(res, res.ContactID, res.BookedByContactID > 0 ? res.BookedByContactID : res.ContactID,
+                Skin.Transactions(res.ReservationID), SdlDB.DBServer.GetGroupReservations(res.GroupReservationFolio), JalvaVel.LordaliaWCF.Enums.WaitListTypeConsts.OnWaitlist))
+                frm.ShowDialog(this);
         }
 
         private void CancelResButton_Click(object sender, EventArgs e)

@@ -11,7 +11,8 @@ namespace SulUtils
 {
     /// <summary>
     /// The purchase orders placed with suppliers, with their totals. A new order (supplier, delivery date, lines of
-    /// product, units, price with tax and remarks) is saved under the next order number; Print makes the chosen
+    /// product, units, unit price with tax and remarks) is saved under the next order number, each line with its price
+    /// for all its units (SdlPurchaseOrderDetail.PriceIncl, as the order's document reads it); Print makes the chosen
     /// order's Word document (DorraVan).
     /// </summary>
     public class PurchasedOrders : FormTemplate
@@ -27,7 +28,7 @@ namespace SulUtils
             mLines = new DataTable();
             mLines.Columns.Add("ProductID", typeof(int));
             mLines.Columns.Add("Units", typeof(decimal));
-            mLines.Columns.Add("Price incl. tax", typeof(decimal));
+            mLines.Columns.Add("Unit price incl. tax", typeof(decimal));
             mLines.Columns.Add("Remarks", typeof(string));
             InitializeComponent();
             ScreenData.Fill(SupplierList, ScreenData.Table("SELECT AccountID, Name FROM SdAccounts WHERE IsCreditor=1 AND IsActive=1 ORDER BY Name").Rows.Cast<DataRow>()
@@ -57,7 +58,7 @@ namespace SulUtils
         private void loadOrders()
         {
             OrdersGrid.DataSource = ScreenData.Table("SELECT H.OrderNumber AS [Order], A.Name AS Supplier, H.DeliveryDateTime AS Delivery, " +
-                "(SELECT SUM(D.UnitsOrdered*D.PriceIncl) FROM SdlPurchaseOrderDetail D WHERE D.OrderNumber=H.OrderNumber) AS Total " +
+                "(SELECT SUM(D.PriceIncl) FROM SdlPurchaseOrderDetail D WHERE D.OrderNumber=H.OrderNumber) AS Total " +
                 "FROM SdlPurchaseOrderHeader H LEFT JOIN SdAccounts A ON A.AccountID=H.SupplierID ORDER BY H.DeliveryDateTime DESC");
         }
 
@@ -77,7 +78,7 @@ namespace SulUtils
                 "@Tax", (decimal)(SdlCache.GetTaxInfo(SdlCache.GetDefaultTaxID()) ?? new TaxInfo()).mPercentage);
             foreach (DataRow line in lines)
                 ScreenData.Execute("INSERT INTO SdlPurchaseOrderDetail (OrderNumber, ProductID, UnitsOrdered, PriceIncl, ExcludeVat, Remarks) VALUES (@Order, @ProductID, @Units, @Price, 0, @Remarks)",
-                    "@Order", order, "@ProductID", line["ProductID"], "@Units", SdlDB.SQLGetDecimal(line["Units"]), "@Price", SdlDB.SQLGetDecimal(line["Price incl. tax"]), "@Remarks", SdlDB.SQLGetString(line["Remarks"]));
+                    "@Order", order, "@ProductID", line["ProductID"], "@Units", SdlDB.SQLGetDecimal(line["Units"]), "@Price", SdlDB.SQLGetDecimal(line["Units"]) * SdlDB.SQLGetDecimal(line["Unit price incl. tax"]), "@Remarks", SdlDB.SQLGetString(line["Remarks"]));
             MessageLabel.Text = "Order " + order + " saved.";
             mLines.Clear();
             loadOrders();

@@ -28,7 +28,7 @@ namespace LordaliaServer
 
         /// <summary>
         /// Stores the quote and its products (replacing those it had), each priced for the stay at the quote's rate as
-        /// its lines (SdQuoteTransactions); a new one gets its number and today's date.
+        /// its lines (SdQuoteTransactions), each described as a folio's line is; a new one gets its number and today's date.
         /// </summary>
         public bool SaveQuote(ref BrameviaQuote pQuote, int pActiveUserID)
         {
@@ -46,7 +46,7 @@ namespace LordaliaServer
                     Child2 = p.Child2, Child3 = p.Child3, DateArrival = q.DateArrival, DateDeparture = q.DateDeparture };
                 foreach (BelraBex.BrameviaTransaction t in new BelraBex.BrameviaTransactionGenerate().ChargeReservation(toBelraBex(stay), false, q.RateNameID, pActiveUserID, false))
                     save("SdQuoteTransactions", "QuoteTransactionID", -1, "QuoteID", q.QuoteID, "ProductID", t.ProductID, "DateEffective", t.DateEffective, "Quantity", t.Quantity,
-                        "Amount", t.Amount * t.Quantity, "Tax1", t.Tax1 * t.Quantity, "Tax1_TaxID", t.Tax1ID, "Comments", t.Comments, "UserID", pActiveUserID, "DateCreated", DateTime.Now, "VenueID", venueID);
+                        "Amount", t.Amount * t.Quantity, "Tax1", t.Tax1 * t.Quantity, "Tax1_TaxID", t.Tax1ID, "Comments", string.IsNullOrEmpty(t.Comments) ? productText(t.ProductID) : t.Comments, "UserID", pActiveUserID, "DateCreated", DateTime.Now, "VenueID", venueID);
             }
             pQuote = LoadQuote(q.QuoteID);
             return true;

@@ -89,6 +89,12 @@ namespace LordaliaServer
 
         #region Saving
 
+        /// <summary>A product line's text: the product's description, else its name.</summary>
+        internal static string productText(int pProductID)
+        {
+            return scalarString("SELECT CASE WHEN ISNULL(Description,'')='' THEN Name ELSE Description END FROM SdlProducts WHERE ProductID=@p0", pProductID);
+        }
+
         /// <summary>
         /// Saves pTran as a new row for pUserID: one unit at least, its unit price from its amount, a payment stored
         /// negative (a payout or a refund with its reason, money out, positive), its comment the product's or payment type's name when it has none. A product charge first takes
@@ -102,7 +108,7 @@ namespace LordaliaServer
             if (t.Quantity <= 0) t.Quantity = 1;
             if (t.UserID <= 0) t.UserID = pUserID;
             if (string.IsNullOrEmpty(t.Comments))
-                t.Comments = t.ProductID > 0 ? scalarString("SELECT CASE WHEN ISNULL(Description,'')='' THEN Name ELSE Description END FROM SdlProducts WHERE ProductID=@p0", t.ProductID)
+                t.Comments = t.ProductID > 0 ? productText(t.ProductID)
                     : t.PaymentTypeID > 0 ? scalarString("SELECT CASE WHEN ISNULL(Description,'')='' THEN Name ELSE Description END FROM SdlPaymentTypes WHERE PaymentTypeID=@p0", t.PaymentTypeID)
                     : t.ExpenseTypeID == 2 ? "Commission on Folio " + t.ReservationID : "";
             if (t.PaymentTypeID > 0 && t.PaymentTypeID != (int)PaymentMethod.PayOut && string.IsNullOrEmpty(t.PayoutReason) && t.ExpenseTypeID <= 0 && t.Amount > 0 && t.CancelTransactionID <= 0)

@@ -128,7 +128,10 @@ namespace Enterprise.Tests.RESSetup
                 Assert.Equal("960.00", Rows(grids[0]).Single()[3]);
                 Click(orders, "Print");
             }
-            Assert.Contains("Cellar Wines", Support.Word.Text(Directory.GetFiles(s.Reports + "Temp", "PurchaseOrder_PO1_*").Single()));
+            string printed = Support.Word.Text(Directory.GetFiles(s.Reports + "Temp", "PurchaseOrder_PO1_*").Single());
+            Assert.Contains("Cellar Wines", printed);
+            Assert.Contains("Wine |  | 12.0000 | 125.22 | 960.00", printed);
+            Assert.Contains("Total | 960.00", printed);
         }
     }
 }

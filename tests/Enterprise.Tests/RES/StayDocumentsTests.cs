@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using JalvaVel;
+using JalvaVel.LordaliaWCF;
+using ShSkins;
+using Xunit;
+using static Enterprise.Tests.RES.RealRes;
+using static Enterprise.Tests.Support.Word;
+
+namespace Enterprise.Tests.RES
+{
+    /// <summary>
+    /// A stay's documents (the folio's Documents window, DorraVan.SulWordApplication) and the quotation and waitlist
+    /// letters, for Ann Smith (contact 100, folio 500): templates in Reports beside the tests, files made in its Temp.
+    /// </summary>
+    [Collection("RES window")]
+    public class StayDocumentsTests : IDisposable
+    {
+        readonly RealRes r;
+        readonly string temp = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Reports", "Temp");
+
+        public StayDocumentsTests(ResWindow w)
+        {
+            r = new RealRes(w);
+            SdlDB.DefaultReportsPath = Path.GetDirectoryName(temp);
+            if (Directory.Exists(temp)) Directory.Delete(temp, true);
+            r.Sql("UPDATE SdContacts SET Email='ann@example.test' WHERE ContactID=100");
+        }
+
+        public void Dispose()
+        {
+            r.Sql("UPDATE SdVenues SET QuotationFormat=0,WaitlistFormat=0,AllowEGuest=0,AllowSMSWebservice=0");
+            r.Dispose();
+        }
+
+        /// <summary>
+        /// Folio 500's Documents window, its template ticked, pPrepare done and the button named pButton pressed; each
+        /// message box then shown is answered by its button pAnswer, else closed. Returns the messages' texts.
+        /// </summary>
+        List<string> Documents(Action<Form> pPrepare, string pButton, string pAnswer)
+        {
+            var texts = new List<string>();
+            var folio = new SuhReserSkin1(500);
+            folio.Show();
+            bool pressed = false;
+            using (var timer = new System.Windows.Forms.Timer { Interval = 30, Enabled = true })
+            {
+                timer.Tick += delegate
+                {
+                    Form f = Application.OpenForms.Cast<Form>().LastOrDefault(o => o.Modal);
+                    if (f is global::DorraVan.SulWordApplication && !pressed)
+                    {
+                        pressed = true;
+                        Get<ListView>(f, "ReportListView").Items[0].Checked = true;
+                        pPrepare(f);
+                        f.BeginInvoke((Action)(() => Click(f, pButton)));   // after this tick, so that the timer goes on in the messages it opens
+                    }
+                    else if (f != null)
+                    {
+                        FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                        if (text != null) texts.Add((string)text.GetValue(f));
+                        Button answer = f.Controls.OfType<Button>().FirstOrDefault(b => b.Text == pAnswer);
+                        if (answer != null) answer.PerformClick(); else f.Close();
+                    }
+                };
+                Click(folio, "DocumentsButton");
+            }
+            return texts;
+        }
+
+        [Fact]
+        public void FolioDocumentsMailATemplateMergedForTheStay()
+        {
+            string mail = Path.Combine(temp, "mail");
+            Environment.SetEnvironmentVariable("ENTERPRISE_MAIL_DIR", mail);
+            Documents(d => Get<RadioButton>(d, "EmailRadioButton").Checked = true, "ExecuteButton", "");
+            Environment.SetEnvironmentVariable("ENTERPRISE_MAIL_DIR", null);
+            string doc = Directory.GetFiles(temp, "Invoice_Standard_500_*.doc").Single();
+            Assert.Matches("(?s)Folio\\W+500\\W.*Ann.*Smith", Text(doc));
+            string sent = File.ReadAllText(Directory.GetFiles(mail).Single());
+            Assert.Contains("To: ann@example.test", sent);
+            Assert.Contains("X-Attachment: " + doc, sent);
+        }
+
+        [Fact]
+        public void EGuestMailsAGuestWithoutACellTheLinkToTheirStay()
+        {
+            r.Sql("UPDATE SdVenues SET AllowEGuest=1,AllowSMSWebservice=1");
+            SdlCache.ResetVenue();
+            using (new MailServer.SmtpServer(25, temp))
+                Assert.StartsWith("Email has been generated", Documents(d => { }, "eGuestBtn", "Email").Single());
+            Assert.Contains("account?res=500&contact=100", File.ReadAllText(Directory.GetFiles(temp, "*.eml").Single()));
+        }
+
+        /// <summary>A quote (or waitlist entry) for Ann Smith of Suite 1 printed from its screen; the letter made.</summary>
+        string Printed(bool pWaitlist)
+        {
+            var q = new BrameviaQuote { QuoteID = -1, IsWaitlist = pWaitlist, ContactID = 100, DateArrival = DateTime.Today.AddDays(5), DateDeparture = DateTime.Today.AddDays(6),
+                AccProducts = new List<BrameviaQuoteProduct> { new BrameviaQuoteProduct { ProductID = 21 } } };
+            r.S.SaveQuote(ref q, 7);
+            var s = new SuhQuote(q.QuoteID);
+            s.Show();
+            Click(s, "PrintButton");
+            return Directory.GetFiles(temp, (pWaitlist ? "WaitlistGuest_" : "QuoteGuest_") + q.QuoteID + "_*.doc").Single();
+        }
+
+        [Fact]
+        public void WaitlistLetterNamesTheGuestAndTheRoom()
+        {
+            r.Sql("UPDATE SdVenues SET WaitlistFormat=1");
+            Assert.Matches("(?s)Waitlist\\W+[0-9]+\\W.*Ann.*Smith.*Suite 1", Text(Printed(true)));
+        }
+
+        [Fact]
+        public void QuotationLinesAreDescribedByTheirProduct()
+        {
+            r.Sql("UPDATE SdVenues SET QuotationFormat=1");
+            Assert.Contains("\t\tSuite 1\t", AtBookmark(Printed(false), "TR_001"));
+        }
+    }
+}
