@@ -68,7 +68,9 @@ namespace Enterprise.Tests.RES
             Click(s, "PrintButton");
             string doc = Made("QuoteGuest_" + q.QuoteID + "_*.doc");
             Assert.Matches("Quotation " + q.QuoteID + ".*Ann Smith.*Suite 1", Word(doc));
-            Assert.Matches("234.78\t.*1800.00", Support.Word.AtBookmark(doc, "TR_001"));
+            string line = Support.Word.AtBookmark(doc, "TR_001");
+            Assert.Contains("\t\tSuite 1\t", line);   // described by its product
+            Assert.Matches("234.78\t.*1800.00", line);
         }
 
         [Fact]

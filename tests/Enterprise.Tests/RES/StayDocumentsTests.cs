@@ -83,30 +83,18 @@ namespace Enterprise.Tests.RES
             Assert.Contains("account?res=500&contact=100", File.ReadAllText(Directory.GetFiles(temp, "*.eml").Single()));
         }
 
-        /// <summary>A quote (or waitlist entry) for Ann Smith of Suite 1 printed from its screen; the letter made.</summary>
-        string Printed(bool pWaitlist)
+        [Fact]
+        public void WaitlistLetterNamesTheGuestAndTheRoom()
         {
-            var q = new BrameviaQuote { QuoteID = -1, IsWaitlist = pWaitlist, ContactID = 100, DateArrival = DateTime.Today.AddDays(5), DateDeparture = DateTime.Today.AddDays(6),
+            r.Sql("UPDATE SdVenues SET WaitlistFormat=1");
+            var q = new BrameviaQuote { QuoteID = -1, IsWaitlist = true, ContactID = 100, DateArrival = DateTime.Today.AddDays(5), DateDeparture = DateTime.Today.AddDays(6),
                 AccProducts = new List<BrameviaQuoteProduct> { new BrameviaQuoteProduct { ProductID = 21 } } };
             r.S.SaveQuote(ref q, 7);
             var s = new SuhQuote(q.QuoteID);
             s.Show();
             Click(s, "PrintButton");
-            return Directory.GetFiles(temp, (pWaitlist ? "WaitlistGuest_" : "QuoteGuest_") + q.QuoteID + "_*.doc").Single();
-        }
-
-        [Fact]
-        public void WaitlistLetterNamesTheGuestAndTheRoom()
-        {
-            r.Sql("UPDATE SdVenues SET WaitlistFormat=1");
-            Assert.Matches("(?s)Waitlist\\W+[0-9]+\\W.*Ann.*Smith.*Suite 1", Text(Printed(true)));
-        }
-
-        [Fact]
-        public void QuotationLinesAreDescribedByTheirProduct()
-        {
-            r.Sql("UPDATE SdVenues SET QuotationFormat=1");
-            Assert.Contains("\t\tSuite 1\t", AtBookmark(Printed(false), "TR_001"));
+            string letter = Directory.GetFiles(temp, "WaitlistGuest_" + q.QuoteID + "_*.doc").Single();
+            Assert.Matches("(?s)Waitlist\\W+[0-9]+\\W.*Ann.*Smith.*Suite 1", Text(letter));
         }
     }
 }
