@@ -60,7 +60,8 @@ namespace SulUtils
         {
             bool restart;
             MessageLabel.Text = SdlDB.DataBaseRestore(SdlCache.ActiveVenueID, out restart) ?? "";
-            if (restart) Application.Restart();
+            // Under Mono, Restart's Exit ends only this dialog's loop and the old RES would run on unseen: it ends here.
+            if (restart) { Application.Restart(); Environment.Exit(0); }
         }
 
         private void ScriptsButton_Click(object sender, EventArgs e)
