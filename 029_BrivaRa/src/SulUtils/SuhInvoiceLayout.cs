@@ -7,9 +7,9 @@ using JalvaVel.LordaliaWCF;
 namespace SulUtils
 {
     /// <summary>
-    /// How the venue's invoices, pro formas, quotations and deposit requests are made: the document format (Word,
-    /// Word 6, HTML or PDF), each document's heading and message, and what goes on it (banking details, cancellation
-    /// policy, packages, sub-totals, summary). Save stores them and reloads the venue into SdlCache.
+    /// How the venue's invoices, pro formas, quotations, waitlist letters and deposit requests are made: the document
+    /// format (Word, Word 6, HTML or PDF), each document's heading and message, and what goes on it (banking details,
+    /// cancellation policy, packages, sub-totals, summary). Save stores them and reloads the venue into SdlCache.
     /// </summary>
     public class SuhInvoiceLayout : FormTemplate
     {
@@ -33,6 +33,7 @@ namespace SulUtils
                 "Sub-totals=ShowSubTotals", "Summary=ShowSummary", "Levy heading=LevyHeading",
                 "Pro forma format=ProformaFormat" + mFormats, "Pro forma heading=ProFormaHeader", "Pro forma message=ProFormaMessage*", "Banking details on pro formas=ProFormaBanking",
                 "Quotation format=QuotationFormat" + mFormats, "Quotation heading=QuotationHeader", "Quotation message=QuotationMessage*",
+                "Waitlist format=WaitlistFormat" + mFormats,
                 "Deposit format=DepositFormat" + mFormats, "Deposit heading=DepositHeader", "Deposit message=DepositMessage*");
             LayoutPanel.SetBounds(12, 12, 496, 490);
             LayoutPanel.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;

@@ -8,8 +8,8 @@ namespace SulUtils
 {
     /// <summary>
     /// The venue's general settings: its name, address and contact numbers, tax and company numbers, currency,
-    /// check-in and check-out times, bank details and cancellation policy, and whether a cash-up and a reason are
-    /// asked for. Save stores them and reloads the venue into SdlCache.
+    /// check-in and check-out times, bank details and cancellation policy, whether a cash-up and a reason are asked
+    /// for, and whether the SMS service is on. Save stores them and reloads the venue into SdlCache.
     /// </summary>
     public class SuhVenueForm : FormTemplate
     {
@@ -30,7 +30,7 @@ namespace SulUtils
                 "Telephone=TelBusiness", "Fax=TelFax", "Manager's e-mail=EmailManager", "Website=WebSite", "VAT number=VATRegNo", "Company registration=CompanyRegNumber",
                 "Currency symbol=CurrencySymbol", "Check-in time=TimeArrive", "Check-out time=TimeDepart", "Bank=BankName", "Branch=BankBranchName", "Branch code=BankBranchCode",
                 "Account holder=BankAccountHolder", "Account number=BankAccountNumber", "SWIFT code=BankSwiftCode", "Cancellation policy=CancellationPolicy*",
-                "Ask for a cash-up=PromptCashup", "Ask a reason for changes=PromptReason");
+                "Ask for a cash-up=PromptCashup", "Ask a reason for changes=PromptReason", "SMS service=AllowSMSWebservice");
             VenuePanel.SetBounds(12, 12, 496, 490);
             VenuePanel.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             Controls.Add(VenuePanel);
