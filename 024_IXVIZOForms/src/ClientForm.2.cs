@@ -113,6 +113,11 @@ namespace IXVIZO.Forms
 					e.FormattingApplied = true;
 				}
 			};
+			// Mono's combo cell opens its list where the shared list last stood: it is set to the cell's position.
+			ContactsDataGridView.EditingControlShowing += (s, e) => {
+				int lTypeID;
+				if (e.Control is ComboBox && int.TryParse(Convert.ToString(ContactsDataGridView.CurrentCell.Value), out lTypeID)) ((ComboBox)e.Control).SelectedValue = lTypeID;
+			};
 		}
 
 		/// <summary>

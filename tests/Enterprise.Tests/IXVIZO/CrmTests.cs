@@ -111,6 +111,27 @@ namespace Enterprise.Tests.IXVIZO
         }
 
         [Fact]
+        public void PositionListLeftWithoutAPickKeepsTheContactsPosition()
+        {
+            LanteLio.Client lClient = new LanteLio.Client { Name = "Kloof Lodge", SupportAreaID = SupportAreas.mSupportAreas[0].SupportAreaID, ResponsibleUserID = DBCommands.ActiveUserID, VenueStatusID = 1,
+                Contacts = new[] { new LanteLio.Client.Contact { FirstName = "Sam", LastName = "Dube", Tel = "021 555 0102", Cell = "", Fax = "", Email = "sam@kloof.example", ContactTypeID = 2 } } };
+            Assert.True(Base.LANBERIX.SaveClient(Base.serialize(lClient)));
+            using (Dialogs lDialogs = new Dialogs(DialogResult.No))
+            using (ClientForm lForm = new ClientForm(Base.LANBERIX.GetClientID("Kloof Lodge"))) {
+                lForm.Show();
+                DataGridView lGrid = control<DataGridView>(lForm, "ContactsDataGridView");
+                lGrid.CurrentCell = lGrid.Rows[0].Cells["Position"];
+                lGrid.BeginEdit(true);
+                ((ComboBox)lGrid.EditingControl).DroppedDown = true;
+                lGrid.CurrentCell = lGrid.Rows[0].Cells["Email"];
+                Assert.Equal("Manager", lGrid.Rows[0].Cells["Position"].FormattedValue);
+                control<Button>(lForm, "buttonSave").PerformClick();
+                Assert.Equal(2, mService.Store.Clients.Single(c => c.Name == "Kloof Lodge").Contacts[0].ContactTypeID);
+                lForm.Close();
+            }
+        }
+
+        [Fact]
         public void TicketRaisedForAClientShowsInItsTicketList()
         {
             int lClientID = storeClient("River Lodge");
