@@ -33,7 +33,7 @@ namespace BelraBex
         }
 
         /// <summary>
-        /// Cancels the reservation: the deposit the guest paid stays as the cancellation charge (pProcessGuestPayment),
+        /// Cancels the reservation (inactive, as the desktop's cancel leaves it): the deposit the guest paid stays as the cancellation charge (pProcessGuestPayment),
         /// and with pReverseAll each charge on it is reversed.
         /// </summary>
         public static bool ProcessDeductDepositCancelation(BrameviaReservation pReservation, string pReason, bool pProcessGuestPayment, bool pReverseAll, int pActiveUserID)
@@ -42,8 +42,9 @@ namespace BelraBex
             decimal lPaid = 0;
             using (IDatabase lDb = DatabaseHandler.GetDatabaseHandler())
             {
-                lDb.CreateCommand("UPDATE SdReservations SET ReservationStatusID=@Status,CancelReason=@Reason,CancelDate=@Now,Cancel_UserID=@UserID WHERE ReservationID=@ReservationID");
+                lDb.CreateCommand("UPDATE SdReservations SET ReservationStatusID=@Status,IsActive=@Active,CancelReason=@Reason,CancelDate=@Now,Cancel_UserID=@UserID WHERE ReservationID=@ReservationID");
                 lDb.AddParameter("@Status", DbType.Int32, (int)Enums.ReservationStatus.Cancelled, ParameterDirection.Input);
+                lDb.AddParameter("@Active", DbType.Boolean, false, ParameterDirection.Input);
                 lDb.AddParameter("@Reason", DbType.String, pReason ?? "", ParameterDirection.Input);
                 lDb.AddParameter("@Now", DbType.DateTime, DateTime.Now, ParameterDirection.Input);
                 lDb.AddParameter("@UserID", DbType.Int32, pActiveUserID, ParameterDirection.Input);

@@ -91,7 +91,7 @@ namespace LordaliaServer
         /// <summary>The category's products (of the subcategory in any of their five, when one is given) in the terminal's display order.</summary>
         public List<BrameviaProduct> GetProductDisplaySequences(int pPOSTerminalID, int pProductTypeID, int pSubCategoryID)
         {
-            Dictionary<int, int> order = displaySequences(pPOSTerminalID, "ProductID", "ProductTypeID=@p1 AND ISNULL(SubCategoryID,-1)=@p2", pProductTypeID, pSubCategoryID);
+            Dictionary<int, int> order = displaySequences(pPOSTerminalID, "ProductID", "ProductID IS NOT NULL AND ProductTypeID=@p1 AND ISNULL(SubCategoryID,-1)=@p2", pProductTypeID, pSubCategoryID);
             string where = pSubCategoryID > 0 ? " AND @p1 IN (SubCategoryID,SubCategoryID2,SubCategoryID3,SubCategoryID4,SubCategoryID5)" : "";
             return load<BrameviaProduct>("SELECT * FROM SdlProducts WHERE ProductTypeID=@p0" + where, cProductMap, pProductTypeID, pSubCategoryID)
                 .OrderBy(p => order.ContainsKey(p.ProductID) ? order[p.ProductID] : int.MaxValue).ThenBy(p => p.Name).ToList();

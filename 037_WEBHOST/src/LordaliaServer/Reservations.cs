@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using JalvaVel.LordaliaWCF;
 using JalvaVel.LordaliaWCF.Structs;
@@ -85,7 +86,8 @@ namespace LordaliaServer
         /// Stores the reservation (a new one takes the next folio number) with its guests, whose new contacts are
         /// stored first. As BelraBex's BrameviaReservation.save does, a stay is refused (false) when another active stay
         /// holds its room on one of its nights, unless it is a no-show or in temporary storage; a single guest is the
-        /// main guest; a stay in no group (folio 0 or less) is stored with no group folio (NULL).
+        /// main guest; a stay in no group (folio 0 or less) is stored with no group folio (NULL). The balances stay as the
+        /// transactions left them (UpdateBalances), and only a cancelled stay keeps a cancel date.
         /// </summary>
         public bool SaveReservation(ref BrameviaReservation pRes, int pActiveUserID)
         {
@@ -109,8 +111,10 @@ namespace LordaliaServer
                 if (res.UserID <= 0) res.UserID = pActiveUserID;
                 if (res.VenueID <= 0) res.VenueID = venueID;
             }
+            else foreach (DataRow stored in table("SELECT BalanceGuest,BalanceCompany FROM SdReservations WHERE ReservationID=@p0", res.ReservationID).Rows) fill(res, stored);
+            bool active = res.IsActive && res.ReservationStatusID != cStatusCancelled;
             res.ReservationID = store("SdReservations", "ReservationID", res.ReservationID, res, cResMap, "Is24Hours", !res.IsConfRoom, "NoShow", res.NoShow,
-                "TempStorage", res.IsTempStorage, "IsActive", res.IsActive && res.ReservationStatusID != cStatusCancelled,
+                "TempStorage", res.IsTempStorage, "IsActive", active, "CancelDate", active ? null : (object)res.CancelDate,
                 "Group_ReservationID", res.GroupReservationFolio > 0 ? (object)res.GroupReservationFolio : null);
             if (isNew && res.IsConference && res.ConfResID <= 0)
             {

@@ -227,6 +227,21 @@ namespace Enterprise.Tests.POS
         }
 
         [Fact]
+        public void ListsTheProductsInTheTerminalsOrderBesideTheCategorysOwnRow()
+        {
+            f.Sql("INSERT INTO SdlPOSDisplaySequences (POSTerminalID,ProductTypeID,SubCategoryID,ProductID,DisplaySequence) VALUES (1,2,NULL,NULL,1),(1,2,NULL,100,1),(1,2,NULL,101,2)");
+            try
+            {
+                logIn("ben", "5678");
+                type("textBoxName", "Table 8", "buttonOK");
+                click("buttonNewTable");
+                field<Panel>("panelCategories").Controls.OfType<Button>().Single(b => b.Text == "Bar").PerformClick();
+                Assert.Equal(new[] { "Coke 330ml", "Beef Burger" }, field<Panel>("panelProducts").Controls.OfType<Button>().Where(b => b.Text != "").OrderBy(b => b.Top).ThenBy(b => b.Left).Select(b => b.Text));
+            }
+            finally { f.Sql("DELETE FROM SdlPOSDisplaySequences"); }
+        }
+
+        [Fact]
         public void SendsTheOrderToTheCategoryPrinterAndPrintsTheDocketOnTheTerminals()
         {
             int tab = openTableWithOrder("ben", "5678", "Table 6", true);

@@ -4,6 +4,8 @@ using System.Windows.Forms;
 using Enterprise.Tests.RES;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
+using ShSkins;
+using SuhCalndr;
 using SuReports;
 using Xunit;
 using static Enterprise.Tests.RESSetup.SetupServer;
@@ -55,6 +57,22 @@ namespace Enterprise.Tests.RESSetup
                 Assert.Equal("Payments by type", Find<ListBox>(mine).Items.Cast<object>().Single().ToString());
                 Click(mine, "Not mine");
                 Assert.Empty(Find<ListBox>(mine).Items);
+            }
+        }
+
+        [Fact]
+        public void CancellationsListTheCancelledStaysOnly()
+        {
+            SuhReserSkin1 booked = Shown(new SuhReserSkin1(new SuhWhere { mRmID = 12, mDateArr = DateTime.Today, mDateDep = DateTime.Today.AddDays(1), mContactID = -1 }));
+            RealRes.Get<TextBox>(booked, "FirstnameText").Text = "Cara";
+            RealRes.Click(booked, "SaveButton");
+            using (new Dialogs(DialogResult.OK)) RealRes.Click(Shown(new SuhReserSkin1(500)), "CancelResButton");
+            using (SuhReportForm reports = Shown(new SuhReportForm(ReportFilter.RsvReports)))
+            {
+                ListBox list = Find<ListBox>(reports);
+                list.SelectedItem = list.Items.Cast<object>().Single(o => o.ToString() == "Cancellations");
+                Click(reports, "Run");
+                Assert.Equal(new[] { "500" }, Rows(Find<DataGridView>(reports)).Select(r => r[0]));
             }
         }
 

@@ -121,6 +121,9 @@ namespace Enterprise.Tests.ResSkins
             Click(charge, "PostButton");
             BrameviaTransaction dinner = mRes.S.LoadTransactions(null, "ReservationID=" + res.ReservationID).Single();
             Assert.Equal(new object[] { 31, (short)2, 500m }, new object[] { dinner.ProductID, dinner.Quantity, dinner.Amount });
+            // The folio still holds the stay as it was before the charge: saving it keeps the balance the charge left.
+            Click(folio, "SaveButton");
+            Assert.Equal(500m, mRes.S.LoadReservation1(res.ReservationID).BalanceGuest);
 
             SuhTransSkin1 account = new SuhTransSkin1(res.ReservationID);
             account.Show();

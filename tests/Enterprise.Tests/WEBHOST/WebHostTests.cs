@@ -151,6 +151,14 @@ namespace Enterprise.Tests.WEBHOST
         }
 
         [Fact]
+        public void Cancellation_deducting_the_deposit_leaves_the_stay_inactive_as_the_desktops_cancel()
+        {
+            host.Exec("INSERT INTO SdReservations (ReservationID,ReservationStatusID,IsActive) VALUES (32,1,1)");
+            Assert.Equal("true", host.PostOk("ProcessDeductDepositReservationCancelation?pReason=Storm&pProcessGuestPayment=false&pReverseAll=false&pActiveUserID=1", "{\"mReservationID\":32}"));
+            Assert.Equal("5|False|Storm", host.Row("SELECT ReservationStatusID,IsActive,CancelReason FROM SdReservations WHERE ReservationID=32"));
+        }
+
+        [Fact]
         public void Goods_received_go_on_hand_in_the_note_storage_area_with_their_cost_price()
         {
             host.Exec("UPDATE SsSequences SET NextValue=60 WHERE TableName='SdlGoodsReceivedDetail'",
