@@ -33,8 +33,8 @@ namespace BelraBex
         }
 
         /// <summary>
-        /// Cancels the reservation (inactive, as the desktop's cancel leaves it): the deposit the guest paid stays as the cancellation charge (pProcessGuestPayment),
-        /// and with pReverseAll each charge on it is reversed.
+        /// Cancels the reservation, leaving it inactive as the desktop's cancel does: the deposit the guest paid stays as the
+        /// cancellation charge (pProcessGuestPayment), and with pReverseAll each charge on it is reversed.
         /// </summary>
         public static bool ProcessDeductDepositCancelation(BrameviaReservation pReservation, string pReason, bool pProcessGuestPayment, bool pReverseAll, int pActiveUserID)
         {
