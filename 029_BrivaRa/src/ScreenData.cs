@@ -126,7 +126,7 @@ namespace BrivaRa
         public static DataGridView LinesGrid(Control pParent, int pX, int pY, int pWidth, int pHeight, DataTable pLines)
         {
             Names(pLines, "ProductID", "Product", StockProducts());
-            DataGridView grid = Grid(pParent, pX, pY, pWidth, pHeight);
+            DataGridView grid = Grid(pParent, pX, pY, pWidth, pHeight, new SheetGrid());
             grid.ReadOnly = false;
             grid.AllowUserToAddRows = true;
             grid.SelectionMode = DataGridViewSelectionMode.CellSelect;

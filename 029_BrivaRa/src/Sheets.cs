@@ -70,9 +70,10 @@ namespace BrivaRa
     }
 
     /// <summary>
-    /// A sheet's grid. Mono's grid keeps a row typed into its new row as the table view's pending new row and cancels
-    /// it (and loses step with its rows) as the edit moves on; under Mono the new row, once entered, is a row of the
-    /// table from the start. A row left as it was entered (nothing typed) is no change of the sheet.
+    /// A sheet's grid, and the lines grid of an order or a delivery (ScreenData.LinesGrid). Mono's grid keeps a row typed
+    /// into its new row as the table view's pending new row and cancels it (and loses step with its rows) as the edit
+    /// moves on; under Mono the new row, once entered, is a row of the table from the start. A row left as it was entered
+    /// (nothing typed) is no change of the sheet, and no line.
     /// </summary>
     internal class SheetGrid : DataGridView
     {

@@ -133,5 +133,31 @@ namespace Enterprise.Tests.RESSetup
             Assert.Contains("Wine |  | 12.0000 | 125.22 | 960.00", printed);
             Assert.Contains("Total | 960.00", printed);
         }
+
+        [Fact]
+        public void APurchaseOrderOfTwoLinesIsTypedIntoTheGridAndSaved()
+        {
+            s.R.Sql("INSERT INTO SdAccounts (AccountID, Name, IsActive, IsCreditor) VALUES (72, 'Cellar Wines', 1, 1)");
+            using (PurchasedOrders orders = Shown(new PurchasedOrders()))
+            {
+                choose(orders, 0, 72);
+                DataGridView grid = orders.Controls.OfType<DataGridView>().ElementAt(1);
+                foreach (string[] line in new[] { new[] { "Wine", "12", "170" }, new[] { "Beer", "3", "95" } })
+                {
+                    grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells["Product"];
+                    for (int c = 0; c < 3; c++)
+                    {
+                        grid.CurrentCell = grid.CurrentRow.Cells[new[] { "Product", "Units", "Unit price incl. tax" }[c]];
+                        grid.BeginEdit(true);
+                        if (c == 0) ((ComboBox)grid.EditingControl).SelectedItem = line[0];
+                        else grid.EditingControl.Text = line[c];
+                    }
+                    grid.EndEdit();
+                }
+                Click(orders, "Save order");
+                Assert.Equal("2325.00", Rows(orders.Controls.OfType<DataGridView>().First()).Single()[3]);
+            }
+            Assert.Equal(new object[] { 3m, 12m }, s.R.Column("SELECT UnitsOrdered FROM SdlPurchaseOrderDetail ORDER BY ProductID"));
+        }
     }
 }
