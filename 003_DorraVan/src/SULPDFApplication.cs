@@ -192,7 +192,7 @@ namespace DorraVan
                     else
                         docInfo = "Unknown";
 
-                liExcel = liExcel + "\\";
+                liExcel = liExcel + Path.DirectorySeparatorChar;
 
                 // The name ends with the reservation id when there is one, then day, month, year,
                 // hour, minute and second. Two documents for the same contact and reservation made

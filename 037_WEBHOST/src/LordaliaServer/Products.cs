@@ -83,7 +83,7 @@ namespace LordaliaServer
 
         public List<SubCategory> GetSubCategoryDisplaySequences(int pPOSTerminalID, int pProductTypeID)
         {
-            Dictionary<int, int> order = displaySequences(pPOSTerminalID, "SubCategoryID", "ProductID IS NULL AND ProductTypeID=@p1", pProductTypeID);
+            Dictionary<int, int> order = displaySequences(pPOSTerminalID, "SubCategoryID", "SubCategoryID IS NOT NULL AND ProductID IS NULL AND ProductTypeID=@p1", pProductTypeID);
             return list<SubCategory>("SELECT * FROM SdlSubCategories WHERE ProductTypeID=@p0", pProductTypeID)
                 .OrderBy(s => order.ContainsKey(s.SubCategoryID) ? order[s.SubCategoryID] : int.MaxValue).ThenBy(s => s.Name).ToList();
         }

@@ -181,6 +181,14 @@ namespace Enterprise.Tests.DorraVan
         }
 
         [Fact]
+        public void PdfInvoiceIsWrittenInTempUnderItsOwnName()
+        {
+            venue(v => v.InvoiceFormat = InvoiceFormatClass.InvPDF);
+            Dialogs.Run(() => new SulWordCasualInvoiceClass(42, sale()));
+            Assert.StartsWith("%PDF", File.ReadAllText(made("", "%PDF", ".pdf")));
+        }
+
+        [Fact]
         public void ReportWriterMakesAWorkbookOrACsvFile()
         {
             string name = "Occupancy " + Guid.NewGuid().ToString("N").Substring(0, 6);

@@ -242,6 +242,23 @@ namespace Enterprise.Tests.POS
         }
 
         [Fact]
+        public void ListsTheSubcategoriesInTheTerminalsOrderBesideTheCategorysOwnRow()
+        {
+            f.Sql("INSERT INTO SdlSubCategories (Name,ProductTypeID,IsActive) VALUES ('Reds',2,1),('Whites',2,1)",
+                "INSERT INTO SdlPOSDisplaySequences (POSTerminalID,ProductTypeID,SubCategoryID,ProductID,DisplaySequence) SELECT 1,2,NULL,NULL,1 UNION ALL SELECT 1,2,SubCategoryID,NULL,CASE Name WHEN 'Whites' THEN 1 ELSE 2 END FROM SdlSubCategories");
+            try
+            {
+                SdlCache.SubCategories = SdlDB.DBServer.LoadAllSubCategories();
+                logIn("ben", "5678");
+                type("textBoxName", "Table 9", "buttonOK");
+                click("buttonNewTable");
+                field<Panel>("panelCategories").Controls.OfType<Button>().Single(b => b.Text == "Bar").PerformClick();
+                Assert.Equal(new[] { "Whites", "Reds" }, field<Panel>("panelSubCategories").Controls.OfType<Button>().Where(b => b.Text != "").OrderBy(b => b.Top).ThenBy(b => b.Left).Select(b => b.Text));
+            }
+            finally { f.Sql("DELETE FROM SdlPOSDisplaySequences", "DELETE FROM SdlSubCategories"); SdlCache.SubCategories.Clear(); }
+        }
+
+        [Fact]
         public void SendsTheOrderToTheCategoryPrinterAndPrintsTheDocketOnTheTerminals()
         {
             int tab = openTableWithOrder("ben", "5678", "Table 6", true);
