@@ -100,12 +100,15 @@ namespace IXVIZO.Forms
 			}
 			ContactsDataGridView.Columns.Add(new DataGridViewComboBoxColumn { Name = "Position", HeaderText = "Position", DataSource = contactTypesBindingSource, ValueMember = "ContactTypeID", DisplayMember = "Name" });
 			// Mono's combo cell keeps the name picked, not its ValueMember, reads it with the converter of the value the
-			// cell holds and shows the id as it is: the cell is given the position's id as text and shows its name.
-			ContactsDataGridView.CellValueChanged += (s, e) => {
+			// cell holds and shows the id as it is: the cell is given the position's id as text and shows its name, also
+			// when it is left, since the pick that makes the new row a row reads empty while the value changes.
+			DataGridViewCellEventHandler lPositionToID = (s, e) => {
 				DataGridViewCell lCell = e.RowIndex < 0 ? null : ContactsDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex];
 				DBCommands.ContactTypes lType = lCell != null && lCell.OwningColumn.Name == "Position" && lCell.Value is string ? Array.Find(DBCommands.ContactTypes.mContactTypes, t => t.Name == (string)lCell.Value) : null;
 				if (lType != null) lCell.Value = lType.ContactTypeID.ToString();
 			};
+			ContactsDataGridView.CellValueChanged += lPositionToID;
+			ContactsDataGridView.CellLeave += lPositionToID;
 			ContactsDataGridView.CellFormatting += (s, e) => {
 				DBCommands.ContactTypes lType = ContactsDataGridView.Columns[e.ColumnIndex].Name == "Position" && e.Value != null ? Array.Find(DBCommands.ContactTypes.mContactTypes, t => t.ContactTypeID.ToString() == e.Value.ToString()) : null;
 				if (lType != null) {
@@ -113,10 +116,12 @@ namespace IXVIZO.Forms
 					e.FormattingApplied = true;
 				}
 			};
-			// Mono's combo cell opens its list where the shared list last stood: it is set to the cell's position.
+			// Mono's combo cell opens its list where the shared list last stood: it is set to the cell's position, or to none
+			// once the shared list is back at its start (a combo follows the shared list when it moves).
 			ContactsDataGridView.EditingControlShowing += (s, e) => {
 				int lTypeID;
 				if (e.Control is ComboBox && int.TryParse(Convert.ToString(ContactsDataGridView.CurrentCell.Value), out lTypeID)) ((ComboBox)e.Control).SelectedValue = lTypeID;
+				else if (e.Control is ComboBox) ((ComboBox)e.Control).SelectedIndex = contactTypesBindingSource.Position = -1;
 			};
 		}
 

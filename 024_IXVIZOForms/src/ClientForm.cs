@@ -345,11 +345,11 @@ namespace IXVIZO.Forms
 			// When either contact list is null, contacts are not compared and only the fields
 			// above decide.
 			if (this.mClient.Contacts != null && this.mTempClient.Contacts != null) {
-				foreach (LanteLio.Client.Contact con in mClient.Contacts) {
-					foreach (LanteLio.Client.Contact ocon in mTempClient.Contacts) {
-						if (ocon.Cell != con.Cell | ocon.ContactID != con.ContactID | ocon.ContactTypeID != con.ContactTypeID | ocon.Email != con.Email | ocon.Fax != con.Fax | ocon.FirstName != con.FirstName | ocon.Invoices != con.Invoices | ocon.IsDeleted != con.IsDeleted | ocon.LastName != con.LastName | ocon.Tel != con.Tel) {
-							return true;
-						}
+				if (mClient.Contacts.Length != mTempClient.Contacts.Length) return true;
+				for (int i = 0; i < mClient.Contacts.Length; i++) {
+					LanteLio.Client.Contact con = mClient.Contacts[i], ocon = mTempClient.Contacts[i];
+					if (ocon.Cell != con.Cell | ocon.ContactID != con.ContactID | ocon.ContactTypeID != con.ContactTypeID | ocon.Email != con.Email | ocon.Fax != con.Fax | ocon.FirstName != con.FirstName | ocon.Invoices != con.Invoices | ocon.IsDeleted != con.IsDeleted | ocon.LastName != con.LastName | ocon.Tel != con.Tel) {
+						return true;
 					}
 				}
 			}

@@ -132,6 +132,71 @@ namespace Enterprise.Tests.IXVIZO
         }
 
         [Fact]
+        public void NewContactWhosePositionIsPickedFirstIsSavedWithIt()
+        {
+            int lClientID = storeClient("Reed Lodge");
+            using (Dialogs lDialogs = new Dialogs(DialogResult.No))
+            using (ClientForm lForm = new ClientForm(lClientID)) {
+                lForm.Show();
+                DataGridView lGrid = control<DataGridView>(lForm, "ContactsDataGridView");
+                lGrid.CurrentCell = lGrid.Rows[0].Cells["Position"];
+                lGrid.BeginEdit(true);
+                ((ComboBox)lGrid.EditingControl).SelectedValue = 2;
+                lGrid.CurrentCell = lGrid.Rows[0].Cells["Email"];
+                lGrid.Rows[0].Cells["Firstname"].Value = "Thabo";
+                lGrid.Rows[0].Cells["Lastname"].Value = "Nkosi";
+                lGrid.Rows[0].Cells["Telephone"].Value = "021 555 0104";
+                lGrid.Rows[0].Cells["Email"].Value = "thabo@reed.example";
+                control<Button>(lForm, "buttonSave").PerformClick();
+                Assert.Equal(2, mService.Store.Clients.Single(c => c.ClientID == lClientID).Contacts.Single().ContactTypeID);
+                lForm.Close();
+            }
+        }
+
+        [Fact]
+        public void PositionListOfANewContactLeftWithoutAPickAddsNoPosition()
+        {
+            LanteLio.Client lClient = new LanteLio.Client { Name = "Cove Lodge", SupportAreaID = SupportAreas.mSupportAreas[0].SupportAreaID, ResponsibleUserID = DBCommands.ActiveUserID, VenueStatusID = 1,
+                Contacts = new[] { new LanteLio.Client.Contact { FirstName = "Ann", LastName = "Cele", Tel = "021 555 0105", Cell = "", Fax = "", Email = "ann@cove.example", ContactTypeID = 4 } } };
+            Assert.True(Base.LANBERIX.SaveClient(Base.serialize(lClient)));
+            using (Dialogs lDialogs = new Dialogs(DialogResult.No))
+            using (ClientForm lForm = new ClientForm(Base.LANBERIX.GetClientID("Cove Lodge"))) {
+                lForm.Show();
+                DataGridView lGrid = control<DataGridView>(lForm, "ContactsDataGridView");
+                foreach (int lRow in new[] { 0, 1 }) {
+                    lGrid.CurrentCell = lGrid.Rows[lRow].Cells["Position"];
+                    lGrid.BeginEdit(true);
+                    ((ComboBox)lGrid.EditingControl).DroppedDown = true;
+                    lGrid.CurrentCell = lGrid.Rows[0].Cells["Email"];
+                }
+                Assert.Equal(new object[] { "Reception", "" }, new[] { lGrid.Rows[0].Cells["Position"].FormattedValue, lGrid.Rows[1].Cells["Position"].FormattedValue });
+                lForm.Close();
+            }
+        }
+
+        [Fact]
+        public void ClientWithTwoContactsAsksToSaveOnlyWhenSomethingChanged()
+        {
+            LanteLio.Client lClient = new LanteLio.Client { Name = "Mist Lodge", SupportAreaID = SupportAreas.mSupportAreas[0].SupportAreaID, ResponsibleUserID = DBCommands.ActiveUserID, VenueStatusID = 1,
+                Contacts = new[] { new LanteLio.Client.Contact { FirstName = "Sam", LastName = "Dube", Tel = "021 555 0102", Cell = "", Fax = "", Email = "sam@mist.example", ContactTypeID = 2 },
+                    new LanteLio.Client.Contact { FirstName = "Lize", LastName = "Botha", Tel = "021 555 0103", Cell = "", Fax = "", Email = "lize@mist.example", ContactTypeID = 3 } } };
+            Assert.True(Base.LANBERIX.SaveClient(Base.serialize(lClient)));
+            using (Dialogs lDialogs = new Dialogs(DialogResult.No)) {
+                using (ClientForm lForm = new ClientForm(Base.LANBERIX.GetClientID("Mist Lodge"))) {
+                    lForm.Show();
+                    lForm.Close();
+                }
+                Assert.Empty(lDialogs.Texts);
+                using (ClientForm lForm = new ClientForm(Base.LANBERIX.GetClientID("Mist Lodge"))) {
+                    lForm.Show();
+                    control<DataGridView>(lForm, "ContactsDataGridView").Rows[1].Cells["Email"].Value = "lize.botha@mist.example";
+                    lForm.Close();
+                }
+                Assert.Equal(new[] { "Do you want to save the changes made to Mist Lodge ?" }, lDialogs.Texts);
+            }
+        }
+
+        [Fact]
         public void TicketRaisedForAClientShowsInItsTicketList()
         {
             int lClientID = storeClient("River Lodge");
