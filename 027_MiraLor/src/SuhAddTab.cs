@@ -97,7 +97,7 @@ namespace MiraLor
                 Rooms.Add(room);
             }
             TabName = mName.Text.Trim();
-            Covers = (int)mCovers.Value;
+            Covers = int.TryParse(mCovers.Text, out int covers) ? covers : (int)mCovers.Value;
             DialogResult = DialogResult.OK;
         }
 

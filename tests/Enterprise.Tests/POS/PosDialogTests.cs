@@ -25,6 +25,20 @@ namespace Enterprise.Tests.POS
         }
 
         [Fact]
+        public void SavesTheCoversTypedIntoNewTable()
+        {
+            logIn("ben", "5678");
+            then(d =>
+            {
+                d.Controls.Find("textBoxName", true)[0].Text = "Table 23";
+                d.Controls.Find("numericCovers", true)[0].Text = "2";
+                ((Button)d.Controls.Find("buttonOK", true)[0]).PerformClick();
+            });
+            click("buttonNewTable");
+            Assert.Equal(2, Convert.ToInt32(rows("SELECT Covers FROM SdPosTabs WHERE Name='Table 23'").Rows[0][0]));
+        }
+
+        [Fact]
         public void RenamesATableMadeWithNewTable()
         {
             int tab = openTableWithOrder("ben", "5678", "Table 21", true);
