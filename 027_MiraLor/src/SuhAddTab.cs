@@ -33,6 +33,7 @@ namespace MiraLor
             addLabel("labelCovers", "Covers :", 370, 20, 70, 28);
             mCovers = new NumericUpDown { Name = "numericCovers", Location = new System.Drawing.Point(440, 16), Width = 64, Maximum = 999, Value = pCovers,
                                           Font = new System.Drawing.Font("Arial", 14F) };
+            ReadTyping(mCovers);
             Controls.Add(mCovers);
             mName.Enabled = mCovers.Enabled = !pRoomsOnly;
             mRooms = addList("listViewRooms", 16, 60, 488, 400, true, "Room:150", "Guest:230", "Folio:90");
@@ -97,7 +98,7 @@ namespace MiraLor
                 Rooms.Add(room);
             }
             TabName = mName.Text.Trim();
-            Covers = int.TryParse(mCovers.Text, out int covers) ? covers : (int)mCovers.Value;
+            Covers = (int)mCovers.Value;
             DialogResult = DialogResult.OK;
         }
 

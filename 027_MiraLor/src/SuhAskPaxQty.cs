@@ -17,6 +17,7 @@ namespace MiraLor
                 addLabel("label" + i, names[i] + " :", 20, 24 + i * 44, 120, 28);
                 mQty[i] = new NumericUpDown { Name = "numeric" + i, Location = new System.Drawing.Point(150, 20 + i * 44), Width = 160, Maximum = 999,
                                               Font = new System.Drawing.Font("Arial", 14F), Value = i == 0 ? 1 : 0 };
+                ReadTyping(mQty[i]);
                 Controls.Add(mQty[i]);
             }
             AcceptButton = addButton("buttonOK", "OK", 170, 196, 140, 60, DialogResult.OK);

@@ -164,6 +164,7 @@ namespace BrivaRa
         public static T Add<T>(Control pParent, T pControl, int pX, int pY, int pWidth) where T : Control
         {
             pControl.SetBounds(pX, pY, pWidth, pControl.Height);
+            if (pControl is NumericUpDown box) FormTemplate.ReadTyping(box);
             pParent.Controls.Add(pControl);
             return pControl;
         }

@@ -82,6 +82,7 @@ namespace ShSkins
             n.Maximum = pMax;
             n.Minimum = pDecimals > 0 ? -pMax : 0;
             n.Value = pValue;
+            FormTemplate.ReadTyping(n);
             return n;
         }
 

@@ -31,7 +31,7 @@ namespace Enterprise.Tests.POS
             then(d =>
             {
                 d.Controls.Find("textBoxName", true)[0].Text = "Table 23";
-                d.Controls.Find("numericCovers", true)[0].Text = "2";
+                d.Controls.Find("numericCovers", true)[0].Controls.OfType<TextBox>().Single().Text = "2";
                 ((Button)d.Controls.Find("buttonOK", true)[0]).PerformClick();
             });
             click("buttonNewTable");

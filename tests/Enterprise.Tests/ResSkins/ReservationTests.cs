@@ -51,11 +51,13 @@ namespace Enterprise.Tests.ResSkins
             Assert.Equal("Give the guest's name.", Get<Label>(wizard, "MessageLabel").Text);
             Get<TextBox>(wizard, "FirstnameText").Text = "Ben";
             Get<TextBox>(wizard, "LastnameText").Text = "Dube";
+            // One digit typed into a box that shows 0.
+            Get<NumericUpDown>(wizard, "ChildrenNumber").Controls.OfType<TextBox>().Single().Text = "1";
             Click(wizard, "FinishButton");
             Assert.Equal(DialogResult.OK, wizard.DialogResult);
             BrameviaReservation res = made().Single();
-            Assert.Equal(new object[] { 13, DateTime.Today, DateTime.Today.AddDays(2), (short)2, 1, 1, "Ben Dube" },
-                new object[] { res.ProductID, res.DateArrival, res.DateDeparture, res.Adults, res.RateNameID, res.ReservationStatusID, mRes.S.GetContactNameSurname(res.ContactID) });
+            Assert.Equal(new object[] { 13, DateTime.Today, DateTime.Today.AddDays(2), (short)2, (short)1, 1, 1, "Ben Dube" },
+                new object[] { res.ProductID, res.DateArrival, res.DateDeparture, res.Adults, res.Child1, res.RateNameID, res.ReservationStatusID, mRes.S.GetContactNameSurname(res.ContactID) });
             Assert.Equal("Ben Dube", mRes.ChartToday("103"));
 
             SuhReserSkin1 folio = new SuhReserSkin1(res.ReservationID);
