@@ -128,7 +128,8 @@ namespace JalvaVel.LordaliaWCF.Enums
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]
     public enum RateTypeConsts
     {
-        [EnumMember] NonAccommodation, [EnumMember] perDay, [EnumMember] perPerson
+        // SdMonthRates.RateType as BelraBex reads it: 0 per unit, 1 per person, 2 sliding; NonAccommodation when no row prices it.
+        [EnumMember] NonAccommodation = -1, [EnumMember] perDay, [EnumMember] perPerson, [EnumMember] Sliding
     }
 
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/BelraBex.Enums")]

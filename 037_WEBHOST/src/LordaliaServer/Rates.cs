@@ -72,6 +72,14 @@ namespace LordaliaServer
             BX.BrameviaTransactionGenerate gen = new BX.BrameviaTransactionGenerate();
             gen.GetPerPersonPrice(pRateNameID, pProductID, pDate, pAdults, pChild1, pChild2, pChild3, -1, -1, true);
             pTGen.mChargeTransactions = fromBelraBex(gen.mChargeTransactions);
+            // A row's lines come one per band above zero, adults first (chargeRow): each carries its count (Quantity) in its band's field.
+            int[] bands = new[] { pAdults, pChild1, pChild2, pChild3 }.Select((n, b) => n > 0 ? b : -1).Where(b => b >= 0).ToArray();
+            for (int i = 0; i < pTGen.mChargeTransactions.Count && bands.Length > 0; i++)
+            {
+                BrameviaTransaction t = pTGen.mChargeTransactions[i];
+                int b = bands[i % bands.Length];
+                t.Adults = b == 0 ? t.Quantity : 0; t.Child1 = b == 1 ? t.Quantity : 0; t.Child2 = b == 2 ? t.Quantity : 0; t.Child3 = b == 3 ? t.Quantity : 0;
+            }
         }
 
         /// <summary>The price line of a unit of a product on the date (BelraBex's GetPerUnitPrice); a repeated charge keeps its amount.</summary>

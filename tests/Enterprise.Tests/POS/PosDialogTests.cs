@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -36,6 +37,30 @@ namespace Enterprise.Tests.POS
             });
             click("buttonNewTable");
             Assert.Equal(2, Convert.ToInt32(rows("SELECT Covers FROM SdPosTabs WHERE Name='Table 23'").Rows[0][0]));
+        }
+
+        [Fact]
+        public void ChargesAPerPersonRateForEachBandOfTheNumberOfPeople()
+        {
+            Func<decimal, string> days = v => string.Join(",", Enumerable.Repeat(v.ToString(), 31));
+            f.Sql("INSERT INTO SdMonthRates (MonthVal,YearVal,RateNameID,ProductID,RateType,IsActive,IsPackage,Adultpp,Child1pp) VALUES ("
+                + DateTime.Now.Month + "," + DateTime.Now.Year + ",1,101,1,1,0,'" + days(400) + "','" + days(100) + "')");
+            try
+            {
+                logIn("ben", "5678");
+                type("textBoxName", "Table 24", "buttonOK").then(d =>
+                {
+                    ((NumericUpDown)d.Controls.Find("numeric0", true)[0]).Value = 2;
+                    ((NumericUpDown)d.Controls.Find("numeric1", true)[0]).Value = 3;
+                    ((Button)d.Controls.Find("buttonOK", true)[0]).PerformClick();
+                });
+                click("buttonNewTable");
+                field<Panel>("panelCategories").Controls.OfType<Button>().Single(b => b.Text == "Bar").PerformClick();
+                field<Panel>("panelProducts").Controls.OfType<Button>().Single(b => b.Text == "Beef Burger").PerformClick();
+                Assert.Equal(new[] { "2 800", "3 300" }, rows("SELECT Quantity, Amount FROM SdTransactions WHERE PosTabID=" + selectedTab + " ORDER BY TransactionID")
+                    .Rows.Cast<DataRow>().Select(r => r[0] + " " + Convert.ToDecimal(r[1]).ToString("0")));
+            }
+            finally { f.Sql("DELETE FROM SdMonthRates WHERE ProductID=101"); }
         }
 
         [Fact]
