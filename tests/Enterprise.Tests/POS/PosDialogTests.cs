@@ -51,7 +51,7 @@ namespace Enterprise.Tests.POS
                 type("textBoxName", "Table 24", "buttonOK").then(d =>
                 {
                     ((NumericUpDown)d.Controls.Find("numeric0", true)[0]).Value = 2;
-                    ((NumericUpDown)d.Controls.Find("numeric1", true)[0]).Value = 3;
+                    d.Controls.Find("numeric1", true)[0].Controls.OfType<TextBox>().Single().Text = "3";
                     ((Button)d.Controls.Find("buttonOK", true)[0]).PerformClick();
                 });
                 click("buttonNewTable");
