@@ -5,7 +5,7 @@ using System.IO;
 namespace Caltanex
 {
 /// <summary>
-/// Adapts a .NET Stream for COM callers. Read and Write ignore the count pointers and Stat returns
+/// Adapts a .NET Stream for COM callers. Write ignores the count pointer and Stat returns
 /// an empty STATSTG, so callers cannot learn byte counts or the stream length through this wrapper.
 /// </summary>
 public class ComStream : UCOMIStream
@@ -20,7 +20,8 @@ public class ComStream : UCOMIStream
     public void CopyTo(UCOMIStream pstm, long cb, IntPtr pcbRead, IntPtr pcbWritten) {}
     public void LockRegion(long libOffset, long cb, int dwLockType) {}
     public void Read(byte[] pv, int cb, IntPtr pcbRead) {
-        stream.Read(pv, 0, cb);
+        int read = stream.Read(pv, 0, cb);
+        if (pcbRead != IntPtr.Zero) Marshal.WriteInt32(pcbRead, read);
     }
     public void Revert() {}
     void UCOMIStream.Seek(long dlibMove, int dwOrigin, IntPtr plibNewPosition) {
