@@ -114,7 +114,23 @@ namespace Caltanex
 			if(disposing && components != null)
 				components.Dispose();
 
+			if(disposing)
+				DetachDataSource();
+
 			base.Dispose(disposing);
+		}
+
+		/// <summary>
+		/// Stops listening to the change events of the current data source.
+		/// </summary>
+		private void DetachDataSource()
+		{
+			if(pDataSource is DataView)
+				((DataView)pDataSource).ListChanged -= new ListChangedEventHandler(DefaultView_ListChanged);
+			else if(pDataSource is DataTable)
+				((DataTable)pDataSource).DefaultView.ListChanged -= new ListChangedEventHandler(DefaultView_ListChanged);
+			else if(pDataSource is IBindingList)
+				((IBindingList)pDataSource).ListChanged -= new ListChangedEventHandler(DefaultView_ListChanged);
 		}
 
 		#endregion
@@ -298,9 +314,7 @@ namespace Caltanex
 			int newpos = this.SelectionStart;
 
 			//Do nothing if the list is not limited to preset values and auto complete is not on                       			
-			if(!pLimitToList && !pAutoComplete ||
-				e.KeyChar == '%' || e.KeyChar == '\'' || e.KeyChar == '&' || e.KeyChar =='(' || e.KeyChar == '.'
-				|| e.KeyChar == '!' || e.KeyChar == '"' || e.KeyChar == '$' || e.KeyChar == '#' || e.KeyChar == Convert.ToChar(Keys.Escape))
+			if(!pLimitToList && !pAutoComplete || e.KeyChar == Convert.ToChar(Keys.Escape))
 			{
 				base.OnKeyPress (e);
 				return;
@@ -431,6 +445,13 @@ namespace Caltanex
 			}
 			set
 			{
+				if(pDataSource != null)
+				{
+					DetachDataSource();
+					while(pItems.Count > 0)
+						pItems.RemoveAt(pItems.Count - 1);
+				}
+
 				pDataSource = value;
 
 				// DataView, DataTable and IBindingList sources fill the items through
@@ -693,8 +714,11 @@ namespace Caltanex
 			{
 				// A new collection needs the drop-down rebound, and Value is assigned again so the
 				// selection is looked up in the new items.
+				pItems.ListChanged -= new ListChangedEventHandler(pItems_ListChanged);
 				pItems = value;
-				((Forms.frmDropDownList)pDropDown).ResetDataSource();
+				pItems.ListChanged += new ListChangedEventHandler(pItems_ListChanged);
+				if(pDropDown != null)
+					((Forms.frmDropDownList)pDropDown).ResetDataSource();
 				Value = pValue;
 			}
 		}
@@ -1077,20 +1101,25 @@ namespace Caltanex
 		{
 			if(pDataSource != null)
 			{
-				// This cast assumes the source is a DataView or a DataTable. An IBindingList
-				// source reaches this handler too.
-				DataView dv = pDataSource is DataView ? (DataView)pDataSource : ((DataTable)pDataSource).DefaultView;
+				// Only DataView and DataTable sources are mirrored here. Other IBindingList
+				// sources reach this handler too and are ignored.
+				DataView dv = pDataSource is DataView ? (DataView)pDataSource : pDataSource is DataTable ? ((DataTable)pDataSource).DefaultView : null;
+				if(dv == null)
+					return;
 
 				switch(e.ListChangedType)
 				{					
 					case ListChangedType.Reset:
-						// A reset appends without clearing first, and re-applies Value when the
+						// A reset clears the items and refills them, and re-applies Value when the
 						// current value's row reappears so the selection is restored.
+						object resetValue = pValue;
+						while(pItems.Count > 0)
+							pItems.RemoveAt(pItems.Count - 1);
 						for(int i=0; i<dv.Count; i++)
 						{
 							pItems.Add(dv[i][pValueMember],Common.ReturnString(dv[i][pDisplayMember]));
-							if(Common.CompareValues(dv[i][pValueMember],pValue))
-								Value=pValue;
+							if(Common.CompareValues(dv[i][pValueMember],resetValue))
+								Value=resetValue;
 						}
 						break;
 					case ListChangedType.ItemAdded:
@@ -1124,9 +1153,9 @@ namespace Caltanex
 		/// <param name="e"></param>
 		private void pItems_ListChanged(object sender, ListChangedEventArgs e)
 		{
-			// Indexes outside the collection, such as those of deleted items, are ignored. This
-			// also guards the pItems lookups below.
-			if(e.NewIndex >= pItems.Count || e.NewIndex < 0)
+			// Indexes outside the collection are ignored, except for deletions, whose index may
+			// equal the new count. This also guards the pItems lookups below.
+			if(e.ListChangedType != ListChangedType.ItemDeleted && (e.NewIndex >= pItems.Count || e.NewIndex < 0))
 				return;
 
 			// A value set before its item existed becomes selected when that item is added.
@@ -1137,8 +1166,8 @@ namespace Caltanex
 				Value = DBNull.Value;
 			else if(e.ListChangedType == ListChangedType.ItemChanged && e.NewIndex==pSelectedIndex )
 			{
-				// This assigns the ComboItem, not its key, to Value.
-				Value = pItems[e.NewIndex];
+				// This assigns the item's key to Value.
+				Value = pItems[e.NewIndex].Key;
 				UpdateEditText();
 			}
 		}
