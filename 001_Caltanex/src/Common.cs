@@ -22,9 +22,12 @@ namespace Caltanex
 				return PhoneNumber;
 			}
 
-            // The whole returned buffer is decoded as UTF-16, fixed header included, so the result
-            // carries those header bytes as characters ahead of the dialable text.
-            PhoneNumber = (String)System.Text.Encoding.Unicode.GetString(tempRetVal);
+            // Only the dialable string is decoded, at the offset and size the header gives, up to
+            // its terminator. lineTranslateAddress is the ANSI entry point, so the text is ANSI.
+            PhoneNumber = (String)System.Text.Encoding.Default.GetString(tempRetVal, (int)TranslateData.dwDialableStringOffset, (int)TranslateData.dwDialableStringSize);
+            int endIndex = PhoneNumber.IndexOf('\0');
+            if (endIndex >= 0)
+                PhoneNumber = PhoneNumber.Substring(0, endIndex);
 			Console.WriteLine(PhoneNumber);
 			return PhoneNumber;
 		}
