@@ -492,7 +492,7 @@ namespace Caltanex
 			if (value is string)
 				if (value.ToString().IndexOf(culture.NumberFormat.PercentSymbol) > -1)
 					return float.Parse(value.ToString().Replace(System.Globalization.CultureInfo.CurrentCulture.NumberFormat.PercentSymbol, ""), 
-						System.Globalization.NumberStyles.Any) / 100.0;
+						System.Globalization.NumberStyles.Any) / 100.0f;
 				else
 					return float.Parse(value.ToString(), System.Globalization.NumberStyles.Any);
 			return base.ConvertFrom(context, culture, value);
