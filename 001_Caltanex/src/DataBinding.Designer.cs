@@ -234,7 +234,7 @@ namespace Caltanex
             
 			else
 			{
-				MessageBox.Show(destinationType.ToString());
+				System.Diagnostics.Debug.WriteLine(destinationType.ToString());
 
 				return base.CanConvertTo ( context, destinationType );
 			}
@@ -340,7 +340,7 @@ namespace Caltanex
             
 			else
 			{
-				MessageBox.Show(destinationType.ToString());
+				System.Diagnostics.Debug.WriteLine(destinationType.ToString());
 
 				return base.CanConvertTo ( context, destinationType );
 			}
