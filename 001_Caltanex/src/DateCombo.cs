@@ -23,16 +23,16 @@ namespace Caltanex
 		/// <summary>
 		/// Upper limit that Maximum is clamped to; Maximum starts here in the constructor.
 		/// </summary>
-		internal readonly DateTime MaxDate = DateTime.Parse("Dec/31/9998");
+		internal readonly DateTime MaxDate = new DateTime(9998, 12, 31);
 		/// <summary>
 		/// Lower limit that Minimum is clamped to; Minimum starts here in the constructor.
 		/// </summary>
-		internal readonly DateTime MinDate = DateTime.Parse("Jan/1/1753");
+		internal readonly DateTime MinDate = new DateTime(1753, 1, 1);
 		/// <summary>
 		/// Stands for "no date": Value reports DBNull and the text shows NullText, and it is exempt
 		/// from the Minimum/Maximum range checks.
 		/// </summary>
-		internal readonly DateTime NullDate = DateTime.Parse("Jan/1/0001");
+		internal readonly DateTime NullDate = new DateTime(1, 1, 1);
 
 		private Font pCalendarFont = null;
 		private Color pCalendarForeColor = Color.Empty;
@@ -430,9 +430,8 @@ namespace Caltanex
 				if (value > MaxDate)
 					value = MaxDate;
 
-				// The new limit is applied only while the current Date is below the old Maximum;
-				// otherwise the assignment is ignored.
-				if (this.Date < pMaximum)
+				// The new limit is applied only when it differs from the old Maximum.
+				if (value != pMaximum)
 				{
 					pMaximum = value;
 					OnMaximumChanged(EventArgs.Empty);
@@ -462,9 +461,8 @@ namespace Caltanex
 				if (value < MinDate)
 					value = MinDate;
 
-				// The new limit is applied only while the current Date is above the old Minimum;
-				// otherwise the assignment is ignored.
-				if (this.Date > pMinimum)
+				// The new limit is applied only when it differs from the old Minimum.
+				if (value != pMinimum)
 				{
 					pMinimum = value;
 					OnMinimumChanged(EventArgs.Empty);
@@ -513,9 +511,8 @@ namespace Caltanex
 
         protected virtual void OnMaximumChanged(EventArgs e)
         {
-            if (this.MaximumChanged != null)
             {
-                // Any limit fixing or value re-clamping runs only when a MaximumChanged handler is
+                // Limit fixing and value re-clamping run whether or not a MaximumChanged handler is
                 // attached.
                 if (this.Minimum > this.Maximum)
                     this.Minimum = this.Maximum;
@@ -524,21 +521,22 @@ namespace Caltanex
                 // new Maximum of 1/1/2025 becomes 1/1/2025.
                 this.Value = ValidateValue(Value);
 
-                this.MaximumChanged(this, e);
+                if (this.MaximumChanged != null)
+                    this.MaximumChanged(this, e);
             }
         }
 
         protected virtual void OnMinimumChanged(EventArgs e)
         {
-            if (this.MinimumChanged != null)
             {
-                // As with Maximum, this adjustment runs only when a handler is attached.
+                // As with Maximum, this adjustment runs whether or not a handler is attached.
                 if (this.Maximum < this.Minimum)
                     this.Maximum = this.Minimum;
 
                 this.Value = ValidateValue(Value);
 
-                this.MinimumChanged(this, e);
+                if (this.MinimumChanged != null)
+                    this.MinimumChanged(this, e);
             }
         }
 
