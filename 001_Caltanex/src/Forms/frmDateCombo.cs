@@ -25,8 +25,8 @@ namespace Caltanex.Forms{
 			if (pCbo == null) throw new ArgumentNullException("dateCombo","DateCombo cannot be null.");
 			calDropDown.BackColor = pCbo.CalendarMonthBackground;
 			// A null CalendarFont falls back to the combo's own font.
-			if (pCbo.CalendarFont == null) this.Font = pCbo.Font;
-			else this.Font = pCbo.CalendarFont;
+			if (pCbo.CalendarFont == null) calDropDown.Font = pCbo.Font;
+			else calDropDown.Font = pCbo.CalendarFont;
 			calDropDown.ForeColor = pCbo.CalendarForeColor;
 			calDropDown.MaxDate = pCbo.MaxDate;
 			calDropDown.MinDate = pCbo.MinDate;
@@ -100,7 +100,7 @@ namespace Caltanex.Forms{
 		protected override void OnPaint(PaintEventArgs e){
 			base.OnPaint (e);
 			// Draws a one-pixel WindowText border around the whole form.
-			ControlPaint.DrawBorder(this.CreateGraphics(), new Rectangle(0, 0, this.Size.Width, this.Size.Height), SystemColors.WindowText, ButtonBorderStyle.Solid);
+			ControlPaint.DrawBorder(e.Graphics, new Rectangle(0, 0, this.Size.Width, this.Size.Height), SystemColors.WindowText, ButtonBorderStyle.Solid);
 		}
 		#endregion Overrides
 
