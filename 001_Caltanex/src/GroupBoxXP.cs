@@ -116,9 +116,9 @@ namespace Caltanex
 							boxRect,
 							pe.ClipRectangle );
 
-						// The caption is redrawn only when the clip area starts at the origin, so
+						// The caption is redrawn only when the clip area overlaps it, so
 						// partial repaints elsewhere leave it as it was.
-						if( pe.ClipRectangle.Top == 0 && pe.ClipRectangle.Left == 0 )
+						if( textRect.IntersectsWith(pe.ClipRectangle) )
 						{
 							if( BackColor == Color.Transparent )
 							{
@@ -147,7 +147,7 @@ namespace Caltanex
 							boxRect,
 							pe.ClipRectangle );
 
-						if( pe.ClipRectangle.Top == 0 && pe.ClipRectangle.Left == 0 )
+						if( textRect.IntersectsWith(pe.ClipRectangle) )
 						{
 							XPThemes.DrawParentBackground(Handle, pe.Graphics, ControlClass.Button, textRect );
 
