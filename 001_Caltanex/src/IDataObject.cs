@@ -23,10 +23,10 @@ namespace Caltanex {
 	[PreserveSig]void GetCanonicalFormatEtc (ref FORMATETC pformatectIn, ref FORMATETC pformatetcOut);
 	[PreserveSig]void SetData (ref FORMATETC pformatetc, ref STGMEDIUM pmedium, [ComAliasName("olelib.BOOL")] int fRelease);
 	/// <summary>
-	/// Under PreserveSig the method returns the interface pointer directly, so any failure HRESULT
-	/// is lost and only a null result is seen.
+	/// The HRESULT is checked by the runtime, so a failure throws and the interface pointer is
+	/// returned from the out parameter.
 	/// </summary>
-	[PreserveSig][return: MarshalAs(UnmanagedType.Interface)]IEnumFORMATETC EnumFormatEtc (DATADIR dwDirection);
+	[return: MarshalAs(UnmanagedType.Interface)]IEnumFORMATETC EnumFormatEtc (DATADIR dwDirection);
 	[PreserveSig]void DAdvise (ref FORMATETC pformatetc, int ADVF, int pAdvSink, ref int pdwConnection);
 	[PreserveSig]void DUnadvise (int dwConnection);
 	[PreserveSig]void EnumDAdvise (ref int pIEnumAdvise);
