@@ -190,7 +190,6 @@ namespace Caltanex
 		/// <param name="e">The parameters the event</param>
 		protected virtual void OnMaximumChanged(EventArgs e)
 		{
-			if (MaximumChanged != null)
 			{
 				// If Maximum drops below Minimum, Minimum is pulled down to match. The Minimum
 				// setter then raises its own change handler.
@@ -199,7 +198,7 @@ namespace Caltanex
 				// Passing the stored value back through Value re-clamps it to the new bounds and
 				// raises ValueChanged if it moved.
 				Value = ValidateValue(pValue);
-				MaximumChanged(this, e);
+				if (MaximumChanged != null) MaximumChanged(this, e);
 			}
 		}
 
@@ -209,7 +208,6 @@ namespace Caltanex
 		/// <param name="e">The parameters the event</param>
 		protected virtual void OnMinimumChanged(EventArgs e)
 		{
-			if (MinimumChanged != null)
 			{
 				// This mirrors OnMaximumChanged: a Minimum above Maximum pushes Maximum up to
 				// match.
@@ -217,7 +215,7 @@ namespace Caltanex
 					Maximum = Minimum;
 				Value = ValidateValue(pValue);
 
-				MinimumChanged(this, e);
+				if (MinimumChanged != null) MinimumChanged(this, e);
 			}
 		}
 
