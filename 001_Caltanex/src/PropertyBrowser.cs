@@ -559,9 +559,9 @@ namespace Caltanex
 			if (Dirty)
 				return;
 			
-			// Lookup is by label only, so two properties with the same label in different
-			// categories resolve to the first one.
-			int intPos = pBag.Properties.IndexOf(e.ChangedItem.Label);
+			// Lookup is by label plus category, so two properties with the same label in
+			// different categories resolve to the one that was edited.
+			int intPos = pBag.Properties.IndexOf(e.ChangedItem.Label, e.ChangedItem.PropertyDescriptor.Category);
 			PropertySpec ps = pBag.Properties[intPos];
 			
 			// A non-empty value for a property with no stored value adds a new row. The value ID
@@ -578,7 +578,7 @@ namespace Caltanex
 				try
 				{
 					if (e.ChangedItem.Value != null && e.ChangedItem.Value != System.DBNull.Value && ps.TypeName.StartsWith("System.DateTime"))
-						newrow[pValueField] = Convert.ToDateTime(e.ChangedItem.Value).ToString("MMM/d/yyyy h:mm:ss");
+						newrow[pValueField] = Convert.ToDateTime(e.ChangedItem.Value).ToString("MMM/d/yyyy H:mm:ss");
 					else
 						newrow[pValueField] = e.ChangedItem.Value;
 				}
@@ -609,7 +609,7 @@ namespace Caltanex
 						else
 						{
 							if (ps.TypeName.StartsWith("System.DateTime"))
-								toedit[pValueField] = Convert.ToDateTime(e.ChangedItem.Value).ToString("MMM/d/yyyy h:mm:ss");
+								toedit[pValueField] = Convert.ToDateTime(e.ChangedItem.Value).ToString("MMM/d/yyyy H:mm:ss");
 							else
 								toedit[pValueField] = e.ChangedItem.Value;
 							toedit.EndEdit();
