@@ -26,10 +26,10 @@ namespace Caltanex
 
 		// Private Regular Expressions
 		private const string EMAIL = @"^[A-Za-z0-9](([_\.\-]?[a-zA-Z0-9]+)*)@([A-Za-z0-9]+)(([\.\-]?[a-zA-Z0-9]+)*)\.([A-Za-z]{2,})$";
-		private const string IP = @"(?<First>[01]?\d\d?|2[0-4]\d|25[0-5])\." +
+		private const string IP = @"^(?<First>[01]?\d\d?|2[0-4]\d|25[0-5])\." +
 												@"(?<Second>[01]?\d\d?|2[0-4]\d|25[0-5])\." +
 												@"(?<Third>[01]?\d\d?|2[0-4]\d|25[0-5])\." +
-												@"(?<Fourth>[01]?\d\d?|2[0-4]\d|25[0-5])(?x)";
+												@"(?<Fourth>[01]?\d\d?|2[0-4]\d|25[0-5])$(?x)";
 		private const string URL = @"^\w*:\/\/[^ ]*$";
 		/// <summary>
 		/// Expects "+", up to three country digits, a space, a parenthesised area code, a space,
@@ -180,6 +180,9 @@ namespace Caltanex
 									continue;
 								}
 								break;
+							case "&":
+							case "C":
+								break;
 							case "0":
 								if (!char.IsDigit(ca[j]))
 									return false;
@@ -301,6 +304,8 @@ namespace Caltanex
 		/// </summary>
 		private void PasteText()
 		{
+			if (ReadOnly)
+				return;
 			string value = FixText(Common.ReturnClipBoardText());
 			// Whatever the clipboard holds replaces the current selection, so the check runs on
 			// before-selection + pasted text + after-selection.
@@ -381,6 +386,8 @@ namespace Caltanex
 					}
 					else
 					{
+						if (SelectionStart >= Mask.Length)
+							return true;
 						// Selects the single character under the caret so that assigning
 						// SelectedText overwrites it in place.
 						SelectionLength = 1;
@@ -637,7 +644,7 @@ namespace Caltanex
 						this.SelectedText = ValidationString.Replace("#", PromptChar).Replace("A", PromptChar).Replace("a",PromptChar).Replace("&", PromptChar).Replace("0", PromptChar).
 							Replace("9", PromptChar).Replace("C", PromptChar).Replace("L", PromptChar).Replace("?", PromptChar).Substring(this.SelectionStart, this.SelectionLength);
 						// Reset Selection point
-						this.SelectionStart = i-1;
+						this.SelectionStart = Math.Max(i-1, 0);
 						// Find the next valid character going right
 						for (int j = this.SelectionStart; j < ValidationString.Length; j++)
 							if (ValidationString.Substring(j,1) == "#" || ValidationString.Substring(j,1) == "A" || ValidationString.Substring(j,1) == "a" || ValidationString.Substring(j, 1) == "9" ||
@@ -658,7 +665,7 @@ namespace Caltanex
 							int selLength = this.SelectionLength;
 							// Replace each character in range w/ prompt
 							this.SelectedText = string.Empty;
-							for (int k = this.SelectionStart; k < (this.SelectionStart + selLength) && k < Mask.Length; k++)
+							for (int k = this.SelectionStart; k < (i + selLength) && k < Mask.Length; k++)
 								if(Mask[k]=="#" || Mask[k]=="A" || Mask[k]=="a" || Mask[k]=="9" || Mask[k]=="0" || Mask[k]=="&" ||
 									Mask[k]=="C" || Mask[k]=="L" || Mask[k]=="?")
 									this.SelectedText += PromptChar;
@@ -956,7 +963,6 @@ namespace Caltanex
 						value = value.Insert(index, ") ");
 					}
 				}
-				base.Text = value;
 			}
 			return value;
 		}
@@ -1062,7 +1068,7 @@ namespace Caltanex
 								#region #
 								case "#":
 									if (!char.IsDigit(ca[j]) && ca[j].ToString() != NumberFormatInfo.CurrentInfo.NegativeSign &&
-										ca[j].ToString() != NumberFormatInfo.CurrentInfo.PositiveSign)
+										ca[j].ToString() != NumberFormatInfo.CurrentInfo.PositiveSign && ca[j].ToString() != PromptChar)
 									{
 										i++;
 										value += PromptChar;
