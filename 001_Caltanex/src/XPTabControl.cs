@@ -184,11 +184,11 @@ namespace Caltanex
 			base.WndProc(ref m);
 			// After the base handling of this message, focus is passed to the first tab-stop child
 			// of the selected page, using the same rule as OnSelectedIndexChanged.
-			if (m.Msg == 7)
+			if (m.Msg == 7 && this.pSelectedIndex > -1 && this.pSelectedIndex < this.pTabPages.Count)
 			{
 				Control control = null;
-				// This indexes pTabPages with pSelectedIndex directly, so it relies on a page
-				// being selected whenever this message arrives.
+				// This indexes pTabPages with pSelectedIndex directly, so it runs only while a
+				// page is selected.
 				foreach (Control item in this.pTabPages[this.pSelectedIndex].Controls)
 				{
 					if (control == null || (item.TabStop && item.TabIndex < control.TabIndex))
@@ -496,8 +496,11 @@ namespace Caltanex
                 // The target page gets focus before the cancel check. This lets the current page's
                 // text fields raise their validation and set HasErrors before
                 // OnBeforeSelectedIndexChanged inspects them.
-                this.pTabPages[value].Select();
-				this.pTabPages[value].Focus();
+                if(value >= 0)
+                {
+                    this.pTabPages[value].Select();
+                    this.pTabPages[value].Focus();
+                }
 				CancelEventArgs cancelEventArgs = new CancelEventArgs(false);
 				this.OnBeforeSelectedIndexChanged(cancelEventArgs);
 				// When cancelled, focus goes back to the page that stays selected, so the user
@@ -607,6 +610,17 @@ namespace Caltanex
 
 		private void pTabPages_Removed(int index, object value)
 		{
+			if(index < this.pSelectedIndex)
+			{
+				this.pSelectedIndex--;
+			}
+			else if(index == this.pSelectedIndex)
+			{
+				this.pSelectedIndex = Math.Min(index, this.pTabPages.Count - 1);
+				this.pSelectedTab = this.pSelectedIndex > -1 ? this.pTabPages[this.pSelectedIndex] : null;
+				this.SetVisibleTab();
+				this.OnSelectedIndexChanged();
+			}
 			this.CalculateTabs();
 		}
 
@@ -624,6 +638,8 @@ namespace Caltanex
 		{
 			// Clearing the pages removes every child control of the tab container.
 			base.Controls.Clear();
+			this.pSelectedIndex = -1;
+			this.pSelectedTab = null;
 			this.CalculateTabs();
 		}
 
