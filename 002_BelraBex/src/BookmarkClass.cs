@@ -13,7 +13,7 @@ namespace BelraBex
         {
 
             string whiteColour = "#ffffff";
-            string blackColour = "##000000";
+            string blackColour = "#000000";
 
             if (groupList != null)
             {
@@ -25,11 +25,11 @@ namespace BelraBex
                 retHTML += "<tr>";
                 // The five header widths add up to 100% (15+20+40+10+15). With the fixed table
                 // layout, the columns keep these widths whatever the cell content.
-                retHTML += "<th style=\"background-color:" + blackColour + "; font-family: Arial, Helvetica, sans-serif; text-align:left; vertical-align:middle; border-bottom:solid; width:15%\"><span style=\"color:" + blackColour + "\">Rooms</span></th>";
-                retHTML += "<th style=\"background-color:" + blackColour + "; font-family: Arial, Helvetica, sans-serif; text-align:left; vertical-align:middle; border-bottom:solid; width:20%\"><span style=\"color:" + blackColour + "\">&nbsp</span></th>";
-                retHTML += "<th style=\"background-color:" + blackColour + "; font-family: Arial, Helvetica, sans-serif; text-align:left; vertical-align:middle; border-bottom:solid; width:40%\"><span style=\"color:" + blackColour + "\">Guest Names</span></th>";
-                retHTML += "<th style=\"background-color:" + blackColour + "; font-family: Arial, Helvetica, sans-serif; text-align:center; vertical-align:middle; border-bottom:solid; width:10%\"><span style=\"color:" + blackColour + "\">Adults</span></th>";
-                retHTML += "<th style=\"background-color:" + blackColour + "; font-family: Arial, Helvetica, sans-serif; text-align:center; vertical-align:middle; border-bottom:solid; width:15%\"><span style=\"color:" + blackColour + "\">Children</span></th>";
+                retHTML += "<th style=\"background-color:" + blackColour + "; font-family: Arial, Helvetica, sans-serif; text-align:left; vertical-align:middle; border-bottom:solid; width:15%\"><span style=\"color:" + whiteColour + "\">Rooms</span></th>";
+                retHTML += "<th style=\"background-color:" + blackColour + "; font-family: Arial, Helvetica, sans-serif; text-align:left; vertical-align:middle; border-bottom:solid; width:20%\"><span style=\"color:" + whiteColour + "\">&nbsp</span></th>";
+                retHTML += "<th style=\"background-color:" + blackColour + "; font-family: Arial, Helvetica, sans-serif; text-align:left; vertical-align:middle; border-bottom:solid; width:40%\"><span style=\"color:" + whiteColour + "\">Guest Names</span></th>";
+                retHTML += "<th style=\"background-color:" + blackColour + "; font-family: Arial, Helvetica, sans-serif; text-align:center; vertical-align:middle; border-bottom:solid; width:10%\"><span style=\"color:" + whiteColour + "\">Adults</span></th>";
+                retHTML += "<th style=\"background-color:" + blackColour + "; font-family: Arial, Helvetica, sans-serif; text-align:center; vertical-align:middle; border-bottom:solid; width:15%\"><span style=\"color:" + whiteColour + "\">Children</span></th>";
                 retHTML += "</tr>";
 
            
