@@ -733,6 +733,7 @@ namespace BelraBex
                                                 AmountExl = pBalance - pTaxBalance,
                                                 TaxAmount = pTaxBalance,
                                                 TaxPerc = lstTaxes[t].Value,
+                                                TaxID = lstTaxes[t].Key,
                                                 IsPaymentMade = true, IsPayment = true
                                             });
                                         }
@@ -821,6 +822,7 @@ namespace BelraBex
                                                     AmountExl = pBalance - pTaxBalance,
                                                     TaxAmount = pTaxBalance,
                                                     TaxPerc = lstTaxes[t].Value,
+                                                    TaxID = lstTaxes[t].Key,
                                                     IsPaymentMade = true, IsPayment = true
                                                 });
                                             }
