@@ -734,9 +734,8 @@ namespace DorraVan
                                                     pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                                     // Unit price is the amount divided by the quantity.
                                                     // For example, 900.00 over 3 gives 300.00. A
-                                                    // quantity of 0 throws DivideByZeroException, since
-                                                    // these are decimal values.
-                                                    pWordApp.Selection.InsertAfter((Ttrans.mAmount / Ttrans.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
+                                                    // quantity of 0 prints a unit price of 0.00.
+                                                    pWordApp.Selection.InsertAfter((Ttrans.mQuantity == 0 ? 0m : Ttrans.mAmount / Ttrans.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
                                                     pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                                     pWordApp.Selection.InsertAfter(Ttrans.mTax.ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
                                                     pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
@@ -767,8 +766,8 @@ namespace DorraVan
                                                 pWordApp.Selection.InsertAfter(Ttrans.mQuantity.ToString());
                                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                                 // As on the other transaction lines, a quantity of 0
-                                                // throws here.
-                                                pWordApp.Selection.InsertAfter((Ttrans.mAmount / Ttrans.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
+                                                // prints a unit price of 0.00.
+                                                pWordApp.Selection.InsertAfter((Ttrans.mQuantity == 0 ? 0m : Ttrans.mAmount / Ttrans.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
                                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                                 pWordApp.Selection.InsertAfter(Ttrans.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
