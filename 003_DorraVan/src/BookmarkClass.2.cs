@@ -375,6 +375,7 @@ namespace DorraVan
                                     pWordApp.Selection.InsertAfter(((Char)9).ToString());
                                     pWordApp.Selection.InsertAfter(((Char)9).ToString());
                                     pWordApp.Selection.InsertAfter(((Char)9).ToString());
+                                    pWordApp.Selection.InsertAfter(((Char)9).ToString());
                                     pWordApp.Selection.InsertAfter(oTrans.mAmount.ToString("0.00"));
                                     pWordApp.Selection.InsertAfter(((char)13).ToString());
                                 }
@@ -699,13 +700,12 @@ namespace DorraVan
                                     pWordApp.Selection.InsertAfter(((Char)9).ToString());
                                     pWordApp.Selection.InsertAfter(oTrans.mQuantity.ToString());
                                     pWordApp.Selection.InsertAfter(((Char)9).ToString());
-                                    if (SdlCache.IsAccommodation(oTrans.mProductID))
+                                    if (SdlCache.IsAccommodation(oTrans.mProductID) && oTrans.mQuantity != 0)
                                     {
                                         // The per-night price is only worked out for accommodation
                                         // products, e.g. an amount of 300.00 over a quantity of 3
-                                        // gives 100.00. With a quantity of zero, the decimal
-                                        // division throws DivideByZeroException rather than
-                                        // printing a value.
+                                        // gives 100.00. With a quantity of zero, the price column
+                                        // is left empty rather than printing a value.
                                         pWordApp.Selection.InsertAfter((oTrans.mAmount/(decimal)oTrans.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
                                     }
                                     else
