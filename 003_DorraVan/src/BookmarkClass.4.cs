@@ -243,7 +243,7 @@ namespace DorraVan
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                 pWordApp.Selection.InsertAfter(p.mQuantity.ToString());
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
-                                pWordApp.Selection.InsertAfter((p.mAmount / p.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
+                                pWordApp.Selection.InsertAfter((p.mQuantity != 0 ? p.mAmount / p.mQuantity : p.mAmount).ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                 pWordApp.Selection.InsertAfter(p.mTax.ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
@@ -267,7 +267,7 @@ namespace DorraVan
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                 pWordApp.Selection.InsertAfter(p.mQuantity.ToString());
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
-                                pWordApp.Selection.InsertAfter((p.mAmount / p.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
+                                pWordApp.Selection.InsertAfter((p.mQuantity != 0 ? p.mAmount / p.mQuantity : p.mAmount).ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                 pWordApp.Selection.InsertAfter(p.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
