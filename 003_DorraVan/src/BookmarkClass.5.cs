@@ -100,6 +100,8 @@ namespace DorraVan
                                     sum_Income = sum_Income + T.mAmount;
                                     if (T.mPaymentTypeID > 0)
                                         sum_Payments = sum_Payments + T.mAmount;
+                                    if (T.mExpenseTypeID > 0)
+                                        sum_Expenses = sum_Expenses + (T.mAmount - T.mTax);
                                 }
                                 else if (T.mProductID > 0)
                                 {
@@ -157,15 +159,15 @@ namespace DorraVan
                                                 // Non-accommodation items are matched by product,
                                                 // and accommodation items by product type.
                                                 // FirstOrDefault returns null when there is no
-                                                // match, and that null is dereferenced.
+                                                // match, which leaves the rate text empty.
                                                 if (SdlCache.IsTypeNonAccommodation(transProductTypeID))
                                                     tgtRate =
                                                         rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID)
-                                                            .mInvoiceDescription;
+                                                            ?.mInvoiceDescription;
                                                 else
                                                     tgtRate =
                                                         rates.mRateVals.FirstOrDefault(
-                                                            p => p.mProductTypeID == transProductTypeID).mInvoiceDescription;
+                                                            p => p.mProductTypeID == transProductTypeID)?.mInvoiceDescription;
                                             }
                                         }
                                         if (!string.IsNullOrEmpty(tgtRate))
@@ -714,6 +716,8 @@ namespace DorraVan
                                     columnAmount += Math.Round(T.mAmount, 2, MidpointRounding.AwayFromZero);
                                     if (T.mPaymentTypeID > 0)
                                         sum_Payments = sum_Payments + T.mAmount;
+                                    if (T.mExpenseTypeID > 0)
+                                        sum_Expenses = sum_Expenses + (T.mAmount - T.mTax);
                                 }
                                 else if (T.mProductID > 0)
                                 {
@@ -1025,6 +1029,8 @@ namespace DorraVan
                                     columnAmount += Math.Round(T.mAmount, 2, MidpointRounding.AwayFromZero);
                                     if (T.mPaymentTypeID > 0)
                                         sum_Payments = sum_Payments + T.mAmount;
+                                    if (T.mExpenseTypeID > 0)
+                                        sum_Expenses = sum_Expenses + (T.mAmount - T.mTax);
                                 }
                                 else if (T.mProductID > 0)
                                 {
@@ -1441,7 +1447,7 @@ namespace DorraVan
                         pWordApp.Selection.MoveLeft(ref o_target, ref o_count, ref o_movement);
                         pWordApp.Selection.InsertAfter("Expenses Excl");
                         pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
-                        // sum_Expenses is never added to, so this always prints zero.
+                        // sum_Expenses holds the expenses without tax.
                         pWordApp.Selection.InsertAfter(getAmountString(sum_Expenses));
 
                         if (pTrans != null)
@@ -1461,6 +1467,7 @@ namespace DorraVan
                                         // check does not guard against a null mTransacts.
                                         if (lstLvl.Contains(lvlTr.LevyID)) continue;
                                         lvlID = lvlTr.LevyID;
+                                        totalLvls = 0;
                                         lstLvl.Add(lvlTr.LevyID);
                                         foreach (var T1 in pTrans)
                                         {
@@ -1472,28 +1479,28 @@ namespace DorraVan
                                                 }
                                             }
                                         }
+
+                                        // Each new levy gets its own row. Levies whose total
+                                        // is zero or negative get no row.
+                                        if (totalLvls > 0)
+                                        {
+                                            line_num++;
+                                            pWordApp.Selection.InsertRowsBelow(ref o_count);
+                                            // Returns to the first cell of the new row, then steps four
+                                            // cells right to reach the label column.
+                                            pWordApp.Selection.MoveLeft(ref o_target, ref o_count, ref o_movement);
+                                            pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
+                                            pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
+                                            pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
+                                            pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
+                                            pWordApp.Selection.InsertAfter(SdlCache.GetLevyName(lvlID));
+                                            pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
+                                            pWordApp.Selection.InsertAfter(getAmountString(totalLvls));
+                                        }
                                     }
 
                                 }
 
-                                // A transaction holding more than one new levy adds all of them to
-                                // one total, which is labelled with the last levy's name. Levies
-                                // whose total is zero or negative get no row.
-                                if (totalLvls > 0)
-                                {
-                                    line_num++;
-                                    pWordApp.Selection.InsertRowsBelow(ref o_count);
-                                    // Returns to the first cell of the new row, then steps four
-                                    // cells right to reach the label column.
-                                    pWordApp.Selection.MoveLeft(ref o_target, ref o_count, ref o_movement);
-                                    pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
-                                    pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
-                                    pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
-                                    pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
-                                    pWordApp.Selection.InsertAfter(SdlCache.GetLevyName(lvlID));
-                                    pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
-                                    pWordApp.Selection.InsertAfter(getAmountString(totalLvls));
-                                }
                             }
                         }
 
