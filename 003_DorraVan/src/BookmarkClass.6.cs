@@ -35,7 +35,7 @@ namespace DorraVan
 
             object lType = 1;
             object lentries = 1;
-            object lSkipRecord = MSOffice.Word.WdUnits.wdRow;
+            object lSkipRecord = MSOffice.Word.WdUnits.wdCell;
             object lMissing = MSOffice.Word.WdMovementType.wdMove;
 
             foreach (MSOffice.Word.Bookmark lBookMarks in pWordApp.ActiveDocument.Bookmarks)
