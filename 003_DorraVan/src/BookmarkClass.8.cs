@@ -197,6 +197,7 @@ namespace DorraVan
                     // before PayGuest for the same reason as the search order below.
                     if (pCheckAccounts)
                     {
+                        objRange = pWordApp.ActiveDocument.Content;
                         objReplace = "PayGuestBalance";
                         objRange.Find.Execute(ref objReplace, ref objMatchWildcards, ref objMatchSounds, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards, ref objMatchSounds,
                             ref objMatchAllWordForms, ref objMatchWildcards, ref objMatchCase, ref objMatchAccentBalanceheck, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards,
@@ -302,6 +303,7 @@ namespace DorraVan
                     // On the guest side, the company placeholders are deleted, longer name first.
                     if (pCheckAccounts)
                     {
+                        objRange = pWordApp.ActiveDocument.Content;
                         objReplace = "PayCompanyBalance";
                         objRange.Find.Execute(ref objReplace, ref objMatchWildcards, ref objMatchSounds, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards, ref objMatchSounds,
                             ref objMatchAllWordForms, ref objMatchWildcards, ref objMatchCase, ref objMatchAccentBalanceheck, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards,

@@ -168,6 +168,8 @@ namespace Microsoft.Office.Interop.Word
             return new Range(Main, Arg.Int(Start, 0), Arg.Int(End, Main.Length));
         }
 
+        public Range Content { get { return new Range(Main, 0, Main.Length); } }
+
         public void Select() { App.Selection.Set(Main, 0, Main.Length); }
 
         /// <summary>Pages are counted from the hard page breaks: no layout engine runs here.</summary>
