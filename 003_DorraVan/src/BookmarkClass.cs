@@ -227,12 +227,12 @@ namespace DorraVan
 										pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
 									}
 									
-									// The running balance takes the full payment amount, but the
-									// row shows it minus the allocated part. For example, a
-									// running 1000.00 before a 500.00 payment with 300.00
-									// allocated moves to 1500.00, yet prints 1200.00 as the
+									// The running balance takes only the unallocated part of the
+									// payment, which is also the amount the row shows. For example,
+									// a running 1000.00 before a 500.00 payment with 300.00
+									// allocated moves to 1200.00, and prints 1200.00 as the
 									// balance and 200.00 as the amount.
-									lInvoccedPaidBalance = lInvoccedPaidBalance + rSTrans.mAmount;
+									lInvoccedPaidBalance = lInvoccedPaidBalance + (rSTrans.mAmount - lAmountPaid);
 									//Payment Date
 									pWordApp.Selection.InsertAfter((rSTrans.mDate != SqlDateTime.MinValue.Value) ? (rSTrans.mDate.ToString("dd MMMM yy")) : (""));
 									pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
@@ -247,7 +247,7 @@ namespace DorraVan
 									pWordApp.Selection.InsertAfter((rSTrans.mAmount - lAmountPaid).ToString("0.00"));
 									pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
 									//Invoice Balance
-									pWordApp.Selection.InsertAfter((lInvoccedPaidBalance - lAmountPaid).ToString("0.00"));
+									pWordApp.Selection.InsertAfter(lInvoccedPaidBalance.ToString("0.00"));
 									pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
 
 									// Add to unallocated balance to see how much if any
@@ -297,9 +297,9 @@ namespace DorraVan
 										pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
 									}
 
-									// As with payments, the full amount goes into the running
-									// balance while the row prints the net figure.
-									lInvoccedPaidBalance = lInvoccedPaidBalance + rExp.mAmount;
+									// As with payments, only the net figure goes into the running
+									// balance, and the row prints the net figure.
+									lInvoccedPaidBalance = lInvoccedPaidBalance + (rExp.mAmount - lAmountPaid);
 									//Expense Date
 									pWordApp.Selection.InsertAfter((rExp.mDate != SqlDateTime.MinValue.Value) ? (rExp.mDate.ToString("dd MMMM yy")) : (""));
 									pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
@@ -314,7 +314,7 @@ namespace DorraVan
 									pWordApp.Selection.InsertAfter((rExp.mAmount - lAmountPaid).ToString("0.00"));
 									pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
 									//Invoice Balance
-									pWordApp.Selection.InsertAfter((lInvoccedPaidBalance - lAmountPaid).ToString("0.00"));
+									pWordApp.Selection.InsertAfter(lInvoccedPaidBalance.ToString("0.00"));
 									pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
 
 									// Add to unallocated balance to see how much if any
