@@ -1408,15 +1408,15 @@ ProvisionalAmount1, ProvisionalAmount2, ProvisionalAmount3, ProvisionalAmount4, 
             }
         }
         /// <summary>
-        /// Writes "=(A1*1.5)". The decimal is turned into text with the current culture, so a comma
-        /// decimal separator ends up inside the formula.
+        /// Writes "=(A1*1.5)". The decimal is turned into text with the invariant culture, so the
+        /// formula always uses a point as decimal separator.
         /// </summary>
         public void setCellFormulaWithVar(int pRow, int pCol, int pRow1, int pCol1, string pFormula, decimal pVar)
         {
             if (pRow > 0 && pCol > 0)
             {
                 if (pRow1 > 0 && pCol1 > 0)
-                    mWorkSheet.Cell(pRow, pCol).FormulaA1 = "=(" + getCellName(pRow1, pCol1) + pFormula + pVar + ")";
+                    mWorkSheet.Cell(pRow, pCol).FormulaA1 = "=(" + getCellName(pRow1, pCol1) + pFormula + pVar.ToString(System.Globalization.CultureInfo.InvariantCulture) + ")";
             }
         }
 
