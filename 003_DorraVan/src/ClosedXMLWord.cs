@@ -20,6 +20,7 @@ namespace DorraVan
     {
         private string mFileName;
         private WordprocessingDocument mWordprocessingDocument;
+        private string mTempFileName;
         public ClosedXMLWord(string pFileName, int pReportProductID, int pResID)
         {
             try
@@ -69,7 +70,8 @@ namespace DorraVan
                 SdlDB.SetFileReadonlyFalse(SdlCache.GetReportPath(pReportProductID) + mFileName);
                 File.Copy((SdlCache.GetReportPath(pReportProductID) + mFileName), oTemp.ToString());
 
-                mWordprocessingDocument = WordprocessingDocument.Open(oTemp.ToString(), true);
+                mTempFileName = oTemp.ToString();
+                mWordprocessingDocument = WordprocessingDocument.Open(mTempFileName, true);
 
 
             }
@@ -109,8 +111,13 @@ namespace DorraVan
             try
             {
                 SaveWord();
-                if (File.Exists(mFileName))
-                    Process.Start(mFileName);
+                if (mWordprocessingDocument != null)
+                {
+                    mWordprocessingDocument.Dispose();
+                    mWordprocessingDocument = null;
+                }
+                if (File.Exists(mTempFileName))
+                    Process.Start(mTempFileName);
             }
             catch (Exception ex)
             {
