@@ -236,7 +236,11 @@ namespace DorraVan
             for (int i = 0; i < mWordArray.Count; i++)
             {
                 if (mWordArray[i].valueObject == null)
+                {
                     replaceText = "";
+                    findText = mWordArray[i].nameString.Trim();
+                    mWordApp.Selection.Find.Execute(ref findText, ref findNotHere, ref findForward, ref findNotHere, ref findNotHere, ref findNotHere, ref findForward, ref matchCase, ref findNotHere, ref replaceText, ref replaceOne, ref findNotHere, ref findNotHere, ref findNotHere, ref findNotHere);
+                }
                 else
                 {
                     replaceText = mWordArray[i].valueObject.ToString().Replace("\n", "\r").Trim();
