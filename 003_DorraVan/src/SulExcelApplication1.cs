@@ -1328,9 +1328,9 @@ namespace DorraVan
                                 {
                                     // Each field is prefixed with a comma and the leading comma is
                                     // stripped afterwards. For example, ["a", "b"] gives ",a,b",
-                                    // then "a,b". Values are written as they are, so a value
-                                    // containing a comma adds an extra column.
-                                    line = line + "," + str;
+                                    // then "a,b". A value containing a comma, quote or line break
+                                    // is wrapped in double quotes, with inner quotes doubled.
+                                    line = line + "," + ((str.Contains(",") || str.Contains("\"") || str.Contains("\n") || str.Contains("\r")) ? "\"" + str.Replace("\"", "\"\"") + "\"" : str);
                                 }
                                 if (line.Length > 0)
                                     line = line.Substring(1);
