@@ -683,7 +683,7 @@ namespace DorraVan {
                                 // stored in it renders as markup.
                                 body += "<td width=30% valign=middle>" + "<small>" + htmlText(tran.mDescription) + "</small>" + "<p>" + packageDetails + "<p/>" + "</td>";
 							} else {
-								body += "<br /> <td width=10% valign=middle>" + "<small>" + packageDetails + "</small>" + "</td>";
+								body += "<td width=30% valign=middle>" + "<small>" + htmlText(tran.mDescription) + "</small>" + "</td>";
 							}
 						}
 
