@@ -270,7 +270,11 @@ namespace DorraVan
             for (int i = 0; i < mWordArray.Count; i++)
             {
                 if (mWordArray[i].valueObject == null)
+                {
                     replaceText = "";
+                    findText = mWordArray[i].nameString.Trim();
+                    mWordApp.Selection.Find.Execute(ref findText, ref findNotHere, ref findForward, ref findNotHere, ref findNotHere, ref findNotHere, ref findForward, ref matchCase, ref findNotHere, ref replaceText, ref replaceOne, ref findNotHere, ref findNotHere, ref findNotHere, ref findNotHere);
+                }
                 else
                 {
                     // Line feeds become paragraph marks so multi-line values break into paragraphs
