@@ -252,8 +252,8 @@ namespace DorraVan
 
         public SulWordApplication(SP.BrameviaReservation pRes, string pDocName)
         {
-            // Any exception during the direct-email merge is swallowed, so a failed send gives no
-            // message.
+            // Any exception during the direct-email merge is reported to the user, and Word and
+            // the cursor are reset.
             try
             {
                 if (!SD.Active) return;
@@ -306,8 +306,11 @@ namespace DorraVan
                 doWordAppMerge(true);
                 Cursor.Current = tempCursor;
             }
-            catch
+            catch (Exception ex)
             {
+                Cursor.Current = Cursors.Default;
+                closeWord();
+                MessageBox.Show(ex.Message, "Semper", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
@@ -733,9 +736,9 @@ namespace DorraVan
 			// appears as "Standard" under "Invoice".
 			foreach (FileInfo fInfo in dirInfo.GetFiles("*.doc"))
 			{
-                // This removes the 4-character ".doc" extension. GetFiles("*.doc") can also return
-                // longer extensions such as ".docx", and those would be cut wrongly.
-                name = fInfo.Name.Substring(0, fInfo.Name.Length - 4);
+                // This removes the extension. GetFiles("*.doc") can also return longer extensions
+                // such as ".docx".
+                name = Path.GetFileNameWithoutExtension(fInfo.Name);
                 if (name.IndexOf("_") == -1) continue;
                 report = new ReportInfo();
                 report.mName = name.Substring(0, name.IndexOf("_"));
@@ -747,7 +750,7 @@ namespace DorraVan
                 }
 
                 report.mIsHTML = false;
-                report.mFilename = name + ".doc";
+                report.mFilename = fInfo.Name;
                 report.mFullPath = fInfo.FullName;
                 report.mName = name.Substring(name.IndexOf("_") + 1);
                 report.mHTMLDocID = -1;
