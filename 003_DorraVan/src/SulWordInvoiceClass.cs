@@ -112,9 +112,9 @@ namespace DorraVan
             bill.ContactID = pAccount == null ? pContactID : -1;
             bill.DisplayText = "";
             // An invoice ID of zero or below means a pro forma, so the transactions are rebuilt
-            // from the reservation. pRes.DateArrival is read here, so a call made with an account
-            // and no reservation reaches this line with pRes null.
-            if (pInvoiceID <= 0)
+            // from the reservation. A call made with an account and no reservation keeps the
+            // transactions it was given.
+            if (pInvoiceID <= 0 && pRes != null)
                 pTrans = DBServer.GetProFormaTransactions(pInvoiceID, pRes, pTrans, bill, SdlCache.ActiveUserID, pRes.DateArrival);
 
             List<BrameviaTransaction> l_PostedTrans = null;
@@ -432,14 +432,11 @@ namespace DorraVan
 
             for (int i = 0; i < mWordArray.Count; i++)
             {//For each word replace
-                if (mWordArray[i].valueObject == null)
-                    strReplace = "";
-                else
                 {
 
                     // Word marks a paragraph break with "\r", so line feeds in the value are
                     // changed to it.
-                    strReplace = mWordArray[i].valueObject.ToString().Replace("\n", "\r").Trim();
+                    strReplace = (mWordArray[i].valueObject == null ? "" : mWordArray[i].valueObject.ToString()).Replace("\n", "\r").Trim();
                     strSearch = mWordArray[i].nameString.Trim();
 
                     strLongAlturaValue = "";
