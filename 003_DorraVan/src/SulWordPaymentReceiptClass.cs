@@ -169,7 +169,11 @@ namespace DorraVan
             for (int i = 0; i < mWordArray.Count; i++)
             {//For each word replace
                 if (mWordArray[i].valueObject == null)
+                {
                     strReplace = "";
+                    strSearch = mWordArray[i].nameString.Trim();
+                    mWordApp.Selection.Find.Execute(ref strSearch, ref Missing, ref True, ref Missing, ref Missing, ref Missing, ref True, ref whatWhere, ref Missing, ref strReplace, ref ReplaceAll, ref Missing, ref Missing, ref Missing, ref Missing);
+                }
                 else
                 {
 
