@@ -235,7 +235,7 @@ namespace SharedUtils
                                             {
                                                 product1.Sales += 0.0000001M;
                                                 product1.StockUpdated = product2.StockUpdated;
-                                                row["Sales"] += product1.Sales.ToString();
+                                                row["Sales"] = product1.Sales;
                                                 // Column 16 holds StockUpdated for this table
                                                 // layout.
                                                 row[16] = product1.StockUpdated;
@@ -1249,7 +1249,7 @@ namespace SharedUtils
                                             {
                                                 product1.Sales += 0.0000001M;
                                                 product1.StockUpdated = product2.StockUpdated;
-                                                row["Sales"] += product1.Sales.ToString();
+                                                row["Sales"] = product1.Sales;
                                                 row[18] = product1.StockUpdated;
                                             }
                                             break;
@@ -1580,9 +1580,9 @@ namespace SharedUtils
                         }
                         mExcelView.setCellValue(xlH, xlY++, closingStock.ToString("0.####") + measurementType);
 
-                        // After the not-deducted section has opened, every following row shows a
-                        // cost of 0, so its GP and total value are calculated from a zero cost.
-                        costPrice = blockOpenStock ? 0.00M : product1.CostPrice;
+                        // Each row shows its own average cost, and its GP and total value are
+                        // calculated from that cost.
+                        costPrice = product1.CostPrice;
                         product.SalesQuantity = product.SalesQuantity > 0.00M ? product.SalesQuantity : 0.00M;
                         mExcelView.setCellValue(xlH, xlY++, costPrice.ToString("0.00"));
 
@@ -1720,11 +1720,11 @@ namespace SharedUtils
 
                         if (ds.Tables[2].Rows != null && ds.Tables[2].Rows.Count > 0)
                         {
-                            // Turnover from the recipe tables is taken from column 12, converted
-                            // with Convert.ToInt32, which rounds each value to a whole number.
+                            // Turnover from the recipe tables is taken from column 12, read as a
+                            // decimal amount.
                             for (int r = 0; r < ds.Tables[2].Rows.Count; r++)
                             {
-                                summaryReportData.TurnOver += (ds.Tables[2].Rows[r].ItemArray[12] == null) ? 0 : Convert.ToInt32(ds.Tables[2].Rows[r].ItemArray[12]);
+                                summaryReportData.TurnOver += (ds.Tables[2].Rows[r].ItemArray[12] == null) ? 0 : SdlDB.SQLGetDecimal(ds.Tables[2].Rows[r].ItemArray[12]);
                             }
                         }
 
@@ -1732,7 +1732,7 @@ namespace SharedUtils
                         {
                             for (int r = 0; r < ds.Tables[3].Rows.Count; r++)
                             {
-                                summaryReportData.TurnOver += (ds.Tables[3].Rows[r].ItemArray[12] == null) ? 0 : Convert.ToInt32(ds.Tables[3].Rows[r].ItemArray[12]);
+                                summaryReportData.TurnOver += (ds.Tables[3].Rows[r].ItemArray[12] == null) ? 0 : SdlDB.SQLGetDecimal(ds.Tables[3].Rows[r].ItemArray[12]);
                             }
                         }
                         // A product that is already present keeps its row, and the second set's
@@ -1784,7 +1784,7 @@ namespace SharedUtils
                                                     {
                                                         product1.Sales += 0.0000001M;
                                                         product1.StockUpdated = product2.StockUpdated;
-                                                        row2["Sales"] += product1.Sales.ToString();
+                                                        row2["Sales"] = product1.Sales;
                                                         row2[18] = product1.StockUpdated;
                                                     }
                                                     break;
@@ -2016,7 +2016,7 @@ namespace SharedUtils
                                                         {
                                                             product1.Sales += 0.0000001M;
                                                             product1.StockUpdated = product2.StockUpdated;
-                                                            row["Sales"] += product1.Sales.ToString();
+                                                            row["Sales"] = product1.Sales;
                                                             row[18] = product1.StockUpdated;
                                                         }
                                                         break;
