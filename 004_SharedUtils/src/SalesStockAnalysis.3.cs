@@ -155,10 +155,11 @@ namespace SharedUtils
                                 // example, 0.2 units per recipe with 3 recipes sold adds 0.6.
                                 // Sales is raised before the cost lookup so the lookup sees the
                                 // new total.
+                                var rPrevSales = Convert.ToDecimal(rDT.Sales);
                                 rDT.Sales = rDT.Sales + rPS.Units*SdlDB.SQLGetDecimal(rDR[1]);
                                 var rQuery = getRecipeProductCostSellingPrice(SdlDB.SQLGetId(rDR[9]), rPS.ProductId,
                                     rDT.Sales, SdlDB.SQLGetId(rDR[4]));
-                                rDT.CostPrice = rDT.CostPrice + Convert.ToDecimal(rQuery[0]);
+                                rDT.CostPrice = (rPrevSales > 0 ? rDT.CostPrice*rPrevSales : rDT.CostPrice) + Convert.ToDecimal(rQuery[0]);
                                 var rSales = Convert.ToDecimal(rDT.Sales);
                                 // The summed cost is divided by the running sales total. A zero or
                                 // negative total leaves it undivided, which avoids dividing by
