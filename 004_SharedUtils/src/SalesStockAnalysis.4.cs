@@ -208,15 +208,17 @@ namespace SharedUtils
                                 // Ingredient usage is units per recipe times recipe sales. For
                                 // example, 0.5 units per recipe and 4 recipes sold add 2 units to
                                 // the ingredient's Sales.
+                                var previousSales = stockByCategoryStruct.Sales;
                                 stockByCategoryStruct.Sales += rp.Units * SdlDB.SQLGetDecimal(rowRet[2]);
                                 // Cost is looked up per recipe transaction and storage area
-                                // (columns 11 and 12) for the updated ingredient sales figure.
-                                var cpsp =  getRecipeProductCostSellingPrice(SdlDB.SQLGetId(rowRet[11]), rp.ProductId, stockByCategoryStruct.Sales, SdlDB.SQLGetId(rowRet[12]));
-                                // The recipe cost is added to the row's existing CostPrice and
-                                // then divided by total sales to get a per-unit figure. For
-                                // example, 10 + 6 over 8 units gives 2. When sales are zero or
-                                // negative the summed value is left undivided.
-                                stockByCategoryStruct.CostPrice += Convert.ToDecimal(cpsp[0]);
+                                // (columns 11 and 12) for the units this recipe transaction used.
+                                var cpsp =  getRecipeProductCostSellingPrice(SdlDB.SQLGetId(rowRet[11]), rp.ProductId, stockByCategoryStruct.Sales - previousSales, SdlDB.SQLGetId(rowRet[12]));
+                                // The recipe cost is added to the row's existing total cost
+                                // (per-unit cost times previous sales) and then divided by total
+                                // sales to get a per-unit figure. For example, 10 + 6 over 8 units
+                                // gives 2. When sales are zero or negative the summed value is
+                                // left undivided.
+                                stockByCategoryStruct.CostPrice = stockByCategoryStruct.CostPrice * Convert.ToDecimal(previousSales) + Convert.ToDecimal(cpsp[0]);
                                 decimal sales=Convert.ToDecimal(stockByCategoryStruct.Sales);
                                 if(sales > 0)
                                     stockByCategoryStruct.CostPrice = stockByCategoryStruct.CostPrice / sales;
