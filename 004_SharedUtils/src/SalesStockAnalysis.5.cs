@@ -99,7 +99,7 @@ namespace SharedUtils
             }
             // Smaller-unit products read stock, receipts and cost from their master product, so
             // the figures come out in master-product units. Purchases and the averages return NULL
-            // when no rows match. Columns 10 and 11 are read below with SQLGetId.
+            // when no rows match. Columns 10 and 11 are read below as decimals.
             pSQL = pSQL + ",ISNULL((SELECT SUM(SdClosingStock.UnitsAvailable) FROM SdClosingStock WHERE DayEndID = @LastSalesReconID AND SdClosingStock.ProductID = (CAST(CASE WHEN SdlProducts.IsSmallProduct = " + SdlDB.SQLBoolean(true) + " THEN SdlProducts.MasterProductID ELSE SdlProducts.ProductID END AS INT))),0) AS ClosingStock,(SELECT SUM(SdlGoodsReceivedDetail.NumUnitsReceived - SdlGoodsReceivedDetail.NumUnitsReturned) FROM SdlGoodsReceivedDetail WHERE SdlGoodsReceivedDetail.ProductID = (CAST(CASE WHEN SdlProducts.IsSmallProduct = " + SdlDB.SQLBoolean(true) + " THEN SdlProducts.MasterProductID ELSE SdlProducts.ProductID END AS INT)) AND SdlGoodsReceivedDetail.OrderNumber IN (SELECT SdlGoodsReceivedHeader.OrderNumber FROM SdlGoodsReceivedHeader WHERE SdlGoodsReceivedHeader.DateTimeReceived > @StartDate AND SdlGoodsReceivedHeader.DateTimeReceived <= @EndDate)) AS PurchasedUnits,(SELECT SUM(SdlIssuedStock.Quantity) FROM SdlIssuedStock WHERE SdlIssuedStock.ProductID = SdlProducts.ProductID AND SdlIssuedStock.DateIssued > @StartDate AND SdlIssuedStock.DateIssued <= @EndDate) AS IssuedStock,(SELECT SUM(STV.UnitsRecorded - STV.BalanceAvailable) FROM SdlStockTake STV WHERE STV.StockTakeDateTime > @StartDate AND STV.StockTakeDateTime <= @EndDate AND STV.ProductID = SdlProducts.ProductID) AS Variance,(SELECT ST.Reason + ', ' as [text()] FROM SdlStockTake ST WHERE ST.StockTakeDateTime > @StartDate AND ST.StockTakeDateTime <= @EndDate AND ST.ProductID = SdlProducts.ProductID FOR XML PATH('')) AS VarianceReason,(SELECT AVG(STC.CostPrice) FROM SdlStockTake STC WHERE STC.StockTakeDateTime > @StartDate AND STC.StockTakeDateTime <= @EndDate AND STC.ProductID = SdlProducts.ProductID) AS VarianceCostUnit, SdlProducts.IsSmallProduct AS SmallerUnit,SdlProducts.MasterProductID AS MaterProductID,SdlProducts.SmallUnitProductID AS SmallUnitProductID,(SELECT AVG(CS.CostPrice) FROM SdClosingStock CS WHERE CS.ProductID = (CAST(CASE WHEN SdlProducts.IsSmallProduct=" + SdlDB.SQLBoolean(true) + " THEN SdlProducts.MasterProductID ELSE SdlProducts.ProductID END AS INT)) AND (CS.DayEndID >= @FirstSalesReconID) AND (CS.DayEndID <= @LastSalesReconID)) AS CostPrice,(SELECT AVG(SxTransactionRecipeProducts.SellingPrice) FROM SxTransactionRecipeProducts WHERE SxTransactionRecipeProducts.TransactionID=@TransactionID AND SxTransactionRecipeProducts.ProductID=SdlProducts.ProductID) AS SellingPrice FROM SdlProducts WHERE SdlProducts.ProductID = @ProductID";
             // Parameters are copied so the shared list passed in is not changed by this call.
             List<DBParam> pParams2 = pParams.ToList<DBParam>();
@@ -134,8 +134,8 @@ namespace SharedUtils
                     IsSmallerUnit = SdlDB.SQLGetBoolean(dataSetTable.Rows[0][7]),
                     MaterProductID = SdlDB.SQLGetId(dataSetTable.Rows[0][8]),
                     SmallUnitProductID = SdlDB.SQLGetId(dataSetTable.Rows[0][9]),
-                    CostPrice = SdlDB.SQLGetId(dataSetTable.Rows[0][10]),
-                    AverageSellingPrice = SdlDB.SQLGetId(dataSetTable.Rows[0][11]),
+                    CostPrice = SdlDB.SQLGetDecimal(dataSetTable.Rows[0][10]),
+                    AverageSellingPrice = SdlDB.SQLGetDecimal(dataSetTable.Rows[0][11]),
                     CountTrans = 1,
                     IsRecipe = false
                 };
