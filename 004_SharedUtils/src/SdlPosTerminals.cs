@@ -192,6 +192,16 @@ namespace SharedUtils
                     ss = ss.Substring(0, ss.Length - 1);
             }
 
+            string sd = "";
+            if (mSalesDepartments != null)
+            {
+                foreach (int i in mSalesDepartments)
+                    sd += i + ",";
+
+                if (sd.Length > 1)
+                    sd = sd.Substring(0, sd.Length - 1);
+            }
+
 			// IDs of zero or below mean the row has not been stored yet.
 			if (mPosTerminalID <= 0)
 			{
@@ -200,12 +210,13 @@ namespace SharedUtils
                 mPosTerminalID = SdlDB.DBServer.GetnextValueSequence("SdPosTerminals");
                 SqlStr = "INSERT INTO SdPosTerminals (PosTerminalID,VenueID,TerminalName,TerminalNo" +
                     ",RevGroup" +
-                    ",IsActive" +
+                    ",SalesDepartments,IsActive" +
                     ",ProductTypes,Printer) " +
 					"VALUES (" + 
                     SdlDB.SQLSetIdStr(mPosTerminalID) + "," + SdlDB.SQLSetIdStr(mVenueID)+ "," + 
 					SdlDB.SQLString(mTermName) + "," + SdlDB.SQLString(mTermNo) + 
                      "," + SdlDB.SQLSetIdStr(mRevGroup) +
+                     "," + SdlDB.SQLString(sd, true) +
                      "," + SdlDB.SQLBoolean(mIsActive) +
                      "," + SdlDB.SQLString(ss, true) +
                      "," + SdlDB.SQLString(mPrinter, true) +
@@ -217,14 +228,14 @@ namespace SharedUtils
 							",TerminalName=" + SdlDB.SQLString(mTermName) +
 							",TerminalNo=" + SdlDB.SQLString(mTermNo) +
                             ",RevGroup=" + SdlDB.SQLSetIdStr(mRevGroup) +
+                            ",SalesDepartments=" + SdlDB.SQLString(sd, true) +
                             ",IsActive=" + SdlDB.SQLBoolean(mIsActive) +
                             ",ProductTypes=" + SdlDB.SQLString(ss, true)+
                             ",Printer="+SdlDB.SQLString(mPrinter, true)+
                             " WHERE PosTerminalID=" + mPosTerminalID;
 			}
 
-            // SalesDepartments is read by Load but never written here, so it keeps whatever the
-            // row already holds.
+            // SalesDepartments is written here in the same comma list form that Load reads.
             return (SdlDB.DBServer.SetDataSet1(SqlStr) > 0);
 		}
 
@@ -260,7 +271,7 @@ namespace SharedUtils
     public class SdlPosTerminals
     {
         private static SdlPosTerminal[] mPosTerminals;
-		private Int32 mCount;
+		private static Int32 mCount;
 		
 		public Int32 Count
 		{
@@ -273,8 +284,8 @@ namespace SharedUtils
 		}
 		
 		/// <summary>
-		/// Only the first instance loads; later instances skip LoadAll, so their Count stays 0
-		/// while PosTerminals is already filled.
+		/// Only the first instance loads; later instances skip LoadAll and share its Count and
+		/// PosTerminals.
 		/// </summary>
 		public SdlPosTerminals()
 		{
