@@ -1027,6 +1027,7 @@ namespace SharedUtils
                 // and Units into whole units plus a remainder. Otherwise it would be worked out
                 // from the truncated values.
                 decimal Variance = Units - Balance;
+                decimal fullVariance = Variance;
                 decimal fractionRemainder = 0;
                 SemperWCF.BrameviaProduct displayUnitProduct = null;
 
@@ -1078,7 +1079,7 @@ namespace SharedUtils
                     // DR[6] is VarianceCost when it is present and otherwise falls back to
                     // CostPrice (see the CASE in the query). That value is multiplied by the
                     // signed variance.
-                    decimal totalVariance = (SdlDB.SQLGetDecimal(DR[6])) * Variance;
+                    decimal totalVariance = (SdlDB.SQLGetDecimal(DR[6])) * fullVariance;
                     mExcelView.setCellValue(mRow, mCol, totalVariance.ToString(@"0.####"));
                     mRow++;
                 }
