@@ -608,9 +608,8 @@ namespace SharedUtils
                 foreach (int pProductID in pSulProductSelect.SelectedIDs) SdlDB.DBServer.AddProductToStockList(pScheduleID, SdlCache.ActiveUserID, pProductID);
             }
 
-            // mStorageAreasID is only set by ConductButton_Click, so here it holds the value from
-            // the last list created on this form, or 0.
-            SdlDB.DBServer.SaveStockTakeList(pScheduleID, SdlCache.ActiveUserID, mStorageAreasID);
+            // The list is saved for the storage area chosen in the schedule dialog above.
+            SdlDB.DBServer.SaveStockTakeList(pScheduleID, SdlCache.ActiveUserID, pStorageAreaID);
             StockTakeRecord pSTRecord = new StockTakeRecord(pScheduleID, pStorageAreaID);
             pSTRecord.ShowDialog(this);
             if (pSTRecord.StockTakeSaved)
