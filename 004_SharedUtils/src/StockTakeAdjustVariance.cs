@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;
@@ -196,6 +197,7 @@ namespace SharedUtils
                 foreach (StockListItem stockList in mStockListItems)
                 {
                     product = SdlCache.GetProduct(stockList.ProductID);
+                    if (product == null) continue;  // product not found in the cache, nothing to show for it
                     // Only the main-unit string is used per row here. The small-unit string is
                     // shown only when the product has a smaller unit.
                     getMeasurementStrings(product, null, out strMeasurement, out strSmallMeasurement);
@@ -605,8 +607,8 @@ namespace SharedUtils
                 // units.
                 totalRecorded = getTotalInMeasurement(product, unitsRecordedValue, unitsRecordedSmallerValue);
                 totalRecordedTag = getTotalInMeasurement(product, unitsRecordedTag, smallUnitsRecordedTag);                
-                // The decimal is concatenated using the current culture's number format.
-                strSql = "UPDATE SdlStockTake SET UnitsRecorded=" + totalRecorded + " ,UserID=" + SdlDB.SQLSetIdStr(SdlCache.ActiveUserID) + " WHERE ProductID=" + SdlDB.SQLSetIdStr(prodID) + " AND ScheduleID=" + SdlDB.SQLSetIdStr(mScheduleID);
+                // The decimal is concatenated using the invariant culture's number format.
+                strSql = "UPDATE SdlStockTake SET UnitsRecorded=" + totalRecorded.ToString(CultureInfo.InvariantCulture) + " ,UserID=" + SdlDB.SQLSetIdStr(SdlCache.ActiveUserID) + " WHERE ProductID=" + SdlDB.SQLSetIdStr(prodID) + " AND ScheduleID=" + SdlDB.SQLSetIdStr(mScheduleID);
                 // Zero rows updated means no SdlStockTake row exists for this product and
                 // schedule. The row is reported and skipped, and nothing is logged for it.
                 if (SdlDB.DBServer.SetDataSet1(strSql) <= 0) // # of rows could be > 1 if we update the parent and the small unit product, if 0 there was no update elsewise..
