@@ -596,8 +596,8 @@ namespace SharedUtils
                 {
                     TempProductUnit productUnit;
                     productUnit.ProductID = (int)r.Cells["hdrProduct"].Tag;
-                    productUnit.Units = r.Cells["hdrUnits"].Value == null ? null : r.Cells["hdrUnits"].Value.ToString();
-                    productUnit.SmallUnits = r.Cells[hdrUnitsSmall.Index].Value == null ? null : r.Cells[hdrUnitsSmall.Index].Value.ToString();
+                    productUnit.Units = r.Cells["hdrUnits"].Value == null || r.Cells["hdrUnits"].Value == DBNull.Value ? null : r.Cells["hdrUnits"].Value.ToString();
+                    productUnit.SmallUnits = r.Cells[hdrUnitsSmall.Index].Value == null || r.Cells[hdrUnitsSmall.Index].Value == DBNull.Value ? null : r.Cells[hdrUnitsSmall.Index].Value.ToString();
                     mListProductUnit.Add(productUnit);
                 }
                 catch
