@@ -537,12 +537,12 @@ namespace SharedUtils
 
 		/// <summary>
 		/// Gives numbers to rows that have a DateCashedUp but no CashUpNumber. Each distinct date,
-		/// in date order, gets its own number counting up from 1. Rows that already have numbers
-		/// are not looked at when choosing these numbers.
+		/// in date order, gets its own number counting up from the one after the highest existing
+		/// cash-up number, so numbers already in use are not given again.
 		/// </summary>
 		private void fixCashupNumbers(			)
 		{
-			int lastCashUp = 1;
+			int lastCashUp = getNewID();
 			DateTime lastDateCashedUp = DateTime.Now;
 			string sqls = "";
 			string sqlu = "";
@@ -1554,7 +1554,11 @@ namespace SharedUtils
                 if (result)
                     saveEmpCommTrans(pCashUpID, user);
 			}
-			catch {}
+			catch (System.Exception ex)
+			{
+				SdlDB.WriteLog(ex, SdlDB.LogType.Cash);
+				MessageBox.Show(this, "Could not complete the cash up for " + SdlCache.GetUserFirstLastName(pUserID) + ".\n" + ex.Message, "Lordalia", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
 
 			return result;
 		}
@@ -2363,6 +2367,7 @@ namespace SharedUtils
 			{
 				int newCashID = -1;
 				int consCashID = -1;
+				int lastCashID = -1;
                 int userID = -1;
 				// The date is taken once, so every link row of this consolidation has the same
 				// date.
@@ -2387,6 +2392,7 @@ namespace SharedUtils
 						}
 
 						addConsolidatedID(consCashID,newCashID,date);
+						lastCashID = newCashID;
 
 					}
 
@@ -2395,7 +2401,7 @@ namespace SharedUtils
                 {
                     // The report is run from the last cash-up number. runReport finds the
                     // consolidated number from that cash-up's link.
-                    runReport(SdlCache.ActiveUser.UserID, newCashID, false);
+                    runReport(SdlCache.ActiveUser.UserID, lastCashID, false);
                 }
 
 				doMainScreen();
@@ -3541,11 +3547,11 @@ namespace SharedUtils
                 // CASHUP FLOAT
                 dt = getSummaryReportNewDataTable(SuhCashUp.summaryReportTransType.Payments, pUserID, pCashUpID, transFilter.All,false);
 
-                // Float lines depend on the active user's float control, not on pUserID's.
+                // Float lines depend on the float control of the user being cashed up, pUserID.
                 bool cashupoaming = false;
                 foreach (SdlUser user in SdlCache.Users)
                 {
-                    if (user.UserID == SdlCache.ActiveUserID)
+                    if (user.UserID == pUserID)
                     {
                         if (user.FloatControl)
                         {
