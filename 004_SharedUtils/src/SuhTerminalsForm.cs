@@ -68,11 +68,12 @@ namespace SharedUtils
                 }
                     
 
+                this.mPosTerminal = new BrameviaTerminal();
                 if (SdlCache.Terminals != null)
                 {
                     // A terminal with the same number in the cache is reused, so adding an
                     // existing number updates that record instead of creating a duplicate. With no
-                    // match, the same mPosTerminal object from earlier adds is reused.
+                    // match, a new terminal object is used.
                     foreach (
                         BrameviaTerminal T in
                             SdlCache.Terminals.Where(T => T.TermNo == NumberTextBox.Text.Trim()))
@@ -116,6 +117,7 @@ namespace SharedUtils
             }
             else if (AddButton.Text == "Update")
             {
+                this.mPosTerminal = new BrameviaTerminal();
                 this.mPosTerminal.TermName = this.NameTextBox.Text.Trim();
                 this.mPosTerminal.TermNo = this.NumberTextBox.Text.Trim();
                 // The list is disabled while editing, so the selection made before Change still
