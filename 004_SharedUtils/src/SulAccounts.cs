@@ -475,6 +475,7 @@ namespace SharedUtils
                                 MemStruct.mAccountName = mem.mName.Trim();
                                 MemStruct.mAccountID = mem.mAccountID;
 
+                                AccountComboBox.Items.Add(MemStruct);
                                 AccountComboBox.SelectedItem = MemStruct;
                                 break;
                             }
@@ -490,6 +491,7 @@ namespace SharedUtils
                                 MemStruct.mAccountName = mem.mName.Trim();
                                 MemStruct.mAccountID = mem.mAccountID;
 
+                                AccountComboBox.Items.Add(MemStruct);
                                 AccountComboBox.SelectedItem = MemStruct;
                                 break;
                             }
