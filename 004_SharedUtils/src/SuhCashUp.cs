@@ -1479,6 +1479,7 @@ namespace SharedUtils
 
                     cashup = coh.Result == System.Windows.Forms.DialogResult.OK;
                     totalCashOnHand = coh.TotalCashOnHand;
+                    coh.Dispose();
 
                 }
 

@@ -162,8 +162,8 @@ namespace SharedUtils
             if (mIgnoreEvents)
                 return;
 
-            // Non-numeric text in a count cell makes Convert throw. The exception is logged and
-            // the totals keep their previous values.
+            // Non-numeric text in a count cell, or a count without a denomination, adds nothing
+            // to the totals. Any other exception is logged.
             try
             {
                 //if not empty and within band, then calculate
@@ -179,14 +179,18 @@ namespace SharedUtils
                         if (dataGridViewCashOnHand.Rows[i].Cells[1].Value != null && !string.IsNullOrEmpty(dataGridViewCashOnHand.Rows[i].Cells[1].Value.ToString()))
                         {
                             // Denomination times count. Example: 0.50 x 4 gives 2.00.
-                            _cashValue = Convert.ToDecimal(dataGridViewCashOnHand.Rows[i].Cells[0].Value.ToString()) * Convert.ToDecimal(dataGridViewCashOnHand.Rows[i].Cells[1].Value.ToString());
+                            decimal _denomination, _count;
+                            if (decimal.TryParse(Convert.ToString(dataGridViewCashOnHand.Rows[i].Cells[0].Value), out _denomination) && decimal.TryParse(Convert.ToString(dataGridViewCashOnHand.Rows[i].Cells[1].Value), out _count))
+                                _cashValue = _denomination * _count;
                             _totalCash += _cashValue;
                         }
 
                         decimal _noteValue = 0.00M;
                         if (dataGridViewCashOnHand.Rows[i].Cells[3].Value != null && !string.IsNullOrEmpty(dataGridViewCashOnHand.Rows[i].Cells[3].Value.ToString()))
                         {
-                            _noteValue = Convert.ToDecimal(dataGridViewCashOnHand.Rows[i].Cells[2].Value.ToString()) * Convert.ToDecimal(dataGridViewCashOnHand.Rows[i].Cells[3].Value.ToString());
+                            decimal _denomination, _count;
+                            if (decimal.TryParse(Convert.ToString(dataGridViewCashOnHand.Rows[i].Cells[2].Value), out _denomination) && decimal.TryParse(Convert.ToString(dataGridViewCashOnHand.Rows[i].Cells[3].Value), out _count))
+                                _noteValue = _denomination * _count;
                             _totalNote += _noteValue;
                         }
                     }
@@ -250,6 +254,8 @@ namespace SharedUtils
         //Dispose
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+                SulKeyboard.callerButtonClicked -= SulKeyboard_callerButtonClicked;
             if (disposing && (components != null))
             {
                 components.Dispose();
