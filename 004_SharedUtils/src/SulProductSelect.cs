@@ -38,6 +38,7 @@ namespace SharedUtils
         /// reading SelectedIDs.
         /// </summary>
         private List<int> mSelectedIDs = new List<int>();
+        private bool mAdded = false;
         /// <summary>
         /// -1 means no storage area. Products are only filtered by storage area when this is above
         /// zero.
@@ -311,7 +312,17 @@ namespace SharedUtils
                 return;
             }
 
+            mAdded = true;
             this.Close();
+        }
+
+        protected override void OnFormClosing( FormClosingEventArgs e )
+        {
+            base.OnFormClosing( e );
+
+            // Any close other than through Add tells the caller nothing was added.
+            if ( !e.Cancel && !mAdded )
+                mSelectedIDs = null;
         }
 
         /// <summary>
