@@ -28,6 +28,8 @@ namespace SharedUtils
 
                 mSulValidate = this;
             }
+            else
+                mErrProv = mSulValidate.mErrProv;
         }
 
         /// <summary>
@@ -68,7 +70,7 @@ namespace SharedUtils
 
             cntrl.Text = cleanString(cntrl.Text);
             // Any match of the negated class means a character outside the allowed set was found.
-            if (Regex.IsMatch(cntrl.Text, @"[^\w\.&’`´'-() ]"))
+            if (Regex.IsMatch(cntrl.Text, @"[^\w\.&’`´'\-() ]"))
             {
                 mErrProv.SetError(cntrl, "Text not valid");
                 okay = false;
