@@ -223,7 +223,7 @@ namespace LANREVO
 
             try
             {
-                sqlText = "SELECT TOP 1 QuoteID,ContactID,OtherAccID,RateNameID,UserID,GroupName,Remarks,IsActive,IsWaitlist,DateArrival,DateDeparture,DateCreated,BookedByContactID,CustomRateID,ReferralID,VenueID FROM SdQuotes WHERE QuoteID=" + pQuoteID.ToString();
+                sqlText = "SELECT TOP 1 QuoteID,ContactID,OtherAccID,RateNameID,UserID,GroupName,Remarks,IsActive,IsWaitlist,DateArrival,DateDeparture,DateCreated,BookedByContactID,CustomRateID,Referral,VenueID FROM SdQuotes WHERE QuoteID=" + pQuoteID.ToString();
                 conn.Open();
                 cmd = new SqlCommand(sqlText, conn);
                 reader = cmd.ExecuteReader();
@@ -762,9 +762,9 @@ namespace LANREVO
                     // IsActive value is matched.
                     sqlText = "SELECT  QuoteID,ContactID,OtherAccID,BookedByContactID,DateArrival,DateDeparture,Remarks,IsActive,IsWaitlist,UserID,VenueID FROM SdQuotes";
                     if (isActive)
-                        sqlText += " WHERE IsActive=" + SdlDB.SQLBoolean(false);
-                    else
                         sqlText += " WHERE IsActive=" + SdlDB.SQLBoolean(true);
+                    else
+                        sqlText += " WHERE IsActive=" + SdlDB.SQLBoolean(false);
                     sqlText += " AND IsWaitlist=" + SdlDB.SQLBoolean(true);
                     conn.Open();
                     cmd = new SqlCommand(sqlText, conn);
@@ -802,6 +802,7 @@ namespace LANREVO
                         i++;
                     }
                     reader.Close();
+                    Array.Resize(ref retQuotes, i);
                     conn.Close();
                 }
                 return retQuotes;
