@@ -648,6 +648,9 @@ public class BrameviaRate{
                             }
                         }
                         if (!containsProduct) {
+                            if (newRes.AddOns == null) {
+                                newRes.AddOns = new List<SdlReservation.AddOn>();
+                            }
                             SdlReservation.AddOn newAddOn = new SdlReservation.AddOn();
                             newAddOn.productID = rateValue.mProductID;
                             newAddOn.price_per_unit = packageUnitPrice;
@@ -1649,6 +1652,10 @@ public class BrameviaRate{
                         pSqlStr.Append(" AND ChannelID = " + (int)SdlDB.ChannelID.eReservations + ")");
                         break;
                     }
+                default: {
+                        pSqlStr.Append(")");
+                        break;
+                    }
             }
             pSqlStr.Append(" AND ProductTypeID IN (SELECT ProductTypeID FROM SdRoomTypes (NOLOCK) WHERE VenueID = " + pVenueID);
             switch (pSyncType) {
@@ -1682,6 +1689,10 @@ public class BrameviaRate{
                     }
                 case SdlReservation.SyncType.eRes: {
                         pSqlStr.Append(" AND (eResRoomCode IS NOT NULL AND eResRoomCode <> '?' AND eResRate1Code IS NOT NULL AND eResRate1Code <> '?' AND eResHotelCode IS NOT NULL AND eResHotelCode <> '?'))");
+                        break;
+                    }
+                default: {
+                        pSqlStr.Append(")");
                         break;
                     }
             }
@@ -2056,15 +2067,15 @@ public class BrameviaRate{
             pSqlStr.Append(" AND ProductTypeID IN (SELECT ProductTypeID FROM SdRoomTypes (NOLOCK) WHERE VenueID = " + pVenueID);
             switch (pSyncType) {
                 case SdlReservation.SyncType.In1: {
-                        pSqlStr.Append(" AND (In1RoomCode IS NOT NULL AND In1RoomCode <> '?' AND (In1HotelCode IS NOT NULL AND In1HotelCode <> '?'))");
+                        pSqlStr.Append(" AND (In1RoomCode IS NOT NULL AND In1RoomCode <> '?' AND (In1HotelCode IS NOT NULL AND In1HotelCode <> '?')))");
                         break;
                     }
                 case SdlReservation.SyncType.NBridge: {
-                        pSqlStr.Append(" AND (NBridgeRoomCode IS NOT NULL AND NBridgeRoomCode <> '?' AND (NBridgeHotelCode IS NOT NULL AND NBridgeHotelCode <> '?'))");
+                        pSqlStr.Append(" AND (NBridgeRoomCode IS NOT NULL AND NBridgeRoomCode <> '?' AND (NBridgeHotelCode IS NOT NULL AND NBridgeHotelCode <> '?')))");
                         break;
                     }
                 case SdlReservation.SyncType.Staah: {
-                        pSqlStr.Append(" AND (StaahRoomCode IS NOT NULL AND StaahRoomCode <> '?' AND (StaahHotelCode IS NOT NULL AND StaahHotelCode <> '?'))");
+                        pSqlStr.Append(" AND (StaahRoomCode IS NOT NULL AND StaahRoomCode <> '?' AND (StaahHotelCode IS NOT NULL AND StaahHotelCode <> '?')))");
                         break;
                     }
                 case SdlReservation.SyncType.BookingCom: {
@@ -2318,7 +2329,9 @@ public class BrameviaRate{
                                                 // A per-person rate combined with a sliding package
                                                 // becomes Sliding. Each occupancy column is rebuilt
                                                 // from mAdultpp before the package prices are added.
-                                                convertPPRateToSliding(ref pBundleRate, pDays);
+                                                if (pBundleRate.RateType == (int)SdlDB.RateTypeConsts.PP) {
+                                                    convertPPRateToSliding(ref pBundleRate, pDays);
+                                                }
                                                 pBundleRate.mSingle[i] += package.mSingle[dayOfMonth];
                                                 pBundleRate.mSharing[i] += package.mSharing[dayOfMonth];
                                                 pBundleRate.mExtraAdult[i] += package.mExtraAdult[dayOfMonth];
@@ -2376,7 +2389,7 @@ public class BrameviaRate{
                             pRateBundle.StartDate = pRateBundle.EndDate.AddDays(1);
                         }
                         if ((pTempEndDate - pRateBundle.StartDate).Days >= 0) {
-                            pRateBundle.EndDate = pBundleRates[i].EndDate;
+                            pRateBundle.EndDate = pTempEndDate;
                             pTempBundleRates.Add(pRateBundle);
                         }
                     } else {
@@ -2445,6 +2458,7 @@ public class BrameviaRate{
     /// </summary>
     private static List<BundleMessage> bundleWeekDayRates(BundleMessage pRate, int pDays, int pChannelID) {
         bool newBundle = true;
+        int lastDay = -1;
         List<BundleMessage> pBundleRates = new List<BundleMessage>();
         if (pRate.RateType == (int)SdlDB.RateTypeConsts.Sliding) {
             return pBundleRates;
@@ -2581,6 +2595,11 @@ public class BrameviaRate{
                 }
                 break;
             }
+            lastDay = i;
+        }
+        if (!newBundle && (pBundleRates.Count == 0 || pBundleRates[pBundleRates.Count - 1].StartDate != pBundleRate.StartDate)) {
+            pBundleRate.EndDate = startDate.AddDays(lastDay);
+            pBundleRates.Add(pBundleRate);
         }
         return pBundleRates; 
     }
