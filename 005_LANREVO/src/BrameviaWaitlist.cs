@@ -384,9 +384,9 @@ namespace LANREVO
                 // dropped when the entry is saved.
                 sqlComm.Parameters.Add("@DateArrival", SqlDbType.DateTime).Value = mDateArrival.Date;
                 sqlComm.Parameters.Add("@DateDeparture", SqlDbType.DateTime).Value = mDateDeparture.Date;
-                // BookedByContactID goes in as is, so -1 is stored as -1, while the three IDs
-                // below pass through SQLSetIdParm like the other IDs.
-                sqlComm.Parameters.Add("@BookedByContactID", SqlDbType.Int).Value = mBookedByContactID;
+                // BookedByContactID and the three IDs below pass through SQLSetIdParm like the
+                // other IDs.
+                sqlComm.Parameters.Add("@BookedByContactID", SqlDbType.Int).Value = SdlDB.SQLSetIdParm(mBookedByContactID);
                 // DateCreated is set only on insert; the UPDATE has no @DateCreated, so the first
                 // creation time is kept.
                 if (isNew)
@@ -506,20 +506,19 @@ namespace LANREVO
                     {
 
                         // Venue and channel come from the parent entry, not from the product. The
-                        // per-day prices are not written, so after a save and reload they read as
-                        // 0.
-                        new SqlCommand("INSERT INTO SdWaitlistProducts (WaitlistID,ProductID,Adults,Child1,Child2,Child3,Accommodation,VenueID,ChannelID) VALUES (" +
+                        // per-day prices are written with the product.
+                        priceParms(new SqlCommand("INSERT INTO SdWaitlistProducts (WaitlistID,ProductID,Adults,Child1,Child2,Child3,Accommodation,VenueID,ChannelID,PricePerDayUnit,PricePerDaySingle,PricePerDayExtraAdult,PricePerDayChild1,PricePerDayChild2,PricePerDayChild3) VALUES (" +
                             SdlDB.SQLSetIdStr(mWaitlistID) + "," + SdlDB.SQLSetIdStr(mAccProducts[i].ProductID) + "," + mAccProducts[i].Adults.ToString() + "," + mAccProducts[i].Child1.ToString() + "," +
-                            mAccProducts[i].Child2.ToString() + "," + mAccProducts[i].Child3.ToString() + "," + SdlDB.SQLBoolean(mAccProducts[i].Accommodation) + "," + SdlDB.SQLSetIdStr(mVenueID) + "," + SdlDB.SQLSetIdStr(mChannelID) + ")", conn).ExecuteNonQuery();
+                            mAccProducts[i].Child2.ToString() + "," + mAccProducts[i].Child3.ToString() + "," + SdlDB.SQLBoolean(mAccProducts[i].Accommodation) + "," + SdlDB.SQLSetIdStr(mVenueID) + "," + SdlDB.SQLSetIdStr(mChannelID) + ",@PricePerDayUnit,@PricePerDaySingle,@PricePerDayExtraAdult,@PricePerDayChild1,@PricePerDayChild2,@PricePerDayChild3)", conn), mAccProducts[i]).ExecuteNonQuery();
                     }
                 }
                 if (mProducts != null)
                 {
                     for (int i = 0; i < mProducts.Count; i++)
                     {
-                        new SqlCommand("INSERT INTO SdWaitlistProducts (WaitlistID,ProductID,Adults,Child1,Child2,Child3,Accommodation,VenueID,ChannelID) VALUES (" +
+                        priceParms(new SqlCommand("INSERT INTO SdWaitlistProducts (WaitlistID,ProductID,Adults,Child1,Child2,Child3,Accommodation,VenueID,ChannelID,PricePerDayUnit,PricePerDaySingle,PricePerDayExtraAdult,PricePerDayChild1,PricePerDayChild2,PricePerDayChild3) VALUES (" +
                             SdlDB.SQLSetIdStr(mWaitlistID) + "," + SdlDB.SQLSetIdStr(mProducts[i].ProductID) + "," + mProducts[i].Adults.ToString() + "," + mProducts[i].Child1.ToString() + "," +
-                            mProducts[i].Child2.ToString() + "," + mProducts[i].Child3.ToString() + "," + SdlDB.SQLBoolean(mProducts[i].Accommodation) + "," + SdlDB.SQLSetIdStr(mVenueID) + "," + SdlDB.SQLSetIdStr(mChannelID) + ")", conn).ExecuteNonQuery();
+                            mProducts[i].Child2.ToString() + "," + mProducts[i].Child3.ToString() + "," + SdlDB.SQLBoolean(mProducts[i].Accommodation) + "," + SdlDB.SQLSetIdStr(mVenueID) + "," + SdlDB.SQLSetIdStr(mChannelID) + ",@PricePerDayUnit,@PricePerDaySingle,@PricePerDayExtraAdult,@PricePerDayChild1,@PricePerDayChild2,@PricePerDayChild3)", conn), mProducts[i]).ExecuteNonQuery();
                     }
                 }
                 conn.Close();
@@ -530,6 +529,17 @@ namespace LANREVO
                 conn.Close();
                 throw new Exception("Could not save products", ex);
             }
+        }
+
+        private static SqlCommand priceParms(SqlCommand pCmd, BrameviaWaitlistProduct pProduct)
+        {
+            pCmd.Parameters.Add("@PricePerDayUnit", SqlDbType.Decimal).Value = pProduct.PricePerDayUnit;
+            pCmd.Parameters.Add("@PricePerDaySingle", SqlDbType.Decimal).Value = pProduct.PricePerDaySingle;
+            pCmd.Parameters.Add("@PricePerDayExtraAdult", SqlDbType.Decimal).Value = pProduct.PricePerDayExtraAdult;
+            pCmd.Parameters.Add("@PricePerDayChild1", SqlDbType.Decimal).Value = pProduct.PricePerDayChild1;
+            pCmd.Parameters.Add("@PricePerDayChild2", SqlDbType.Decimal).Value = pProduct.PricePerDayChild2;
+            pCmd.Parameters.Add("@PricePerDayChild3", SqlDbType.Decimal).Value = pProduct.PricePerDayChild3;
+            return pCmd;
         }
 
         /// <summary>
