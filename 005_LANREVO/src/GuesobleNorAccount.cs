@@ -316,7 +316,7 @@ namespace LANREVO
         }
 
         /// <summary>
-        /// Stores the property system's reply to a request. Transactions are written only after the
+        /// Stores the property system's reply to a request. Transactions are written before the
         /// Response row is inserted.
         /// </summary>
         public static bool SaveResponse(ResponseStruct pGuestInfo)
@@ -356,19 +356,16 @@ namespace LANREVO
                 vSqlCmd.Parameters.Add("@DateArrival", SqlDbType.DateTime).Value = pGuestInfo.DateArrival;
                 vSqlCmd.Parameters.Add("@DateDeparture", SqlDbType.DateTime).Value = pGuestInfo.DateDeparture;
                 vSqlCmd.Parameters.Add("@Balance", SqlDbType.Money).Value = pGuestInfo.GuestBlance;
-                vSqlCmd.Parameters.Add("@GuestBirthDate", SqlDbType.DateTime).Value = pGuestInfo.BirthDate;
+                vSqlCmd.Parameters.Add("@GuestBirthDate", SqlDbType.DateTime).Value = pGuestInfo.BirthDate <= System.Data.SqlTypes.SqlDateTime.MinValue.Value ? (object)DBNull.Value : pGuestInfo.BirthDate;
                 // ETA is sent as a fixed five-character string, for example "14:30".
-                vSqlCmd.Parameters.Add("@GuestResETA", SqlDbType.NChar,5).Value = pGuestInfo.ETA;
+                vSqlCmd.Parameters.Add("@GuestResETA", SqlDbType.NChar,5).Value = (object)pGuestInfo.ETA ?? DBNull.Value;
+                // The transactions take the request id as their ResponseID. GetResponse reads
+                // them back through that link, so they are written before the Response row.
+                saveResponseTransactions(pGuestInfo, pGuestInfo.RequestID);
                 vSqlConnection.Open();
 
                 vSaved = vSqlCmd.ExecuteNonQuery() > 0;
                 vSqlConnection.Close();
-                if (vSaved)
-                {
-                    // The transactions take the request id as their ResponseID. GetResponse reads
-                    // them back through that link.
-                    saveResponseTransactions(pGuestInfo, pGuestInfo.RequestID);
-                }
             }
             catch (Exception ex)
             {
@@ -682,6 +679,8 @@ namespace LANREVO
         {
             // "/" in a custom format is replaced by the current culture's date separator, so the
             // text follows that culture.
+            if (pDateTime <= System.Data.SqlTypes.SqlDateTime.MinValue.Value)
+                return "CAST(NULL AS DATETIME)";
             return "'" + pDateTime.ToString("yyyy/MM/dd HH:mm:ss") + "'";
         }
 
