@@ -412,8 +412,8 @@ namespace LANREVO
                     iSQL = "UPDATE eGuestRegHeaderFooter SET Header=@Header, Footer=@Footer WHERE VenueID=@VenueID";
                 }
                 SqlCommand cmd = new SqlCommand(iSQL, thisConnection);
-                cmd.Parameters.Add("@Header", System.Data.SqlDbType.Text).Value = HeaderAndFooter.Header;
-                cmd.Parameters.Add("@Footer", System.Data.SqlDbType.Text).Value = HeaderAndFooter.Footer;
+                cmd.Parameters.Add("@Header", System.Data.SqlDbType.Text).Value = (object)HeaderAndFooter.Header ?? DBNull.Value;
+                cmd.Parameters.Add("@Footer", System.Data.SqlDbType.Text).Value = (object)HeaderAndFooter.Footer ?? DBNull.Value;
                 cmd.Parameters.Add("@VenueID", System.Data.SqlDbType.Int).Value = VenueID;
                 thisConnection.Open();
                 retVal = cmd.ExecuteNonQuery() > 0;
