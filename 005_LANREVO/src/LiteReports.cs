@@ -151,7 +151,7 @@ namespace LANREVO {
 				System.Data.SqlClient.SqlCommand sqlComm = new System.Data.SqlClient.SqlCommand(sqlQuery, sqlConn);
 				sqlComm.Parameters.Add("@VenueID", System.Data.SqlDbType.Int).Value = pVenueID;
 				sqlComm.Parameters.Add("@startDate", System.Data.SqlDbType.DateTime).Value = pStartDate.Date;
-				sqlComm.Parameters.Add("@endDate", System.Data.SqlDbType.DateTime).Value = pEndDate.AddDays(1).AddSeconds(-1).Date;
+				sqlComm.Parameters.Add("@endDate", System.Data.SqlDbType.DateTime).Value = pEndDate.Date.AddDays(1).AddSeconds(-1);
 				new System.Data.SqlClient.SqlDataAdapter(sqlComm).Fill(tmpData);
 				sqlConn.Close();
 
@@ -546,7 +546,7 @@ namespace LANREVO {
 				System.Data.SqlClient.SqlCommand sqlComm = new System.Data.SqlClient.SqlCommand(sqlQuery, sqlConn);
 				sqlComm.Parameters.Add("@VenueID", System.Data.SqlDbType.Int).Value = pVenueID;
 				sqlComm.Parameters.Add("@startDate", System.Data.SqlDbType.DateTime).Value = pStartDate.Date;
-				sqlComm.Parameters.Add("@endDate", System.Data.SqlDbType.DateTime).Value = pEndDate.AddDays(1).AddSeconds(-1).Date;
+				sqlComm.Parameters.Add("@endDate", System.Data.SqlDbType.DateTime).Value = pEndDate.Date.AddDays(1).AddSeconds(-1);
 				new System.Data.SqlClient.SqlDataAdapter(sqlComm).Fill(tmpData);
 				sqlConn.Close();
 
@@ -799,7 +799,7 @@ namespace LANREVO {
 					+ " SELECT ISNULL(SUM(singleRN),0) AS TotalBlockedRoomNights,"
 					+ " ISNULL(SUM(singleBN),0) AS TotalBlockedBedNights"
 					+ " FROM SdReservations AS R INNER JOIN (SELECT rnR.Row_ReservationID,"
-					+ " CASE WHEN ((@StartDate <= rnR.DateArrival) AND (@EndDate >= rnR.DateArrival )) THEN SUM(DATEDIFF(DAY, rnR.DateArrival, rnR.DateDeparture )) ELSE"
+					+ " CASE WHEN ((@StartDate <= rnR.DateArrival) AND (@EndDate >= rnR.DateDeparture )) THEN SUM(DATEDIFF(DAY, rnR.DateArrival, rnR.DateDeparture )) ELSE"
 					+ " CASE WHEN ((@StartDate  > rnR.DateArrival) AND (@EndDate < rnR.DateDeparture )) THEN SUM(DATEDIFF(DAY, @StartDate, @EndDate) + 1) ELSE"
 					+ " CASE WHEN (@StartDate <= rnR.DateArrival) THEN SUM(DATEDIFF(DAY, rnR.DateArrival, @EndDate) + 1) ELSE"
 					+ " CASE WHEN (@EndDate >= rnR.DateArrival) THEN SUM(DATEDIFF(DAY, @StartDate, rnR.DateDeparture )) ELSE SUM(DATEDIFF(DAY, rnR.DateArrival, rnR.DateDeparture )) END END END END AS singleRN,"
