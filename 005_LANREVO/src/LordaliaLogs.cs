@@ -125,7 +125,7 @@ namespace LANREVO
                     {
                         using (SqlCommand cmd = new SqlCommand(strSQL, conn))
                         {
-                            cmd.Parameters.Add("@VenueID", SqlDbType.Int).Value = SdlDB.SQLSetIdParm(pLogs[s].VenueID);
+                            cmd.Parameters.Add("@VenueID", SqlDbType.Int).Value = pVenueID;
                             cmd.Parameters.Add("@ChannelID", SqlDbType.Int).Value = pChannelID;
                             cmd.Parameters.Add("@ProductTypeID", SqlDbType.Int).Value = SdlDB.SQLSetIdParm(pLogs[s].ProductTypeID);
                             cmd.Parameters.Add("@RoomCode", SqlDbType.NVarChar).Value = SdlDB.setStringPar(pLogs[s].RoomCode);
