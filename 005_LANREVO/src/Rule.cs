@@ -708,7 +708,7 @@ namespace LANREVO
                 Parms[1].Value = pRule.ToDate.Date;
 
                 List<Rule> OldRules = load(Where, Parms);
-                if (SdlDB.ListIsNullOrEmpty(OldRules))
+                if (!SdlDB.ListIsNullOrEmpty(OldRules))
                 {
                     Done = true;
                     for (int i = 0; i < OldRules.Count; i++)
@@ -737,8 +737,13 @@ namespace LANREVO
                         Where += " AND RuleValue <> " + pRule.RuleValue;
                         break;
                 }
+                Parms = new List<SqlParameter>();
+                Parms.Add(new SqlParameter("@startDate", System.Data.SqlDbType.DateTime));
+                Parms[0].Value = pRule.FromDate.Date;
+                Parms.Add(new SqlParameter("@EndDate", System.Data.SqlDbType.DateTime));
+                Parms[1].Value = pRule.ToDate.Date;
                 OldRules = load(Where, Parms);
-                if (SdlDB.ListIsNullOrEmpty(OldRules))
+                if (!SdlDB.ListIsNullOrEmpty(OldRules))
                 {
                     Done = true;
                     for (int i = 0; i < OldRules.Count; i++)
@@ -750,7 +755,7 @@ namespace LANREVO
 
                         // Example: old rule 6–12 overlapped by new 1–8 gets start 9. A copy 9–12
                         // is saved and the old row is retired.
-                        if (OldRule.FromDate <= pRule.ToDate)
+                        if (OldRule.FromDate >= pRule.FromDate)
                         {
                             start = pRule.ToDate.AddDays(1);
                         }
@@ -905,7 +910,7 @@ namespace LANREVO
                             {
                                 Rule.FromDate = TempRateRules[j].ToDate.AddDays(1);
                             }
-                            if (Rule.ToDate > TempRateRules[j].FromDate && Rule.ToDate < TempRateRules[j].FromDate)
+                            if (Rule.ToDate >= TempRateRules[j].FromDate && Rule.ToDate <= TempRateRules[j].ToDate)
                             {
                                 Rule.ToDate = TempRateRules[j].FromDate.AddDays(-1);
                             }
@@ -918,7 +923,7 @@ namespace LANREVO
                     }
                 }// for (int j = 0; j < TempRateRules.Length; j++)
             }// for (int i = 0; i < pRateRules.Count; i++)
-            return bundleRateRules(pRateRules, BundleMessage);
+            return bundleRateRules(pRateRules.Where(r => !Indexes.Contains(r.RateRuleID)).ToList(), BundleMessage);
         }
 
         public static List<BrameviaRate.BundleMessage> bundleRateRules(List<Rule> pRateRules, DateTime pStartDate, DateTime pEndDate, int pProductTypeID)
