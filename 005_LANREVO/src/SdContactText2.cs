@@ -181,11 +181,9 @@ namespace LANREVO {
 				if(tot > 0) {
 					ar = new SdContactText2[tot];
 														string sql = "SELECT ContactText2ID,ChannelID,Name,VenueID FROM SdContactText2s WHERE";
-					// With a venue id the select filters on venue only, not on channel as the
-					// count did; if the venue has rows in other channels the count is smaller and
-					// the extra rows are cut off.
+					// With a venue id the select filters on venue and channel, as the count did.
 					if(pVenueID > 0) {
-						sql = sql + " VenueID=" + pVenueID.ToString(); }
+						sql = sql + " VenueID=" + pVenueID.ToString() + " AND ChannelID=" + pChannelID.ToString(); }
 					else if(pChannelID > 0) {
 						sql = sql + " ChannelID=" + pChannelID.ToString(); }
 					sql += " ORDER BY Name";
