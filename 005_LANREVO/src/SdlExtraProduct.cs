@@ -96,8 +96,7 @@ namespace LANREVO
         /// <summary>
         /// Replaces the reservation's whole set: every existing row is deleted first, then each
         /// item is inserted. A null array clears the reservation. The statements run on one
-        /// connection without a transaction, so a failed insert leaves the rows deleted and only
-        /// the earlier items written.
+        /// connection in a transaction, so a failed insert leaves the existing rows in place.
         /// </summary>
         public static void SaveAll(int pRow_ReservationID, SdlExtraProduct[] pExtraProducts)
         {
@@ -105,13 +104,14 @@ namespace LANREVO
             try
             {
                 objConnection.Open();
-                SqlCommand objCommand = new SqlCommand("DELETE FROM SdExtraProducts WHERE Row_ReservationID="+pRow_ReservationID, objConnection);
+                SqlTransaction objTransaction = objConnection.BeginTransaction();
+                SqlCommand objCommand = new SqlCommand("DELETE FROM SdExtraProducts WHERE Row_ReservationID="+pRow_ReservationID, objConnection, objTransaction);
                 objCommand.ExecuteNonQuery();
                 if (pExtraProducts != null)
                 {
                     for (int i = 0; i < pExtraProducts.Length; i++)
                     {
-                        SqlCommand objCommandInsert = new SqlCommand("INSERT INTO SdExtraProducts (Row_ReservationID,ProductID,Quantity,EffectiveDate,Price,Type,Code,Description,CRSChargeNo) VALUES (@Row_ReservationID,@ProductID,@Quantity,@EffectiveDate,@Price,@Type,@Code,@Description,@CRSChargeNo)", objConnection);
+                        SqlCommand objCommandInsert = new SqlCommand("INSERT INTO SdExtraProducts (Row_ReservationID,ProductID,Quantity,EffectiveDate,Price,Type,Code,Description,CRSChargeNo) VALUES (@Row_ReservationID,@ProductID,@Quantity,@EffectiveDate,@Price,@Type,@Code,@Description,@CRSChargeNo)", objConnection, objTransaction);
                         objCommandInsert.Parameters.Add("@Row_ReservationID", SqlDbType.Int).Value = SdlDB.SQLSetIdParm(pRow_ReservationID);
                         // Private fields of each item are read directly; a null element in the
                         // array throws here.
@@ -128,6 +128,7 @@ namespace LANREVO
                         objCommandInsert.ExecuteNonQuery();
                     }
                 }
+                objTransaction.Commit();
                 objConnection.Close();
             }
             catch (Exception exc)
