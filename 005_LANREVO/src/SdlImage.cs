@@ -478,8 +478,8 @@ namespace LANREVO
                         image.ImageID = dr.GetInt32(0);
                         image.Image = (byte[])dr.GetValue(1);
                         image.FileSize = dr.GetInt32(2);
-                        // No NULL check here, unlike LoadGalleryImages; a NULL PMSImageID throws.
-                        image.PMSImageID = Convert.ToInt32(dr.GetString(3));
+                        // As in LoadGalleryImages, a NULL PMSImageID gives -1.
+                        image.PMSImageID = dr.IsDBNull(3) ? -1 : Convert.ToInt32(dr.GetString(3));
                         image.BDCTagID = dr.IsDBNull(4) ? -1 : dr.GetInt32(4);
                         image.VenueID = pVenueID;
                     }
@@ -497,7 +497,7 @@ namespace LANREVO
         }
 
         /// <summary>
-        /// Runs the same query as LoadGalleryImages, but a NULL PMSImageID throws instead of giving
+        /// Runs the same query as LoadGalleryImages; a NULL PMSImageID gives
         /// -1.
         /// </summary>
         public static List<GalleryImage> LoadProductImages(int pVenueID)
@@ -521,7 +521,7 @@ namespace LANREVO
                         image.ImageID = dr.GetInt32(0);
                         image.Image = (byte[])dr.GetValue(1);
                         image.FileSize = dr.GetInt32(2);
-                        image.PMSImageID = Convert.ToInt32(dr.GetString(3));
+                        image.PMSImageID = dr.IsDBNull(3) ? -1 : Convert.ToInt32(dr.GetString(3));
                         image.BDCTagID = dr.IsDBNull(4) ? -1 : dr.GetInt32(4);
                         image.VenueID = pVenueID;
                         res.Add(image);
