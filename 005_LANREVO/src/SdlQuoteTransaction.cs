@@ -101,8 +101,8 @@ namespace LANREVO
             InternetCC = 12
         }
         /// <summary>
-        /// These values must match the ExpenseTypeID values stored in SdTransactions. Commissions
-        /// rows are the ones reverseCommission finds and cancels.
+        /// These values must match the ExpenseTypeID values stored in SdTransactions. Commissions,
+        /// CommissionsPaid and DepositBalanceDue rows are the ones reverseCommission finds and cancels.
         /// </summary>
         public enum ExpenseTypes
         {
@@ -997,10 +997,10 @@ namespace LANREVO
             string lWhere = "";
 
             if (!(pTranID > 0)) return lTran;
-            // Only Commissions rows are picked, not CommissionsPaid or DepositBalanceDue.
-            // Reversing an accommodation charge therefore leaves those rows in place.
+            // Commissions, CommissionsPaid and DepositBalanceDue rows are picked, so reversing an
+            // accommodation charge also reverses the rows booked with its commission.
             lWhere = "WHERE SdTransactions.Cancel_TransactionID IS NULL AND (SdTransactions.Original_Row_ReservationID=" + pOriginal_Row_ReservationID
-                + " AND SdTransactions.ExpenseTypeID = " + (int)ExpenseTypes.Commissions + ")";
+                + " AND SdTransactions.ExpenseTypeID IN (" + (int)ExpenseTypes.Commissions + "," + (int)ExpenseTypes.CommissionsPaid + "," + (int)ExpenseTypes.DepositBalanceDue + "))";
             lQuoteTransaction = new SdlQuoteTransaction();
             // The same order as the reservation listings: by reservation, then guest before
             // account rows (OnAccount false sorts first), then products, payments and expenses,
@@ -1779,10 +1779,11 @@ namespace LANREVO
                                     }
                                     else
                                     {
+                                        int lBaseQty = lQty;
                                         if (pRes.Adults > 0)
                                         {
                                             lPPPU = (lRateVal.mAdultpp[pRes.DateArrival.Day]);
-                                            lQty = (lQty * pRes.Adults);
+                                            lQty = (lBaseQty * pRes.Adults);
                                             lExtraDesc = " - per Adult";
                                             lAmt += chargePackageProduct(pRes, pUserID, pOnAccount, pAccomTax, pLevy1Percentage, pLevy2Percentage, pLevy1RateType, pLevy2RateType, lExtraDesc, lQty, lPPPU, lRateVal.mProductID);
                                         }
@@ -1790,7 +1791,7 @@ namespace LANREVO
                                         if (pRes.Child1 > 0)
                                         {
                                             lPPPU = (lRateVal.mChild1pp[pRes.DateArrival.Day]);
-                                            lQty = (lQty * pRes.Child1);
+                                            lQty = (lBaseQty * pRes.Child1);
                                             lExtraDesc = " - per " + (string.IsNullOrEmpty(child1) ? "child" : child1);
                                             lAmt += chargePackageProduct(pRes, pUserID, pOnAccount, pAccomTax, pLevy1Percentage, pLevy2Percentage, pLevy1RateType, pLevy2RateType, lExtraDesc, lQty, lPPPU, lRateVal.mProductID);
                                         }
@@ -1798,7 +1799,7 @@ namespace LANREVO
                                         if (pRes.Child2 > 0)
                                         {
                                             lPPPU = (lRateVal.mChild2pp[pRes.DateArrival.Day]);
-                                            lQty = (lQty * pRes.Child2);
+                                            lQty = (lBaseQty * pRes.Child2);
                                             lExtraDesc = " - per " + (string.IsNullOrEmpty(child2) ? "child" : child2);
                                             lAmt += chargePackageProduct(pRes, pUserID, pOnAccount, pAccomTax, pLevy1Percentage, pLevy2Percentage, pLevy1RateType, pLevy2RateType, lExtraDesc, lQty, lPPPU, lRateVal.mProductID);
                                         }
@@ -1806,7 +1807,7 @@ namespace LANREVO
                                         if (pRes.Child3 > 0)
                                         {
                                             lPPPU = (lRateVal.mChild3pp[pRes.DateArrival.Day]);
-                                            lQty = (lQty * pRes.Child3);
+                                            lQty = (lBaseQty * pRes.Child3);
                                             lExtraDesc = " - per " + (string.IsNullOrEmpty(child3) ? "child" : child3);
                                             lAmt += chargePackageProduct(pRes, pUserID, pOnAccount, pAccomTax, pLevy1Percentage, pLevy2Percentage, pLevy1RateType, pLevy2RateType, lExtraDesc, lQty, lPPPU, lRateVal.mProductID);
                                         }
@@ -2243,10 +2244,11 @@ namespace LANREVO
                                         }
                                         else
                                         {
+                                            int lBaseQty = lQty;
                                             if (lRes.Adults > 0)
                                             {
                                                 lPPPU = (lRateVal.mAdultpp[lRes.DateArrival.Day]);
-                                                lQty = (lQty * lRes.Adults);
+                                                lQty = (lBaseQty * lRes.Adults);
                                                 lExtraDesc = " - per Adult";
 
                                                 lQuoteTran = getPackageProductTrans(lRes, pUserID, false, pAccomTax, pLevy1Percentage, pLevy2Percentage, pLevy1RateType, pLevy2RateType, lExtraDesc, lQty, lPPPU, lRateVal.mProductID);
@@ -2256,7 +2258,7 @@ namespace LANREVO
                                             if (lRes.Child1 > 0)
                                             {
                                                 lPPPU = (lRateVal.mChild1pp[lRes.DateArrival.Day]);
-                                                lQty = (lQty * lRes.Child1);
+                                                lQty = (lBaseQty * lRes.Child1);
                                                 lExtraDesc = " - per child";
 
                                                 lQuoteTran = getPackageProductTrans(lRes, pUserID, false, pAccomTax, pLevy1Percentage, pLevy2Percentage, pLevy1RateType, pLevy2RateType, lExtraDesc, lQty, lPPPU, lRateVal.mProductID);
@@ -2266,7 +2268,7 @@ namespace LANREVO
                                             if (lRes.Child2 > 0)
                                             {
                                                 lPPPU = (lRateVal.mChild2pp[lRes.DateArrival.Day]);
-                                                lQty = (lQty * lRes.Child2);
+                                                lQty = (lBaseQty * lRes.Child2);
                                                 lExtraDesc = " - per child";
 
                                                 lQuoteTran = getPackageProductTrans(lRes, pUserID, false, pAccomTax, pLevy1Percentage, pLevy2Percentage, pLevy1RateType, pLevy2RateType, lExtraDesc, lQty, lPPPU, lRateVal.mProductID);
@@ -2276,7 +2278,7 @@ namespace LANREVO
                                             if (lRes.Child3 > 0)
                                             {
                                                 lPPPU = (lRateVal.mChild3pp[lRes.DateArrival.Day]);
-                                                lQty = (lQty * lRes.Child3);
+                                                lQty = (lBaseQty * lRes.Child3);
                                                 lExtraDesc = " - per child";
 
                                                 lQuoteTran = getPackageProductTrans(lRes, pUserID, false, pAccomTax, pLevy1Percentage, pLevy2Percentage, pLevy1RateType, pLevy2RateType, lExtraDesc, lQty, lPPPU, lRateVal.mProductID);
