@@ -277,11 +277,11 @@ namespace LANREVO
             SqlConnection conn = SdlDB.newConnection();
             try
             {
-                string where = " WHERE";
+                string where = " WHERE 1=1";
                 if (pVenueID > 0 && pChannelID > 0)
-                    where += " VenueID=" + pVenueID + " AND ChannelID=" + pChannelID;
+                    where += " AND VenueID=" + pVenueID + " AND ChannelID=" + pChannelID;
                 else if (pChannelID > 0)
-                    where += " ChannelID=" + pChannelID;
+                    where += " AND ChannelID=" + pChannelID;
 
                 where += String.IsNullOrEmpty(name) ? "" : " AND Name LIKE '" + name.Replace("'", "''") + "%'";
                 // The count sizes the array before the rows are read; rows added in between are
