@@ -462,10 +462,9 @@ namespace LANREVO
                 else
                 {                    
 
-                    // The new array is one shorter than the old one. If no contact matches, the
-                    // loop tries to copy every contact into it. If two contacts match, the last
-                    // slot stays null.
-                    newContacts = new SdlContact[mContacts.Length - 1];
+                    // Every contact that does not match is copied, and the new array is then
+                    // trimmed to the number of contacts kept.
+                    newContacts = new SdlContact[mContacts.Length];
 
                     for (int i = 0; i < mContacts.Length; i++)
                     {
@@ -476,6 +475,7 @@ namespace LANREVO
                         }
                         
                     }
+                    Array.Resize(ref newContacts, counter);
                 }
                     
             }
@@ -580,10 +580,9 @@ namespace LANREVO
             else
             {
 
-                // The new array is always one shorter than the old one. If no item carries
-                // pCRSChargeNo, the loop tries to copy every item into it. If two items carry it,
-                // both are dropped and the last slot stays null.
-                newExtraProducts = new SdlExtraProduct[mExtraProducts.Length - 1];
+                // Every item that does not carry pCRSChargeNo is copied, and the new array is
+                // then trimmed to the number of items kept.
+                newExtraProducts = new SdlExtraProduct[mExtraProducts.Length];
 
                 for (int i = 0; i < mExtraProducts.Length; i++)
                 {
@@ -594,6 +593,7 @@ namespace LANREVO
                     }
 
                 }
+                Array.Resize(ref newExtraProducts, counter);
             }
 
             
