@@ -1089,8 +1089,9 @@ namespace LANREVO
                 // Temporary reservations and no-shows are left out of the calendar.
                 SQLText += " AND R.IsTempStorage=" + SdlDB.SQLBoolean(false);
                 SQLText += " AND R.NoShow=" + SdlDB.SQLBoolean(false);
-                // Sorting is by departure day, which also orders the returned array.
-                SQLText += " ORDER BY R.DateDeparture";
+                // Sorting is by departure day and then by reservation, which also orders the
+                // returned array and keeps the rows of one reservation together.
+                SQLText += " ORDER BY R.DateDeparture, R.Row_ReservationID";
                 SqlParameter paramSearch;
                 List<SqlParameter> SQLParamsList = new List<SqlParameter>();
                 paramSearch = new SqlParameter("@DateDeparture", SqlDbType.DateTime);
