@@ -486,10 +486,10 @@ namespace LANREVO
             // First we need to calculate the amount of days within the period
             int lDays = 0;
 
-            if (pInfo.ArrivalDate <= pStartDate && pInfo.DepartureDate > pStartDate)
+            if (pInfo.ArrivalDate <= pStartDate && pInfo.DepartureDate > pStartDate && pInfo.DepartureDate <= pEndDate)
             {
-                // For a stay that starts on or before the period start, nights are counted from
-                // the period start to departure. Example: period starting on the 10th, arrival on
+                // For a stay that starts on or before the period start and departs by the period
+                // end, nights are counted from the period start to departure. Example: period starting on the 10th, arrival on
                 // the 8th, departure on the 12th gives 2 nights. If no branch matches, lDays stays
                 // 0 and the amount is 0.
                 lDays = (pInfo.DepartureDate.Date - pStartDate.Date).Days;
@@ -500,7 +500,7 @@ namespace LANREVO
                 // Example: arrival on the 11th, departure on the 14th gives 3 nights.
                 lDays = (pInfo.DepartureDate.Date - pInfo.ArrivalDate.Date).Days;
             }
-            else if (pInfo.ArrivalDate <= pEndDate && pInfo.DepartureDate > pEndDate)
+            else if (pInfo.ArrivalDate >= pStartDate && pInfo.ArrivalDate <= pEndDate && pInfo.DepartureDate > pEndDate)
             {
                 // For a stay running past the period end, the nights are counted up to and
                 // including the end date. Example: arrival on the 12th, period ending on the 15th,
