@@ -3383,6 +3383,7 @@ namespace LANREVO
                       ",SubRoomNo " +
                       ",SubRoomType " +
                       ",PrivateBathroom " +
+                      ",ProductTypeID " +
                       "FROM SdlRoomTypeSetups (NOLOCK) " +
                       "WHERE VenueID=" + pVenueID;
 
@@ -3402,7 +3403,7 @@ namespace LANREVO
                             {
                                 setup = new RoomTypeBedSetup();
                                 setup.VenueID = pVenueID;
-                                setup.ProductTypeID = pProductTypeID;
+                                setup.ProductTypeID = SdlDB.SQLGetId(dr, 7);
                                 setup.BedSetupID = SdlDB.SQLGetId(dr, 0);
                                 setup.Description = SdlDB.SQLGetString(dr, 1);
                                 setup.Quantity = SdlDB.SQLGetId(dr, 2);
@@ -3481,8 +3482,7 @@ namespace LANREVO
                         {
                             cmd.Parameters.Add("@VenueID", SqlDbType.Int).Value = SdlDB.SQLSetIdParm(pVenueID);
                             // Each setup's own ProductTypeID is stored, not pProductTypeID. Setups
-                            // loaded venue-wide carry -1 and are saved with whatever SQLSetIdParm
-                            // makes of -1.
+                            // loaded venue-wide carry the ProductTypeID read from their own row.
                             cmd.Parameters.Add("@ProductTypeID", SqlDbType.Int).Value = SdlDB.SQLSetIdParm(pRoomTypeBedSetup[i].ProductTypeID);
                             cmd.Parameters.Add("@Description", SqlDbType.NVarChar).Value = pRoomTypeBedSetup[i].Description;
                             cmd.Parameters.Add("@Quantity", SqlDbType.Int).Value = SdlDB.SQLSetIdParm(pRoomTypeBedSetup[i].Quantity);
