@@ -1048,12 +1048,17 @@ namespace LANREVO
                 if (Directory.Exists(wAttachDir))
                 {
                     var mDirInfo = new DirectoryInfo(wAttachDir);
-                    // Only the first file that matches LO<VenueID>*.pdf is used. The pattern also
-                    // matches IDs that merely begin with the same digits; for VenueID 1 it matches
-                    // LO12.pdf as well.
+                    // Only the first file that matches LO<VenueID>*.pdf is used. Files whose ID
+                    // merely begins with the same digits, such as LO12.pdf for VenueID 1, are
+                    // skipped.
                     var mFinfo = mDirInfo.GetFiles("LO" + mTempBooking.VenueID + "*.pdf");
                     foreach (FileInfo fInfo in mFinfo)
                     {
+                        var wIDEnd = ("LO" + mTempBooking.VenueID).Length;
+                        if (fInfo.Name.Length > wIDEnd && char.IsDigit(fInfo.Name[wIDEnd]))
+                        {
+                            continue;
+                        }
                         // From here on this variable holds the full path of the chosen file, not
                         // the directory.
                         wAttachDir = fInfo.FullName;
@@ -1379,11 +1384,16 @@ namespace LANREVO
 
                     SdlVenue mVenueDetails = new SdlVenue();
                     mVenueDetails.load(mVenueID, SdlDB.newConnection());
+                    SdlTempBooking mVenueBooking = null;
 
                     foreach (SdlTempBooking mTempBook in pBookings)
                     {
                         if (mTempBook.VenueID == mVenueID)
                         {
+                            if (mVenueBooking == null)
+                            {
+                                mVenueBooking = mTempBook;
+                            }
                             foreach (ProductInfo mRoom in mTempBook.Products)
                             {
                                 mProducts.Add(mRoom);
@@ -1595,10 +1605,10 @@ namespace LANREVO
 
                     var mAddInfo = true;
 
-                    // Without an admin email, the fallback address is looked up for the first
-                    // booking's venue, not for the venue in this loop.
+                    // Without an admin email, the fallback address is looked up for the venue in
+                    // this loop.
                     var wVenueEmail = string.IsNullOrEmpty(mVenueDetails.AdminEmail) ?
-                         SdlVenues.getEmail(mTempBooking.VenueID) : mVenueDetails.AdminEmail;
+                         SdlVenues.getEmail(mVenueID) : mVenueDetails.AdminEmail;
 
                     if (!string.IsNullOrEmpty(wVenueEmail))
                     {
@@ -1663,7 +1673,7 @@ namespace LANREVO
                         {
                             // The venue name is passed as the recipient name. That makes the SMS
                             // include the guest's details rather than venue contacts.
-                            SendConfirmationSMS(wNoDeposit, mVenueDetails.Name, mCellNumber, "Lordalia", mTempBooking, mVenueDetails, pWebResNums, wTotal, wTotalDeposit);
+                            SendConfirmationSMS(wNoDeposit, mVenueDetails.Name, mCellNumber, "Lordalia", mVenueBooking, mVenueDetails, pWebResNums, wTotal, wTotalDeposit);
                         }
                     }
                 }
