@@ -904,10 +904,11 @@ namespace LANREVO
                 using (SqlConnection conn = SdlDB.newConnection())
                 {
                     conn.Open();
+                    SqlTransaction tran = conn.BeginTransaction();
 
-                    // A save replaces the whole row: delete, then insert. These are separate
-                    // statements, so if the insert throws, the delete has already taken effect.
-                    using (SqlCommand delete = new SqlCommand("DELETE FROM SdVenueChannels WHERE VenueID = " + mVenueID + " AND ChannelID = " + mChannelID, conn))
+                    // A save replaces the whole row: delete, then insert. Both run in one
+                    // transaction, so if the insert throws, the delete is rolled back.
+                    using (SqlCommand delete = new SqlCommand("DELETE FROM SdVenueChannels WHERE VenueID = " + mVenueID + " AND ChannelID = " + mChannelID, conn, tran))
                     {
                         delete.ExecuteNonQuery();
                     }
@@ -917,7 +918,7 @@ namespace LANREVO
                                                                                 "RateName2 ,IncludedInPriceText2 ,RateNameID2 ,RateName3 ,IncludedInPriceText3 ,RateNameID3 ,RateName4 ,IncludedInPriceText4 ,RateNameID4 ,CompanyRateName2  ,CompanyIncludedPriceText2  ,CompanyRateNameID2  ,CompanyRateName3  ,CompanyIncludedPriceText3  ,CompanyRateNameID3  ,CompanyRateName4  ,CompanyIncludedPriceText4  ,CompanyRateNameID4   " +
                                                                                 ") " +
                                                                                 "VALUES (@VenueID,@ChannelID,@IntegratorID,@CommissionPerc,@CommAmount,@CommMonthly,@DepositPerc,@CurrencySymbol,@IncludedPriceText,@RateName,@RateNameID,@CompanyRateName,@CompanyRateNameID,@CompanyIncludedPriceText,@FacebookPageID," +
-            "@RateName2,@IncludedInPriceText2,@RateNameID2,@RateName3,@IncludedInPriceText3,@RateNameID3,@RateName4,@IncludedInPriceText4,@RateNameID4,@CompanyRateName2,@CompanyIncludedPriceText2,@CompanyRateNameID2,@CompanyRateName3,@CompanyIncludedPriceText3,@CompanyRateNameID3,@CompanyRateName4,@CompanyIncludedPriceText4,@CompanyRateNameID4)", conn))
+            "@RateName2,@IncludedInPriceText2,@RateNameID2,@RateName3,@IncludedInPriceText3,@RateNameID3,@RateName4,@IncludedInPriceText4,@RateNameID4,@CompanyRateName2,@CompanyIncludedPriceText2,@CompanyRateNameID2,@CompanyRateName3,@CompanyIncludedPriceText3,@CompanyRateNameID3,@CompanyRateName4,@CompanyIncludedPriceText4,@CompanyRateNameID4)", conn, tran))
                     {
                         comm.Parameters.Add("@VenueID", SqlDbType.Int).Value = SdlDB.SQLSetIdParm(mVenueID);
                         comm.Parameters.Add("@ChannelID", SqlDbType.Int).Value = SdlDB.SQLSetIdParm(mChannelID);
@@ -963,6 +964,7 @@ namespace LANREVO
                         comm.Parameters.Add("@CompanyRateNameID4", SqlDbType.Int).Value = SdlDB.SQLSetIdParm(mCompanyRateNameID4);
 
                         comm.ExecuteNonQuery();
+                        tran.Commit();
                     }
                 }
             }
