@@ -140,8 +140,8 @@ namespace BelraBex
                                     // Each allocated payment row is packed into a comma-separated
                                     // string of seven parts: "<tr>", date, empty invoice cell,
                                     // description, amount, running total and "</tr>". The split
-                                    // below depends on this exact order, and on descriptions
-                                    // containing no commas. Amounts use invariant "0.00" so
+                                    // below depends on this exact order, and rejoins any commas
+                                    // inside the description. Amounts use invariant "0.00" so
                                     // Decimal.Parse below reads them back the same under any
                                     // culture.
                                     lPayments.Add("<tr>," + 
@@ -155,7 +155,8 @@ namespace BelraBex
                         {
                             for (int j = 0; j < lPayments.Count; j++)
                             {
-                                string[] lPaymentItem = lPayments[j].Split(',');
+                                string[] lParts = lPayments[j].Split(',');
+                                string[] lPaymentItem = { lParts[0], lParts[1], lParts[2], string.Join(",", lParts, 3, lParts.Length - 6), lParts[lParts.Length - 3], lParts[lParts.Length - 2], lParts[lParts.Length - 1] };
                                 // The age on a payment row is counted from the invoice date, not
                                 // the payment date.
                                 DateTime dt1 = lDInv.mDate;
@@ -278,18 +279,16 @@ namespace BelraBex
 								sTable2 += "</tr>";
 							}
 
-                            // The full expense goes into the running total, and the allocated part
-                            // is subtracted only for display. For example, an expense of 50 with
-                            // 20 allocated adds 50 to the total, and the row shows the total minus
-                            // 20.
-                            lCumulative += lExpense.mAmount;
+                            // The running total grows by the unallocated part only. For example,
+                            // an expense of 50 with 20 allocated adds 30 to the total.
+                            lCumulative += lExpense.mAmount - lExpenseAmount;
 
 							sTable2 += "<tr>";
 							sTable2 += getTableData(lExpense.mDate != System.Data.SqlTypes.SqlDateTime.MinValue.Value ? lExpense.mDate.ToString("dd-MMM-yy") : "", true, "left");
 							sTable2 += getTableData("", true, "center");
 							sTable2 += getTableData(lExpense.mDescription, true, "left");
 							sTable2 += getTableData((lExpense.mAmount - lExpenseAmount).CurrenceyFormat(), true, "right");
-                            sTable2 += getTableData((lCumulative - lExpenseAmount).CurrenceyFormat(), true, "right");
+                            sTable2 += getTableData(lCumulative.CurrenceyFormat(), true, "right");
 							sTable2 += "</tr>";
 
 							// The returned totals take only the unallocated part of the expense.
