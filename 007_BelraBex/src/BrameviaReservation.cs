@@ -192,6 +192,11 @@ namespace BelraBex
                         BrameviaMonthRates lMonthRates = new BrameviaMonthRates(StartDate.Month, StartDate.Year, pRes.RateNameID);
                         for (int index = 0; index < totalDays; index++)
                         {
+                            if (lMonthRates.mRateVals == null || lMonthRates.mRateVals[0].mMonth != StartDate.AddDays(index).Month || lMonthRates.mRateVals[0].mYear != StartDate.AddDays(index).Year)
+                            {
+                                lMonthRates.Load(pRes.RateNameID, StartDate.AddDays(index).Month, StartDate.AddDays(index).Year);
+                                currentDay = StartDate.AddDays(index).Day - 1;
+                            }
                             if (lMonthRates.mRateVals != null)
                             {
                                 if (lMonthRates.mRateVals[0].mMonth == StartDate.AddDays(index).Month)
