@@ -8,17 +8,17 @@ namespace BelraBex
 
         private void ApplyExtras(dynamic extra, BrameviaReservation res)
         {
-            // The rate type is looked up for the current date, not for the dates of the stay, and
+            // The rate type is looked up for the arrival date of the stay, and
             // applies to every night.
-            Enums.RateTypeConsts rateType = BrameviaMonthRates.GetRateType(extra.mProductID, extra.mRateNameID, DateTime.Now);
+            Enums.RateTypeConsts rateType = BrameviaMonthRates.GetRateType(extra.mProductID, extra.mRateNameID, res.DateArrival);
 
             // A departure on the arrival date gives zero nights, so nothing is deducted.
             for (int night = 1; night <= (res.DateDeparture - res.DateArrival).Days; night++)
             {
-                // The arrays are indexed by day of month, 0 to 30. The dates used run from the day
-                // after arrival through the departure date. For example, arriving on the 30th for
+                // The arrays are indexed by day of month, 0 to 30. The dates used run from the
+                // arrival date through the last night. For example, arriving on the 31st for
                 // two nights uses the 31st and then the 1st, which gives indices 30 and 0.
-                int dayIndex = res.DateArrival.AddDays(night).Day - 1;
+                int dayIndex = res.DateArrival.AddDays(night - 1).Day - 1;
 
                 switch (rateType)
                 {
