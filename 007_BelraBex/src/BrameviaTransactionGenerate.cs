@@ -272,6 +272,7 @@ namespace BelraBex
             lChargeInfo.IsTempStorage = pRes.IsTempStorage;
             lChargeInfo.DoSave = pDoSave;
             lChargeInfo.IsQuote = false;
+            lChargeInfo.ForceLongStayRule = pRes.ForceLongStayRule;
             lChargeInfo.ReservationRates = pRes.ReservationRates;
             // The exchange rate applies only when the booking has a currency, a non-zero rate and
             // a web reservation number; otherwise the rate is copied but not used.
@@ -564,8 +565,8 @@ namespace BelraBex
                 // Who is charged depends on the flags: with ChargeConference and pAllocateMaster,
                 // the conference reservation; with pAllocateMaster alone, the master; otherwise
                 // each member pays for itself. With ChargeConference set but the conference ID 0
-                // or less, conferenceRes stays null and this branch throws.
-                if (pMasterRes.ChargeConference & pAllocateMaster)
+                // or less, conferenceRes stays null and the master is charged instead.
+                if (pMasterRes.ChargeConference & pAllocateMaster && conferenceRes != null)
                 {
                     lChargeInfo.ChargeTo_AccountID = conferenceRes.AgentID;
                     lChargeInfo.ChargeTo_ReservationID = conferenceRes.ReservationID;
@@ -708,6 +709,7 @@ namespace BelraBex
                                                 // holds the line total and not the unit price.
                                                 if (SdlCache.IsTypeNonAccommodation(BrameviaProducts.GetProductTypeID(t.ProductID)))
                                                 {
+                                                    t.Tax1 = t.Tax1 * t.Quantity;
                                                     t.Amount = t.Amount * t.Quantity;
                                                     t.SaveNew(q.AgentID, q.ReservationID, t.ProductID, q.AgentID, false, pActiveUserID);
                                                 }
@@ -721,9 +723,8 @@ namespace BelraBex
                             // Spreads the agreed accommodation total evenly over the nights, e.g.
                             // a total of 3000 for a stay of 3 nights gives 1000 per night. A stay
                             // whose arrival and departure fall on the same date makes Days zero,
-                            // and the integer division throws; the catch below then stops the
-                            // whole run.
-                            lAccomAmount = q.AccommodationTotal / (q.DateDeparture - q.DateArrival).Days;
+                            // and is counted as one night so the whole total is charged.
+                            lAccomAmount = q.AccommodationTotal / Math.Max(1, (q.DateDeparture - q.DateArrival).Days);
                             lCharge.CreateAndSaveAccomTransactions(q, lAccomAmount, pActiveUserID);
                         }
                         else
