@@ -457,8 +457,9 @@ namespace BelraBex
 
                                  csTotalAddition + " AND ((TT.ExpenseTypeID  IN (27,29,28)))) AS EmployeeComissions " +
 
+                                 (pCashupNumber > 0 ? ",NULL,NULL" :
                                  ",(SELECT SUM(FloatReceived) FROM SXCashUps (NOLOCK) WHERE CashUpNumber=T.CashUpNumber)" +
-                                 ",(SELECT SUM(Total) FROM SXCashUps (NOLOCK) WHERE CashUpNumber=T.CashUpNumber)" +
+                                 ",(SELECT SUM(Total) FROM SXCashUps (NOLOCK) WHERE CashUpNumber=T.CashUpNumber)") +
 
                                          csTotalAddition + " AND TT.ExpenseTypeID IS NOT NULL AND TT.ExpenseTypeID NOT IN (6,27,28,29,19,17,18,26)" +
                                          " AND TT.PosTabID IS NOT NULL AND (((SELECT SdPosTabs.ExternalReservationID FROM SdPosTabs WHERE SdPosTabs.PosTabID = TT.PosTabID) IS NOT NULL)" +
@@ -823,7 +824,7 @@ namespace BelraBex
                                         PayoutPayment = cmdSummed.SQLGetDecimal(readerSummed, 10);
                                         Gratuities = cmdSummed.SQLGetDecimal(readerSummed, 11);
                                         employeeComissions = cmdSummed.SQLGetDecimal(readerSummed, 12);
-                                        falotReceived = cmdSummed.SQLGetDecimal(readerSummed, 13);
+                                        falotReceived = -Math.Abs(cmdSummed.SQLGetDecimal(readerSummed, 13));
                                         cashupTotal = cmdSummed.SQLGetDecimal(readerSummed, 14);
                                         PostedExpenses = cmdSummed.SQLGetDecimal(readerSummed, 15);
                                         PostedPayments = cmdSummed.SQLGetDecimal(readerSummed, 16);
@@ -1030,7 +1031,7 @@ namespace BelraBex
                                     PayoutPayment = cmdSummed.SQLGetDecimal(readerSummed, 10);
                                     Gratuities = cmdSummed.SQLGetDecimal(readerSummed, 11);
                                     employeeComissions = cmdSummed.SQLGetDecimal(readerSummed, 12);
-                                    falotReceived = cmdSummed.SQLGetDecimal(readerSummed, 13);
+                                    falotReceived = -Math.Abs(cmdSummed.SQLGetDecimal(readerSummed, 13));
                                     cashupTotal = cmdSummed.SQLGetDecimal(readerSummed, 14);
                                     PostedExpenses = cmdSummed.SQLGetDecimal(readerSummed, 15);
                                     PostedPayments = cmdSummed.SQLGetDecimal(readerSummed, 16);
