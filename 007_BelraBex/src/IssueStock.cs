@@ -230,6 +230,7 @@ namespace BelraBex
                 if ((item.UnitsToIssue <= 0) && (item.SmallerUnitsToIssue <= 0))
                     continue;
                 decimal unitsToStockTake = item.UnitsToIssue;
+                decimal unitsAvailable = item.UnitsAvailable;
                 product = GarletorCache.GetProduct(item.ProductID);
                 smallerProduct = null;
 
@@ -250,6 +251,10 @@ namespace BelraBex
                             // against a 750 bottle adds 0.4. With no pack size, the divisor falls
                             // back to 1000 for ml, 1000000 for grams, and 1 otherwise.
                             unitsToStockTake += (Convert.ToDecimal(smallerUnits) * smallerProduct.SalesQuantity) / (product.SalesQuantity > 0 ? product.SalesQuantity : product.MeasurementTypeID == (int)Enums.MeasurementTypes.Milliletre ? (decimal)1000 : product.MeasurementTypeID == (int)Enums.MeasurementTypes.Gram ? (decimal)1000000 : 1);
+                            decimal wholeUnitsAvailable = 0;
+                            decimal smallFractionAvailable = 0;
+                            GetBalanceAvailable(product, item.StorageAreaID, ref wholeUnitsAvailable, ref smallFractionAvailable);
+                            unitsAvailable += (smallFractionAvailable * smallerProduct.SalesQuantity) / (product.SalesQuantity > 0 ? product.SalesQuantity : product.MeasurementTypeID == (int)Enums.MeasurementTypes.Milliletre ? (decimal)1000 : product.MeasurementTypeID == (int)Enums.MeasurementTypes.Gram ? (decimal)1000000 : 1);
                         }
                     }
 
@@ -264,9 +269,9 @@ namespace BelraBex
 
                     IssueTextStruct issueStocktakeItem = new IssueTextStruct();
 
-                    // Only the main-unit request is compared with availability, so requested
-                    // smaller units never push a line into the no-stock group.
-                    if (item.UnitsAvailable < item.UnitsToIssue)
+                    // The whole request, smaller units included, is compared with the whole units
+                    // plus the fractional stock left in the storage area.
+                    if (unitsAvailable < unitsToStockTake)
                     {
                         Structs.IssueStockStruct detail = getIssueStockDetails(product, unitsToStockTake, item.StorageAreaID);
                         detail.RecipeID = item.RecipeID;
