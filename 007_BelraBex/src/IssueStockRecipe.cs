@@ -201,13 +201,13 @@ namespace BelraBex
                 if (masterProduct.IsBulkProduct)
                 {
                     if (masterProduct.MeasurementTypeID == (int)Enums.MeasurementTypes.Milliletre)
-                        returnValue = (pProductBalance * 1000) / pProduct.SalesQuantity;
+                        returnValue = (pProductBalance * 1000) / ((pProduct.SalesQuantity > 0) ? pProduct.SalesQuantity : 1);
                     else if (masterProduct.MeasurementTypeID == (int)Enums.MeasurementTypes.Gram)
-                        returnValue = (pProductBalance * 1000000) / pProduct.SalesQuantity;
+                        returnValue = (pProductBalance * 1000000) / ((pProduct.SalesQuantity > 0) ? pProduct.SalesQuantity : 1);
                 }
                 else
                 {
-                    returnValue = (pProductBalance * masterProduct.SalesQuantity) / pProduct.SalesQuantity;
+                    returnValue = (pProductBalance * masterProduct.SalesQuantity) / ((pProduct.SalesQuantity > 0) ? pProduct.SalesQuantity : 1);
                 }
             }
             return returnValue;
@@ -223,7 +223,7 @@ namespace BelraBex
             if (recipeIDs.Any(R => R <= 0)) return false;
             foreach (var recipeID in recipeIDs)
             {
-                var recipeName = GarletorCache.GetProductTypeNameFromProductID(recipeID);
+                var recipeName = BrameviaProducts.GetProductName(recipeID);
                 var stockToIssueProds = stockDetails.Where(P => P.RecipeID == recipeID).ToList();
                 //Do Stock Issue
                 if (IssueStock.StockIssue(pUserID, stockToIssueProds, pActiveUserID, pReason))
