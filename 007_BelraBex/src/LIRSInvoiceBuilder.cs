@@ -100,9 +100,10 @@ namespace BelraBex
                 item.Quantity = Utils.SQLGetObjectZeroId(pDR[21]); //Quantity
                 item.Price = Math.Abs(Utils.SQLObjectGetDecimal(pDR[22])); //Amount
                 item.TaxAmount = Math.Abs(Utils.SQLObjectGetDecimal(pDR[23])); //Tax
-                // Divides by the quantity, so a zero quantity throws DivideByZeroException; e.g.
+                // Divides by the quantity, so a zero quantity leaves the unit price unset; e.g.
                 // an amount of 90 over 3 gives a unit price of 30.
-                item.UnitPrice = item.Price / item.Quantity; //Amount / Quantity
+                if (item.Quantity != 0)
+                    item.UnitPrice = item.Price / item.Quantity; //Amount / Quantity
 
                 // Expense rows take the transaction ID and expense type name and stay out of the
                 // taxed totals.
