@@ -349,14 +349,14 @@ namespace BelraBex
         }
 
         /// <summary>
-        /// Built on the 1st of last month, so one day later less one second is 23:59:59 on the 1st,
-        /// not the last day of the month.
+        /// Built on the 1st of last month, so one month later less one second is the last second
+        /// of that month.
         /// </summary>
         public static DateTime getCurrentMonthEndDate()
         {
             DateTime result;
             result = new DateTime(DateTime.Today.AddMonths(-1).Year, DateTime.Today.AddMonths(-1).Month, 1);
-            result = result.AddDays(1);
+            result = result.AddMonths(1);
             result = result.AddSeconds(-1);
 
             return result;
