@@ -129,10 +129,10 @@ namespace BelraBex
             else
                 mSql += " WHERE R.RecipeID=" + pRecipeID.ToString();
             
-            // The applied-date subquery is always resolved for pRecipeID, even when a list of
-            // recipe IDs was passed. It reads @Date, so that parameter must be added before
+            // The applied-date subquery is resolved per recipe row when a list of recipe IDs was
+            // passed, and for pRecipeID otherwise. It reads @Date, so that parameter must be added before
             // execution.
-            mSql += " AND R.AppliedDate=" + getAppliedDateString("R", pRecipeID) + " AND R.IsActive=" + DatabaseH.SQLBoolean(true);
+            mSql += " AND R.AppliedDate=" + getAppliedDateString("R", (pRecipeIDs != null && pRecipeIDs.Count > 0) ? -1 : pRecipeID) + " AND R.IsActive=" + DatabaseH.SQLBoolean(true);
 
                 try
                 {
@@ -421,7 +421,8 @@ namespace BelraBex
                                 mTaxable = mDb.SQLGetBoolean(mReader, 3);
                                 // Takes today's entry, so on the 5th the element at index 4 is
                                 // used. If no row matched, the selling price stays 0.
-                                mSellingPrice = Convert.ToDecimal(mUnitArray[DateTime.Now.Day - 1]);
+                                if (mUnitArray != null)
+                                    mSellingPrice = Convert.ToDecimal(mUnitArray[DateTime.Now.Day - 1]);
                             }
                         }
                     }
@@ -444,6 +445,7 @@ namespace BelraBex
                     mSellingPrice = 0;
                     mSellingPrice = (mRecipeCostingsStruct.SellingPrice != 0) ? mRecipeCostingsStruct.SellingPrice : 0;
 
+                    mTaxVal = "0";
                     mProductTypeID = mRecipeCostingsStruct.ProductTypeID;
                     string mTaxSql = "SELECT Percentage FROM SdlTaxes sdt INNER JOIN SxProductTypeTax sxt ON sdt.TaxID = sxt.TaxID " +
                         "WHERE sxt.ProductTypeID = " + mProductTypeID.ToString();
@@ -887,8 +889,8 @@ namespace BelraBex
                         if (mReader.Read())
                         {
                             // The rate type is looked up only when the transaction's rate name ID
-                            // is zero or below. Otherwise it stays per-unit.
-                            if (mDbGl.SQLGetId(mReader, 0) <= 0)
+                            // is above zero. Otherwise it stays per-unit.
+                            if (mDbGl.SQLGetId(mReader, 0) > 0)
                                 mRateType = BrameviaMonthRates.GetRateType(pProductID, mDbGl.SQLGetId(mReader, 0), mDbGl.SQLGetDateTime(mReader, 1));
 
                             short mAdults = mReader.GetInt16(2);
@@ -959,11 +961,14 @@ namespace BelraBex
                             mSqlGl = "INSERT INTO SxTransactionRecipeProducts (LinkID,TransactionID,RecipeID,ProductID,CostPrice,SellingPrice,QuantitySold) VALUES (" + 
                                 mLinkID.ToString() + "," + pNewTransactionID.ToString() + "," + mDbGl.SQLGetId(mReader, 0).ToString() + "," + mDbGl.SQLGetId(mReader, 1).ToString() + "," +
                                 "@CostPrice,@SellingPrice,@Quantity)";
-                            mDbGl.CreateCommand(mSqlGl);
-                            mDbGl.AddParameter("@CostPrice", DbType.Decimal, mDbGl.SQLGetDecimal(mReader, 2), ParameterDirection.Input);
-                            mDbGl.AddParameter("@SellingPrice", DbType.Decimal, mDbGl.SQLGetDecimal(mReader, 3), ParameterDirection.Input);
-                            mDbGl.AddParameter("@Quantity", DbType.Decimal, mDbGl.SQLGetDecimal(mReader, 4), ParameterDirection.Input);
-                            res = mDbGl.ExecuteNonQuery() > 0;
+                            using (DatabaseI mDbS = DatabaseH.GetDatabaseHandler())
+                            {
+                                mDbS.CreateCommand(mSqlGl);
+                                mDbS.AddParameter("@CostPrice", DbType.Decimal, mDbGl.SQLGetDecimal(mReader, 2), ParameterDirection.Input);
+                                mDbS.AddParameter("@SellingPrice", DbType.Decimal, mDbGl.SQLGetDecimal(mReader, 3), ParameterDirection.Input);
+                                mDbS.AddParameter("@Quantity", DbType.Decimal, mDbGl.SQLGetDecimal(mReader, 4), ParameterDirection.Input);
+                                res = mDbS.ExecuteNonQuery() > 0;
+                            }
                         }
                     }
                 }
