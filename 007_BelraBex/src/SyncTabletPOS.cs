@@ -21,10 +21,29 @@ namespace BelraBex
         public delegate void finishedFunc();
 
         /// <summary>
-        /// Raised from the background thread, so a Windows Forms handler must marshal back to the
-        /// UI thread itself.
+        /// Raised from the background thread, or at once on the subscribing thread when the run
+        /// has already ended, so a Windows Forms handler must marshal back to the UI thread itself.
         /// </summary>
-        public event finishedFunc callerFinishedFunc = null;
+        public event finishedFunc callerFinishedFunc
+        {
+            add
+            {
+                bool finished;
+                lock (mFinishedLock)
+                {
+                    mCallerFinishedFunc += value;
+                    finished = mFinished;
+                }
+                if (finished) { value?.Invoke(); }
+            }
+            remove
+            {
+                lock (mFinishedLock) { mCallerFinishedFunc -= value; }
+            }
+        }
+        private readonly object mFinishedLock = new object();
+        private finishedFunc mCallerFinishedFunc = null;
+        private bool mFinished;
         private bool mIsBusy;
         private decimal mGratuityTotal;
         private decimal mTableTotal;
@@ -344,7 +363,13 @@ namespace BelraBex
                 // Cleared in finally so that the early returns and exceptions above still release
                 // the busy flag and notify the caller.
                 mIsBusy = false;
-                callerFinishedFunc?.Invoke();
+                finishedFunc handler;
+                lock (mFinishedLock)
+                {
+                    mFinished = true;
+                    handler = mCallerFinishedFunc;
+                }
+                handler?.Invoke();
             }
         }
 
