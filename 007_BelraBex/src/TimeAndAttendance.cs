@@ -281,17 +281,17 @@ namespace BelraBex {
                     xDbConn.AddParameter("@DateTimeClockin", DbType.DateTime, pUserInfo.DateTimeClockin == DateTime.MinValue ? SqlDateTime.MinValue : (SqlDateTime)pUserInfo.DateTimeClockin, ParameterDirection.Input);
                     // A clock-out left at DateTime.MinValue is stored as SqlDateTime.MaxValue, the
                     // same high marker used for the other clock-out dates, not the low one.
-                    xDbConn.AddParameter("@DateTimeClockout", DbType.DateTime, pUserInfo.DateTimeClockout == DateTime.MinValue ? SqlDateTime.MaxValue : (SqlDateTime)pUserInfo.DateTimeClockout, ParameterDirection.Input);
+                    xDbConn.AddParameter("@DateTimeClockout", DbType.DateTime, pUserInfo.DateTimeClockout == DateTime.MinValue || pUserInfo.DateTimeClockout == DateTime.MaxValue ? SqlDateTime.MaxValue : (SqlDateTime)pUserInfo.DateTimeClockout, ParameterDirection.Input);
                     // Same low-marker rule as the clock-in: an unset change date becomes
                     // SqlDateTime.MinValue.
                     xDbConn.AddParameter("@ClockinChangedDate", DbType.DateTime, pUserInfo.ClockinChangedDate == DateTime.MinValue ? SqlDateTime.MinValue : (SqlDateTime)pUserInfo.ClockinChangedDate, ParameterDirection.Input);
                     // Clock-out change dates follow the clock-out rule: MinValue is written as
                     // SqlDateTime.MaxValue.
-                    xDbConn.AddParameter("@ClockoutChangedDate", DbType.DateTime, pUserInfo.ClockoutChangedDate == DateTime.MinValue ? SqlDateTime.MaxValue : (SqlDateTime)pUserInfo.ClockoutChangedDate, ParameterDirection.Input);
+                    xDbConn.AddParameter("@ClockoutChangedDate", DbType.DateTime, pUserInfo.ClockoutChangedDate == DateTime.MinValue || pUserInfo.ClockoutChangedDate == DateTime.MaxValue ? SqlDateTime.MaxValue : (SqlDateTime)pUserInfo.ClockoutChangedDate, ParameterDirection.Input);
                     // An unset original clock-in is written as SqlDateTime.MinValue.
                     xDbConn.AddParameter("@OriginalClockInDate", DbType.DateTime, pUserInfo.OriginalClockInDate == DateTime.MinValue ? SqlDateTime.MinValue : (SqlDateTime)pUserInfo.OriginalClockInDate, ParameterDirection.Input);
                     // An unset original clock-out is written as SqlDateTime.MaxValue.
-                    xDbConn.AddParameter("@OriginalClockOutDate", DbType.DateTime, pUserInfo.OriginalClockOutDate == DateTime.MinValue ? SqlDateTime.MaxValue : (SqlDateTime)pUserInfo.OriginalClockOutDate, ParameterDirection.Input);
+                    xDbConn.AddParameter("@OriginalClockOutDate", DbType.DateTime, pUserInfo.OriginalClockOutDate == DateTime.MinValue || pUserInfo.OriginalClockOutDate == DateTime.MaxValue ? SqlDateTime.MaxValue : (SqlDateTime)pUserInfo.OriginalClockOutDate, ParameterDirection.Input);
                     // A negative rate is stored as 0, so the table never holds a rate below zero
                     // from this method.
                     xDbConn.AddParameter("@Rate", DbType.Decimal, pUserInfo.Rate < 0m ? 0m : pUserInfo.Rate, ParameterDirection.Input);
