@@ -70,10 +70,9 @@ namespace Everlytic
                 lEverlyticListData[lEverlyticListID.ToString()] = "subscribed";
                 foreach (SurveyInfo lRow in pSurveyInfo)
                 {
-                    // Email and Mobile must be non-null for every row; a null makes Replace throw,
-                    // the outer catch returns false and the remaining guests are not sent.
-                    string lEmail = lRow.Email.Replace(" ", "");
-                    string lMobile = lRow.Mobile.Replace(" ", "");
+                    // A null Email or Mobile is treated as an empty string.
+                    string lEmail = (lRow.Email ?? "").Replace(" ", "");
+                    string lMobile = (lRow.Mobile ?? "").Replace(" ", "");
                     if (string.IsNullOrEmpty(lEmail) && string.IsNullOrEmpty(lMobile))
                         continue;
                     // A row with no mobile is kept only if its email contains "@"; with a mobile
@@ -134,12 +133,15 @@ namespace Everlytic
                     sout.Write(bytes, 0, bytes.Length);
                     sout.Close();
                 }
-                var lResponse = lRequest.GetResponse();
-                if (lResponse != null)
+                using (var lResponse = lRequest.GetResponse())
                 {
-                    var lStream = lResponse.GetResponseStream();
-                    if (lStream != null)
-                        pResponse = new StreamReader(lStream).ReadToEnd();
+                    if (lResponse != null)
+                    {
+                        var lStream = lResponse.GetResponseStream();
+                        if (lStream != null)
+                            using (var lReader = new StreamReader(lStream))
+                                pResponse = lReader.ReadToEnd();
+                    }
                 }
             }
             catch (WebException e)
