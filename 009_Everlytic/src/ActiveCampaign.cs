@@ -84,7 +84,7 @@ namespace Everlytic
                             new JObject(){ {"field", getFieldID(fields, "CHILDREN")}, {"value", info.Children.ToString() } },
                             new JObject(){ {"field", getFieldID(fields, "RATE_CODE")}, {"value", info.RateName } },
                             new JObject(){ {"field", getFieldID(fields, "ROOM_CLASS")}, {"value", info.RoomType } },
-                            new JObject(){ {"field", getFieldID(fields, "RATE_AMOUNT")}, {"value", (info.RateTotal/nights).ToString("0.00") } },
+                            new JObject(){ {"field", getFieldID(fields, "RATE_AMOUNT")}, {"value", (nights > 0 ? info.RateTotal/nights : info.RateTotal).ToString("0.00") } },
                             new JObject(){ {"field", getFieldID(fields, "RESERVATION_STATUS")}, {"value", info.ReservationStatus } },
                             new JObject(){ {"field", getFieldID(fields, "MARKET_CODE")}, {"value", info.ReservationReason } },
                             new JObject(){ {"field", getFieldID(fields, "SOURCE")}, {"value", info.BusinessSource } },
@@ -231,6 +231,7 @@ namespace Everlytic
                 new JObject() { { "title", "COUNTRY" }, { "type", "text" }, { "descript", "Country" }, { "defval", "South Africa" }, { "visible", 1 }, { "isrequired", 1 } },
                 new JObject() { { "title", "BIRTHDAY" }, { "type", "text" }, { "descript", "Birthday" }, { "defval", "" }, { "visible", 1 }, { "isrequired", 0 } },
                 new JObject() { { "title", "WEDDING_ANNIVERSARY" }, { "type", "text" }, { "descript", "Wedding Anniversary" }, { "defval", "" }, { "visible", 1 }, { "isrequired", 0 } },
+                new JObject() { { "title", "GUEST_PHONE" }, { "type", "text" }, { "descript", "Guest Phone" }, { "defval", "" }, { "visible", 1 }, { "isrequired", 0 } },
                 new JObject() { { "title", "CONFIRMATION_NO" }, { "type", "text" }, { "descript", "Confirmation no" }, { "defval", "" }, { "visible", 1 }, { "isrequired", 0 } },
                 new JObject() { { "title", "TRAVEL_AGENT" }, { "type", "text" }, { "descript", "Travel Agent" }, { "defval", "" }, { "visible", 1 }, { "isrequired", 0 } },
                 new JObject() { { "title", "CONTACT_NAME" }, { "type", "text" }, { "descript", "Travel Agent contact" }, { "defval", "" }, { "visible", 1 }, { "isrequired", 0 } },
@@ -253,9 +254,9 @@ namespace Everlytic
         private static JArray getCustomFields()
         {
             JArray customFields = new JArray();
-            // Pages through the fields 100 at a time. The offset only grows by titles not already
-            // collected, so duplicate titles do not shift it. Paging stops when meta.total is at
-            // most the number collected, or on a non-JSON reply. Example: a total of 230 reads
+            // Pages through the fields 100 at a time. The offset grows by every field read, while
+            // only titles not already collected are kept. Paging stops when meta.total is at
+            // most the number read, or on a non-JSON reply. Example: a total of 230 reads
             // offsets 0, 100 and 200.
             int resultCount = 100;
             int totalOffset = 0;
@@ -280,17 +281,17 @@ namespace Everlytic
                         {
                             foreach (JObject field in fields)
                             {
+                                totalOffset++;
                                 if (!customFields.Any(F => F["title"].ToString().ToUpper() == field["title"].ToString().ToUpper()))
                                 {
                                     customFields.Add(field);
-                                    totalOffset++;
                                 }
                             }
                         }
                     }
 
                     if (jsonResult.IsNullOrEmpty() || jsonResult["meta"]["total"].IsNullOrEmpty() ||
-                        jsonResult["meta"]["total"].GetValue<int>() <= customFields.Count)
+                        jsonResult["meta"]["total"].GetValue<int>() <= totalOffset)
                         break;
                 }
                 else

@@ -38,7 +38,7 @@ namespace Enterprise.Tests.Mailing
                 var guests = new List<SurveyInfo> { Guest("ann@x.example", "", "Ann") };
 
                 Assert.True(global::Everlytic.ActiveCampaign.UploadActiveCampaign(5, ref guests, "token", "hotel"));
-                Assert.Equal(22, service.Fields.Count);
+                Assert.Equal(23, service.Fields.Count);
                 Assert.Equal("1", guests[0].ActiveCampaignID);
                 Assert.True(guests[0].SaveActiveCampaignID);
                 var nights = service.Contacts[0]["fieldValues"].First(f => (string)f["field"] == service.Fields.First(x => (string)x["title"] == "RATE_AMOUNT")["id"].ToString());
