@@ -57,7 +57,7 @@ namespace Everlytic
                     jo["CHILDREN"] = si.Children;
                     jo["RATE_CODE"] = si.RateName;
                     jo["ROOM_CLASS"] = si.RoomType;
-                    jo["RATE_AMOUNT"] = (si.RateTotal / diff).ToString("0.00");
+                    jo["RATE_AMOUNT"] = (diff > 0 ? si.RateTotal / diff : si.RateTotal).ToString("0.00");
                     jo["RESERVATION_STATUS"] = si.ReservationStatus;
                     jo["MARKET_CODE"] = si.ReservationReason;
                     jo["SOURCE"] = si.BusinessSource;
@@ -68,7 +68,7 @@ namespace Everlytic
 
                 }
 
-                if (ja.Count > 0) getWebResponse(ja, ref response);
+                if ((ja.Count > 0) && !getWebResponse(ja, ref response)) return false;
 
             }
             catch
