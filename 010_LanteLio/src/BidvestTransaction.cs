@@ -136,7 +136,7 @@ namespace LanteLio
         {
             try
             {
-                string filter = "WHERE CreditCardReference=" + DBCommands.SQLSetString(pCreditCardReference, false) + " AND VenueID=" + pVenueID + " AND Amount=" + pAmount;
+                string filter = "WHERE CreditCardReference=" + DBCommands.SQLSetString(pCreditCardReference, false) + " AND VenueID=" + pVenueID + " AND Amount=" + pAmount.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 if (!string.IsNullOrEmpty(pCurrencyCode))
                     filter += " AND CurrencyCode=" + DBCommands.SQLSetString(pCurrencyCode, false);
                 return DBCommands.countRows("BidvestTransactions", filter) > 0;
@@ -239,7 +239,7 @@ namespace LanteLio
                 else
                     sql += " WHERE VenueID IS NOT NULL";
                 if (Amount != 0)
-                    sql += " AND Amount=" + Amount;
+                    sql += " AND Amount=" + Amount.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 if (!string.IsNullOrEmpty(CreditCardReference))
                     sql += " AND CreditCardReference=" + DBCommands.SQLSetString(CreditCardReference, false);
                 if (!string.IsNullOrEmpty(CurrencyCode))
