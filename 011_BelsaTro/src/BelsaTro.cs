@@ -246,9 +246,22 @@ namespace BelsaTro
         {
             bool rtn = true;
             RegistryKey key;
-            key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Semper\\LO" + SdlCache.ActiveVenueID.ToString(), true);
+            key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Semper\\LO" + SdlCache.ActiveVenueID.ToString(), false);
             if (key == null)
-                key = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Semper\\LO" + SdlCache.ActiveVenueID.ToString());
+            {
+                try
+                {
+                    key = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Semper\\LO" + SdlCache.ActiveVenueID.ToString());
+                }
+                catch (UnauthorizedAccessException)
+                {
+                    key = null;
+                }
+                catch (System.Security.SecurityException)
+                {
+                    key = null;
+                }
+            }
             if (key != null)
             {
                 object keyValue0 = key.GetValue("VingCardTrack3Only");
