@@ -12,7 +12,7 @@ namespace Elegant.Ui.RibbonTheme.System
     [SerializableAttribute]
     public class ApplicationButtonGlyphHovered : Glyph
     {
-        public override void Render(Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
+        public override void Render(global::System.Windows.Forms.Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
         {
             // The smoothing mode is restored in finally, so the caller's Graphics is left
             // unchanged even if drawing throws.
