@@ -48,8 +48,8 @@ namespace Elegant.Ui.RibbonTheme.System
 			drawingRectangle.Width -= (AppMenuSkin.Padding.Horizontal - 2);
 
 			drawingRectangle.Y += (AppMenuSkin.Padding.Top - 1);
-			// With a vertical padding of 6, the rectangle loses 8 pixels of height in total.
-			drawingRectangle.Height -= (AppMenuSkin.Padding.Vertical + 2);
+			// With a vertical padding of 6, the rectangle loses 4 pixels of height in total.
+			drawingRectangle.Height -= (AppMenuSkin.Padding.Vertical - 2);
 
 
 			ControlPaint.DrawBorder(g, drawingRectangle,
