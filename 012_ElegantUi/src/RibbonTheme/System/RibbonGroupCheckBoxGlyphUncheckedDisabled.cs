@@ -16,8 +16,8 @@ namespace Elegant.Ui.RibbonTheme.System
 
 		protected override UxThemeState ThemeState
 		{
-			// This combines the Unchecked and Disabled flags.
-			get { return UxThemeState.Unchecked | UxThemeState.Disabled; }
+			// This is the unchecked disabled theme state.
+			get { return UxThemeState.CBUncheckedDisabled; }
 		}
 	}
 }
