@@ -140,7 +140,11 @@ namespace ShCRSInterface
 
                                 CRSRes = new CRS.SdlReservation();
 
-                                this.assignValues(true, CRSRes, pRes, pActiveVenue, -1);
+                                if (!this.assignValues(true, CRSRes, pRes, pActiveVenue, -1))
+                                {
+                                    this.writeLog("Could not assign values, will try again later", null);
+                                    continue;
+                                }
 
                                 CRSRes.Contacts = null;
 
@@ -1317,6 +1321,7 @@ namespace ShCRSInterface
                         }
                         if ((!addbc))
                         {
+                            pmsBookedByContact = JalvaVel.SdlDB.DBServer.LoadContact(-1);
                             string[] spltn = CRSRes.BookedByContactPerson.Split(' ');
                             if (spltn != null && spltn.Length > 1)
                             {
@@ -1385,10 +1390,12 @@ namespace ShCRSInterface
             }
             else
             {
+                bool foundRate = false;
                 foreach (AccountRatesInfo agentRate in accountRates.AgentRates)
                 {
                     if ((agentRate.mRateNameID == rateNameID))
                     {
+                        foundRate = true;
                         if (!(agentRate.mCommission == dblCommPerc))
                         {
                             // update commision rate
@@ -1397,6 +1404,11 @@ namespace ShCRSInterface
                         }
                         break;
                     }
+                }
+                if (!foundRate)
+                {
+                    if (SdlDB.DBServer.InsertAccountRates(ref accountRates, agentRates))
+                        SdlDB.DBServer.SaveAccountRates(ref accountRates);
                 }
             }
 
