@@ -48,6 +48,8 @@ namespace JalvaVel
             string wResponse = "";
             // On a failed exchange the response holds an error text rather than JSON, so it is
             // parsed only when the call reports success.
+            try
+            {
             if (getWebResponse("sale", wData, ref wResponse))
             {
                 wData = JObject.Parse(wResponse);
@@ -66,8 +68,12 @@ namespace JalvaVel
                     wOk = true;
                 }
             }
+            }
+            finally
+            {
             if (wWaitForm != null)
                 wWaitForm.kill();
+            }
 
             return wOk;
         }
