@@ -256,8 +256,8 @@ namespace JalvaVel
             {
                 comm = "IF NOT EXISTS (SELECT * FROM SsScripts WHERE ScriptID=" + pScript.mScriptID + ") BEGIN " +
                        "INSERT INTO SsScripts (ScriptID,Name,ReplicationOnly,Script) " +
-                       "VALUES ('" + SQLSetIdStr(pScript.mScriptID) + "','" + pScript.mName + "','" +
-                       SQLBoolean(pScript.mReplicationOnly) + "','" + pScript.mScript + "') END";
+                       "VALUES ('" + SQLSetIdStr(pScript.mScriptID) + "','" + pScript.mName.Replace("'", "''") + "','" +
+                       SQLBoolean(pScript.mReplicationOnly) + "','" + pScript.mScript.Replace("'", "''") + "') END";
                 DBServer.SetDataSet1(comm);
                 ret = 1;
             }
@@ -550,7 +550,7 @@ namespace JalvaVel
             foreach (LordaliaWCF.Structs.DBParam param in pParameters)
             {
                 sb.Append("DECLARE " + param.Name);
-                sb.Append(" AS " + param.DBType.ToString());
+                sb.Append(" AS " + param.DBType.ToString() + ((param.DBType == SqlDbType.VarChar || param.DBType == SqlDbType.NVarChar) ? "(MAX)" : ""));
                 sb.Append(" SET " + param.Name);
                 sb.Append("=");
                 switch (param.DBType)
@@ -570,6 +570,9 @@ namespace JalvaVel
                     case SqlDbType.Text:
                         sb.Append("'" + Convert.ToString(param.Value).Replace("'", "''") + "'");
                         break;
+                    case SqlDbType.NVarChar:
+                    case SqlDbType.Char:
+                    case SqlDbType.NText:
                     case SqlDbType.VarChar:
                         sb.Append("'" + Convert.ToString(param.Value).Replace("'", "''") + "'");
                         break;
@@ -736,7 +739,7 @@ namespace JalvaVel
 
                 if (config.AppSettings[0].IsDBServerStringNull())
                 {
-                    conn = config.AppSettings[0].ConnectionString.Substring(0, config.AppSettings[0].ConnectionString.IndexOf(@"\")).Replace("Data Source=", "") + ":8000";
+                    conn = config.AppSettings[0].ConnectionString.Substring(0, config.AppSettings[0].ConnectionString.IndexOfAny(new char[] { '\\', ';' })).Replace("Data Source=", "") + ":8000";
                     config.AppSettings[0].DBServerString = conn + "/LordaliaServer"; 
                     config.WriteXml("Lordalia.config"); //update config file
                 }
