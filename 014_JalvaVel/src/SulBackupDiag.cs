@@ -182,8 +182,12 @@ namespace JalvaVel
 		{
 			string s = "";
 			setState(false);
+			try
+			{
 			s = SdlDB.DBServer.GetWebBackups(mVenueID);
 			BackupListView.BeginUpdate();
+			try
+			{
 			BackupListView.Items.Clear();
 			// The server returns file names joined by '|'; parts of three characters or fewer,
 			// including empty ones, are skipped before four characters are trimmed.
@@ -197,8 +201,16 @@ namespace JalvaVel
 						BackupListView.Items.Add(item);
 					}
 			}
+			}
+			finally
+			{
 			BackupListView.EndUpdate();
+			}
+			}
+			finally
+			{
 			setState(true);
+			}
 		}
 
 		private void setState(bool done)
