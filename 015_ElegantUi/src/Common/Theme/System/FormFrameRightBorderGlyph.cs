@@ -22,7 +22,7 @@ namespace Elegant.Ui.Common.Theme.System {
                 if(!borderRight.FormFrame.Caption.IncludeInNonClientArea) {
                     rect1.top += borderRight.FormFrame.Caption.Height;
                 }
-                UxThemeUtilities.DrawThemeBackground(handle, hdc, Convert.ToInt32(UxThemePart.Window), Convert.ToInt32(Active ? UxThemeState.Active : UxThemeState.Inactive), ref rect1, ref rect1);
+                UxThemeUtilities.DrawThemeBackground(handle, hdc, Convert.ToInt32(UxThemePart.WP_FRAMERIGHT), Convert.ToInt32(Active ? UxThemeState.Active : UxThemeState.Inactive), ref rect1, ref rect1);
             } else {
                 WinApi.RECT rect2 = new WinApi.RECT(bounds);
                 // The GDI brush is created on every call, so it is deleted as soon as the fill is
