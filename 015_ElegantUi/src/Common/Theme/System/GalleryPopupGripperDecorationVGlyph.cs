@@ -19,7 +19,7 @@ namespace Elegant.Ui.Common.Theme.System
 		#region Public methods
 
 		/// <inheritdoc />
-		public override void Render(Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
+		public override void Render(global::System.Windows.Forms.Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
 		{
 			// Draws the bitmap at its natural size from the top-left of bounds, with no theme
 			// lookup and no fitting to bounds.
