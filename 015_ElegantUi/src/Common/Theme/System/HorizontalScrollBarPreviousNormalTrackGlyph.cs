@@ -15,7 +15,8 @@ namespace Elegant.Ui.Common.Theme.System
 			{
 				// Same path as the pressed track, but with the Normal state. Bounds are mapped
 				// through RectangleToWindowfulParent first.
-				UxThemeUtilities.DrawThemeBackground(hTheme, g, Convert.ToInt32(UxThemePart.SB_LEFTARROW), Convert.ToInt32(UxThemeState.Normal), Control.RectangleToWindowfulParent(control, bounds));
+				// Part 4 is SBP_LOWERTRACKHORZ in the SCROLLBAR theme class.
+				UxThemeUtilities.DrawThemeBackground(hTheme, g, 4, Convert.ToInt32(UxThemeState.Normal), Control.RectangleToWindowfulParent(control, bounds));
 				return;
 			}
 			RenderNonThemed(g, bounds);
