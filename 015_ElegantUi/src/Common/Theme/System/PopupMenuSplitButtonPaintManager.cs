@@ -20,7 +20,7 @@ namespace Elegant.Ui.Common.Theme.System
 			}
 			else
 			{
-				return SystemColors.Control;
+				return SystemColors.GrayText;
 			}
 		}
 
