@@ -20,7 +20,7 @@ namespace Elegant.Ui.Common.Theme.System
             IntPtr menuHandle = UxThemeHandleCache.GetThemeHandle( control, "MENU" );
             if ( menuHandle != IntPtr.Zero )
             {
-                UxThemeUtilities.DrawThemeBackground( menuHandle, g, Convert.ToInt32( UxThemePart.MENU_POPUPCHECKBACKGROUND ), Convert.ToInt32( UxThemeState.MCB_DisabledPressed ), Control.RectangleToWindowfulParent( control, bounds ) );
+                UxThemeUtilities.DrawThemeBackground( menuHandle, g, Convert.ToInt32( UxThemePart.MENU_POPUPCHECKBACKGROUND ), Convert.ToInt32( UxThemeState.MCB_NORMAL ), Control.RectangleToWindowfulParent( control, bounds ) );
             }
             else
             {
