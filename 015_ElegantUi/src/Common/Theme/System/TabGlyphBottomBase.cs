@@ -21,7 +21,7 @@ namespace Elegant.Ui.Common.Theme.System
 		/// tab faces downward. The bitmap is wider by both side overflows and taller by the bottom
 		/// overflow.
 		/// </summary>
-		public override void Render(Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
+		public override void Render(global::System.Windows.Forms.Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
 		{
 			using (Bitmap bitmap = new Bitmap(bounds.Width + LeftOverflow + RightOverflow, bounds.Height + BottomOverflow))
 			{
@@ -66,7 +66,7 @@ namespace Elegant.Ui.Common.Theme.System
 			}
 		}
 
-		protected override void RenderThemed(Control control, IntPtr themeHandle, Graphics g, Rectangle bounds, bool rtlCorrection)
+		protected override void RenderThemed(global::System.Windows.Forms.Control control, IntPtr themeHandle, Graphics g, Rectangle bounds, bool rtlCorrection)
 		{
 			UxThemeUtilities.DrawThemeBackground(themeHandle, g, Convert.ToInt32(UxThemePart.TABP_TABITEM), Convert.ToInt32(ThemeState), bounds);
 		}
