@@ -20,7 +20,7 @@ namespace Elegant.Ui.Common.Theme.System
 
 			if (themeHandle != IntPtr.Zero)
 			{
-				UxThemeUtilities.DrawThemeBackground(themeHandle, g, Convert.ToInt32(UxThemePart.SCROLLBARDNTRACKHORZ), Convert.ToInt32(ThemeState), Control.RectangleToWindowfulParent(control, bounds));
+				UxThemeUtilities.DrawThemeBackground(themeHandle, g, Convert.ToInt32(UxThemePart.SCROLLBARDNTRACKVERT), Convert.ToInt32(ThemeState), Control.RectangleToWindowfulParent(control, bounds));
 				return;
 			}
 
