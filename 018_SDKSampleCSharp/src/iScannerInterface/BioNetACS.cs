@@ -176,7 +176,7 @@ namespace iScannerInterface
 
 		public void SetSecurityLevel(int newSecurityLevel)
 		{
-			BioNetACSLib.BioNetACSDLL._PutSecurityLevel(4);
+			BioNetACSLib.BioNetACSDLL._PutSecurityLevel(newSecurityLevel);
 		}
 
 		public int CompareFeature9052vs9052(byte[] pOne9052, byte[] pTwo9052)
