@@ -219,9 +219,9 @@ namespace JalvaVel
 			{
 				SQLconMeta.Close();
 				finishedMetaUpdate( false );
-				// This rethrow happens on a background thread, where nothing in this class catches
-				// it.
-				throw new Exception("Could not MetaUpdate database...\n" + ee.Message, ee );
+				// This runs on a background thread, where nothing catches an exception, so the
+				// error is reported through the exec callback instead.
+				if ( mExecFunc!=null ) mExecFunc("\nCould not MetaUpdate database...\n" + ee.Message );
 			} 
 		}
 
