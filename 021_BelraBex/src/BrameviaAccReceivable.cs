@@ -143,8 +143,8 @@ namespace BelraBex {
 						break;
 					case ageingDays.days30 :
 						// Example for days30: if today is day 100, the window is issue dates after
-						// day 40 up to and including day 70. Each later bucket shifts this 30-day
-						// window back by another 30 days.
+						// day 40 up to and including day 70. days60 shifts this 30-day window back
+						// by another 30 days; days90plus has no lower bound.
 						now = DateTime.Now.AddDays(-30);
 						past = now.AddDays(-30);
 						query = "SELECT SUM(SxInvoiceTransaction.Amount) FROM SxInvoiceTransaction INNER JOIN SdInvoices ON SxInvoiceTransaction.InvoiceID=SdInvoices.InvoiceID INNER JOIN SdTransactions ON SxInvoiceTransaction.TransactionID=SdTransactions.TransactionID WHERE SdInvoices.IssueDate<=? AND SdInvoices.IssueDate>? AND SdInvoices.IsCancelled="+SdlDB.SQLBoolean(false)+" AND SdTransactions.Cancel_TransactionID IS NULL";
@@ -177,16 +177,14 @@ namespace BelraBex {
 					case ageingDays.days90plus :						
 						now = DateTime.Now.AddDays(-90);
 						past = now.AddDays(-30);
-						query = "SELECT SUM(SxInvoiceTransaction.Amount) FROM SxInvoiceTransaction INNER JOIN SdInvoices ON SxInvoiceTransaction.InvoiceID=SdInvoices.InvoiceID INNER JOIN SdTransactions ON SxInvoiceTransaction.TransactionID=SdTransactions.TransactionID WHERE SdInvoices.IssueDate<=? AND SdInvoices.IssueDate>? AND SdInvoices.IsCancelled="+SdlDB.SQLBoolean(false)+" AND SdTransactions.Cancel_TransactionID IS NULL";
+						query = "SELECT SUM(SxInvoiceTransaction.Amount) FROM SxInvoiceTransaction INNER JOIN SdInvoices ON SxInvoiceTransaction.InvoiceID=SdInvoices.InvoiceID INNER JOIN SdTransactions ON SxInvoiceTransaction.TransactionID=SdTransactions.TransactionID WHERE SdInvoices.IssueDate<=? AND SdInvoices.IsCancelled="+SdlDB.SQLBoolean(false)+" AND SdTransactions.Cancel_TransactionID IS NULL";
 						if (accountID > 0)	{
 							query += " AND SdInvoices.AccountID="+accountID;
 							OleCmd = new OleDbCommand(query, OleCon);
 							OleCmd.Parameters.Add("IssueDate", OleDbType.Date).Value = now;
-							OleCmd.Parameters.Add("IssueDate", OleDbType.Date).Value = past;
 						} else {
 							OleCmd = new OleDbCommand(query, OleCon);
 							OleCmd.Parameters.Add("IssueDate", OleDbType.Date).Value = now;
-							OleCmd.Parameters.Add("IssueDate", OleDbType.Date).Value = past;
 						}								
 						break;
 					case ageingDays.unallocPayments :						
@@ -502,6 +500,9 @@ namespace BelraBex {
 					counter++;
 				}
 				OleRead.Close();
+				GuestAgeing[] trimmedAgeing = new GuestAgeing[counter];
+				Array.Copy(mGuestAgeing, trimmedAgeing, counter);
+				mGuestAgeing = trimmedAgeing;
 				OleCon.Close();
 			}	catch (Exception OleExc)	{
 				OleCon.Close();
@@ -715,7 +716,7 @@ namespace BelraBex {
 			decimal alloc = 0;
 			OleCon = JalvaVel.SdlDB.newConnection();
 			try	{
-				query = "SELECT SdTransactions.TransactionID,SdTransactions.DateCreated,SdTransactions.Comments,SUM(DISTINCT SdTransactions.Amount),SUM(SxInvoiceTransaction.Amount) FROM SdTransactions LEFT OUTER JOIN SxInvoiceTransaction ON SdTransactions.TransactionID=SxInvoiceTransaction.TransactionID WHERE SdTransactions.AccountID="+accountID+" AND SdTransactions.PaymentTypeID IS NOT NULL OR (SdTransactions.ExpenseTypeID IS NOT NULL AND SdTransactions.ExpenseTypeID<>"+6+") AND SdTransactions.ReservationID IS NULL AND SdTransactions.Cancel_TransactionID IS NULL GROUP BY SdTransactions.TransactionID, SdTransactions.DateCreated, SdTransactions.Comments";
+				query = "SELECT SdTransactions.TransactionID,SdTransactions.DateCreated,SdTransactions.Comments,SUM(DISTINCT SdTransactions.Amount),SUM(SxInvoiceTransaction.Amount) FROM SdTransactions LEFT OUTER JOIN SxInvoiceTransaction ON SdTransactions.TransactionID=SxInvoiceTransaction.TransactionID WHERE SdTransactions.AccountID="+accountID+" AND SdTransactions.PaymentTypeID IS NOT NULL AND SdTransactions.ReservationID IS NULL AND SdTransactions.Cancel_TransactionID IS NULL GROUP BY SdTransactions.TransactionID, SdTransactions.DateCreated, SdTransactions.Comments";
 				OleCmd = new OleDbCommand(query,OleCon);
 				OleCon.Open();
 				OleRead = OleCmd.ExecuteReader();
@@ -886,7 +887,7 @@ namespace BelraBex {
 			try	{
 				// ISNULL lets a payment with no links count its full amount; without it the
 				// subtraction would yield NULL and the result would be 0.
-				query = "SELECT (SUM(SdTransactions.Amount) - ISNULL(SUM(SxInvoiceTransaction.Amount), 0)) as paym FROM SdTransactions LEFT OUTER JOIN SxInvoiceTransaction ON SdTransactions.TransactionID=SxInvoiceTransaction.TransactionID LEFT OUTER JOIN SdInvoices as inv ON SxInvoiceTransaction.InvoiceID=inv.InvoiceID WHERE SdTransactions.PaymentTypeID IS NOT NULL AND SdTransactions.AccountID="+accountID+" AND SdTransactions.Cancel_TransactionID IS NULL";
+				query = "SELECT (SUM(SdTransactions.Amount) - ISNULL((SELECT SUM(SxInvoiceTransaction.Amount) FROM SxInvoiceTransaction INNER JOIN SdTransactions AS lt ON SxInvoiceTransaction.TransactionID=lt.TransactionID WHERE lt.PaymentTypeID IS NOT NULL AND lt.AccountID="+accountID+" AND lt.Cancel_TransactionID IS NULL), 0)) as paym FROM SdTransactions WHERE SdTransactions.PaymentTypeID IS NOT NULL AND SdTransactions.AccountID="+accountID+" AND SdTransactions.Cancel_TransactionID IS NULL";
 				OleCmd = new OleDbCommand(query,OleCon);
 				OleCon.Open();
 				OleRead = OleCmd.ExecuteReader();
