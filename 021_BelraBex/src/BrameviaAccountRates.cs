@@ -87,6 +87,7 @@ namespace BelraBex {
 			int wLoop;
 			string wSQL;
 			OleDbCommand oleDbCommand1;
+			OleDbTransaction wTrans;
 			OleDbConnection wConn = SdlDB.newConnection();
 			if (! SdlDB.Active)	return false;
 
@@ -95,28 +96,34 @@ namespace BelraBex {
 			try {
 				wSQL = "DELETE FROM SdlAgentRates WHERE AccountID=" + mAccountID;
 				wConn.Open();
-				oleDbCommand1	= new OleDbCommand(wSQL,wConn);
-				oleDbCommand1.ExecuteNonQuery();
-
-
 				if (mAccountRates != null){
 					for(wLoop= 0;wLoop < mAccountRates.Length;wLoop++){
 						// Every saved rate gets a new AgentRateID, so IDs held from an earlier
 						// load stop matching.
 						mAccountRates[wLoop].mAgentRateID = SdlSequence.getNextValue(wConn,"SdlAgentRates");
+					}
+				}
+				wTrans = wConn.BeginTransaction();
+				oleDbCommand1	= new OleDbCommand(wSQL,wConn,wTrans);
+				oleDbCommand1.ExecuteNonQuery();
+
+
+				if (mAccountRates != null){
+					for(wLoop= 0;wLoop < mAccountRates.Length;wLoop++){
 						wSQL = "INSERT INTO SdlAgentRates "
 							+"(AgentRateID,AccountID,RateNameID,CommDeducted,Commission) VALUES ("
 							+ mAccountRates[wLoop].mAgentRateID
 							+ "," + mAccountID
 							+ "," + mAccountRates[wLoop].mRateNameID
 							+ ","+ SdlDB.SQLBoolean(mAccountRates[wLoop].mCommDeducted)
-							+ "," + mAccountRates[wLoop].mCommission
+							+ "," + mAccountRates[wLoop].mCommission.ToString(System.Globalization.CultureInfo.InvariantCulture)
 							+ ")";
-						oleDbCommand1	= new OleDbCommand(wSQL,wConn);
+						oleDbCommand1	= new OleDbCommand(wSQL,wConn,wTrans);
 						wSaved = oleDbCommand1.ExecuteNonQuery() > 0;;
 
 					}
 				}
+				wTrans.Commit();
 				wConn.Close();
 	
 			} catch (System.Exception e) {
