@@ -110,9 +110,9 @@ namespace BelraBex
                 if (type == SdlBankTerminals.BankswitchType.BanksWitchTypeB) query += "," + (byte)PaymentType.ptBankCC;
                 else query += "," + (byte)PaymentType.ptVisaCC;
 
-                // Fixed two-decimal formatting follows the current culture, so a comma decimal
-                // separator would break the VALUES list.
-                query += @"," + mAmount.ToString("0.00") + ")";
+                // Fixed two-decimal formatting uses the invariant culture, so the decimal
+                // separator is always a point in the VALUES list.
+                query += @"," + mAmount.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + ")";
 
 
                 command = new System.Data.OleDb.OleDbCommand(query, DBconnection);
