@@ -33,6 +33,10 @@ namespace BelraBex
 			{
 				if(tranArray.Length ==1 && tranArray[0].ExpenseTypeID == CommissionExpenseType)
 				{
+					if(!tranArray[0].isInvoiced(tranArray[0].TransactionID))
+					{
+						tranArray[0].cancelTransaction(desc);
+					}
 					tranArray = null;
 				}
 				else
