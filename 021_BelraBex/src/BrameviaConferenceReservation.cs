@@ -197,12 +197,12 @@ namespace BelraBex
 				conn.Close();
 
 				//Trap known errors, should not appear on live system
-				if (this.StartTime == "" || this.StartTime == null)
+				if (this.mStartTime == null || this.mStartTime.Trim() == "")
 				{
 					this.StartTime = SdlVenues.ActiveVenue.TimeArrive;
 				}
 
-				if (this.EndTime == "" || this.StartTime == null)
+				if (this.mEndTime == null || this.mEndTime.Trim() == "")
 				{
 					this.EndTime = SdlVenues.ActiveVenue.TimeDepart;
 				}
