@@ -222,6 +222,7 @@ namespace BelraBex
 				return;
 
 			mInvoiceID=pInvoiceID;
+			mComments=pComments;
 
 			// A user or venue ID of 0 or less falls back to the active user or venue.
 			if (pUserID <= 0)
@@ -245,12 +246,12 @@ namespace BelraBex
 			{
 				if (pCreditNoteID > 0)
 				{
-					// The update takes the invoice, user, venue and comments from the arguments,
-					// and only the date is bound as a parameter.
+					// The update takes the invoice and comments from the arguments, the user and venue
+					// as resolved above, and only the date is bound as a parameter.
 					vString = "UPDATE SdCreditNotes SET InvoiceID=" + GarletorDB.SQLSetIdStr(pInvoiceID) +
 						",DateCreated=?," +
-						"UserID=" + GarletorDB.SQLSetIdStr(pUserID) +
-						",VenueID=" + GarletorDB.SQLSetIdStr(pVenueID) +
+						"UserID=" + GarletorDB.SQLSetIdStr(mUserID) +
+						",VenueID=" + GarletorDB.SQLSetIdStr(mVenueID) +
 						",Comments=" + GarletorDB.SQLString(pComments,true) +
 						" WHERE  CreditNoteID=" +  pCreditNoteID;
 				}
