@@ -1445,7 +1445,7 @@ namespace BelraBex
                 statement += "SdTransactions.DateEffective,";
                 // The paid date is the creation date of the transaction that points back through
                 // Comm_TransactionID. More than one such transaction would make the subquery fail.
-                statement += "(SELECT DateCreated FROM SdTransactions WHERE Comm_TransactionID=SdTransactions.TransactionID),";
+                statement += "(SELECT p.DateCreated FROM SdTransactions AS p WHERE p.Comm_TransactionID=SdTransactions.TransactionID),";
                 statement += "SdTransactions.Comments,";
                 statement += "SdTransactions.Amount,";
                 statement += "SdTransactions.CommissionPaid ";
