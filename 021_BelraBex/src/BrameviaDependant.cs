@@ -115,17 +115,18 @@ namespace BelraBex
 			{
 				command.Parameters.Add("Birthdate" , System.Data.OleDb.OleDbType.Date).Value = DBNull.Value;
 			}
-			// The UPDATE passes mtitle raw, while the INSERT passes it through SQLSetIdParm.
-			command.Parameters.Add("TitleID" , System.Data.OleDb.OleDbType.Integer).Value = mtitle;
+			// The UPDATE passes mtitle through SQLSetIdParm, as the INSERT does.
+			command.Parameters.Add("TitleID" , System.Data.OleDb.OleDbType.Integer).Value = SdlDB.SQLSetIdParm(mtitle);
 			command.Parameters.Add("DependantTypeID" , System.Data.OleDb.OleDbType.Integer).Value = SdlDB.SQLSetIdParm(mdependantType);
 			command.Parameters.Add("ContactID" , System.Data.OleDb.OleDbType.Integer).Value = SdlDB.SQLSetIdParm(mcontactID);
             valid = command.ExecuteNonQuery() > 0;
         }
         else
     {
-            // The new ID is stored in the object before the INSERT, so a failed insert leaves a
-            // later save() taking the UPDATE path.
-            if ((mdependantID = SdlSequence.getNextValue(DBconnection, "SdDependants")) >= 0)
+            // The new ID is stored in the object only after the INSERT succeeds, so a failed
+            // insert leaves a later save() taking the INSERT path again.
+            int newID;
+            if ((newID = SdlSequence.getNextValue(DBconnection, "SdDependants")) >= 0)
             {
                 // new dependant !
                 query =
@@ -151,9 +152,13 @@ namespace BelraBex
                 command.Parameters.Add("ContactID", System.Data.OleDb.OleDbType.Integer).Value =
                     SdlDB.SQLSetIdParm(mcontactID);
                 command.Parameters.Add("DependantID", System.Data.OleDb.OleDbType.Integer).Value =
-                    SdlDB.SQLSetIdParm(mdependantID);
+                    SdlDB.SQLSetIdParm(newID);
 
                 valid = command.ExecuteNonQuery() > 0;
+                if (valid)
+                {
+                    mdependantID = newID;
+                }
             }
         }
             
