@@ -747,7 +747,7 @@ namespace BelraBex
             {
                 // Short replies carry no text at field 6. The loop keeps only the last field, then
                 // appends the code text and the support contact.
-                if (fReceiveMessage.Length < 6)
+                if (fReceiveMessage.Length < 7)
                 {
                     for (i = 0; i < fReceiveMessage.Length; i++)
                     {
