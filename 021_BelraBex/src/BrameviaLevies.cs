@@ -174,7 +174,7 @@ namespace BelraBex
 					JalvaVel.SdlDB.SQLSetIdStr(levyInfo.mVenueID) + "," +
 					JalvaVel.SdlDB.SQLString(levyInfo.mName,false) + "," +
 					JalvaVel.SdlDB.SQLString(levyInfo.mDescription,true) + "," +
-					levyInfo.mAmount + "," +
+					levyInfo.mAmount.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," +
 					(int)levyInfo.mAmountType + "," +
 					JalvaVel.SdlDB.SQLBoolean(levyInfo.mAccomOnly) + "," +
 					JalvaVel.SdlDB.SQLBoolean(levyInfo.mIsActive) + ")";
@@ -185,7 +185,7 @@ namespace BelraBex
 					" VenueID=" + JalvaVel.SdlDB.SQLSetIdStr(levyInfo.mVenueID) +
 					",Name=" + JalvaVel.SdlDB.SQLString(levyInfo.mName,false) +
 					",Description=" + JalvaVel.SdlDB.SQLString(levyInfo.mDescription,true) +
-					",Amount=" + levyInfo.mAmount +
+					",Amount=" + levyInfo.mAmount.ToString(System.Globalization.CultureInfo.InvariantCulture) +
 					",AmountType=" + (int)levyInfo.mAmountType +
 					",AccomOnly=" + JalvaVel.SdlDB.SQLBoolean(levyInfo.mAccomOnly) +
 					",IsActive=" + JalvaVel.SdlDB.SQLBoolean(levyInfo.mIsActive) +
