@@ -358,6 +358,8 @@ namespace Caltanex
 
 		private void PasteText()
 		{
+			if (ReadOnly)
+				return;
 			string pasteStr = Common.ReturnClipBoardText();
 			if (pasteStr != String.Empty)
 				if (isValid(Text.Substring(0, SelectionStart) + pasteStr + Text.Substring(SelectionStart + base.SelectionLength)))
