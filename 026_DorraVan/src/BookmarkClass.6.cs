@@ -510,7 +510,7 @@ namespace DorraVan {
                                             // For example, an amount of 300 and a quantity of 3
                                             // gives 100.00, prefixed with the venue currency
                                             // symbol.
-                                            pWordApp.Selection.InsertAfter(((info.mAmount / info.mQuantity)).ToString(JalvaVel.SdlCache.ActiveVenueCurrencySymbol + "0.00"));
+                                            pWordApp.Selection.InsertAfter(((info.mQuantity == 0 ? 0m : info.mAmount / info.mQuantity)).ToString(JalvaVel.SdlCache.ActiveVenueCurrencySymbol + "0.00"));
                                             pWordApp.Selection.InsertAfter(System.Convert.ToChar(9).ToString());
                                             pWordApp.Selection.InsertAfter(((info.mTax)).ToString(JalvaVel.SdlCache.ActiveVenueCurrencySymbol + "0.00"));
                                             pWordApp.Selection.InsertAfter(System.Convert.ToChar(9).ToString());
@@ -535,7 +535,7 @@ namespace DorraVan {
                                         pWordApp.Selection.InsertAfter(System.Convert.ToChar(9).ToString());
                                         pWordApp.Selection.InsertAfter(info.mQuantity.ToString());
                                         pWordApp.Selection.InsertAfter(System.Convert.ToChar(9).ToString());
-                                        pWordApp.Selection.InsertAfter(((info.mAmount / info.mQuantity)).ToString(JalvaVel.SdlCache.ActiveVenueCurrencySymbol + "0.00"));
+                                        pWordApp.Selection.InsertAfter(((info.mQuantity == 0 ? 0m : info.mAmount / info.mQuantity)).ToString(JalvaVel.SdlCache.ActiveVenueCurrencySymbol + "0.00"));
                                         pWordApp.Selection.InsertAfter(System.Convert.ToChar(9).ToString());
                                         // Two tabs leave the tax column empty, matching the blank
                                         // column after "Unit price" in the "TRan_Hd2" header.
