@@ -205,7 +205,7 @@ namespace DorraVan
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                 // The unit price is worked out from the total. An amount of 300
                                 // with a quantity of 3 prints as 100.00.
-                                pWordApp.Selection.InsertAfter((T.mAmount / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
+                                pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? T.mAmount / T.mQuantity : T.mAmount).ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                 pWordApp.Selection.InsertAfter(T.mTax.ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
@@ -226,7 +226,7 @@ namespace DorraVan
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                 pWordApp.Selection.InsertAfter(T.mQuantity.ToString());
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
-                                pWordApp.Selection.InsertAfter((T.mAmount / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
+                                pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? T.mAmount / T.mQuantity : T.mAmount).ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                 // The tax column is left empty here: two tabs are written where
                                 // TRans writes the tax value.
