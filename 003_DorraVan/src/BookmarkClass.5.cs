@@ -282,8 +282,8 @@ namespace DorraVan
                                             pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                             // This is the unit price without tax. For example,
                                             // amount 230.00, tax 30.00 and quantity 2 give 100.00.
-                                            // A zero quantity throws DivideByZeroException.
-                                            pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                            // A zero quantity prints the amount without tax.
+                                            pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                             pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                             pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                             pWordApp.Selection.InsertAfter(T.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -292,7 +292,7 @@ namespace DorraVan
                                             pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
                                             pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                             pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-                                            pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                            pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                             pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                             pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                             pWordApp.Selection.InsertAfter(T.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -308,7 +308,7 @@ namespace DorraVan
                                     {
                                         // Template3 adds a unit price without tax and a line total
                                         // without tax before the tax column.
-                                        pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                        pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                         pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                         pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                         pWordApp.Selection.InsertAfter((T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -471,7 +471,7 @@ namespace DorraVan
                                                 pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
                                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                                 pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-                                                pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                                pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                                 pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                                 pWordApp.Selection.InsertAfter(T.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -480,7 +480,7 @@ namespace DorraVan
                                                 pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
                                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                                 pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-                                                pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                                pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                                 pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                                 pWordApp.Selection.InsertAfter(T.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -494,7 +494,7 @@ namespace DorraVan
                                         pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                         if (pDocName == "Template3.doc")
                                         {
-                                            pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                            pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                             pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                             pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                             pWordApp.Selection.InsertAfter((T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -832,7 +832,7 @@ namespace DorraVan
                                 pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                 pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-                                pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                 pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                 pWordApp.Selection.InsertAfter(T.mTax.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -963,7 +963,7 @@ namespace DorraVan
                                     pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                     pWordApp.Selection.Cells.VerticalAlignment =
                                         WdCellVerticalAlignment.wdCellAlignVerticalTop;
-                                    pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                    pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                     pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                     pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                     pWordApp.Selection.InsertAfter(T.mTax.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -1140,7 +1140,7 @@ namespace DorraVan
                                 pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                 pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-                                pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                 pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                 pWordApp.Selection.InsertAfter(T.mTax.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -1267,7 +1267,7 @@ namespace DorraVan
                                     pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
                                     pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                     pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-                                    pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                    pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                     pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                     pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                     pWordApp.Selection.InsertAfter(T.mTax.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -1658,8 +1658,8 @@ namespace DorraVan
                                 // cell.
                                 pWordApp.Selection.InsertAfter(System.Convert.ToChar(9).ToString());
                                 // The unit price here includes tax, unlike the other tables. A
-                                // zero quantity throws DivideByZeroException.
-                                pWordApp.Selection.InsertAfter((T.mAmount / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                // zero quantity prints the amount.
+                                pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? T.mAmount / T.mQuantity : T.mAmount).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                 pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                 pWordApp.Selection.InsertAfter(System.Convert.ToChar(9).ToString());

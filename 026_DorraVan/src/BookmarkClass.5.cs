@@ -269,7 +269,7 @@ namespace DorraVan
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 												//DonT round the excl amounts
-												pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)(T.mQuantity)).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+												pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)(T.mQuantity) : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 												pWordApp.Selection.InsertAfter(T.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -279,7 +279,7 @@ namespace DorraVan
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 												//DonT round the excl amounts
-												pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+												pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 												pWordApp.Selection.InsertAfter(T.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -289,7 +289,7 @@ namespace DorraVan
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 												//DonT round the excl amounts
-												pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+												pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 												pWordApp.Selection.InsertAfter(T.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -315,7 +315,7 @@ namespace DorraVan
 										if (pDocName == "Template3.doc")
 										{
 											//if we are doing template3, i.e. disposable invoice template then we use the total
-											pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)(T.mQuantity)).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+											pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)(T.mQuantity) : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 											pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 											pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 											pWordApp.Selection.InsertAfter((T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -488,7 +488,7 @@ namespace DorraVan
 												pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-												pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)(T.mQuantity)).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+												pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)(T.mQuantity) : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 												pWordApp.Selection.InsertAfter(T.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -497,7 +497,7 @@ namespace DorraVan
 												pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-												pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)(T.mQuantity)).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+												pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)(T.mQuantity) : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 												pWordApp.Selection.InsertAfter(T.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -506,7 +506,7 @@ namespace DorraVan
 												pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-												pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)(T.mQuantity)).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+												pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)(T.mQuantity) : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 												pWordApp.Selection.InsertAfter(T.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -526,7 +526,7 @@ namespace DorraVan
 										if (pDocName == "Template3.doc")
 										{
 											//if we are doing template3, i.e. disposable invoice template then we use the total
-											pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)(T.mQuantity)).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+											pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)(T.mQuantity) : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 
 											pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 											pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
@@ -877,7 +877,7 @@ namespace DorraVan
 									pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
 									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 									pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-									pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)(T.mQuantity)).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+									pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)(T.mQuantity) : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 
 									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 									pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
@@ -1014,7 +1014,7 @@ namespace DorraVan
 									pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
 									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 									pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-									pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)(T.mQuantity)).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+									pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)(T.mQuantity) : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 									pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 									pWordApp.Selection.InsertAfter(T.mTax.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -1196,7 +1196,7 @@ namespace DorraVan
 									pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
 									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 									pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-									pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)(T.mQuantity)).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+									pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)(T.mQuantity) : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 
 									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 									pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
@@ -1329,7 +1329,7 @@ namespace DorraVan
 									pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
 									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 									pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-									pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)(T.mQuantity)).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+									pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)(T.mQuantity) : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 
 									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 									pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
@@ -1732,7 +1732,7 @@ namespace DorraVan
 								// A tab goes before each amount, so the amount aligns to the
 								// cell's tab stop.
 								pWordApp.Selection.InsertAfter("\t");
-								pWordApp.Selection.InsertAfter((T.mAmount / (decimal)T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+								pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? T.mAmount / (decimal)T.mQuantity : T.mAmount).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 								pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 								pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 								pWordApp.Selection.InsertAfter("\t");
