@@ -401,6 +401,7 @@ namespace DorraVan
                                     pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                     pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                     pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
+                                    if (bkMarks.Name == "TR_001v5") pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                     pWordApp.Selection.InsertAfter(p.mAmount.ToString("0.00"));
                                     pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
                                     }

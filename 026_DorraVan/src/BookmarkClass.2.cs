@@ -243,10 +243,11 @@ namespace DorraVan
                                     pWordApp.Selection.InsertAfter(mTrans.mDescription);
                                     pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                     // In v2 and v3 there is no tax column, so these tabs skip
-                                    // folio and quantity only. A v5 template gets no tax value on
-                                    // these lines, and the amount shifts one column left.
+                                    // folio and quantity only. A v5 template skips its tax column
+                                    // too.
                                     pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                     pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
+                                    if (mark.Name == "TR_001v5") pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                     pWordApp.Selection.InsertAfter(mTrans.mAmount.ToString("0.00"));
                                     pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
                                 }
@@ -559,7 +560,7 @@ namespace DorraVan
                                     // the amount divided by the quantity. For example, 300.00 over
                                     // 3 nights gives 100.00. Other product lines leave that column
                                     // empty, but the tab after it keeps the total aligned.
-                                    if (SdlCache.IsAccommodation(mTrans.mProductID))
+                                    if (SdlCache.IsAccommodation(mTrans.mProductID) && mTrans.mQuantity != 0)
                                     {
                                         pWordApp.Selection.InsertAfter((mTrans.mAmount / mTrans.mQuantity).ToString("" + SdlCache.ActiveVenueCurrencySymbol + "0.00"));
                                     }

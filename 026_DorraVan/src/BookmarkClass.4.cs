@@ -363,6 +363,7 @@ namespace DorraVan
                                     pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                     pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                     pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
+                                    if (bm.Name == "TR_001v5") pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                     pWordApp.Selection.InsertAfter(T.mAmount.ToString("0.00"));
                                     pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
                                 }
