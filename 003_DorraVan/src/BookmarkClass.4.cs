@@ -709,9 +709,9 @@ namespace DorraVan
                                                 // value by product, and accommodation lines by
                                                 // product type.
                                                 if (SdlCache.IsTypeNonAccommodation(ProductTypeID))
-                                                    Pkg = tMR.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID).mInvoiceDescription;
+                                                    Pkg = tMR.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID)?.mInvoiceDescription;
                                                 else
-                                                    Pkg = tMR.mRateVals.FirstOrDefault(p => p.mProductTypeID == ProductTypeID).mInvoiceDescription;
+                                                    Pkg = tMR.mRateVals.FirstOrDefault(p => p.mProductTypeID == ProductTypeID)?.mInvoiceDescription;
                                             }
 
                                             if (!string.IsNullOrEmpty(Pkg))
@@ -839,9 +839,9 @@ namespace DorraVan
                                             if (T.mLevyID <= 0)
                                             {
                                                 if (SdlCache.IsTypeNonAccommodation(ProductTypeID))
-                                                    Pkg = tMR.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID).mInvoiceDescription;
+                                                    Pkg = tMR.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID)?.mInvoiceDescription;
                                                 else
-                                                    Pkg = tMR.mRateVals.FirstOrDefault(p => p.mProductTypeID == ProductTypeID).mInvoiceDescription;
+                                                    Pkg = tMR.mRateVals.FirstOrDefault(p => p.mProductTypeID == ProductTypeID)?.mInvoiceDescription;
                                             }
                                             pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                             if (!string.IsNullOrEmpty(Pkg))

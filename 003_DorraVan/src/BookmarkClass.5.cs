@@ -377,12 +377,12 @@ namespace DorraVan
                                             {
                                                 if (SdlCache.IsTypeNonAccommodation(transProductTypeID))
                                                     tgtRate =
-                                                        rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID).
+                                                        rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID)?.
                                                             mInvoiceDescription;
                                                 else
                                                     tgtRate =
                                                         rates.mRateVals.FirstOrDefault(
-                                                            p => p.mProductTypeID == transProductTypeID).mInvoiceDescription;
+                                                            p => p.mProductTypeID == transProductTypeID)?.mInvoiceDescription;
                                             }
                                             pWordApp.Selection.Cells.VerticalAlignment =
                                                 WdCellVerticalAlignment.wdCellAlignVerticalTop;
@@ -758,12 +758,12 @@ namespace DorraVan
                                         {
                                             if (SdlCache.IsTypeNonAccommodation(transProductTypeID))
                                                 tgtRate =
-                                                    rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID).
+                                                    rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID)?.
                                                         mInvoiceDescription;
                                             else
                                                 tgtRate =
                                                     rates.mRateVals.FirstOrDefault(
-                                                        p => p.mProductTypeID == transProductTypeID).mInvoiceDescription;
+                                                        p => p.mProductTypeID == transProductTypeID)?.mInvoiceDescription;
                                         }
 
                                         if (!string.IsNullOrEmpty(tgtRate))
@@ -890,12 +890,12 @@ namespace DorraVan
                                                 if (SdlCache.IsTypeNonAccommodation(transProductTypeID))
                                                     target =
                                                         rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID)
-                                                            .mInvoiceDescription;
+                                                            ?.mInvoiceDescription;
                                                 else
                                                     target =
                                                         rates.mRateVals.FirstOrDefault(
                                                             p => p.mProductTypeID == transProductTypeID)
-                                                            .mInvoiceDescription;
+                                                            ?.mInvoiceDescription;
                                             }
                                             if (!string.IsNullOrEmpty(target))
                                             {
@@ -1069,12 +1069,12 @@ namespace DorraVan
                                         {
                                             if (SdlCache.IsTypeNonAccommodation(transProductTypeID))
                                                 tgtRate =
-                                                    rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID).
+                                                    rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID)?.
                                                         mInvoiceDescription;
                                             else
                                                 tgtRate =
                                                     rates.mRateVals.FirstOrDefault(
-                                                        p => p.mProductTypeID == transProductTypeID).mInvoiceDescription;
+                                                        p => p.mProductTypeID == transProductTypeID)?.mInvoiceDescription;
                                         }
                                         if (!string.IsNullOrEmpty(tgtRate))
                                         {
@@ -1195,12 +1195,12 @@ namespace DorraVan
                                                 if (SdlCache.IsTypeNonAccommodation(transProductTypeID))
                                                     target =
                                                         rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID)
-                                                            .mInvoiceDescription;
+                                                            ?.mInvoiceDescription;
                                                 else
                                                     target =
                                                         rates.mRateVals.FirstOrDefault(
                                                             p => p.mProductTypeID == transProductTypeID)
-                                                            .mInvoiceDescription;
+                                                            ?.mInvoiceDescription;
                                             }
                                             if (!string.IsNullOrEmpty(target))
                                             {
@@ -1583,12 +1583,12 @@ namespace DorraVan
                                         {
                                             if (SdlCache.IsTypeNonAccommodation(transProductTypeID))
                                                 target =
-                                                    rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID).
+                                                    rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID)?.
                                                         mInvoiceDescription;
                                             else
                                                 target =
                                                     rates.mRateVals.FirstOrDefault(
-                                                        p => p.mProductTypeID == transProductTypeID).mInvoiceDescription;
+                                                        p => p.mProductTypeID == transProductTypeID)?.mInvoiceDescription;
                                         }
                                         if (!string.IsNullOrEmpty(target))
                                         {

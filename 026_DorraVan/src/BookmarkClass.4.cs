@@ -657,8 +657,8 @@ namespace DorraVan
                                             // product type, so every product of one type shares a
                                             // description.
                                             if (SdlCache.IsTypeNonAccommodation(productTypeId))
-                                                vPackageDetailsS = rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID).mInvoiceDescription;
-                                            else vPackageDetailsS = rates.mRateVals.FirstOrDefault(p => p.mProductTypeID == productTypeId).mInvoiceDescription;
+                                                vPackageDetailsS = rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID)?.mInvoiceDescription;
+                                            else vPackageDetailsS = rates.mRateVals.FirstOrDefault(p => p.mProductTypeID == productTypeId)?.mInvoiceDescription;
                                         }
 
                                         if (!string.IsNullOrEmpty(vPackageDetailsS))
@@ -806,8 +806,8 @@ namespace DorraVan
                                         if (T.mLevyID <= 0)
                                         {
                                             if (SdlCache.IsTypeNonAccommodation(productTypeId))
-                                                vPackageDetailsStr = rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID).mInvoiceDescription;
-                                            else vPackageDetailsStr = rates.mRateVals.FirstOrDefault(p => p.mProductTypeID == productTypeId).mInvoiceDescription;
+                                                vPackageDetailsStr = rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID)?.mInvoiceDescription;
+                                            else vPackageDetailsStr = rates.mRateVals.FirstOrDefault(p => p.mProductTypeID == productTypeId)?.mInvoiceDescription;
                                         }
 
                                         pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;

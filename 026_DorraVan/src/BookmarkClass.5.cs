@@ -1536,8 +1536,7 @@ namespace DorraVan
 								var temporaryLevyId = -1;
 								decimal levyAmount = 0;
 								// Every levy on T that is not yet written is summed across all
-								// transactions. The summed amount then goes on one row named after
-								// the last new levy found on T.
+								// transactions and goes on a row of its own.
 								foreach (var trx in T.mTransacts)
 								{
 									if (trx.LevyID > 0)
@@ -1547,6 +1546,7 @@ namespace DorraVan
 											continue;
 										}
 										temporaryLevyId = trx.LevyID;
+										levyAmount = 0;
 										levyDic.Add(trx.LevyID);
 
 										foreach (var trx2 in pTrans)
@@ -1559,27 +1559,27 @@ namespace DorraVan
 												}
 											}
 										}//Second foreach to check for all trans relating to a levy type
-									}
-								}
 
-								// Zero or negative levy sums get no row, but their ids stay marked
-								// as written.
-								if (levyAmount > 0)
-								{
-									levyCount = levyCount + 1;
-									// After the row insert, one move left and four moves right
-									// reach the label column of the new row, with the amount in
-									// the next cell. The same walk repeats for every row appended
-									// below.
-									pWordApp.Selection.InsertRowsBelow(ref objMissing);
-									pWordApp.Selection.MoveLeft(ref wdCellVar, ref objMissing, ref wdNormalMode);
-									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
-									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
-									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
-									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
-									pWordApp.Selection.InsertAfter(SdlCache.GetLevyName(temporaryLevyId));
-									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
-									pWordApp.Selection.InsertAfter(getAmountString(levyAmount));
+										// Each new levy gets its own row. Zero or negative levy sums get
+										// no row, but their ids stay marked as written.
+										if (levyAmount > 0)
+										{
+											levyCount = levyCount + 1;
+											// After the row insert, one move left and four moves right
+											// reach the label column of the new row, with the amount in
+											// the next cell. The same walk repeats for every row appended
+											// below.
+											pWordApp.Selection.InsertRowsBelow(ref objMissing);
+											pWordApp.Selection.MoveLeft(ref wdCellVar, ref objMissing, ref wdNormalMode);
+											pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
+											pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
+											pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
+											pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
+											pWordApp.Selection.InsertAfter(SdlCache.GetLevyName(temporaryLevyId));
+											pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
+											pWordApp.Selection.InsertAfter(getAmountString(levyAmount));
+										}
+									}
 								}
 							}
 						}
