@@ -270,12 +270,11 @@ namespace DorraVan
                                             pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
                                         }
 
-                                        // The running Balance takes the full expense amount, while
-                                        // the printed balance and both out totals use the amount
-                                        // minus allocations. For example, an expense of 150 with
-                                        // 50 allocated raises Balance by 150, prints 100 as its
+                                        // As with payments, only the unallocated remainder moves
+                                        // the balance. For example, an expense of 150 with 50
+                                        // allocated raises Balance by 100, prints 100 as its
                                         // amount, and adds 100 to pBalance and pUnAllocated.
-                                        Balance = Balance + tran.mAmount;
+                                        Balance = Balance + tran.mAmount - allocAdjustment;
                                         pWordApp.Selection.InsertAfter(tran.mDate != System.Data.SqlTypes.SqlDateTime.MinValue.Value ? tran.mDate.ToString("dd MMMM yy") : "");
                                         pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString()); //Tab
                                         pWordApp.Selection.InsertAfter("");
@@ -285,10 +284,7 @@ namespace DorraVan
                                         pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString()); //Tab
                                         pWordApp.Selection.InsertAfter((tran.mAmount - allocAdjustment).ToString("0.00"));
                                         pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString()); //Tab
-                                        // The printed figure subtracts this row's allocation only.
-                                        // Rows printed later show Balance without that
-                                        // subtraction.
-                                        pWordApp.Selection.InsertAfter((Balance - allocAdjustment).ToString("0.00"));
+                                        pWordApp.Selection.InsertAfter(Balance.ToString("0.00"));
                                         pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
                                         pBalance = pBalance + tran.mAmount + allocAdjustment * (-1);
                                         pUnAllocated = pUnAllocated + tran.mAmount + allocAdjustment * (-1);
