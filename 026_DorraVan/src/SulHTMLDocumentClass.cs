@@ -692,7 +692,7 @@ namespace DorraVan
                                 "<p>" + tRateName + "<p/>" +
                                 "</td>";
                             else
-                                tInv += "<br /> <td width=10% valign=middle><small>" + tRateName + "</small></td>";
+                                tInv += "<td width=30% valign=middle><small>" + tTran.mDescription + "</small></td>";
                         }
 
 
