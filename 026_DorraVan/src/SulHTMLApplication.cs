@@ -147,10 +147,10 @@ namespace DorraVan
                                 s = "";
                                 foreach (string sval in slist)
                                 {
-                                    // Values are joined with commas as they stand, without
-                                    // quoting, so a value containing a comma or line break shifts
-                                    // later columns.
-                                    s = s + "," + sval;
+                                    // Values are joined with commas. A value containing a comma,
+                                    // quote or line break is wrapped in double quotes, with inner
+                                    // quotes doubled.
+                                    s = s + "," + ((sval.Contains(",") || sval.Contains("\"") || sval.Contains("\n") || sval.Contains("\r")) ? "\"" + sval.Replace("\"", "\"\"") + "\"" : sval);
                                 }
                                 // Drops the leading comma added before the first value; an empty
                                 // row is written as a blank line.
