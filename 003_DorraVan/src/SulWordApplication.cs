@@ -942,11 +942,13 @@ namespace DorraVan
 			if (mWordArray == null) return ;
 			for(int a=0;a < mWordArray.Count;a++)
 			{
-				// A null value leaves replaceText empty but never runs Execute, so its field stays
-				// in the document unchanged.
+				// A null value blanks its field.
 				if (mWordArray[a].valueObject == null)
 				{
 					replaceText = "" ;
+					findText = mWordArray[a].nameString.Trim() ;
+					mWordApp.Selection.Find.Execute(ref findText, ref missing, ref find, ref missing, ref missing, ref missing,
+						ref find, ref replace, ref missing, ref replaceText, ref match, ref missing, ref missing, ref missing, ref missing);
 				}
 				else
 				{
@@ -1040,6 +1042,7 @@ namespace DorraVan
 			for(int a=0;a < mWordArray.Count;a++)
 			{
 				if (mWordArray[a].valueObject == null){
+					pHTML = pHTML.Replace(mWordArray[a].nameString.Trim(), "") ;
 				}
 				else
 					pHTML = pHTML.Replace(mWordArray[a].nameString.Trim(), mWordArray[a].valueObject.ToString().Replace("\n", "<br>").Trim()) ;
