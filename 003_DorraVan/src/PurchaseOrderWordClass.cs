@@ -234,6 +234,7 @@ namespace DorraVan
                 if (mWordArray[i].valueObject == null)
                 {
                     valueToFind = "";
+                    mWordApp.Selection.Find.Execute(mWordArray[i].nameString.Trim(), missing, forward, missing, missing, missing, forward, matchMaxWords, missing, valueToFind, none, missing, missing, missing, missing);
                     continue;
                 }
                 else

@@ -207,11 +207,14 @@ namespace DorraVan
 
             for (pos = 0; pos < mWordArray.Count; pos++)
             {
-                // An entry with a null value is skipped, so its merge name stays visible in the
-                // document.
+                // An entry with a null value blanks its merge name.
                 if (mWordArray[pos].valueObject == null)
                 {
                     replaceText = "";
+                    findText = mWordArray[pos].nameString.Trim();
+                    mWordApp.Selection.Find.Execute(ref findText, ref trueObject, ref falseObject, ref trueObject, ref trueObject, ref trueObject,
+                                                   ref falseObject, ref replace2, ref trueObject, ref replaceText, ref find1, ref trueObject,
+                                                   ref trueObject, ref trueObject, ref trueObject);
                     continue;
                 }
 

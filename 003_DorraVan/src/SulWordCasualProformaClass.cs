@@ -211,10 +211,14 @@ namespace DorraVan
             if (mWordArray == null) return;
             for (pos = 0; pos < mWordArray.Count; pos++)
             {
-                // Null values are skipped, leaving the merge name in the document as it is.
+                // A null value blanks its merge name.
                 if (mWordArray[pos].valueObject == null)
                 {
                     replaceText = "";
+                    findText = mWordArray[pos].nameString.Trim();
+                    mWordApp.Selection.Find.Execute(ref findText, ref trueObject, ref falseObject, ref trueObject, ref trueObject, ref trueObject,
+                                                   ref falseObject, ref replace2, ref trueObject, ref replaceText, ref find1, ref trueObject,
+                                                   ref trueObject, ref trueObject, ref trueObject);
                     continue;
                 }
 

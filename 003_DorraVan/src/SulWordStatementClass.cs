@@ -246,11 +246,15 @@ namespace DorraVan
             if (mWordArray == null) return;
             for (int i = 0; i < mWordArray.Count; i++)
             {
-                // A null value leaves FindText from the previous entry, and nothing is executed
-                // for this one.
+                // A null value blanks its field.
                 if (mWordArray[i].valueObject == null)
                 {
                     ReplaceWith = "";
+                    FindText = mWordArray[i].nameString.Trim();
+                    mWordApp.Selection.Find.Execute(ref FindText, ref mFindFalse,
+                        ref mFindTrue, ref mFindFalse, ref mFindFalse, ref mFindFalse, ref
+                        mFindTrue, ref mWdReplaceOne, ref mFindFalse, ref
+                        ReplaceWith, ref mWdFindStop, ref mFindFalse, ref mFindFalse, ref mFindFalse, ref mFindFalse);
                 }
                 else
                 {
