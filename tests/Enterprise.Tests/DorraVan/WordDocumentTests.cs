@@ -222,5 +222,18 @@ namespace Enterprise.Tests.DorraVan
             Assert.Equal(new[] { "Guest,Room", "", "Ann Smith,12" }, File.ReadAllLines(Directory.GetFiles(reports + "Custom/Temp", "Arrivals_*.csv").Single()));
             SulExcelApplication1.mReportFormatType = ReportFormatTypes.MSExcel;
         }
+
+        [Fact]
+        public void CsvReportQuotesAValueHoldingAComma()
+        {
+            SulExcelApplication1.mReportFormatType = ReportFormatTypes.CSV;
+            var report = new SulExcelApplication1("Guests");
+            report.setCellValue(1, 1, "Smith, Ann");
+            report.setCellValue(1, 2, "12");
+            try { report.showExcel(); }
+            catch (System.ComponentModel.Win32Exception) { } // no program here opens a .csv
+            finally { SulExcelApplication1.mReportFormatType = ReportFormatTypes.MSExcel; }
+            Assert.Equal(new[] { "\"Smith, Ann\",12" }, File.ReadAllLines(Directory.GetFiles(reports + "Custom/Temp", "Guests_*.csv").Single()));
+        }
     }
 }
