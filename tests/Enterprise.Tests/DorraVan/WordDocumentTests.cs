@@ -169,6 +169,16 @@ namespace Enterprise.Tests.DorraVan
         }
 
         [Fact]
+        public void Version6InvoiceLineOfNoQuantityIsWrittenWithItsAmount()
+        {
+            venue(v => { v.InvoiceFormat = InvoiceFormatClass.InvVer6Word; v.WordInvoiceTemplate = 6; });
+            List<BrameviaTransaction> trans = sale("Corkage", 50m, 0m, 52);
+            trans[0].Quantity = 0;
+            new SulWordCasualInvoiceClass(42, trans, true, "12", "Sit Down: Table 4");
+            Assert.Contains("01/03/2026 | Corkage | 0 | R50.00 | R50.00 | ", Text(made("Template6_-1_", "Corkage")));
+        }
+
+        [Fact]
         public void HtmlInvoicesAreTaxInvoicesWrittenAndShown()
         {
             venue(v => { v.InvoiceFormat = InvoiceFormatClass.InvNewHTML; v.InvoiceHeader = "TAX INVOICE"; });
