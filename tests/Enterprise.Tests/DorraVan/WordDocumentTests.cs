@@ -191,6 +191,17 @@ namespace Enterprise.Tests.DorraVan
         }
 
         [Fact]
+        public void HtmlInvoiceSummarisingPackagesKeepsTheDescriptionOfAChargeWithoutPackageDetails()
+        {
+            venue(v => { v.InvoiceFormat = InvoiceFormatClass.InvNewHTML; v.InvoicePackage = v.InvoiceSummarisePackages = true; });
+            List<BrameviaTransaction> trans = sale("Dinner for two", 230m, 30m, 20);
+            trans[0].PackageID = 0;
+            try { new SulWordCasualInvoiceClass(stay(503).ReservationID, 43, trans); }
+            finally { venue(v => v.InvoicePackage = v.InvoiceSummarisePackages = false); }
+            Assert.Contains("<td width=30% valign=middle><small>Dinner for two</small></td>", File.ReadAllText(made("", "Dinner for two", ".html")));
+        }
+
+        [Fact]
         public void PdfInvoiceIsWrittenInTempUnderItsOwnName()
         {
             venue(v => v.InvoiceFormat = InvoiceFormatClass.InvPDF);
