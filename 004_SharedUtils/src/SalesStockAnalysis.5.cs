@@ -242,15 +242,16 @@ namespace SharedUtils
                                 // quantity. For example 0.5 units per serving and 4 servings sold
                                 // add 2 to Sales. The recipe quantity is already negated for
                                 // reversed transactions.
+                                decimal previousSales = stockCloseByPoductStruct.Sales;
                                 stockCloseByPoductStruct.Sales += current.Units * SdlDB.SQLGetDecimal(dataRow[2]);
                                 // The recipe transaction's ID and storage area are used to find
                                 // this ingredient's cost within that sale, not the product's
                                 // general cost.
                                 object[] array = this.getRecipeProductCostSellingPrice(SdlDB.SQLGetId(dataRow[10]), current.ProductId, stockCloseByPoductStruct.Sales, SdlDB.SQLGetId(dataRow[11]));
-                                // The cost from array[0] is added to the running CostPrice. It is
-                                // then divided by the new Sales total, so the row ends up holding
-                                // a cost per unit.
-                                stockCloseByPoductStruct.CostPrice += Convert.ToDecimal(array[0]);
+                                // The cost from array[0] is added to the row's cost so far (its
+                                // per-unit CostPrice times the previous Sales). It is then divided
+                                // by the new Sales total, so the row ends up holding a cost per unit.
+                                stockCloseByPoductStruct.CostPrice = (previousSales > 0m ? stockCloseByPoductStruct.CostPrice * previousSales : stockCloseByPoductStruct.CostPrice) + Convert.ToDecimal(array[0]);
                                 decimal d = Convert.ToDecimal(stockCloseByPoductStruct.Sales);
                                 // A zero or negative Sales total, for example after reversals,
                                 // leaves the summed cost undivided so there is no division by
