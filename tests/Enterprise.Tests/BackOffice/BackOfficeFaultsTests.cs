@@ -69,6 +69,24 @@ namespace Enterprise.Tests.BackOffice
         }
 
         [Fact]
+        public void AnalysisCostsProductsAfterOneNotTakenOffStock()
+        {
+            sql("INSERT INTO SdlProducts (ProductID,Name,ProductTypeID,IsRecipe,StockItem) VALUES (1002,'Tonic',1,0,1),(1003,'Lime',1,0,1); INSERT INTO SdTransactions (ProductID,Quantity,Amount,SalesReconID,StorageAreaID,StockUpdated) VALUES (1002,2,40,9,1,'0');" +
+                "INSERT INTO SdClosingStock (DayEndID,ProductID,UnitsAvailable,CostPrice) VALUES (9,1003,5,4); INSERT INTO SdlIssuedStock (ProductID,Quantity,DateIssued,StorageAreaID) VALUES (1003,1,@0,1)", today.AddMinutes(30));
+            try
+            {
+                new SdlCache(true);
+                new SalesStockAnalysis(SalesStockAnalysis.reportType.Product, new SalesStockAnalysis.StockAnalysisDayEndDetails { FirstSalesReconID = 9, LastSalesReconID = 9, StartDate = today, EndDate = today.AddHours(1) });
+                var r = workbook("*By Product").RowsUsed().Single(x => x.Cell(1).GetString() == "Lime");
+                Assert.Equal(new[] { 4m, 20m }, new[] { r.Cell(7).GetValue<decimal>(), r.Cell(10).GetValue<decimal>() });
+            }
+            finally
+            {
+                sql("DELETE FROM SdlProducts WHERE ProductID IN (1002,1003); DELETE FROM SdTransactions WHERE ProductID=1002; DELETE FROM SdClosingStock WHERE ProductID=1003; DELETE FROM SdlIssuedStock WHERE ProductID=1003");
+            }
+        }
+
+        [Fact]
         public void RestoreUndoesADelete()
         {
             SdlDB.DataBaseBackupLocal(1);
