@@ -111,5 +111,28 @@ namespace Enterprise.Tests.BackOffice
             s.GetBackups(1).First().Delete();
             Assert.Equal(1, s.CountRows("SdlProducts", "WHERE ProductID=41"));
         }
+
+        [Fact]
+        public void TwoTerminalsAddedInOneSessionAreBothKept()
+        {
+            sql("INSERT INTO SdlPOSRevenueCentres (POSRevenueID,Name,IsActive) VALUES (5,'Bar',1)");
+            s.LoadCache();
+            new SdlCache(true);
+            try
+            {
+                using (var form = new SuhTerminalsForm())
+                    foreach (string no in new[] { "T8", "T9" })
+                    {
+                        field<TextBox>(form, "NameTextBox").Text = "Till " + no;
+                        field<TextBox>(form, "NumberTextBox").Text = no;
+                        click(form, "SaveButton_Click");
+                    }
+                Assert.Equal(new object[] { "Till T8", "Till T9" }, s.GetDataSet1("SELECT TerminalName FROM SdPosTerminals WHERE TerminalNo IN ('T8','T9') ORDER BY TerminalNo").Tables[0].Rows.Cast<System.Data.DataRow>().Select(r => r[0]));
+            }
+            finally
+            {
+                sql("DELETE FROM SdPosTerminals WHERE TerminalNo IN ('T8','T9');DELETE FROM SdlPOSRevenueCentres WHERE POSRevenueID=5");
+            }
+        }
     }
 }
