@@ -134,5 +134,21 @@ namespace Enterprise.Tests.BackOffice
                 sql("DELETE FROM SdPosTerminals WHERE TerminalNo IN ('T8','T9');DELETE FROM SdlPOSRevenueCentres WHERE POSRevenueID=5");
             }
         }
+
+        [Fact]
+        public void CashUpNumbersGivenOnOpeningAreNew()
+        {
+            sql("INSERT INTO SdTransactions (UserID,ProductID,Amount,Quantity,CashUpNumber,DateCashedUp,Comments) VALUES (1,40,25,1,1,@0,'numbered'),(1,40,25,1,NULL,@1,'unnumbered')", today.AddYears(-2), today.AddYears(-2).AddHours(1));
+            try
+            {
+                new SuhCashUp(1).Dispose();
+                object number = value("SELECT CashUpNumber FROM SdTransactions WHERE Comments='unnumbered'");
+                Assert.Equal(1, s.CountRows("SdTransactions", "WHERE CashUpNumber=" + number));
+            }
+            finally
+            {
+                sql("DELETE FROM SdTransactions WHERE Comments IN ('numbered','unnumbered')");
+            }
+        }
     }
 }
