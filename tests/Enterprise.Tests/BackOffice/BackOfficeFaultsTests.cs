@@ -150,5 +150,17 @@ namespace Enterprise.Tests.BackOffice
                 sql("DELETE FROM SdTransactions WHERE Comments IN ('numbered','unnumbered')");
             }
         }
+
+        [Fact]
+        public void ProductSelectClosedWithoutAddReturnsNothing()
+        {
+            using (var select = new SulProductSelect(new System.Collections.Generic.List<int>(), false, true, true, -1))
+            {
+                select.Show();
+                field<ListView>(select, "ProductListView").Items[0].Checked = true;
+                select.Close();
+                Assert.Null(select.SelectedIDs);
+            }
+        }
     }
 }
