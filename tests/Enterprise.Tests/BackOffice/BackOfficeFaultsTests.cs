@@ -162,5 +162,26 @@ namespace Enterprise.Tests.BackOffice
                 Assert.Null(select.SelectedIDs);
             }
         }
+
+        [Fact]
+        public void CashOnHandTotalsSkipACountWithoutDenomination()
+        {
+            sql("DELETE FROM SdlCashDenominations; INSERT INTO SdlCashDenominations (CashDenominationType,Value,IsActive) VALUES (2,10,1),(2,20,1)");
+            try
+            {
+                using (var cash = new SulCashOnHand("Ann"))
+                {
+                    DataGridView grid = field<DataGridView>(cash, "dataGridViewCashOnHand");
+                    grid.Rows[0].Cells[1].Value = "3";
+                    grid.Rows[0].Cells[3].Value = "2";
+                    grid.Rows[1].Cells[3].Value = "1";
+                    Assert.Equal(new object[] { "0.00", "40.00" }, new[] { grid.Rows[2].Cells[1].Value, grid.Rows[2].Cells[3].Value });
+                }
+            }
+            finally
+            {
+                sql("DELETE FROM SdlCashDenominations");
+            }
+        }
     }
 }
