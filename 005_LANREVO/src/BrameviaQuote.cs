@@ -356,7 +356,7 @@ namespace LANREVO
                 // is saved as midnight of that day.
                 cmd.Parameters.Add("@DateArrival", System.Data.SqlDbType.DateTime).Value = mDateArrival.Date;
                 cmd.Parameters.Add("@DateDeparture", System.Data.SqlDbType.DateTime).Value = mDateDeparture.Date;
-                cmd.Parameters.Add("@BookedByContactID", System.Data.SqlDbType.Int).Value = mBookedByContactID;
+                cmd.Parameters.Add("@BookedByContactID", System.Data.SqlDbType.Int).Value = SdlDB.SQLSetIdParm(mBookedByContactID);
 
                 // The creation time is set only on insert. The UPDATE text never touches
                 // DateCreated, so editing a quote keeps its original stamp.
@@ -368,8 +368,8 @@ namespace LANREVO
                 // The UPDATE text binds all parameters by name. The INSERT sets @DateCreated only
                 // when isInsert is true.
                 cmd.Parameters.Add("@ConfTypeID", System.Data.SqlDbType.Int).Value = mConfTypeID;
-                // Custom rate, referral and venue IDs pass through SQLSetIdParm, while
-                // BookedByContactID is sent as its raw value, including -1.
+                // Custom rate, referral and venue IDs pass through SQLSetIdParm, as
+                // BookedByContactID does.
                 cmd.Parameters.Add("@CustomRateID", System.Data.SqlDbType.Int).Value = SdlDB.SQLSetIdParm(mCustomRateID);
                 cmd.Parameters.Add("@ReferralID", System.Data.SqlDbType.Int).Value = SdlDB.SQLSetIdParm(mReferralID);
                 cmd.Parameters.Add("@VenueID", System.Data.SqlDbType.Int).Value = SdlDB.SQLSetIdParm(mVenueID);
