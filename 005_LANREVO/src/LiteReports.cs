@@ -452,7 +452,7 @@ namespace LANREVO {
 				System.Data.SqlClient.SqlCommand sqlComm = new System.Data.SqlClient.SqlCommand(sqlQuery, sqlConn);
 				sqlComm.Parameters.Add("@VenueID", System.Data.SqlDbType.Int).Value = pVenueID;
 				sqlComm.Parameters.Add("@startDate", System.Data.SqlDbType.DateTime).Value = pStartDate.Date;
-				sqlComm.Parameters.Add("@endDate", System.Data.SqlDbType.DateTime).Value = pEndDate.AddDays(1).AddSeconds(-1).Date;
+				sqlComm.Parameters.Add("@endDate", System.Data.SqlDbType.DateTime).Value = pEndDate.Date.AddDays(1).AddSeconds(-1);
 				new System.Data.SqlClient.SqlDataAdapter(sqlComm).Fill(tmpData);
 				sqlConn.Close();
 
@@ -507,7 +507,7 @@ namespace LANREVO {
 				System.Data.SqlClient.SqlCommand sqlComm = new System.Data.SqlClient.SqlCommand(sqlQuery, sqlConn);
 				sqlComm.Parameters.Add("@VenueID", System.Data.SqlDbType.Int).Value = pVenueID;
 				sqlComm.Parameters.Add("@startDate", System.Data.SqlDbType.DateTime).Value = pStartDate.Date;
-				sqlComm.Parameters.Add("@endDate", System.Data.SqlDbType.DateTime).Value = pEndDate.AddDays(1).AddSeconds(-1).Date;
+				sqlComm.Parameters.Add("@endDate", System.Data.SqlDbType.DateTime).Value = pEndDate.Date.AddDays(1).AddSeconds(-1);
 				new System.Data.SqlClient.SqlDataAdapter(sqlComm).Fill(tmpData);
 				sqlConn.Close();
 
@@ -716,7 +716,7 @@ namespace LANREVO {
 				System.Data.SqlClient.SqlCommand sqlComm = new System.Data.SqlClient.SqlCommand(sqlQuery, sqlConn);
 				sqlComm.Parameters.Add("@VenueID", System.Data.SqlDbType.Int).Value = pVenueID;
 				sqlComm.Parameters.Add("@StartDate", System.Data.SqlDbType.DateTime).Value = pStartDate.Date;
-				sqlComm.Parameters.Add("@EndDate", System.Data.SqlDbType.DateTime).Value = pEndDate.AddDays(1).AddSeconds(-1).Date;
+				sqlComm.Parameters.Add("@EndDate", System.Data.SqlDbType.DateTime).Value = pEndDate.Date.AddDays(1).AddSeconds(-1);
 				new System.Data.SqlClient.SqlDataAdapter(sqlComm).Fill(tmpData);
 				sqlConn.Close();
 
