@@ -62,6 +62,16 @@ namespace Enterprise.Tests.LANREVO
         }
 
         [Fact]
+        public void WaitlistRoomKeepsItsPricePerDay()
+        {
+            var entry = new BrameviaWaitlist(-1) { ContactID = 12, UserID = 7, ChannelID = Channel, VenueID = mDb.NewVenue(), DateArrival = new DateTime(2024, 6, 1), DateDeparture = new DateTime(2024, 6, 3),
+                AccProducts = new System.Collections.Generic.List<BrameviaWaitlist.BrameviaWaitlistProduct> { new BrameviaWaitlist.BrameviaWaitlistProduct { ProductID = 101, Adults = 2, Accommodation = true, PricePerDayUnit = 450.50m } } };
+            Assert.True(entry.save());
+
+            Assert.Equal(450.50m, Assert.Single(new BrameviaWaitlist(entry.WaitlistID).AccProducts).PricePerDayUnit);
+        }
+
+        [Fact]
         public void FreeRoomsAreBundledIntoRunsOfOneCount()
         {
             int venue = mDb.NewVenue();
