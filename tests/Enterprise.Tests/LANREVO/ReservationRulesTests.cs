@@ -45,6 +45,16 @@ namespace Enterprise.Tests.LANREVO
         }
 
         [Fact]
+        public void AWeekOfOnePriceIsSentAsOneWeekDayBundle()
+        {
+            var start = DateTime.Today.AddDays(1);
+
+            var bundle = Assert.Single(BrameviaRate.bundleRates(UnitRate(start, 100, 100, 100, 100, 100, 100, 100), (int)SdlDB.ChannelID.BookingCom, true));
+
+            Assert.Equal(new object[] { start, start.AddDays(6), 100m, 7 }, new object[] { bundle.StartDate, bundle.EndDate, bundle.WeekDayRates[0].Unit, bundle.WeekDayRates[0].DayOfWeeks.Count });
+        }
+
+        [Fact]
         public void PastAndUnpricedDaysAreNotSent()
         {
             var start = DateTime.Today.AddDays(-1);
