@@ -72,6 +72,28 @@ namespace Enterprise.Tests.LANREVO
         }
 
         [Fact]
+        public void ClosingDaysKeepsTheEarlierDaysOfAnOverlappedOpenRule()
+        {
+            int venue = mDb.NewVenue();
+            DateTime day = DateTime.Today.AddDays(5);
+            CrsDatabase.Exec("INSERT INTO SdRateRules (VenueID,ChannelID,RuleType,RuleValue,FromDate,ToDate,PublicRateID,CompanyRateID,ProductTypeID,Updated,DateCreated,OffsetType,IsActive) " +
+                "VALUES (@p0,@p1,@p2,0,@p3,@p4,@p5,0,@p6,1,@p7,'',1)", venue, Channel, (int)SdlDB.RateRuleType.Closed, day, day.AddDays(7), RateName, RoomType, DateTime.Now);
+
+            Assert.True(RateRule.DeactivateOldRules(new RateRule.Rule { VenueID = venue, ChannelID = Channel, RuleType = (int)SdlDB.RateRuleType.Closed, RuleValue = 1,
+                FromDate = day.AddDays(4), ToDate = day.AddDays(11), PublicRateID = RateName, ProductTypeID = RoomType }));
+
+            var rules = new DataTable();
+            using (var conn = SdlDB.newConnection())
+            using (var cmd = new System.Data.SqlClient.SqlCommand("SELECT FromDate,ToDate,IsActive FROM SdRateRules WHERE VenueID=@p0 ORDER BY RateRuleID", conn))
+            {
+                cmd.Parameters.AddWithValue("@p0", venue);
+                new System.Data.SqlClient.SqlDataAdapter(cmd).Fill(rules);
+            }
+            Assert.Equal(new[] { (day, day.AddDays(7), false), (day, day.AddDays(3), true) },
+                rules.Rows.Cast<DataRow>().Select(r => ((DateTime)r[0], (DateTime)r[1], (bool)r[2])));
+        }
+
+        [Fact]
         public void FreeRoomsAreBundledIntoRunsOfOneCount()
         {
             int venue = mDb.NewVenue();
