@@ -940,9 +940,7 @@ namespace LANREVO
               img.ImageID = dr.GetInt32(0);
               img.Image = (Byte[])dr.GetValue(1);
               img.FileSize = dr.GetInt32(2);
-              // No null check here: a null PMSImageID makes GetString throw and the whole load
-              // fail.
-              img.PMSImageID = Convert.ToInt32(dr.GetString(3));
+              img.PMSImageID = dr.IsDBNull(3) ? -1 : Convert.ToInt32(dr.GetString(3));
               img.BDCTagID = dr.IsDBNull(4) ? -1 : dr.GetInt32(4);
               img.VenueID = pVenueID;
               retVal.Add(img);
