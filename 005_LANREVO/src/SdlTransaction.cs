@@ -1929,30 +1929,31 @@ namespace LANREVO {
 									tran = getPackageProductTrans(res, pUserID, false, pAccomTax, pLevy1Percentage, pLevy2Percentage, pLevy1RateType, pLevy2RateType, s, qty, price, val.mProductID);
 									trans.Add(tran);
 								} else {
+									int baseQty = qty;
 									if (res.Adults > 0) {
 										price = val.mAdultpp[res.DateArrival.Day - 1];
-										qty = (qty * res.Adults);
+										qty = (baseQty * res.Adults);
 										s = " - per Adult";
 										tran = getPackageProductTrans(res, pUserID, false, pAccomTax, pLevy1Percentage, pLevy2Percentage, pLevy1RateType, pLevy2RateType, s, qty, price, val.mProductID);
 										trans.Add(tran);
 									}
 									if (res.Child1 > 0) {
 										price = val.mChild1pp[res.DateArrival.Day - 1];
-										qty = (qty * res.Child1);
+										qty = (baseQty * res.Child1);
 										s = " - per child";
 										tran = getPackageProductTrans(res, pUserID, false, pAccomTax, pLevy1Percentage, pLevy2Percentage, pLevy1RateType, pLevy2RateType, s, qty, price, val.mProductID);
 										trans.Add(tran);
 									}
 									if (res.Child2 > 0) {
 										price = val.mChild2pp[res.DateArrival.Day - 1];
-										qty = (qty * res.Child2);
+										qty = (baseQty * res.Child2);
 										s = " - per child";
 										tran = getPackageProductTrans(res, pUserID, false, pAccomTax, pLevy1Percentage, pLevy2Percentage, pLevy1RateType, pLevy2RateType, s, qty, price, val.mProductID);
 										trans.Add(tran);
 									}
 									if (res.Child3 > 0) {
 										price = val.mChild3pp[res.DateArrival.Day - 1];
-										qty = (qty * res.Child3);
+										qty = (baseQty * res.Child3);
 										s = " - per child";
 										tran = getPackageProductTrans(res, pUserID, false, pAccomTax, pLevy1Percentage, pLevy2Percentage, pLevy1RateType, pLevy2RateType, s, qty, price, val.mProductID);
 										trans.Add(tran);
