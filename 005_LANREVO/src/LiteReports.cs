@@ -936,11 +936,11 @@ namespace LANREVO {
 			int Nights = 0;
 
 			// Check specifically which time period that should be excluded from income.
-			if (pInfo.ArrivalDate <= pStartDate && pInfo.DepartureDate > pStartDate) {	// Arrival outside search range, in before
+			if (pInfo.ArrivalDate <= pStartDate && pInfo.DepartureDate > pStartDate && pInfo.DepartureDate <= pEndDate) {	// Arrival outside search range, in before
 				Nights = (pInfo.DepartureDate.Date - pStartDate.Date).Days;
 			} else if (pInfo.ArrivalDate >= pStartDate && pInfo.DepartureDate <= pEndDate) { // All dates in search range
 				Nights = (pInfo.DepartureDate.Date - pInfo.ArrivalDate.Date).Days;
-			} else if (pInfo.ArrivalDate <= pEndDate && pInfo.DepartureDate > pEndDate) { // Departure outside search range, in before 
+			} else if (pInfo.ArrivalDate >= pStartDate && pInfo.ArrivalDate <= pEndDate && pInfo.DepartureDate > pEndDate) { // Departure outside search range, in before 
 				Nights = (pEndDate.Date - pInfo.ArrivalDate.Date).Days + 1;	// +1 because reservation includes last night.
 			} else if (pInfo.ArrivalDate < pStartDate && pInfo.DepartureDate > pEndDate) { // Both arrival and departure outside search range, in before and overlapped
 				Nights = (pEndDate.Date - pStartDate.Date).Days + 1;	// +1 because reservation includes last night.
