@@ -1438,6 +1438,11 @@ namespace LANREVO
                         var mFinfo = mDirInfo.GetFiles("LO" + mVenueDetails.VenueID + "*.pdf");
                         foreach (FileInfo fInfo in mFinfo)
                         {
+                            var wIDEnd = ("LO" + mVenueDetails.VenueID).Length;
+                            if (fInfo.Name.Length > wIDEnd && char.IsDigit(fInfo.Name[wIDEnd]))
+                            {
+                                continue;
+                            }
                             wAttachDir = fInfo.FullName;
 
                             if (fInfo.Name.IndexOf("_", StringComparison.Ordinal) > 1)
