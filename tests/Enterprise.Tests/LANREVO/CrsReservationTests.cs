@@ -150,5 +150,20 @@ namespace Enterprise.Tests.LANREVO
             Assert.Equal("Ann Smith", row["Guest"]);
             Assert.Equal(-250m, Convert.ToDecimal(row["TransPayGuest"]));
         }
+
+        [Fact]
+        public void FailedExtraProductSaveKeepsTheStoredExtras()
+        {
+            int venue = mDb.NewVenue();
+            CrsDatabase.AddVenue(venue, Channel, RoomType, 501);
+            var res = NewReservation(venue, 501, DateTime.Today.AddDays(3), 2);
+            res.AddExtraProduct(new SdlExtraProduct { ProductID = 7, Quantity = 2, Price = 50, Description = "Breakfast" });
+            Assert.True(res.save());
+
+            Assert.ThrowsAny<Exception>(() => SdlExtraProduct.SaveAll(res.Row_ReservationID,
+                new[] { new SdlExtraProduct { ProductID = 8, Quantity = 1, Price = 20, Description = "Wine" }, null }));
+
+            Assert.Equal("Breakfast", Assert.Single(SdlExtraProduct.LoadAll(res.Row_ReservationID)).Description);
+        }
     }
 }
