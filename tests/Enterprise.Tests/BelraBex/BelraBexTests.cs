@@ -79,6 +79,22 @@ namespace Enterprise.Tests.BelraBexTests
         }
 
         [Fact]
+        public void Group_is_charged_to_its_master_when_the_master_charges_a_conference_it_has_not()
+        {
+            Exec("INSERT INTO SdlProductTypes (ProductTypeID,ProductTypeType,IsActive,Name) VALUES (81,'1',1,'Chalets')",
+                "INSERT INTO SdlProducts (ProductID,Name,Description,ProductTypeID,IsActive) VALUES (81,'C1','Chalet 1',81,1),(82,'C2','Chalet 2',81,1)",
+                "INSERT INTO SdlRateNames (RateNameID,Name,IsActive,IsPackage) VALUES (81,'Group',1,0)",
+                "INSERT INTO SdMonthRates (MonthVal,YearVal,RateNameID,ProductTypeID,RateType,IsActive,IsPackage,Unit) VALUES (3,2024,81,81,0,1,0,'" + Days(500) + "')",
+                "INSERT INTO SdReservations (ReservationID,ProductID,RateNameID,Adults,Child1,Child2,Child3,DateArrival,DateDepart,IsActive,Agent_AccountID,Group_ReservationID,ChargeConference) VALUES "
+                + "(81,81,81,2,0,0,0,'2024-03-10','2024-03-11',1,5,81,1),(82,82,81,2,0,0,0,'2024-03-10','2024-03-11',1,6,81,0)");
+
+            List<BrameviaTransaction> trans = new BrameviaTransactionGenerate().ChargeGroupReservations(new BrameviaReservation(81), true, false, 1, new DateTime(2024, 3, 10));
+
+            Assert.Equal(new[] { 81, 82 }, trans.Select(t => t.ProductID).OrderBy(id => id));
+            Assert.All(trans, t => Assert.Equal(81, t.ReservationID));   // no conference to carry them: the master does
+        }
+
+        [Fact]
         public void Summary_totals_post_one_line_per_ledger_code_and_tax()
         {
             venue.PostPaymentsSummary = true;
