@@ -99,8 +99,8 @@ namespace Everlytic
                 jo[id.ToString()] = "subscribed";
                 foreach (SurveyInfo si in pSurveyInfo)
                 {
-                    email = si.Email.Replace(" ", "");
-                    mobile = si.Mobile.Replace(" ", "");
+                    email = (si.Email ?? "").Replace(" ", "");
+                    mobile = (si.Mobile ?? "").Replace(" ", "");
                     if (string.IsNullOrEmpty(email) && string.IsNullOrEmpty(mobile))
                         continue;
                     if (string.IsNullOrEmpty(mobile) && !email.Contains("@"))
