@@ -379,8 +379,13 @@ namespace BelsaTro
         {
             bool functionReturnValue = true;
 
-            Microsoft.Win32.RegistryKey iciKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Semper\\LO" + SdlCache.ActiveVenueID.ToString(), true);
-            if (iciKey == null) iciKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("SOFTWARE\\Semper\\LO" + SdlCache.ActiveVenueID.ToString());
+            Microsoft.Win32.RegistryKey iciKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Semper\\LO" + SdlCache.ActiveVenueID.ToString(), false);
+            if (iciKey == null)
+            {
+                try { iciKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("SOFTWARE\\Semper\\LO" + SdlCache.ActiveVenueID.ToString()); }
+                catch (UnauthorizedAccessException) { }
+                catch (System.Security.SecurityException) { }
+            }
             if (iciKey != null)
             {
                 
