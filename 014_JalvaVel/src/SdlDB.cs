@@ -870,7 +870,7 @@ namespace JalvaVel
 
             if (config.AppSettings[0].IsDBServerStringNull())
             {
-                conn = config.AppSettings[0].ConnectionString.Substring(0, config.AppSettings[0].ConnectionString.IndexOf(@"\")).Replace("Data Source=", "") + ":8000";
+                conn = config.AppSettings[0].ConnectionString.Substring(0, config.AppSettings[0].ConnectionString.IndexOfAny(new char[] { '\\', ';' })).Replace("Data Source=", "") + ":8000";
                 config.AppSettings[0].DBServerString = conn + "/LordaliaServer";
                 config.WriteXml("Lordalia.config"); //update config file
             }
