@@ -140,6 +140,24 @@ namespace Enterprise.Tests.CRS
         }
 
         [Fact]
+        public void AChannelBookerAndRateNewToTheAgentAreAddedToIt()
+        {
+            f.Sql("INSERT INTO SdContacts (ContactID,FirstName,LastName,AccountID,TellWork,IsActive) VALUES (30,'Mary','Smith',20,'021 555 0100',1)",
+                "DELETE FROM SdlAgentRates WHERE AccountID=20", "INSERT INTO SdlAgentRates (AccountID,RateNameID,Commission,CommDeducted) VALUES (20,7,5,0)");
+            var b = booking();
+            b.BookedByName = "Sunway Travel"; b.BookedByContactPerson = "Tom Brown"; b.BookedByTell = "021 555 0199";
+            b.RateNameID = 99; b.PricePerDaySharing = 800; b.CommissionPerc = 12.5f;
+            channel.Save(b, null);
+            run();
+
+            // The agent's other contact keeps her details.
+            Assert.Equal(new object[] { "Mary", "Smith", "021 555 0100" }, values("SELECT FirstName,LastName,TellWork FROM SdContacts WHERE ContactID=30"));
+            Assert.Equal(new object[] { 20, "021 555 0199" }, values("SELECT AccountID,TellWork FROM SdContacts WHERE FirstName='Tom' AND LastName='Brown'"));
+            // The agent's commission for the booking's rate (a custom rate, the PMS lacking the channel's) joins its commission for another rate.
+            Assert.Equal(new object[] { 1, 12.5f, 7, 5f }, values("SELECT RateNameID,Commission FROM SdlAgentRates WHERE AccountID=20 ORDER BY RateNameID"));
+        }
+
+        [Fact]
         public void AChannelRateThePMSLacksBecomesACustomRateAndAWebsiteBookingTakesTheChannelsRate()
         {
             var fromChannel = booking();
