@@ -28,7 +28,7 @@ namespace Elegant.Ui
 		}
 
 		/// <inheritdoc />
-		public override Color GetTextColor(Control control)
+		public override Color GetTextColor(global::System.Windows.Forms.Control control)
 		{
 			// Dark gray text when enabled, lighter gray when disabled.
 			if (control.Enabled)

@@ -17,14 +17,14 @@ namespace Elegant.Ui
 		#region Public methods
 
 		/// <inheritdoc />
-		public override Color GetTextColor(Control control)
+		public override Color GetTextColor(global::System.Windows.Forms.Control control)
 		{
 			// Item text is painted with the Item*TextColor properties, not with this color.
 			return SystemColors.Control;
 		}
 
 		/// <inheritdoc />
-		public override Glyph GetBackgroundGlyph(Control control)
+		public override Glyph GetBackgroundGlyph(global::System.Windows.Forms.Control control)
 		{
 			// Built once from ListBoxBackgroundColor and reused. A later change to that color is
 			// not picked up by this instance.

@@ -14,7 +14,7 @@ namespace Elegant.Ui.CommonFiles
 	{
 
 		/// <inheritdoc />
-		public override Color GetTextColor(Control control)
+		public override Color GetTextColor(global::System.Windows.Forms.Control control)
 		{
 			// Dark gray when enabled, lighter gray when disabled.
 			if (control.Enabled)
@@ -25,7 +25,7 @@ namespace Elegant.Ui.CommonFiles
 		}
 
 		/// <inheritdoc />
-		public override Padding GetPadding(Control control)
+		public override Padding GetPadding(global::System.Windows.Forms.Control control)
 		{
 			// One more pixel at the bottom than on the other sides.
 			return new Padding(4, 4, 4, 5);

@@ -11,7 +11,7 @@ namespace Elegant.Ui.RibbonTheme.System
     [SerializableAttribute]
     public class ApplicationButtonGlyphPressed : Glyph
     {
-        public override void Render(Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
+        public override void Render(global::System.Windows.Forms.Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
         {
             // The caller's smoothing mode is restored in finally.
             SmoothingMode oldSmoothingMode = g.SmoothingMode;

@@ -15,7 +15,7 @@ namespace Elegant.Ui.RibbonTheme.System
     [SerializableAttribute]
     public class ApplicationMenuItemSelectionGlyph : Glyph
     {
-        public override void Render(Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
+        public override void Render(global::System.Windows.Forms.Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
         {
             IntPtr hTheme = UxThemeHandleCache.GetThemeHandle(control, "MENU");
             // Uses the hot popup-item part of the MENU theme.

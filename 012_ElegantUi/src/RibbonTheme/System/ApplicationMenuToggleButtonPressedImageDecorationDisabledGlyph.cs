@@ -16,7 +16,7 @@ namespace Elegant.Ui.RibbonTheme.System
     [SerializableAttribute]
     public class ApplicationMenuToggleButtonPressedImageDecorationDisabledGlyph : Glyph
     {
-        public override void Render(Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
+        public override void Render(global::System.Windows.Forms.Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
         {
             IntPtr hTheme = UxThemeHandleCache.GetThemeHandle(control, "MENU");
             if (hTheme != IntPtr.Zero)

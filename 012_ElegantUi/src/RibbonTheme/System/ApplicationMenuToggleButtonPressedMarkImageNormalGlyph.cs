@@ -16,7 +16,7 @@ namespace Elegant.Ui.RibbonTheme.System
     [SerializableAttribute]
     public class ApplicationMenuToggleButtonPressedMarkImageNormalGlyph : Glyph
     {
-        public override void Render(Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
+        public override void Render(global::System.Windows.Forms.Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
         {
             IntPtr hTheme = UxThemeHandleCache.GetThemeHandle(control, "MENU");
             // The theme API draws in window coordinates, so the bounds are mapped to the windowed

@@ -18,7 +18,7 @@ namespace Elegant.Ui.RibbonTheme.System
     {
         private bool _Enabled = false;
 
-        public override void Render(Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
+        public override void Render(global::System.Windows.Forms.Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
         {
             Bitmap image = Enabled ? Resources.ExpandDropDownArrowNormal : Resources.ExpandDropDownArrowDisabled;
             Size imageSize = image.Size;

@@ -12,7 +12,7 @@ namespace Elegant.Ui.RibbonTheme.System
     [SerializableAttribute]
     public abstract class RibbonGroupButtonGlyphBase : Glyph
     {
-        public override void Render(Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
+        public override void Render(global::System.Windows.Forms.Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
         {
             // The base background fill must come before the theme part so the part is drawn on top
             // of it.

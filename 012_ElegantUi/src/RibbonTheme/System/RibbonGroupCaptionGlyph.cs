@@ -12,7 +12,7 @@ namespace Elegant.Ui.RibbonTheme.System
     [SerializableAttribute]
     public class RibbonGroupCaptionGlyph : Glyph
     {
-        public override void Render(Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
+        public override void Render(global::System.Windows.Forms.Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
         {
             // Hovered captions use the lighter control colour.
             Color color = Hovered ? SystemColors.ControlLight : SystemColors.Control;

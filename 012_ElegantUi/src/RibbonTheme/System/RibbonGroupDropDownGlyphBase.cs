@@ -12,7 +12,7 @@ namespace Elegant.Ui.RibbonTheme.System
     [SerializableAttribute]
     public abstract class RibbonGroupDropDownGlyphBase : Glyph
     {
-        public override void Render(Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
+        public override void Render(global::System.Windows.Forms.Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
         {
             IntPtr hTheme = UxThemeHandleCache.GetThemeHandle(control, "TOOLBAR");
             // Bounds are mapped to the windowed parent because theme drawing works in window

@@ -15,7 +15,7 @@ namespace Elegant.Ui.RibbonTheme.System
             get { return UxThemeState.TIS_SELECTED; }
         }
 
-        protected override void RenderThemed(Control control, IntPtr themeHandle, Graphics g, Rectangle bounds, bool rtlCorrection)
+        protected override void RenderThemed(global::System.Windows.Forms.Control control, IntPtr themeHandle, Graphics g, Rectangle bounds, bool rtlCorrection)
         {
             RibbonTabSkin skin = control.Skin as RibbonTabSkin;
             // The height grows by the skin's intersection height, so the tab overlaps the page
@@ -38,7 +38,7 @@ namespace Elegant.Ui.RibbonTheme.System
             PaintContextualColor(g, bounds);
         }
 
-        protected override void RenderNonThemed(Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
+        protected override void RenderNonThemed(global::System.Windows.Forms.Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
         {
             PaintNonThemedTab(control, true, g, bounds, rtlCorrection);
 

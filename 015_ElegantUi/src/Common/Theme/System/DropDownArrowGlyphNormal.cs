@@ -19,7 +19,7 @@ namespace Elegant.Ui.Common.Theme.System
 		#region Public methods
 
 		/// <inheritdoc />
-		public override void Render(Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
+		public override void Render(global::System.Windows.Forms.Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
 		{
 			// Centers the arrow without scaling it up, and shrinks it when bounds are smaller.
 			// Example: a 5x3 image in 16x16 bounds is offset by (5,6).

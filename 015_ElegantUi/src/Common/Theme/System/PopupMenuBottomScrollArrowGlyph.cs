@@ -20,7 +20,7 @@ namespace Elegant.Ui.Common.Theme.System
 		#region Public methods
 
 		/// <inheritdoc />
-		public override void Render(Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
+		public override void Render(global::System.Windows.Forms.Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
 		{
 			// Centers the arrow without scaling it up, and shrinks it when bounds are smaller.
 			// Example: a 7x4 image in 20x10 bounds is offset by (6,3).

@@ -18,7 +18,7 @@ namespace Elegant.Ui.Common.Theme.System
 		#region Public methods
 
 		/// <inheritdoc />
-		public override void Render(Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
+		public override void Render(global::System.Windows.Forms.Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
 		{
 			// Themed path: disabled MENU chevron, with bounds passed through
 			// Control.RectangleToWindowfulParent. A zero handle falls back to the bitmap.

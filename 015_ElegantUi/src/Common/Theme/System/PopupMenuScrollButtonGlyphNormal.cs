@@ -24,7 +24,7 @@ namespace Elegant.Ui.Common.Theme.System
 		/// <param name="g">Graphics context</param>
 		/// <param name="bounds">Bounds of the glyph</param>
 		/// <param name="rtlCorrection">Shows if <see cref="Graphics"/> object is using right-to-left correction</param>
-		public override void Render(Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
+		public override void Render(global::System.Windows.Forms.Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
 		{
 			// The light fill goes under both paths, so any transparent edges of the button show
 			// this color.

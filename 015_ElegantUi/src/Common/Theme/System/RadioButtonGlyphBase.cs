@@ -19,7 +19,7 @@ namespace Elegant.Ui.Common.Theme.System
 		#region Public methods
 
 		/// <inheritdoc />
-		public override void Render(Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
+		public override void Render(global::System.Windows.Forms.Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
 		{
 			// The native BUTTON radio part is used when a theme handle exists. A zero handle means
 			// visual styles are off, so the classic fallback is drawn instead.

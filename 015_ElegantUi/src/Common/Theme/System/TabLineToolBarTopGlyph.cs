@@ -17,7 +17,7 @@ namespace Elegant.Ui.Common.Theme.System
 	{
 
 		/// <inheritdoc />
-		public override void Render(Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
+		public override void Render(global::System.Windows.Forms.Control control, Graphics g, Rectangle bounds, bool rtlCorrection)
 		{
 			// The same plain control-color fill whether visual styles are on or off.
 			g.FillRectangle(SystemBrushes.Control, bounds);
