@@ -243,7 +243,7 @@ namespace DorraVan
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                 pWordApp.Selection.InsertAfter(p.mQuantity.ToString());
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
-                                pWordApp.Selection.InsertAfter((p.mAmount / p.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
+                                pWordApp.Selection.InsertAfter((p.mQuantity != 0 ? p.mAmount / p.mQuantity : p.mAmount).ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                 pWordApp.Selection.InsertAfter(p.mTax.ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
@@ -267,7 +267,7 @@ namespace DorraVan
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                 pWordApp.Selection.InsertAfter(p.mQuantity.ToString());
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
-                                pWordApp.Selection.InsertAfter((p.mAmount / p.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
+                                pWordApp.Selection.InsertAfter((p.mQuantity != 0 ? p.mAmount / p.mQuantity : p.mAmount).ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                 pWordApp.Selection.InsertAfter(p.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
@@ -401,6 +401,7 @@ namespace DorraVan
                                     pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                     pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                     pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
+                                    if (bkMarks.Name == "TR_001v5") pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                     pWordApp.Selection.InsertAfter(p.mAmount.ToString("0.00"));
                                     pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
                                     }
@@ -708,9 +709,9 @@ namespace DorraVan
                                                 // value by product, and accommodation lines by
                                                 // product type.
                                                 if (SdlCache.IsTypeNonAccommodation(ProductTypeID))
-                                                    Pkg = tMR.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID).mInvoiceDescription;
+                                                    Pkg = tMR.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID)?.mInvoiceDescription;
                                                 else
-                                                    Pkg = tMR.mRateVals.FirstOrDefault(p => p.mProductTypeID == ProductTypeID).mInvoiceDescription;
+                                                    Pkg = tMR.mRateVals.FirstOrDefault(p => p.mProductTypeID == ProductTypeID)?.mInvoiceDescription;
                                             }
 
                                             if (!string.IsNullOrEmpty(Pkg))
@@ -838,9 +839,9 @@ namespace DorraVan
                                             if (T.mLevyID <= 0)
                                             {
                                                 if (SdlCache.IsTypeNonAccommodation(ProductTypeID))
-                                                    Pkg = tMR.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID).mInvoiceDescription;
+                                                    Pkg = tMR.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID)?.mInvoiceDescription;
                                                 else
-                                                    Pkg = tMR.mRateVals.FirstOrDefault(p => p.mProductTypeID == ProductTypeID).mInvoiceDescription;
+                                                    Pkg = tMR.mRateVals.FirstOrDefault(p => p.mProductTypeID == ProductTypeID)?.mInvoiceDescription;
                                             }
                                             pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                             if (!string.IsNullOrEmpty(Pkg))

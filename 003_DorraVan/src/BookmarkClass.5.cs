@@ -100,6 +100,8 @@ namespace DorraVan
                                     sum_Income = sum_Income + T.mAmount;
                                     if (T.mPaymentTypeID > 0)
                                         sum_Payments = sum_Payments + T.mAmount;
+                                    if (T.mExpenseTypeID > 0)
+                                        sum_Expenses = sum_Expenses + (T.mAmount - T.mTax);
                                 }
                                 else if (T.mProductID > 0)
                                 {
@@ -157,15 +159,15 @@ namespace DorraVan
                                                 // Non-accommodation items are matched by product,
                                                 // and accommodation items by product type.
                                                 // FirstOrDefault returns null when there is no
-                                                // match, and that null is dereferenced.
+                                                // match, which leaves the rate text empty.
                                                 if (SdlCache.IsTypeNonAccommodation(transProductTypeID))
                                                     tgtRate =
                                                         rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID)
-                                                            .mInvoiceDescription;
+                                                            ?.mInvoiceDescription;
                                                 else
                                                     tgtRate =
                                                         rates.mRateVals.FirstOrDefault(
-                                                            p => p.mProductTypeID == transProductTypeID).mInvoiceDescription;
+                                                            p => p.mProductTypeID == transProductTypeID)?.mInvoiceDescription;
                                             }
                                         }
                                         if (!string.IsNullOrEmpty(tgtRate))
@@ -280,8 +282,8 @@ namespace DorraVan
                                             pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                             // This is the unit price without tax. For example,
                                             // amount 230.00, tax 30.00 and quantity 2 give 100.00.
-                                            // A zero quantity throws DivideByZeroException.
-                                            pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                            // A zero quantity prints the amount without tax.
+                                            pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                             pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                             pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                             pWordApp.Selection.InsertAfter(T.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -290,7 +292,7 @@ namespace DorraVan
                                             pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
                                             pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                             pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-                                            pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                            pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                             pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                             pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                             pWordApp.Selection.InsertAfter(T.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -306,7 +308,7 @@ namespace DorraVan
                                     {
                                         // Template3 adds a unit price without tax and a line total
                                         // without tax before the tax column.
-                                        pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                        pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                         pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                         pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                         pWordApp.Selection.InsertAfter((T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -375,12 +377,12 @@ namespace DorraVan
                                             {
                                                 if (SdlCache.IsTypeNonAccommodation(transProductTypeID))
                                                     tgtRate =
-                                                        rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID).
+                                                        rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID)?.
                                                             mInvoiceDescription;
                                                 else
                                                     tgtRate =
                                                         rates.mRateVals.FirstOrDefault(
-                                                            p => p.mProductTypeID == transProductTypeID).mInvoiceDescription;
+                                                            p => p.mProductTypeID == transProductTypeID)?.mInvoiceDescription;
                                             }
                                             pWordApp.Selection.Cells.VerticalAlignment =
                                                 WdCellVerticalAlignment.wdCellAlignVerticalTop;
@@ -469,7 +471,7 @@ namespace DorraVan
                                                 pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
                                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                                 pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-                                                pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                                pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                                 pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                                 pWordApp.Selection.InsertAfter(T.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -478,7 +480,7 @@ namespace DorraVan
                                                 pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
                                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                                 pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-                                                pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                                pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                                 pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                                 pWordApp.Selection.InsertAfter(T.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -492,7 +494,7 @@ namespace DorraVan
                                         pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                         if (pDocName == "Template3.doc")
                                         {
-                                            pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                            pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                             pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                             pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                             pWordApp.Selection.InsertAfter((T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -714,6 +716,8 @@ namespace DorraVan
                                     columnAmount += Math.Round(T.mAmount, 2, MidpointRounding.AwayFromZero);
                                     if (T.mPaymentTypeID > 0)
                                         sum_Payments = sum_Payments + T.mAmount;
+                                    if (T.mExpenseTypeID > 0)
+                                        sum_Expenses = sum_Expenses + (T.mAmount - T.mTax);
                                 }
                                 else if (T.mProductID > 0)
                                 {
@@ -754,12 +758,12 @@ namespace DorraVan
                                         {
                                             if (SdlCache.IsTypeNonAccommodation(transProductTypeID))
                                                 tgtRate =
-                                                    rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID).
+                                                    rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID)?.
                                                         mInvoiceDescription;
                                             else
                                                 tgtRate =
                                                     rates.mRateVals.FirstOrDefault(
-                                                        p => p.mProductTypeID == transProductTypeID).mInvoiceDescription;
+                                                        p => p.mProductTypeID == transProductTypeID)?.mInvoiceDescription;
                                         }
 
                                         if (!string.IsNullOrEmpty(tgtRate))
@@ -828,7 +832,7 @@ namespace DorraVan
                                 pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                 pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-                                pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                 pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                 pWordApp.Selection.InsertAfter(T.mTax.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -886,12 +890,12 @@ namespace DorraVan
                                                 if (SdlCache.IsTypeNonAccommodation(transProductTypeID))
                                                     target =
                                                         rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID)
-                                                            .mInvoiceDescription;
+                                                            ?.mInvoiceDescription;
                                                 else
                                                     target =
                                                         rates.mRateVals.FirstOrDefault(
                                                             p => p.mProductTypeID == transProductTypeID)
-                                                            .mInvoiceDescription;
+                                                            ?.mInvoiceDescription;
                                             }
                                             if (!string.IsNullOrEmpty(target))
                                             {
@@ -959,7 +963,7 @@ namespace DorraVan
                                     pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                     pWordApp.Selection.Cells.VerticalAlignment =
                                         WdCellVerticalAlignment.wdCellAlignVerticalTop;
-                                    pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                    pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                     pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                     pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                     pWordApp.Selection.InsertAfter(T.mTax.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -1025,6 +1029,8 @@ namespace DorraVan
                                     columnAmount += Math.Round(T.mAmount, 2, MidpointRounding.AwayFromZero);
                                     if (T.mPaymentTypeID > 0)
                                         sum_Payments = sum_Payments + T.mAmount;
+                                    if (T.mExpenseTypeID > 0)
+                                        sum_Expenses = sum_Expenses + (T.mAmount - T.mTax);
                                 }
                                 else if (T.mProductID > 0)
                                 {
@@ -1063,12 +1069,12 @@ namespace DorraVan
                                         {
                                             if (SdlCache.IsTypeNonAccommodation(transProductTypeID))
                                                 tgtRate =
-                                                    rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID).
+                                                    rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID)?.
                                                         mInvoiceDescription;
                                             else
                                                 tgtRate =
                                                     rates.mRateVals.FirstOrDefault(
-                                                        p => p.mProductTypeID == transProductTypeID).mInvoiceDescription;
+                                                        p => p.mProductTypeID == transProductTypeID)?.mInvoiceDescription;
                                         }
                                         if (!string.IsNullOrEmpty(tgtRate))
                                         {
@@ -1134,7 +1140,7 @@ namespace DorraVan
                                 pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                 pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-                                pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                 pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                 pWordApp.Selection.InsertAfter(T.mTax.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -1189,12 +1195,12 @@ namespace DorraVan
                                                 if (SdlCache.IsTypeNonAccommodation(transProductTypeID))
                                                     target =
                                                         rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID)
-                                                            .mInvoiceDescription;
+                                                            ?.mInvoiceDescription;
                                                 else
                                                     target =
                                                         rates.mRateVals.FirstOrDefault(
                                                             p => p.mProductTypeID == transProductTypeID)
-                                                            .mInvoiceDescription;
+                                                            ?.mInvoiceDescription;
                                             }
                                             if (!string.IsNullOrEmpty(target))
                                             {
@@ -1261,7 +1267,7 @@ namespace DorraVan
                                     pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
                                     pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                     pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-                                    pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                    pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                     pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                     pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                     pWordApp.Selection.InsertAfter(T.mTax.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -1441,7 +1447,7 @@ namespace DorraVan
                         pWordApp.Selection.MoveLeft(ref o_target, ref o_count, ref o_movement);
                         pWordApp.Selection.InsertAfter("Expenses Excl");
                         pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
-                        // sum_Expenses is never added to, so this always prints zero.
+                        // sum_Expenses holds the expenses without tax.
                         pWordApp.Selection.InsertAfter(getAmountString(sum_Expenses));
 
                         if (pTrans != null)
@@ -1461,6 +1467,7 @@ namespace DorraVan
                                         // check does not guard against a null mTransacts.
                                         if (lstLvl.Contains(lvlTr.LevyID)) continue;
                                         lvlID = lvlTr.LevyID;
+                                        totalLvls = 0;
                                         lstLvl.Add(lvlTr.LevyID);
                                         foreach (var T1 in pTrans)
                                         {
@@ -1472,28 +1479,28 @@ namespace DorraVan
                                                 }
                                             }
                                         }
+
+                                        // Each new levy gets its own row. Levies whose total
+                                        // is zero or negative get no row.
+                                        if (totalLvls > 0)
+                                        {
+                                            line_num++;
+                                            pWordApp.Selection.InsertRowsBelow(ref o_count);
+                                            // Returns to the first cell of the new row, then steps four
+                                            // cells right to reach the label column.
+                                            pWordApp.Selection.MoveLeft(ref o_target, ref o_count, ref o_movement);
+                                            pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
+                                            pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
+                                            pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
+                                            pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
+                                            pWordApp.Selection.InsertAfter(SdlCache.GetLevyName(lvlID));
+                                            pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
+                                            pWordApp.Selection.InsertAfter(getAmountString(totalLvls));
+                                        }
                                     }
 
                                 }
 
-                                // A transaction holding more than one new levy adds all of them to
-                                // one total, which is labelled with the last levy's name. Levies
-                                // whose total is zero or negative get no row.
-                                if (totalLvls > 0)
-                                {
-                                    line_num++;
-                                    pWordApp.Selection.InsertRowsBelow(ref o_count);
-                                    // Returns to the first cell of the new row, then steps four
-                                    // cells right to reach the label column.
-                                    pWordApp.Selection.MoveLeft(ref o_target, ref o_count, ref o_movement);
-                                    pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
-                                    pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
-                                    pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
-                                    pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
-                                    pWordApp.Selection.InsertAfter(SdlCache.GetLevyName(lvlID));
-                                    pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
-                                    pWordApp.Selection.InsertAfter(getAmountString(totalLvls));
-                                }
                             }
                         }
 
@@ -1576,12 +1583,12 @@ namespace DorraVan
                                         {
                                             if (SdlCache.IsTypeNonAccommodation(transProductTypeID))
                                                 target =
-                                                    rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID).
+                                                    rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID)?.
                                                         mInvoiceDescription;
                                             else
                                                 target =
                                                     rates.mRateVals.FirstOrDefault(
-                                                        p => p.mProductTypeID == transProductTypeID).mInvoiceDescription;
+                                                        p => p.mProductTypeID == transProductTypeID)?.mInvoiceDescription;
                                         }
                                         if (!string.IsNullOrEmpty(target))
                                         {
@@ -1651,8 +1658,8 @@ namespace DorraVan
                                 // cell.
                                 pWordApp.Selection.InsertAfter(System.Convert.ToChar(9).ToString());
                                 // The unit price here includes tax, unlike the other tables. A
-                                // zero quantity throws DivideByZeroException.
-                                pWordApp.Selection.InsertAfter((T.mAmount / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                // zero quantity prints the amount.
+                                pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? T.mAmount / T.mQuantity : T.mAmount).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                 pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                 pWordApp.Selection.InsertAfter(System.Convert.ToChar(9).ToString());

@@ -99,7 +99,7 @@ namespace SharedUtils
             }
             // Smaller-unit products read stock, receipts and cost from their master product, so
             // the figures come out in master-product units. Purchases and the averages return NULL
-            // when no rows match. Columns 10 and 11 are read below with SQLGetId.
+            // when no rows match. Columns 10 and 11 are read below as decimals.
             pSQL = pSQL + ",ISNULL((SELECT SUM(SdClosingStock.UnitsAvailable) FROM SdClosingStock WHERE DayEndID = @LastSalesReconID AND SdClosingStock.ProductID = (CAST(CASE WHEN SdlProducts.IsSmallProduct = " + SdlDB.SQLBoolean(true) + " THEN SdlProducts.MasterProductID ELSE SdlProducts.ProductID END AS INT))),0) AS ClosingStock,(SELECT SUM(SdlGoodsReceivedDetail.NumUnitsReceived - SdlGoodsReceivedDetail.NumUnitsReturned) FROM SdlGoodsReceivedDetail WHERE SdlGoodsReceivedDetail.ProductID = (CAST(CASE WHEN SdlProducts.IsSmallProduct = " + SdlDB.SQLBoolean(true) + " THEN SdlProducts.MasterProductID ELSE SdlProducts.ProductID END AS INT)) AND SdlGoodsReceivedDetail.OrderNumber IN (SELECT SdlGoodsReceivedHeader.OrderNumber FROM SdlGoodsReceivedHeader WHERE SdlGoodsReceivedHeader.DateTimeReceived > @StartDate AND SdlGoodsReceivedHeader.DateTimeReceived <= @EndDate)) AS PurchasedUnits,(SELECT SUM(SdlIssuedStock.Quantity) FROM SdlIssuedStock WHERE SdlIssuedStock.ProductID = SdlProducts.ProductID AND SdlIssuedStock.DateIssued > @StartDate AND SdlIssuedStock.DateIssued <= @EndDate) AS IssuedStock,(SELECT SUM(STV.UnitsRecorded - STV.BalanceAvailable) FROM SdlStockTake STV WHERE STV.StockTakeDateTime > @StartDate AND STV.StockTakeDateTime <= @EndDate AND STV.ProductID = SdlProducts.ProductID) AS Variance,(SELECT ST.Reason + ', ' as [text()] FROM SdlStockTake ST WHERE ST.StockTakeDateTime > @StartDate AND ST.StockTakeDateTime <= @EndDate AND ST.ProductID = SdlProducts.ProductID FOR XML PATH('')) AS VarianceReason,(SELECT AVG(STC.CostPrice) FROM SdlStockTake STC WHERE STC.StockTakeDateTime > @StartDate AND STC.StockTakeDateTime <= @EndDate AND STC.ProductID = SdlProducts.ProductID) AS VarianceCostUnit, SdlProducts.IsSmallProduct AS SmallerUnit,SdlProducts.MasterProductID AS MaterProductID,SdlProducts.SmallUnitProductID AS SmallUnitProductID,(SELECT AVG(CS.CostPrice) FROM SdClosingStock CS WHERE CS.ProductID = (CAST(CASE WHEN SdlProducts.IsSmallProduct=" + SdlDB.SQLBoolean(true) + " THEN SdlProducts.MasterProductID ELSE SdlProducts.ProductID END AS INT)) AND (CS.DayEndID >= @FirstSalesReconID) AND (CS.DayEndID <= @LastSalesReconID)) AS CostPrice,(SELECT AVG(SxTransactionRecipeProducts.SellingPrice) FROM SxTransactionRecipeProducts WHERE SxTransactionRecipeProducts.TransactionID=@TransactionID AND SxTransactionRecipeProducts.ProductID=SdlProducts.ProductID) AS SellingPrice FROM SdlProducts WHERE SdlProducts.ProductID = @ProductID";
             // Parameters are copied so the shared list passed in is not changed by this call.
             List<DBParam> pParams2 = pParams.ToList<DBParam>();
@@ -134,8 +134,8 @@ namespace SharedUtils
                     IsSmallerUnit = SdlDB.SQLGetBoolean(dataSetTable.Rows[0][7]),
                     MaterProductID = SdlDB.SQLGetId(dataSetTable.Rows[0][8]),
                     SmallUnitProductID = SdlDB.SQLGetId(dataSetTable.Rows[0][9]),
-                    CostPrice = SdlDB.SQLGetId(dataSetTable.Rows[0][10]),
-                    AverageSellingPrice = SdlDB.SQLGetId(dataSetTable.Rows[0][11]),
+                    CostPrice = SdlDB.SQLGetDecimal(dataSetTable.Rows[0][10]),
+                    AverageSellingPrice = SdlDB.SQLGetDecimal(dataSetTable.Rows[0][11]),
                     CountTrans = 1,
                     IsRecipe = false
                 };
@@ -242,15 +242,16 @@ namespace SharedUtils
                                 // quantity. For example 0.5 units per serving and 4 servings sold
                                 // add 2 to Sales. The recipe quantity is already negated for
                                 // reversed transactions.
+                                decimal previousSales = stockCloseByPoductStruct.Sales;
                                 stockCloseByPoductStruct.Sales += current.Units * SdlDB.SQLGetDecimal(dataRow[2]);
                                 // The recipe transaction's ID and storage area are used to find
                                 // this ingredient's cost within that sale, not the product's
                                 // general cost.
                                 object[] array = this.getRecipeProductCostSellingPrice(SdlDB.SQLGetId(dataRow[10]), current.ProductId, stockCloseByPoductStruct.Sales, SdlDB.SQLGetId(dataRow[11]));
-                                // The cost from array[0] is added to the running CostPrice. It is
-                                // then divided by the new Sales total, so the row ends up holding
-                                // a cost per unit.
-                                stockCloseByPoductStruct.CostPrice += Convert.ToDecimal(array[0]);
+                                // The cost from array[0] is added to the row's cost so far (its
+                                // per-unit CostPrice times the previous Sales). It is then divided
+                                // by the new Sales total, so the row ends up holding a cost per unit.
+                                stockCloseByPoductStruct.CostPrice = (previousSales > 0m ? stockCloseByPoductStruct.CostPrice * previousSales : stockCloseByPoductStruct.CostPrice) + Convert.ToDecimal(array[0]);
                                 decimal d = Convert.ToDecimal(stockCloseByPoductStruct.Sales);
                                 // A zero or negative Sales total, for example after reversals,
                                 // leaves the summed cost undivided so there is no division by

@@ -151,7 +151,7 @@ namespace LANREVO {
 				System.Data.SqlClient.SqlCommand sqlComm = new System.Data.SqlClient.SqlCommand(sqlQuery, sqlConn);
 				sqlComm.Parameters.Add("@VenueID", System.Data.SqlDbType.Int).Value = pVenueID;
 				sqlComm.Parameters.Add("@startDate", System.Data.SqlDbType.DateTime).Value = pStartDate.Date;
-				sqlComm.Parameters.Add("@endDate", System.Data.SqlDbType.DateTime).Value = pEndDate.AddDays(1).AddSeconds(-1).Date;
+				sqlComm.Parameters.Add("@endDate", System.Data.SqlDbType.DateTime).Value = pEndDate.Date.AddDays(1).AddSeconds(-1);
 				new System.Data.SqlClient.SqlDataAdapter(sqlComm).Fill(tmpData);
 				sqlConn.Close();
 
@@ -452,7 +452,7 @@ namespace LANREVO {
 				System.Data.SqlClient.SqlCommand sqlComm = new System.Data.SqlClient.SqlCommand(sqlQuery, sqlConn);
 				sqlComm.Parameters.Add("@VenueID", System.Data.SqlDbType.Int).Value = pVenueID;
 				sqlComm.Parameters.Add("@startDate", System.Data.SqlDbType.DateTime).Value = pStartDate.Date;
-				sqlComm.Parameters.Add("@endDate", System.Data.SqlDbType.DateTime).Value = pEndDate.AddDays(1).AddSeconds(-1).Date;
+				sqlComm.Parameters.Add("@endDate", System.Data.SqlDbType.DateTime).Value = pEndDate.Date.AddDays(1).AddSeconds(-1);
 				new System.Data.SqlClient.SqlDataAdapter(sqlComm).Fill(tmpData);
 				sqlConn.Close();
 
@@ -507,7 +507,7 @@ namespace LANREVO {
 				System.Data.SqlClient.SqlCommand sqlComm = new System.Data.SqlClient.SqlCommand(sqlQuery, sqlConn);
 				sqlComm.Parameters.Add("@VenueID", System.Data.SqlDbType.Int).Value = pVenueID;
 				sqlComm.Parameters.Add("@startDate", System.Data.SqlDbType.DateTime).Value = pStartDate.Date;
-				sqlComm.Parameters.Add("@endDate", System.Data.SqlDbType.DateTime).Value = pEndDate.AddDays(1).AddSeconds(-1).Date;
+				sqlComm.Parameters.Add("@endDate", System.Data.SqlDbType.DateTime).Value = pEndDate.Date.AddDays(1).AddSeconds(-1);
 				new System.Data.SqlClient.SqlDataAdapter(sqlComm).Fill(tmpData);
 				sqlConn.Close();
 
@@ -546,7 +546,7 @@ namespace LANREVO {
 				System.Data.SqlClient.SqlCommand sqlComm = new System.Data.SqlClient.SqlCommand(sqlQuery, sqlConn);
 				sqlComm.Parameters.Add("@VenueID", System.Data.SqlDbType.Int).Value = pVenueID;
 				sqlComm.Parameters.Add("@startDate", System.Data.SqlDbType.DateTime).Value = pStartDate.Date;
-				sqlComm.Parameters.Add("@endDate", System.Data.SqlDbType.DateTime).Value = pEndDate.AddDays(1).AddSeconds(-1).Date;
+				sqlComm.Parameters.Add("@endDate", System.Data.SqlDbType.DateTime).Value = pEndDate.Date.AddDays(1).AddSeconds(-1);
 				new System.Data.SqlClient.SqlDataAdapter(sqlComm).Fill(tmpData);
 				sqlConn.Close();
 
@@ -716,7 +716,7 @@ namespace LANREVO {
 				System.Data.SqlClient.SqlCommand sqlComm = new System.Data.SqlClient.SqlCommand(sqlQuery, sqlConn);
 				sqlComm.Parameters.Add("@VenueID", System.Data.SqlDbType.Int).Value = pVenueID;
 				sqlComm.Parameters.Add("@StartDate", System.Data.SqlDbType.DateTime).Value = pStartDate.Date;
-				sqlComm.Parameters.Add("@EndDate", System.Data.SqlDbType.DateTime).Value = pEndDate.AddDays(1).AddSeconds(-1).Date;
+				sqlComm.Parameters.Add("@EndDate", System.Data.SqlDbType.DateTime).Value = pEndDate.Date.AddDays(1).AddSeconds(-1);
 				new System.Data.SqlClient.SqlDataAdapter(sqlComm).Fill(tmpData);
 				sqlConn.Close();
 
@@ -799,7 +799,7 @@ namespace LANREVO {
 					+ " SELECT ISNULL(SUM(singleRN),0) AS TotalBlockedRoomNights,"
 					+ " ISNULL(SUM(singleBN),0) AS TotalBlockedBedNights"
 					+ " FROM SdReservations AS R INNER JOIN (SELECT rnR.Row_ReservationID,"
-					+ " CASE WHEN ((@StartDate <= rnR.DateArrival) AND (@EndDate >= rnR.DateArrival )) THEN SUM(DATEDIFF(DAY, rnR.DateArrival, rnR.DateDeparture )) ELSE"
+					+ " CASE WHEN ((@StartDate <= rnR.DateArrival) AND (@EndDate >= rnR.DateDeparture )) THEN SUM(DATEDIFF(DAY, rnR.DateArrival, rnR.DateDeparture )) ELSE"
 					+ " CASE WHEN ((@StartDate  > rnR.DateArrival) AND (@EndDate < rnR.DateDeparture )) THEN SUM(DATEDIFF(DAY, @StartDate, @EndDate) + 1) ELSE"
 					+ " CASE WHEN (@StartDate <= rnR.DateArrival) THEN SUM(DATEDIFF(DAY, rnR.DateArrival, @EndDate) + 1) ELSE"
 					+ " CASE WHEN (@EndDate >= rnR.DateArrival) THEN SUM(DATEDIFF(DAY, @StartDate, rnR.DateDeparture )) ELSE SUM(DATEDIFF(DAY, rnR.DateArrival, rnR.DateDeparture )) END END END END AS singleRN,"
@@ -936,11 +936,11 @@ namespace LANREVO {
 			int Nights = 0;
 
 			// Check specifically which time period that should be excluded from income.
-			if (pInfo.ArrivalDate <= pStartDate && pInfo.DepartureDate > pStartDate) {	// Arrival outside search range, in before
+			if (pInfo.ArrivalDate <= pStartDate && pInfo.DepartureDate > pStartDate && pInfo.DepartureDate <= pEndDate) {	// Arrival outside search range, in before
 				Nights = (pInfo.DepartureDate.Date - pStartDate.Date).Days;
 			} else if (pInfo.ArrivalDate >= pStartDate && pInfo.DepartureDate <= pEndDate) { // All dates in search range
 				Nights = (pInfo.DepartureDate.Date - pInfo.ArrivalDate.Date).Days;
-			} else if (pInfo.ArrivalDate <= pEndDate && pInfo.DepartureDate > pEndDate) { // Departure outside search range, in before 
+			} else if (pInfo.ArrivalDate >= pStartDate && pInfo.ArrivalDate <= pEndDate && pInfo.DepartureDate > pEndDate) { // Departure outside search range, in before 
 				Nights = (pEndDate.Date - pInfo.ArrivalDate.Date).Days + 1;	// +1 because reservation includes last night.
 			} else if (pInfo.ArrivalDate < pStartDate && pInfo.DepartureDate > pEndDate) { // Both arrival and departure outside search range, in before and overlapped
 				Nights = (pEndDate.Date - pStartDate.Date).Days + 1;	// +1 because reservation includes last night.

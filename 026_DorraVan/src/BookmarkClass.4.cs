@@ -205,7 +205,7 @@ namespace DorraVan
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                 // The unit price is worked out from the total. An amount of 300
                                 // with a quantity of 3 prints as 100.00.
-                                pWordApp.Selection.InsertAfter((T.mAmount / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
+                                pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? T.mAmount / T.mQuantity : T.mAmount).ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                 pWordApp.Selection.InsertAfter(T.mTax.ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
@@ -226,7 +226,7 @@ namespace DorraVan
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                 pWordApp.Selection.InsertAfter(T.mQuantity.ToString());
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
-                                pWordApp.Selection.InsertAfter((T.mAmount / T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
+                                pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? T.mAmount / T.mQuantity : T.mAmount).ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
                                 pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                 // The tax column is left empty here: two tabs are written where
                                 // TRans writes the tax value.
@@ -363,6 +363,7 @@ namespace DorraVan
                                     pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                     pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                     pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
+                                    if (bm.Name == "TR_001v5") pWordApp.Selection.InsertAfter(Convert.ToChar(9).ToString());
                                     pWordApp.Selection.InsertAfter(T.mAmount.ToString("0.00"));
                                     pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
                                 }
@@ -656,8 +657,8 @@ namespace DorraVan
                                             // product type, so every product of one type shares a
                                             // description.
                                             if (SdlCache.IsTypeNonAccommodation(productTypeId))
-                                                vPackageDetailsS = rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID).mInvoiceDescription;
-                                            else vPackageDetailsS = rates.mRateVals.FirstOrDefault(p => p.mProductTypeID == productTypeId).mInvoiceDescription;
+                                                vPackageDetailsS = rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID)?.mInvoiceDescription;
+                                            else vPackageDetailsS = rates.mRateVals.FirstOrDefault(p => p.mProductTypeID == productTypeId)?.mInvoiceDescription;
                                         }
 
                                         if (!string.IsNullOrEmpty(vPackageDetailsS))
@@ -805,8 +806,8 @@ namespace DorraVan
                                         if (T.mLevyID <= 0)
                                         {
                                             if (SdlCache.IsTypeNonAccommodation(productTypeId))
-                                                vPackageDetailsStr = rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID).mInvoiceDescription;
-                                            else vPackageDetailsStr = rates.mRateVals.FirstOrDefault(p => p.mProductTypeID == productTypeId).mInvoiceDescription;
+                                                vPackageDetailsStr = rates.mRateVals.FirstOrDefault(p => p.mProductID == T.mProductID)?.mInvoiceDescription;
+                                            else vPackageDetailsStr = rates.mRateVals.FirstOrDefault(p => p.mProductTypeID == productTypeId)?.mInvoiceDescription;
                                         }
 
                                         pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;

@@ -269,7 +269,7 @@ namespace DorraVan
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 												//DonT round the excl amounts
-												pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)(T.mQuantity)).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+												pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)(T.mQuantity) : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 												pWordApp.Selection.InsertAfter(T.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -279,7 +279,7 @@ namespace DorraVan
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 												//DonT round the excl amounts
-												pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+												pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 												pWordApp.Selection.InsertAfter(T.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -289,7 +289,7 @@ namespace DorraVan
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 												//DonT round the excl amounts
-												pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+												pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)T.mQuantity : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 												pWordApp.Selection.InsertAfter(T.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -315,7 +315,7 @@ namespace DorraVan
 										if (pDocName == "Template3.doc")
 										{
 											//if we are doing template3, i.e. disposable invoice template then we use the total
-											pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)(T.mQuantity)).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+											pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)(T.mQuantity) : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 											pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 											pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 											pWordApp.Selection.InsertAfter((T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -488,7 +488,7 @@ namespace DorraVan
 												pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-												pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)(T.mQuantity)).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+												pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)(T.mQuantity) : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 												pWordApp.Selection.InsertAfter(T.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -497,7 +497,7 @@ namespace DorraVan
 												pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-												pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)(T.mQuantity)).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+												pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)(T.mQuantity) : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 												pWordApp.Selection.InsertAfter(T.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -506,7 +506,7 @@ namespace DorraVan
 												pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-												pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)(T.mQuantity)).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+												pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)(T.mQuantity) : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 												pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 												pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 												pWordApp.Selection.InsertAfter(T.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -526,7 +526,7 @@ namespace DorraVan
 										if (pDocName == "Template3.doc")
 										{
 											//if we are doing template3, i.e. disposable invoice template then we use the total
-											pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)(T.mQuantity)).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+											pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)(T.mQuantity) : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 
 											pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 											pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
@@ -877,7 +877,7 @@ namespace DorraVan
 									pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
 									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 									pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-									pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)(T.mQuantity)).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+									pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)(T.mQuantity) : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 
 									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 									pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
@@ -1014,7 +1014,7 @@ namespace DorraVan
 									pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
 									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 									pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-									pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)(T.mQuantity)).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+									pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)(T.mQuantity) : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 									pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 									pWordApp.Selection.InsertAfter(T.mTax.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
@@ -1196,7 +1196,7 @@ namespace DorraVan
 									pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
 									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 									pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-									pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)(T.mQuantity)).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+									pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)(T.mQuantity) : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 
 									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 									pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
@@ -1329,7 +1329,7 @@ namespace DorraVan
 									pWordApp.Selection.InsertAfter(T.mQuantity.ToString(""));
 									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 									pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-									pWordApp.Selection.InsertAfter(((T.mAmount - T.mTax) / (decimal)(T.mQuantity)).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+									pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? (T.mAmount - T.mTax) / (decimal)(T.mQuantity) : T.mAmount - T.mTax).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 
 									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 									pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
@@ -1536,8 +1536,7 @@ namespace DorraVan
 								var temporaryLevyId = -1;
 								decimal levyAmount = 0;
 								// Every levy on T that is not yet written is summed across all
-								// transactions. The summed amount then goes on one row named after
-								// the last new levy found on T.
+								// transactions and goes on a row of its own.
 								foreach (var trx in T.mTransacts)
 								{
 									if (trx.LevyID > 0)
@@ -1547,6 +1546,7 @@ namespace DorraVan
 											continue;
 										}
 										temporaryLevyId = trx.LevyID;
+										levyAmount = 0;
 										levyDic.Add(trx.LevyID);
 
 										foreach (var trx2 in pTrans)
@@ -1559,27 +1559,27 @@ namespace DorraVan
 												}
 											}
 										}//Second foreach to check for all trans relating to a levy type
-									}
-								}
 
-								// Zero or negative levy sums get no row, but their ids stay marked
-								// as written.
-								if (levyAmount > 0)
-								{
-									levyCount = levyCount + 1;
-									// After the row insert, one move left and four moves right
-									// reach the label column of the new row, with the amount in
-									// the next cell. The same walk repeats for every row appended
-									// below.
-									pWordApp.Selection.InsertRowsBelow(ref objMissing);
-									pWordApp.Selection.MoveLeft(ref wdCellVar, ref objMissing, ref wdNormalMode);
-									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
-									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
-									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
-									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
-									pWordApp.Selection.InsertAfter(SdlCache.GetLevyName(temporaryLevyId));
-									pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
-									pWordApp.Selection.InsertAfter(getAmountString(levyAmount));
+										// Each new levy gets its own row. Zero or negative levy sums get
+										// no row, but their ids stay marked as written.
+										if (levyAmount > 0)
+										{
+											levyCount = levyCount + 1;
+											// After the row insert, one move left and four moves right
+											// reach the label column of the new row, with the amount in
+											// the next cell. The same walk repeats for every row appended
+											// below.
+											pWordApp.Selection.InsertRowsBelow(ref objMissing);
+											pWordApp.Selection.MoveLeft(ref wdCellVar, ref objMissing, ref wdNormalMode);
+											pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
+											pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
+											pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
+											pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
+											pWordApp.Selection.InsertAfter(SdlCache.GetLevyName(temporaryLevyId));
+											pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
+											pWordApp.Selection.InsertAfter(getAmountString(levyAmount));
+										}
+									}
 								}
 							}
 						}
@@ -1732,7 +1732,7 @@ namespace DorraVan
 								// A tab goes before each amount, so the amount aligns to the
 								// cell's tab stop.
 								pWordApp.Selection.InsertAfter("\t");
-								pWordApp.Selection.InsertAfter((T.mAmount / (decimal)T.mQuantity).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+								pWordApp.Selection.InsertAfter((T.mQuantity != 0 ? T.mAmount / (decimal)T.mQuantity : T.mAmount).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 								pWordApp.Selection.MoveRight(ref wdCellVar, ref objMissing, ref wdNormalMode);
 								pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
 								pWordApp.Selection.InsertAfter("\t");

@@ -69,6 +69,24 @@ namespace Enterprise.Tests.BackOffice
         }
 
         [Fact]
+        public void AnalysisCostsProductsAfterOneNotTakenOffStock()
+        {
+            sql("INSERT INTO SdlProducts (ProductID,Name,ProductTypeID,IsRecipe,StockItem) VALUES (1002,'Tonic',1,0,1),(1003,'Lime',1,0,1); INSERT INTO SdTransactions (ProductID,Quantity,Amount,SalesReconID,StorageAreaID,StockUpdated) VALUES (1002,2,40,9,1,'0');" +
+                "INSERT INTO SdClosingStock (DayEndID,ProductID,UnitsAvailable,CostPrice) VALUES (9,1003,5,4); INSERT INTO SdlIssuedStock (ProductID,Quantity,DateIssued,StorageAreaID) VALUES (1003,1,@0,1)", today.AddMinutes(30));
+            try
+            {
+                new SdlCache(true);
+                new SalesStockAnalysis(SalesStockAnalysis.reportType.Product, new SalesStockAnalysis.StockAnalysisDayEndDetails { FirstSalesReconID = 9, LastSalesReconID = 9, StartDate = today, EndDate = today.AddHours(1) });
+                var r = workbook("*By Product").RowsUsed().Single(x => x.Cell(1).GetString() == "Lime");
+                Assert.Equal(new[] { 4m, 20m }, new[] { r.Cell(7).GetValue<decimal>(), r.Cell(10).GetValue<decimal>() });
+            }
+            finally
+            {
+                sql("DELETE FROM SdlProducts WHERE ProductID IN (1002,1003); DELETE FROM SdTransactions WHERE ProductID=1002; DELETE FROM SdClosingStock WHERE ProductID=1003; DELETE FROM SdlIssuedStock WHERE ProductID=1003");
+            }
+        }
+
+        [Fact]
         public void RestoreUndoesADelete()
         {
             SdlDB.DataBaseBackupLocal(1);
@@ -92,6 +110,78 @@ namespace Enterprise.Tests.BackOffice
             Assert.True(restore("RestoreButton_Click"));
             s.GetBackups(1).First().Delete();
             Assert.Equal(1, s.CountRows("SdlProducts", "WHERE ProductID=41"));
+        }
+
+        [Fact]
+        public void TwoTerminalsAddedInOneSessionAreBothKept()
+        {
+            sql("INSERT INTO SdlPOSRevenueCentres (POSRevenueID,Name,IsActive) VALUES (5,'Bar',1)");
+            s.LoadCache();
+            new SdlCache(true);
+            try
+            {
+                using (var form = new SuhTerminalsForm())
+                    foreach (string no in new[] { "T8", "T9" })
+                    {
+                        field<TextBox>(form, "NameTextBox").Text = "Till " + no;
+                        field<TextBox>(form, "NumberTextBox").Text = no;
+                        click(form, "SaveButton_Click");
+                    }
+                Assert.Equal(new object[] { "Till T8", "Till T9" }, s.GetDataSet1("SELECT TerminalName FROM SdPosTerminals WHERE TerminalNo IN ('T8','T9') ORDER BY TerminalNo").Tables[0].Rows.Cast<System.Data.DataRow>().Select(r => r[0]));
+            }
+            finally
+            {
+                sql("DELETE FROM SdPosTerminals WHERE TerminalNo IN ('T8','T9');DELETE FROM SdlPOSRevenueCentres WHERE POSRevenueID=5");
+            }
+        }
+
+        [Fact]
+        public void CashUpNumbersGivenOnOpeningAreNew()
+        {
+            sql("INSERT INTO SdTransactions (UserID,ProductID,Amount,Quantity,CashUpNumber,DateCashedUp,Comments) VALUES (1,40,25,1,1,@0,'numbered'),(1,40,25,1,NULL,@1,'unnumbered')", today.AddYears(-2), today.AddYears(-2).AddHours(1));
+            try
+            {
+                new SuhCashUp(1).Dispose();
+                object number = value("SELECT CashUpNumber FROM SdTransactions WHERE Comments='unnumbered'");
+                Assert.Equal(1, s.CountRows("SdTransactions", "WHERE CashUpNumber=" + number));
+            }
+            finally
+            {
+                sql("DELETE FROM SdTransactions WHERE Comments IN ('numbered','unnumbered')");
+            }
+        }
+
+        [Fact]
+        public void ProductSelectClosedWithoutAddReturnsNothing()
+        {
+            using (var select = new SulProductSelect(new System.Collections.Generic.List<int>(), false, true, true, -1))
+            {
+                select.Show();
+                field<ListView>(select, "ProductListView").Items[0].Checked = true;
+                select.Close();
+                Assert.Null(select.SelectedIDs);
+            }
+        }
+
+        [Fact]
+        public void CashOnHandTotalsSkipACountWithoutDenomination()
+        {
+            sql("DELETE FROM SdlCashDenominations; INSERT INTO SdlCashDenominations (CashDenominationType,Value,IsActive) VALUES (2,10,1),(2,20,1)");
+            try
+            {
+                using (var cash = new SulCashOnHand("Ann"))
+                {
+                    DataGridView grid = field<DataGridView>(cash, "dataGridViewCashOnHand");
+                    grid.Rows[0].Cells[1].Value = "3";
+                    grid.Rows[0].Cells[3].Value = "2";
+                    grid.Rows[1].Cells[3].Value = "1";
+                    Assert.Equal(new object[] { "0.00", "40.00" }, new[] { grid.Rows[2].Cells[1].Value, grid.Rows[2].Cells[3].Value });
+                }
+            }
+            finally
+            {
+                sql("DELETE FROM SdlCashDenominations");
+            }
         }
     }
 }

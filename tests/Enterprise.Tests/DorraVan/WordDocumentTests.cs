@@ -169,6 +169,16 @@ namespace Enterprise.Tests.DorraVan
         }
 
         [Fact]
+        public void Version6InvoiceLineOfNoQuantityIsWrittenWithItsAmount()
+        {
+            venue(v => { v.InvoiceFormat = InvoiceFormatClass.InvVer6Word; v.WordInvoiceTemplate = 6; });
+            List<BrameviaTransaction> trans = sale("Corkage", 50m, 0m, 52);
+            trans[0].Quantity = 0;
+            new SulWordCasualInvoiceClass(42, trans, true, "12", "Sit Down: Table 4");
+            Assert.Contains("01/03/2026 | Corkage | 0 | R50.00 | R50.00 | ", Text(made("Template6_-1_", "Corkage")));
+        }
+
+        [Fact]
         public void HtmlInvoicesAreTaxInvoicesWrittenAndShown()
         {
             venue(v => { v.InvoiceFormat = InvoiceFormatClass.InvNewHTML; v.InvoiceHeader = "TAX INVOICE"; });
@@ -178,6 +188,17 @@ namespace Enterprise.Tests.DorraVan
             for (int i = 0; i < 50 && new FileInfo(displayed).Length == 0; i++) System.Threading.Thread.Sleep(100);
             Assert.EndsWith(".html", File.ReadAllLines(displayed).Last().Trim());
             File.Delete(html);
+        }
+
+        [Fact]
+        public void HtmlInvoiceSummarisingPackagesKeepsTheDescriptionOfAChargeWithoutPackageDetails()
+        {
+            venue(v => { v.InvoiceFormat = InvoiceFormatClass.InvNewHTML; v.InvoicePackage = v.InvoiceSummarisePackages = true; });
+            List<BrameviaTransaction> trans = sale("Dinner for two", 230m, 30m, 20);
+            trans[0].PackageID = 0;
+            try { new SulWordCasualInvoiceClass(stay(503).ReservationID, 43, trans); }
+            finally { venue(v => v.InvoicePackage = v.InvoiceSummarisePackages = false); }
+            Assert.Contains("<td width=30% valign=middle><small>Dinner for two</small></td>", File.ReadAllText(made("", "Dinner for two", ".html")));
         }
 
         [Fact]
@@ -221,6 +242,19 @@ namespace Enterprise.Tests.DorraVan
             catch (System.ComponentModel.Win32Exception) { } // no program here opens a .csv
             Assert.Equal(new[] { "Guest,Room", "", "Ann Smith,12" }, File.ReadAllLines(Directory.GetFiles(reports + "Custom/Temp", "Arrivals_*.csv").Single()));
             SulExcelApplication1.mReportFormatType = ReportFormatTypes.MSExcel;
+        }
+
+        [Fact]
+        public void CsvReportQuotesAValueHoldingAComma()
+        {
+            SulExcelApplication1.mReportFormatType = ReportFormatTypes.CSV;
+            var report = new SulExcelApplication1("Guests");
+            report.setCellValue(1, 1, "Smith, Ann");
+            report.setCellValue(1, 2, "12");
+            try { report.showExcel(); }
+            catch (System.ComponentModel.Win32Exception) { } // no program here opens a .csv
+            finally { SulExcelApplication1.mReportFormatType = ReportFormatTypes.MSExcel; }
+            Assert.Equal(new[] { "\"Smith, Ann\",12" }, File.ReadAllLines(Directory.GetFiles(reports + "Custom/Temp", "Guests_*.csv").Single()));
         }
     }
 }

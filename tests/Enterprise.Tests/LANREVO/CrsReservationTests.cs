@@ -62,6 +62,38 @@ namespace Enterprise.Tests.LANREVO
         }
 
         [Fact]
+        public void WaitlistRoomKeepsItsPricePerDay()
+        {
+            var entry = new BrameviaWaitlist(-1) { ContactID = 12, UserID = 7, ChannelID = Channel, VenueID = mDb.NewVenue(), DateArrival = new DateTime(2024, 6, 1), DateDeparture = new DateTime(2024, 6, 3),
+                AccProducts = new System.Collections.Generic.List<BrameviaWaitlist.BrameviaWaitlistProduct> { new BrameviaWaitlist.BrameviaWaitlistProduct { ProductID = 101, Adults = 2, Accommodation = true, PricePerDayUnit = 450.50m } } };
+            Assert.True(entry.save());
+
+            Assert.Equal(450.50m, Assert.Single(new BrameviaWaitlist(entry.WaitlistID).AccProducts).PricePerDayUnit);
+        }
+
+        [Fact]
+        public void ClosingDaysKeepsTheEarlierDaysOfAnOverlappedOpenRule()
+        {
+            int venue = mDb.NewVenue();
+            DateTime day = DateTime.Today.AddDays(5);
+            CrsDatabase.Exec("INSERT INTO SdRateRules (VenueID,ChannelID,RuleType,RuleValue,FromDate,ToDate,PublicRateID,CompanyRateID,ProductTypeID,Updated,DateCreated,OffsetType,IsActive) " +
+                "VALUES (@p0,@p1,@p2,0,@p3,@p4,@p5,0,@p6,1,@p7,'',1)", venue, Channel, (int)SdlDB.RateRuleType.Closed, day, day.AddDays(7), RateName, RoomType, DateTime.Now);
+
+            Assert.True(RateRule.DeactivateOldRules(new RateRule.Rule { VenueID = venue, ChannelID = Channel, RuleType = (int)SdlDB.RateRuleType.Closed, RuleValue = 1,
+                FromDate = day.AddDays(4), ToDate = day.AddDays(11), PublicRateID = RateName, ProductTypeID = RoomType }));
+
+            var rules = new DataTable();
+            using (var conn = SdlDB.newConnection())
+            using (var cmd = new System.Data.SqlClient.SqlCommand("SELECT FromDate,ToDate,IsActive FROM SdRateRules WHERE VenueID=@p0 ORDER BY RateRuleID", conn))
+            {
+                cmd.Parameters.AddWithValue("@p0", venue);
+                new System.Data.SqlClient.SqlDataAdapter(cmd).Fill(rules);
+            }
+            Assert.Equal(new[] { (day, day.AddDays(7), false), (day, day.AddDays(3), true) },
+                rules.Rows.Cast<DataRow>().Select(r => ((DateTime)r[0], (DateTime)r[1], (bool)r[2])));
+        }
+
+        [Fact]
         public void FreeRoomsAreBundledIntoRunsOfOneCount()
         {
             int venue = mDb.NewVenue();
@@ -117,6 +149,21 @@ namespace Enterprise.Tests.LANREVO
             Assert.Equal(inHouse.Row_ReservationID, Convert.ToInt32(row["Row_ReservationID"]));
             Assert.Equal("Ann Smith", row["Guest"]);
             Assert.Equal(-250m, Convert.ToDecimal(row["TransPayGuest"]));
+        }
+
+        [Fact]
+        public void FailedExtraProductSaveKeepsTheStoredExtras()
+        {
+            int venue = mDb.NewVenue();
+            CrsDatabase.AddVenue(venue, Channel, RoomType, 501);
+            var res = NewReservation(venue, 501, DateTime.Today.AddDays(3), 2);
+            res.AddExtraProduct(new SdlExtraProduct { ProductID = 7, Quantity = 2, Price = 50, Description = "Breakfast" });
+            Assert.True(res.save());
+
+            Assert.ThrowsAny<Exception>(() => SdlExtraProduct.SaveAll(res.Row_ReservationID,
+                new[] { new SdlExtraProduct { ProductID = 8, Quantity = 1, Price = 20, Description = "Wine" }, null }));
+
+            Assert.Equal("Breakfast", Assert.Single(SdlExtraProduct.LoadAll(res.Row_ReservationID)).Description);
         }
     }
 }
