@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Data.OleDb;
+using System.Globalization;
 using System.Windows.Forms;
 
 using JalvaVel;
@@ -11,6 +12,8 @@ namespace BelraBex
 	public partial class BrameviaMonthRates
 	{
 		private bool mIsPackage = false;
+		private int mMonth = DateTime.Now.Month;
+		private int mYear = DateTime.Now.Year;
 		private int mRateNameID = SdlVenues.ActiveVenue.DefaultRateNameID;
 
 
@@ -75,6 +78,8 @@ namespace BelraBex
 		public BrameviaMonthRates(bool isPackage, int pMonth, int pYear)
 		{
 			mIsPackage = isPackage;
+			mMonth = pMonth;
+			mYear = pYear;
 			mRateNameID = -1;
 			mRateVals = null;
 		}
@@ -91,7 +96,7 @@ namespace BelraBex
 		}
 
 		/// <summary>
-		/// Appends an entry with 31 zeroed days, dated to the current month and year, under the
+		/// Appends an entry with 31 zeroed days, dated to the table's month and year, under the
 		/// venue's default rate name. Exactly one of the two IDs is expected to be positive and the
 		/// other -1.
 		/// </summary>
@@ -134,12 +139,12 @@ namespace BelraBex
 				mRateVals[mRateVals.Length-1].mProductID = pProdID;
 				mRateVals[mRateVals.Length-1].mProductTypeID = pProdTypeID;
 				mRateVals[mRateVals.Length-1].mVenueID = SdlVenues.ActiveVenueID;
-				mRateVals[mRateVals.Length-1].mMonth = DateTime.Now.Month;
-				mRateVals[mRateVals.Length-1].mYear = DateTime.Now.Year;
+				mRateVals[mRateVals.Length-1].mMonth = mMonth;
+				mRateVals[mRateVals.Length-1].mYear = mYear;
 				mRateVals[mRateVals.Length-1].mRateType = rateType;
 				mRateVals[mRateVals.Length-1].mRateNameID = SdlVenues.ActiveVenue.DefaultRateNameID;
 				mRateVals[mRateVals.Length-1].mIsActive = true;
-				mRateVals[mRateVals.Length-1].mIsPackage = false;
+				mRateVals[mRateVals.Length-1].mIsPackage = mIsPackage;
 
 				mRateVals[mRateVals.Length-1].mQuantity = new int[31];
 				mRateVals[mRateVals.Length-1].mAdult1 = new decimal[31];
@@ -317,103 +322,103 @@ namespace BelraBex
 
 						for(idx=0; idx < 31; idx++)
 						{
-							mRateVals[mRateVals.Length-1].mAdult1[idx] = Convert.ToDecimal(list[idx]);
+							mRateVals[mRateVals.Length-1].mAdult1[idx] = Convert.ToDecimal(list[idx], CultureInfo.InvariantCulture);
 						}
 
 						list = adult2arr.Split(splitter);
 						for(idx=0; idx < 31; idx++)
 						{
-							mRateVals[mRateVals.Length-1].mAdult2[idx] = Convert.ToDecimal(list[idx]);
+							mRateVals[mRateVals.Length-1].mAdult2[idx] = Convert.ToDecimal(list[idx], CultureInfo.InvariantCulture);
 						}
 
 						list = adult3arr.Split(splitter);
 						for(idx=0; idx < 31; idx++)
 						{
-							mRateVals[mRateVals.Length-1].mAdult3[idx] = Convert.ToDecimal(list[idx]);
+							mRateVals[mRateVals.Length-1].mAdult3[idx] = Convert.ToDecimal(list[idx], CultureInfo.InvariantCulture);
 						}
 
 						list = adult4arr.Split(splitter);
 						for(idx=0; idx < 31; idx++)
 						{
-							mRateVals[mRateVals.Length-1].mAdult4[idx] = Convert.ToDecimal(list[idx]);
+							mRateVals[mRateVals.Length-1].mAdult4[idx] = Convert.ToDecimal(list[idx], CultureInfo.InvariantCulture);
 						}
 
 						list = adult5arr.Split(splitter);
 						for(idx=0; idx < 31; idx++)
 						{
-							mRateVals[mRateVals.Length-1].mAdult5[idx] = Convert.ToDecimal(list[idx]);
+							mRateVals[mRateVals.Length-1].mAdult5[idx] = Convert.ToDecimal(list[idx], CultureInfo.InvariantCulture);
 						}
 
 						list = adult6arr.Split(splitter);
 						for(idx=0; idx < 31; idx++)
 						{
-							mRateVals[mRateVals.Length-1].mAdult6[idx] = Convert.ToDecimal(list[idx]);
+							mRateVals[mRateVals.Length-1].mAdult6[idx] = Convert.ToDecimal(list[idx], CultureInfo.InvariantCulture);
 						}
 
 						list = adult7arr.Split(splitter);
 						for(idx=0; idx < 31; idx++)
 						{
-							mRateVals[mRateVals.Length-1].mAdult7[idx] = Convert.ToDecimal(list[idx]);
+							mRateVals[mRateVals.Length-1].mAdult7[idx] = Convert.ToDecimal(list[idx], CultureInfo.InvariantCulture);
 						}
 
 						list = adult8arr.Split(splitter);
 						for(idx=0; idx < 31; idx++)
 						{
-							mRateVals[mRateVals.Length-1].mAdult8[idx] = Convert.ToDecimal(list[idx]);
+							mRateVals[mRateVals.Length-1].mAdult8[idx] = Convert.ToDecimal(list[idx], CultureInfo.InvariantCulture);
 						}
 
 						list = adult9parr.Split(splitter);
 						for(idx=0; idx < 31; idx++)
 						{
-							mRateVals[mRateVals.Length-1].mAdult9p[idx] = Convert.ToDecimal(list[idx]);
+							mRateVals[mRateVals.Length-1].mAdult9p[idx] = Convert.ToDecimal(list[idx], CultureInfo.InvariantCulture);
 						}
 
 						list = child1arr.Split(splitter);
 						for(idx=0; idx < 31; idx++)
 						{
-							mRateVals[mRateVals.Length-1].mChild1[idx] = Convert.ToDecimal(list[idx]);
+							mRateVals[mRateVals.Length-1].mChild1[idx] = Convert.ToDecimal(list[idx], CultureInfo.InvariantCulture);
 						}
 
 						list = child2arr.Split(splitter);
 						for(idx=0; idx < 31; idx++)
 						{
-							mRateVals[mRateVals.Length-1].mChild2[idx] = Convert.ToDecimal(list[idx]);
+							mRateVals[mRateVals.Length-1].mChild2[idx] = Convert.ToDecimal(list[idx], CultureInfo.InvariantCulture);
 						}
 
 						list = child3arr.Split(splitter);
 						for(idx=0; idx < 31; idx++)
 						{
-							mRateVals[mRateVals.Length-1].mChild3[idx] = Convert.ToDecimal(list[idx]);
+							mRateVals[mRateVals.Length-1].mChild3[idx] = Convert.ToDecimal(list[idx], CultureInfo.InvariantCulture);
 						}
 
 						list = unitarr.Split(splitter);
 						for(idx=0; idx < 31; idx++)
 						{
-							mRateVals[mRateVals.Length-1].mUnit[idx] = Convert.ToDecimal(list[idx]);
+							mRateVals[mRateVals.Length-1].mUnit[idx] = Convert.ToDecimal(list[idx], CultureInfo.InvariantCulture);
 						}
 
 						list = adultpparr.Split(splitter);
 						for(idx=0; idx < 31; idx++)
 						{
-							mRateVals[mRateVals.Length-1].mAdultpp[idx] = Convert.ToDecimal(list[idx]);
+							mRateVals[mRateVals.Length-1].mAdultpp[idx] = Convert.ToDecimal(list[idx], CultureInfo.InvariantCulture);
 						}
 
 						list = child1pparr.Split(splitter);
 						for(idx=0; idx < 31; idx++)
 						{
-							mRateVals[mRateVals.Length-1].mChild1pp[idx] = Convert.ToDecimal(list[idx]);
+							mRateVals[mRateVals.Length-1].mChild1pp[idx] = Convert.ToDecimal(list[idx], CultureInfo.InvariantCulture);
 						}
 
 						list = child2pparr.Split(splitter);
 						for(idx=0; idx < 31; idx++)
 						{
-							mRateVals[mRateVals.Length-1].mChild2pp[idx] = Convert.ToDecimal(list[idx]);
+							mRateVals[mRateVals.Length-1].mChild2pp[idx] = Convert.ToDecimal(list[idx], CultureInfo.InvariantCulture);
 						}
 
 						list = child3pparr.Split(splitter);
 						for(idx=0; idx < 31; idx++)
 						{
-							mRateVals[mRateVals.Length-1].mChild3pp[idx] = Convert.ToDecimal(list[idx]);
+							mRateVals[mRateVals.Length-1].mChild3pp[idx] = Convert.ToDecimal(list[idx], CultureInfo.InvariantCulture);
 						}
 
 						list = quantityarr.Split(splitter);
@@ -512,76 +517,76 @@ namespace BelraBex
 						stat_dsql += ",'";
 						// Each day list is built as "v1,...,v31," and the trailing comma is then
 						// cut, giving 31 comma-separated values that load() splits back apart.
-						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mAdult1[x] + ",";
+						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mAdult1[x].ToString(CultureInfo.InvariantCulture) + ",";
 						stat_dsql = stat_dsql.Substring(0, stat_dsql.Length-1);
 						stat_dsql += "'";
 						stat_dsql += ",'";
-						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mAdult2[x] + ",";
+						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mAdult2[x].ToString(CultureInfo.InvariantCulture) + ",";
 						stat_dsql = stat_dsql.Substring(0, stat_dsql.Length-1);
 						stat_dsql += "'";
 						stat_dsql += ",'";
-						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mAdult3[x] + ",";
+						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mAdult3[x].ToString(CultureInfo.InvariantCulture) + ",";
 						stat_dsql = stat_dsql.Substring(0, stat_dsql.Length-1);
 						stat_dsql += "'";
 						stat_dsql += ",'";
-						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mAdult4[x] + ",";
+						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mAdult4[x].ToString(CultureInfo.InvariantCulture) + ",";
 						stat_dsql = stat_dsql.Substring(0, stat_dsql.Length-1);
 						stat_dsql += "'";
 						stat_dsql += ",'";
-						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mAdult5[x] + ",";
+						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mAdult5[x].ToString(CultureInfo.InvariantCulture) + ",";
 						stat_dsql = stat_dsql.Substring(0, stat_dsql.Length-1);
 						stat_dsql += "'";
 						stat_dsql += ",'";
-						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mAdult6[x] + ",";
+						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mAdult6[x].ToString(CultureInfo.InvariantCulture) + ",";
 						stat_dsql = stat_dsql.Substring(0, stat_dsql.Length-1);
 						stat_dsql += "'";
 						stat_dsql += ",'";
-						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mAdult7[x] + ",";
+						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mAdult7[x].ToString(CultureInfo.InvariantCulture) + ",";
 						stat_dsql = stat_dsql.Substring(0, stat_dsql.Length-1);
 						stat_dsql += "'";
 						stat_dsql += ",'";
-						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mAdult8[x] + ",";
+						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mAdult8[x].ToString(CultureInfo.InvariantCulture) + ",";
 						stat_dsql = stat_dsql.Substring(0, stat_dsql.Length-1);
 						stat_dsql += "'";
 						stat_dsql += ",'";
-						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mAdult9p[x] + ",";
+						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mAdult9p[x].ToString(CultureInfo.InvariantCulture) + ",";
 						stat_dsql = stat_dsql.Substring(0, stat_dsql.Length-1);
 						stat_dsql += "'";
 
 						stat_dsql += ",'";
-						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mChild1[x] + ",";
+						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mChild1[x].ToString(CultureInfo.InvariantCulture) + ",";
 						stat_dsql = stat_dsql.Substring(0, stat_dsql.Length-1);
 						stat_dsql += "'";
 						stat_dsql += ",'";
-						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mChild2[x] + ",";
+						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mChild2[x].ToString(CultureInfo.InvariantCulture) + ",";
 						stat_dsql = stat_dsql.Substring(0, stat_dsql.Length-1);
 						stat_dsql += "'";
 						stat_dsql += ",'";
-						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mChild3[x] + ",";
+						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mChild3[x].ToString(CultureInfo.InvariantCulture) + ",";
 						stat_dsql = stat_dsql.Substring(0, stat_dsql.Length-1);
 						stat_dsql += "'";
 
 						stat_dsql += ",'";
 						// The trailing comma is not cut for the Unit column, so it is stored with
 						// a 32nd empty item. load() reads only the first 31.
-						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mUnit[x] + ",";
+						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mUnit[x].ToString(CultureInfo.InvariantCulture) + ",";
 						stat_dsql += "'";
 
 						stat_dsql += ",'";
-						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mAdultpp[x] + ",";
+						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mAdultpp[x].ToString(CultureInfo.InvariantCulture) + ",";
 						stat_dsql = stat_dsql.Substring(0, stat_dsql.Length-1);
 						stat_dsql += "'";
 						stat_dsql += ",'";
-						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mChild1pp[x] + ",";
+						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mChild1pp[x].ToString(CultureInfo.InvariantCulture) + ",";
 						stat_dsql = stat_dsql.Substring(0, stat_dsql.Length-1);
 						stat_dsql += "'";
 						stat_dsql += ",'";
-						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mChild2pp[x] + ",";
+						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mChild2pp[x].ToString(CultureInfo.InvariantCulture) + ",";
 						stat_dsql = stat_dsql.Substring(0, stat_dsql.Length-1);
 						stat_dsql += "'";
 
 						stat_dsql += ",'";
-						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mChild3pp[x] + ",";
+						for(x=0; x<31; x++) stat_dsql += mRateVals[i].mChild3pp[x].ToString(CultureInfo.InvariantCulture) + ",";
 						stat_dsql = stat_dsql.Substring(0, stat_dsql.Length-1);
 						stat_dsql += "'";
 
