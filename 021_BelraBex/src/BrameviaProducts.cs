@@ -110,15 +110,17 @@ namespace BelraBex {
         addedProduct.Description = pName;
         addedProduct.ProductTypeID = posProdTypeID;
         addedProduct.VenueID = GarletorVenues.ActiveVenueID;
-        // The array is grown here only after a successful save; save() itself also calls
-        // addProduct on insert, so this may append the same product twice.
+        // The array is grown here only after a successful save, and only if save() has not
+        // already added the product on insert.
         if (addedProduct.save()) {
           // Grows by one element per add: copying N entries into an N+1 array, e.g. 40 products
           // become 41.
-          BrameviaProduct[] ps = new BrameviaProduct[mProducts.Length + 1];
-          Array.Copy(mProducts, ps, mProducts.Length);
-          ps[mProducts.Length] = addedProduct;
-          mProducts = ps;
+          if (getProduct(addedProduct.ProductID) == null) {
+            BrameviaProduct[] ps = new BrameviaProduct[mProducts.Length + 1];
+            Array.Copy(mProducts, ps, mProducts.Length);
+            ps[mProducts.Length] = addedProduct;
+            mProducts = ps;
+          }
           retVal = addedProduct.ProductID;
         }
       }
