@@ -302,7 +302,8 @@ namespace BelraBex
 			else
 			{
 				sqlText = "WHERE SdlRateNames.IsActive=" + SdlDB.SQLBoolean(true) 
-					+ " AND SdlRateNames.IsMonthRate=" + SdlDB.SQLBoolean(true);
+					+ " AND SdlRateNames.IsMonthRate=" + SdlDB.SQLBoolean(true)
+					+ " AND SdlRateNames.VenueID=" + SdlVenues.ActiveVenueID;
 			}
 			if(pRate == SdlDB.RateConsts.ACCOMMODATION)
 				sqlText+=" AND SdlRateNames.IsPackage=" + SdlDB.SQLBoolean(false);
