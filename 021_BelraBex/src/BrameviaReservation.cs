@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Drawing;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 
 using System.Data.OleDb;
@@ -1482,7 +1483,7 @@ namespace BelraBex
 						GarletorDB.SQLSetIdStr(mUserID) + "," + GarletorDB.SQLSetIdStr(mResponsibleUserID)  + "," + GarletorDB.SQLSetIdStr(mProductID) + "," +
 						GarletorDB.SQLSetIdStr(mReferalID) + "," + GarletorDB.SQLSetIdStr(mRateNameID) + "," + GarletorDB.SQLSetIdStr(mReservationStatusID) + "," +
 						GarletorDB.SQLSetIdStr(mConfResID) + ",?,?,?," + 
-						this.mResDepositAmount.ToString("0.00") + "," + this.mResDepositPercentage.ToString() + "," + 
+						this.mResDepositAmount.ToString("0.00", CultureInfo.InvariantCulture) + "," + this.mResDepositPercentage.ToString(CultureInfo.InvariantCulture) + "," + 
 						this.mAdults.ToString() + "," + this.mChild1.ToString() + "," +
 						this.mChild2.ToString() + "," + this.mChild3.ToString() + "," + GarletorDB.SQLBoolean(this.mIsSpecialColor) + "," + 
 						GarletorDB.SQLBoolean(this.mIsTempStorage) + "," + this.mColorForeR.ToString() + "," + this.mColorForeG.ToString() + "," + 
@@ -1503,20 +1504,20 @@ namespace BelraBex
 						GarletorDB.SQLBoolean(mCommRecalc) + ",?,?," +
 						VelreNix.Tables.SQLString("SdReservations","CancelReason",mCancelReason,true) + "," + 
 						GarletorDB.SQLSetIdStr(mCancelByUserID) + "," + GarletorDB.SQLSetIdStr(mMarketCatID) + ",?,?,?," +
-						mConfDepositAmount.ToString("0.00") + "," + mConfPaymentAmount.ToString("0.00") + "," + 
-						mConfDepositPercentage.ToString() + "," + mConfPaymentPercentage.ToString() + "," + 
+						mConfDepositAmount.ToString("0.00", CultureInfo.InvariantCulture) + "," + mConfPaymentAmount.ToString("0.00", CultureInfo.InvariantCulture) + "," + 
+						mConfDepositPercentage.ToString(CultureInfo.InvariantCulture) + "," + mConfPaymentPercentage.ToString(CultureInfo.InvariantCulture) + "," + 
 						GarletorDB.SQLBoolean(mIntChecked) + "," + GarletorDB.SQLBoolean(mDepositRecalc) + "," + mDepositDateType + "," + 
 						mDepositAccType + "," + GarletorDB.SQLBoolean(mDepositLessComm) + "," + mDepositNoDays + "," +
 						GarletorDB.SQLBoolean(mChargeMaster) + "," + GarletorDB.SQLBoolean(DisableMovingRooms) + "," +
 						GarletorDB.SQLBoolean(DisableADdates) + "," + GarletorDB.SQLSetIdStr(mCRSFolio) + "," +
 						VelreNix.Tables.SQLString("SdReservations","InternationalGroundHandler",mInternationalGroundHandler,true) + "," +
 						VelreNix.Tables.SQLString("SdReservations","LocalGroundHandler",mLocalGroundHandler,true) + "," +
-						mPricePerDayChild1 + "," +
-						mPricePerDayChild2 + "," + mPricePerDayChild3 + "," +
-						mPricePerDayExtraAdult + "," + mPricePerDaySingle + "," +
-						mPricePerDayUnit + "," + mAccommodationTotal + "," +
+						mPricePerDayChild1.ToString(CultureInfo.InvariantCulture) + "," +
+						mPricePerDayChild2.ToString(CultureInfo.InvariantCulture) + "," + mPricePerDayChild3.ToString(CultureInfo.InvariantCulture) + "," +
+						mPricePerDayExtraAdult.ToString(CultureInfo.InvariantCulture) + "," + mPricePerDaySingle.ToString(CultureInfo.InvariantCulture) + "," +
+						mPricePerDayUnit.ToString(CultureInfo.InvariantCulture) + "," + mAccommodationTotal.ToString(CultureInfo.InvariantCulture) + "," +
 						mCRS_GroupID + "," + GarletorDB.SQLBoolean(mCRS_MustCancelBooking) + "," + GarletorDB.SQLBoolean(mAutomateGroupCharges) + "," +
-						mPricePerDaySharing + "," + VelreNix.Tables.SQLString("SdReservations", "CreatedBy", mCreatedBy, true) + "," + GarletorDB.SQLSetIdStr(mChannelID) + "," +
+						mPricePerDaySharing.ToString(CultureInfo.InvariantCulture) + "," + VelreNix.Tables.SQLString("SdReservations", "CreatedBy", mCreatedBy, true) + "," + GarletorDB.SQLSetIdStr(mChannelID) + "," +
 						GarletorDB.SQLBoolean(mNoChargeChild1) + "," + GarletorDB.SQLBoolean(mNoChargeChild2) + "," + GarletorDB.SQLBoolean(mNoChargeChild3) + "," +
 						GarletorDB.SQLBoolean(mNoChargeSingleAdult) + "," + GarletorDB.SQLBoolean(mNoChargeSharingAdult) + "," + GarletorDB.SQLBoolean(mNoChargeExtraAdult) + "," + 
 						GarletorDB.SQLBoolean(mNoChargeUnitPrice) +
@@ -1533,8 +1534,8 @@ namespace BelraBex
 						",UserID=" + GarletorDB.SQLSetIdStr(mUserID) + ",Responsible_UserID=" + GarletorDB.SQLSetIdStr(mResponsibleUserID) + 
 						",ProductID=" + GarletorDB.SQLSetIdStr(mProductID) + ",ReferalID=" + GarletorDB.SQLSetIdStr(mReferalID) + ",RateNameID=" + GarletorDB.SQLSetIdStr(mRateNameID) +
 						",ReservationStatusID=" + GarletorDB.SQLSetIdStr(mReservationStatusID) + ",Conf_ReservationID=" + GarletorDB.SQLSetIdStr(mConfResID) + 
-						",DateArrival=?,DateDepart=?,DepositAmount=" + this.mResDepositAmount.ToString() + 
-						",DepositPercentage=" + this.mResDepositPercentage.ToString() + ",Adults=" + this.mAdults.ToString() + 
+						",DateArrival=?,DateDepart=?,DepositAmount=" + this.mResDepositAmount.ToString(CultureInfo.InvariantCulture) + 
+						",DepositPercentage=" + this.mResDepositPercentage.ToString(CultureInfo.InvariantCulture) + ",Adults=" + this.mAdults.ToString() + 
 						",Child1=" + this.mChild1.ToString() + ",Child2=" + this.mChild2.ToString() + ",Child3=" + this.mChild3.ToString() + 
 						",SpecialColor=" + GarletorDB.SQLBoolean(this.mIsSpecialColor) + ",TempStorage=" + GarletorDB.SQLBoolean(this.mIsTempStorage) + 
 						",ColForeR=" + this.mColorForeR.ToString() + ",ColForeG=" + this.mColorForeG.ToString() + ",ColForeB=" + this.mColorForeB.ToString() + 
@@ -1559,22 +1560,22 @@ namespace BelraBex
 						",CommissionRecalc=" + GarletorDB.SQLBoolean(mCommissionRecalc)+ ",AgentAsked=" + GarletorDB.SQLBoolean(mAgentAsked) + ",GuestPays=" + GarletorDB.SQLBoolean(mGuestPays) + 
 						",IsConverted=" + GarletorDB.SQLBoolean(mIsConverted)+ ",IgnoreAuto=" + GarletorDB.SQLBoolean(mIgnoreAuto) +",HoldExpire=?,CancelDate=?,CancelReason=" + VelreNix.Tables.SQLString("SdReservations","CancelReason",mCancelReason,true) +
 						",Cancel_UserID=" + GarletorDB.SQLSetIdStr(mCancelByUserID) + ",MarketCategoryID=" + GarletorDB.SQLSetIdStr(mMarketCatID) +
-						",ResDepositDate=?,ConfDepositDate=?,ConfPaymentdate=?,ConfDepositAmount=" + mConfDepositAmount.ToString() +
-						",ConfPaymentAmount=" + mConfPaymentAmount.ToString() +
-						",ConfDepositPercentage=" + mConfDepositPercentage.ToString() + ",ConfPaymentPercentage=" + mConfPaymentPercentage.ToString() + 
+						",ResDepositDate=?,ConfDepositDate=?,ConfPaymentdate=?,ConfDepositAmount=" + mConfDepositAmount.ToString(CultureInfo.InvariantCulture) +
+						",ConfPaymentAmount=" + mConfPaymentAmount.ToString(CultureInfo.InvariantCulture) +
+						",ConfDepositPercentage=" + mConfDepositPercentage.ToString(CultureInfo.InvariantCulture) + ",ConfPaymentPercentage=" + mConfPaymentPercentage.ToString(CultureInfo.InvariantCulture) + 
 						",IntChecked=" + GarletorDB.SQLBoolean(mIntChecked) + ",DepositRecalc=" + GarletorDB.SQLBoolean(mDepositRecalc) + ",DepositDateType=" + mDepositDateType+
 						",DepositAccType=" + mDepositAccType + ",DepositLessComm=" + GarletorDB.SQLBoolean(mDepositLessComm) + ",DepositNoDays=" + mDepositNoDays + ",ChargeMaster=" + GarletorDB.SQLBoolean(mChargeMaster) +
 						",DisableMovingRooms=" + GarletorDB.SQLBoolean(DisableMovingRooms)+ ",DisableADdates=" + GarletorDB.SQLBoolean(DisableADdates)+
 						",CRSFolio=" + GarletorDB.SQLSetIdStr(mCRSFolio)+
 						",InternationalGroundHandler =" + VelreNix.Tables.SQLString("SdReservations","InternationalGroundHandler",mInternationalGroundHandler,true) +
 						",LocalGroundHandler =" + VelreNix.Tables.SQLString("SdReservations","LocalGroundHandler",mLocalGroundHandler,true) +
-						",PricePerdayChild1 =" + mPricePerDayChild1 + ",PricePerdayChild2 =" + mPricePerDayChild2  +
-						",PricePerdayChild3 =" + mPricePerDayChild3 + ",PricePerdayExtraAdult =" + mPricePerDayExtraAdult +
-						",PricePerdaySingle =" + mPricePerDaySingle + ",PricePerdayUnit =" + mPricePerDayUnit + 
-						",AccomodationTotal =" + mAccommodationTotal + ",CRS_GroupID=" + mCRS_GroupID + 
+						",PricePerdayChild1 =" + mPricePerDayChild1.ToString(CultureInfo.InvariantCulture) + ",PricePerdayChild2 =" + mPricePerDayChild2.ToString(CultureInfo.InvariantCulture)  +
+						",PricePerdayChild3 =" + mPricePerDayChild3.ToString(CultureInfo.InvariantCulture) + ",PricePerdayExtraAdult =" + mPricePerDayExtraAdult.ToString(CultureInfo.InvariantCulture) +
+						",PricePerdaySingle =" + mPricePerDaySingle.ToString(CultureInfo.InvariantCulture) + ",PricePerdayUnit =" + mPricePerDayUnit.ToString(CultureInfo.InvariantCulture) + 
+						",AccomodationTotal =" + mAccommodationTotal.ToString(CultureInfo.InvariantCulture) + ",CRS_GroupID=" + mCRS_GroupID + 
 						",CRS_MustCancell=" + GarletorDB.SQLBoolean(mCRS_MustCancelBooking) +
 						",AutomateGroupCharges=" + GarletorDB.SQLBoolean(mAutomateGroupCharges) +
-						",PricePerDaySharing=" + mPricePerDaySharing +
+						",PricePerDaySharing=" + mPricePerDaySharing.ToString(CultureInfo.InvariantCulture) +
 						",CreatedBy=" + VelreNix.Tables.SQLString("SdReservations", "CreatedBy", mCreatedBy, true) + 
 						",ChannelID=" + GarletorDB.SQLSetIdStr(mChannelID) + 
 						",NoChargeChild1=" + GarletorDB.SQLBoolean(mNoChargeChild1) + ",NoChargeChild2=" + GarletorDB.SQLBoolean(mNoChargeChild2) +
@@ -2380,8 +2381,8 @@ namespace BelraBex
 		/// <returns></returns>
 		private static string getQueryString()
 		{
-			// The column order here defines the ordinals that doLoad reads. ConfDepositDate
-			// appears twice, and its second copy, at ordinal 84, is read into mResDepositDate. TOP
+			// The column order here defines the ordinals that doLoad reads. ResDepositDate, at
+			// ordinal 84, is read into mResDepositDate. TOP
 			// 1 means a WebGUID shared by several rows loads only the first.
 			string sql = "SELECT TOP 1 ReservationID,ReservationTypeID,VenueID,ContactID,Other_AccountID,Agent_AccountID,Group_ReservationID,UserID,"+
 				"ProductID,ReferalID,RateNameID,ReservationStatusID,DateCreated,DateArrival,DateDepart,Adults,Child1,Child2,Child3,DepositAmount,GroupName,"+
@@ -2392,7 +2393,7 @@ namespace BelraBex
 				"IsConference,CommRecalc,ConfDepositDate,ConfPaymentdate,ConfDepositAmount,ConfPaymentAmount,ConfDepositPercentage," +
 				"ConfPaymentPercentage,IntChecked,DepositRecalc,Payment_ContactID,BalanceGuest,BalanceCompany,Responsible_UserID,WebGUIDno,WebGroupGUIDno,"+
 				"HoldExpire,DepositDateType,DepositAccType,DepositLessComm,DepositNoDays,ChargeMaster,ReservationReasonID,NoShow,AcceptPrice,"+
-				"CommissionRecalc,ConfDepositDate,DisableMovingRooms,DisableADdates,CRSFolio,"+
+				"CommissionRecalc,ResDepositDate,DisableMovingRooms,DisableADdates,CRSFolio,"+
 				"InternationalGroundHandler,LocalGroundHandler,PricePerdayChild1,PricePerdayChild2,PricePerdayChild3," +
 				"PricePerdayExtraAdult,PricePerdaySingle,PricePerdayUnit,AccomodationTotal,Agent2_AccountID,CRS_GroupID," +
 				"CRS_MustCancell,AutomateGroupCharges,PricePerDaySharing," +
