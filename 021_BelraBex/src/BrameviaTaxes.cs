@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Data;
 using System.Data.OleDb;
+using System.Globalization;
 
 using JalvaVel;
 
@@ -171,8 +172,8 @@ namespace BelraBex
                 strSQLCommand += ",";
                 strSQLCommand += SdlDB.SQLString(taxInfo.mTaxNumber, true);
                 strSQLCommand += ",";
-                // The doubles are added to the SQL with the current culture's formatting.
-                strSQLCommand += taxInfo.mPercentage;
+                // The doubles are added to the SQL with invariant culture formatting.
+                strSQLCommand += taxInfo.mPercentage.ToString(CultureInfo.InvariantCulture);
                 strSQLCommand += ",";
                 strSQLCommand += SdlDB.SQLBoolean(taxInfo.mIsActive);
                 strSQLCommand += ",";
@@ -180,7 +181,7 @@ namespace BelraBex
                 strSQLCommand += ",";
                 strSQLCommand += SdlDB.SQLBoolean(taxInfo.mRuleActive);
                 strSQLCommand += ",";
-                strSQLCommand += taxInfo.mRulePercentage;
+                strSQLCommand += taxInfo.mRulePercentage.ToString(CultureInfo.InvariantCulture);
                 strSQLCommand += ")";
             }
             else
@@ -190,11 +191,11 @@ namespace BelraBex
                 ",Name=" + SdlDB.SQLString(taxInfo.mName, false) +
                 ",Description=" + SdlDB.SQLString(taxInfo.mDescription, true) +
                 ",RefNumber=" + SdlDB.SQLString(taxInfo.mTaxNumber, true) +
-                ",Percentage=" + taxInfo.mPercentage +
+                ",Percentage=" + taxInfo.mPercentage.ToString(CultureInfo.InvariantCulture) +
                 ",IsActive=" + SdlDB.SQLBoolean(taxInfo.mIsActive) +
                 ",RuleDays=" + taxInfo.mRuleDays +
                 ",RuleActive=" + SdlDB.SQLBoolean(taxInfo.mRuleActive) +
-                ",RulePercentage=" + taxInfo.mRulePercentage +
+                ",RulePercentage=" + taxInfo.mRulePercentage.ToString(CultureInfo.InvariantCulture) +
                 " WHERE TaxID=" + taxInfo.mTaxID;
             }
             //-----------
