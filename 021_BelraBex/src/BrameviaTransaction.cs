@@ -2566,6 +2566,7 @@ namespace BelraBex
 				if (this.load(pTransactionID))
 				{
 					mCreditNoteID = pCreditNoteID;
+					mCancelTransactionID = -1;
 					mAmount = -mAmount;
 					mTax1 = -mTax1;
 					result = saveNewCreditNoteTransactions(this.mAccountID,mReservationID,mProductID,mPaymentTypeID,false);
@@ -3746,6 +3747,7 @@ namespace BelraBex
 						{
 							if (reader.GetBoolean(0)) 
 							{
+								reader.Close();
 								sqlStr = "SELECT TOP 1 TransactionID FROM SdTransactions WHERE DateEffective=? AND Cancel_TransactionID IS NULL AND ReservationID IS NOT NULL AND ProductID=" + productID + " AND ReservationID=" + quoteResID;
 								cmd = new OleDbCommand(sqlStr,con);
 								cmd.Parameters.Add ("effectiveDate",OleDbType.Date).Value = effectiveDate.Date;
@@ -3758,6 +3760,7 @@ namespace BelraBex
 							}
 							else
 							{
+								reader.Close();
 								sqlStr = "SELECT TOP 1 TransactionID FROM SdTransactions WHERE DateEffective=? AND Cancel_TransactionID IS NULL AND ReservationID IS NOT NULL AND ProductID=" + productID + " AND (SELECT NoShow FROM SdReservations WHERE ReservationID=SdTransactions.ReservationID)=" + SdlDB.SQLBoolean(false);
 								if (BrameviaProducts.isConference(productID))
 								{
@@ -4487,7 +4490,7 @@ namespace BelraBex
 					if (tmpTran.cancelTransaction(pReason,pChangeInvoice))
 					{
 						int oldID = this.TransactionID;
-						bool result = create(mAccountID,mReservationID,(mOriginalReservationID<=0) ? mReservationID : mOriginalReservationID,mProductID,mPaymentTypeID,false,false,false,false);
+						bool result = create(mAccountID,mReservationID,(mOriginalReservationID<=0) ? mReservationID : mOriginalReservationID,mProductID,mPaymentTypeID,(mIsCashSale && mReservationID<=0 && mAccountID<=0 && mContactID<=0),false,false,false);
 						int newID = this.TransactionID;
 
 						if (isInv && pChangeInvoice) 
