@@ -441,12 +441,12 @@ namespace BelraBex
 			if (productID > 0) {
 
 				// set the rates for this month
-				if (mMonthRates == null) 
+				if (mMonthRates == null || mRateNameID != rateNameID) 
 				{
-					// The rate table is reloaded when it is missing, has no rows, or its first
-					// row's month or year differs from effectiveDate.
+					// The rate table is reloaded when it is missing, was loaded for another rate
+					// name, has no rows, or its first row's month or year differs from effectiveDate.
 					mMonthRates = new BrameviaMonthRates(effectiveDate.Month, effectiveDate.Year, rateNameID);
-				}	else if (mMonthRates.mRateVals == null) {
+				}	else if (mMonthRates.mRateVals == null || mMonthRates.mRateVals.Length == 0) {
 					mMonthRates = new BrameviaMonthRates(effectiveDate.Month, effectiveDate.Year, rateNameID);
 				}	else {
 					// Only the first row is compared. Rows for other months are filtered out again
@@ -475,6 +475,7 @@ namespace BelraBex
 				// and post them to the transactions
 				if (mLevies == null || mRateNameID <= 0 || mRateNameID != rateNameID)
 					mLevies = BrameviaLevies.getLevies(rateNameID);
+				mRateNameID = rateNameID;
 
 
 				// go through each of the rateVals
@@ -1097,6 +1098,7 @@ namespace BelraBex
 			// first generate the trans
 			BrameviaTransaction tmpTran = new BrameviaTransaction(BrameviaTransaction.TransactionTypes.Income);
 
+			mTrans = null;
 			mRes = pRes;
 			if (mRes == null)
 				return total;
