@@ -132,7 +132,7 @@ namespace BelraBex {
 								if (BrameviaInvoiceLayout.ExclLevyFromPackage) {
 									for (int x = i; x < pTranArr.Length; x++) {
 										if (pTranArr[x].PackageID == pTranArr[i].PackageID && pTranArr[x].ReservationID == pTranArr[i].ReservationID && pTranArr[x].AccountID == pTranArr[i].AccountID && pTranArr[x].ContactID == pTranArr[i].ContactID) {
-											if (pTranArr[x].LevyID > 0) {
+											if (pTranArr[x].LevyID > 0 && !transactionExist(pTranArr[x].TransactionID)) {
 												info				= new sTransDispInfo();
 												info.mTransacts		= new ArrayList(1);
 												info.mTransacts.Add(pTranArr[x]);
