@@ -275,8 +275,9 @@ namespace BelraBex
     {
       bool retVal = false;
       SdlTreeNode tData = (SdlTreeNode)fromNode.Tag;
-      // A node at the root of the tree can also match this test once all of its children are gone.
-      if ( tData.mPackageRateNameID <= 0 &&
+      // The root of the tree is never removed, even once all of its children are gone.
+      if ( fromNode.Parent != null &&
+        tData.mPackageRateNameID <= 0 &&
         tData.mProductID <= 0 &&
         tData.mProductTypeID <= 0 &&
         fromNode.Nodes.Count <= 0 )
@@ -900,7 +901,7 @@ namespace BelraBex
         mSeq = 0;
         conDel.Open();
         // Each node writes its own rows, so the connection opened here is not the one saveNode
-        // uses. The result reflects only the root's write.
+        // uses. The result reflects the writes of every node in the tree.
         if ( saveNode( null ) ) savedOk = true;
         conDel.Close();
       }
@@ -940,7 +941,7 @@ namespace BelraBex
       if ( tNode.Nodes.Count > 0 )
       {
         foreach ( TreeNode childNode in tNode.Nodes )
-          saveNode( childNode );
+          if ( !saveNode( childNode ) ) success = false;
       }
       return success;
     }
