@@ -647,23 +647,23 @@ namespace BelraBex {
 			// SQL to get sum of transactions that need to be included in the deposit amount
 			string sqlstmt = "SELECT TOP 1 " +
 					"(SELECT SUM(SdTransactions.Amount) FROM SdTransactions " +
-						"WHERE ExpenseTypeID IS NOT NULL AND ExpenseTypeID=" + 2 + " " +
+						"WHERE Cancel_TransactionID IS NULL AND ExpenseTypeID IS NOT NULL AND ExpenseTypeID=" + 2 + " " +
 						"AND ReservationID IN (Select ReservationID FROM SdReservations WHERE Group_ReservationID=" + pGroupResID + ")),";
 
 			// calculate accomodation element
 			if (GarletorVenues.ActiveVenue.DepositAccType == 0) {
 				// calc on productay type 0 
-				sqlstmt += " (SELECT SUM(SdTransactions.Amount) FROM SdTransactions WHERE ProductID IS NOT NULL " +
+				sqlstmt += " (SELECT SUM(SdTransactions.Amount) FROM SdTransactions WHERE Cancel_TransactionID IS NULL AND ProductID IS NOT NULL " +
 					"AND ReservationID IN (Select ReservationID FROM SdReservations WHERE Group_ReservationID=" + pGroupResID + ") " +
 					"AND SdTransactions.ProductID IN (SELECT ProductID FROM GarletorProducts " +
 					"INNER JOIN GarletorProductTypes ON GarletorProducts.ProductTypeID = GarletorProductTypes.ProductTypeID " +
 					"WHERE GarletorProductTypes.ProductTypeType = " + ((int) BrameviaProductType.ProductTypeTypes.IsAccommodation) + "))";
 			} else if (GarletorVenues.ActiveVenue.DepositAccType == 1) {
                 // calc on packages - just package charges with no comm
-                sqlstmt += "(SELECT SUM(SdTransactions.Amount) FROM SdTransactions WHERE (ProductID IS NOT NULL OR LevyID IS NOT NULL) AND ReservationID IN (Select ReservationID FROM SdReservations WHERE Group_ReservationID=" + pGroupResID + ") AND Package_RateNameID IS NOT NULL)";
+                sqlstmt += "(SELECT SUM(SdTransactions.Amount) FROM SdTransactions WHERE Cancel_TransactionID IS NULL AND (ProductID IS NOT NULL OR LevyID IS NOT NULL) AND ReservationID IN (Select ReservationID FROM SdReservations WHERE Group_ReservationID=" + pGroupResID + ") AND Package_RateNameID IS NOT NULL)";
 			} else if (GarletorVenues.ActiveVenue.DepositAccType == 2) {
 				// calc on total accommodation spend
-				sqlstmt += "(SELECT SUM(SdTransactions.Amount) FROM SdTransactions WHERE (ProductID IS NOT NULL OR LevyID IS NOT NULL) AND ReservationID IN (Select ReservationID FROM SdReservations WHERE Group_ReservationID=" + pGroupResID + "))";
+				sqlstmt += "(SELECT SUM(SdTransactions.Amount) FROM SdTransactions WHERE Cancel_TransactionID IS NULL AND (ProductID IS NOT NULL OR LevyID IS NOT NULL) AND ReservationID IN (Select ReservationID FROM SdReservations WHERE Group_ReservationID=" + pGroupResID + "))";
 			} 
 
 			sqlstmt += " FROM SdTransactions WHERE SdTransactions.Cancel_TransactionID IS NULL AND ReservationID IN (Select ReservationID FROM SdReservations WHERE Group_ReservationID=" + pGroupResID + ")";
