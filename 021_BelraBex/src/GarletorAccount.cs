@@ -51,10 +51,46 @@ namespace BelraBex
             mBankInfo = new GarletorBankAccount();
         }
 
+        private void resetAccountFields()
+        {
+            mAccountID = -1;
+            mAccountTypeID = -1;
+            mAccountType = null;
+            mAccountNumber = "";
+            mName = "";
+            mDescription = "";
+            mVATRegNo = "";
+            mCompanyRegNo = "";
+            mCompanyName = "";
+            mMerchantNumber = "";
+            mTaxed = true;
+            mComment = "";
+            mEmailAddress = "";
+            mAddrWebURL = "";
+            mRedFlag = false;
+            mIsActive = true;
+            mIsDebtor = true;
+            mDepositPercentage = 0.0F;
+            mIsCreditor = false;
+            mBlockPos = false;
+            mCCardID = -1;
+            mBankID = -1;
+            mDefaultContactID = -1;
+            mDefaultRateNameID = -1;
+            mRealTimeRateNameID = -1;
+            mFaxNo = "";
+            mTelNo = "";
+            mCellNo = "";
+            mSpecialAutoDisplay = false;
+            mSpecialText = "";
+            mResponsibleUserID = 0;
+        }
+
         public bool load(Guid webGUID)
         {
-            // initialise runs first so that a failed or empty lookup never leaves fields from a
-            // previously loaded account.
+            // The fields are reset and initialise runs first so that a failed or empty lookup
+            // never leaves fields from a previously loaded account.
+            resetAccountFields();
             initialise();
             // An empty GUID never reaches the database and simply returns false.
             if (Guid.Equals(webGUID, Guid.Empty))
@@ -65,6 +101,7 @@ namespace BelraBex
 
         public bool load(int accountID)
         {
+            resetAccountFields();
             initialise();
             // IDs of zero or below are treated as "no account" and return false without a query.
             if (accountID <= 0)
@@ -214,6 +251,7 @@ namespace BelraBex
             string queryString;
             OleDbCommand aCmd;
             OleDbConnection DB = JalvaVel.GarletorDB.newConnection();
+            bool isNew = mAccountID <= 0;
 
             try
             {
@@ -326,6 +364,7 @@ namespace BelraBex
                 // For an UPDATE whose AccountID matches no row the result is false, and no
                 // exception is thrown.
                 result = aCmd.ExecuteNonQuery() == 1;
+                isNew = false;
 
                 DB.Close();
                 // This refreshes the static account list so that name, tax and deposit lookups see
@@ -337,7 +376,10 @@ namespace BelraBex
                 // The connection is closed before rethrowing. The message carries the ID, which
                 // for a new account is already the sequence value taken above.
                 DB.Close();
-                throw new Exception("Error updating Account " + mAccountID.ToString(), e);
+                string message = "Error updating Account " + mAccountID.ToString();
+                if (isNew)
+                    mAccountID = -1;
+                throw new Exception(message, e);
             }
             return result;
         }
