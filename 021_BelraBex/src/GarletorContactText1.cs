@@ -49,8 +49,8 @@ namespace BelraBex
 			
 			if(mContacText1ID == -1)
 			{
-				// The sequence supplies the id before the insert, so a failed insert still leaves
-				// the id assigned.
+				// The sequence supplies the id before the insert; a failed insert resets
+				// the id to -1.
 				mContacText1ID = GarletorSequence.getNextValue(DbConn,"GarletorContactText1s");
 				// Inserts always store the entry as active; IsActive is written only by updates.
 				SqlStr = "INSERT INTO GarletorContactText1s "
@@ -77,7 +77,10 @@ namespace BelraBex
 			catch (Exception ex)
 			{
 				DbConn.Close();
-				throw(new Exception("Could not save Contac Text1 " + mContacText1ID.ToString(),ex));
+				string FailedID = mContacText1ID.ToString();
+				if(SqlStr.StartsWith("INSERT"))
+					mContacText1ID = -1;
+				throw(new Exception("Could not save Contac Text1 " + FailedID,ex));
 			}
 
 			// Reloads the shared cache so lookups see the saved name.
