@@ -49,7 +49,7 @@ namespace BelraBex
 			
 			if(mContacText2ID == -1)
 			{
-				// The id is drawn before the insert and stays set even if the insert throws.
+				// The id is drawn before the insert and is reset to -1 if the insert throws.
 				mContacText2ID = GarletorSequence.getNextValue(DbConn,"GarletorContactText2s");
 				// New entries are always written as active; updates write the current IsActive.
 				SqlStr = "INSERT INTO GarletorContactText2s "
@@ -76,7 +76,10 @@ namespace BelraBex
 			catch (Exception ex)
 			{
 				DbConn.Close();
-				throw(new Exception("Could not save Contac Text2 " + mContacText2ID.ToString(),ex));
+				Exception SaveEx = new Exception("Could not save Contac Text2 " + mContacText2ID.ToString(),ex);
+				if(SqlStr.StartsWith("INSERT"))
+					mContacText2ID = -1;
+				throw(SaveEx);
 			}
 
 			// Forces a reload because the constructor alone skips loading once the cache exists.
