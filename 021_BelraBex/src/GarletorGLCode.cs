@@ -525,17 +525,16 @@ namespace BelraBex
             try
             {
                 // Each subquery counts active items in one table that have no code row pointing at
-                // them; DISTINCT over GarletorGLCodes collapses the repeated rows to one.
-                aSql = "SELECT DISTINCT"+
+                // them; the query has no outer table, so it always returns exactly one row.
+                aSql = "SELECT"+
                        " (SELECT COUNT(*) AS Expr1 FROM GarletorPaymentTypes WHERE (PaymentTypeID NOT IN (SELECT PaymentTypeID FROM GarletorGLCodes AS GarletorGLCodes_1 WHERE (PaymentTypeID = GarletorPaymentTypes.PaymentTypeID))) AND (IsActive = 1)) AS Expr1,"+
                        " (SELECT COUNT(*) AS Expr1 FROM GarletorProducts WHERE (ProductID NOT IN (SELECT ProductID FROM GarletorGLCodes AS GarletorGLCodes_2 WHERE (ProductID = GarletorProducts.ProductID))) AND (IsActive = 1)) AS Expr2,"+
                        " (SELECT COUNT(*) AS Expr1 FROM GarletorLevies WHERE (LevyID NOT IN (SELECT LevyID FROM GarletorGLCodes AS GarletorGLCodes_3 WHERE (LevyID = GarletorLevies.LevyID))) AND (IsActive = 1)) AS Expr3,"+
-                       " (SELECT COUNT(*) AS Expr1 FROM GarletorExpenseTypes WHERE (ExpenseTypeID NOT IN (SELECT ExpenseTypeID FROM GarletorGLCodes AS GarletorGLCodes_4 WHERE (ExpenseTypeID = GarletorExpenseTypes.ExpenseTypeID))) AND (IsActive = 1)) AS Expr4 FROM GarletorGLCodes";
+                       " (SELECT COUNT(*) AS Expr1 FROM GarletorExpenseTypes WHERE (ExpenseTypeID NOT IN (SELECT ExpenseTypeID FROM GarletorGLCodes AS GarletorGLCodes_4 WHERE (ExpenseTypeID = GarletorExpenseTypes.ExpenseTypeID))) AND (IsActive = 1)) AS Expr4";
                 aConnection.Open();
                 aCommand = new OleDbCommand(aSql, aConnection);
                 aReader = aCommand.ExecuteReader();
-                // If GarletorGLCodes has no rows the query returns nothing and the result is
-                // false, even when active items lack codes.
+                // The single row holds the four counts, even when GarletorGLCodes has no rows.
                 if (aReader.Read())
                 {
                     value = aReader.GetInt32(0);
