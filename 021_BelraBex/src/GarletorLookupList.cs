@@ -60,7 +60,7 @@ namespace BelraBex
 		/// </summary>
 		public void insertTopValue(ComboBox cb, int ID, string name)
 		{
-			if(mList.Length>0)
+			if(this.list.Length>0)
 			{
 				GarletorLookupElement l = (GarletorLookupElement)mList.GetValue(0);
 				if(l.ID == ID)
