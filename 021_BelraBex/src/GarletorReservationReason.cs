@@ -49,10 +49,11 @@ namespace BelraBex
 			if(!JalvaVel.GarletorDB.Active)
 				return false;
 			
+			bool IsNew = (mResReasonID == -1);
 			if(mResReasonID == -1)
 				{
-					// The id is taken from the sequence before the insert, so it is already set in
-					// the object if the insert then fails.
+					// The id is taken from the sequence before the insert, so it is set in the
+					// object before the insert runs; a failed insert sets it back to -1.
 					mResReasonID = GarletorSequence.getNextValue(DbConn,"GarletorReservationReasons");
 					// A new row is always stored as active, whatever IsActive holds; only an
 					// update writes IsActive.
@@ -80,7 +81,10 @@ namespace BelraBex
 			catch (Exception ex)
 				{
 					DbConn.Close();
-					throw(new Exception("Could not save Reservation Reason " + mResReasonID.ToString(),ex));
+					Exception SaveEx = new Exception("Could not save Reservation Reason " + mResReasonID.ToString(),ex);
+					if(IsNew)
+						mResReasonID = -1;
+					throw(SaveEx);
 				}
 
 			// The constructor loads only when the cache is empty, so LoadAll is called again to
