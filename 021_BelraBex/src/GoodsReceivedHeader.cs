@@ -1,5 +1,6 @@
 using System;
 using System.Data.SqlClient;
+using System.Globalization;
 using SBase;
 
 namespace BelraBex
@@ -124,7 +125,7 @@ namespace BelraBex
             SqlConnection lCon = Utils.newConnection();
 
             int recCount = Utils.CountRows("SdlGoodsReceivedHeader", "WHERE OrderNumber=" + Utils.SQLString(pOldOrderNumber, false));
-            if (recCount > 0 || pOldOrderNumber == mOrderNumber)
+            if (recCount > 0)
             {
                 lSql = "UPDATE SdlGoodsReceivedHeader SET OrderNumber=" + Utils.SQLString(mOrderNumber, false);
                 lSql += ",InvoiceNumber=" + Utils.SQLString(mInvoiceNumber, true);
@@ -132,13 +133,13 @@ namespace BelraBex
                 lSql += ",VenueAccountNumber=" + Utils.SQLString(mVenueAccountNumber, false);
                 lSql += ",ReceivingUserID=" + Utils.SQLSetIdStr(mUserID);
                 lSql += ",StorageAreaID=" + Utils.SQLSetIdStr(mStorageAreaID);
-                lSql += ",InvoiceTaxPerc=" + mTaxPercentage;
-                lSql += ",DiscountAmount=" + mSupplierDiscount;
+                lSql += ",InvoiceTaxPerc=" + mTaxPercentage.ToString(CultureInfo.InvariantCulture);
+                lSql += ",DiscountAmount=" + mSupplierDiscount.ToString(CultureInfo.InvariantCulture);
                 lSql += ",DiscountIncTax=" + Utils.SQLBoolean(mDiscountInclTax);
-                lSql += ",DeliveryCost=" + mDeliveryCost;
+                lSql += ",DeliveryCost=" + mDeliveryCost.ToString(CultureInfo.InvariantCulture);
                 lSql += ",InvoiceInclTax=" + Utils.SQLBoolean(mInvoiceInclTax);
                 lSql += ",DeliveryCostInclTax=" + Utils.SQLBoolean(mDeliveryInclTax);
-                lSql += ",DeliveryCostTaxAmount=" + mDeliveryTaxAmount;
+                lSql += ",DeliveryCostTaxAmount=" + mDeliveryTaxAmount.ToString(CultureInfo.InvariantCulture);
                 lSql += " WHERE OrderNumber=" + Utils.SQLString(pOldOrderNumber, false);
             }
             else
@@ -154,13 +155,13 @@ namespace BelraBex
                 lSql += ",@Date";
                 lSql += "," + Utils.SQLSetIdStr(mUserID);
                 lSql += "," + Utils.SQLSetIdStr(mStorageAreaID);
-                lSql += "," + mTaxPercentage;
-                lSql += "," + mSupplierDiscount;
+                lSql += "," + mTaxPercentage.ToString(CultureInfo.InvariantCulture);
+                lSql += "," + mSupplierDiscount.ToString(CultureInfo.InvariantCulture);
                 lSql += "," + Utils.SQLBoolean(mDiscountInclTax);
-                lSql += "," + mDeliveryCost;
+                lSql += "," + mDeliveryCost.ToString(CultureInfo.InvariantCulture);
                 lSql += "," + Utils.SQLBoolean(mInvoiceInclTax);
                 lSql += "," + Utils.SQLBoolean(mDeliveryInclTax);
-                lSql += "," + mDeliveryTaxAmount + ")";
+                lSql += "," + mDeliveryTaxAmount.ToString(CultureInfo.InvariantCulture) + ")";
             }
 
             try
@@ -247,8 +248,8 @@ namespace BelraBex
             SqlCommand lComm;
             SqlConnection lCon = Utils.newConnection();
 
-            lSql = "UPDATE SdlGoodsReceivedHeader SET InvoiceAmount=" + pOrderTotal;
-            lSql += ",InvTaxTotal=" + pOrderTaxTotal;
+            lSql = "UPDATE SdlGoodsReceivedHeader SET InvoiceAmount=" + pOrderTotal.ToString(CultureInfo.InvariantCulture);
+            lSql += ",InvTaxTotal=" + pOrderTaxTotal.ToString(CultureInfo.InvariantCulture);
             lSql += " WHERE OrderNumber=" + Utils.SQLString(pOrderNumber, false);
 
             try
