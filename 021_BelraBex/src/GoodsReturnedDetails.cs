@@ -27,7 +27,7 @@ namespace BelraBex
             {
                 lSql = "INSERT INTO SdlGoodsReturnedDetail (GoodsID,OrderNumber,ProductID,NumUnitsReturned,UnitPrice";
                 lSql += ",TaxPerc,TotUnitsReturned,MeasurementID,GoodsOnHand,DateReturned) VALUES(" + pDetails[x].GoodsID + ",@OrderNumber"
-                    + "," + pDetails[x].ProductID + "," + pDetails[x].UnitsReceived + "," + pDetails[x].UnitPrice + "," + pDetails[x].TaxPercentage
+                    + "," + pDetails[x].ProductID + "," + pDetails[x].UnitsReceived + ",@UnitPrice,@TaxPerc"
                     + "," + pDetails[x].TotalUnits 
                     + "," + pDetails[x].MeasurementID + "," + pDetails[x].TotalGoodsOnHand+ ",@Date"
                     + ")";
@@ -43,6 +43,8 @@ namespace BelraBex
                     lComm = new SqlCommand(lSql, pCon, pTran);
                     lComm.Parameters.AddWithValue("@OrderNumber", (object)pDetails[x].OrderNumber ?? string.Empty);
                     lComm.Parameters.Add("@Date", System.Data.SqlDbType.DateTime).Value = DateTime.Now;
+                    lComm.Parameters.AddWithValue("@UnitPrice", pDetails[x].UnitPrice);
+                    lComm.Parameters.AddWithValue("@TaxPerc", pDetails[x].TaxPercentage);
 
                     lComm.ExecuteNonQuery();
                     lDone = true;
