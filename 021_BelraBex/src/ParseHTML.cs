@@ -158,7 +158,7 @@ namespace BelraBex
                     return '\0';
                 }
                 else
-                    return AdvanceCurrentChar();
+                    return '<';
             }
             else
                 return AdvanceCurrentChar();
