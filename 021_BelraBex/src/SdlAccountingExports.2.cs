@@ -239,11 +239,11 @@ namespace BelraBex {
                                 obj["Date"] = obj["DueDate"];
                                 obj["Reference"] = trimName(obj["InvoiceID"] + " / " + DBI.SQLGetString(DR, 3));
                                 long pPastel_InternalID = DBI.SQLGetLongId(DR, 4);
-                                // The customer guid column moves with the select list: 42 in the
+                                // The customer guid column moves with the select list: 44 in the
                                 // detailed query, 31 in the summary one. Any column added before
                                 // it must shift both indexes here and in the other ordinal reads
                                 // below.
-                                Guid pPastel_InternalGuid = DBI.SQLGetGuid(DR, pIsDetailedReport ? 42 : 31);
+                                Guid pPastel_InternalGuid = DBI.SQLGetGuid(DR, pIsDetailedReport ? 44 : 31);
                                 string pDebtor = DBI.SQLGetString(DR, 7);
                                 if (SdlCache.ActiveVenue.PostSummary && DBI.SQLGetId(DR, 8) > 0) {
                                     pPastel_InternalID = SdlCache.ActiveVenue.PastelGuestControlID;
@@ -260,6 +260,7 @@ namespace BelraBex {
                                     pDebtor = "Cash Sales";
                                 }
                                 obj["CustomerId"] = pPastel_InternalID;
+                                obj["CustomerGuid"] = pPastel_InternalGuid;
                                 long pInvoicePastel_InternalID = DBI.SQLGetLongId(DR, 5);
                                 obj["ID"] = (pInvoicePastel_InternalID > 0 ? pInvoicePastel_InternalID : 0);
                                 obj["ResID"] = DBI.SQLGetId(DR, 6).ToString();
@@ -299,7 +300,7 @@ namespace BelraBex {
                             int pTaxTypeID = DBI.SQLGetId(DR, 14);
                             objLine["SelectionId"] = DBI.SQLGetLongId(DR, 15);
                             // Line selection guid is read from column 42 in detailed mode but 29
-                            // in summary mode, while the customer guid uses 42 or 31; the detailed
+                            // in summary mode, while the customer guid uses 44 or 31; the detailed
                             // select puts 14 extra transaction columns ahead of these subqueries.
                             objLine["SelectionGuid"] = DBI.SQLGetGuid(DR, pIsDetailedReport ? 42 : 29);
                             if (pIsAllocated) {
