@@ -10,7 +10,7 @@ namespace BelraBex
 	public class SdlConferenceType
 	{
 		#region variables
-		int mConferenceTypeID=0;
+		int mConferenceTypeID=-1;
 		int mVenueID;
 		string mName;
 		bool mIsActive=true;
