@@ -61,7 +61,7 @@ namespace BelraBex
 						mConferenceTypes[i].ConferenceTypeID = SdlDB.SQLGetId(result,0);
 						mConferenceTypes[i].VenueID			 = SdlDB.SQLGetId(result,1);
 						mConferenceTypes[i].IsActive		 = result.GetBoolean(2);
-						mConferenceTypes[i].Name			 = result.GetString(3);
+						mConferenceTypes[i].Name			 = result.IsDBNull(3) ? "" : result.GetString(3);
 
 						i++;
 					}
