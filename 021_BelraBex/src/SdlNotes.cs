@@ -210,7 +210,8 @@ namespace BelraBex
 
 				OleDbDataReader rdr=cmd.ExecuteReader();						
 																				
-				if(rdr.Read())
+				bool found=rdr.Read();
+				if(found)
 				{																	
 					mNoteID=(rdr.IsDBNull(0)==true ? -1 : rdr.GetInt32(0));
 					mDescription=(rdr.IsDBNull(1)==true ? "" : rdr.GetString(1));
@@ -251,7 +252,7 @@ namespace BelraBex
 
 				rdr.Close();
 				conn.Close();
-				return(true);
+				return(found);
 
 			}
 			catch
