@@ -52,6 +52,7 @@ namespace BelraBex
 				{
 					// Close off the reservation
 					removeReservation(resID);
+					removeOtherHolders(resID,groupID);
 					// Add this user to the reservation
 					if(addReservation(pRes))
 						return(false);
@@ -108,6 +109,37 @@ namespace BelraBex
 			}
 
 			return(userID);
+		}
+
+		/// <summary>
+		/// Deletes the holds of users other than the active user, matching rows as getUserID does.
+		/// </summary>
+		private static void removeOtherHolders(int resID,int groupResID)
+		{
+			string SQL;
+			OleDbCommand cmd;
+			OleDbConnection conn=SdlDB.newConnection();
+
+			try
+			{
+				SQL="DELETE FROM SsOpenReservations";
+				if(groupResID>0)
+					SQL+=" WHERE UserID!=? AND Group_ReservationID=?";
+				else
+					SQL+=" WHERE UserID!=? AND ReservationID=?";
+
+				conn.Open();
+				cmd=new OleDbCommand(SQL,conn);
+				cmd.Parameters.Add("UserID",OleDbType.Integer).Value=SdlUsers.ActiveUser.UserID;
+				cmd.Parameters.Add("ReservationID",OleDbType.Integer).Value=(groupResID>0 ? groupResID : resID);
+				cmd.ExecuteNonQuery();
+				conn.Close();
+			}
+			catch(Exception err)
+			{
+				conn.Close();
+				throw new Exception("Could not remove reservation",err);
+			}
 		}
 
 
