@@ -760,7 +760,13 @@ namespace BelraBex
 				{
 					// VAT type is 1 whenever the summed tax is not zero.
 					addSummarisedTransaction(mIsCharge, mIsLevy, getSubstring(mFolio,7), mAmount, mVatAmount!=0 ? 1 : 0, mVatAmount, mGLString, mGLAccountDescription, mDefaultAccount);
-					if (mGLCode.GenerateReversal)
+					int lGLCodeID=-1;
+					if (mProductID>0) lGLCodeID=SdlGLCode.getGLCodeID(mProductID, -1, -1, -1);
+					else if (mLevyID>0) lGLCodeID=SdlGLCode.getGLCodeID(-1, -1, -1, mLevyID);
+					else if (mPaymentTypeID>0) lGLCodeID=SdlGLCode.getGLCodeID(-1, mPaymentTypeID, -1, -1);
+					else if (mExpenseTypeID>0) lGLCodeID=SdlGLCode.getGLCodeID(-1, -1, mExpenseTypeID, -1);
+					if (lGLCodeID>0) mGLCode.load(lGLCodeID);
+					if (lGLCodeID>0 && mGLCode.GenerateReversal)
 					{
 						addSummarisedTransaction(mIsCharge, mIsLevy, getSubstring(mGLCode.ReverseAccount,7), mAmount*-1, mVatAmount!=0 ? 1 : 0, mVatAmount*-1, mGLString, mGLAccountDescription, mDefaultAccount);
 					}
