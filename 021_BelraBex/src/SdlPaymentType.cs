@@ -64,6 +64,7 @@ namespace BelraBex
 				return(false);
 
 
+			int originalID=mPaymentTypeID;
 			if(mPaymentTypeID<=0)
 			{
 				//Insert
@@ -102,7 +103,10 @@ namespace BelraBex
 			catch(Exception err)
 			{
 				conn.Close();
-				throw new Exception("Could not save PaymentTypeID="+mPaymentTypeID, err);
+				Exception wrapped=new Exception("Could not save PaymentTypeID="+mPaymentTypeID, err);
+				if(originalID<=0 && !stat)
+					mPaymentTypeID=originalID;
+				throw wrapped;
 			}
 
 			return(stat);
