@@ -453,10 +453,10 @@ namespace BelraBex
 					if(Fixed)
 					{
 						//if the offset day has already passed then roll over into the
-						//next month
-						if(tmp.Day > mOffset)
+						//next year
+						if(fromDate.Month == mMonth && fromDate.Day > mOffset)
 						{
-							firstOccurrence = firstDayOfNextMonth(tmp).
+							firstOccurrence = firstDayOfMonth(tmp).AddYears(1).
 								AddDays(mOffset-1);
 						}
 						else
@@ -482,7 +482,7 @@ namespace BelraBex
 							return firstOccurrence <= mEndDate;
 						}
 
-						tmp = firstDayOfNextMonth(tmp);
+						tmp = firstDayOfMonth(tmp).AddYears(1);
 					}
 
 					firstOccurrence = fromDate;
@@ -530,7 +530,7 @@ namespace BelraBex
 					tmp = tmp.AddDays(1);
 					// First tries the rest of the current week, up to Saturday, before jumping
 					// whole weeks.
-					for(int i = (int)(tmp.DayOfWeek); i <= 6; i++)
+					for(int i = (int)(last.DayOfWeek) + 1; i <= 6; i++)
 					{
 						if(mDaysOfWeek[((int)tmp.DayOfWeek)])
 						{
@@ -560,9 +560,10 @@ namespace BelraBex
 				case RecurrenceType.Monthly:
 					if(mFixed)
 					{
-						// AddMonths keeps the day when possible but moves it to the month's end
-						// when needed, e.g. 31 January plus 1 gives 28 or 29 February.
-						next = last.AddMonths(mInterval);
+						// Uses the configured offset day but moves it to the month's end
+						// when needed, e.g. offset 31 in February gives 28 or 29 February.
+						next = last.AddDays(1 - last.Day).AddMonths(mInterval);
+						next = next.AddDays(Math.Min(mOffset, DateTime.DaysInMonth(next.Year, next.Month)) - 1);
 						return next <= mEndDate;
 					}
 					else
