@@ -15,7 +15,7 @@ namespace BelraBex {
 
 		#region Internal Members
 
-		private int mReservationStatusID = 0;
+		private int mReservationStatusID = -1;
 		private bool mIsActive = true;
 		private string mCode;
 		private string mDescription;
