@@ -53,6 +53,7 @@ namespace BelraBex
 		public bool save()
 		{	
 			string lQuery ;
+			int lNewID = -1;
 			System.Data.OleDb.OleDbCommand lCommand;
 
 			System.Data.OleDb.OleDbConnection lConnection = JalvaVel.SdlDB.newConnection();
@@ -64,10 +65,10 @@ namespace BelraBex
 			// INSERT path, so any other ID is assumed to exist already.
 			if (this.mAppID == -1)	// never been saved
 			{
-				// The new ID is stored before the INSERT runs, so if the command throws, this
-				// object keeps the new ID and the next save() sends an UPDATE instead.
-				this.mAppID = SdlSequence.getNextValue(lConnection, "SdlSemperApps");
-				lQuery = "INSERT INTO SdlSemperApps (AppID,Name,Description) VALUES ("  + SdlDB.SQLSetIdStr(AppID)
+				// The new ID is stored only after the INSERT succeeds, so if the command throws, this
+				// object keeps the unsaved marker and the next save() sends an INSERT again.
+				lNewID = SdlSequence.getNextValue(lConnection, "SdlSemperApps");
+				lQuery = "INSERT INTO SdlSemperApps (AppID,Name,Description) VALUES ("  + SdlDB.SQLSetIdStr(lNewID)
 					+ "," + VelreNix.Tables.SQLString("SdlSemperApps" , "Name" , mName , false )
 					+ "," + VelreNix.Tables.SQLString("SdlSemperApps" , "Desctiption" , mDescription , false ) 
 					+ ")";
@@ -83,6 +84,7 @@ namespace BelraBex
 				lConnection.Open(); 
 				lCommand = new System.Data.OleDb.OleDbCommand(lQuery, lConnection);
 				lCommand.ExecuteNonQuery();
+				if (lNewID != -1) this.mAppID = lNewID;
 				lConnection.Close(); 				
 			}
 			catch
