@@ -69,10 +69,13 @@ namespace BelraBex {
 
 				wAct = wVal + wIncr;
 
-				OleDbCommand comm = new OleDbCommand("UPDATE SsSequences SET NextValue = " + wAct.ToString() + " WHERE SequenceID = " + sequenceId.ToString(), conn);
-				comm.ExecuteNonQuery();
-
-				wAct = readNextValue(conn, sequenceId, ref wIncr);
+				OleDbCommand comm = new OleDbCommand("UPDATE SsSequences SET NextValue = " + wAct.ToString() + " WHERE SequenceID = " + sequenceId.ToString() + " AND NextValue = ?", conn);
+				comm.Parameters.AddWithValue("@NextValue", wVal);
+				if (comm.ExecuteNonQuery() > 0) {
+					wAct = readNextValue(conn, sequenceId, ref wIncr);
+				} else {
+					wAct = wVal;
+				}
 			}
 
 			if (blnCloseConn) {
