@@ -2195,7 +2195,7 @@ namespace BelraBex {
 				}
 				sql +=")";
 
-				if (success) return false;
+				if (success) { conn.Close(); return false; }
 				tdate = new DateTime(year,month,1);
 				sqlCmnd = new OleDbCommand(sql, conn);
 				((OleDbParameter)sqlCmnd.Parameters.Add("DateDepart", OleDbType.Date)).Value = tdate;
