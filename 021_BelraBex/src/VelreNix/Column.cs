@@ -100,9 +100,8 @@ namespace VelreNix {
         /// <summary>
         /// Maps the stored server type name to the OLE DB parameter type. This differs from
         /// getCodeDataType on unknown names: those yield OleDbType.Empty here, while the runtime
-        /// type falls back to string. nvarchar, ntext and sysname map to VarChar or Variant rather
-        /// than wide types, and timestamp maps to DBTimeStamp while its runtime type is byte[], so
-        /// the two methods do not always agree for one column.
+        /// type falls back to string. sysname maps to Variant rather than a wide type, so the two
+        /// methods do not always agree for one column.
         /// </summary>
         public OleDbType getOleDBDataType() {
             if (this.mDataType == "int")
@@ -110,7 +109,7 @@ namespace VelreNix {
             else if (this.mDataType == "varchar")
                 return OleDbType.VarChar;
             else if (this.mDataType == "nvarchar")
-                return OleDbType.VarChar;
+                return OleDbType.VarWChar;
             else if (this.mDataType == "char")
                 return OleDbType.Char;
             else if (this.mDataType == "smallint")
@@ -124,7 +123,7 @@ namespace VelreNix {
             else if (this.mDataType == "decimal")
                 return OleDbType.Numeric;
             else if (this.mDataType == "timestamp")
-                return OleDbType.DBTimeStamp;
+                return OleDbType.Binary;
             else if (this.mDataType == "binary")
                 return OleDbType.Binary;
             else if (this.mDataType == "numeric")
@@ -142,7 +141,7 @@ namespace VelreNix {
             else if (this.mDataType == "text")
                 return OleDbType.LongVarChar;
             else if (this.mDataType == "tinyint")
-                return OleDbType.TinyInt;
+                return OleDbType.UnsignedTinyInt;
             else if (this.mDataType == "smalldatetime")
                 return OleDbType.Date;
             else if (this.mDataType == "image")
@@ -152,9 +151,9 @@ namespace VelreNix {
             else if (this.mDataType == "sql_variant")
                 return OleDbType.Variant;
             else if (this.mDataType == "ntext")
-                return OleDbType.VarChar;
+                return OleDbType.LongVarWChar;
             else if (this.mDataType == "nchar")
-                return OleDbType.Char;
+                return OleDbType.WChar;
             else if (this.mDataType == "sysname")
                 return OleDbType.Variant;
             else 
