@@ -129,7 +129,8 @@ namespace OBVOZA
                 if (this.mListener != null) this.mListener.Stop();
                 if(this.mHandler != null)
                 {
-                    this.mHandler.Shutdown(SocketShutdown.Both);
+                    try { this.mHandler.Shutdown(SocketShutdown.Both); }
+                    catch (Exception) { }
                     this.mHandler.Close();
                 }
 
