@@ -25,13 +25,21 @@ namespace IXVIZO.Forms
         bool save()
         {
             // An empty amount is stored as 0; any other text must parse as a decimal in the
-            // current culture, or Convert throws before anything is sent.
-            mClient.DebitOrderAmount = (textBoxDOAmount.Text != "" ? Convert.ToDecimal(textBoxDOAmount.Text) : 0.00M);
+            // current culture, or nothing is sent.
+            decimal doAmount = 0.00M;
+            int doBranchCode = -1;
+            if ((textBoxDOAmount.Text != "" && !decimal.TryParse(textBoxDOAmount.Text, out doAmount))
+                || (textBoxDOBranchCode.Text != "" && !int.TryParse(textBoxDOBranchCode.Text, out doBranchCode)))
+            {
+                MessageBox.Show(this, "The debit order amount or branch code is not a valid number !", "Semper", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return false;
+            }
+            mClient.DebitOrderAmount = doAmount;
             mClient.DebitOrderAccHolder = textBoxDOAccHolder.Text;
             mClient.DebitOrderBankName = textBoxBank.Text;
             mClient.DebitOrderBranchName = textBoxDOBranchName.Text;
             // An empty branch code is stored as -1, and the load step shows it back as "-1".
-            mClient.DebitOrderBranchCode = (textBoxDOBranchCode.Text != "" ? Convert.ToInt32(textBoxDOBranchCode.Text) : -1);
+            mClient.DebitOrderBranchCode = doBranchCode;
             mClient.DebitOrderAccNo = textBoxDOAccNo.Text;
             mClient.IsCurrentAcc = checkBoxCurrentAcc.Checked;
             mClient.IsSavingsAcc = checkBoxSavings.Checked;
