@@ -60,6 +60,8 @@ namespace IXVIZO.Components
         #region "Methods"
         public void initialise(AddressStruct pAddress)
         {
+            // The handlers reselect province and city from the stored values, so those are set first.
+            mAddress = pAddress;
             comboBoxCountry.DataSource = SdlCountries.mCountries;
             comboBoxCountry.ValueMember = "ID";          //  Is the property to take from the list
             comboBoxCountry.DisplayMember = "Name";
@@ -73,6 +75,7 @@ namespace IXVIZO.Components
             // Selecting the country fires its handler, which clears the province and city text, so
             // those are set only after it; city comes last because a province selection clears the
             // city text too.
+            comboBoxCountry.SelectedIndex = -1;
             comboBoxCountry.SelectedValue = SdlCountries.GetCountryID(pAddress.Country);
             ProvincecomboBox.Text = pAddress.Province;
             CitycomboBox.Text = pAddress.City;
