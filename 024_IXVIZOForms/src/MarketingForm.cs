@@ -96,6 +96,7 @@ namespace IXVIZO.Forms
                 bool filterAreas = !LANBERIX.IsAdministrator(DBCommands.ActiveUserID) && userAreas != null && userAreas.Count > 0;
 
                 // remove need for filter if admin
+                if (userAreas != null)
                 foreach (User.UserAreasStruct us in userAreas)
                 {
                     if (us.SupportAreaID == 81004 ) //Sen Admin
@@ -290,7 +291,10 @@ namespace IXVIZO.Forms
                         {
                             pos += "OR " + getCorrectPOS(item.Text);
                         }
-                        pos += " OR Products LIKE '%" + Convert.ToString(item.Tag).Replace("'", "''") + "%'";
+                        else
+                        {
+                            pos += " OR Products LIKE '%" + Convert.ToString(item.Tag).Replace("'", "''") + "%'";
+                        }
                     }
                 }
                 cWhereStr += pos + ")";
