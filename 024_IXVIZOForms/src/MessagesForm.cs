@@ -124,7 +124,7 @@ namespace IXVIZO.Forms
 
         private void DeleteButton_Click(object sender, EventArgs e)
         {
-            if (isProspect())
+            if (MessagesListView.FocusedItem.SubItems[2].Text == "Yes")
             {
                 if (LANBERIX.DeleteProspectMessage(Convert.ToInt32(MessagesListView.FocusedItem.Tag)))
                 {
