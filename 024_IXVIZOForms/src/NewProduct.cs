@@ -17,6 +17,7 @@ namespace IXVIZO.Forms
     {
         DataTable mOrigionalProductsDataTable = new DataTable();
         DataTable mProductsDataTable = new DataTable();
+        bool mAddProductFailed = false;
 
 
         public NewProduct()
@@ -108,6 +109,7 @@ namespace IXVIZO.Forms
         private void AddProduct()
         {
             List<Product> newProductsList = new List<Product>();
+            mAddProductFailed = false;
             bool exists = false; string productCodeExist = "";
 
             foreach (DataRow row in mProductsDataTable.Rows)
@@ -130,12 +132,14 @@ namespace IXVIZO.Forms
                         {
                             MessageBox.Show(this, "You must specify a product code !", "Input Error", MessageBoxButtons.OK, MessageBoxIcon.Information);
                             ProductDataGridView.CurrentCell = ProductDataGridView.Rows[ProductDataGridView.Rows.Count - 2].Cells[1];
+                            mAddProductFailed = true;
                             return;
                         }
                         else if (String.IsNullOrEmpty(Convert.ToString(row.ItemArray[2])))
                         {
                             MessageBox.Show(this, "You must specify a product description !", "Input Error", MessageBoxButtons.OK, MessageBoxIcon.Information);
                             ProductDataGridView.CurrentCell = ProductDataGridView.Rows[ProductDataGridView.Rows.Count - 2].Cells[2];
+                            mAddProductFailed = true;
                             return;
                         }
                         else
@@ -258,8 +262,10 @@ namespace IXVIZO.Forms
 
         private void SaveButton_Click(object sender, EventArgs e)
         {
-            UpdateProducts();
             AddProduct();
+            if (mAddProductFailed)
+                return;
+            UpdateProducts();
            
             IXVIZO.Classes.Base.LoadProductsCache();
             LoadProductList();
