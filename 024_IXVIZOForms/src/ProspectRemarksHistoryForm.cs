@@ -31,7 +31,7 @@ namespace IXVIZO.Forms {
 			if (mProspect == null) {
 				System.Windows.Forms.MessageBox.Show(this,"Client could not be loaded !","Client Error",System.Windows.Forms.MessageBoxButtons.OK,System.Windows.Forms.MessageBoxIcon.Asterisk);
 				this.DialogResult = System.Windows.Forms.DialogResult.Abort;
-				this.Close();
+				this.Load += (s, e) => { this.DialogResult = System.Windows.Forms.DialogResult.Abort; this.Close(); };
 				return;
 			}
 			createProductsGridColumns();
