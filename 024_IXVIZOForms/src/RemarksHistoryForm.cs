@@ -29,9 +29,11 @@ namespace IXVIZO.Forms {
 				lMemoryStream.Close();
 			}
 			if (mClient == null) {
-				System.Windows.Forms.MessageBox.Show(this,"Client could not be loaded !","Client Error",System.Windows.Forms.MessageBoxButtons.OK,System.Windows.Forms.MessageBoxIcon.Asterisk);
-				this.DialogResult = System.Windows.Forms.DialogResult.Abort;
-				this.Close();
+				this.Load += (s, e) => {
+					System.Windows.Forms.MessageBox.Show(this,"Client could not be loaded !","Client Error",System.Windows.Forms.MessageBoxButtons.OK,System.Windows.Forms.MessageBoxIcon.Asterisk);
+					this.DialogResult = System.Windows.Forms.DialogResult.Abort;
+					this.Close();
+				};
 				return;
 			}
 			createProductsGridColumns();
