@@ -152,7 +152,7 @@ namespace IXVIZO.Forms
                 else if (!TDateStartDateTimePicker.Checked)
                 {
                     startDate = TDateStartDateTimePicker.Value.Date.AddYears(-10);
-                    endDate = TDateEndDateTimePicker.Value.Date.AddDays(1).AddSeconds(-1);
+                    endDate = TDateEndDateTimePicker.Value.Date.AddDays(1);
                 }
                 else
                 {
@@ -499,8 +499,6 @@ namespace IXVIZO.Forms
 
         private void ClearButton_Click(object sender, EventArgs e)
         {
-            packAllUsers();
-
             ITCheckBox.Checked = BugCheckBox.Checked = AccManCheckBox.Checked = integrationCheckbox.Checked = InstallationCheckBox.Checked = ReAssignedCheckBox.Checked =
             EnhancementCheckBox.Checked = InProgressCheckBox.Checked = WaitingforClientCheckBox.Checked = OpenCheckBox.Checked = true;
             ClosedCheckBox.Checked = false;
@@ -510,6 +508,8 @@ namespace IXVIZO.Forms
 
             SearchTextBox.Text = "";
             KeyTextBox.Text = "";
+
+            packAllUsers();
 
             SearchTextBox.Focus();
             SearchTextBox.SelectAll();
