@@ -287,7 +287,7 @@ namespace ObvoTec {
 						JalvaVel.SdlDB.SQLSetIdStr(FileTypeID) + "," +
 						JalvaVel.SdlDB.SQLSetIdStr(ProductID) + "," +
 						(((Directory == null) || (Directory.Trim().Length == 0)) ? "NULL" : "'" + Directory.Trim().Replace("'", "''") + "'") + "," +
-						(((Delimiter == null) || (Delimiter.Trim().Length == 0)) ? "NULL" : "'"+Delimiter.Trim().Replace("'", "''")+"'") + "," +
+						(((Delimiter == null) || (Delimiter.Length == 0)) ? "NULL" : "'"+Delimiter.Replace("'", "''")+"'") + "," +
 						DateCol + "," + DateLen + "," + AccountCol + "," + AccountLen + "," + SplitLen + "," + SplitCol + "," +
 						RoomLen + "," + RoomCol + "," + TermCol + "," + TermLen + "," + TipCol + "," + TipLen + "," +
 						VatCol + "," + VatLen + "," + ExcLen + "," + ExcCol + "," + RecLen + "," + RecCol + "," + Port +
@@ -299,7 +299,7 @@ namespace ObvoTec {
 						",PosFileType=" + JalvaVel.SdlDB.SQLSetIdStr(FileTypeID) +
 						",ProductID=" + JalvaVel.SdlDB.SQLSetIdStr(ProductID) +
 						",Directory=" + (((Directory == null) || (Directory.Trim().Length == 0)) ? "NULL" : "'" + Directory.Trim().Replace("'", "''") + "'") +
-						",Delimiter=" + (((Delimiter == null) || (Delimiter.Trim().Length == 0)) ? "NULL" : "'"+Delimiter.Trim().Replace("'", "''")+"'") +
+						",Delimiter=" + (((Delimiter == null) || (Delimiter.Length == 0)) ? "NULL" : "'"+Delimiter.Replace("'", "''")+"'") +
 						",DateCol=" + DateCol + ",DateLen=" + DateLen + ",AccountCol=" + AccountCol + ",AccountLen=" + AccountLen + 
 						",SplitLen=" + SplitLen + ",SplitCol=" + SplitCol + ",RoomLen=" + RoomLen + ",RoomCol=" + RoomCol + 
 						",TermCol=" + TermCol + ",TermLen=" + TermLen + ",TipCol=" + TipCol + ",TipLen=" + TipLen +
