@@ -135,15 +135,15 @@ namespace DorraVan
             {
                 JalvaVel.LordaliaWCF.Structs.GOSWebLinkData mLinkData = JalvaVel.SdlDB.DBServer.GetGOSWebLinkData(pRes.ReservationID, mContact.ContactID, pIsRegForm);
                 // Line breaks are normalised to "\r" because Word uses "\r" as its paragraph mark.
-                // Then a unique marker is appended. The placeholder is replaced by the marker, and
-                // the marker is then found again and turned into the hyperlink.
+                // Then a unique marker is appended. The placeholder is replaced by the text and marker,
+                // and the marker is then found again and turned into the hyperlink.
                 mLinkData.VenueActivationText = mLinkData.VenueActivationText.Replace("\r\n", "\r").Replace("\n", "\r");
                 String mInfoID = "#|GOSLink|#";
                 mLinkData.VenueActivationText = mLinkData.VenueActivationText + "\r" + mInfoID;
 
-                // The activation text is never written into the document. Only the marker replaces
-                // the placeholder, and the hyperlink then covers the marker text.
-                insertText(pWordApp, pString, mInfoID);
+                // The activation text, ending with the marker, replaces the placeholder, and the
+                // hyperlink then covers the marker text.
+                insertText(pWordApp, pString, mLinkData.VenueActivationText);
                 object start = 0;
                 object end = 0;
                 myRange = pWordApp.ActiveDocument.Range(ref start, ref end);
