@@ -360,16 +360,15 @@ namespace DorraVan
                         for (int i = mCSVReportData[pRow - 1].Count; i < pCol; i++) mCSVReportData[pRow - 1].Add("");
                     }
 
-                    // CSV mode does not check for null or for a row or column below 1, unlike the
-                    // Excel branch.
-                    mCSVReportData[pRow - 1][pCol - 1] = pCellValue.ToString();
+                    // CSV mode writes a null value as "" and does not check for a row or column
+                    // below 1, unlike the Excel branch.
+                    mCSVReportData[pRow - 1][pCol - 1] = getValue(pCellValue);
                     break;
             }
         }
 
         /// <summary>
-        /// Returns "" for a non-positive row or column. An empty cell returns a null value, so the
-        /// ToString call there throws.
+        /// Returns "" for a non-positive row or column. An empty cell also returns "".
         /// </summary>
         public string getCellValue(int pRow, int pCol)
         {
@@ -377,7 +376,7 @@ namespace DorraVan
             if ((pRow > 0) && (pCol > 0))
             {
                 Range range0 = mExcelWorksheet.Cells[pRow, pCol];
-                ret = range0.get_Value().ToString();
+                ret = getValue(range0.get_Value());
             }
             return ret;
         }
@@ -444,10 +443,10 @@ namespace DorraVan
                         sortRange = (Range)mExcelWorksheet.Range[numerator, numerator];
                         numeratorDec = Convert.ToDouble(sortRange.Cells.Value);
                     
-                    // A zero or negative denominator is replaced by 1, so a numerator of 68 over 0
-                    // returns "68.0000". A zero or negative numerator always returns "0".
-                    if (denominatorDec <= 0) denominatorDec = 1;
-                    if (numeratorDec <= 0) return "0";
+                    // A zero denominator returns "0", as the older-version formula does, so a
+                    // numerator of 68 over 0 returns "0". A zero numerator also returns "0".
+                    if (denominatorDec == 0) return "0";
+                    if (numeratorDec == 0) return "0";
                     // The result is fixed at four decimals, for example 1 over 3 gives "0.3333".
                     // The value is a snapshot and does not update when the source cells change.
                     return (numeratorDec / denominatorDec).ToString("0.0000");
