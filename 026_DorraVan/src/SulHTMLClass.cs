@@ -439,7 +439,7 @@ namespace DorraVan
                 {
                     using (System.IO.StreamWriter sw = System.IO.File.CreateText(tempPath))
                         sw.WriteLine(mHTML);
-                    System.Diagnostics.Process.Start("iexplore.exe", tempPath);
+                    System.Diagnostics.Process.Start("iexplore.exe", "\"" + tempPath + "\"");
                 }
             }
         }
