@@ -442,6 +442,7 @@ namespace DorraVan
             mRes = pRes;
             mReses = pReses;
             mTransDispInfo = pTransDispInfo;
+            this.pHTMLDocType = pHTMLDocType;
 
             mergeStruct mergeValue = new mergeStruct();
             mergeValue.nameString = "vHeader";
@@ -3112,7 +3113,8 @@ namespace DorraVan
                 mergeValue.nameString = "DepositMessageText";
                 // An online booking uses the venue's online text with [BookedBy] replaced by the
                 // booking agent, or by the venue name when there is no agent. pHTMLDocType here is
-                // the class field, which is never assigned, so it keeps the enum's default value.
+                // the class field, set by LoadVer6WordVariables; other callers leave the enum's
+                // default value.
                 if (mRes.WebResNumber != "")
                     mergeValue.valueObject = mActiveVenue.OnlineReservationText.Replace("[BookedBy]", mRes.OtherAccID > 0 ? mBookedByAccount.name : mActiveVenue.Name);
                 else
