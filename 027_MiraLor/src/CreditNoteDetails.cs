@@ -102,6 +102,9 @@ namespace MiraLor
             {
                 // Keep the original tab's ID before clearing it, so the credit note can still
                 // point back to the bill it reverses.
+                var vPrevCNOrigPosTabID = PosTab.CNOrigPosTabID;
+                var vPrevPosTabID = PosTab.PosTabID;
+                string vPrevName = PosTab.Name;
                 PosTab.CNOrigPosTabID = PosTab.PosTabID;
                 // An ID of -1 makes SavePosTab write a new record rather than overwrite the
                 // original bill.
@@ -109,14 +112,18 @@ namespace MiraLor
                 PosTab.Name = PosTab.Name + " (CN)";
 
                 Reason = textBoxReason.Text;
-                // DialogResult is set to OK before the save runs, so it stays OK even when the
-                // save fails and the dialog stays open.
+                // DialogResult is set to OK before the save runs and is put back to Cancel when the
+                // save fails, so the caller does not go on to the credit note.
                 DialogResult = System.Windows.Forms.DialogResult.OK;
 
                 // SavePosTab takes PosTab by ref, so after this call the field may hold a
                 // different object that carries the stored ID.
                 if (!JalvaVel.SdlDB.DBServer.SavePosTab(ref PosTab))
                 {
+                    PosTab.CNOrigPosTabID = vPrevCNOrigPosTabID;
+                    PosTab.PosTabID = vPrevPosTabID;
+                    PosTab.Name = vPrevName;
+                    DialogResult = System.Windows.Forms.DialogResult.Cancel;
                     MessageBox.Show("Error saving buyer details", "", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
                 else
