@@ -496,7 +496,7 @@ namespace MiraLor
                                         {
                                             if (product.IsRecipe)
                                             {
-                                                UpdateRecipeStockOnHand(mTran.StorageAreaID, mTran.Quantity, product.ProductID, false, mTran.TransactionID);
+                                                UpdateRecipeStockOnHand(mTran.StorageAreaID, (int)mTran.Quantity, product.ProductID, false, mTran.TransactionID);
                                             }
                                             else
                                             {
@@ -659,9 +659,9 @@ namespace MiraLor
                     int newIndex = i;
                     foreach (int childProductID in childRecipeProducts)
                     {
-                        ++newIndex;
                         if (!pRecipeProducts.Contains(childProductID))
                         {
+                            ++newIndex;
                             RecipeProductStockStruct childChildRcpStockStruct = new RecipeProductStockStruct();
                             childChildRcpStockStruct.RecipeID = recipeProduct.ProductID;
                             childChildRcpStockStruct.ProductID = childProductID;
