@@ -203,13 +203,13 @@ namespace MiraLor
             {
                 var invoiceId = SdlDB.SQLGetId(row[0]);
                 // When the tab was invoiced and carries reservation transactions, the user is told
-                // to cancel the invoice and the tab stays closed. reopened is set so the block
-                // below does not clear the closed flag.
+                // to cancel the invoice and the tab stays closed. The re-instate stops here and
+                // nothing is saved.
                 if (invoiceId > 0 && resIds.Rows.Count > 0)
                 {
                     var alertMsg = new ErrorAlertBox("This table has been invoiced on invoice #" + invoiceId + ".Please cancel the invoice first !", "Semper", "OK", ErrorAlertBox.Type.Information, HorizontalAlignment.Left);
                     alertMsg.ShowDialog();
-                    reopened = true;
+                    return;
                 }
                 else
                 {
