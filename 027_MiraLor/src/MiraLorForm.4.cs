@@ -568,6 +568,8 @@ namespace MiraLor
         {
             int NewTableID = createTable("Delivery", 0, null, true, -1, -1, PosTableType.Delivery, new RoomTag());
 
+            if (NewTableID <= 0) return;
+
             DeliveryForm aDeliveryForm = new DeliveryForm(NewTableID, false);
             aDeliveryForm.ShowDialog();
 
