@@ -122,7 +122,7 @@ namespace MiraLor
                 // TransactionID.
                 List<BrameviaTransaction> expTrans = null;
                 //Recipe
-                if (prod.IsRecipe)
+                if (prod != null && prod.IsRecipe)
                 {
                     List<int> recipeProducts = SdlDB.DBServer.GetRecipeProducts(pProductID,
                         DateTime.Now);
@@ -145,7 +145,7 @@ namespace MiraLor
                 else
                 {
                     newTran.POSComment += addSellingOption(
-                        prod, pStorageAreaID, prod.IsRecipe, pRoomProductID, ref lModifiers,
+                        prod, pStorageAreaID, prod != null && prod.IsRecipe, pRoomProductID, ref lModifiers,
                         pPrice > 0, ref expTrans);
                 }
 
@@ -240,10 +240,10 @@ namespace MiraLor
                         SdlCache.SellingOptions.FirstOrDefault(a => a.CommentID == pModifierID);
 
                     newTran.Comments = buildModifierStr(0,
-                        comment != null ? comment.Comment : prod.Description,
+                        comment != null ? comment.Comment : (prod != null ? prod.Description : ""),
                         SdlCache.GetProductName(pModifierProdID), true);
                 }
-                else newTran.Comments = prod.Description;
+                else newTran.Comments = prod != null ? prod.Description : "";
 
                 newTran.Modifier_TransactionID = pModifierTranID;
 
