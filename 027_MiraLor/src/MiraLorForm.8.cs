@@ -54,7 +54,7 @@ namespace MiraLor {
             // Remote accounts are fetched once per call and reused for the remaining rows.
             if (!(aPosRemoteResAccounts.Count > 0)) {
               mSplash = new SulWaitDiag("Loading remote accounts...", SdlCache.GetAppName(ShAppTypes.POS, false));
-              aPosRemoteResAccounts = SdlDB.DBServer.GetPosRemoteAccounts();
+              aPosRemoteResAccounts = SdlDB.DBServer.GetPosRemoteAccounts() ?? new List<POSRemoteResAccount>();
               mSplash.kill();
             }
             if (aPosRemoteResAccounts != null && aPosRemoteResAccounts.Count > 0) {
@@ -245,13 +245,19 @@ namespace MiraLor {
       this.mIsQuickClose = (SdlCache.ActiveTerminal.TableQuickClose && getTableName(false, false).ToUpper().Contains("SALE"));
       return this.mIsQuickClose;
     }
+    private int mBalanceRequestNo = 0;
     private
     void setTableBalanceText() {
       // The balance query runs off the UI thread; the label is set through Invoke because controls
       // may only be touched on the thread that created them.
+      int aPosTabID = this.mSelectedPosTabID;
+      int aRequestNo = Interlocked.Increment(ref this.mBalanceRequestNo);
       Thread splitToThread = new Thread(()=> {
-          decimal balance = GetTabBalanceFromDatabase(this.mSelectedPosTabID);
-          BalanceAmountLabel.Invoke(new MethodInvoker(() => { BalanceAmountLabel.Text = balance.ToString("0.00"); }));
+        try {
+          decimal balance = GetTabBalanceFromDatabase(aPosTabID);
+          BalanceAmountLabel.Invoke(new MethodInvoker(() => { if (aRequestNo == this.mBalanceRequestNo) BalanceAmountLabel.Text = balance.ToString("0.00"); }));
+        } catch (Exception) {
+        }
       });
       splitToThread.Start();        
     }
@@ -432,10 +438,10 @@ namespace MiraLor {
         }
       }
 
-      // Whatever the loop above decided, the change button is enabled only when every checked row
+      // In addition to the loop above, the change button is enabled only when every checked row
       // is beige (not yet POS printed); with nothing checked All() is true, so line 407 still
       // needs the count check.
-      aDoChange = TransactionsListView.CheckedItems.Cast<ListViewItem>().All(I => I.BackColor == Color.Beige);
+      aDoChange = aDoChange && TransactionsListView.CheckedItems.Cast<ListViewItem>().All(I => I.BackColor == Color.Beige);
       this.buttonSplitTable.Enabled = (this.TransactionsListView.Items.Count > 0);
       this.buttonVoid.Enabled = ((this.TransactionsListView.CheckedItems.Count >= 1 & aRes) && !aSeparator);
       this.buttonRepeat.Enabled = (this.TransactionsListView.CheckedItems.Count > 0 & aRepeatVoid);
@@ -462,6 +468,8 @@ namespace MiraLor {
             aIsSupervisor = true;
           }
         }
+        if (!aIsSupervisor)
+          this.mSuperVisorUserID = -1;
         // The override ID is passed only when a supervisor approved this change.
         editTran(true, 0m, 0, (aIsSupervisor && this.mSuperVisorUserID > 0 ? this.mSuperVisorUserID : -1));
       }
@@ -591,8 +599,8 @@ namespace MiraLor {
                   }
                   if (aRepopulateStockOption)
                     SdlDB.DBServer.UpdateStockOnHand(pTran.ProductID, pTran.StorageAreaID, qtySubtracted, false, SdlCache.ActiveUserID, 0, "");
-                  else
-                    SdlDB.DBServer.SaveStockLoss(pTran.TransactionID, pTran.ProductID, pTran.StorageAreaID, pTran.SalesDepartmentID, pTran.PosTabID, pTran.Quantity, aComment);
+                  else if (qtySubtracted > 0)
+                    SdlDB.DBServer.SaveStockLoss(pTran.TransactionID, pTran.ProductID, pTran.StorageAreaID, pTran.SalesDepartmentID, pTran.PosTabID, (short)qtySubtracted, aComment);
                 }
               }
             }
