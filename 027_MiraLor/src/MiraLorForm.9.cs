@@ -546,9 +546,9 @@ namespace MiraLor
             if (pPosTabID <= 0) return;
 
             PosMessageBox pMessage = new PosMessageBox("Post transactions to pre-defined reservations ?", "Tillora", "Yes", "No");
-            // The message box is never shown, so DialogResult is still at its default. This check
-            // does not stop the method.
-            if (pMessage.DialogResult == DialogResult.No) return;
+            pMessage.ShowDialog();
+            // Only a Yes answer lets the post go ahead.
+            if (pMessage.DialogResult != DialogResult.Yes) return;
 
             // Unallocated transactions are all assigned to the one room the user picks. If no room
             // is picked, nothing is posted.
