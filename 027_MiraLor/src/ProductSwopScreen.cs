@@ -311,6 +311,7 @@ namespace MiraLor
             // A single transaction object is reused, and each LoadTransaction1 call refills it by
             // ref for the next selected row.
             BrameviaTransaction mPosTrans = new BrameviaTransaction();
+            Boolean mAllEdited = true;
             foreach (ReservationProductDetails T in mPosProds)
             {
                 JalvaVel.SdlDB.DBServer.LoadTransaction1(ref mPosTrans, T.TransactionID);
@@ -348,9 +349,9 @@ namespace MiraLor
                 }
                 else
                 {
-                    // The amount is rebuilt from quantity and unit price rather than taken from
-                    // the grid's Amount cell. For example, 3 x 12.50 = 37.50.
-                    mPosTrans.Amount = ((Decimal)T.Quantity * T.UnitPrice);
+                    // The amount is taken from the grid's Amount cell, as shown and checked,
+                    // rather than rebuilt from the rounded unit price.
+                    mPosTrans.Amount = T.TotalPrice;
                     mPosTrans.UnitPrice = T.UnitPrice;
                 }
 
@@ -395,6 +396,13 @@ namespace MiraLor
                         }
                     }
                 }
+                else
+                    mAllEdited = false;
+            }
+            if (!mAllEdited)
+            {
+                mIsProcessing = false;
+                return;
             }
             // Remove the Item from Reservation Products
             foreach (DataGridViewRow T in ResProductsDataGridView.Rows)
