@@ -26,13 +26,11 @@ namespace MiraLor
         public ProductSwopScreen1(List<ReservationProductDetails> pResTrans, List<BrameviaTransaction> pPosTrans)
         {
             InitializeComponent();
-            // Without an active database the lists stay null, so nothing is loaded and Process
-            // would throw on the null dictionary.
+            this.SwappedTransactions = new Dictionary<int, int>();
+            // Without an active database the lists stay null, so nothing is loaded.
             if (!SdlDB.Active) return;
 
-            // Both lists are replaced by the arguments below, so only the dictionary needs its own
-            // instance here.
-            this.SwappedTransactions = new Dictionary<int, int>();
+            // Both lists are replaced by the arguments below.
             this.mResTrans = new List<ReservationProductDetails>();
             this.mPosTrans = new List<BrameviaTransaction>();
 
@@ -47,7 +45,7 @@ namespace MiraLor
 
         /// <summary>
         /// Rows with ProductID zero or below are skipped in both lists. If either list ends up
-        /// empty, selecting item 0 throws.
+        /// empty, no item is selected in it.
         /// </summary>
         void loadtransactions()
         {
@@ -67,7 +65,8 @@ namespace MiraLor
             this.ResTranListView.BeginUpdate();
             this.ResTranListView.Items.AddRange(lst.ToArray());
             this.ResTranListView.EndUpdate();
-            this.ResTranListView.Items[0].Selected = true;
+            if (this.ResTranListView.Items.Count > 0)
+                this.ResTranListView.Items[0].Selected = true;
 
             lst = new List<ListViewItem>();
             foreach (BrameviaTransaction a in this.mPosTrans)
@@ -85,7 +84,8 @@ namespace MiraLor
             this.PosTranListView.BeginUpdate();
             this.PosTranListView.Items.AddRange(lst.ToArray());
             this.PosTranListView.EndUpdate();
-            this.PosTranListView.Items[0].Selected = true;
+            if (this.PosTranListView.Items.Count > 0)
+                this.PosTranListView.Items[0].Selected = true;
         }
 
         /// <summary>
