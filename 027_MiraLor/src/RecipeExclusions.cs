@@ -18,6 +18,7 @@ namespace MiraLor
         /// </summary>
         RecipeStruct mRecipe = null;
         BrameviaTransaction mRecipeTransaction = null;     
+        int mCreditTransactionID = -1;
 
         public RecipeExclusions(BrameviaTransaction pPosRecipeTran)
         {
@@ -136,7 +137,8 @@ namespace MiraLor
 
             if (exclusions.Count > 0)
             {
-                if (doCredit) creditTransactionID = createCreditTransaction(recipeExclusions);
+                if (doCredit && this.mCreditTransactionID <= 0) this.mCreditTransactionID = createCreditTransaction(recipeExclusions);
+                if (doCredit) creditTransactionID = this.mCreditTransactionID;
                 // A failed credit aborts before the recipe transaction is edited, so exclusions
                 // are never saved without their credit.
                 if (doCredit && creditTransactionID <= 0) return false;
