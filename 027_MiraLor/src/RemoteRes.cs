@@ -409,10 +409,10 @@ namespace MiraLor
             else if (!string.IsNullOrEmpty(pAccountNumber))
             {
                 confirmMessage += " Account Number : " + pAccountNumber;
-                // Convert.ToInt32 throws on a non-numeric or out-of-range account number, and that
-                // happens after the remote post has already succeeded, so the local tab would stay
-                // open.
-                pPosTab.ExternalAccountID = Convert.ToInt32(pAccountNumber);
+                // A non-numeric or out-of-range account number is not stored as the external
+                // account ID; the remote post has already succeeded, so the local tab still closes.
+                int accountID;
+                if (int.TryParse(pAccountNumber, out accountID)) pPosTab.ExternalAccountID = accountID;
             }
 
             addActivity(pPosTab.Name, confirmMessage, pPosTab.PosTabID);
