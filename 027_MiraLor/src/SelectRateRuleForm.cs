@@ -145,7 +145,12 @@ namespace MiraLor
             // Selecting a single row toggles its checkbox, so a tap anywhere on the row checks or
             // unchecks it.
             if (RateRuleListView.SelectedItems.Count == 1)
-                RateRuleListView.SelectedItems[0].Checked = !RateRuleListView.SelectedItems[0].Checked;
+            {
+                ListViewItem item = RateRuleListView.SelectedItems[0];
+                if (RateRuleListView.HitTest(RateRuleListView.PointToClient(Control.MousePosition)).Location != ListViewHitTestLocations.StateImage)
+                    item.Checked = !item.Checked;
+                item.Selected = false;
+            }
         }
     }
 }
