@@ -175,10 +175,6 @@ namespace MiraLor
                 }
             }
 
-            // This handler is subscribed to a static event and is never removed in Dispose, so
-            // each form built stays subscribed after it closes.
-            SulKeyboard.callerButtonClicked += SulKeyboard_callerButtonClicked;
-
             // The amount box accepts digits, comma and dot. The percentage box accepts digits
             // only, so whole percentages only.
             SulValidateText.initialise(textBoxAmount, SdlCache.UIColumnLength("SdTransactions", "Amount"), "0-9,.", true);
@@ -248,6 +244,12 @@ namespace MiraLor
             textBoxAmount.Text = mDataReceived;
         }
         #endregion
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            SulKeyboard.callerButtonClicked -= SulKeyboard_callerButtonClicked;
+            base.OnFormClosed(e);
+        }
 
         protected override void Dispose(bool disposing)
         {
@@ -529,6 +531,8 @@ namespace MiraLor
             textBoxAmount.TabStop = textBoxAmount.Visible;
             textBoxPercentage.TabStop = textBoxPercentage.Visible;
             textBoxName.TabStop = textBoxName.Visible;
+            // The keypad's event is static, so the form listens to it only while it is shown.
+            SulKeyboard.callerButtonClicked += SulKeyboard_callerButtonClicked;
         }
 
         #endregion
