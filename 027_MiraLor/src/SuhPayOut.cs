@@ -28,6 +28,11 @@ namespace MiraLor
         /// </summary>
         bool mInitializing;
         /// <summary>
+        /// The mode chosen at construction. A MakePayOut form listens to the keypad while it is
+        /// shown.
+        /// </summary>
+        FormType mFormType;
+        /// <summary>
         /// The reason item that was checked last. It is used to keep at most one reason checked at
         /// a time.
         /// </summary>
@@ -68,6 +73,7 @@ namespace MiraLor
         public SuhPayOut(FormType pFormType)
         {
             mInitializing = true;
+            mFormType = pFormType;
             InitializeComponent();
             OpenDrawer = false;
 
@@ -89,10 +95,6 @@ namespace MiraLor
                     break;
                 case FormType.MakePayOut:
                 default:
-                    // The subscription is to a static event, so keypad presses reach this form
-                    // through Keypad_Used.
-                    SharedUtils.SulKeyboard.callerButtonClicked += new SharedUtils.SulKeyboard.ButtonClicked(Keypad_Used);
-
                     JalvaVel.SulValidateText.initialise(
                         textBoxAmount,
                         SdlCache.UIColumnLength("SdTransactions", "Amount"),
@@ -556,6 +558,21 @@ namespace MiraLor
             }
 
 
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            // The subscription is to a static event, so keypad presses reach this form through
+            // Keypad_Used until it closes.
+            if (mFormType != FormType.DisplayPayOuts)
+                SharedUtils.SulKeyboard.callerButtonClicked += new SharedUtils.SulKeyboard.ButtonClicked(Keypad_Used);
+            base.OnLoad(e);
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            SharedUtils.SulKeyboard.callerButtonClicked -= new SharedUtils.SulKeyboard.ButtonClicked(Keypad_Used);
+            base.OnFormClosed(e);
         }
 
         protected override void Dispose(bool disposing)
