@@ -447,12 +447,22 @@ namespace MiraLor
                 trans.POSTerminalID = mPosTerminal.TermNo;
                 trans.RateNameID = SdlCache.ActiveTerminal.RateNameID;
                 trans.PackageID = tranSelectedProd.PackageID;
+                var baseTax1ID = trans.Tax1ID;
+                var baseTax1 = trans.Tax1;
+                var baseTax1Perc = trans.Tax1Perc;
+                var baseIsLongStay = trans.IsLongStay;
+                var baseTaxLabel = trans.TaxLabel;
                 foreach (DataGridViewRow dr in ProductsDataGridView.Rows)
                 {
                     if (!Convert.ToBoolean(dr.Cells["CheckBox"].Value))
                         continue;
 
                     #region NEW
+                    trans.Tax1ID = baseTax1ID;
+                    trans.Tax1 = baseTax1;
+                    trans.Tax1Perc = baseTax1Perc;
+                    trans.IsLongStay = baseIsLongStay;
+                    trans.TaxLabel = baseTaxLabel;
                     decimal qty = Convert.ToDecimal(dr.Cells["Qty"].Value);
                     decimal unitPrice = Convert.ToDecimal(dr.Cells["Unit"].Value);
                     int prodId = Convert.ToInt32(dr.Tag);
