@@ -228,6 +228,7 @@ namespace MiraLor
                     FromDataGridView.Rows[TranRow.Index].Cells[TotalFromHdr.Index].Value = aQty * Convert.ToDecimal(FromDataGridView.Rows[TranRow.Index].Cells[UnitFromHdr.Index].Value);
                 }
 
+                var aToItemRow = ToDataGridView.Rows[i];
                 for (int j = ToDataGridView.RowCount - 1; j >= 0; j--)
                 {
                     if (!ToDataGridView.Rows[j].ReadOnly) { continue; }
@@ -256,7 +257,8 @@ namespace MiraLor
                     ToDataGridView.Rows.RemoveAt(j);
                   
                 }
-                ToDataGridView.Rows.RemoveAt(i);
+                ToDataGridView.Rows.Remove(aToItemRow);
+                i = Math.Min(i, ToDataGridView.RowCount);
             }
         }
 
@@ -292,8 +294,8 @@ namespace MiraLor
                     // remaining part succeeded.
                     if (DBServer.EditTransaction3(ref aTemp, "Split Table", SdlCache.ActiveUserID, false))
                     {
-                        var aToQty = Convert.ToInt16(aToRow.Cells[QtyToHdr.Index].Value);
-                        var aToAmount = aFromUnitPrice > 0 ? aFromUnitPrice * aToQty : T.Amount / aToQty;
+                        var aToQty = Convert.ToInt16(ToDataGridView.Rows.Cast<DataGridViewRow>().Where(a => !a.ReadOnly && Convert.ToInt32(a.Cells[TransactionIdToHdr.Index].Value) == T.TransactionID).Sum(a => Convert.ToInt32(a.Cells[QtyToHdr.Index].Value)));
+                        var aToAmount = aFromUnitPrice > 0 ? aFromUnitPrice * aToQty : T.UnitPrice * aToQty;
                         aTemp = T;
                         // An id of -1 makes SaveNewTransaction insert a record on the new tab.
                         // AmountInclLevies is cleared, so it is not carried over from the
