@@ -349,7 +349,7 @@ namespace ShRES
                     SdlDB.DBServer.GetUpgradeInfo(ref fileName, out buff);
                     if (buff != null && fileName.Length > 0)
                     {
-                        FileStream fs = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.Write);
+                        FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write);
                         BinaryWriter bw = new BinaryWriter(fs);
                         bw.Write(buff);
                         bw.Close();
@@ -374,8 +374,8 @@ namespace ShRES
 
                 for (int i = 0; i < args.Length; i++)
                 {
-                    if (string.Compare(args[i], "VenueID=", true) > 0) venueStr = args[i].Substring("VenueID=".Length);
-                    else if (string.Compare(args[i], "TreeLayout=", true) > 0) treeLayoutStr = args[i].Substring("TreeLayout=".Length);
+                    if (args[i].StartsWith("VenueID=", StringComparison.OrdinalIgnoreCase)) venueStr = args[i].Substring("VenueID=".Length);
+                    else if (args[i].StartsWith("TreeLayout=", StringComparison.OrdinalIgnoreCase)) treeLayoutStr = args[i].Substring("TreeLayout=".Length);
                 }
                 Application.EnableVisualStyles();
                 Application.Run(new ShRESForm(venueStr, treeLayoutStr));
