@@ -744,7 +744,7 @@ namespace LANREVO
                   {
                     img = new GalleryImage();
                     img.ImageID = dr.GetInt32(0);
-                    img.Image = (Byte[])dr.GetValue(1);
+                    img.Image = dr.IsDBNull(1) ? null : (Byte[])dr.GetValue(1);
                     img.FileSize = dr.GetInt32(2);
                     // PMSImageID is read as a string and parsed, so a non-numeric value throws and
                     // aborts the whole load.
@@ -779,7 +779,7 @@ namespace LANREVO
                     {
                       img = new GalleryImage();
                       img.ImageID = dr.GetInt32(0);
-                      img.Image = (Byte[])dr.GetValue(1);
+                      img.Image = dr.IsDBNull(1) ? null : (Byte[])dr.GetValue(1);
                       img.FileSize = dr.GetInt32(2);
                       img.PMSImageID = dr.IsDBNull(3) ? -1 : Convert.ToInt32(dr.GetString(3));
                       img.BDCTagID = dr.IsDBNull(4) ? -1 : dr.GetInt32(4);
