@@ -89,7 +89,7 @@ namespace SuAccounting
                     // The paid flag and payout link are overwritten on every row, so the last row
                     // read decides whether the buttons lock and whether the retained line is
                     // shown.
-                    paid = (SdTransactionsRow[5] != null) && Convert.ToBoolean(SdTransactionsRow[5]);
+                    paid = (SdTransactionsRow[5] != null) && (SdTransactionsRow[5] != DBNull.Value) && Convert.ToBoolean(SdTransactionsRow[5]);
                     tippaid = SdlDB.SQLGetId(SdTransactionsRow[6]);
 
                     DetailsListView.Items.Add(itm);
