@@ -59,12 +59,12 @@ namespace BelsaTro
                 string sData = string.Empty;
                 Stopwatch sw = new Stopwatch();
                 sw.Start();
-                // Polls without blocking on the calling thread. It returns the first non-empty
-                // chunk or gives up after 15000 ms. If sendData sent nothing, for example because
+                // Polls without blocking on the calling thread. It collects chunks until an ETX
+                // token arrives or gives up after 15000 ms. If sendData sent nothing, for example because
                 // the contact was missing, the full 15 s is spent here.
-                while (string.IsNullOrEmpty(sData))
+                while (sData.IndexOf("ETX") < 0)
                 {
-                    sData = getSocketData(mySocket, 1024);
+                    sData += getSocketData(mySocket, 1024).TrimEnd('\0');
                     // The time check runs after each read, so data that arrives just at the limit
                     // is still kept.
                     if (sw.ElapsedMilliseconds >= 15000)
@@ -72,9 +72,9 @@ namespace BelsaTro
                 }
                 sw.Stop();
 
-                // An empty result means the lock system did not reply in time. Nothing is shown to
+                // A result without ETX means the lock system did not reply in time. Nothing is shown to
                 // the user and the booking is not marked.
-                if (!string.IsNullOrEmpty(sData))
+                if (sData.IndexOf("ETX") >= 0)
                 {
                     // Assumes the reply holds an ETX token. GetString turns byte 3 into "ETX", so
                     // this cut also drops the unused zero-filled tail of the 1024-byte receive
@@ -84,7 +84,7 @@ namespace BelsaTro
                     // Skips the first four characters after STX, so the status code is the first
                     // '|'-separated field of what follows. For "STX" + "abcd0|x" + "ETX", the code
                     // is "0".
-                    sData = sData.Substring(4);
+                    sData = sData.Length >= 4 ? sData.Substring(4) : string.Empty;
                     string[] s1 = sData.Split('|');
                     if (s1 != null && s1.Length > 0)
                     {
@@ -152,9 +152,8 @@ namespace BelsaTro
         {
             string terminalID = string.Empty;
 
-            // Opened writable, so it needs write access to HKLM. Without it this call throws
-            // instead of returning null.
-            Microsoft.Win32.RegistryKey Semper = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Semper\\LO" + SdlCache.ActiveVenueID.ToString(), true);
+            // Opened read-only, so reading an existing key needs no write access to HKLM.
+            Microsoft.Win32.RegistryKey Semper = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Semper\\LO" + SdlCache.ActiveVenueID.ToString(), false);
             if (Semper == null)
                 Semper = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("SOFTWARE\\Semper\\LO" + SdlCache.ActiveVenueID.ToString());
             if (Semper != null)
@@ -351,7 +350,7 @@ namespace BelsaTro
 
                     byte[] rcvBytes = new byte[1024];
                     // Reads at most 1024 bytes per call. A longer reply arrives over later calls,
-                    // which the caller never makes once it has a chunk.
+                    // which the caller makes until the ETX token arrives.
                     size = pSocket.Receive(rcvBytes);
                     // The whole buffer is converted, not just the received size, so unused
                     // trailing zero bytes become '\0' characters.
@@ -818,7 +817,7 @@ namespace BelsaTro
         }
 
         /// <summary>
-        /// Turns the marked-up text into a framed request. Bytes 0x00 0x06 come first if "ACK" is
+        /// Turns the marked-up text into a framed request. Bytes 0x00 0x06 come first if "<ACK>" is
         /// present, then 0x02, the ASCII text, 0x03 and the checksum.
         /// </summary>
         private static byte[] convertDataToBytes(string pData)
@@ -831,9 +830,9 @@ namespace BelsaTro
 
             bytes = new List<byte>();
 
-            if (pData.Contains("ACK"))
+            if (pData.Contains("<ACK>"))
             {
-                pData = pData.Replace("ACK", string.Empty);
+                pData = pData.Replace("<ACK>", string.Empty);
                 bytes.Add(0);
                 bytes.Add(0x06);
             }
