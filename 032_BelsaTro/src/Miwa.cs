@@ -162,9 +162,9 @@ namespace BelsaTro
             //Get ID from registry
             string strMiwaCardID = string.Empty;
 
-            // The ID is stored per venue under HKLM and opened for writing. If the key is missing
+            // The ID is stored per venue under HKLM and opened for reading. If the key is missing
             // it is created, which needs write access to HKLM.
-            Microsoft.Win32.RegistryKey rKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Lordalia\LO" + SdlCache.ActiveVenueID.ToString(), true);
+            Microsoft.Win32.RegistryKey rKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Lordalia\LO" + SdlCache.ActiveVenueID.ToString(), false);
             if (rKey == null)
                 rKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Lordalia\LO" + SdlCache.ActiveVenueID.ToString());
 
@@ -246,6 +246,7 @@ namespace BelsaTro
             strData += string.IsNullOrEmpty(res.EndTime) ? string.Empty : res.EndTime.Replace(":", string.Empty);
             string strProductName = SdlCache.GetProductName(res.ProductID);
 
+            if (strProductName.Length > 8) strProductName = strProductName.Substring(0, 8);
             while (strProductName.Length < 8) strProductName = "0" + strProductName;
             strData += strProductName;
 
