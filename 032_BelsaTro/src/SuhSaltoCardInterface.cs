@@ -130,9 +130,9 @@ namespace BelsaTro
 
 		private static string loadSaltoCardID()
 		{
-			// The key is opened writable and created if it is missing. SaltoCardID is read per
+			// The key is opened read-only and created if it is missing. SaltoCardID is read per
 			// venue, then the configured KeyCardDeviceID is used, then "1".
-			Microsoft.Win32.RegistryKey regKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Semper\LO" + SdlCache.ActiveVenueID.ToString(), true);
+			Microsoft.Win32.RegistryKey regKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Semper\LO" + SdlCache.ActiveVenueID.ToString(), false);
 			if (regKey == null)
 				regKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Semper\LO" + SdlCache.ActiveVenueID.ToString());
 
@@ -208,7 +208,8 @@ namespace BelsaTro
 
 						// This allows up to 1,800,000 ms, which is 30 minutes. Receive blocks, so
 						// the limit is only checked between replies. Any reply containing "CN"
-						// counts as success, and otherwise the last reply text is returned.
+						// counts as success; any other reply except a bare ACK ends the wait and
+						// its text is returned. A closed connection also ends the wait.
 						while (sw.ElapsedMilliseconds <= 1800000) {
 							byte[] receiveBytes = new byte[1024];
 							int receiveCount = sender.Receive(receiveBytes);
@@ -219,7 +220,10 @@ namespace BelsaTro
 									retval = "0";		// Set final response to completed.
 									break;
 								}
-							};
+								if (retval != "\x06")
+									break;
+							} else
+								break;
 						};
 					};
 				};
