@@ -190,6 +190,12 @@ namespace SulUtils
                     Qty = lIsNum
                 };
 
+                if ((lProd.MeasurementTypeID == 1 || lProd.MeasurementTypeID == 2) && !lProd.IsBulkProduct && lProd.SalesQuantity == 0)
+                {
+                    MessageBox.Show(this, "This product has no sales quantity set up\nand cannot be added to a recipe", "Lordalia", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    return;
+                }
+
                 switch(lProd.MeasurementTypeID)
                 {
                     case 1://volume                        
