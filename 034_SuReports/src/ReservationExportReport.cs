@@ -329,11 +329,12 @@ public partial class ReservationExportReport : JalvaVel.FormTemplate
                 var contact = SdlDB.DBServer.LoadContact(Res.ContactID);
 
 				// The title ID is turned into its display name through the cached lookup list.
-				mExcelView.setCellValue(nRow, nCol++, SdlCache.LuLookupTitles.list.Find(
+				var TitleEl = SdlCache.LuLookupTitles.list.Find(
 														delegate(LordaliaWCF.SdlLookupElement Type)
 														{
 															return Type.ID == contact.TitleID;
-														}).name);
+														});
+				mExcelView.setCellValue(nRow, nCol++, TitleEl == null ? "" : TitleEl.name);
 				mExcelView.setCellValue(nRow, nCol++, contact.Firstname);
 				mExcelView.setCellValue(nRow, nCol++, contact.Lastname);
 				mExcelView.setCellValue(nRow, nCol++, contact.TelNumberCell);
@@ -355,11 +356,12 @@ public partial class ReservationExportReport : JalvaVel.FormTemplate
 				mExcelView.setCellValue(nRow, nCol++, Res.DateDeparture);
 				// The Room Number column shows the name of the cached product that matches the
 				// reservation's ProductID.
-				mExcelView.setCellValue(nRow, nCol++, SdlCache.Products.Find(
+				var ProductEl = SdlCache.Products.Find(
 														delegate(LordaliaWCF.BrameviaProduct P)
 														{
 															return P.ProductID == Res.ProductID;
-														}).Name);
+														});
+				mExcelView.setCellValue(nRow, nCol++, ProductEl == null ? "" : ProductEl.Name);
                 mExcelView.setCellValue(nRow, nCol++, Res.Adults);
                 mExcelView.setCellValue(nRow, nCol++, Res.Child1);
                 mExcelView.setCellValue(nRow, nCol++, Res.Child2);
@@ -369,22 +371,24 @@ public partial class ReservationExportReport : JalvaVel.FormTemplate
 
                 // The market category name is looked up in the cache. A null or empty name is
                 // written as an empty cell.
-                string Catname = SdlCache.MarketCategories.Find(
+                var MarketCat = SdlCache.MarketCategories.Find(
 										delegate(LordaliaWCF.SdlMarketCategory MC)
 										{
 											return MC.MarketCategoryID == Res.MarketCatID;
-                                        }).Name;
+                                        });
+                string Catname = MarketCat == null ? null : MarketCat.Name;
                 mExcelView.setCellValue(nRow, nCol++, (String.IsNullOrEmpty(Catname) ? "" : Catname));
 
                 mExcelView.setCellValue(nRow, nCol++, Res.UserText1);
 
                 // The display name for ReservationText3ID comes from the cache. Empty becomes an
                 // empty cell.
-                string Name = SdlCache.ReservationText3s.Find(
+                var ResText3 = SdlCache.ReservationText3s.Find(
                                         delegate (LordaliaWCF.SdlReservationTextThree T)
                                         {
                                             return T.ReservationText3ID == Res.ReservationText3ID;
-                                        }).Name;
+                                        });
+                string Name = ResText3 == null ? null : ResText3.Name;
                 mExcelView.setCellValue(nRow, nCol++, (String.IsNullOrEmpty(Name) ? "" : Name));
                 mExcelView.setCellValue(nRow, nCol++, Res.UserText3);
 
