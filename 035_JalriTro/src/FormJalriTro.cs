@@ -160,7 +160,7 @@ namespace JalriTro
 				{
 					myContact.initNew();
 					string myVar = reader.IsDBNull(0) ? "" : reader.GetString(0);
-					myVar.Replace(".","");
+					myVar = myVar.Replace(".","");
 					foreach(SdlLookupElement lookupElement in BrameviaProject.cache.LuTitles.list)
 					{
 						if (lookupElement.name.ToUpper().Trim() == myVar.ToUpper().Trim())
@@ -190,9 +190,9 @@ namespace JalriTro
 						myContact.TelNumberHome = myPhone;
 					}
 					myContact.Birthdate = reader.IsDBNull(10) ? DateTime.Today : reader.GetDateTime(10);
-					myContact.birthDateKnown = true;
+					myContact.birthDateKnown = !reader.IsDBNull(10);
 					myContact.anniversary = reader.IsDBNull(11) ? DateTime.Today : reader.GetDateTime(11);
-					myContact.anniversaryKnown = true;
+					myContact.anniversaryKnown = !reader.IsDBNull(11);
 					myContact.ContactID = -1;
 					myContact.save();
 				}
@@ -299,7 +299,7 @@ namespace JalriTro
 
 						//title
 						string myVar = reader.IsDBNull(9) ? "" : reader.GetString(9);
-						myVar.Replace(".","");
+						myVar = myVar.Replace(".","");
 						foreach(SdlLookupElement lookupElement in BrameviaProject.cache.LuTitles.list)
 						{
 							if (lookupElement.name.ToUpper().Trim() == myVar.ToUpper().Trim())
