@@ -102,17 +102,19 @@ namespace FensaNix.WebControls.Toolkit
    
 
         /// <summary>
-        /// The whole saved state is the colour string, so it must stay in step with the cast in
-        /// LoadViewState.
+        /// The saved state pairs the base state with the colour string, so it must stay in step
+        /// with the casts in LoadViewState.
         /// </summary>
         protected override object SaveViewState()
         {
-            return Color;
+            return new Pair(base.SaveViewState(), Color);
         }
 
         protected override void LoadViewState(object savedState)
         {
-            Color = (string)savedState;
+            Pair state = (Pair)savedState;
+            base.LoadViewState(state.First);
+            Color = (string)state.Second;
         }
 
         public bool LoadPostData(string postDataKey, NameValueCollection postData)
