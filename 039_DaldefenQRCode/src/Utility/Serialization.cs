@@ -345,6 +345,7 @@ namespace Daldefen.QRCode.Utility
 				Reference = daldefenCode.Reference,
 				ShowTip = daldefenCode.ShowTip,
 				SplitBill = daldefenCode.SplitBill,
+				DefaultTip = (TipOption)daldefenCode.TipOption,
 			};
 
 			var billItemList = new List<BillItem>();
@@ -359,16 +360,14 @@ namespace Daldefen.QRCode.Utility
 				var qty = billItem.Qty;
 				var itemPrice = billItem.ItemPrice;
 
-				var unitPrice = qty != 0 ? itemPrice / qty : 0;
-
 				billItemList.Add(
 					new BillItem
 					{
 						Name = billItemNames.Count > 0 && billItemNames.Count > i
 							? billItemNames[i]
 							: string.Empty,
-						UnitPrice = unitPrice,
-						TotalPrice = itemPrice,
+						UnitPrice = itemPrice,
+						TotalPrice = itemPrice * qty,
 						Quantity = billItem.Qty,
 						MerchantInventoryId = billItem.MerchantInventoryId,
 						Sequence = i,
