@@ -86,7 +86,7 @@ namespace BelraBex
             decimal[] days = new decimal[31];
             string[] list = (pValues ?? "").Split(',');
             for (int idx = 0; idx < 31 && idx < list.Length; idx++)
-                if (list[idx].Trim().Length > 0) days[idx] = Convert.ToDecimal(list[idx]);
+                if (list[idx].Trim().Length > 0) days[idx] = Convert.ToDecimal(list[idx], System.Globalization.CultureInfo.InvariantCulture);
             return days;
         }
 
