@@ -79,6 +79,27 @@ namespace Enterprise.Tests.BelraBexTests
         }
 
         [Fact]
+        public void Month_rates_with_cents_are_charged_alike_under_a_comma_decimal_culture()
+        {
+            Exec("INSERT INTO SdlProductTypes (ProductTypeID,ProductTypeType,IsActive,Name) VALUES (21,'1',1,'Cabins')",
+                "INSERT INTO SdlProducts (ProductID,Name,Description,ProductTypeID,IsActive) VALUES (21,'K1','Cabin 1',21,1)",
+                "INSERT INTO SdlRateNames (RateNameID,Name,IsActive,IsPackage) VALUES (21,'Cabin',1,0)",
+                "INSERT INTO SdMonthRates (MonthVal,YearVal,RateNameID,ProductTypeID,RateType,IsActive,IsPackage,Unit) VALUES (3,2024,21,21,0,1,0,'" + string.Join(",", Enumerable.Repeat("850.50", 31)) + "')",
+                "INSERT INTO SdReservations (ReservationID,ProductID,RateNameID,Adults,Child1,Child2,Child3,DateArrival,DateDepart,IsActive,Agent_AccountID) VALUES (21,21,21,2,0,0,0,'2024-03-10','2024-03-11',1,5)");
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var res = new BrameviaReservation(21);
+
+                List<BrameviaTransaction> trans = new BrameviaTransactionGenerate().ChargeReservationForInvoice(res, new BillAccount { AccountID = 5 }, 1, res.DateArrival);
+
+                Assert.Equal(new[] { 850.50m }, trans.Select(t => t.Amount));   // the stored day list is written with a point
+            }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+        }
+
+        [Fact]
         public void Group_is_charged_to_its_master_when_the_master_charges_a_conference_it_has_not()
         {
             Exec("INSERT INTO SdlProductTypes (ProductTypeID,ProductTypeType,IsActive,Name) VALUES (81,'1',1,'Chalets')",
