@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data.SqlClient;
+using System.Globalization;
 using SBase;
 
 namespace BelraBex
@@ -48,8 +49,8 @@ namespace BelraBex
                     lSql += "," + Utils.SQLString(details.OrderNumber, true);
                     lSql += "," + Utils.SQLSetIdStr(details.ProductID);
                     lSql += "," + details.UnitsReceived;
-                    lSql += "," + details.UnitPrice;
-                    lSql += "," + details.TaxPercentage;
+                    lSql += "," + details.UnitPrice.ToString(CultureInfo.InvariantCulture);
+                    lSql += "," + details.TaxPercentage.ToString(CultureInfo.InvariantCulture);
                     lSql += "," + details.TotalUnits;
                     lSql += "," + details.MeasurementID;
                     lSql += "," + details.TotalGoodsOnHand;
@@ -91,7 +92,7 @@ namespace BelraBex
                         + Utils.SQLSetIdStr(newGoodsID) + "," + Utils.SQLString(pDetails[x].OrderNumber, false)
                         + "," + Utils.SQLSetIdStr(pDetails[x].ProductID)
                         + "," + pDetails[x].UnitsReceived
-                        + "," + pDetails[x].UnitPrice + "," + pDetails[x].TaxPercentage
+                        + "," + pDetails[x].UnitPrice.ToString(CultureInfo.InvariantCulture) + "," + pDetails[x].TaxPercentage.ToString(CultureInfo.InvariantCulture)
                         + "," + pDetails[x].TotalUnits
                         + "," + pDetails[x].MeasurementID + "," + pDetails[x].TotalGoodsOnHand
                         + ")";
