@@ -329,7 +329,7 @@ namespace BelraBex
                                 lastID = r0;
                                 nArr = new JArray();
                                 o = new JObject();
-                                o["InvoiceID"] = r0.ToString(); o["DueDate"] = db.SQLGetDateTime(r1, 2); o["Date"] = o["DueDate"]; o["Reference"] = trimName(o["InvoiceID"]?.ToString() + " / " + db.SQLGetString(r1, 3)); long longiCust = db.SQLGetLongId(r1, 4); Guid iCustGuid = db.SQLGetGuid(r1, pIsDetailedReport ? 42 : 31); string debtor = db.SQLGetString(r1, 7);
+                                o["InvoiceID"] = r0.ToString(); o["DueDate"] = db.SQLGetDateTime(r1, 2); o["Date"] = o["DueDate"]; o["Reference"] = trimName(o["InvoiceID"]?.ToString() + " / " + db.SQLGetString(r1, 3)); long longiCust = db.SQLGetLongId(r1, 4); Guid iCustGuid = db.SQLGetGuid(r1, pIsDetailedReport ? 44 : 31); string debtor = db.SQLGetString(r1, 7);
                                 if (GarletorCache.ActiveVenue.PostSummary && db.SQLGetId(r1, 8) > 0)
                                 {
                                     longiCust = GarletorCache.ActiveVenue.PastelGuestControlID;
@@ -348,8 +348,8 @@ namespace BelraBex
                                     debtor = "Cash Sales";
                                 }
                                 // Unlike the opening-balance record, this one also carries
-                                // ContactID and no CustomerGuid or InternalGuid.
-                                o["CustomerId"] = longiCust; long invoiceID = db.SQLGetLongId(r1, 5); o["ID"] = invoiceID > 0 ? invoiceID : 0; o["ResID"] = db.SQLGetId(r1, 6).ToString(); o["Debtor"] = debtor; o["ContactID"] = db.SQLGetId(r1, 8).ToString(); o["AccID"] = db.SQLGetId(r1, 9).ToString(); o["Pastel_ExportID"] = db.SQLGetId(r1, 10).ToString(); o["AccountNumber"] = db.SQLGetString(r1, 11);
+                                // ContactID and no InternalGuid.
+                                o["CustomerId"] = longiCust; o["CustomerGuid"] = iCustGuid; long invoiceID = db.SQLGetLongId(r1, 5); o["ID"] = invoiceID > 0 ? invoiceID : 0; o["ResID"] = db.SQLGetId(r1, 6).ToString(); o["Debtor"] = debtor; o["ContactID"] = db.SQLGetId(r1, 8).ToString(); o["AccID"] = db.SQLGetId(r1, 9).ToString(); o["Pastel_ExportID"] = db.SQLGetId(r1, 10).ToString(); o["AccountNumber"] = db.SQLGetString(r1, 11);
                                 o["Inclusive"] = true;
                                 InvDetail g = new InvDetail() { InvoiceID = (int)o["InvoiceID"], Pastel_ExportID = (int)o["Pastel_ExportID"] };
                                 l1.Add(g);
