@@ -164,6 +164,25 @@ namespace Enterprise.Tests.BelraBexTests
         }
 
         [Fact]
+        public void Goods_received_note_first_saved_under_its_own_number_is_stored()
+        {
+            var header = new GoodsReceivedHeader
+            {
+                OrderNumber = "PO-21", InvoiceNumber = "INV-21", Supplier = new SdlAccount { accountID = 9 }, VenueAccountNumber = "K01",
+                UserID = 2, StorageAreaID = 3, DeliveryDate = new DateTime(2024, 3, 6)
+            };
+            try
+            {
+                Assert.True(header.Save("PO-21"));   // a new note whose old number is its own
+                Assert.Equal("INV-21", Scalar("SELECT InvoiceNumber FROM SdlGoodsReceivedHeader WHERE OrderNumber='PO-21'"));
+            }
+            finally
+            {
+                Exec("DELETE FROM SdlGoodsReceivedHeader WHERE OrderNumber='PO-21'");
+            }
+        }
+
+        [Fact]
         public void Credit_limit_slip_shows_the_balance_against_the_limits_and_is_logged()
         {
             Exec("INSERT INTO SdAccounts (AccountID,Name,AccountNumber,HasMaxCreditLimit,MaxCreditLimit,HasDailyCreditLimit,DailyCreditLimit) VALUES (50,'Pool Bar','PB01',1,1000,1,300)",
