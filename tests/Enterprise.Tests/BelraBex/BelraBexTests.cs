@@ -4,7 +4,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using BelraBex;
 using Enterprise.Tests.SqlServer;
 using POSSlipBuilder.Unformatted;
@@ -179,6 +181,39 @@ namespace Enterprise.Tests.BelraBexTests
             finally
             {
                 Exec("DELETE FROM SdlGoodsReceivedHeader WHERE OrderNumber='PO-21'");
+            }
+        }
+
+        [Fact]
+        public void Goods_received_and_returned_at_fractional_prices_are_saved_where_the_decimal_mark_is_a_comma()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var header = new GoodsReceivedHeader
+                {
+                    OrderNumber = "PO-31", InvoiceNumber = "INV-31", Supplier = new SdlAccount { accountID = 9 }, VenueAccountNumber = "K01",
+                    UserID = 2, StorageAreaID = 3, TaxPercentage = 15.5, SupplierDiscount = 2.5, DeliveryCost = 12.50m, DeliveryDate = new DateTime(2024, 3, 6)
+                };
+                Assert.True(header.Save(""));
+                Assert.True(GoodsReceivedDetails.Save(new List<DetailsStruct> {
+                    new DetailsStruct { OrderNumber = "PO-31", ProductID = 4, UnitsReceived = 10, UnitPrice = 8.50m, TaxPercentage = 15.5m, TotalUnits = 10, MeasurementID = 1 } }));
+                Assert.True(GoodsReceivedHeader.UpdateOrderTotals("PO-31", 98.18, 13.18));
+                int goodsID = Convert.ToInt32(Scalar("SELECT GoodsID FROM SdlGoodsReceivedDetail WHERE OrderNumber='PO-31'"));
+                Assert.True(GoodsReturnedDetails.Save(new List<DetailsStruct> {
+                    new DetailsStruct { GoodsID = goodsID, OrderNumber = "PO-31", ProductID = 4, UnitsReceived = 2, UnitPrice = 8.50m, TaxPercentage = 15.5m, TotalUnits = 2, MeasurementID = 1 } }));
+
+                Assert.Equal(new[] { 15.5m, 2.5m, 12.5m, 98.18m }, new[] { "InvoiceTaxPerc", "DiscountAmount", "DeliveryCost", "InvoiceAmount" }
+                    .Select(c => Convert.ToDecimal(Scalar("SELECT " + c + " FROM SdlGoodsReceivedHeader WHERE OrderNumber='PO-31'"))));
+                Assert.Equal(8.5m, Convert.ToDecimal(Scalar("SELECT UnitPrice FROM SdlGoodsReceivedDetail WHERE OrderNumber='PO-31'")));
+                Assert.Equal(15.5m, Convert.ToDecimal(Scalar("SELECT TaxPerc FROM SdlGoodsReturnedDetail WHERE OrderNumber='PO-31'")));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                Exec("DELETE FROM SdlGoodsReceivedHeader WHERE OrderNumber='PO-31'", "DELETE FROM SdlGoodsReceivedDetail WHERE OrderNumber='PO-31'",
+                    "DELETE FROM SdlGoodsReturnedDetail WHERE OrderNumber='PO-31'");
             }
         }
 
