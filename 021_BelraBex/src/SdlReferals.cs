@@ -65,6 +65,8 @@ namespace BelraBex
 			catch 
 			{
 				con.Close();
+				if(query.StartsWith("INSERT"))
+					mReferalID = -1;
 				throw;
 			}
 			// The cache is already loaded by then, so LoadAll is called directly to refresh it.
