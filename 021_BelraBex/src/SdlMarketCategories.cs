@@ -71,6 +71,8 @@ namespace BelraBex
 			catch 
 			{
 				con.Close();
+				if(query.StartsWith("INSERT"))
+					mMarketCategoryID = -1;
 				throw;
 			}
 			// The constructor loads only when the cache is null, so LoadAll is called again here
