@@ -102,6 +102,43 @@ namespace Enterprise.Tests.BelraBexTests
         }
 
         [Fact]
+        public void Yearly_fixed_task_started_after_its_day_first_falls_due_the_next_year()
+        {
+            var rule = new SdlRecurrence(1) { Type = SdlRecurrence.RecurrenceType.Yearly, Fixed = true, Month = 2, Offset = 10, EndDate = new DateTime(2030, 1, 1) };   // 10 March
+
+            Assert.True(rule.findFirstRecurrence(new DateTime(2024, 3, 20), out DateTime first));
+            Assert.Equal(new DateTime(2025, 3, 10), first);
+        }
+
+        [Fact]
+        public void Yearly_task_on_a_weekday_already_past_falls_due_in_its_month_next_year()
+        {
+            var rule = new SdlRecurrence(1) { Type = SdlRecurrence.RecurrenceType.Yearly, Month = 2, OffsetTypeProperty = (int)SdlRecurrence.OffsetType.Last, FridayChecked = true, EndDate = new DateTime(2030, 1, 1) };
+
+            Assert.True(rule.findFirstRecurrence(new DateTime(2024, 3, 30), out DateTime first));   // last Friday of March 2024 was the 29th
+            Assert.Equal(new DateTime(2025, 3, 28), first);
+        }
+
+        [Fact]
+        public void Fortnightly_task_done_on_a_Saturday_next_falls_due_two_weeks_on()
+        {
+            var rule = new SdlRecurrence(1) { Type = SdlRecurrence.RecurrenceType.Weekly, Interval = 2, MondayChecked = true, SaturdayChecked = true, EndDate = new DateTime(2030, 1, 1) };
+
+            Assert.True(rule.getNextRecurrence(new DateTime(2024, 3, 9), out DateTime next));
+            Assert.Equal(new DateTime(2024, 3, 18), next);
+        }
+
+        [Fact]
+        public void Monthly_task_on_the_31st_keeps_its_day_after_a_short_month()
+        {
+            var rule = new SdlRecurrence(1) { Type = SdlRecurrence.RecurrenceType.Monthly, Fixed = true, Offset = 31, EndDate = new DateTime(2030, 1, 1) };
+
+            Assert.True(rule.getNextRecurrence(new DateTime(2024, 1, 31), out DateTime feb));
+            Assert.True(rule.getNextRecurrence(feb, out DateTime mar));
+            Assert.Equal(new[] { new DateTime(2024, 2, 29), new DateTime(2024, 3, 31) }, new[] { feb, mar });
+        }
+
+        [Fact]
         public void Group_is_charged_to_its_master_when_the_master_charges_a_conference_it_has_not()
         {
             Exec("INSERT INTO SdlProductTypes (ProductTypeID,ProductTypeType,IsActive,Name) VALUES (81,'1',1,'Chalets')",
