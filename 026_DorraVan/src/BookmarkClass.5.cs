@@ -712,18 +712,20 @@ namespace DorraVan
 							// has been inserted.
 							int numpages1 = docu.ComputeStatistics(WdStatistic.wdStatisticPages, ref includeFootnotesAndEndnotes);
 
-							// On short Template6 and Template7 documents, the bookmark is
-							// reselected and a page break character is typed there. Typing
-							// replaces whatever the selection covers at that moment.
+							// On short Template6 and Template7 documents, a page break character
+							// is typed at the start of the bookmark, ahead of the messages written
+							// into it, so the messages move onto a new page.
 							if (numpages1 <= 2 && pDocName == "Template6.doc")
 							{
 								Bm.Select();
+								pWordApp.Selection.End = pWordApp.Selection.Start;
 								pWordApp.Selection.TypeText("\f");
 							}
 
 							if (numpages1 <= 2 && pDocName == "Template7.doc")
 							{
 								Bm.Select();
+								pWordApp.Selection.End = pWordApp.Selection.Start;
 								pWordApp.Selection.TypeText("\f");
 							}
 
