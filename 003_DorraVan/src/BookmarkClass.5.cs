@@ -680,6 +680,7 @@ namespace DorraVan
                             if(pDocName == "Template6.doc")
                             {
                                 item.Select();
+                                pWordApp.Selection.End = pWordApp.Selection.Start;
                                 pWordApp.Selection.TypeText("\f");
                             }
                         }
