@@ -179,6 +179,15 @@ namespace Enterprise.Tests.DorraVan
         }
 
         [Fact]
+        public void Version6InvoiceOfOnePageKeepsItsBankingDetails()
+        {
+            venue(v => { v.InvoiceFormat = InvoiceFormatClass.InvVer6Word; v.WordInvoiceTemplate = 6; v.InvoiceBanking = true; v.BankName = "First Bank"; });
+            try { new SulWordCasualInvoiceClass(stay(504).ReservationID, 44, sale("Superior Room", 1150m, 150m, 51)); }
+            finally { venue(v => v.InvoiceBanking = false); }
+            Assert.Contains("Bank Name :\tFirst Bank", Text(made("Ann Smith_504_", "Superior Room")));
+        }
+
+        [Fact]
         public void HtmlInvoicesAreTaxInvoicesWrittenAndShown()
         {
             venue(v => { v.InvoiceFormat = InvoiceFormatClass.InvNewHTML; v.InvoiceHeader = "TAX INVOICE"; });
