@@ -50,6 +50,7 @@ namespace DorraVan
             // is replaced with a dash.
             if (pReportName.Contains("/")) 
                 pReportName = pReportName.Replace('/', '-');
+            mReportName = pReportName;
 
 
             switch (mReportFormatType)
