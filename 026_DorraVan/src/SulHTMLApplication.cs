@@ -175,6 +175,8 @@ namespace DorraVan
         /// </summary>
         public void setCellValue(int pRow, int pCol, object pCellValue)
         {
+            if (pRow > mLastRow) mLastRow = pRow;
+            if (pCol > mLastCol) mLastCol = pCol;
             switch (mReportFormatType)
             {
                 case ReportFormatTypes.HTML:
