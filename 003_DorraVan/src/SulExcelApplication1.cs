@@ -1399,9 +1399,9 @@ namespace DorraVan
                             mCSVReportData[pRow - 1].Add("");
                     }
                     // The row list and the cell list are padded first, so this 1-based index
-                    // always lands inside the list. pRow and pCol must be at least 1, and
-                    // pCellValue must not be null.
-                    mCSVReportData[pRow - 1][pCol - 1] = pCellValue.ToString();
+                    // always lands inside the list. pRow and pCol must be at least 1; a null
+                    // pCellValue is written as "".
+                    mCSVReportData[pRow - 1][pCol - 1] = getValue(pCellValue);
                     break;
             }
         }
