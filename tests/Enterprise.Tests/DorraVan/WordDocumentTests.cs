@@ -265,5 +265,19 @@ namespace Enterprise.Tests.DorraVan
             finally { SulExcelApplication1.mReportFormatType = ReportFormatTypes.MSExcel; }
             Assert.Equal(new[] { "\"Smith, Ann\",12" }, File.ReadAllLines(Directory.GetFiles(reports + "Custom/Temp", "Guests_*.csv").Single()));
         }
+
+        [Fact]
+        public void CsvReportWritesACellWithoutAValueAsAnEmptyField()
+        {
+            SulExcelApplication1.mReportFormatType = ReportFormatTypes.CSV;
+            var report = new SulExcelApplication1("Contacts");
+            report.setCellValue(1, 1, "Ann Smith");
+            report.setCellValue(1, 2, null);
+            report.setCellValue(1, 3, "12");
+            try { report.showExcel(); }
+            catch (System.ComponentModel.Win32Exception) { } // no program here opens a .csv
+            finally { SulExcelApplication1.mReportFormatType = ReportFormatTypes.MSExcel; }
+            Assert.Equal(new[] { "Ann Smith,,12" }, File.ReadAllLines(Directory.GetFiles(reports + "Custom/Temp", "Contacts_*.csv").Single()));
+        }
     }
 }
