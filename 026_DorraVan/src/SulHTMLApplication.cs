@@ -171,7 +171,7 @@ namespace DorraVan
 
         /// <summary>
         /// Rows and columns are 1-based; on the CSV path the grid grows with empty rows and cells
-        /// to reach the target, and a null value throws on ToString.
+        /// to reach the target, and a null value is written as "".
         /// </summary>
         public void setCellValue(int pRow, int pCol, object pCellValue)
         {
@@ -193,7 +193,7 @@ namespace DorraVan
                         for (int i = mCSVReportData[pRow - 1].Count; i < pCol; i++)
                             mCSVReportData[pRow - 1].Add("");
                     }
-                    mCSVReportData[pRow - 1][pCol - 1] = pCellValue.ToString();
+                    mCSVReportData[pRow - 1][pCol - 1] = getValue(pCellValue);
                     break;
             }
         }
@@ -557,7 +557,7 @@ namespace DorraVan
             SulHTMLClass.dataRows dr = SulHTMLClass.initDataRow();
             dr.rowID = rowID;
             dr.colID = colID;
-            // A null value throws here, as on the CSV path.
+            // A null value throws here.
             dr.dataValue = data.ToString();
             addToArray(dr);
         }
