@@ -104,6 +104,7 @@ namespace DorraVan
             // A slash is not allowed in a Windows file name or in a worksheet name, so it becomes
             // a dash before the name is used for either.
             if (pReportName.Contains("/")) pReportName = pReportName.Replace('/', '-');
+            mReportName = pReportName;
 
             switch (mReportFormatType)
             {
@@ -1305,8 +1306,7 @@ namespace DorraVan
                     break;
 
 
-                // The HTML report uses mReportName. The constructor never assigns it, so it stays
-                // string.Empty here.
+                // The HTML report uses mReportName, the name given to the constructor.
                 case ReportFormatTypes.HTML:
                     lHTML = new SulHTMLClass(mReportName, mTableData);
                     lHTML.showHTMLReport();
