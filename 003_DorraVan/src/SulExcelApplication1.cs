@@ -1504,13 +1504,13 @@ namespace DorraVan
                 range = mExcelWorksheet.get_Range(numerator, numerator);
                 numeratorDec = Convert.ToDouble(range.Cells.get_Value(Type.Missing));
 
-                // A zero or negative denominator is replaced by 1, so the ratio becomes the
-                // numerator itself. For example, 7 over 0 gives "7.0000".
-                if (denominatorDec <= 0)
-                    denominatorDec = 1;
+                // A zero denominator gives "0", as the older-version formula does. For example,
+                // 7 over 0 gives "0".
+                if (denominatorDec == 0)
+                    return "0";
 
-                // A zero or negative numerator always gives "0", whatever the denominator.
-                if (numeratorDec <= 0)
+                // A zero numerator also gives "0", whatever the denominator.
+                if (numeratorDec == 0)
                     return "0";
 
                 // For example, 1 / 3 gives "0.3333". The decimal separator comes from the current
