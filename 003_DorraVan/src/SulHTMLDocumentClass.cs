@@ -138,7 +138,7 @@ namespace DorraVan {
 						// With no usable e-mail address, the document is opened in the browser
 						// instead of being mailed.
 						if (contactInfo == null || contactInfo.EmailAddress == null || contactInfo.EmailAddress == "") {
-							System.Diagnostics.Process.Start("iexplore.exe", path);
+							System.Diagnostics.Process.Start("iexplore.exe", "\"" + path + "\"");
 						} else {
 							string			body			= "Dear " + SdlCache.DisplayName(contactInfo) + ",\n\nPlease review the attached file(s).";
 							string[]		toAddresses	= new string[] { contactInfo.EmailAddress };
@@ -152,7 +152,7 @@ namespace DorraVan {
 							}
 						}
 					} else {
-						System.Diagnostics.Process.Start("iexplore.exe", path);
+						System.Diagnostics.Process.Start("iexplore.exe", "\"" + path + "\"");
 					}
 				}
 			}

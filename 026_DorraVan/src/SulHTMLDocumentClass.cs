@@ -150,7 +150,7 @@ namespace DorraVan
                         // it.
                         if (tEmailContact == null || tEmailContact.EmailAddress == null || tEmailContact.EmailAddress == "")
                         {
-                            Process.Start("iexplore.exe", tTempPath);
+                            Process.Start("iexplore.exe", "\"" + tTempPath + "\"");
                         }
                         else
                         {
@@ -168,7 +168,7 @@ namespace DorraVan
                     else
                     {
                        
-                        Process.Start("iexplore.exe", tTempPath);
+                        Process.Start("iexplore.exe", "\"" + tTempPath + "\"");
                     }
                 }//if
             }//if
