@@ -887,7 +887,7 @@ namespace LANREVO
             {
               rtn = new GalleryImage();
               rtn.ImageID = dr.GetInt32(0);
-              rtn.Image = (Byte[])dr.GetValue(1);
+              rtn.Image = dr.IsDBNull(1) ? null : (Byte[])dr.GetValue(1);
               rtn.FileSize = dr.GetInt32(2);
               rtn.PMSImageID = dr.IsDBNull(3) ? -1 : Convert.ToInt32(dr.GetString(3));
               rtn.BDCTagID = dr.IsDBNull(4) ? -1 : dr.GetInt32(4);
