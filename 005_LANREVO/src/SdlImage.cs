@@ -432,7 +432,7 @@ namespace LANREVO
                     {
                         image = new GalleryImage();
                         image.ImageID = dr.GetInt32(0);
-                        image.Image = (byte[])dr.GetValue(1);
+                        image.Image = dr.IsDBNull(1) ? null : (byte[])dr.GetValue(1);
                         image.FileSize = dr.GetInt32(2);
                         // PMSImageID is read as a string and converted, so a non-numeric value
                         // throws and fails the whole load.
@@ -476,7 +476,7 @@ namespace LANREVO
                     {
                         image = new GalleryImage();
                         image.ImageID = dr.GetInt32(0);
-                        image.Image = (byte[])dr.GetValue(1);
+                        image.Image = dr.IsDBNull(1) ? null : (byte[])dr.GetValue(1);
                         image.FileSize = dr.GetInt32(2);
                         // As in LoadGalleryImages, a NULL PMSImageID gives -1.
                         image.PMSImageID = dr.IsDBNull(3) ? -1 : Convert.ToInt32(dr.GetString(3));
@@ -519,7 +519,7 @@ namespace LANREVO
                     {
                         image = new GalleryImage();
                         image.ImageID = dr.GetInt32(0);
-                        image.Image = (byte[])dr.GetValue(1);
+                        image.Image = dr.IsDBNull(1) ? null : (byte[])dr.GetValue(1);
                         image.FileSize = dr.GetInt32(2);
                         image.PMSImageID = dr.IsDBNull(3) ? -1 : Convert.ToInt32(dr.GetString(3));
                         image.BDCTagID = dr.IsDBNull(4) ? -1 : dr.GetInt32(4);
