@@ -170,6 +170,8 @@ namespace MiraLor
                     else
                         proceed = true;
                 }
+                if (!proceed)
+                    mSuperVisorUserID = -1;
                 // -1 tells editTran that no supervisor override took place.
                 editTran(false, 0, 0, (proceed && mSuperVisorUserID > 0 ? mSuperVisorUserID : -1));
             }
