@@ -330,6 +330,35 @@ namespace Enterprise.Tests.POS
         }
 
         [Fact]
+        public void AsksBeforePostingATableOfTwoRoomsAndPostsNothingOnNo()
+        {
+            string today = DateTime.Today.ToString("yyyy-MM-dd"), depart = DateTime.Today.AddDays(2).ToString("yyyy-MM-dd");
+            f.Sql("INSERT INTO SdContacts (ContactID,FirstName,LastName,IsActive) VALUES (910,'Cal','Moss',1),(911,'Dee','Moss',1)",
+                "INSERT INTO SdReservations (ReservationID,VenueID,ContactID,ProductID,DateArrival,DateDepart,ReservationStatusID,IsActive,Adults,RateNameID) VALUES (910,1,910,11,'"
+                + today + "','" + depart + "',2,1,2,1),(911,1,911,12,'" + today + "','" + depart + "',2,1,2,1)");
+            logIn("anna", "1234");
+            then(d =>
+            {
+                d.Controls.Find("textBoxName", true)[0].Text = "Moss party";
+                foreach (ListViewItem i in ((ListView)d.Controls.Find("listViewRooms", true)[0]).Items.Cast<ListViewItem>().Where(i => i.SubItems[1].Text.EndsWith("Moss")))
+                    i.Checked = true;
+                ((Button)d.Controls.Find("buttonOK", true)[0]).PerformClick();
+            });
+            click("buttonNewTable");
+            int tab = selectedTab;
+            then(d => { ((ListView)d.Controls.Find("listViewOptions", true)[0]).Items[0].Selected = true; ((Button)d.Controls.Find("buttonOK", true)[0]).PerformClick(); });
+            field<Panel>("panelCategories").Controls.OfType<Button>().Single(b => b.Text == "Bar").PerformClick();
+            field<Panel>("panelProducts").Controls.OfType<Button>().Single(b => b.Text == "Coke 330ml").PerformClick();
+            click("buttonSendOrder");
+            select(tab);
+            press("buttonNo");
+            click("buttonCloseRoom");
+            Assert.Equal(0, f.Server.CountRows("SdTransactions", "WHERE ReservationID IN (910,911)"));
+            Assert.Contains("PosMessageBox: Post transactions to pre-defined reservations ?", mDialogs);
+            Assert.False(Convert.ToBoolean(rows("SELECT Closed FROM SdPosTabs WHERE PosTabID=" + tab).Rows[0][0]));
+        }
+
+        [Fact]
         public void CashesUpTheUsersSalesAndPrintsTheSlipOnTheTerminalPrinter()
         {
             int tab = openTableWithOrder("cy", "4321", "Table 9", true);
