@@ -359,6 +359,43 @@ namespace Enterprise.Tests.POS
         }
 
         [Fact]
+        public void LeavesATableClosedToAnInvoicedRoomAsItWasWhenReInstateIsRefused()
+        {
+            f.Sql("INSERT INTO SdContacts (ContactID,FirstName,LastName,IsActive) VALUES (920,'Eve','Lamb',1)",
+                "INSERT INTO SdReservations (ReservationID,VenueID,ContactID,ProductID,DateArrival,DateDepart,ReservationStatusID,IsActive,Adults,RateNameID) VALUES (920,1,920,11,'"
+                + DateTime.Today.ToString("yyyy-MM-dd") + "','" + DateTime.Today.AddDays(2).ToString("yyyy-MM-dd") + "',2,1,2,1)");
+            logIn("anna", "1234");
+            then(d =>
+            {
+                ((ListView)d.Controls.Find("listViewRooms", true)[0]).Items.Cast<ListViewItem>().Single(i => i.SubItems[1].Text == "Eve Lamb").Checked = true;
+                ((Button)d.Controls.Find("buttonOK", true)[0]).PerformClick();
+            });
+            click("buttonNewInHouseTables");
+            int tab = Convert.ToInt32(rows("SELECT PosTabID FROM SdPosTabs WHERE Name='101 - Eve Lamb'").Rows[0][0]);
+            select(tab);
+            call("TabsListView_DoubleClick", mForm, EventArgs.Empty);
+            field<Panel>("panelCategories").Controls.OfType<Button>().Single(b => b.Text == "Bar").PerformClick();
+            field<Panel>("panelProducts").Controls.OfType<Button>().Single(b => b.Text == "Coke 330ml").PerformClick();
+            field<Panel>("panelProducts").Controls.OfType<Button>().Single(b => b.Text == "Beef Burger").PerformClick();
+            click("buttonSendOrder");
+            select(tab);
+            press("buttonYes").press("buttonNo");
+            click("buttonCloseRoom");
+            string linked = "WHERE PosTabID=" + tab + " AND ReservationID=920 AND Cancel_TransactionID IS NULL";
+            int before = f.Server.CountRows("SdTransactions", linked);
+            f.Sql("INSERT INTO SdInvoices (IsCancelled,ReservationID) VALUES (0,920)",
+                "UPDATE SdTransactions SET InvoiceID=(SELECT MAX(InvoiceID) FROM SdInvoices) WHERE TransactionID=(SELECT MIN(TransactionID) FROM SdTransactions " + linked + ")",
+                "INSERT INTO SxInvoiceTransaction (InvoiceID,IsCancelled,TransactionID) SELECT InvoiceID,0,TransactionID FROM SdTransactions WHERE InvoiceID>0 AND PosTabID=" + tab);
+            click("buttonClosed");
+            select(tab);
+            press("buttonYes");
+            click("ReInstateButton");
+            Assert.Contains(mDialogs, d => d.StartsWith("ErrorAlertBox: This table has been invoiced"));
+            Assert.Equal(before, f.Server.CountRows("SdTransactions", linked));
+            Assert.True(Convert.ToBoolean(rows("SELECT Closed FROM SdPosTabs WHERE PosTabID=" + tab).Rows[0][0]));
+        }
+
+        [Fact]
         public void CashesUpTheUsersSalesAndPrintsTheSlipOnTheTerminalPrinter()
         {
             int tab = openTableWithOrder("cy", "4321", "Table 9", true);
