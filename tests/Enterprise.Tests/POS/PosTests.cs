@@ -227,6 +227,26 @@ namespace Enterprise.Tests.POS
         }
 
         [Fact]
+        public void OpensNoDeliveryWhileTheUsersEarlierDeliveryIsOpen()
+        {
+            f.Sql("INSERT INTO SdPosTabs (Name,UserID,Closed,IsDeleted,TableTypeID) VALUES ('Delivery',2,0,0," + (int)PosTableType.Delivery + ")");
+            try
+            {
+                SdlCache.POSTerminal terminal = SdlCache.ActiveTerminal;
+                terminal.ExcludeResSystem = true;
+                SdlCache.ActiveTerminal = terminal;
+                call("doTerminalSettings");
+                logIn("ben", "5678");
+                int tabs = f.Server.CountRows("SdPosTabs", "");
+                click("buttonDelivery");
+                Assert.Contains("ErrorAlertBox: Tab/Table already exists !", mDialogs);
+                Assert.Equal(tabs, f.Server.CountRows("SdPosTabs", ""));
+                Assert.DoesNotContain(mDialogs, d => d.StartsWith("DeliveryForm"));
+            }
+            finally { f.Sql("DELETE FROM SdPosTabs WHERE Name='Delivery'"); }
+        }
+
+        [Fact]
         public void ListsTheProductsInTheTerminalsOrderBesideTheCategorysOwnRow()
         {
             f.Sql("INSERT INTO SdlPOSDisplaySequences (POSTerminalID,ProductTypeID,SubCategoryID,ProductID,DisplaySequence) VALUES (1,2,NULL,NULL,1),(1,2,NULL,100,1),(1,2,NULL,101,2)");
