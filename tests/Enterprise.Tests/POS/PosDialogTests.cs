@@ -73,6 +73,54 @@ namespace Enterprise.Tests.POS
         }
 
         [Fact]
+        public void SplitsALineTwiceToANewTableAtItsUnitPrice()
+        {
+            int tab = openTableWithOrder("anna", "1234", "Table 25", true);
+            f.Sql("UPDATE SdTransactions SET Quantity=5, Amount=75 WHERE ProductID=100 AND PosTabID=" + tab);
+            call("TabsListView_DoubleClick", mForm, EventArgs.Empty);
+            press("button1").type("textBoxName", "Table 26", "buttonOK").then(d =>
+            {
+                DataGridView from = (DataGridView)d.Controls.Find("FromDataGridView", true)[0];
+                foreach (decimal qty in new[] { 2m, 1m })
+                {
+                    from.Rows.Cast<DataGridViewRow>().Single(r => Convert.ToInt32(r.Cells["ProductIdFromHdr"].Value) == 100).Cells["SplitQtyHdr"].Value = qty;
+                    ((Button)d.Controls.Find("SplitButton", true)[0]).PerformClick();
+                }
+                ((Button)d.Controls.Find("SaveButton", true)[0]).PerformClick();
+            });
+            click("buttonSplitTable");
+            Func<string, string> coke = name => string.Join(",", rows("SELECT Quantity, Amount FROM SdTransactions t JOIN SdPosTabs p ON p.PosTabID=t.PosTabID WHERE t.Cancel_TransactionID IS NULL AND t.ProductID=100 AND p.Name='" + name + "'")
+                .Rows.Cast<DataRow>().Select(r => r[0] + " " + Convert.ToDecimal(r[1]).ToString("0")));
+            Assert.Equal("2 30", coke("Table 25"));
+            Assert.Equal("3 45", coke("Table 26"));
+        }
+
+        [Fact]
+        public void TakesBackTheLaterOfTwoSplitsOfALineWithAComment()
+        {
+            int tab = openTableWithOrder("anna", "1234", "Table 27", true);
+            f.Sql("UPDATE SdTransactions SET Quantity=5, Amount=75, POSComment='No ice' WHERE ProductID=100 AND PosTabID=" + tab);
+            call("TabsListView_DoubleClick", mForm, EventArgs.Empty);
+            press("button1").type("textBoxName", "Table 28", "buttonOK").then(d =>
+            {
+                DataGridView from = (DataGridView)d.Controls.Find("FromDataGridView", true)[0], to = (DataGridView)d.Controls.Find("ToDataGridView", true)[0];
+                foreach (decimal qty in new[] { 2m, 1m })
+                {
+                    from.Rows.Cast<DataGridViewRow>().Single(r => Convert.ToInt32(r.Cells["ProductIdFromHdr"].Value) == 100).Cells["SplitQtyHdr"].Value = qty;
+                    ((Button)d.Controls.Find("SplitButton", true)[0]).PerformClick();
+                }
+                to.Rows[to.RowCount - 1].Cells["SelectToHdr"].Value = true;
+                ((Button)d.Controls.Find("ReverseButton", true)[0]).PerformClick();
+                ((Button)d.Controls.Find("SaveButton", true)[0]).PerformClick();
+            });
+            click("buttonSplitTable");
+            Func<string, string> coke = name => string.Join(",", rows("SELECT Quantity, Amount FROM SdTransactions t JOIN SdPosTabs p ON p.PosTabID=t.PosTabID WHERE t.Cancel_TransactionID IS NULL AND t.ProductID=100 AND p.Name='" + name + "'")
+                .Rows.Cast<DataRow>().Select(r => r[0] + " " + Convert.ToDecimal(r[1]).ToString("0")));
+            Assert.Equal("3 45", coke("Table 27"));
+            Assert.Equal("2 30", coke("Table 28"));
+        }
+
+        [Fact]
         public void CompletesACreditNoteWithItsOKButton()
         {
             int tab = openTableWithOrder("anna", "1234", "Table 22", true);
