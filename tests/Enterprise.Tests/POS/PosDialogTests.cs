@@ -26,6 +26,17 @@ namespace Enterprise.Tests.POS
         }
 
         [Fact]
+        public void LetsGoOfTheKeypadOnceTheCoversDialogIsClosed()
+        {
+            int tab = openTableWithOrder("ben", "5678", "Table 29", true);
+            type("textBoxPercentage", "4", "buttonOK");
+            click("buttonChangeCovers");
+            Assert.Equal(4, Convert.ToInt32(rows("SELECT Covers FROM SdPosTabs WHERE PosTabID=" + tab).Rows[0][0]));
+            Delegate keypad = (Delegate)typeof(SharedUtils.SulKeyboard).GetField("callerButtonClicked", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.DoesNotContain(keypad == null ? new Delegate[0] : keypad.GetInvocationList(), h => h.Target is MiraLor.SuhAmountTendered);
+        }
+
+        [Fact]
         public void SavesTheCoversTypedIntoNewTable()
         {
             logIn("ben", "5678");
