@@ -38,5 +38,18 @@ namespace Enterprise.Tests.JalvaVel
             Assert.Equal(new object[] { 1, @"C:\pos", ";", 5, 22, 1700 }, new object[] { info.FileTypeID, info.Directory, info.Delimiter, info.DateCol, info.RecCol, info.Port });
             Assert.Equal(7, f.Server.GetDataSet1("SELECT PosSetupID FROM SdPosSetup WHERE VenueID=1").Tables[0].Rows[0][0]);
         }
+
+        [Fact]
+        public void PosSetupSavedAgainWithATabDelimiterKeepsIt()
+        {
+            var info = new PosInfo { FileTypeID = 1, Directory = @"C:\pos", Delimiter = ";", Port = 1700 };
+            Assert.True(info.SaveInfo());
+            info.Delimiter = "\t";
+            Assert.True(info.SaveInfo());
+            var loaded = new PosInfo();
+            Assert.True(loaded.LoadAll());
+            f.Sql("DELETE FROM SdPosSetup");
+            Assert.Equal("\t", loaded.Delimiter);
+        }
     }
 }
