@@ -111,6 +111,24 @@ namespace Enterprise.Tests.IXVIZO
         }
 
         [Fact]
+        public void DebitOrderAmountThatIsNoNumberIsRefusedWithAMessage()
+        {
+            int lClientID = storeClient("Aloe Lodge");
+            byte[] lClientData;
+            Assert.True(Base.LANBERIX.LoadClient(lClientID, out lClientData));
+            using (Dialogs lDialogs = new Dialogs(DialogResult.OK))
+            using (DebitOrderForm lForm = new DebitOrderForm()) {
+                lForm.mClient = (LanteLio.Client)Base.deserialize(lClientData);
+                lForm.Show();
+                control<TextBox>(lForm, "textBoxDOAmount").Text = "R450";
+                control<Button>(lForm, "buttonSaveClose").PerformClick();
+                Assert.Equal(new[] { "The debit order amount or branch code is not a valid number !" }, lDialogs.Texts);
+                Assert.False(lForm.Saved);
+                lForm.Close();
+            }
+        }
+
+        [Fact]
         public void PositionListLeftWithoutAPickKeepsTheContactsPosition()
         {
             LanteLio.Client lClient = new LanteLio.Client { Name = "Kloof Lodge", SupportAreaID = SupportAreas.mSupportAreas[0].SupportAreaID, ResponsibleUserID = DBCommands.ActiveUserID, VenueStatusID = 1,
