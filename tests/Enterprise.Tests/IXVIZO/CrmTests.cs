@@ -215,6 +215,20 @@ namespace Enterprise.Tests.IXVIZO
         }
 
         [Fact]
+        public void RemarksHistoryOfAClientNoLongerStoredSaysSoAndCloses()
+        {
+            int lClientID = storeClient("Fern Lodge");
+            using (Dialogs lDialogs = new Dialogs(DialogResult.OK))
+            using (ClientForm lForm = new ClientForm(lClientID)) {
+                lForm.Show();
+                mService.Store.Clients.RemoveAll(c => c.ClientID == lClientID);
+                control<Button>(lForm, "historyRemarksButton").PerformClick();
+                Assert.Equal(new[] { "Client could not be loaded !" }, lDialogs.Texts);
+                lForm.Close();
+            }
+        }
+
+        [Fact]
         public void TicketRaisedForAClientShowsInItsTicketList()
         {
             int lClientID = storeClient("River Lodge");
