@@ -255,6 +255,23 @@ namespace Enterprise.Tests.IXVIZO
         }
 
         [Fact]
+        public void TicketsUpToAnEndDateIncludeThoseCreatedThatDay()
+        {
+            int lClientID = storeClient("Dam Lodge");
+            int lTicketID;
+            Assert.True(Base.LANBERIX.SaveTicket(Base.serialize(new Ticket { ClientID = lClientID, Description = "Folio will not print", ResponsibleUserID = DBCommands.ActiveUserID }), out lTicketID));
+            using (TicketsForm lList = new TicketsForm(lClientID)) {
+                lList.Show();
+                Application.DoEvents();
+                control<RadioButton>(lList, "CreatedRadioBtn").Checked = true;
+                control<DateTimePicker>(lList, "TDateEndDateTimePicker").Value = DateTime.Today;
+                control<DateTimePicker>(lList, "TDateEndDateTimePicker").Checked = true;
+                control<Button>(lList, "buttonSearch").PerformClick();
+                Assert.Equal(new[] { lTicketID }, control<ListView>(lList, "TicketsListView").Items.Cast<ListViewItem>().Select(i => (int)i.Tag));
+            }
+        }
+
+        [Fact]
         public void ActionSentOnAClientShowsInItsActionsAndIsDue()
         {
             int lClientID = storeClient("Bay Hotel");
