@@ -164,7 +164,7 @@ namespace IXVIZO.Forms
 
         private void openDetails(int pMessageID)
         {
-            MessageForm mfm = new MessageForm(pMessageID, mVenueID, isProspect());
+            MessageForm mfm = new MessageForm(pMessageID, mVenueID, MessagesListView.FocusedItem.SubItems[2].Text == "Yes");
             mfm.ShowDialog(this);
             LoadMessages();
             LoadProspectMessages();
