@@ -351,9 +351,9 @@ namespace BelsaTro
         {
             string functionReturnValue = string.Empty;
 
-            // The key is opened writable and created when absent, so this needs write access to
-            // HKLM.
-            Microsoft.Win32.RegistryKey iciKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Semper\\LO" + SdlCache.ActiveVenueID.ToString(), true);
+            // The key is opened read-only and created when absent; only creating it needs write
+            // access to HKLM.
+            Microsoft.Win32.RegistryKey iciKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Semper\\LO" + SdlCache.ActiveVenueID.ToString(), false);
             if (iciKey == null) iciKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("SOFTWARE\\Semper\\LO" + SdlCache.ActiveVenueID.ToString());
             if (iciKey != null)
             {
