@@ -306,7 +306,7 @@ namespace BelsaTro
 
         /// <summary>
         /// Reads VingCardID from the venue's key under HKLM. A missing or non-numeric value gives
-        /// 0. The key is opened writable and is created when absent, which needs write access to
+        /// 0. The key is opened read-only and is created when absent, which needs write access to
         /// HKLM.
         /// </summary>
         private static int getVingCardID()
@@ -314,7 +314,7 @@ namespace BelsaTro
             int rtn = 0  ;
           
             RegistryKey key;
-            key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Semper\\LO" + SdlCache.ActiveVenueID.ToString(), true);
+            key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Semper\\LO" + SdlCache.ActiveVenueID.ToString(), false);
             if (key == null)
                 key = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Semper\\LO" + SdlCache.ActiveVenueID.ToString());
             if (key != null)
