@@ -227,7 +227,7 @@ namespace BelsaTro
         {
             string rtn = "00";
             RegistryKey key;
-            key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Semper\\LO"+SdlCache.ActiveVenueID.ToString(), true);
+            key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Semper\\LO"+SdlCache.ActiveVenueID.ToString(), false);
             if(key == null)
                 key = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Semper\\LO" + SdlCache.ActiveVenueID.ToString());
             if (key != null)
