@@ -41,6 +41,17 @@ namespace Enterprise.Tests.BackOffice
         }
 
         [Fact]
+        public void TipWithNoPaidFlagIsStillOwed()
+        {
+            sql("INSERT INTO SdTransactions (TransactionID,Tip_UserID,Amount,TipPaid) VALUES (901,1,20,NULL)");
+            using (var w = new SuAccounting.SuhTipTrans(901))
+            {
+                Assert.Single(field<ListView>(w, "DetailsListView").Items);
+                Assert.True(field<Button>(w, "buttonPayStaff").Enabled);
+            }
+        }
+
+        [Fact]
         public void MonthEndWaitsForTips()
         {
             // RES makes its channel on the thread that later opens BelraBex's own connections: no transaction is left there for them to join.
