@@ -185,6 +185,22 @@ namespace Enterprise.Tests.BelsaTro
         }
 
         [Fact]
+        public void HotelTronixSendsASurnameHoldingTheLettersOfAck()
+        {
+            using (var encoder = new HotelTronixEncoder(0))
+            {
+                Start(5, encoder.Port);
+                f.Sql("UPDATE SdContacts SET LastName='BLACKWOOD' WHERE ContactID=55");
+
+                var shown = Answering(() => HotelTronix.CheckInGuest(42));
+
+                Assert.Equal(new[] { "0003I|R101|NBLACKWOOD|D202405011400|O202405031000" }, encoder.Requests);
+                Assert.Empty(shown);
+                Assert.True(Marked());
+            }
+        }
+
+        [Fact]
         public void HotelTronixErrorIsShown()
         {
             using (var encoder = new HotelTronixEncoder(0) { Status = "6" })
