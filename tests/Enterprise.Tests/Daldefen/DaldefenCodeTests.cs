@@ -59,6 +59,17 @@ namespace Enterprise.Tests.Daldefen
         }
 
         [Fact]
+        public void BillItemPricesComeBackAsPacked()
+        {
+            var code = new DaldefenCode { BillAmount = 30m };
+            code.BillItems = new[] { new BillItem { Name = "Burger", Quantity = 2, UnitPrice = 1000, MerchantInventoryId = 11, GroupIds = new[] { 1 }.ToList() } };
+
+            var item = DaldefenCode.Parse(code.ToStringWithBillItems()).BillItems.Single();
+
+            Assert.Equal(new[] { 2, 1000, 2000 }, new[] { item.Quantity, item.UnitPrice, item.TotalPrice });
+        }
+
+        [Fact]
         public void EncryptedCodeCarriesIdentifierAndHidesTheFields()
         {
             var code = new DaldefenCode { BillAmount = 99m };
