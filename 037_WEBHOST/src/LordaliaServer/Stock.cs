@@ -110,9 +110,6 @@ namespace LordaliaServer
             SDL.GoodsReceivedHeader header = twin<SDL.GoodsReceivedHeader>(pGoodsHeader);
             header.Supplier = new SDL.SdlAccount(pGoodsHeader.Supplier == null ? -1 : pGoodsHeader.Supplier.accountID);
             header.InvoiceNumber = pInvoiceNumber;
-            // Save(its own number) only updates the row: a new note's row is put in first.
-            if (scalar("SELECT OrderNumber FROM SdlGoodsReceivedHeader WHERE OrderNumber=@p0", pGoodsHeader.OrderNumber) == null)
-                exec("INSERT INTO SdlGoodsReceivedHeader (OrderNumber,DateTimeReceived) VALUES (@p0,@p1)", pGoodsHeader.OrderNumber, pGoodsHeader.DeliveryDate);
             header.Save(pGoodsHeader.OrderNumber);
         }
 
