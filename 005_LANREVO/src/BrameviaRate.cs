@@ -1076,83 +1076,83 @@ public class BrameviaRate{
                             pRatePAXs[pRatePAXs.Length - 1].mChannelID = SdlDB.SQLGetId(pDBRead, 27);
                             pDays = pDataStrSingle.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
-                                pRatePAXs[pRatePAXs.Length - 1].mSingle[i] = Convert.ToDecimal(pDays[i]);
+                                pRatePAXs[pRatePAXs.Length - 1].mSingle[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             pDays = pDataStrSharing.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
-                                pRatePAXs[pRatePAXs.Length - 1].mSharing[i] = Convert.ToDecimal(pDays[i]);
+                                pRatePAXs[pRatePAXs.Length - 1].mSharing[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             pDays = pDataStrExtra.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
-                                pRatePAXs[pRatePAXs.Length - 1].mExtraAdult[i] = Convert.ToDecimal(pDays[i]);
+                                pRatePAXs[pRatePAXs.Length - 1].mExtraAdult[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             if (!string.IsNullOrEmpty(pDataStrAdult4)) {
                                 pDays = pDataStrAdult4.Split(pSpliter);
                                 for (i = 0; i < 31; i++) {
-                                    pRatePAXs[pRatePAXs.Length - 1].mAdult4[i] = Convert.ToDecimal(pDays[i]);
+                                    pRatePAXs[pRatePAXs.Length - 1].mAdult4[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                                 }
                             }
                             if (!string.IsNullOrEmpty(pDataStrAdult5)) {
                                 pDays = pDataStrAdult5.Split(pSpliter);
                                 for (i = 0; i < 31; i++) {
-                                    pRatePAXs[pRatePAXs.Length - 1].mAdult5[i] = Convert.ToDecimal(pDays[i]);
+                                    pRatePAXs[pRatePAXs.Length - 1].mAdult5[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                                 }
                             }
                             if (!string.IsNullOrEmpty(pDataStrAdult6)) {
                                 pDays = pDataStrAdult6.Split(pSpliter);
                                 for (i = 0; i < 31; i++) {
-                                    pRatePAXs[pRatePAXs.Length - 1].mAdult6[i] = Convert.ToDecimal(pDays[i]);
+                                    pRatePAXs[pRatePAXs.Length - 1].mAdult6[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                                 }
                             }
                             if (!string.IsNullOrEmpty(pDataStrAdult7)) {
                                 pDays = pDataStrAdult7.Split(pSpliter);
                                 for (i = 0; i < 31; i++) {
-                                    pRatePAXs[pRatePAXs.Length - 1].mAdult7[i] = Convert.ToDecimal(pDays[i]);
+                                    pRatePAXs[pRatePAXs.Length - 1].mAdult7[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                                 }
                             }
                             if (!string.IsNullOrEmpty(pDataStrAdult8)) {
                                 pDays = pDataStrAdult8.Split(pSpliter);
                                 for (i = 0; i < 31; i++) {
-                                    pRatePAXs[pRatePAXs.Length - 1].mAdult8[i] = Convert.ToDecimal(pDays[i]);
+                                    pRatePAXs[pRatePAXs.Length - 1].mAdult8[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                                 }
                             }
                             if (!string.IsNullOrEmpty(pDataStrAdult9p)) {
                                 pDays = pDataStrAdult9p.Split(pSpliter);
                                 for (i = 0; i < 31; i++) {
-                                    pRatePAXs[pRatePAXs.Length - 1].mAdult9p[i] = Convert.ToDecimal(pDays[i]);
+                                    pRatePAXs[pRatePAXs.Length - 1].mAdult9p[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                                 }
                             }
                             pDays = pDataStrChild1.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
-                                pRatePAXs[pRatePAXs.Length - 1].mChild1[i] = Convert.ToDecimal(pDays[i]);
+                                pRatePAXs[pRatePAXs.Length - 1].mChild1[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             pDays = pDataStrChild2.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
-                                pRatePAXs[pRatePAXs.Length - 1].mChild2[i] = Convert.ToDecimal(pDays[i]);
+                                pRatePAXs[pRatePAXs.Length - 1].mChild2[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             pDays = pDataStrChild3.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
-                                pRatePAXs[pRatePAXs.Length - 1].mChild3[i] = Convert.ToDecimal(pDays[i]);
+                                pRatePAXs[pRatePAXs.Length - 1].mChild3[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             pDays = pDataStrUnit.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
-                                pRatePAXs[pRatePAXs.Length - 1].mUnit[i] = Convert.ToDecimal(pDays[i]);
+                                pRatePAXs[pRatePAXs.Length - 1].mUnit[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             pDays = pDataStrAdultpp.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
-                                pRatePAXs[pRatePAXs.Length - 1].mAdultpp[i] = Convert.ToDecimal(pDays[i]);
+                                pRatePAXs[pRatePAXs.Length - 1].mAdultpp[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             pDays = pDataStrChild1pp.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
-                                pRatePAXs[pRatePAXs.Length - 1].mChild1pp[i] = Convert.ToDecimal(pDays[i]);
+                                pRatePAXs[pRatePAXs.Length - 1].mChild1pp[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             pDays = pDataStrChild2pp.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
-                                pRatePAXs[pRatePAXs.Length - 1].mChild2pp[i] = Convert.ToDecimal(pDays[i]);
+                                pRatePAXs[pRatePAXs.Length - 1].mChild2pp[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             pDays = pDataStrChild3pp.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
-                                pRatePAXs[pRatePAXs.Length - 1].mChild3pp[i] = Convert.ToDecimal(pDays[i]);
+                                pRatePAXs[pRatePAXs.Length - 1].mChild3pp[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             pDays = pDataStrQuantity.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
@@ -1241,89 +1241,89 @@ public class BrameviaRate{
                     case (int)SdlDB.RateTypeConsts.Sliding: {
                             pDays = pDataStrSingle.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
-                                pRatePAXs[pRatePAXs.Length - 1].Single[i] = Convert.ToDecimal(pDays[i]);
+                                pRatePAXs[pRatePAXs.Length - 1].Single[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             pDays = pDataStrSharing.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
-                                pRatePAXs[pRatePAXs.Length - 1].Sharing[i] = Convert.ToDecimal(pDays[i]);
+                                pRatePAXs[pRatePAXs.Length - 1].Sharing[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             pDays = pDataStrExtra.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
-                                pRatePAXs[pRatePAXs.Length - 1].Adult3[i] = Convert.ToDecimal(pDays[i]);
+                                pRatePAXs[pRatePAXs.Length - 1].Adult3[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             if (!string.IsNullOrEmpty(pDataStrAdult4)) {
                                 pDays = pDataStrAdult4.Split(pSpliter);
                                 for (i = 0; i < 31; i++) {
-                                    pRatePAXs[pRatePAXs.Length - 1].Adult4[i] = Convert.ToDecimal(pDays[i]);
+                                    pRatePAXs[pRatePAXs.Length - 1].Adult4[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                                 }
                             }
                             if (!string.IsNullOrEmpty(pDataStrAdult5)) {
                                 pDays = pDataStrAdult5.Split(pSpliter);
                                 for (i = 0; i < 31; i++) {
-                                    pRatePAXs[pRatePAXs.Length - 1].Adult5[i] = Convert.ToDecimal(pDays[i]);
+                                    pRatePAXs[pRatePAXs.Length - 1].Adult5[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                                 }
                             }
                             if (!string.IsNullOrEmpty(pDataStrAdult6)) {
                                 pDays = pDataStrAdult6.Split(pSpliter);
                                 for (i = 0; i < 31; i++) {
-                                    pRatePAXs[pRatePAXs.Length - 1].Adult6[i] = Convert.ToDecimal(pDays[i]);
+                                    pRatePAXs[pRatePAXs.Length - 1].Adult6[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                                 }
                             }
                             if (!string.IsNullOrEmpty(pDataStrAdult7)) {
                                 pDays = pDataStrAdult7.Split(pSpliter);
                                 for (i = 0; i < 31; i++) {
-                                    pRatePAXs[pRatePAXs.Length - 1].Adult7[i] = Convert.ToDecimal(pDays[i]);
+                                    pRatePAXs[pRatePAXs.Length - 1].Adult7[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                                 }
                             }
                             if (!string.IsNullOrEmpty(pDataStrAdult8)) {
                                 pDays = pDataStrAdult8.Split(pSpliter);
                                 for (i = 0; i < 31; i++) {
-                                    pRatePAXs[pRatePAXs.Length - 1].Adult8[i] = Convert.ToDecimal(pDays[i]);
+                                    pRatePAXs[pRatePAXs.Length - 1].Adult8[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                                 }
                             }
                             if (!string.IsNullOrEmpty(pDataStrAdult9p)) {
                                 pDays = pDataStrAdult9p.Split(pSpliter);
                                 for (i = 0; i < 31; i++) {
-                                    pRatePAXs[pRatePAXs.Length - 1].Adult9p[i] = Convert.ToDecimal(pDays[i]);
+                                    pRatePAXs[pRatePAXs.Length - 1].Adult9p[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                                 }
                             }
                             pDays = pDataStrChild1.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
-                                pRatePAXs[pRatePAXs.Length - 1].Child1[i] = Convert.ToDecimal(pDays[i]);
+                                pRatePAXs[pRatePAXs.Length - 1].Child1[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             pDays = pDataStrChild2.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
-                                pRatePAXs[pRatePAXs.Length - 1].Child2[i] = Convert.ToDecimal(pDays[i]);
+                                pRatePAXs[pRatePAXs.Length - 1].Child2[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             pDays = pDataStrChild3.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
-                                pRatePAXs[pRatePAXs.Length - 1].Child3[i] = Convert.ToDecimal(pDays[i]);
+                                pRatePAXs[pRatePAXs.Length - 1].Child3[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             break;
                         }
                     case (int)SdlDB.RateTypeConsts.Rack: {
                             pDays = pDataStrUnit.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
-                                pRatePAXs[pRatePAXs.Length - 1].Unit[i] = Convert.ToDecimal(pDays[i]);
+                                pRatePAXs[pRatePAXs.Length - 1].Unit[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             break;
                         }
                     case (int)SdlDB.RateTypeConsts.PP: {
                             pDays = pDataStrAdultpp.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
-                                pRatePAXs[pRatePAXs.Length - 1].Adultpp[i] = Convert.ToDecimal(pDays[i]);
+                                pRatePAXs[pRatePAXs.Length - 1].Adultpp[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             pDays = pDataStrChild1pp.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
-                                pRatePAXs[pRatePAXs.Length - 1].Child1pp[i] = Convert.ToDecimal(pDays[i]);
+                                pRatePAXs[pRatePAXs.Length - 1].Child1pp[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             pDays = pDataStrChild2pp.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
-                                pRatePAXs[pRatePAXs.Length - 1].Child2pp[i] = Convert.ToDecimal(pDays[i]);
+                                pRatePAXs[pRatePAXs.Length - 1].Child2pp[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             pDays = pDataStrChild3pp.Split(pSpliter);
                             for (i = 0; i < 31; i++) {
-                                pRatePAXs[pRatePAXs.Length - 1].Child3pp[i] = Convert.ToDecimal(pDays[i]);
+                                pRatePAXs[pRatePAXs.Length - 1].Child3pp[i] = Convert.ToDecimal(pDays[i], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             break;
                         }
