@@ -104,6 +104,7 @@ namespace DorraVan
             // A slash is not allowed in a Windows file name or in a worksheet name, so it becomes
             // a dash before the name is used for either.
             if (pReportName.Contains("/")) pReportName = pReportName.Replace('/', '-');
+            mReportName = pReportName;
 
             switch (mReportFormatType)
             {
@@ -1305,8 +1306,7 @@ namespace DorraVan
                     break;
 
 
-                // The HTML report uses mReportName. The constructor never assigns it, so it stays
-                // string.Empty here.
+                // The HTML report uses mReportName, the name given to the constructor.
                 case ReportFormatTypes.HTML:
                     lHTML = new SulHTMLClass(mReportName, mTableData);
                     lHTML.showHTMLReport();
@@ -1399,9 +1399,9 @@ namespace DorraVan
                             mCSVReportData[pRow - 1].Add("");
                     }
                     // The row list and the cell list are padded first, so this 1-based index
-                    // always lands inside the list. pRow and pCol must be at least 1, and
-                    // pCellValue must not be null.
-                    mCSVReportData[pRow - 1][pCol - 1] = pCellValue.ToString();
+                    // always lands inside the list. pRow and pCol must be at least 1; a null
+                    // pCellValue is written as "".
+                    mCSVReportData[pRow - 1][pCol - 1] = getValue(pCellValue);
                     break;
             }
         }
@@ -1504,13 +1504,13 @@ namespace DorraVan
                 range = mExcelWorksheet.get_Range(numerator, numerator);
                 numeratorDec = Convert.ToDouble(range.Cells.get_Value(Type.Missing));
 
-                // A zero or negative denominator is replaced by 1, so the ratio becomes the
-                // numerator itself. For example, 7 over 0 gives "7.0000".
-                if (denominatorDec <= 0)
-                    denominatorDec = 1;
+                // A zero denominator gives "0", as the older-version formula does. For example,
+                // 7 over 0 gives "0".
+                if (denominatorDec == 0)
+                    return "0";
 
-                // A zero or negative numerator always gives "0", whatever the denominator.
-                if (numeratorDec <= 0)
+                // A zero numerator also gives "0", whatever the denominator.
+                if (numeratorDec == 0)
                     return "0";
 
                 // For example, 1 / 3 gives "0.3333". The decimal separator comes from the current

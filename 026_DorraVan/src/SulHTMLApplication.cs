@@ -50,6 +50,7 @@ namespace DorraVan
             // is replaced with a dash.
             if (pReportName.Contains("/")) 
                 pReportName = pReportName.Replace('/', '-');
+            mReportName = pReportName;
 
 
             switch (mReportFormatType)
@@ -170,10 +171,12 @@ namespace DorraVan
 
         /// <summary>
         /// Rows and columns are 1-based; on the CSV path the grid grows with empty rows and cells
-        /// to reach the target, and a null value throws on ToString.
+        /// to reach the target, and a null value is written as "".
         /// </summary>
         public void setCellValue(int pRow, int pCol, object pCellValue)
         {
+            if (pRow > mLastRow) mLastRow = pRow;
+            if (pCol > mLastCol) mLastCol = pCol;
             switch (mReportFormatType)
             {
                 case ReportFormatTypes.HTML:
@@ -190,7 +193,7 @@ namespace DorraVan
                         for (int i = mCSVReportData[pRow - 1].Count; i < pCol; i++)
                             mCSVReportData[pRow - 1].Add("");
                     }
-                    mCSVReportData[pRow - 1][pCol - 1] = pCellValue.ToString();
+                    mCSVReportData[pRow - 1][pCol - 1] = getValue(pCellValue);
                     break;
             }
         }
@@ -554,7 +557,7 @@ namespace DorraVan
             SulHTMLClass.dataRows dr = SulHTMLClass.initDataRow();
             dr.rowID = rowID;
             dr.colID = colID;
-            // A null value throws here, as on the CSV path.
+            // A null value throws here.
             dr.dataValue = data.ToString();
             addToArray(dr);
         }

@@ -4,7 +4,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using BelraBex;
 using Enterprise.Tests.SqlServer;
 using POSSlipBuilder.Unformatted;
@@ -79,6 +81,64 @@ namespace Enterprise.Tests.BelraBexTests
         }
 
         [Fact]
+        public void Month_rates_with_cents_are_charged_alike_under_a_comma_decimal_culture()
+        {
+            Exec("INSERT INTO SdlProductTypes (ProductTypeID,ProductTypeType,IsActive,Name) VALUES (21,'1',1,'Cabins')",
+                "INSERT INTO SdlProducts (ProductID,Name,Description,ProductTypeID,IsActive) VALUES (21,'K1','Cabin 1',21,1)",
+                "INSERT INTO SdlRateNames (RateNameID,Name,IsActive,IsPackage) VALUES (21,'Cabin',1,0)",
+                "INSERT INTO SdMonthRates (MonthVal,YearVal,RateNameID,ProductTypeID,RateType,IsActive,IsPackage,Unit) VALUES (3,2024,21,21,0,1,0,'" + string.Join(",", Enumerable.Repeat("850.50", 31)) + "')",
+                "INSERT INTO SdReservations (ReservationID,ProductID,RateNameID,Adults,Child1,Child2,Child3,DateArrival,DateDepart,IsActive,Agent_AccountID) VALUES (21,21,21,2,0,0,0,'2024-03-10','2024-03-11',1,5)");
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var res = new BrameviaReservation(21);
+
+                List<BrameviaTransaction> trans = new BrameviaTransactionGenerate().ChargeReservationForInvoice(res, new BillAccount { AccountID = 5 }, 1, res.DateArrival);
+
+                Assert.Equal(new[] { 850.50m }, trans.Select(t => t.Amount));   // the stored day list is written with a point
+            }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+        }
+
+        [Fact]
+        public void Yearly_fixed_task_started_after_its_day_first_falls_due_the_next_year()
+        {
+            var rule = new SdlRecurrence(1) { Type = SdlRecurrence.RecurrenceType.Yearly, Fixed = true, Month = 2, Offset = 10, EndDate = new DateTime(2030, 1, 1) };   // 10 March
+
+            Assert.True(rule.findFirstRecurrence(new DateTime(2024, 3, 20), out DateTime first));
+            Assert.Equal(new DateTime(2025, 3, 10), first);
+        }
+
+        [Fact]
+        public void Yearly_task_on_a_weekday_already_past_falls_due_in_its_month_next_year()
+        {
+            var rule = new SdlRecurrence(1) { Type = SdlRecurrence.RecurrenceType.Yearly, Month = 2, OffsetTypeProperty = (int)SdlRecurrence.OffsetType.Last, FridayChecked = true, EndDate = new DateTime(2030, 1, 1) };
+
+            Assert.True(rule.findFirstRecurrence(new DateTime(2024, 3, 30), out DateTime first));   // last Friday of March 2024 was the 29th
+            Assert.Equal(new DateTime(2025, 3, 28), first);
+        }
+
+        [Fact]
+        public void Fortnightly_task_done_on_a_Saturday_next_falls_due_two_weeks_on()
+        {
+            var rule = new SdlRecurrence(1) { Type = SdlRecurrence.RecurrenceType.Weekly, Interval = 2, MondayChecked = true, SaturdayChecked = true, EndDate = new DateTime(2030, 1, 1) };
+
+            Assert.True(rule.getNextRecurrence(new DateTime(2024, 3, 9), out DateTime next));
+            Assert.Equal(new DateTime(2024, 3, 18), next);
+        }
+
+        [Fact]
+        public void Monthly_task_on_the_31st_keeps_its_day_after_a_short_month()
+        {
+            var rule = new SdlRecurrence(1) { Type = SdlRecurrence.RecurrenceType.Monthly, Fixed = true, Offset = 31, EndDate = new DateTime(2030, 1, 1) };
+
+            Assert.True(rule.getNextRecurrence(new DateTime(2024, 1, 31), out DateTime feb));
+            Assert.True(rule.getNextRecurrence(feb, out DateTime mar));
+            Assert.Equal(new[] { new DateTime(2024, 2, 29), new DateTime(2024, 3, 31) }, new[] { feb, mar });
+        }
+
+        [Fact]
         public void Group_is_charged_to_its_master_when_the_master_charges_a_conference_it_has_not()
         {
             Exec("INSERT INTO SdlProductTypes (ProductTypeID,ProductTypeType,IsActive,Name) VALUES (81,'1',1,'Chalets')",
@@ -140,6 +200,58 @@ namespace Enterprise.Tests.BelraBexTests
             header.OrderNumber = "PO-8";   // renumbering moves the details with it
             Assert.True(header.Save("PO-7"));
             Assert.Equal(2, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM SdlGoodsReceivedDetail WHERE OrderNumber='PO-8'")));
+        }
+
+        [Fact]
+        public void Goods_received_note_first_saved_under_its_own_number_is_stored()
+        {
+            var header = new GoodsReceivedHeader
+            {
+                OrderNumber = "PO-21", InvoiceNumber = "INV-21", Supplier = new SdlAccount { accountID = 9 }, VenueAccountNumber = "K01",
+                UserID = 2, StorageAreaID = 3, DeliveryDate = new DateTime(2024, 3, 6)
+            };
+            try
+            {
+                Assert.True(header.Save("PO-21"));   // a new note whose old number is its own
+                Assert.Equal("INV-21", Scalar("SELECT InvoiceNumber FROM SdlGoodsReceivedHeader WHERE OrderNumber='PO-21'"));
+            }
+            finally
+            {
+                Exec("DELETE FROM SdlGoodsReceivedHeader WHERE OrderNumber='PO-21'");
+            }
+        }
+
+        [Fact]
+        public void Goods_received_and_returned_at_fractional_prices_are_saved_where_the_decimal_mark_is_a_comma()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var header = new GoodsReceivedHeader
+                {
+                    OrderNumber = "PO-31", InvoiceNumber = "INV-31", Supplier = new SdlAccount { accountID = 9 }, VenueAccountNumber = "K01",
+                    UserID = 2, StorageAreaID = 3, TaxPercentage = 15.5, SupplierDiscount = 2.5, DeliveryCost = 12.50m, DeliveryDate = new DateTime(2024, 3, 6)
+                };
+                Assert.True(header.Save(""));
+                Assert.True(GoodsReceivedDetails.Save(new List<DetailsStruct> {
+                    new DetailsStruct { OrderNumber = "PO-31", ProductID = 4, UnitsReceived = 10, UnitPrice = 8.50m, TaxPercentage = 15.5m, TotalUnits = 10, MeasurementID = 1 } }));
+                Assert.True(GoodsReceivedHeader.UpdateOrderTotals("PO-31", 98.18, 13.18));
+                int goodsID = Convert.ToInt32(Scalar("SELECT GoodsID FROM SdlGoodsReceivedDetail WHERE OrderNumber='PO-31'"));
+                Assert.True(GoodsReturnedDetails.Save(new List<DetailsStruct> {
+                    new DetailsStruct { GoodsID = goodsID, OrderNumber = "PO-31", ProductID = 4, UnitsReceived = 2, UnitPrice = 8.50m, TaxPercentage = 15.5m, TotalUnits = 2, MeasurementID = 1 } }));
+
+                Assert.Equal(new[] { 15.5m, 2.5m, 12.5m, 98.18m }, new[] { "InvoiceTaxPerc", "DiscountAmount", "DeliveryCost", "InvoiceAmount" }
+                    .Select(c => Convert.ToDecimal(Scalar("SELECT " + c + " FROM SdlGoodsReceivedHeader WHERE OrderNumber='PO-31'"))));
+                Assert.Equal(8.5m, Convert.ToDecimal(Scalar("SELECT UnitPrice FROM SdlGoodsReceivedDetail WHERE OrderNumber='PO-31'")));
+                Assert.Equal(15.5m, Convert.ToDecimal(Scalar("SELECT TaxPerc FROM SdlGoodsReturnedDetail WHERE OrderNumber='PO-31'")));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                Exec("DELETE FROM SdlGoodsReceivedHeader WHERE OrderNumber='PO-31'", "DELETE FROM SdlGoodsReceivedDetail WHERE OrderNumber='PO-31'",
+                    "DELETE FROM SdlGoodsReturnedDetail WHERE OrderNumber='PO-31'");
+            }
         }
 
         [Fact]

@@ -179,6 +179,15 @@ namespace Enterprise.Tests.DorraVan
         }
 
         [Fact]
+        public void Version6InvoiceOfOnePageKeepsItsBankingDetails()
+        {
+            venue(v => { v.InvoiceFormat = InvoiceFormatClass.InvVer6Word; v.WordInvoiceTemplate = 6; v.InvoiceBanking = true; v.BankName = "First Bank"; });
+            try { new SulWordCasualInvoiceClass(stay(504).ReservationID, 44, sale("Superior Room", 1150m, 150m, 51)); }
+            finally { venue(v => v.InvoiceBanking = false); }
+            Assert.Contains("Bank Name :\tFirst Bank", Text(made("Ann Smith_504_", "Superior Room")));
+        }
+
+        [Fact]
         public void HtmlInvoicesAreTaxInvoicesWrittenAndShown()
         {
             venue(v => { v.InvoiceFormat = InvoiceFormatClass.InvNewHTML; v.InvoiceHeader = "TAX INVOICE"; });
@@ -255,6 +264,20 @@ namespace Enterprise.Tests.DorraVan
             catch (System.ComponentModel.Win32Exception) { } // no program here opens a .csv
             finally { SulExcelApplication1.mReportFormatType = ReportFormatTypes.MSExcel; }
             Assert.Equal(new[] { "\"Smith, Ann\",12" }, File.ReadAllLines(Directory.GetFiles(reports + "Custom/Temp", "Guests_*.csv").Single()));
+        }
+
+        [Fact]
+        public void CsvReportWritesACellWithoutAValueAsAnEmptyField()
+        {
+            SulExcelApplication1.mReportFormatType = ReportFormatTypes.CSV;
+            var report = new SulExcelApplication1("Contacts");
+            report.setCellValue(1, 1, "Ann Smith");
+            report.setCellValue(1, 2, null);
+            report.setCellValue(1, 3, "12");
+            try { report.showExcel(); }
+            catch (System.ComponentModel.Win32Exception) { } // no program here opens a .csv
+            finally { SulExcelApplication1.mReportFormatType = ReportFormatTypes.MSExcel; }
+            Assert.Equal(new[] { "Ann Smith,,12" }, File.ReadAllLines(Directory.GetFiles(reports + "Custom/Temp", "Contacts_*.csv").Single()));
         }
     }
 }

@@ -111,6 +111,24 @@ namespace Enterprise.Tests.IXVIZO
         }
 
         [Fact]
+        public void DebitOrderAmountThatIsNoNumberIsRefusedWithAMessage()
+        {
+            int lClientID = storeClient("Aloe Lodge");
+            byte[] lClientData;
+            Assert.True(Base.LANBERIX.LoadClient(lClientID, out lClientData));
+            using (Dialogs lDialogs = new Dialogs(DialogResult.OK))
+            using (DebitOrderForm lForm = new DebitOrderForm()) {
+                lForm.mClient = (LanteLio.Client)Base.deserialize(lClientData);
+                lForm.Show();
+                control<TextBox>(lForm, "textBoxDOAmount").Text = "R450";
+                control<Button>(lForm, "buttonSaveClose").PerformClick();
+                Assert.Equal(new[] { "The debit order amount or branch code is not a valid number !" }, lDialogs.Texts);
+                Assert.False(lForm.Saved);
+                lForm.Close();
+            }
+        }
+
+        [Fact]
         public void PositionListLeftWithoutAPickKeepsTheContactsPosition()
         {
             LanteLio.Client lClient = new LanteLio.Client { Name = "Kloof Lodge", SupportAreaID = SupportAreas.mSupportAreas[0].SupportAreaID, ResponsibleUserID = DBCommands.ActiveUserID, VenueStatusID = 1,
@@ -197,6 +215,20 @@ namespace Enterprise.Tests.IXVIZO
         }
 
         [Fact]
+        public void RemarksHistoryOfAClientNoLongerStoredSaysSoAndCloses()
+        {
+            int lClientID = storeClient("Fern Lodge");
+            using (Dialogs lDialogs = new Dialogs(DialogResult.OK))
+            using (ClientForm lForm = new ClientForm(lClientID)) {
+                lForm.Show();
+                mService.Store.Clients.RemoveAll(c => c.ClientID == lClientID);
+                control<Button>(lForm, "historyRemarksButton").PerformClick();
+                Assert.Equal(new[] { "Client could not be loaded !" }, lDialogs.Texts);
+                lForm.Close();
+            }
+        }
+
+        [Fact]
         public void TicketRaisedForAClientShowsInItsTicketList()
         {
             int lClientID = storeClient("River Lodge");
@@ -219,6 +251,23 @@ namespace Enterprise.Tests.IXVIZO
                 Assert.Equal(lTicket.TicketID, (int)lItem.Tag);
                 Assert.Equal("Cannot print invoices", lItem.SubItems[2].Text);
                 Assert.Equal("Piet", lItem.SubItems[3].Text);
+            }
+        }
+
+        [Fact]
+        public void TicketsUpToAnEndDateIncludeThoseCreatedThatDay()
+        {
+            int lClientID = storeClient("Dam Lodge");
+            int lTicketID;
+            Assert.True(Base.LANBERIX.SaveTicket(Base.serialize(new Ticket { ClientID = lClientID, Description = "Folio will not print", ResponsibleUserID = DBCommands.ActiveUserID }), out lTicketID));
+            using (TicketsForm lList = new TicketsForm(lClientID)) {
+                lList.Show();
+                Application.DoEvents();
+                control<RadioButton>(lList, "CreatedRadioBtn").Checked = true;
+                control<DateTimePicker>(lList, "TDateEndDateTimePicker").Value = DateTime.Today;
+                control<DateTimePicker>(lList, "TDateEndDateTimePicker").Checked = true;
+                control<Button>(lList, "buttonSearch").PerformClick();
+                Assert.Equal(new[] { lTicketID }, control<ListView>(lList, "TicketsListView").Items.Cast<ListViewItem>().Select(i => (int)i.Tag));
             }
         }
 

@@ -227,6 +227,26 @@ namespace Enterprise.Tests.POS
         }
 
         [Fact]
+        public void OpensNoDeliveryWhileTheUsersEarlierDeliveryIsOpen()
+        {
+            f.Sql("INSERT INTO SdPosTabs (Name,UserID,Closed,IsDeleted,TableTypeID) VALUES ('Delivery',2,0,0," + (int)PosTableType.Delivery + ")");
+            try
+            {
+                SdlCache.POSTerminal terminal = SdlCache.ActiveTerminal;
+                terminal.ExcludeResSystem = true;
+                SdlCache.ActiveTerminal = terminal;
+                call("doTerminalSettings");
+                logIn("ben", "5678");
+                int tabs = f.Server.CountRows("SdPosTabs", "");
+                click("buttonDelivery");
+                Assert.Contains("ErrorAlertBox: Tab/Table already exists !", mDialogs);
+                Assert.Equal(tabs, f.Server.CountRows("SdPosTabs", ""));
+                Assert.DoesNotContain(mDialogs, d => d.StartsWith("DeliveryForm"));
+            }
+            finally { f.Sql("DELETE FROM SdPosTabs WHERE Name='Delivery'"); }
+        }
+
+        [Fact]
         public void ListsTheProductsInTheTerminalsOrderBesideTheCategorysOwnRow()
         {
             f.Sql("INSERT INTO SdlPOSDisplaySequences (POSTerminalID,ProductTypeID,SubCategoryID,ProductID,DisplaySequence) VALUES (1,2,NULL,NULL,1),(1,2,NULL,100,1),(1,2,NULL,101,2)");
@@ -327,6 +347,72 @@ namespace Enterprise.Tests.POS
             press("buttonYes").press("buttonNo");
             click("buttonCloseRoom");
             Assert.Equal(15m, rows("SELECT SUM(Amount) FROM SdTransactions WHERE ReservationID=900").Rows[0][0]);
+        }
+
+        [Fact]
+        public void AsksBeforePostingATableOfTwoRoomsAndPostsNothingOnNo()
+        {
+            string today = DateTime.Today.ToString("yyyy-MM-dd"), depart = DateTime.Today.AddDays(2).ToString("yyyy-MM-dd");
+            f.Sql("INSERT INTO SdContacts (ContactID,FirstName,LastName,IsActive) VALUES (910,'Cal','Moss',1),(911,'Dee','Moss',1)",
+                "INSERT INTO SdReservations (ReservationID,VenueID,ContactID,ProductID,DateArrival,DateDepart,ReservationStatusID,IsActive,Adults,RateNameID) VALUES (910,1,910,11,'"
+                + today + "','" + depart + "',2,1,2,1),(911,1,911,12,'" + today + "','" + depart + "',2,1,2,1)");
+            logIn("anna", "1234");
+            then(d =>
+            {
+                d.Controls.Find("textBoxName", true)[0].Text = "Moss party";
+                foreach (ListViewItem i in ((ListView)d.Controls.Find("listViewRooms", true)[0]).Items.Cast<ListViewItem>().Where(i => i.SubItems[1].Text.EndsWith("Moss")))
+                    i.Checked = true;
+                ((Button)d.Controls.Find("buttonOK", true)[0]).PerformClick();
+            });
+            click("buttonNewTable");
+            int tab = selectedTab;
+            then(d => { ((ListView)d.Controls.Find("listViewOptions", true)[0]).Items[0].Selected = true; ((Button)d.Controls.Find("buttonOK", true)[0]).PerformClick(); });
+            field<Panel>("panelCategories").Controls.OfType<Button>().Single(b => b.Text == "Bar").PerformClick();
+            field<Panel>("panelProducts").Controls.OfType<Button>().Single(b => b.Text == "Coke 330ml").PerformClick();
+            click("buttonSendOrder");
+            select(tab);
+            press("buttonNo");
+            click("buttonCloseRoom");
+            Assert.Equal(0, f.Server.CountRows("SdTransactions", "WHERE ReservationID IN (910,911)"));
+            Assert.Contains("PosMessageBox: Post transactions to pre-defined reservations ?", mDialogs);
+            Assert.False(Convert.ToBoolean(rows("SELECT Closed FROM SdPosTabs WHERE PosTabID=" + tab).Rows[0][0]));
+        }
+
+        [Fact]
+        public void LeavesATableClosedToAnInvoicedRoomAsItWasWhenReInstateIsRefused()
+        {
+            f.Sql("INSERT INTO SdContacts (ContactID,FirstName,LastName,IsActive) VALUES (920,'Eve','Lamb',1)",
+                "INSERT INTO SdReservations (ReservationID,VenueID,ContactID,ProductID,DateArrival,DateDepart,ReservationStatusID,IsActive,Adults,RateNameID) VALUES (920,1,920,11,'"
+                + DateTime.Today.ToString("yyyy-MM-dd") + "','" + DateTime.Today.AddDays(2).ToString("yyyy-MM-dd") + "',2,1,2,1)");
+            logIn("anna", "1234");
+            then(d =>
+            {
+                ((ListView)d.Controls.Find("listViewRooms", true)[0]).Items.Cast<ListViewItem>().Single(i => i.SubItems[1].Text == "Eve Lamb").Checked = true;
+                ((Button)d.Controls.Find("buttonOK", true)[0]).PerformClick();
+            });
+            click("buttonNewInHouseTables");
+            int tab = Convert.ToInt32(rows("SELECT PosTabID FROM SdPosTabs WHERE Name='101 - Eve Lamb'").Rows[0][0]);
+            select(tab);
+            call("TabsListView_DoubleClick", mForm, EventArgs.Empty);
+            field<Panel>("panelCategories").Controls.OfType<Button>().Single(b => b.Text == "Bar").PerformClick();
+            field<Panel>("panelProducts").Controls.OfType<Button>().Single(b => b.Text == "Coke 330ml").PerformClick();
+            field<Panel>("panelProducts").Controls.OfType<Button>().Single(b => b.Text == "Beef Burger").PerformClick();
+            click("buttonSendOrder");
+            select(tab);
+            press("buttonYes").press("buttonNo");
+            click("buttonCloseRoom");
+            string linked = "WHERE PosTabID=" + tab + " AND ReservationID=920 AND Cancel_TransactionID IS NULL";
+            int before = f.Server.CountRows("SdTransactions", linked);
+            f.Sql("INSERT INTO SdInvoices (IsCancelled,ReservationID) VALUES (0,920)",
+                "UPDATE SdTransactions SET InvoiceID=(SELECT MAX(InvoiceID) FROM SdInvoices) WHERE TransactionID=(SELECT MIN(TransactionID) FROM SdTransactions " + linked + ")",
+                "INSERT INTO SxInvoiceTransaction (InvoiceID,IsCancelled,TransactionID) SELECT InvoiceID,0,TransactionID FROM SdTransactions WHERE InvoiceID>0 AND PosTabID=" + tab);
+            click("buttonClosed");
+            select(tab);
+            press("buttonYes");
+            click("ReInstateButton");
+            Assert.Contains(mDialogs, d => d.StartsWith("ErrorAlertBox: This table has been invoiced"));
+            Assert.Equal(before, f.Server.CountRows("SdTransactions", linked));
+            Assert.True(Convert.ToBoolean(rows("SELECT Closed FROM SdPosTabs WHERE PosTabID=" + tab).Rows[0][0]));
         }
 
         [Fact]
