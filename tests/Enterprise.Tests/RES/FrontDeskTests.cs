@@ -4,7 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Enterprise.Tests.IXVIZO;
-using Enterprise.Tests.RESSetup2;
+using Enterprise.Tests.RESAccountsAndStock;
 using IXVIZO.Forms;
 using JalvaVel;
 using JalvaVel.LordaliaWCF;

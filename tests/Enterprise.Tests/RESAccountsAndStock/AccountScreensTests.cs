@@ -6,7 +6,7 @@ using JalvaVel;
 using SulUtils;
 using Xunit;
 
-namespace Enterprise.Tests.RESSetup2
+namespace Enterprise.Tests.RESAccountsAndStock
 {
     /// <summary>
     /// Commissions, interface postings, the accounting export, gratuities and the internet channels in the RES window on

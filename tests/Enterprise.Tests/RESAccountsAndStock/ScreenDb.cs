@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Enterprise.Tests.RES;
 
-namespace Enterprise.Tests.RESSetup2
+namespace Enterprise.Tests.RESAccountsAndStock
 {
     /// <summary>
     /// The RES window on LordaliaServer (RealRes) for the stock, commission, room status, interface, export, tips and

@@ -7,7 +7,7 @@ using JalvaVel;
 using SulUtils;
 using Xunit;
 
-namespace Enterprise.Tests.RESSetup2
+namespace Enterprise.Tests.RESAccountsAndStock
 {
     /// <summary>
     /// Stock status, stock issue and room status in the RES window on LordaliaServer: storage areas Bar (1) and Store (2),
