@@ -115,34 +115,34 @@ namespace JalvaVel
             {
                 // Kill old junk
 
-                RegistryKey r = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Lordalia\\CRM", false);
-                if (r != null)
+                RegistryKey key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Lordalia\\CRM", false);
+                if (key != null)
                 {
                     Registry.CurrentUser.DeleteSubKeyTree("SOFTWARE\\Lordalia\\CRM");
                 }
 
-                r = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Lordalia\\User", false);
-                if (r != null)
+                key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Lordalia\\User", false);
+                if (key != null)
                 {
                     Registry.CurrentUser.DeleteSubKeyTree("SOFTWARE\\Lordalia\\User");
                 }
 
-                r = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Lordalia\\INT", false);
-                if (r != null)
+                key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Lordalia\\INT", false);
+                if (key != null)
                 {
                     Registry.LocalMachine.DeleteSubKeyTree("SOFTWARE\\Lordalia\\INT");
                 }
 
-                r = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Lordalia\\Server", false);
-                if (r != null)
+                key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Lordalia\\Server", false);
+                if (key != null)
                 {
                     Registry.LocalMachine.DeleteSubKeyTree("SOFTWARE\\Lordalia\\Server");
                 }
 
-                r = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");
-                if (r != null)
+                key = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");
+                if (key != null)
                 {
-                    r.DeleteValue("ShServer", false);
+                    key.DeleteValue("ShServer", false);
                 }
             }
             catch
@@ -188,7 +188,7 @@ namespace JalvaVel
 
             if (readXml(pPath))
             {
-                pDoRestart = paintScripts(pVenueID);
+                pDoRestart = runScripts(pVenueID);
                 return;
             }
         }
@@ -268,7 +268,7 @@ namespace JalvaVel
             return ret;
         }
 
-        private static bool paintScripts(int pVenueID)  // returns Do restart
+        private static bool runScripts(int pVenueID)  // returns Do restart
         {
             LordaliaWCF.SdlDBScripts scripts = new LordaliaWCF.SdlDBScripts();
             if (DBServer.LoadScripts(ref scripts) > 0)
@@ -346,17 +346,17 @@ namespace JalvaVel
 
         public static string GetCurrentIP()
         {
-            string strHostName = Dns.GetHostName();
-            IPHostEntry Host  = Dns.GetHostEntry(strHostName);
-            IPAddress IPADR = Host.AddressList[0];
+            string hostName = Dns.GetHostName();
+            IPHostEntry hostEntry  = Dns.GetHostEntry(hostName);
+            IPAddress address = hostEntry.AddressList[0];
            // Loop through the IP addresses and see if one of them is IPv4
-           for (int i = 0; i < Host.AddressList.Length; i++)                {
-              if (Host.AddressList[i].AddressFamily ==              System.Net.Sockets.AddressFamily.InterNetwork)                {
-                 IPADR = Host.AddressList[i];
+           for (int i = 0; i < hostEntry.AddressList.Length; i++)                {
+              if (hostEntry.AddressList[i].AddressFamily ==              System.Net.Sockets.AddressFamily.InterNetwork)                {
+                 address = hostEntry.AddressList[i];
                  break;               }
            }
             
-           return IPADR.ToString();              
+           return address.ToString();              
         }
 
 
@@ -732,19 +732,19 @@ namespace JalvaVel
         {
             try
             {
-                string val;
+                string terminalType;
                 Config config = new Config();
                 config.ReadXml(@AppDomain.CurrentDomain.BaseDirectory + @"\Semper.config");
-                string conn = "";
+                string hostAddress = "";
 
                 if (config.AppSettings[0].IsDBServerStringNull())
                 {
-                    conn = config.AppSettings[0].ConnectionString.Substring(0, config.AppSettings[0].ConnectionString.IndexOfAny(new char[] { '\\', ';' })).Replace("Data Source=", "") + ":8000";
-                    config.AppSettings[0].DBServerString = conn + "/LordaliaServer"; 
+                    hostAddress = config.AppSettings[0].ConnectionString.Substring(0, config.AppSettings[0].ConnectionString.IndexOfAny(new char[] { '\\', ';' })).Replace("Data Source=", "") + ":8000";
+                    config.AppSettings[0].DBServerString = hostAddress + "/LordaliaServer"; 
                     config.WriteXml("Lordalia.config"); //update config file
                 }
 
-                conn = config.AppSettings[0].DBServerString;
+                hostAddress = config.AppSettings[0].DBServerString;
                 DefaultReportsPath = config.AppSettings[0].IsReportsPathNull() ? "" : config.AppSettings[0].ReportsPath.Trim();
                 AutoSave = ((config.AppSettings[0].IsAutoSaveNull() || string.IsNullOrEmpty(config.AppSettings[0].AutoSave)) || Convert.ToBoolean(config.AppSettings[0].AutoSave));
                 
@@ -757,8 +757,8 @@ namespace JalvaVel
                         info.mTermID = config.TerminalSettings[i].TerminalID.Trim();
                         info.mTermType = SdlBankTerminals.BankswitchType.Unknown;
                         info.mPort = config.TerminalSettings[i].PortNumber;
-                        val = config.TerminalSettings[i].TerminalType.Trim();
-                        if (val == "VCS") info.mTermType = SdlBankTerminals.BankswitchType.VCS;
+                        terminalType = config.TerminalSettings[i].TerminalType.Trim();
+                        if (terminalType == "VCS") info.mTermType = SdlBankTerminals.BankswitchType.VCS;
                         if (config.TerminalSettings[i].IsTerminalURLNull())
                             info.mTermURL = string.Empty;
                         else
@@ -766,7 +766,7 @@ namespace JalvaVel
                         SdlBankTerminals.addBankTerminal(info);
                     }
                 }
-                CreateChannelFactory(conn);
+                CreateChannelFactory(hostAddress);
             }
             catch (Exception E)
             {
@@ -866,17 +866,17 @@ namespace JalvaVel
         {
             Config config = new Config();
             config.ReadXml(@AppDomain.CurrentDomain.BaseDirectory + @"\Semper.config");
-            string conn = "";
+            string hostAddress = "";
 
             if (config.AppSettings[0].IsDBServerStringNull())
             {
-                conn = config.AppSettings[0].ConnectionString.Substring(0, config.AppSettings[0].ConnectionString.IndexOfAny(new char[] { '\\', ';' })).Replace("Data Source=", "") + ":8000";
-                config.AppSettings[0].DBServerString = conn + "/LordaliaServer";
+                hostAddress = config.AppSettings[0].ConnectionString.Substring(0, config.AppSettings[0].ConnectionString.IndexOfAny(new char[] { '\\', ';' })).Replace("Data Source=", "") + ":8000";
+                config.AppSettings[0].DBServerString = hostAddress + "/LordaliaServer";
                 config.WriteXml("Lordalia.config"); //update config file
             }
 
-            conn = config.AppSettings[0].DBServerString;
-            return conn; 
+            hostAddress = config.AppSettings[0].DBServerString;
+            return hostAddress; 
         }
 
         public static ILordaliaServer GetDBServer(string pUrl)
@@ -938,38 +938,38 @@ namespace JalvaVel
 
         private void readIXVIZOConfig()
         {
-            string val = "";
-            string fn = Path.GetDirectoryName(new Uri(Assembly.GetAssembly(typeof(SdlDB)).CodeBase).LocalPath) + Path.DirectorySeparatorChar + "LordaliaIXVIZO.config";
-            fn = fn.Replace("file:\\", "");
+            string line = "";
+            string configFile = Path.GetDirectoryName(new Uri(Assembly.GetAssembly(typeof(SdlDB)).CodeBase).LocalPath) + Path.DirectorySeparatorChar + "LordaliaIXVIZO.config";
+            configFile = configFile.Replace("file:\\", "");
             try
             {
-                if (!File.Exists(fn))
+                if (!File.Exists(configFile))
                 {
-                    FileStream fs = new FileStream(fn, FileMode.Create, FileAccess.Write);
+                    FileStream fs = new FileStream(configFile, FileMode.Create, FileAccess.Write);
                     StreamWriter sw = new StreamWriter(fs);                    
                     sw.WriteLine("GuestAPI=https://services.vendor.example/GuestAPI/GuestAPI.asmx");
                     sw.WriteLine("LANBERIX=https://services.vendor.example/LanbeRix/LanbeRix.asmx");
                     sw.Close();
                     fs.Close();
                 }
-                using (StreamReader sr = new StreamReader(fn))
+                using (StreamReader sr = new StreamReader(configFile))
                 {
-                    val = sr.ReadLine();
-                    while (val != null && val.Trim() != "")
+                    line = sr.ReadLine();
+                    while (line != null && line.Trim() != "")
                     {
-                        if (val.Contains("GuestAPI="))
+                        if (line.Contains("GuestAPI="))
                         {
-                            mGuestAPI.Url = val.Replace("GuestAPI=", "");
+                            mGuestAPI.Url = line.Replace("GuestAPI=", "");
                         }
-                        if (val.Contains("LANBERIX="))
+                        if (line.Contains("LANBERIX="))
                         {
-                            mLANBERIX.Url = val.Replace("LANBERIX=", "");
+                            mLANBERIX.Url = line.Replace("LANBERIX=", "");
                         }
-                        if (val.StartsWith("IXVIZO="))
+                        if (line.StartsWith("IXVIZO="))
                         {
-                            mIXVIZOConnectionString = val.Substring("IXVIZO=".Length);
+                            mIXVIZOConnectionString = line.Substring("IXVIZO=".Length);
                         }
-                        val = sr.ReadLine();
+                        line = sr.ReadLine();
                     }
                 }
             }
@@ -981,36 +981,36 @@ namespace JalvaVel
 
         public static bool writeToConfig(string serverName, bool recreate)
         {
-            string fn = "Lordalia.config";
-            string S = "  <AppSettings ConnectionString=\"Data Source=" + serverName + ";Initial Catalog=Lordalia0101b;\" ReportsPath=\"\\\\" + serverName + "\\Reports\\\"/>";
+            string fileName = "Lordalia.config";
+            string settingsLine = "  <AppSettings ConnectionString=\"Data Source=" + serverName + ";Initial Catalog=Lordalia0101b;\" ReportsPath=\"\\\\" + serverName + "\\Reports\\\"/>";
 
             //Create shared folder for reports
             shareFolder(Application.StartupPath + "\\Reports", "Reports");  
 
             if (serverName == string.Empty) return false;
 
-            if (!File.Exists(fn))
+            if (!File.Exists(fileName))
             {
-                using (StreamWriter W = new StreamWriter(fn))
+                using (StreamWriter writer = new StreamWriter(fileName))
                 {
-                    W.WriteLine("<?xml version=\"1.0\" standalone=\"yes\"?>");
-                    W.WriteLine("<Config xmlns=\"http://tempuri.org/Config.xsd\">");
-                    W.WriteLine(S);
-                    W.WriteLine("</Config>");
-                    W.Close();
+                    writer.WriteLine("<?xml version=\"1.0\" standalone=\"yes\"?>");
+                    writer.WriteLine("<Config xmlns=\"http://tempuri.org/Config.xsd\">");
+                    writer.WriteLine(settingsLine);
+                    writer.WriteLine("</Config>");
+                    writer.Close();
                     return true;
                 }
             }
             if (recreate)
             {
-                File.Delete(fn);
-                using (StreamWriter W = new StreamWriter(fn))
+                File.Delete(fileName);
+                using (StreamWriter writer = new StreamWriter(fileName))
                 {
-                    W.WriteLine("<?xml version=\"1.0\" standalone=\"yes\"?>");
-                    W.WriteLine("<Config xmlns=\"http://tempuri.org/Config.xsd\">");
-                    W.WriteLine(S);
-                    W.WriteLine("</Config>");
-                    W.Close();
+                    writer.WriteLine("<?xml version=\"1.0\" standalone=\"yes\"?>");
+                    writer.WriteLine("<Config xmlns=\"http://tempuri.org/Config.xsd\">");
+                    writer.WriteLine(settingsLine);
+                    writer.WriteLine("</Config>");
+                    writer.Close();
                     return true;
                 }
             }
@@ -1067,29 +1067,29 @@ namespace JalvaVel
 
                 logFile = logFile + @"-" + DateTime.Now.ToString("MM") + DateTime.Now.ToString("yyyy") + ".log";
 
-                FileStream FS = new FileStream(logFile, FileMode.Append, FileAccess.Write);
-                StreamWriter SW = new StreamWriter(FS);
+                FileStream stream = new FileStream(logFile, FileMode.Append, FileAccess.Write);
+                StreamWriter writer = new StreamWriter(stream);
 
-                string strVer = AssemblyName.GetAssemblyName(Application.ExecutablePath).Version.ToString();
-                SW.WriteLine(DateTime.Now.ToString() + " - " + strVer);
+                string version = AssemblyName.GetAssemblyName(Application.ExecutablePath).Version.ToString();
+                writer.WriteLine(DateTime.Now.ToString() + " - " + version);
 
                 if (pException == null)
                 {
-                    SW.WriteLine(pMessage);
+                    writer.WriteLine(pMessage);
                 }
                 else
                 {
-                    if (!string.IsNullOrEmpty(pMessage)) SW.WriteLine(pMessage);
-                    SW.WriteLine(pException.Message);
-                    SW.WriteLine(pException.StackTrace);
+                    if (!string.IsNullOrEmpty(pMessage)) writer.WriteLine(pMessage);
+                    writer.WriteLine(pException.Message);
+                    writer.WriteLine(pException.StackTrace);
                     if (pException.InnerException != null)
                     {
-                        SW.WriteLine(pException.InnerException.Message);
-                        SW.WriteLine(pException.InnerException.StackTrace);
+                        writer.WriteLine(pException.InnerException.Message);
+                        writer.WriteLine(pException.InnerException.StackTrace);
                     }
                 }
-                SW.Close();
-                FS.Close();
+                writer.Close();
+                stream.Close();
             }
             catch { }
         }
@@ -1109,27 +1109,27 @@ namespace JalvaVel
 
         private static void deleteOldBackups(int venueID, string path, string secondryPath)
         {
-            DateTime year = DateTime.Today;
+            DateTime today = DateTime.Today;
             if (Directory.Exists(path))
             {
-                DirectoryInfo d = new DirectoryInfo(path);
-                foreach (FileInfo temp in d.GetFiles("lo" + venueID.ToString() + "-*.zip"))
+                DirectoryInfo folder = new DirectoryInfo(path);
+                foreach (FileInfo backup in folder.GetFiles("lo" + venueID.ToString() + "-*.zip"))
                 {
-                    if ((year.Date - temp.CreationTime.Date).Days > 31)
+                    if ((today.Date - backup.CreationTime.Date).Days > 31)
                     {
-                        File.Delete(temp.FullName);
+                        File.Delete(backup.FullName);
                     }
                 }
             }
 
             if (Directory.Exists(secondryPath))
             {
-                DirectoryInfo d2 = new DirectoryInfo(secondryPath);
-                foreach (FileInfo temp in d2.GetFiles("lo" + venueID.ToString() + "-*.zip"))
+                DirectoryInfo secondFolder = new DirectoryInfo(secondryPath);
+                foreach (FileInfo backup in secondFolder.GetFiles("lo" + venueID.ToString() + "-*.zip"))
                 {
-                    if ((year.Date - temp.CreationTime.Date).Days > 31)
+                    if ((today.Date - backup.CreationTime.Date).Days > 31)
                     {
-                        File.Delete(temp.FullName);
+                        File.Delete(backup.FullName);
                     }
                 }
             }
@@ -1142,13 +1142,13 @@ namespace JalvaVel
 
         public static string DataBaseRestore(int venueID, out bool doRestart)           // used by POS & CMS Only!
         {
-            List<FileInfo> lom = DBServer.GetBackups(venueID);
+            List<FileInfo> backups = DBServer.GetBackups(venueID);
 
-            SulBackupDiag sbd = new SulBackupDiag(venueID, lom);
-            sbd.ShowDialog();
-            string file = sbd.BackupName.Trim();
+            SulBackupDiag backupDialog = new SulBackupDiag(venueID, backups);
+            backupDialog.ShowDialog();
+            string file = backupDialog.BackupName.Trim();
 
-            return DBServer.RestoreDatabase(out doRestart, file, sbd.FromInternet);
+            return DBServer.RestoreDatabase(out doRestart, file, backupDialog.FromInternet);
         }
 
         public static bool DataBaseBackupLocal(int venueID)
@@ -1276,11 +1276,11 @@ namespace JalvaVel
         public static LordaliaWCF.DevicesDeviceExecuteInfo InsertNewDevice(Enums.ShAppTypes pCurrentApp)
         {
             string macID = GetMACAddress();
-            var di = new LordaliaWCF.DevicesDeviceInfo();
-            di.MacAddress = macID;
-            di.AppType = (Int32)pCurrentApp;
+            var device = new LordaliaWCF.DevicesDeviceInfo();
+            device.MacAddress = macID;
+            device.AppType = (Int32)pCurrentApp;
             
-            var ident = DBServer.SaveDeviceInfo(di);
+            var ident = DBServer.SaveDeviceInfo(device);
 
             return ident;
         }
@@ -1296,10 +1296,10 @@ namespace JalvaVel
                     if (!network.Name.Contains("Virtual") && !network.Name.Contains("Pseudo") &&
                             !network.Description.Contains("Virtual") && !network.Description.Contains("Pseudo"))
                     {
-                        string tmp = network.GetPhysicalAddress().ToString();
-                        if (tmp != string.Empty && !tmp.Contains("000"))
+                        string address = network.GetPhysicalAddress().ToString();
+                        if (address != string.Empty && !address.Contains("000"))
                         {
-                            MACAddresses = tmp;
+                            MACAddresses = address;
                             break;
                         }
                     }
