@@ -12,7 +12,7 @@ namespace JalvaVel
             if (m.Msg == WM_MOUSEMOVE)
             {
                 Point cursorlocation = Control.MousePosition;
-                MouseMove(null, new MouseEventArgs(MouseButtons.None, 0, (int)cursorlocation.X, (int)cursorlocation.Y, 0));
+                MouseMove(null, new MouseEventArgs(MouseButtons.None, 0, cursorlocation.X, cursorlocation.Y, 0));
             }
             // Returning false lets every message continue to its window unchanged; true would
             // swallow it.

@@ -724,8 +724,7 @@ namespace JalvaVel
 
         public static int[] appLoggedonUserIDs()
         {
-            int[] results = null;
-            return results;
+            return null;
         }
 
         private bool readConfiguration()
@@ -1160,7 +1159,6 @@ namespace JalvaVel
 
         public static bool shareFolder(string path, string shareName)
         {
-            bool ret = false;
             ManagementClass managementClass = new ManagementClass("root\\cimv2", "Win32_Share", null);
             ManagementBaseObject inParams = managementClass.GetMethodParameters("Create");
             inParams["Name"] = shareName;
@@ -1168,8 +1166,7 @@ namespace JalvaVel
             inParams["Type"] = 0;
             ManagementBaseObject outParams = managementClass.InvokeMethod("Create", inParams, null);
             uint statCode = (uint)outParams.Properties["ReturnValue"].Value;
-            ret = (statCode == 0);
-            return ret;
+            return statCode == 0;
         }
 
 
@@ -1280,9 +1277,7 @@ namespace JalvaVel
             device.MacAddress = macID;
             device.AppType = (Int32)pCurrentApp;
             
-            var ident = DBServer.SaveDeviceInfo(device);
-
-            return ident;
+            return DBServer.SaveDeviceInfo(device);
         }
 
         public static string GetMACAddress()
