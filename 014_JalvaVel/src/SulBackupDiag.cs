@@ -180,18 +180,18 @@ namespace JalvaVel
 
 		private void getWebFiles()
 		{
-			string s = "";
+			string webBackups = "";
 			setState(false);
 			try
 			{
-			s = SdlDB.DBServer.GetWebBackups(mVenueID);
+			webBackups = SdlDB.DBServer.GetWebBackups(mVenueID);
 			BackupListView.BeginUpdate();
 			try
 			{
 			BackupListView.Items.Clear();
 			// The server returns file names joined by '|'; parts of three characters or fewer,
 			// including empty ones, are skipped before four characters are trimmed.
-			string[] bits = s.Split('|');
+			string[] bits = webBackups.Split('|');
 			if (bits != null)
 			{
 				for (int i = 0; i < bits.Length; i++)

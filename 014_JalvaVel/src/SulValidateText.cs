@@ -124,40 +124,40 @@ namespace JalvaVel
 		private static char[] makeCheckArray(string checkStr,bool allowCR) 
 		{
 			string fullString;
-			char[] cc = null;
+			char[] checkChars = null;
 			char[] returnChars;
 
 			fullString = "";
 
-			cc =  checkStr.ToCharArray();
-            if (cc != null)
+			checkChars =  checkStr.ToCharArray();
+            if (checkChars != null)
             {
-                for (int i = 0; i < cc.Length; i++)
+                for (int i = 0; i < checkChars.Length; i++)
                 {
                     // A '-' not right after a comma starts a range; this loop adds the start up to
                     // but not including the end char, and the end char is added when the loop
                     // reaches it. A '-' at the very end would index past the array.
-                    if ((cc[i] == '-') && (i > 0) && (cc[i - 1] != ','))
+                    if ((checkChars[i] == '-') && (i > 0) && (checkChars[i - 1] != ','))
                     {
                         char ch;
-                        for (ch = cc[i - 1]; ch < cc[i + 1]; ch++)
+                        for (ch = checkChars[i - 1]; ch < checkChars[i + 1]; ch++)
                             fullString += ch.ToString();
                         continue;
                     }
 
                     // A comma is a separator unless it is first or follows another comma, so ",,,"
                     // in a list keeps a literal comma.
-                    if ((cc[i] != ',') || (i == 0) || (cc[i - 1] == ','))
+                    if ((checkChars[i] != ',') || (i == 0) || (checkChars[i - 1] == ','))
                     {
                         // Straight apostrophes are stored as ’ to match the replacement made on
                         // the entered text.
-                        if (cc[i] == '\'')
+                        if (checkChars[i] == '\'')
                         {
                             fullString += ("’");
                         }
                         else
                         {
-                            fullString += (cc[i].ToString());
+                            fullString += (checkChars[i].ToString());
                         }
                     }
                 }
@@ -201,16 +201,16 @@ namespace JalvaVel
 			if (txtBox.Text.Length > 0)
 			{
 				char[] parsed;
-				int ss;
+				int caret;
 				bool changed=false;
-				ss = txtBox.SelectionStart;
+				caret = txtBox.SelectionStart;
 
 				//fist fix the ' into’
 				if (txtBox.Text.IndexOf("'") >= 0)
 				{
 					txtBox.Text = txtBox.Text.Replace("'","’");
 					// Setting Text resets the caret, so the old position is restored afterwards.
-					txtBox.SelectionStart = ss;
+					txtBox.SelectionStart = caret;
 				}
 
 				parsed = txtBox.Text.ToCharArray();
@@ -225,7 +225,7 @@ namespace JalvaVel
 
 				// The caret moves back one place, on the assumption that the last keystroke added
 				// exactly one bad char.
-				if (changed) txtBox.SelectionStart = (ss>0) ? ss-1 : 0;
+				if (changed) txtBox.SelectionStart = (caret>0) ? caret-1 : 0;
 			}
 			
 			//don`t allow empty
