@@ -74,7 +74,7 @@ namespace JalvaVel
 				OleDbDataReader dr=SQLcom.ExecuteReader();
 				for( ii=0; ii<nCount && dr.Read(); ii++ )
 				{
-					mScripts[ ii ].mScriptID= (int)dr.GetInt32(0);
+					mScripts[ ii ].mScriptID= dr.GetInt32(0);
 					mScripts[ ii ].mName= dr.GetString(1);
 					mScripts[ ii ].mProgVersion= dr.GetString(2);
 					mScripts[ ii ].mRunMetaUpdate= dr.GetBoolean(3);
