@@ -137,38 +137,38 @@ namespace JalvaVel
 		}
 
 		//------------------------------
-		private int saveToDB(Scripts pSQL)
+		private int saveToDB(Scripts pScript)
 		{
-			int cnt = 0;
+			int existing = 0;
 			string sqlcmd;
-			string sqlWhere=" WHERE ScriptID="+pSQL.mScriptID;
+			string sqlWhere=" WHERE ScriptID="+pScript.mScriptID;
 			OleDbCommand SQLCom;
 			OleDbConnection SQLCon=SdlDB.newConnection();
-			int parCnt=0;
+			int saved=0;
 
-			cnt= SdlDB.countRows("SsScripts",sqlWhere );
+			existing= SdlDB.countRows("SsScripts",sqlWhere );
 			// Existing script IDs are never overwritten, so importing the same file again adds
 			// nothing.
-			if ( cnt == 0 ) 
+			if ( existing == 0 ) 
 			{
 				try 
 				{
 					sqlcmd = "INSERT INTO SsScripts (ScriptID,Name,ProgramVersion,RunMetaUpdate,StopOnError,TransactionIdent,Script) VALUES ('" 
-					+ SdlDB.SQLSetIdStr(pSQL.mScriptID) + "',?,?,'" 
-					+ SdlDB.SQLBoolean(pSQL.mMetaUpdate) + "','" 
-					+ SdlDB.SQLBoolean(pSQL.mStopOnError) + "','"
-					+ SdlDB.SQLSetIdStr(pSQL.mTransactionIdent) + "',?)" ;
+					+ SdlDB.SQLSetIdStr(pScript.mScriptID) + "',?,?,'" 
+					+ SdlDB.SQLBoolean(pScript.mMetaUpdate) + "','" 
+					+ SdlDB.SQLBoolean(pScript.mStopOnError) + "','"
+					+ SdlDB.SQLSetIdStr(pScript.mTransactionIdent) + "',?)" ;
 
 					SQLCon.Open();
 					SQLCom = new OleDbCommand( sqlcmd,SQLCon);
-					SQLCom.Parameters.Add( "Name", OleDbType.VarWChar ).Value = pSQL.mScriptName ?? "";
-					SQLCom.Parameters.Add( "ProgramVersion", OleDbType.VarWChar ).Value = pSQL.mProgramVersion ?? "";
-					SQLCom.Parameters.Add( "Script", OleDbType.LongVarWChar ).Value = pSQL.mScript ?? "";
+					SQLCom.Parameters.Add( "Name", OleDbType.VarWChar ).Value = pScript.mScriptName ?? "";
+					SQLCom.Parameters.Add( "ProgramVersion", OleDbType.VarWChar ).Value = pScript.mProgramVersion ?? "";
+					SQLCom.Parameters.Add( "Script", OleDbType.LongVarWChar ).Value = pScript.mScript ?? "";
 					SQLCom.ExecuteNonQuery();
 					SQLCon.Close();
 					// Returns 1 only for a new insert, and readXml adds these up to tell whether
 					// anything was imported.
-					parCnt=1;
+					saved=1;
 				}
 				catch( Exception ee )
 				{
@@ -177,7 +177,7 @@ namespace JalvaVel
 				}
 			}
 
-			return parCnt;
+			return saved;
 		}
 
 		//---------------------------------------
