@@ -61,17 +61,17 @@ namespace WEBHOST
         }
       }
       
-      var scriptxml = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "UpdateDB.xml");
-      if (!File.Exists(scriptxml))
+      var scriptFile = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "UpdateDB.xml");
+      if (!File.Exists(scriptFile))
       {
         Utils.WriteLog("Error executing scripts", Utils.LogType.Fatal);
         // Success stays false and Restart false when the XML file is missing.
         return mResponse;
       }
       // Scripts are executed only when at least one row was written from the XML.
-      mResponse.Success = readXml(scriptxml);
+      mResponse.Success = readXml(scriptFile);
       if(mResponse.Success)
-        paintScripts(pVenueID);
+        runScripts(pVenueID);
 
       return mResponse;
     }
@@ -131,7 +131,7 @@ namespace WEBHOST
     /// Restart is true only when scripts were loaded and all of them executed; any failure clears
     /// Success instead.
     /// </summary>
-    private static void paintScripts(int pVenueID)
+    private static void runScripts(int pVenueID)
     {
       BelraBex.SdlDBScripts scripts = new BelraBex.SdlDBScripts();
       var count = scripts.LoadScripts();
@@ -161,7 +161,7 @@ namespace WEBHOST
 
     private static int saveToDB(BelraBex.Structs.DBScriptInfo pScript)
     {
-      int scriptData = 0;
+      int saved = 0;
       try
       {
         // The insert is skipped when the ScriptID already exists, so re-reading the XML leaves
@@ -179,7 +179,7 @@ namespace WEBHOST
           db.CreateCommand(strSQL, null);
           db.SetCommandTimeout(0);
           db.ExecuteNonQuery();
-          scriptData = 1;
+          saved = 1;
         }
       }
       catch (Exception e)
@@ -188,7 +188,7 @@ namespace WEBHOST
         // Rethrown after logging so readXml stops at the first failed save.
         throw new Exception(e.Message, e);
       }
-      return scriptData;
+      return saved;
     }
   }
 }

@@ -74,14 +74,14 @@ namespace WEBHOST
               var doc = new XmlDocument();
               doc.XmlResolver = null;
               doc.Load(System.AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
-              var pageList = doc.GetElementsByTagName("baseAddresses");
-              if (pageList != null)
+              var baseAddresses = doc.GetElementsByTagName("baseAddresses");
+              if (baseAddresses != null)
               {
                 // When two or more base addresses exist, the first is dropped and the next one is
                 // rewritten with the new port.
-                if (pageList[0].ChildNodes.Count > 1)
-                  pageList[0].RemoveChild(pageList[0].ChildNodes[0]);
-                pageList[0].ChildNodes[0].Attributes.GetNamedItem("baseAddress").Value = "http://localhost:" + newPort.ToString() + "/LordaliaServer";
+                if (baseAddresses[0].ChildNodes.Count > 1)
+                  baseAddresses[0].RemoveChild(baseAddresses[0].ChildNodes[0]);
+                baseAddresses[0].ChildNodes[0].Attributes.GetNamedItem("baseAddress").Value = "http://localhost:" + newPort.ToString() + "/LordaliaServer";
               }
               doc.Save(System.AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
 
@@ -164,11 +164,11 @@ namespace WEBHOST
       {
         using (StreamReader sr = new StreamReader(System.AppDomain.CurrentDomain.BaseDirectory + "old.host"))
         {
-          var portSt = sr.ReadLine();
+          var portText = sr.ReadLine();
           // An empty, blank, missing or unparseable first line yields 0, which leaves WCF
           // unstarted.
-          if ((portSt != null) && (portSt.Trim() != ""))
-            return Convert.ToInt32(portSt);
+          if ((portText != null) && (portText.Trim() != ""))
+            return Convert.ToInt32(portText);
         }
       }
       catch
