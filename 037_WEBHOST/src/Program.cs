@@ -121,8 +121,8 @@ namespace WEBHOST
 
         config.Formatters.XmlFormatter.SupportedMediaTypes.Clear();
         
-        // Int32.MaxValue, the largest message size this setting accepts.
-        config.MaxReceivedMessageSize = 2147483647;
+        // The largest message size this setting accepts.
+        config.MaxReceivedMessageSize = Int32.MaxValue;
 
         config.Routes.MapHttpRoute("DefaultApiRoute", "LordaliaServer/{controller}/{action}/{id}", new { controller = "WEB", id = System.Web.Http.RouteParameter.Optional });
 
