@@ -118,9 +118,9 @@ namespace JalvaVel
                 WebResponse wWebResponse = wWebRequest.GetResponse();
                 if (wWebResponse != null)
                 {
-                    Stream wStream2 = wWebResponse.GetResponseStream();
-                    if (wStream2 != null)
-                        pResponse = new StreamReader(wStream2).ReadToEnd();
+                    Stream wResponseStream = wWebResponse.GetResponseStream();
+                    if (wResponseStream != null)
+                        pResponse = new StreamReader(wResponseStream).ReadToEnd();
                 }
 
                 try
@@ -142,19 +142,19 @@ namespace JalvaVel
 
                 if (wWebException.Response != null)
                 {
-                    HttpWebResponse wWebResponse2 = (HttpWebResponse)wWebException.Response;
+                    HttpWebResponse wErrorResponse = (HttpWebResponse)wWebException.Response;
                     
-                    if (wWebResponse2 != null)
+                    if (wErrorResponse != null)
                     {
-                        if (string.IsNullOrEmpty(wWebResponse2.StatusDescription))
+                        if (string.IsNullOrEmpty(wErrorResponse.StatusDescription))
                         {
-                            wError = wWebResponse2.StatusCode.ToString();
-                            SdlDB.WriteLog("StatusCode: " + wWebResponse2.StatusCode.ToString(), SdlDB.LogType.Payments);
+                            wError = wErrorResponse.StatusCode.ToString();
+                            SdlDB.WriteLog("StatusCode: " + wErrorResponse.StatusCode.ToString(), SdlDB.LogType.Payments);
                         }
                         else
                         {
-                            wError = wWebResponse2.StatusDescription;
-                            SdlDB.WriteLog("StatusDescription: " + wWebResponse2.StatusDescription, SdlDB.LogType.Payments);
+                            wError = wErrorResponse.StatusDescription;
+                            SdlDB.WriteLog("StatusDescription: " + wErrorResponse.StatusDescription, SdlDB.LogType.Payments);
                         }
                     }
                     else
@@ -188,10 +188,10 @@ namespace JalvaVel
         {
             if (SdlCache.PaymentDevices != null)
             {
-                foreach (SdlPaymentDevices wValue in SdlCache.PaymentDevices)
+                foreach (SdlPaymentDevices wDevice in SdlCache.PaymentDevices)
                 {
-                    if (wValue.PaymentDeviceID == pPaymentDeviceID)
-                        return wValue.ModelID;
+                    if (wDevice.PaymentDeviceID == pPaymentDeviceID)
+                        return wDevice.ModelID;
                 }
             }
             // Unknown devices, or no device list at all, fall back to model 1.
