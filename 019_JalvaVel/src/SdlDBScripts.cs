@@ -22,7 +22,7 @@ namespace JalvaVel
 			public bool	mWritten;
 			public DateTime	mDateExecuted;
 			public string mErrorMessage;
-			public int	mTrabsactionIdent;
+			public int	mTransactionIdent;
 			public string mScript;
 		}
 		//--------------------------------------------------------------------
@@ -79,7 +79,7 @@ namespace JalvaVel
 					mScripts[ ii ].mProgVersion= dr.GetString(2);
 					mScripts[ ii ].mRunMetaUpdate= dr.GetBoolean(3);
 					mScripts[ ii ].mStopOnError= dr.GetBoolean(4);
-					mScripts[ ii ].mTrabsactionIdent= dr.GetInt32(5);
+					mScripts[ ii ].mTransactionIdent= dr.GetInt32(5);
 					mScripts[ ii ].mScript= dr.GetString(6);
 					// This time is a placeholder; executeScripts overwrites it when a script
 					// succeeds, and failed scripts keep it.
@@ -261,16 +261,16 @@ namespace JalvaVel
 				{
 					if ( ii==0 ) 
 					{
-						trackboundry = mScripts[ii].mTrabsactionIdent;
+						trackboundry = mScripts[ii].mTransactionIdent;
 						curProgVersion = mScripts[ii].mProgVersion;
 					}
 					else
 					{
 						// Results are written whenever the transaction ident or program version
 						// changes, so each group is recorded before the next group starts.
-						if ( trackboundry !=  mScripts[ii].mTrabsactionIdent || curProgVersion != mScripts[ii].mProgVersion )
+						if ( trackboundry !=  mScripts[ii].mTransactionIdent || curProgVersion != mScripts[ii].mProgVersion )
 						{
-							trackboundry = mScripts[ii].mTrabsactionIdent;
+							trackboundry = mScripts[ii].mTransactionIdent;
 							curProgVersion = mScripts[ii].mProgVersion;
 							if ( mExecFunc!=null ) mExecFunc( "\nCommitting...");
 							this.updateExecutions(SQLcon);
