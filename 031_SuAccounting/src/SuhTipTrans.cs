@@ -34,13 +34,13 @@ namespace SuAccounting
 
             TipPaymentTypeComboBox.Items.Clear();
             SdlExpenseType type = SdlDB.DBServer.LoadExpenseType();
-            foreach (SdlExpenseType e in SdlCache.ExpenseTypes)
+            foreach (SdlExpenseType expenseType in SdlCache.ExpenseTypes)
             {
                 // Only expense types 17, 18 and 19 are offered as gratuity payment types.
-                if (e.ExpenseTypeID == 19 ||
-                    e.ExpenseTypeID == 17 ||
-                    e.ExpenseTypeID == 18)
-                    TipPaymentTypeComboBox.Items.Add(e.Name);
+                if (expenseType.ExpenseTypeID == 19 ||
+                    expenseType.ExpenseTypeID == 17 ||
+                    expenseType.ExpenseTypeID == 18)
+                    TipPaymentTypeComboBox.Items.Add(expenseType.Name);
             }
             // No type is preselected, so staff must choose one before paying.
             TipPaymentTypeComboBox.SelectedIndex = -1;
@@ -132,7 +132,7 @@ namespace SuAccounting
                 // Retaining sets TipPaid but leaves TipPaid_TransactionID empty, which is how
                 // loadTips tells a retained tip from one paid to staff.
                 string sqlString = "UPDATE SdTransactions SET TipPaid=" + SdlDB.SQLBoolean(true) + " WHERE SdTransactions.TransactionID = " + mTransID;
-                int tmp3 = SdlDB.DBServer.SetDataSet1(sqlString);
+                SdlDB.DBServer.SetDataSet1(sqlString);
                 SdlDB.DBServer.AddActivity("User retained gratuity from: " + SdlCache.DisplayName(SdlCache.ActiveUser.UserID), 
                     JalvaVel.LordaliaWCF.Enums.ActivityCategory.TRANSACTION, mTransID, SdlCache.ActiveUserID);
             }
@@ -157,14 +157,14 @@ namespace SuAccounting
             }
 
             string exptypename = "";
-            foreach (SdlExpenseType e1 in SdlCache.ExpenseTypes)
+            foreach (SdlExpenseType expenseType in SdlCache.ExpenseTypes)
             {
                 // The combo holds names only, so the type is found by name and the first expense
                 // type with that name wins.
-                if (e1.Name == TipPaymentTypeComboBox.SelectedItem.ToString())
+                if (expenseType.Name == TipPaymentTypeComboBox.SelectedItem.ToString())
                 {
-                    exptypeid = e1.ExpenseTypeID;
-                    exptypename = e1.Name;
+                    exptypeid = expenseType.ExpenseTypeID;
+                    exptypename = expenseType.Name;
                     break;
                 }
             }
@@ -206,7 +206,7 @@ namespace SuAccounting
                 // update tip transaction to indicate it has been paid
                 string sqlString = "UPDATE SdTransactions SET TipPaid = " + SdlDB.SQLBoolean(true) + ",TipPaid_TransactionID = " + newtran.TransactionID +
                     " WHERE SdTransactions.TransactionID = " + mTransID;
-                int tmp3 = SdlDB.DBServer.SetDataSet1(sqlString);
+                SdlDB.DBServer.SetDataSet1(sqlString);
                 SdlDB.DBServer.AddActivity("User paid gratuity to: " + SdlCache.DisplayName(SdlCache.ActiveUser.UserID),
                     JalvaVel.LordaliaWCF.Enums.ActivityCategory.TRANSACTION, mTransID, SdlCache.ActiveUserID);
             }
