@@ -34,7 +34,7 @@ namespace SulUtils
             decimal vCancellationFee2 = 0;
             int vRefundTypeID = -1;
             int vRefundTypeID2 = -1;
-            int vResID;
+            int vChannelID;
             string vTSQL;
             int vInvID;
             bool vOk;
@@ -42,7 +42,7 @@ namespace SulUtils
             bool vPayNow = false;
             bool vPayNow2 = false;
 
-            List<BrameviaReservation> vGRR = SdlDB.DBServer.GetGroupReservations(pRes.GroupReservationFolio);
+            List<BrameviaReservation> vGroupReservations = SdlDB.DBServer.GetGroupReservations(pRes.GroupReservationFolio);
             //security
             if (!SdlCache.ActiveUserMayExecute((int)SdlSecuredFunctions.CancelReservation, pParent))
             {
@@ -50,7 +50,7 @@ namespace SulUtils
             }
             // A group's master room, the one whose ID equals the group folio, cannot be cancelled
             // while the group holds more than one reservation.
-            if (pRes.GroupReservationFolio > 0 && pRes.ReservationID == pRes.GroupReservationFolio && vGRR.Count > 1)
+            if (pRes.GroupReservationFolio > 0 && pRes.ReservationID == pRes.GroupReservationFolio && vGroupReservations.Count > 1)
             {
                 System.Windows.Forms.MessageBox.Show(pParent, SdlResources.getValue("strErrCancMastRoom") + "\n\n" + SdlResources.getValue("strCancGroupFunc"), SdlResources.getValue("strCancelGroup"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return false;
@@ -184,8 +184,8 @@ namespace SulUtils
                     // failed save skips the notice, but vOk is still returned.
                     if (SdlDB.DBServer.SaveReservation(ref pRes, SdlCache.ActiveUserID))
                     {
-                        vResID = pRes.ChannelID;
-                        if (vResID == ((int)SdlConstants.Channels.Booking))
+                        vChannelID = pRes.ChannelID;
+                        if (vChannelID == ((int)SdlConstants.Channels.Booking))
                         {
                             if (SdlDB.DBServer.CanReportToBookingCom(pRes, BookingComReportType.Delete, DateTime.MinValue))
                             {
@@ -193,7 +193,7 @@ namespace SulUtils
                                 SdlDB.DBServer.ReportToBookingCom(pRes, BookingComReportType.Delete, false);
                             }
                         }
-                        else if ((vResID == ((int)SdlConstants.Channels.Airbnb)) && (cancel != null))
+                        else if ((vChannelID == ((int)SdlConstants.Channels.Airbnb)) && (cancel != null))
                         {
                             string resNumber;
                             SdlDB.DBServer.CancelChannelReservation(out resNumber, cancel);
