@@ -54,14 +54,14 @@ namespace SulUtils
 
             bool isNum = true;
             decimal lIsNum;
-            if (lSelectedProd.MeasurementTypeID == 0 && decimal.TryParse(QtyTextBox.Text.ToString(), out lIsNum))
+            if (lSelectedProd.MeasurementTypeID == 0 && decimal.TryParse(QtyTextBox.Text, out lIsNum))
             {
                 if (lIsNum % 1 != 0)
                 {
                     isNum = false;
                 }
             }
-            else if (!decimal.TryParse(QtyTextBox.Text.ToString(), out lIsNum))
+            else if (!decimal.TryParse(QtyTextBox.Text, out lIsNum))
             {
                 isNum = false;
             }
@@ -134,7 +134,7 @@ namespace SulUtils
         private void AddButton_Click(object sender, EventArgs e)
         {
             decimal lIsNum;
-            if (string.IsNullOrEmpty(QtyTextBox.Text) || !decimal.TryParse(QtyTextBox.Text.ToString(), out lIsNum) || lIsNum <= 0)
+            if (string.IsNullOrEmpty(QtyTextBox.Text) || !decimal.TryParse(QtyTextBox.Text, out lIsNum) || lIsNum <= 0)
             {
                 QtyTextBox.Focus();
                 MessageBox.Show(this, "Please enter an amount first", "Lordalia", MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -490,7 +490,7 @@ namespace SulUtils
             {
                 decimal lTotCost;
                 // If the total will not parse, lTotCost is 0 and that is what gets saved.
-                decimal.TryParse(TotalCostTextBox.Text.ToString(), out lTotCost);
+                decimal.TryParse(TotalCostTextBox.Text, out lTotCost);
 
                 DBServer.SaveRecipeNew(mRecipeID, lTotCost, mRecipeProducts);
                 lWaitDiag.kill();
@@ -600,7 +600,7 @@ namespace SulUtils
             if (ProductsTreeView.SelectedNode == null || string.IsNullOrEmpty(QtyLabel.Text)) { return; }
 
             decimal lVal;
-            if (!decimal.TryParse(QtyTextBox.Text.Trim().ToString(), out lVal)) { return; }
+            if (!decimal.TryParse(QtyTextBox.Text.Trim(), out lVal)) { return; }
             try
             {
                 BrameviaProduct lProd = SdlCache.GetProduct((int)ProductsTreeView.SelectedNode.Tag);

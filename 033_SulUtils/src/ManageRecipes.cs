@@ -482,7 +482,7 @@ namespace SulUtils
             RecipeTreeView.BeginUpdate();
             RecipeTreeView.Nodes.Clear();
 
-            if (!String.IsNullOrEmpty(RecipesSearchBox.Text.Trim()) && RecipesSearchBox.Text.ToString() != "Search Recipes...")
+            if (!String.IsNullOrEmpty(RecipesSearchBox.Text.Trim()) && RecipesSearchBox.Text != "Search Recipes...")
             {
                 TreeNode[] result = (from node in mRecipesTreeViewOriginal
                                      where node.Text.ToUpper().Contains(RecipesSearchBox.Text.ToUpper().Trim())
@@ -491,7 +491,6 @@ namespace SulUtils
             }
             else
             {
-                TreeNode[] result = mRecipesTreeViewOriginal.ToArray();
                 RecipeTreeView.Nodes.AddRange(mRecipesTreeViewOriginal.ToArray());
             }
             RecipeTreeView.EndUpdate();
