@@ -53,15 +53,15 @@ namespace SulUtils
             int prodId = (int)ProductsTreeView.SelectedNode.Tag;
 
             bool isNum = true;
-            decimal lIsNum;
-            if (lSelectedProd.MeasurementTypeID == 0 && decimal.TryParse(QtyTextBox.Text, out lIsNum))
+            decimal lQuantity;
+            if (lSelectedProd.MeasurementTypeID == 0 && decimal.TryParse(QtyTextBox.Text, out lQuantity))
             {
-                if (lIsNum % 1 != 0)
+                if (lQuantity % 1 != 0)
                 {
                     isNum = false;
                 }
             }
-            else if (!decimal.TryParse(QtyTextBox.Text, out lIsNum))
+            else if (!decimal.TryParse(QtyTextBox.Text, out lQuantity))
             {
                 isNum = false;
             }
@@ -133,8 +133,8 @@ namespace SulUtils
 
         private void AddButton_Click(object sender, EventArgs e)
         {
-            decimal lIsNum;
-            if (string.IsNullOrEmpty(QtyTextBox.Text) || !decimal.TryParse(QtyTextBox.Text, out lIsNum) || lIsNum <= 0)
+            decimal lQuantity;
+            if (string.IsNullOrEmpty(QtyTextBox.Text) || !decimal.TryParse(QtyTextBox.Text, out lQuantity) || lQuantity <= 0)
             {
                 QtyTextBox.Focus();
                 MessageBox.Show(this, "Please enter an amount first", "Lordalia", MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -158,15 +158,15 @@ namespace SulUtils
                     RecipeProductDetails lProdItem = mRecipeProducts[prodIndex];
                     // Example: an existing line of 250 plus a new entry of 100 gives a line
                     // quantity of 350. Units and cost are then worked out again from 350.
-                    lQty = lProdItem.Qty + lIsNum;
+                    lQty = lProdItem.Qty + lQuantity;
                 }
                 else
                 {
-                    lQty = lIsNum;
+                    lQty = lQuantity;
                 }
-                // From here on lIsNum holds the combined line quantity, not the amount just typed.
+                // From here on lQuantity holds the combined line quantity, not the amount just typed.
                 // The switch below and Qty on the new line both read it.
-                lIsNum = lQty;
+                lQuantity = lQty;
                 lMeasurementUnits = lQty;
                 lMeasurement = lQty;
                 lMeasurementDescription = "";
@@ -187,7 +187,7 @@ namespace SulUtils
                     MeasurementTypeId = lProd.MeasurementTypeID,
                     IsRecipe = lProd.IsRecipe,
                     ProductName = lProd.Name,
-                    Qty = lIsNum
+                    Qty = lQuantity
                 };
 
                 if ((lProd.MeasurementTypeID == 1 || lProd.MeasurementTypeID == 2) && !lProd.IsBulkProduct && lProd.SalesQuantity == 0)
@@ -202,24 +202,24 @@ namespace SulUtils
                         if(lProd.IsBulkProduct)
                         {
                             //bulk product, we use litres
-                            lMeasurementUnits = lIsNum / 1000;
+                            lMeasurementUnits = lQuantity / 1000;
                         }
                         else
                         {
                             //normal product (includes small product), we use normal sales qty
-                            lMeasurementUnits = lIsNum / lProd.SalesQuantity;
+                            lMeasurementUnits = lQuantity / lProd.SalesQuantity;
                         }
                         
                         // 999 shows as "999 ml" and 1000 or more shows in litres, for example 1500
                         // as "1.5 litre".
-                        if (lIsNum < 1000)
+                        if (lQuantity < 1000)
                         {
-                            lMeasurement = lIsNum;
+                            lMeasurement = lQuantity;
                             lMeasurementDescription = " ml";
                         }
-                        else if (lIsNum >= 1000)
+                        else if (lQuantity >= 1000)
                         {
-                            lMeasurement = lIsNum / 1000;
+                            lMeasurement = lQuantity / 1000;
                             lMeasurementDescription = " litre";
                         }
                         break;
@@ -227,29 +227,29 @@ namespace SulUtils
                         if (lProd.IsBulkProduct)
                         {
                             //bulk product, we use kg
-                            lMeasurementUnits = lIsNum / 1000;
+                            lMeasurementUnits = lQuantity / 1000;
                         }
                         else
                         {
                             //normal product, we use grams
-                            lMeasurementUnits = lIsNum / (lProd.SalesQuantity / 1000);
+                            lMeasurementUnits = lQuantity / (lProd.SalesQuantity / 1000);
                         }
                             
-                        if (lIsNum < 1000)
+                        if (lQuantity < 1000)
                         {
-                            lMeasurement = lIsNum;
+                            lMeasurement = lQuantity;
                             lMeasurementDescription = " g";
                         }
                         else
                         {
-                            lMeasurement = lIsNum / 1000;
+                            lMeasurement = lQuantity / 1000;
                             lMeasurementDescription = " kg";
                         }
                         break;
                     default:
                         // Unit products, and any measurement type other than 1 or 2, count one
                         // sales unit per unit entered.
-                        lMeasurement = lMeasurementUnits = lIsNum;
+                        lMeasurement = lMeasurementUnits = lQuantity;
                         break;
                 }
                 // Unit products show a whole number. Volume and weight show two decimals plus
