@@ -36,7 +36,7 @@ public partial class ReservationExportReport : JalvaVel.FormTemplate
 		// Keep the current cursor so it can be restored once the spreadsheet is shown.
 		var Cur = Cursor.Current;
 		Cursor = Cursors.WaitCursor;
-        string mCMD = "";
+        string sql = "";
 
         int nRow = 1;
         int nCol = 1;
@@ -261,35 +261,35 @@ public partial class ReservationExportReport : JalvaVel.FormTemplate
 
             // Only active reservations whose status is not cancelled are selected. The date
             // condition for the chosen mode is appended to this base query.
-            mCMD = "SELECT  R.ReservationID FROM SdReservations R WHERE R.IsActive=" + SdlDB.SQLBoolean(true) + " AND R.ReservationStatusID <> " + ((int)BrameviaReservationStatus.CxLD).ToString();
+            sql = "SELECT  R.ReservationID FROM SdReservations R WHERE R.IsActive=" + SdlDB.SQLBoolean(true) + " AND R.ReservationStatusID <> " + ((int)BrameviaReservationStatus.CxLD).ToString();
 
             if (radioButtonArrival.Checked)
             {
                 // Arrival only: the arrival date falls inside the inclusive range.
-                mCMD += " AND R.DateArrival>=@DateArrival AND R.DateArrival<=@DateDepart";
+                sql += " AND R.DateArrival>=@DateArrival AND R.DateArrival<=@DateDepart";
             }
             else if (radioButtonArrAndStayOver.Checked)
             {
                 // Arrival and stay-overs means any stay that overlaps the period. The guest
                 // departs after the start and arrives on or before the end. The strict ">" leaves
                 // out stays that depart exactly at the start date.
-                mCMD += " AND R.DateDepart>@DateArrival AND R.DateArrival<=@DateDepart";
+                sql += " AND R.DateDepart>@DateArrival AND R.DateArrival<=@DateDepart";
             }
             else if (radioButtonDeparture.Checked)
             {
                 // Departure only: the departure date falls inside the inclusive range.
-                mCMD += " AND R.DateDepart>=@DateArrival AND R.DateDepart<=@DateDepart";
+                sql += " AND R.DateDepart>=@DateArrival AND R.DateDepart<=@DateDepart";
             }
             else if (radioButtonCaptureDate.Checked)
             {
                 // Capture date: the reservation's creation timestamp falls inside the range. Time
                 // of day matters here, which is why the end is pushed to 23:59:59.
-                mCMD += " AND R.DateCreated>=@DateArrival AND R.DateCreated<=@DateDepart";
+                sql += " AND R.DateCreated>=@DateArrival AND R.DateCreated<=@DateDepart";
             }
 
             // Grouping by ReservationID gives exactly one row per reservation. Each row is then
             // fully loaded on its own below.
-            mCMD += " GROUP BY R.ReservationID";
+            sql += " GROUP BY R.ReservationID";
 
             DateTime Start = StartDateTimePicker.Value.Date;
             // Widen the end to the last second of the chosen day, so the DateTime parameters cover
@@ -311,7 +311,7 @@ public partial class ReservationExportReport : JalvaVel.FormTemplate
 
             // The dates go in as typed parameters rather than being concatenated into the SQL
             // text. The same two parameter names serve every mode.
-            var resDb = SdlDB.GetDataSetTable(SdlDB.DBServer.GetDataSet2(mCMD, sqlParams));
+            var resDb = SdlDB.GetDataSetTable(SdlDB.DBServer.GetDataSet2(sql, sqlParams));
             
             foreach (DataRow Row in resDb.Rows)
             {
@@ -321,11 +321,11 @@ public partial class ReservationExportReport : JalvaVel.FormTemplate
                 nCol = 1;
 
                 //MAIN GUEST
-                int lRes = SdlDB.SQLGetId(Row[0]);
+                int reservationID = SdlDB.SQLGetId(Row[0]);
 
                 // Each reservation and its main contact are loaded with separate server calls, so
                 // the run time grows with the number of rows.
-                var Res = SdlDB.DBServer.LoadReservation1(lRes);
+                var Res = SdlDB.DBServer.LoadReservation1(reservationID);
                 var contact = SdlDB.DBServer.LoadContact(Res.ContactID);
 
 				// The title ID is turned into its display name through the cached lookup list.
