@@ -187,12 +187,12 @@ namespace BrivaRa
             // The wait cursor stays set through both dialogs and is reset only after the last one
             // closes.
             Cursor.Current = Cursors.WaitCursor;
-            SulUtils.SulSuperPassword fs = new SulUtils.SulSuperPassword();
-            fs.ShowDialog(this);
-            if (fs.passwordAccepted)
+            SulUtils.SulSuperPassword passwordForm = new SulUtils.SulSuperPassword();
+            passwordForm.ShowDialog(this);
+            if (passwordForm.passwordAccepted)
             {
-                SulUtils.SulLordaliaSupport SSup = new SulUtils.SulLordaliaSupport();
-                SSup.ShowDialog(this);
+                SulUtils.SulLordaliaSupport supportForm = new SulUtils.SulLordaliaSupport();
+                supportForm.ShowDialog(this);
             }
             Cursor.Current = Cursors.Default;
         }
@@ -366,9 +366,9 @@ namespace BrivaRa
                 // MakeRes alone is not enough; the contact also needs an id greater than 0.
                 if (s.CustID > 0)
                 {
-                    SulUtils.SuhTreeViewProductTypesForm p2 = new SuhTreeViewProductTypesForm(true);
-                    p2.ShowDialog(this);
-                    BrameviaProductType selProduct = p2.selectedItem();
+                    SulUtils.SuhTreeViewProductTypesForm productTypesForm = new SuhTreeViewProductTypesForm(true);
+                    productTypesForm.ShowDialog(this);
+                    BrameviaProductType selProduct = productTypesForm.selectedItem();
 
                     // The product picker is shown even when callerClickFunc is null, but nothing
                     // is booked then. A cancelled picker returning null also ends the flow.
@@ -579,20 +579,20 @@ namespace BrivaRa
                     if (ErrorMessage == "")
                     {
 
-                        string mFilePath = "";
-                        string autoPath = "";
+                        string backupFolder = "";
+                        string backupFileName = "";
                         // DataBaseBackup hands back a folder and a file name as two parts. They
-                        // are joined here with plain concatenation and no separator, so mFilePath
+                        // are joined here with plain concatenation and no separator, so backupFolder
                         // must already end in one for the File.Exists check and the upload to find
                         // the file.
-                        if (SdlDB.DBServer.DataBaseBackup(out mFilePath, out autoPath, SdlCache.ActiveVenueID))
+                        if (SdlDB.DBServer.DataBaseBackup(out backupFolder, out backupFileName, SdlCache.ActiveVenueID))
                         {
                             // The upload happens only if the backup reported success and the
                             // joined path exists on this machine. The full path is the source, and
-                            // autoPath alone is passed as the name.
-                            if (File.Exists(mFilePath + autoPath))
+                            // backupFileName alone is passed as the name.
+                            if (File.Exists(backupFolder + backupFileName))
                             {
-                                SdlDB.DBServer.UploadBackupFile(mFilePath + autoPath, autoPath);
+                                SdlDB.DBServer.UploadBackupFile(backupFolder + backupFileName, backupFileName);
                                 MessageBox.Show("Backup successfully sent to Lordalia Support !", "Success", MessageBoxButtons.OK, MessageBoxIcon.Information);
                             }
 

@@ -428,18 +428,18 @@ namespace BrivaRa
                 return;
             // Collects the names of active products that have a measurement type but a zero sales
             // quantity, one per line. For example, two such products give "Beer\nWine\n".
-            string sProduceName = "";
+            string productNames = "";
             foreach (BrameviaProduct product in SdlCache.Products)
             {
                 if (!product.IsActive) continue;
                 if (product.MeasurementTypeID > 0)
                     if (product.SalesQuantity == 0)
-                        sProduceName += product.Name + "\n";
+                        productNames += product.Name + "\n";
             }
             // Any such product blocks the goods-received screen until its measurement size is set.
             // A non-empty list always ends with a newline.
-            if (sProduceName.Length > 0)
-                MessageBox.Show("Please open the following products' properties and make sure that you have selected a measurement size for each :\n\n" + sProduceName, "Lordalia", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            if (productNames.Length > 0)
+                MessageBox.Show("Please open the following products' properties and make sure that you have selected a measurement size for each :\n\n" + productNames, "Lordalia", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             else
             {
                 SulUtils.GoodsReceived frm = new SulUtils.GoodsReceived();

@@ -15,7 +15,7 @@ namespace BrivaRa
     {
         private void VerifyStock_Executed(object sender, CommandExecutedEventArgs e)
         {
-            SulWaitDiag W = new SulWaitDiag("Verifying Stock Transactions...", "Verify Transactions");
+            SulWaitDiag waitDialog = new SulWaitDiag("Verifying Stock Transactions...", "Verify Transactions");
             // An exception stops processing at the current row, so later rows are not reached, and
             // its message is shown.
             try
@@ -32,13 +32,13 @@ namespace BrivaRa
                     + SdlDB.SQLBoolean(false) + ") AS InvoiceID FROM SdTransactions T WHERE ((Comments LIKE 'Stock Issued - %' AND ProductID IS NOT NULL) OR (ExpenseTypeID="
                     + 25 + ")) AND Cancel_TransactionID IS NULL";
 
-                DataTable TypesDT = SdlDB.GetDataSetTable(SdlDB.DBServer.GetDataSet1(qry));
+                DataTable transactionsTable = SdlDB.GetDataSetTable(SdlDB.DBServer.GetDataSet1(qry));
 
-                for (int i = 0; i < TypesDT.Rows.Count; i++)
+                for (int i = 0; i < transactionsTable.Rows.Count; i++)
                 {
-                    W.changeLabel("Updating Stock Transaction " + i + " of " + TypesDT.Rows.Count + "...");
-                    int TransactionID = SdlDB.SQLGetId(TypesDT.Rows[i].ItemArray[0]);
-                    int InvoiceID = SdlDB.SQLGetId(TypesDT.Rows[i].ItemArray[1]);
+                    waitDialog.changeLabel("Updating Stock Transaction " + i + " of " + transactionsTable.Rows.Count + "...");
+                    int TransactionID = SdlDB.SQLGetId(transactionsTable.Rows[i].ItemArray[0]);
+                    int InvoiceID = SdlDB.SQLGetId(transactionsTable.Rows[i].ItemArray[1]);
 
                     bool Successful = true;
 
@@ -49,19 +49,19 @@ namespace BrivaRa
 
                     if (Successful)
                     {
-                        BrameviaTransaction T = null;
-                        SdlDB.DBServer.LoadTransaction1(ref T, TransactionID);
-                        SdlDB.DBServer.CancelTransaction(T, Reason, SdlCache.ActiveUserID);
+                        BrameviaTransaction transaction = null;
+                        SdlDB.DBServer.LoadTransaction1(ref transaction, TransactionID);
+                        SdlDB.DBServer.CancelTransaction(transaction, Reason, SdlCache.ActiveUserID);
                     }
                 }
 
                 // The wait dialog is closed before either message box is shown.
-                W.kill();
+                waitDialog.kill();
                 MessageBox.Show(this, "Stock Issued and Stock Take transactions were verified successfully !", "Verify Stock", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
             catch (Exception ex)
             {
-                W.kill();
+                waitDialog.kill();
                 MessageBox.Show(this, "Stock Issued and Stock Take transactions were not verified successfully !\n\n" + ex.Message, "Verify Stock", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
