@@ -91,7 +91,7 @@ namespace ShRES
             QuickBook.callerOpenResFunc += new QuickBook.openResFunc(QuickBook_callerOpenResFunc);
             SulActivityLog.openResFunc += new SulActivityLog.openRes(SulActivityLog_openResFunc);
             SulActivityLog.openTransFunc += new SulActivityLog.openTrans(SulActivityLog_openTransFunc);
-            SulNoteForm.getReservationIDFromSearch += new SulNoteForm.GetReservationIDFromSearch(SulReminderForm_getReservationIDFromSearch);
+            SulNoteForm.getReservationIDFromSearch += new SulNoteForm.GetReservationIDFromSearch(SulNoteForm_getReservationIDFromSearch);
             SulNoteForm.openResForm += new SulNoteForm.OpenResForm(SulNoteForm_openResForm);
             SulNoteForm.openDebtorDetailForm += new SulNoteForm.OpenDebtorDetailForm(SulNoteForm_openDebtorDetailForm);
             SuhUserLogin.callerLoginOK += new SuhUserLogin.SuhUserLoginOK(ShRESLoginOK);
@@ -142,19 +142,19 @@ namespace ShRES
         }
         private void SuhCalndrControl_callerNewGroupFunc(DateTime pArrival, int pProductID)
         {
-            SuhGroupBookForm pForm = new SuhGroupBookForm(pArrival, pArrival.AddDays(1), -1, pProductID);
-            pForm.ShowDialog(this);
+            SuhGroupBookForm frm = new SuhGroupBookForm(pArrival, pArrival.AddDays(1), -1, pProductID);
+            frm.ShowDialog(this);
             ResForm_Refresh();
         }
         void SuhDayEndAnalysis_callerOpenSuhAllReservationsFunc(DateTime pStartDate, DateTime pEndDate)
         {
-            SuAccounting.SuhAllReservations pform = new SuAccounting.SuhAllReservations(pStartDate, pEndDate);
-            pform.ShowDialog(this);
+            SuAccounting.SuhAllReservations frm = new SuAccounting.SuhAllReservations(pStartDate, pEndDate);
+            frm.ShowDialog(this);
         }
         void SuhMonthEndAnalysis_callerOpenSuhAllReservationsFunc()
         {
-            SuAccounting.SuhAllReservations pform = new SuAccounting.SuhAllReservations(default(SuAccounting.SuhAllReservations.FormType));
-            pform.ShowDialog(this);
+            SuAccounting.SuhAllReservations frm = new SuAccounting.SuhAllReservations(default(SuAccounting.SuhAllReservations.FormType));
+            frm.ShowDialog(this);
         }
         void SulNoteForm_openQuoteForm(int pQuoteID)
         {
@@ -196,7 +196,7 @@ namespace ShRES
             SuhReserSkin1 frm = new SuhReserSkin1(reservationID);
             SdlDB.OpenResForm(frm, reservationID);
         }
-        private int SulReminderForm_getReservationIDFromSearch()
+        private int SulNoteForm_getReservationIDFromSearch()
         {
             SuhSearchForm frm = new SuhSearchForm(true);
             frm.ShowDialog(this);
@@ -252,8 +252,8 @@ namespace ShRES
         {
             if (reservationID > 0)
             {
-                SuhReserSkin1 pForm = new SuhReserSkin1(reservationID);
-				SdlDB.OpenResForm(pForm,reservationID);
+                SuhReserSkin1 frm = new SuhReserSkin1(reservationID);
+				SdlDB.OpenResForm(frm,reservationID);
             }
         }
 
@@ -441,23 +441,23 @@ namespace ShRES
                                     }
                                     else
                                     {
-                                        bool rateVar;
+                                        bool hasRate;
                                         for (int x = 0; x < SdlCache.ProductTypes.Count; x++)
                                         {
                                             if (SdlCache.ProductTypes[x].IsActive)
                                             {
                                                 if (SdlCache.ProductTypes[x].IsAccommodation || SdlCache.ProductTypes[x].IsConference)
                                                 {
-                                                    rateVar = false;
+                                                    hasRate = false;
                                                     for (int y = 0; y < monthRates.mRateVals.Count; y++)
                                                     {
                                                         if (monthRates.mRateVals[y].mProductTypeID == SdlCache.ProductTypes[x].ProductTypeID)
                                                         {
-                                                            rateVar = true;
+                                                            hasRate = true;
                                                             break;
                                                         }
                                                     }
-                                                    if (!rateVar)
+                                                    if (!hasRate)
                                                     {
                                                         rateOK = false;
                                                         break;
@@ -508,23 +508,23 @@ namespace ShRES
                                     }
                                     else
                                     {
-                                        bool rateVar;
+                                        bool hasRate;
                                         for (int x = 0; x < SdlCache.ProductTypes.Count; x++)
                                         {
                                             if (SdlCache.ProductTypes[x].IsActive)
                                             {
                                                 if (SdlCache.ProductTypes[x].IsAccommodation || SdlCache.ProductTypes[x].IsConference)
                                                 {
-                                                    rateVar = false;
+                                                    hasRate = false;
                                                     for (int y = 0; y < monthRates.mRateVals.Count; y++)
                                                     {
                                                         if (monthRates.mRateVals[y].mProductTypeID == SdlCache.ProductTypes[x].ProductTypeID)
                                                         {
-                                                            rateVar = true;
+                                                            hasRate = true;
                                                             break;
                                                         }
                                                     }
-                                                    if (!rateVar)
+                                                    if (!hasRate)
                                                     {
                                                         rateOK = false;
                                                         break;
@@ -602,22 +602,22 @@ namespace ShRES
                     break;
                 case 1:
                     Cursor.Current = Cursors.WaitCursor;
-                    SuhReserSkin1 pForm = new SuhReserSkin1(mCalndrVals);
-					SdlDB.OpenResForm(pForm, mCalndrVals.mFolio);
+                    SuhReserSkin1 resForm = new SuhReserSkin1(mCalndrVals);
+					SdlDB.OpenResForm(resForm, mCalndrVals.mFolio);
                     Cursor.Current = oldCursor;
                     break;
                 case 2:
                     break;
                 case 3:
                     Cursor.Current = Cursors.WaitCursor;
-                    SuhProductStatuses pStatuses = new SuhProductStatuses(mCalndrVals.mRmID);
-                    pStatuses.ShowDialog(this);
+                    SuhProductStatuses statusesForm = new SuhProductStatuses(mCalndrVals.mRmID);
+                    statusesForm.ShowDialog(this);
                     Cursor.Current = oldCursor;
                     break;
                 case 4: // Raise Quote
                     Cursor.Current = Cursors.WaitCursor;
-                    SuhQuotes pQuote = new SuhQuotes(true, mCalndrVals.mDateArr);
-                    pQuote.ShowDialog(this);
+                    SuhQuotes quotesForm = new SuhQuotes(true, mCalndrVals.mDateArr);
+                    quotesForm.ShowDialog(this);
                     Cursor.Current = oldCursor;
                     break;
                 case 5:
@@ -653,8 +653,8 @@ namespace ShRES
 
         void SulCustomContextMenu_callerGroupFunc(int groupResID)
         {
-            ShSkins.SuhGroupSkin2 pManage = new ShSkins.SuhGroupSkin2(groupResID);
-            SdlDB.OpenResForm(pManage, groupResID);
+            ShSkins.SuhGroupSkin2 frm = new ShSkins.SuhGroupSkin2(groupResID);
+            SdlDB.OpenResForm(frm, groupResID);
         }
 
         void SulCustomContextMenu_callerGroupListFunc(int reservationID)
@@ -665,8 +665,8 @@ namespace ShRES
 
         void SulCustomContextMenu_callerTranFunc(int reservationID)
         {
-            SuhTransSkin1 pForm = new ShSkins.SuhTransSkin1(reservationID);
-			SdlDB.OpenResForm(pForm, reservationID);
+            SuhTransSkin1 frm = new ShSkins.SuhTransSkin1(reservationID);
+			SdlDB.OpenResForm(frm, reservationID);
         }
 
         private void timerReminder_Tick(object sender, System.EventArgs e)
