@@ -41,8 +41,8 @@ namespace BrivaRa
             // The wait cursor is set before the form is built, because the constructor may already
             // load data. It is reset after the dialog closes.
             Cursor.Current = Cursors.WaitCursor;
-            SuhAllReservations p = new SuhAllReservations(SuhAllReservations.FormType.VerifyRes);
-            p.ShowDialog(this);
+            SuhAllReservations frm = new SuhAllReservations(SuhAllReservations.FormType.VerifyRes);
+            frm.ShowDialog(this);
             Cursor.Current = Cursors.Default;
         }
         #endregion
@@ -56,8 +56,8 @@ namespace BrivaRa
         {
             // A refused permission check returns before the form is built, so nothing opens.
             if (!SdlCache.ActiveUserMayExecute(314, this)) return;
-            SulUtils.SuhForeignExchange v = new SulUtils.SuhForeignExchange();
-            v.ShowDialog(this);
+            SulUtils.SuhForeignExchange frm = new SulUtils.SuhForeignExchange();
+            frm.ShowDialog(this);
         }
 
 
@@ -71,20 +71,20 @@ namespace BrivaRa
 
         private void ActivityLog_Executed(object sender, CommandExecutedEventArgs e)
         {
-            SulActivityLog n = new SulActivityLog();
-            n.ShowDialog(this);
+            SulActivityLog frm = new SulActivityLog();
+            frm.ShowDialog(this);
         }
 
         private void TipsManagement_Executed(object sender, CommandExecutedEventArgs e)
         {
-            SuhTipsManagement t = new SuhTipsManagement();
-            t.ShowDialog(this);
+            SuhTipsManagement frm = new SuhTipsManagement();
+            frm.ShowDialog(this);
         }
 
         private void ButtonInternetRealTime_Click_Executed(object sender, CommandExecutedEventArgs e)
         {
-            SuhInternetForm i = new SuhInternetForm();
-            i.ShowDialog(this);
+            SuhInternetForm frm = new SuhInternetForm();
+            frm.ShowDialog(this);
         }
 
 
@@ -160,8 +160,8 @@ namespace BrivaRa
 
         private void ViewSales_Executed(object sender, CommandExecutedEventArgs e)
         {
-            SulUtils.SuhInvoiceSearch c = new SulUtils.SuhInvoiceSearch(true);
-            c.ShowDialog(this);
+            SulUtils.SuhInvoiceSearch frm = new SulUtils.SuhInvoiceSearch(true);
+            frm.ShowDialog(this);
         }
 
 
@@ -203,15 +203,15 @@ namespace BrivaRa
         private void AllReservations_Executed(object sender, CommandExecutedEventArgs e)
         {
             Cursor.Current = Cursors.WaitCursor;
-            SuhAllReservations p = new SuhAllReservations(SuhAllReservations.FormType.AllReservations);
-            p.ShowDialog(this);
+            SuhAllReservations frm = new SuhAllReservations(SuhAllReservations.FormType.AllReservations);
+            frm.ShowDialog(this);
             Cursor.Current = Cursors.Default;
         }
 
         private void NoShow_Executed(object sender, CommandExecutedEventArgs e)
         {
-            SulUtils.SuhNoShow p = new SulUtils.SuhNoShow();
-            p.ShowDialog(this);
+            SulUtils.SuhNoShow frm = new SulUtils.SuhNoShow();
+            frm.ShowDialog(this);
             // The host calendar is refreshed after the dialog closes, whatever its result, so
             // changes made inside show at once. Hosts that assign no delegate skip this.
             if (callerRefreshFunc != null)
@@ -222,33 +222,33 @@ namespace BrivaRa
         private void MonthEnd_Executed(object sender, CommandExecutedEventArgs e)
         {
                
-            SuhMonthEndAnalysis p = new SuhMonthEndAnalysis();
-            p.ShowDialog(this);
+            SuhMonthEndAnalysis frm = new SuhMonthEndAnalysis();
+            frm.ShowDialog(this);
         }
 
         private void AccountingExport_Executed(object sender, CommandExecutedEventArgs e)
         {
             if (!SdlCache.ActiveUserMayExecute(111, this)) return;
-            SuhAccountingExport p = new SuhAccountingExport();
-            p.ShowDialog(this);
+            SuhAccountingExport frm = new SuhAccountingExport();
+            frm.ShowDialog(this);
         }
 
         private void DayEnd_Executed(object sender, CommandExecutedEventArgs e)
         {
 
-            SuhDayEndAnalysis p = new SuhDayEndAnalysis();
-            p.ShowDialog(this);
+            SuhDayEndAnalysis frm = new SuhDayEndAnalysis();
+            frm.ShowDialog(this);
         }
 
         private void InvoiceSetup_Executed(object sender, CommandExecutedEventArgs e)
         {
-            SulUtils.SuhInvoiceLayout p = new SulUtils.SuhInvoiceLayout();
-            p.ShowDialog(this);
+            SulUtils.SuhInvoiceLayout frm = new SulUtils.SuhInvoiceLayout();
+            frm.ShowDialog(this);
         }
         private void InternetReservations_Executed(object sender, CommandExecutedEventArgs e)
         {
-            SulUtils.SuhOnlineReservations p = new SulUtils.SuhOnlineReservations();
-            p.ShowDialog(this);
+            SulUtils.SuhOnlineReservations frm = new SulUtils.SuhOnlineReservations();
+            frm.ShowDialog(this);
         }
 
         private void LordaliaWebsite_Executed(object sender, CommandExecutedEventArgs e)
@@ -268,8 +268,8 @@ namespace BrivaRa
         private void Waitlist_Executed(object sender, CommandExecutedEventArgs e)
         {
             // Waitlist and Quote open the same form and differ only in the flag passed.
-            ShSkins.SuhQuotes Q = new ShSkins.SuhQuotes(true);
-            Q.ShowDialog(this);
+            ShSkins.SuhQuotes frm = new ShSkins.SuhQuotes(true);
+            frm.ShowDialog(this);
             if (callerRefreshFunc != null)
             {
                 callerRefreshFunc();
@@ -284,8 +284,8 @@ namespace BrivaRa
         {
             if (SdlDB.CurrentApp == ShAppTypes.HotelReservations)
             {
-                ShSkins.SuhSearchForm p = new ShSkins.SuhSearchForm();
-                p.ShowDialog(this);
+                ShSkins.SuhSearchForm frm = new ShSkins.SuhSearchForm();
+                frm.ShowDialog(this);
             }
             else if (SdlDB.CurrentApp == ShAppTypes.Activites)
             {
@@ -305,28 +305,28 @@ namespace BrivaRa
             if (CustomRibbon.CurrentTabPage == ReservationsRibbonTabPage)
             {
                 if (!SdlCache.ActiveUserMayExecute(611, this)) return;
-                SuhReportForm s = new SuhReportForm(ReportFilter.RsvReports);
-                s.ShowDialog(this);
+                SuhReportForm frm = new SuhReportForm(ReportFilter.RsvReports);
+                frm.ShowDialog(this);
             }
             else if (CustomRibbon.CurrentTabPage == FrontDeskRibbonTabPage)
             {
                 if (!SdlCache.ActiveUserMayExecute(307, this)) return;
-                SuhReportForm s = new SuhReportForm(ReportFilter.FroReports);
-                s.ShowDialog(this);
+                SuhReportForm frm = new SuhReportForm(ReportFilter.FroReports);
+                frm.ShowDialog(this);
             }
             else if (CustomRibbon.CurrentTabPage == AccountingRibbonTabPage)
             {
                 if (!SdlCache.ActiveUserMayExecute(106, this)) return;
-                SuhReportForm s = new SuhReportForm(ReportFilter.AccReports);
-                s.ShowDialog(this);
+                SuhReportForm frm = new SuhReportForm(ReportFilter.AccReports);
+                frm.ShowDialog(this);
             }
         }
 
       
         private void Quote_Executed(object sender, CommandExecutedEventArgs e)
         {
-            ShSkins.SuhQuotes Q = new ShSkins.SuhQuotes(false);
-            Q.ShowDialog(this);
+            ShSkins.SuhQuotes frm = new ShSkins.SuhQuotes(false);
+            frm.ShowDialog(this);
             if (callerRefreshFunc != null)
             {
                 callerRefreshFunc();
@@ -358,13 +358,13 @@ namespace BrivaRa
         private void PersonSearch_Executed(object sender, CommandExecutedEventArgs e)
         {
          
-            SulUtils.SuhSearchContactForm s = new SulUtils.SuhSearchContactForm("","");
-            s.ShowDialog(this);
+            SulUtils.SuhSearchContactForm contactSearch = new SulUtils.SuhSearchContactForm("","");
+            contactSearch.ShowDialog(this);
 
-            if (s.MakeRes)
+            if (contactSearch.MakeRes)
             {
                 // MakeRes alone is not enough; the contact also needs an id greater than 0.
-                if (s.CustID > 0)
+                if (contactSearch.CustID > 0)
                 {
                     SulUtils.SuhTreeViewProductTypesForm productTypesForm = new SuhTreeViewProductTypesForm(true);
                     productTypesForm.ShowDialog(this);
@@ -385,15 +385,15 @@ namespace BrivaRa
                         mWhere.mDateDep = DateTime.Now.AddDays(1);
                         // Folio -1 is passed to the booking dialog in place of an existing folio.
                         mWhere.mFolio = -1;
-                        mWhere.mContactID = s.CustID;
+                        mWhere.mContactID = contactSearch.CustID;
                         mWhere.mIs24Hour = selProduct.Is24Hours;
-                        SuhCalndrBook p = new SuhCalndrBook(mWhere);
-                        DialogResult r = p.ShowDialog(this);
-                        if (r == DialogResult.OK)
+                        SuhCalndrBook bookForm = new SuhCalndrBook(mWhere);
+                        DialogResult result = bookForm.ShowDialog(this);
+                        if (result == DialogResult.OK)
                         {
                             // Only an OK result replaces mWhere with the dialog's copy. mRetval is
                             // set to 1 before the caller gets it.
-                            mWhere = p.calWhere;
+                            mWhere = bookForm.calWhere;
                             mWhere.mRetval = 1;
                             callerClickFunc(mWhere);
 
@@ -421,15 +421,15 @@ namespace BrivaRa
 
         private void MyReports_Executed(object sender, CommandExecutedEventArgs e)
         {
-            SuhReportForm s = new SuhReportForm(ReportFilter.MyReports);
-            s.ShowDialog(this);
+            SuhReportForm frm = new SuhReportForm(ReportFilter.MyReports);
+            frm.ShowDialog(this);
         }
 
 
         private void MapGL_Executed(object sender, CommandExecutedEventArgs e)
         {
-            SulUtils.SuhGLCodes g = new SulUtils.SuhGLCodes();
-            g.ShowDialog(this);
+            SulUtils.SuhGLCodes frm = new SulUtils.SuhGLCodes();
+            frm.ShowDialog(this);
         }
 
         #endregion
@@ -450,8 +450,8 @@ namespace BrivaRa
 
         private void Groups_Executed(object sender, CommandExecutedEventArgs e)
         {
-            ShSkins.SuhGroupBookForm s = new ShSkins.SuhGroupBookForm();
-            s.ShowDialog(this);
+            ShSkins.SuhGroupBookForm frm = new ShSkins.SuhGroupBookForm();
+            frm.ShowDialog(this);
             if (callerRefreshFunc != null)
             {
                 callerRefreshFunc();
@@ -460,14 +460,14 @@ namespace BrivaRa
 
         private void ManageGroup_Executed(object sender, CommandExecutedEventArgs e)
         {
-            ShSkins.SuhManageGroupsForm s = new ShSkins.SuhManageGroupsForm();
-            s.ShowDialog(this);
+            ShSkins.SuhManageGroupsForm frm = new ShSkins.SuhManageGroupsForm();
+            frm.ShowDialog(this);
         }
 
         private void DepTracking_Executed(object sender, CommandExecutedEventArgs e)
         {
-            SulUtils.SuhAccountTrack a = new SulUtils.SuhAccountTrack();
-            a.ShowDialog(this);
+            SulUtils.SuhAccountTrack frm = new SulUtils.SuhAccountTrack();
+            frm.ShowDialog(this);
             if (callerRefreshFunc != null)
             {
                 callerRefreshFunc();
@@ -484,8 +484,8 @@ namespace BrivaRa
 
         private void CheckOUT_Executed(object sender, CommandExecutedEventArgs e)
         {
-            SulUtils.SuhQuickCheckOut Q = new SulUtils.SuhQuickCheckOut();
-            Q.ShowDialog(this);
+            SulUtils.SuhQuickCheckOut frm = new SulUtils.SuhQuickCheckOut();
+            frm.ShowDialog(this);
             if (callerRefreshFunc != null)
             {
                 callerRefreshFunc();
@@ -494,8 +494,8 @@ namespace BrivaRa
 
         private void CheckIN_Executed(object sender, CommandExecutedEventArgs e)
         {
-            SulUtils.SuhQuickCheckIn Q = new SulUtils.SuhQuickCheckIn();
-            Q.ShowDialog(this);
+            SulUtils.SuhQuickCheckIn frm = new SulUtils.SuhQuickCheckIn();
+            frm.ShowDialog(this);
             if (callerRefreshFunc != null)
             {
                 callerRefreshFunc();
@@ -520,8 +520,8 @@ namespace BrivaRa
 
         private void CashUp_Executed(object sender, CommandExecutedEventArgs e)
         {
-            SharedUtils.SuhCashUp p = new SharedUtils.SuhCashUp(-1);
-            p.ShowDialog(this);
+            SharedUtils.SuhCashUp frm = new SharedUtils.SuhCashUp(-1);
+            frm.ShowDialog(this);
            
         }
 
@@ -533,13 +533,13 @@ namespace BrivaRa
         {
             if (SdlDB.CurrentApp == ShAppTypes.HotelReservations)
             {
-                SuhCancelledRes p = new SuhCancelledRes();
-                p.ShowDialog(this);
+                SuhCancelledRes frm = new SuhCancelledRes();
+                frm.ShowDialog(this);
             }
             else if (SdlDB.CurrentApp == ShAppTypes.Activites)
             {
-                SuhCancelledRes p = new SuhCancelledRes(true);
-                p.ShowDialog(this);
+                SuhCancelledRes frm = new SuhCancelledRes(true);
+                frm.ShowDialog(this);
             }
             if (callerRefreshFunc != null)
             {
@@ -549,14 +549,14 @@ namespace BrivaRa
 
         private void Birth_Executed(object sender, CommandExecutedEventArgs e)
         {
-            SuhReminders r = new SuhReminders();
-            r.ShowDialog(this);
+            SuhReminders frm = new SuhReminders();
+            frm.ShowDialog(this);
         }
 
         private void Notes_Executed(object sender, CommandExecutedEventArgs e)
         {
-            SulNotesForm n = new SulNotesForm();
-            n.ShowDialog(this);
+            SulNotesForm frm = new SulNotesForm();
+            frm.ShowDialog(this);
         }
 
         private void Backup_Executed(object sender, CommandExecutedEventArgs e)
@@ -567,9 +567,9 @@ namespace BrivaRa
 
             // Yes sends the backup to the support service and No makes a local backup only. This
             // box has no Cancel, so every answer leads to one of the two.
-            DialogResult d = MessageBox.Show(this, SdlResources.getValue("strBackupToSemp"), SdlResources.getValue("strBackUp"), MessageBoxButtons.YesNo);
+            DialogResult answer = MessageBox.Show(this, SdlResources.getValue("strBackupToSemp"), SdlResources.getValue("strBackUp"), MessageBoxButtons.YesNo);
 
-            if (d == DialogResult.Yes)
+            if (answer == DialogResult.Yes)
             {
                 string ErrorMessage = "";
                 // Both conditions must hold to go on: the call returns true and leaves
@@ -619,14 +619,14 @@ namespace BrivaRa
         private void AllReports_Executed(object sender, CommandExecutedEventArgs e)
         {
             if (!SdlCache.ActiveUserMayExecute(400, this)) return;
-            SuhReportForm s = new SuhReportForm(ReportFilter.AllReports);
-            s.ShowDialog(this);
+            SuhReportForm frm = new SuhReportForm(ReportFilter.AllReports);
+            frm.ShowDialog(this);
         }
 
         private void Allocation_Executed(object sender, CommandExecutedEventArgs e)
         {
-            ShSkins.SuhAllocForm p = new ShSkins.SuhAllocForm();
-            p.ShowDialog(this);
+            ShSkins.SuhAllocForm frm = new ShSkins.SuhAllocForm();
+            frm.ShowDialog(this);
             if (callerRefreshFunc != null)
             {
                 callerRefreshFunc();
@@ -635,8 +635,8 @@ namespace BrivaRa
 
         private void BlockRoom_Executed(object sender, CommandExecutedEventArgs e)
         {
-            ShSkins.SuhBlockRoomForm p = new ShSkins.SuhBlockRoomForm();
-            p.ShowDialog(this);
+            ShSkins.SuhBlockRoomForm frm = new ShSkins.SuhBlockRoomForm();
+            frm.ShowDialog(this);
             if (callerRefreshFunc != null)
             {
                 callerRefreshFunc();
@@ -662,12 +662,12 @@ namespace BrivaRa
                 
                 if(SdlCache.ActiveVenueVenueType == "Activities")
                 {
-                    ShSkins.SuhGroupBookForm s = new ShSkins.SuhGroupBookForm();
-                    s.ShowDialog(this);
+                    ShSkins.SuhGroupBookForm frm = new ShSkins.SuhGroupBookForm();
+                    frm.ShowDialog(this);
                 }
                 else{
-                    ShWizards.ReservationWizard RD = new ShWizards.ReservationWizard();
-                    RD.ShowDialog(this);
+                    ShWizards.ReservationWizard frm = new ShWizards.ReservationWizard();
+                    frm.ShowDialog(this);
                 }
                 if (callerRefreshFunc != null)
                 {
@@ -689,29 +689,29 @@ namespace BrivaRa
         private void Debtors_Executed(object sender, CommandExecutedEventArgs e)
         {
             if (!SdlCache.ActiveUserMayExecute(102, this)) return;
-            SuAccounting.SuhDebtorsLite D = new SuAccounting.SuhDebtorsLite();
+            SuAccounting.SuhDebtorsLite frm = new SuAccounting.SuhDebtorsLite();
             // This form opens through SdlDB.OpenForm rather than as a modal dialog owned by this
             // control.
-            SdlDB.OpenForm(D, true);
+            SdlDB.OpenForm(frm, true);
         }
 
    
         private void Refunds_Executed(object sender, CommandExecutedEventArgs e)
         {
-            SuAccounting.SuhVenueAccount r = new SuAccounting.SuhVenueAccount();
-            r.ShowDialog(this);
+            SuAccounting.SuhVenueAccount frm = new SuAccounting.SuhVenueAccount();
+            frm.ShowDialog(this);
         }
 
         private void Invoicing_Executed(object sender, CommandExecutedEventArgs e)
         {
-            SulUtils.SuhUninvoiced p = new SulUtils.SuhUninvoiced();
-            p.ShowDialog(this);
+            SulUtils.SuhUninvoiced frm = new SulUtils.SuhUninvoiced();
+            frm.ShowDialog(this);
         }
 
         private void Sales_Executed(object sender, CommandExecutedEventArgs e)
         {
-            ShWizards.CasualSaleWizard C = new ShWizards.CasualSaleWizard();
-            SdlDB.OpenForm(C, false);
+            ShWizards.CasualSaleWizard frm = new ShWizards.CasualSaleWizard();
+            SdlDB.OpenForm(frm, false);
         }
 
         /// <summary>
@@ -739,8 +739,8 @@ namespace BrivaRa
         }
         private void Packages_Executed(object sender, CommandExecutedEventArgs e)
         {
-            ShWizards.PackageWizard Q = new ShWizards.PackageWizard();
-            Q.ShowDialog(this);
+            ShWizards.PackageWizard frm = new ShWizards.PackageWizard();
+            frm.ShowDialog(this);
         }
 
         /// <summary>
@@ -748,14 +748,14 @@ namespace BrivaRa
         /// </summary>
         private void AccRates_Executed(object sender, CommandExecutedEventArgs e)
         {
-            ShWizards.RateWizard Q = new ShWizards.RateWizard(true);
-            Q.ShowDialog(this);
+            ShWizards.RateWizard frm = new ShWizards.RateWizard(true);
+            frm.ShowDialog(this);
         }
 
         private void OtherRates_Executed(object sender, CommandExecutedEventArgs e)
         {
-            ShWizards.RateWizard Q = new ShWizards.RateWizard(false);
-            Q.ShowDialog(this);
+            ShWizards.RateWizard frm = new ShWizards.RateWizard(false);
+            frm.ShowDialog(this);
         }
 
         private void CRMSetup_Executed(object sender, CommandExecutedEventArgs e)
@@ -835,8 +835,8 @@ namespace BrivaRa
 
         private void BookVenue_Executed(object sender, CommandExecutedEventArgs e)
         {
-            SulUtils.SulBookAtVenueSearch s = new SulUtils.SulBookAtVenueSearch();
-            s.ShowDialog(this);
+            SulUtils.SulBookAtVenueSearch frm = new SulUtils.SulBookAtVenueSearch();
+            frm.ShowDialog(this);
         }
 
         private void Sync_Executed(object sender, CommandExecutedEventArgs e)
