@@ -56,9 +56,9 @@ namespace BrivaRa
             // visible.
             if (SdlDB.CurrentApp == ShAppTypes.APP_REST)
             {
-                foreach (RibbonTabPage htp in CustomRibbon.TabPages)
-                    if (htp != AccountingRibbonTabPage && htp != SetupRibbonTabPage && htp != LogOffRibbonTabPage && htp != StockControlTabPage)
-                        htp.Visible = false;
+                foreach (RibbonTabPage tabPage in CustomRibbon.TabPages)
+                    if (tabPage != AccountingRibbonTabPage && tabPage != SetupRibbonTabPage && tabPage != LogOffRibbonTabPage && tabPage != StockControlTabPage)
+                        tabPage.Visible = false;
             }
         }
 
