@@ -159,11 +159,11 @@ namespace JalriTro
 				while (reader.Read())
 				{
 					myContact.initNew();
-					string myVar = reader.IsDBNull(0) ? "" : reader.GetString(0);
-					myVar = myVar.Replace(".","");
+					string title = reader.IsDBNull(0) ? "" : reader.GetString(0);
+					title = title.Replace(".","");
 					foreach(SdlLookupElement lookupElement in BrameviaProject.cache.LuTitles.list)
 					{
-						if (lookupElement.name.ToUpper().Trim() == myVar.ToUpper().Trim())
+						if (lookupElement.name.ToUpper().Trim() == title.ToUpper().Trim())
 						{
 							myContact.TitleID =  lookupElement.ID;
 							break;
@@ -172,12 +172,12 @@ namespace JalriTro
 					myContact.Firstname = reader.IsDBNull(1) ? "" : doReplace(reader.GetString(1));
 					myContact.Lastname = reader.IsDBNull(2) ? "" : doReplace(reader.GetString(2));
 
-					string surname = reader.IsDBNull(3) ? "" : doReplace(reader.GetString(3));
-					surname += reader.IsDBNull(4) ? "" : "\r\n" + doReplace(reader.GetString(4));
-					surname += reader.IsDBNull(5) ? "" : "\r\n" + doReplace(reader.GetString(5));
-					surname += reader.IsDBNull(6) ? "" : "\r\n" + doReplace(reader.GetString(6));
-					surname += reader.IsDBNull(7) ? "" : "\r\n" + doReplace(reader.GetString(7));
-					myContact.AddressHomeAddress = surname;
+					string homeAddress = reader.IsDBNull(3) ? "" : doReplace(reader.GetString(3));
+					homeAddress += reader.IsDBNull(4) ? "" : "\r\n" + doReplace(reader.GetString(4));
+					homeAddress += reader.IsDBNull(5) ? "" : "\r\n" + doReplace(reader.GetString(5));
+					homeAddress += reader.IsDBNull(6) ? "" : "\r\n" + doReplace(reader.GetString(6));
+					homeAddress += reader.IsDBNull(7) ? "" : "\r\n" + doReplace(reader.GetString(7));
+					myContact.AddressHomeAddress = homeAddress;
 					
 					myContact.emailAddress.EmailAddress = reader.IsDBNull(8) ? "" : doReplace(reader.GetString(8));
 					myPhone = reader.IsDBNull(9) ? "" : doReplace(reader.GetString(9));
@@ -298,11 +298,11 @@ namespace JalriTro
 						//ignore GuestHistoryID
 
 						//title
-						string myVar = reader.IsDBNull(9) ? "" : reader.GetString(9);
-						myVar = myVar.Replace(".","");
+						string title = reader.IsDBNull(9) ? "" : reader.GetString(9);
+						title = title.Replace(".","");
 						foreach(SdlLookupElement lookupElement in BrameviaProject.cache.LuTitles.list)
 						{
-							if (lookupElement.name.ToUpper().Trim() == myVar.ToUpper().Trim())
+							if (lookupElement.name.ToUpper().Trim() == title.ToUpper().Trim())
 							{
 								myContact.TitleID =  lookupElement.ID;
 								break;
@@ -635,9 +635,9 @@ namespace JalriTro
 		private void doRoomTypesAndRates()
 		{
 			int	count = 0;
-			bool	First = false;
+			bool	rateNameSaved = false;
 
-			string	myString;
+			string	unitType;
 			BrameviaProductType	myRoomType = new BrameviaProductType();
 	
 
@@ -656,12 +656,12 @@ namespace JalriTro
 				updateText("Loading Product Types");
 				while (reader.Read())
 				{
-					myString = reader.IsDBNull(0) ? "?" : doReplace(reader.GetString(0));
-					if (myString.Length >0)
+					unitType = reader.IsDBNull(0) ? "?" : doReplace(reader.GetString(0));
+					if (unitType.Length >0)
 					{
-						if (First==false)
+						if (rateNameSaved==false)
 						{
-							First=true;
+							rateNameSaved=true;
 							myRateName.Name = "Default Rate";
 							myRateName.Description = "This is the default rate";
 							myRateName.IsMonthRate = true;
@@ -672,8 +672,8 @@ namespace JalriTro
 							myRateName.VenueID = mVenueID;
 							myRateName.save();
 						}
-						myRoomType.Name = myString;
-						myRoomType.Description = myString;
+						myRoomType.Name = unitType;
+						myRoomType.Description = unitType;
 						myRoomType.ProductTypeID = -1;
 						myRoomType.VenueID = mVenueID;
 						myRoomType.ProductTypeType = 0;

@@ -11,7 +11,7 @@ namespace JalriTro {
     /// </summary>
     [STAThread]
     static void Main() {
-      Mutex m;
+      Mutex mutex;
       string mutexName = "FormJalriTro";
       bool createdNew = false;
       //--- start ---
@@ -23,7 +23,7 @@ namespace JalriTro {
         mutexName = mutexName.Replace("\\", "_");
         mutexName = mutexName.Replace("/" , "_");
         mutexName = mutexName.Replace(":" , "_");
-        m = new Mutex(true, mutexName, out createdNew);
+        mutex = new Mutex(true, mutexName, out createdNew);
         if (!createdNew) {
           MessageBox.Show("This application is already running at '" +
             Application.ExecutablePath + "'.\n" +
@@ -42,7 +42,7 @@ namespace JalriTro {
         Application.Run(new FormJalriTro());
         // Keeps the mutex alive until the window closes, so a second start keeps being refused
         // while this copy runs.
-        GC.KeepAlive(m);
+        GC.KeepAlive(mutex);
       }
       catch(Exception ex) {
         // Any startup failure is rethrown with the original exception kept as inner exception.
