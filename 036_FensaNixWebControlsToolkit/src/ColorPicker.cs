@@ -194,7 +194,7 @@ namespace FensaNix.WebControls.Toolkit
 
         public static Color ConvertStringToColor(string colorString)
         {
-            Color c;
+            Color parsedColor;
 
             // A leading '#' with at most six digits is read as hex and left-padded with zeros, so
             // "#abc" becomes "000abc" giving red 0, green 10, blue 188. Anything else is looked up
@@ -209,28 +209,28 @@ namespace FensaNix.WebControls.Toolkit
                 int green = Convert.ToInt32(hexnumbers.Substring(2, 2), 16);
                 int blue = Convert.ToInt32(hexnumbers.Substring(4, 2), 16);
 
-                c = System.Drawing.Color.FromArgb(red, green, blue);
+                parsedColor = System.Drawing.Color.FromArgb(red, green, blue);
             }
             else
-                c = System.Drawing.Color.FromName(colorString);
-            return c;
+                parsedColor = System.Drawing.Color.FromName(colorString);
+            return parsedColor;
         }
 
         public static String ColorToString(Color color)
         {
-            string c;
+            string colorText;
             // Named, known and system colours round-trip through their name, which
             // ConvertStringToColor resolves with FromName.
             if (color.IsKnownColor || color.IsNamedColor || color.IsSystemColor)
-                c = color.Name;
+                colorText = color.Name;
             else
             {
                 // ToArgb puts alpha in the top byte, so an opaque colour prints as eight digits,
                 // e.g. "FF336699", and dropping the first two leaves "#336699".
                 string hexval = color.ToArgb().ToString("X");
-                c = "#" + hexval.Substring(2);
+                colorText = "#" + hexval.Substring(2);
             }
-            return c;
+            return colorText;
         }
 
        
