@@ -97,33 +97,33 @@ namespace IXVIZO.Forms
 
                 // remove need for filter if admin
                 if (userAreas != null)
-                foreach (User.UserAreasStruct us in userAreas)
+                foreach (User.UserAreasStruct userArea in userAreas)
                 {
-                    if (us.SupportAreaID == 81004 ) //Sen Admin
+                    if (userArea.SupportAreaID == 81004 ) //Sen Admin
                     {
                         filterAreas = false;
                         break;
                     }
                 }
 
-                foreach (SupportArea sa in SupportAreas.mSupportAreas)
+                foreach (SupportArea area in SupportAreas.mSupportAreas)
                 {
                     if ( filterAreas )
                     {
-                        foreach( User.UserAreasStruct us in userAreas )
+                        foreach( User.UserAreasStruct userArea in userAreas )
                         {
-                            if (us.SupportAreaID == sa.SupportAreaID )
+                            if (userArea.SupportAreaID == area.SupportAreaID )
                             {
-                                ListViewItem item = new ListViewItem( sa.Name );
-                                item.Tag = sa.SupportAreaID;
+                                ListViewItem item = new ListViewItem( area.Name );
+                                item.Tag = area.SupportAreaID;
                                 AreaListView.Items.Add(item);
                             }
                         }
                      }
                     else 
                     {
-                        ListViewItem item = new ListViewItem( sa.Name );
-                        item.Tag = sa.SupportAreaID;
+                        ListViewItem item = new ListViewItem( area.Name );
+                        item.Tag = area.SupportAreaID;
                         AreaListView.Items.Add(item);
                     }
                 }
@@ -138,10 +138,10 @@ namespace IXVIZO.Forms
 
             if (Products.mProducts != null)
             {
-                foreach (Product p in Products.mProducts)
+                foreach (Product product in Products.mProducts)
                 {
-                    ListViewItem item = new ListViewItem(p.ProductCode);
-                    item.Tag = p.ProductCode;
+                    ListViewItem item = new ListViewItem(product.ProductCode);
+                    item.Tag = product.ProductCode;
                     ProductListView.Items.Add(item);
                 }
             }
@@ -168,15 +168,15 @@ namespace IXVIZO.Forms
             // Disable search button until this is finished
             SearchButton.Enabled = false;
             ListViewItem lvi;
-            int venConVal = -1;
+            int venueStatusID = -1;
 
-            byte[] byteArray = null;
+            byte[] clientsData = null;
             EmailListView.BeginUpdate();
             EmailListView.Items.Clear();
 
-            if (LANBERIX.SearchClients(getWhereStr(), out byteArray))
+            if (LANBERIX.SearchClients(getWhereStr(), out clientsData))
             {
-                MemoryStream ms = new MemoryStream(byteArray);
+                MemoryStream ms = new MemoryStream(clientsData);
                 BinaryFormatter formatter = new BinaryFormatter();
 
                 loadedClients = (Client[])formatter.Deserialize(ms);
@@ -190,17 +190,17 @@ namespace IXVIZO.Forms
                         lvi.SubItems.Add(SupportAreas.getSupportArea(c.SupportAreaID).Name);
                         lvi.SubItems.Add((c.Contacts.Length == 0) ? "" : c.Contacts[0].Email.ToString());
 
-                        VenueStatus vSta = VenueStatuses.getStatus(c.VenueStatusID);
-                        SupportArea vSa = SupportAreas.getSupportArea(c.SupportAreaID);
+                        VenueStatus status = VenueStatuses.getStatus(c.VenueStatusID);
+                        SupportArea area = SupportAreas.getSupportArea(c.SupportAreaID);
                         Users.getUser(c.ResponsibleUserID);
 
-                        lvi.SubItems.Add((vSta != null) ? vSta.Name : "");
+                        lvi.SubItems.Add((status != null) ? status.Name : "");
 
-                        venConVal = Convert.ToInt32(c.VenueStatusID);
+                        venueStatusID = c.VenueStatusID;
 
-                        lvi.SubItems.Add((vSa != null) ? vSa.Name : "");
+                        lvi.SubItems.Add((area != null) ? area.Name : "");
                         lvi.Tag = c.ClientID;
-                        switch (venConVal)
+                        switch (venueStatusID)
                         {
                             case (int)VenueStatus.VenueStatusTypes.Active:
                                 lvi.BackColor = System.Drawing.Color.FromArgb(128, 255, 128);
@@ -425,8 +425,8 @@ namespace IXVIZO.Forms
                         bool EmailCorrect = true;
                         try
                         {
-                            MailAddress ema = new MailAddress(item.SubItems[2].Text);
-                            EmailCorrect = ema.Address == item.SubItems[2].Text;
+                            MailAddress address = new MailAddress(item.SubItems[2].Text);
+                            EmailCorrect = address.Address == item.SubItems[2].Text;
                         }
                         catch
                         {
@@ -454,8 +454,8 @@ namespace IXVIZO.Forms
 
                             string BodyEmailText = EmailBodyRichTextBox.Text;
 
-                            MapiEmail me = new MapiEmail();
-                            me.sendClient(SubjectTextBox.Text, BodyEmailText, recEmail, null, null, Attachmentfile);
+                            MapiEmail mapiEmail = new MapiEmail();
+                            mapiEmail.sendClient(SubjectTextBox.Text, BodyEmailText, recEmail, null, null, Attachmentfile);
                         }
                         catch (Exception)
                         {
@@ -469,12 +469,12 @@ namespace IXVIZO.Forms
                     {
                         if (item.Checked == true && item.SubItems[2].Text != "" && item.SubItems[2].Text != ".")
                         {
-                            byte[] byteArray2 = null;
-                            string checkTest = "";
+                            byte[] clientsData = null;
+                            string lastEmail = "";
 
-                            if (LANBERIX.SearchClients(getWhereStr(), out byteArray2))
+                            if (LANBERIX.SearchClients(getWhereStr(), out clientsData))
                             {
-                                MemoryStream ms = new MemoryStream(byteArray2);
+                                MemoryStream ms = new MemoryStream(clientsData);
                                 BinaryFormatter formatter = new BinaryFormatter();
 
                                 loadedClients = (Client[])formatter.Deserialize(ms);
@@ -486,9 +486,9 @@ namespace IXVIZO.Forms
                                     {
                                         for (int i = 0; i < c.Contacts.Length; i++)
                                         {
-                                            if (item.SubItems[2].Text == c.Contacts[0].Email.ToString() && c.Contacts[i].Email.ToString() != checkTest && c.Contacts[i].Email.ToString() != "" && c.Contacts[i].Email.ToString() != ".")
+                                            if (item.SubItems[2].Text == c.Contacts[0].Email.ToString() && c.Contacts[i].Email.ToString() != lastEmail && c.Contacts[i].Email.ToString() != "" && c.Contacts[i].Email.ToString() != ".")
                                             {
-                                                checkTest = c.Contacts[i].Email.ToString();
+                                                lastEmail = c.Contacts[i].Email.ToString();
 
                                                 try
                                                 {
@@ -506,8 +506,8 @@ namespace IXVIZO.Forms
 
                                                     string BodyEmailText = EmailBodyRichTextBox.Text;
 
-                                                    MapiEmail me = new MapiEmail();
-                                                    me.sendClient(SubjectTextBox.Text, BodyEmailText, recEmail, null, null, Attachmentfile);
+                                                    MapiEmail mapiEmail = new MapiEmail();
+                                                    mapiEmail.sendClient(SubjectTextBox.Text, BodyEmailText, recEmail, null, null, Attachmentfile);
                                                 }
                                                 catch (Exception)
                                                 {
@@ -554,25 +554,25 @@ namespace IXVIZO.Forms
             DialogResult ans = MessageBox.Show(this, "Do you want to export all contacts email addresses ?", "Lordalia", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
 
             int rownum = 1;
-            ExcelExport ex = null;
+            ExcelExport export = null;
 
             if (EmailListView.Items.Count > 0)
             {
                 this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
-                ex = new ExcelExport("Venues Emails");
+                export = new ExcelExport("Venues Emails");
 
-                rownum = ex.setHeader();
+                rownum = export.setHeader();
 
-                ex.setColWidth(1, 30);
-                ex.setColWidth(2, 20);
-                ex.setColWidth(3, 25);
-                ex.setColWidth(4, 35);
+                export.setColWidth(1, 30);
+                export.setColWidth(2, 20);
+                export.setColWidth(3, 25);
+                export.setColWidth(4, 35);
 
-                ex.setCellValue(rownum, 1, "Client Name");   //1
-                ex.setCellValue(rownum, 2, "Area");			//2
-                ex.setCellValue(rownum, 3, "Name & Surname");			//3
-                ex.setCellValue(rownum, 4, "Emails");		//4
-                ex.setRowFontBold(rownum++);
+                export.setCellValue(rownum, 1, "Client Name");   //1
+                export.setCellValue(rownum, 2, "Area");			//2
+                export.setCellValue(rownum, 3, "Name & Surname");			//3
+                export.setCellValue(rownum, 4, "Emails");		//4
+                export.setRowFontBold(rownum++);
 
                 if (ans != DialogResult.Yes)
                 {
@@ -580,12 +580,12 @@ namespace IXVIZO.Forms
                     {
                         if (item.Checked == true && item.SubItems[2].Text != "" && item.SubItems[2].Text != ".")
                         {
-                            byte[] byteArray2 = null;
-                            string checkTest = "";
+                            byte[] clientsData = null;
+                            string lastEmail = "";
 
-                            if (LANBERIX.SearchClients(getWhereStr(), out byteArray2))
+                            if (LANBERIX.SearchClients(getWhereStr(), out clientsData))
                             {
-                                MemoryStream ms = new MemoryStream(byteArray2);
+                                MemoryStream ms = new MemoryStream(clientsData);
                                 BinaryFormatter formatter = new BinaryFormatter();
 
                                 loadedClients = (Client[])formatter.Deserialize(ms);
@@ -595,14 +595,14 @@ namespace IXVIZO.Forms
                                 {
                                     foreach (Client c in loadedClients)
                                     {
-                                        if (c.Contacts.Length > 0 && item.SubItems[2].Text == c.Contacts[0].Email.ToString() && c.Contacts[0].Email.ToString() != checkTest && c.Contacts[0].Email.ToString() != "" && c.Contacts[0].Email.ToString() != ".")
+                                        if (c.Contacts.Length > 0 && item.SubItems[2].Text == c.Contacts[0].Email.ToString() && c.Contacts[0].Email.ToString() != lastEmail && c.Contacts[0].Email.ToString() != "" && c.Contacts[0].Email.ToString() != ".")
                                         {
-                                            checkTest = c.Contacts[0].Email.ToString();
+                                            lastEmail = c.Contacts[0].Email.ToString();
 
-                                            ex.setCellValue(rownum, 1, c.Name);
-                                            ex.setCellValue(rownum, 2, SupportAreas.getSupportArea(c.SupportAreaID).Name);
-                                            ex.setCellValue(rownum, 3, c.Contacts[0].FirstName.ToString()+" "+ c.Contacts[0].LastName.ToString());
-                                            ex.setCellValue(rownum++, 4, c.Contacts[0].Email.ToString());
+                                            export.setCellValue(rownum, 1, c.Name);
+                                            export.setCellValue(rownum, 2, SupportAreas.getSupportArea(c.SupportAreaID).Name);
+                                            export.setCellValue(rownum, 3, c.Contacts[0].FirstName.ToString()+" "+ c.Contacts[0].LastName.ToString());
+                                            export.setCellValue(rownum++, 4, c.Contacts[0].Email.ToString());
                                         }
                                     }
                                 }
@@ -616,12 +616,12 @@ namespace IXVIZO.Forms
                     {
                         if (item.Checked == true && item.SubItems[2].Text != "" && item.SubItems[2].Text != ".")
                         {
-                            byte[] byteArray2 = null;
-                            string checkTest = "";
+                            byte[] clientsData = null;
+                            string lastEmail = "";
 
-                            if (LANBERIX.SearchClients(getWhereStr(), out byteArray2))
+                            if (LANBERIX.SearchClients(getWhereStr(), out clientsData))
                             {
-                                MemoryStream ms = new MemoryStream(byteArray2);
+                                MemoryStream ms = new MemoryStream(clientsData);
                                 BinaryFormatter formatter = new BinaryFormatter();
                                 loadedClients = (Client[])formatter.Deserialize(ms);
                                 ms.Close();
@@ -632,14 +632,14 @@ namespace IXVIZO.Forms
                                     {
                                         for (int i = 0; i < c.Contacts.Length; i++)
                                         {
-                                            if (item.SubItems[2].Text == c.Contacts[0].Email.ToString() && c.Contacts[i].Email.ToString() != checkTest && c.Contacts[i].Email.ToString() != "" && c.Contacts[i].Email.ToString() != ".")
+                                            if (item.SubItems[2].Text == c.Contacts[0].Email.ToString() && c.Contacts[i].Email.ToString() != lastEmail && c.Contacts[i].Email.ToString() != "" && c.Contacts[i].Email.ToString() != ".")
                                             {
-                                                checkTest = c.Contacts[i].Email.ToString();
+                                                lastEmail = c.Contacts[i].Email.ToString();
 
-                                                ex.setCellValue(rownum, 1, c.Name);
-                                                ex.setCellValue(rownum, 2, SupportAreas.getSupportArea(c.SupportAreaID).Name);
-                                                ex.setCellValue(rownum, 3, c.Contacts[i].FirstName.ToString() + " " + c.Contacts[i].LastName.ToString());
-                                                ex.setCellValue(rownum++, 4, c.Contacts[i].Email.ToString());
+                                                export.setCellValue(rownum, 1, c.Name);
+                                                export.setCellValue(rownum, 2, SupportAreas.getSupportArea(c.SupportAreaID).Name);
+                                                export.setCellValue(rownum, 3, c.Contacts[i].FirstName.ToString() + " " + c.Contacts[i].LastName.ToString());
+                                                export.setCellValue(rownum++, 4, c.Contacts[i].Email.ToString());
                                             }
                                         }
 
@@ -650,8 +650,8 @@ namespace IXVIZO.Forms
                     }
                 }
 
-                ex.setPageOrientation(true);
-                ex.showExcel();
+                export.setPageOrientation(true);
+                export.showExcel();
                 this.Cursor = System.Windows.Forms.Cursors.Default;
             }
         }
@@ -674,10 +674,10 @@ namespace IXVIZO.Forms
         private void EmailListView_DoubleClick(object sender, EventArgs e)
         {
             ListViewItem lvi = EmailListView.SelectedItems[0];
-            ClientForm cf = new ClientForm( LANBERIX.GetClientID( lvi.SubItems[ 0 ].Text ) );
-            if( cf.DialogResult != DialogResult.Abort )
+            ClientForm clientForm = new ClientForm( LANBERIX.GetClientID( lvi.SubItems[ 0 ].Text ) );
+            if( clientForm.DialogResult != DialogResult.Abort )
             {
-                cf.Show( this );
+                clientForm.Show( this );
             }
         }
         #endregion List View Events
