@@ -178,22 +178,22 @@ namespace IXVIZO.Forms
 			this.SuppPersonNameComboBox.EndUpdate();
 
 			if (SuppPersonNameComboBox.SelectedItem != null) {
-				ComboStruct P = (ComboStruct)this.SuppPersonNameComboBox.SelectedItem;
-				this.SuppPersonTelTextBox.Text = LanteLio.User.getUserTel(P.mID);
-				this.SuppPersonEmailTextBox.Text = LanteLio.User.getUserEmail(P.mID);
-				this.agentstatusBox.Text = LanteLio.User.getStatus(P.mID);
+				ComboStruct lPerson = (ComboStruct)this.SuppPersonNameComboBox.SelectedItem;
+				this.SuppPersonTelTextBox.Text = LanteLio.User.getUserTel(lPerson.mID);
+				this.SuppPersonEmailTextBox.Text = LanteLio.User.getUserEmail(lPerson.mID);
+				this.agentstatusBox.Text = LanteLio.User.getStatus(lPerson.mID);
 
 				if (this.agentstatusBox.Text == "Available") {
 					// Works out to RGB 0, 255, 0, which is plain green.
 					this.agentstatusBox.BackColor = Color.FromArgb(255 - 255, 255, 255 - 255);
 				}
 
-				this.notesBox.Text = LanteLio.User.getNotes(P.mID);
+				this.notesBox.Text = LanteLio.User.getNotes(lPerson.mID);
 
 				// "/" in a custom format is replaced by the current culture's date separator, so
 				// the order is always day, month, four-digit year, but the separator can vary.
 				string lformat = "dd/MM/yyyy";
-				DateTime lDate = LanteLio.User.getStatusDate(P.mID);
+				DateTime lDate = LanteLio.User.getStatusDate(lPerson.mID);
 				this.agentstatusdateBox.Text = lDate.ToString(lformat);
 			}
 		}

@@ -53,23 +53,23 @@ namespace IXVIZO.Forms
 
         private void packAllUsers()
         {
-            User c = new User();
+            User entry = new User();
             comboBoxUsername.BeginUpdate();
             comboBoxUsername.Items.Clear();
-            c.UserID = -1;
-            c.Username = "<All Users>";
-            comboBoxUsername.Items.Add(c);
+            entry.UserID = -1;
+            entry.Username = "<All Users>";
+            comboBoxUsername.Items.Add(entry);
 
-            foreach (LanteLio.User d in LanteLio.Users.mUsers)
+            foreach (LanteLio.User user in LanteLio.Users.mUsers)
             {
-                c = new User();
-                c.UserID = d.UserID;
-                c.Username = d.getDisplayName();
+                entry = new User();
+                entry.UserID = user.UserID;
+                entry.Username = user.getDisplayName();
 
-                comboBoxUsername.Items.Add(c);
+                comboBoxUsername.Items.Add(entry);
 
-                if (d.UserID == LanteLio.DBCommands.ActiveUserID)
-                    comboBoxUsername.SelectedItem = c;
+                if (user.UserID == LanteLio.DBCommands.ActiveUserID)
+                    comboBoxUsername.SelectedItem = entry;
             }
 
             comboBoxUsername.EndUpdate();
@@ -100,11 +100,11 @@ namespace IXVIZO.Forms
         {
             buttonSearch.Enabled = false;
 
-            User u = new User();
-            u.UserID = -1;
-            u.Username = "Unspecified";
+            User user = new User();
+            user.UserID = -1;
+            user.Username = "Unspecified";
             if (comboBoxUsername.SelectedItem != null)
-                u = (User)comboBoxUsername.SelectedItem;
+                user = (User)comboBoxUsername.SelectedItem;
 
             string sql = "";
 
@@ -113,11 +113,11 @@ namespace IXVIZO.Forms
             else
                 sql += " WHERE Tickets.ClientID=" + mClientID.ToString();
 
-            if (u.UserID <= 0)
+            if (user.UserID <= 0)
                 sql += " AND Tickets.Responsible_UserID IS NOT NULL";
             else
             {
-                sql += " AND Tickets.Responsible_UserID=" + u.UserID.ToString();
+                sql += " AND Tickets.Responsible_UserID=" + user.UserID.ToString();
 
                 if (IncludeCreatedByCheckBox.Checked)
                     sql += " AND CreatedUserID=" + DBCommands.ActiveUserID.ToString();
@@ -313,8 +313,8 @@ namespace IXVIZO.Forms
 
         private void openTicket(int ticketID)
         {
-            TicketForm f = new TicketForm(ticketID, mClientID);
-            f.Show(this);
+            TicketForm form = new TicketForm(ticketID, mClientID);
+            form.Show(this);
         }
 
         private int getTicketID()
