@@ -249,44 +249,44 @@ namespace IXVIZO.Forms
                     item.SubItems.Add(LanteLio.Users.getUser(tickets[i].CreatedUserID) != null ? LanteLio.Users.getUser(tickets[i].CreatedUserID).getDisplayName() : "");
                     item.SubItems.Add(tickets[i].DateCreated.ToString("yyyy-MM-dd"));
 
-                    if (tickets[i].TicketStatusID == 5 && tickets[i].DateClosed > new DateTime(2000, 1, 1))
+                    if (tickets[i].TicketStatusID == (int)TicketStatus.Closed && tickets[i].DateClosed > new DateTime(2000, 1, 1))
                         item.SubItems.Add(tickets[i].DateClosed.ToString("yyyy-MM-dd"));
                     else
                         item.SubItems.Add("");
 
                     switch (tickets[i].TicketStatusID)
                     {
-                        case 5: item.BackColor = Color.FromArgb(150, 214, 66);   //Closed		
+                        case (int)TicketStatus.Closed: item.BackColor = Color.FromArgb(150, 214, 66);   //Closed		
                             break;
-                        case 6: item.BackColor = Color.CornflowerBlue;           //Enhancement			
+                        case (int)TicketStatus.Enhancement: item.BackColor = Color.CornflowerBlue;           //Enhancement			
                             item.ForeColor = Color.White;
                             break;
-                        case 4: item.BackColor = Color.LightSeaGreen;            //In Progress		
+                        case (int)TicketStatus.In_Progress: item.BackColor = Color.LightSeaGreen;            //In Progress		
                             break;
-                        case 1: item.BackColor = Color.FromArgb(233, 22, 29);    //Open	
+                        case (int)TicketStatus.Open: item.BackColor = Color.FromArgb(233, 22, 29);    //Open	
                             item.ForeColor = Color.White;
                             break;
-                        case 3: item.BackColor = Color.DeepSkyBlue;              //ReAssigned		
+                        case (int)TicketStatus.Re_Assigned: item.BackColor = Color.DeepSkyBlue;              //ReAssigned		
                             break;
-                        case 2: item.BackColor = Color.FromArgb(128, 255, 255);  //Waiting for Clients
+                        case (int)TicketStatus.Waiting_For_Client: item.BackColor = Color.FromArgb(128, 255, 255);  //Waiting for Clients
                             break;
-                        case 7: item.BackColor = Color.DarkSlateGray;            //Bug	
+                        case (int)TicketStatus.Bug: item.BackColor = Color.DarkSlateGray;            //Bug	
                             item.ForeColor = Color.White;
                             break;
-                        case 8: item.BackColor = Color.FromArgb(247, 150, 70);   //Installation
+                        case (int)TicketStatus.Installation: item.BackColor = Color.FromArgb(247, 150, 70);   //Installation
                             break;
-                        case 9: item.BackColor = Color.FromArgb(128, 100, 162);  //Integration
+                        case (int)TicketStatus.Integration: item.BackColor = Color.FromArgb(128, 100, 162);  //Integration
                             item.ForeColor = Color.White;
                             break;
-                        case 10: item.BackColor = Color.FromArgb(255, 51, 255);   //Account Management
+                        case (int)TicketStatus.Accountancy_Management: item.BackColor = Color.FromArgb(255, 51, 255);   //Account Management
                             item.ForeColor = Color.Black;
                             break;
-                        case 11: item.BackColor = Color.RosyBrown;   // Waiting for IT
+                        case (int)TicketStatus.Waiting_For_IT: item.BackColor = Color.RosyBrown;   // Waiting for IT
                             item.ForeColor = Color.Black;
                             break;
                     }
 
-                    if (tickets[i].HasReminderDate && tickets[i].TicketStatusID != 5)
+                    if (tickets[i].HasReminderDate && tickets[i].TicketStatusID != (int)TicketStatus.Closed)
                     {
                         if (tickets[i].ReminderDate.Date <= DateTime.Today)
                             item.Font = boldFont;
