@@ -269,19 +269,19 @@ namespace IXVIZO.Forms
                 bool first = true;
 
                 cWhereStr += " AND (";
-                string pos="";
+                string productFilter="";
                 foreach (ListViewItem item in ProductListView.CheckedItems)
                 {
                     if (first)
                     {
                         if (item.Text == "POS" || item.Text.Contains("POSI"))
                         {
-                            pos += getCorrectPOS(item.Text);
+                            productFilter += getCorrectPOS(item.Text);
                             first = false;
                         }
                         else
                         {
-                            pos += "Products LIKE '%" + Convert.ToString(item.Tag).Replace("'", "''") + "%'";
+                            productFilter += "Products LIKE '%" + Convert.ToString(item.Tag).Replace("'", "''") + "%'";
                             first = false;
                         }
                     }
@@ -289,15 +289,15 @@ namespace IXVIZO.Forms
                     {
                         if (item.Text == "POS" || item.Text.Contains("POSI"))
                         {
-                            pos += "OR " + getCorrectPOS(item.Text);
+                            productFilter += "OR " + getCorrectPOS(item.Text);
                         }
                         else
                         {
-                            pos += " OR Products LIKE '%" + Convert.ToString(item.Tag).Replace("'", "''") + "%'";
+                            productFilter += " OR Products LIKE '%" + Convert.ToString(item.Tag).Replace("'", "''") + "%'";
                         }
                     }
                 }
-                cWhereStr += pos + ")";
+                cWhereStr += productFilter + ")";
             }
 
             cWhereStr += getStatusFilter();
