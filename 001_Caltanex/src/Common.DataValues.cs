@@ -153,21 +153,21 @@ namespace Caltanex
             // As a last step both values are compared as strings, with byte arrays read as UTF-16,
             // so 5 and "5" match, and null or DBNull against "" does not, since null is not equal
             // to an empty string.
-            string str1 = null;
-            string str2 = null;
+            string value1Text = null;
+            string value2Text = null;
             if ((Value1 != System.DBNull.Value) && (Value1 != null))
                 if (Value1 is byte[])
-                    str1 = System.Text.Encoding.Unicode.GetString((byte[])Value1);
+                    value1Text = System.Text.Encoding.Unicode.GetString((byte[])Value1);
                 else
-                    str1 = Value1.ToString();
+                    value1Text = Value1.ToString();
 
             if ((Value2 != System.DBNull.Value) && (Value2 != null))
                 if (Value2 is byte[])
-                    str2 = System.Text.Encoding.Unicode.GetString((byte[])Value2);
+                    value2Text = System.Text.Encoding.Unicode.GetString((byte[])Value2);
                 else
-                    str2 = Value2.ToString();
+                    value2Text = Value2.ToString();
 
-            if (str1 == str2)
+            if (value1Text == value2Text)
                 return true;
             else
                 return false;

@@ -12,9 +12,9 @@ namespace Caltanex
 	    public static string TranslatePhoneNumber(string PhoneNumber)
 		{
 
-			byte[] tempRetVal = null;
+			byte[] translateBuffer = null;
             LineTranslateOutput TranslateData = new LineTranslateOutput();
-            LineErrReturn retVal = GetTranslateAddress(PhoneNumber, ref TranslateData, ref tempRetVal);
+            LineErrReturn retVal = GetTranslateAddress(PhoneNumber, ref TranslateData, ref translateBuffer);
 		    Console.WriteLine(retVal);
 
             if (retVal != LineErrReturn.SUCCESS)
@@ -24,7 +24,7 @@ namespace Caltanex
 
             // Only the dialable string is decoded, at the offset and size the header gives, up to
             // its terminator. lineTranslateAddress is the ANSI entry point, so the text is ANSI.
-            PhoneNumber = (String)System.Text.Encoding.Default.GetString(tempRetVal, (int)TranslateData.dwDialableStringOffset, (int)TranslateData.dwDialableStringSize);
+            PhoneNumber = (String)System.Text.Encoding.Default.GetString(translateBuffer, (int)TranslateData.dwDialableStringOffset, (int)TranslateData.dwDialableStringSize);
             int endIndex = PhoneNumber.IndexOf('\0');
             if (endIndex >= 0)
                 PhoneNumber = PhoneNumber.Substring(0, endIndex);

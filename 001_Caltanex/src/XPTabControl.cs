@@ -241,24 +241,24 @@ namespace Caltanex
 				}
 				if (this.ReturnForwardArrowRect().Contains(e.X, e.Y))
 				{
-					// num is the total length of all tabs along the tab strip: widths for Top and
+					// tabsLength is the total length of all tabs along the tab strip: widths for Top and
 					// Bottom, heights for Left and Right.
-					int num = 0;
+					int tabsLength = 0;
 					for (int i = 0; i < this.pTabPages.Count; i++)
 					{
 						if (this.pAlignment == TabAlignment.Top || this.pAlignment == TabAlignment.Bottom)
 						{
-							num += this.pTabRects[i].Width;
+							tabsLength += this.pTabRects[i].Width;
 						}
 						else
 						{
-							num += this.pTabRects[i].Height;
+							tabsLength += this.pTabRects[i].Height;
 						}
 					}
 					// Scrolling forward is allowed only while the end of the strip still reaches
 					// past the back arrow. For example, with tabs totalling 400 px, an offset of
 					// -60 and the back arrow at x=268, 340 > 268, so the offset moves to -90.
-					if ((((this.pAlignment == TabAlignment.Top || this.pAlignment == TabAlignment.Bottom) & ((num + this.pTabOffset) > this.ReturnBackArrowRect().X)) || ((this.pAlignment == TabAlignment.Left || this.pAlignment == TabAlignment.Right) & ((num + this.pTabOffset) > this.ReturnBackArrowRect().Y))))
+					if ((((this.pAlignment == TabAlignment.Top || this.pAlignment == TabAlignment.Bottom) & ((tabsLength + this.pTabOffset) > this.ReturnBackArrowRect().X)) || ((this.pAlignment == TabAlignment.Left || this.pAlignment == TabAlignment.Right) & ((tabsLength + this.pTabOffset) > this.ReturnBackArrowRect().Y))))
 					{
 						this.pTabOffset -= 30;
 						this.CalculateTabs();
@@ -368,22 +368,22 @@ namespace Caltanex
 			// Layout is suspended so that hiding and showing pages does not trigger a
 			// recalculation for each page.
 			base.SuspendLayout();
-			int num = this.pSelectedIndex;
-			if(num < 0)
+			int visibleIndex = this.pSelectedIndex;
+			if(visibleIndex < 0)
 			{
-				num = 0;
+				visibleIndex = 0;
 			}
 			for (int i = 0; i < this.pTabPages.Count; i++)
 			{
-				if (i != num)
+				if (i != visibleIndex)
 				{
 					this.pTabPages[i].Visible = false;
 				}
 			}
 			// With no pages, nothing is shown. The check keeps index 0 from going out of range.
-			if(num < this.pTabPages.Count)
+			if(visibleIndex < this.pTabPages.Count)
 			{
-				this.pTabPages[num].Visible = true;
+				this.pTabPages[visibleIndex].Visible = true;
 			}
 			base.ResumeLayout();
 		}
