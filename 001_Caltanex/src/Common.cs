@@ -24,7 +24,7 @@ namespace Caltanex
 
             // Only the dialable string is decoded, at the offset and size the header gives, up to
             // its terminator. lineTranslateAddress is the ANSI entry point, so the text is ANSI.
-            PhoneNumber = (String)System.Text.Encoding.Default.GetString(translateBuffer, (int)TranslateData.dwDialableStringOffset, (int)TranslateData.dwDialableStringSize);
+            PhoneNumber = System.Text.Encoding.Default.GetString(translateBuffer, (int)TranslateData.dwDialableStringOffset, (int)TranslateData.dwDialableStringSize);
             int endIndex = PhoneNumber.IndexOf('\0');
             if (endIndex >= 0)
                 PhoneNumber = PhoneNumber.Substring(0, endIndex);
