@@ -301,12 +301,12 @@ namespace Caltanex {
 			// the row, so edits not yet copied into the row still count as changes.
 			IDictionaryEnumerator enuControls = htControls.GetEnumerator();
 			while(enuControls.MoveNext()) {
-				System.Windows.Forms.Control temp = (Control)enuControls.Key;
+				System.Windows.Forms.Control boundControl = (Control)enuControls.Key;
 				ControlInformation info = (ControlInformation)enuControls.Value;
 				if(info.DataField.ToUpper() == Field.ToUpper()) {
-					System.Type typ = temp.GetType();
+					System.Type typ = boundControl.GetType();
 					PropertyInfo pr = typ.GetProperty(info.ControlProperty);
-					return !Common.CompareValues(pr.GetValue(temp, null), pDT.Rows[0][Field, DataRowVersion.Original]);
+					return !Common.CompareValues(pr.GetValue(boundControl, null), pDT.Rows[0][Field, DataRowVersion.Original]);
 				}
 			}
 			// A field that no control is bound to is reported as unchanged.
@@ -340,31 +340,31 @@ namespace Caltanex {
 				pDT.Rows[0][Field] = Value;
 				IDictionaryEnumerator enuControls = htControls.GetEnumerator();
 				while(enuControls.MoveNext()) {
-					System.Windows.Forms.Control temp = (Control)enuControls.Key;
+					System.Windows.Forms.Control boundControl = (Control)enuControls.Key;
 					ControlInformation info = (ControlInformation)enuControls.Value;
 					if(info.DataField.ToUpper() == Field.ToUpper()) {
-						System.Type typ = temp.GetType();
+						System.Type typ = boundControl.GetType();
 						PropertyInfo pr = typ.GetProperty(info.ControlProperty);
 						// A failed conversion for one control is written to the console and the
 						// remaining controls are still filled.
 						try {
 							if(info.DataField != null && info.DataField != String.Empty && info.ControlProperty != null && info.ControlProperty != String.Empty) {
 								if(pr.PropertyType == typeof(System.String))
-									pr.SetValue(temp, Common.ReturnString(Value), null);
+									pr.SetValue(boundControl, Common.ReturnString(Value), null);
 								else if(pr.PropertyType == typeof(System.Int32))
-									pr.SetValue(temp, Common.ReturnInt(Value), null);
+									pr.SetValue(boundControl, Common.ReturnInt(Value), null);
 								else if(pr.PropertyType == typeof(System.Decimal))
-									pr.SetValue(temp, Common.ReturnDecimal(Value), null);
+									pr.SetValue(boundControl, Common.ReturnDecimal(Value), null);
 								else if(pr.PropertyType == typeof(System.Guid))
-									pr.SetValue(temp, (System.Guid)Value, null);
+									pr.SetValue(boundControl, (System.Guid)Value, null);
 								else if(pr.PropertyType == typeof(System.Boolean))
-									pr.SetValue(temp,Common.ReturnBool(Value),null);
+									pr.SetValue(boundControl,Common.ReturnBool(Value),null);
 								else 
-									pr.SetValue(temp, Value, null);
+									pr.SetValue(boundControl, Value, null);
 							}
 						}
 						catch(Exception err) {
-							Console.WriteLine("There was an error filling in the data. \n" + temp.Name + "\n" + info.DataField + "\n" + pr.PropertyType.ToString() + "\n" + err.Message);
+							Console.WriteLine("There was an error filling in the data. \n" + boundControl.Name + "\n" + info.DataField + "\n" + pr.PropertyType.ToString() + "\n" + err.Message);
 						}
 					}
 				}
@@ -403,25 +403,25 @@ namespace Caltanex {
 					DataRow currow = pDT.Rows[0];
 					IDictionaryEnumerator enuControls = htControls.GetEnumerator();
 					while(enuControls.MoveNext()) {
-						Control temp = (Control)enuControls.Key;
+						Control boundControl = (Control)enuControls.Key;
 						ControlInformation info = (ControlInformation)enuControls.Value;
 						if(info.DataField != null && info.DataField != String.Empty && info.ControlProperty != null && info.ControlProperty != String.Empty) {
-							System.Type typ = temp.GetType();
+							System.Type typ = boundControl.GetType();
 							PropertyInfo pr = typ.GetProperty(info.ControlProperty);
 							// Image properties are always written back as JPEG bytes, even if
 							// unchanged, and the image taken from the control is disposed after
 							// saving.
 							if(pr.PropertyType == typeof(Image)) {
-								Image img = (Image)pr.GetValue(temp, null);
-								MemoryStream str = new MemoryStream();
-								img.Save(str, ImageFormat.Jpeg);
-								byte[] ByteData = str.ToArray();
+								Image img = (Image)pr.GetValue(boundControl, null);
+								MemoryStream imageStream = new MemoryStream();
+								img.Save(imageStream, ImageFormat.Jpeg);
+								byte[] ByteData = imageStream.ToArray();
 								currow[info.DataField] = ByteData;
-								str.Close();
+								imageStream.Close();
 								img.Dispose();
 							}
-							else if(!Common.CompareValues(pr.GetValue(temp, null), currow[info.DataField]))
-								currow[info.DataField] = pr.GetValue(temp, null);
+							else if(!Common.CompareValues(pr.GetValue(boundControl, null), currow[info.DataField]))
+								currow[info.DataField] = pr.GetValue(boundControl, null);
 						}
 					}
 					// Nothing was edited, so no database call is made and the connection is not
@@ -621,11 +621,11 @@ namespace Caltanex {
 											// every conflicting column. Only rows marked
 											// AcceptYours are written with the local value.
 											if(HasConflict && Resolve.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
-												DataTable res = Resolve.GetResults();
+												DataTable resolution = Resolve.GetResults();
 												sb.Length = 0;
 												cmd.CommandText = String.Empty;
 												cmd.Parameters.Clear();
-												foreach(DataRow row in res.Rows)
+												foreach(DataRow row in resolution.Rows)
 													if(Convert.ToBoolean(row["AcceptYours"])) {
 														if(sb.Length == 0)
 															sb.Append(row["FieldName"].ToString() + " = @" + row["FieldName"].ToString());
@@ -729,31 +729,31 @@ namespace Caltanex {
 
 				IDictionaryEnumerator enuControls = htControls.GetEnumerator();
 				while(enuControls.MoveNext()) {
-					Control temp = (Control)enuControls.Key;
+					Control boundControl = (Control)enuControls.Key;
 					ControlInformation info = (ControlInformation)enuControls.Value;
 					// Controls bound to a field are reset to the new row's values so no values
 					// remain from the previously loaded record.
 					if(info.DataField != null && info.DataField != String.Empty) {
-						System.Type typ = temp.GetType();
+						System.Type typ = boundControl.GetType();
 						PropertyInfo pr = typ.GetProperty(info.ControlProperty);
 						try {
 							if(info.DataField != null && info.DataField != String.Empty && info.ControlProperty != null && info.ControlProperty != String.Empty) {
 								if(pr.PropertyType == typeof(System.String))
-									pr.SetValue(temp, Common.ReturnString(cur[info.DataField]), null);
+									pr.SetValue(boundControl, Common.ReturnString(cur[info.DataField]), null);
 								else if(pr.PropertyType == typeof(System.Int32))
-									pr.SetValue(temp, Common.ReturnInt(cur[info.DataField]), null);
+									pr.SetValue(boundControl, Common.ReturnInt(cur[info.DataField]), null);
 								else if(pr.PropertyType == typeof(System.Decimal))
-									pr.SetValue(temp, Common.ReturnDecimal(cur[info.DataField]), null);
+									pr.SetValue(boundControl, Common.ReturnDecimal(cur[info.DataField]), null);
 								else if(pr.PropertyType == typeof(System.Guid))
-									pr.SetValue(temp, (System.Guid)cur[info.DataField], null);
+									pr.SetValue(boundControl, (System.Guid)cur[info.DataField], null);
 								else if(pr.PropertyType == typeof(System.Boolean))
-									pr.SetValue(temp,Common.ReturnBool(cur[info.DataField]),null);
+									pr.SetValue(boundControl,Common.ReturnBool(cur[info.DataField]),null);
 								else 
-									pr.SetValue(temp, cur[info.DataField], null);
+									pr.SetValue(boundControl, cur[info.DataField], null);
 							}
 						}
 						catch(Exception err) {
-							Console.WriteLine("There was an error filling in the data. \n" + temp.Name + "\n" + info.DataField + "\n" + pr.PropertyType.ToString() + "\n" + err.Message);
+							Console.WriteLine("There was an error filling in the data. \n" + boundControl.Name + "\n" + info.DataField + "\n" + pr.PropertyType.ToString() + "\n" + err.Message);
 						}
 					}
 				}
@@ -921,42 +921,42 @@ namespace Caltanex {
 				DataRow cur = pDT.Rows[0];
 				IDictionaryEnumerator enuControls = htControls.GetEnumerator();
 				while(enuControls.MoveNext()) {
-					Control temp = (Control)enuControls.Key;
+					Control boundControl = (Control)enuControls.Key;
 					ControlInformation info = (ControlInformation)enuControls.Value;
-					System.Type typ = temp.GetType();
+					System.Type typ = boundControl.GetType();
 					PropertyInfo pr = typ.GetProperty(info.ControlProperty);
 					try {
 						// Controls missing either DataField or ControlProperty are skipped. One
 						// control failing to convert is logged and does not stop the others.
 						if(info.DataField != null && info.DataField != String.Empty && info.ControlProperty != null && info.ControlProperty != String.Empty) {
 							if(pr.PropertyType == typeof(System.String))
-								pr.SetValue(temp, Common.ReturnString(cur[info.DataField]), null);
+								pr.SetValue(boundControl, Common.ReturnString(cur[info.DataField]), null);
 							else if(pr.PropertyType == typeof(System.Int32))
-								pr.SetValue(temp, Common.ReturnInt(cur[info.DataField]), null);
+								pr.SetValue(boundControl, Common.ReturnInt(cur[info.DataField]), null);
 							else if(pr.PropertyType == typeof(System.Decimal))
-								pr.SetValue(temp, Common.ReturnDecimal(cur[info.DataField]), null);
+								pr.SetValue(boundControl, Common.ReturnDecimal(cur[info.DataField]), null);
 							else if(pr.PropertyType == typeof(System.Guid))
-								pr.SetValue(temp, (System.Guid)cur[info.DataField], null);
+								pr.SetValue(boundControl, (System.Guid)cur[info.DataField], null);
 							else if(pr.PropertyType == typeof(System.Boolean))
-								pr.SetValue(temp,Common.ReturnBool(cur[info.DataField]),null);
+								pr.SetValue(boundControl,Common.ReturnBool(cur[info.DataField]),null);
 							else if(pr.PropertyType == typeof(System.Drawing.Image)) {
 								// Image columns are decoded from the stored bytes, and the stream
 								// is closed once the image has been set on the control.
 								MemoryStream mem = null;
 								try {
 									mem = new MemoryStream((byte[])cur[info.DataField]);
-									pr.SetValue(temp,Image.FromStream(mem),null);
+									pr.SetValue(boundControl,Image.FromStream(mem),null);
 								}
 								finally {
 									mem.Close();
 								}
 							}
 							else 
-								pr.SetValue(temp, cur[info.DataField], null);
+								pr.SetValue(boundControl, cur[info.DataField], null);
 						}
 					}
 					catch(Exception err) {
-						Console.WriteLine("There was an error filling in the data. \n" + temp.Name + "\n" + info.DataField + "\n" + pr.PropertyType.ToString() + "\n" + err.Message);
+						Console.WriteLine("There was an error filling in the data. \n" + boundControl.Name + "\n" + info.DataField + "\n" + pr.PropertyType.ToString() + "\n" + err.Message);
 					}
 				}
 			}
