@@ -319,7 +319,7 @@ namespace Caltanex
 		/// </summary>
 		protected override bool ProcessDialogKey(Keys keyData)
 		{
-			string t = string.Empty;
+			string blanked = string.Empty;
 			int RestoreStart = SelectionStart;
 
 			if (ValidationType == ValidationTypes.Mask)
@@ -378,10 +378,10 @@ namespace Caltanex
 						for (int i = SelectionStart; i < (SelectionStart + SelectionLength) && i < Mask.Length; i++)
 							if(Mask[i] == "#" || Mask[i] == "A" || Mask[i] == "a" || Mask[i] == "9" || Mask[i] == "0" ||
 								Mask[i] == "&" || Mask[i] == "C" || Mask[i] == "L" || Mask[i] == "?")
-								t += PromptChar;
+								blanked += PromptChar;
 							else
-								t += ValidationString.Substring(i, 1);
-						base.Text = Text.Substring(0, SelectionStart) + t + Text.Substring(SelectionStart + SelectionLength);
+								blanked += ValidationString.Substring(i, 1);
+						base.Text = Text.Substring(0, SelectionStart) + blanked + Text.Substring(SelectionStart + SelectionLength);
 						SelectionLength = 0;
 					}
 					else
@@ -428,10 +428,10 @@ namespace Caltanex
 					for (int i = SelectionStart; i < (SelectionStart + SelectionLength) && i < Mask.Length; i++)
 							if(Mask[i] == "#" || Mask[i] == "A" || Mask[i] == "a" || Mask[i] == "9" || Mask[i] == "0" ||
 								Mask[i] == "&" || Mask[i] == "C" || Mask[i] == "L" || Mask[i] == "?")
-								t += PromptChar;
+								blanked += PromptChar;
 							else
-								t += ValidationString.Substring(i, 1);
-					base.Text = Text.Substring(0, SelectionStart) + t + Text.Substring(SelectionStart + SelectionLength);
+								blanked += ValidationString.Substring(i, 1);
+					base.Text = Text.Substring(0, SelectionStart) + blanked + Text.Substring(SelectionStart + SelectionLength);
 					SelectionLength = 0;
 					SelectionStart = RestoreStart;
 				}
@@ -682,8 +682,8 @@ namespace Caltanex
 							e.Handled = true;
 						else
 						{
-							string tmp = Mask[this.SelectionStart];
-							switch (tmp)
+							string maskElement = Mask[this.SelectionStart];
+							switch (maskElement)
 							{
 								#region #
 								case "#":
@@ -991,20 +991,20 @@ namespace Caltanex
 			switch (ValidationType)
 			{
 				case ValidationTypes.Mask:
-					string[] tmpMask;
+					string[] appliedMask;
 					if (ApplyMask == string.Empty)
-						tmpMask = Mask;
+						appliedMask = Mask;
 					else
-						tmpMask = GetMask(ApplyMask);
+						appliedMask = GetMask(ApplyMask);
 
 					// A whitespace-only value counts as empty and yields the bare template, e.g.
 					// "##/##" gives "__/__" when the culture's date separator is "/".
 					if (value.Trim().Length == 0)
 					{
 						value = string.Empty;
-						foreach (string t in tmpMask)
+						foreach (string maskElement in appliedMask)
 						{
-							switch (t)
+							switch (maskElement)
 							{
 								#region Slash
 								case "\\/":
@@ -1047,8 +1047,8 @@ namespace Caltanex
 									break;
 								#endregion
 								default:
-									if (t.StartsWith("\\"))
-										value += t.Substring(1);
+									if (maskElement.StartsWith("\\"))
+										value += maskElement.Substring(1);
 									break;
 							}
 						}
@@ -1060,10 +1060,10 @@ namespace Caltanex
 						j = 0; // current character
 						while (j < ca.Length)
 						{
-							if (i >= tmpMask.Length)
+							if (i >= appliedMask.Length)
 								return value;
 
-							switch (tmpMask[i])
+							switch (appliedMask[i])
 							{
 								#region #
 								case "#":
@@ -1100,7 +1100,7 @@ namespace Caltanex
 									// A required alphanumeric slot has no fallback, so a wrong
 									// character throws instead of being skipped.
 									if (!char.IsLetter(ca[j]) && !char.IsDigit(ca[j]))
-										throw new Exception("The character " + ca[j].ToString() + " at position " + j.ToString() + " in control " + Name + " does not match the mask character of '" + tmpMask[i] + "'.");
+										throw new Exception("The character " + ca[j].ToString() + " at position " + j.ToString() + " in control " + Name + " does not match the mask character of '" + appliedMask[i] + "'.");
 									else
 										value += ca[j].ToString();
 									break;
@@ -1159,7 +1159,7 @@ namespace Caltanex
 						}
 						// Pads with prompts for mask elements the value did not reach, so the
 						// result covers the whole mask.
-						for (int k = i; k < tmpMask.Length; k++)
+						for (int k = i; k < appliedMask.Length; k++)
 							value += PromptChar;
 					}
 					break;
@@ -1299,11 +1299,11 @@ namespace Caltanex
 		/// </summary>
 		private string[] GetMask(string Mask)
 		{
-			StringCollection sc = new StringCollection();
+			StringCollection elements = new StringCollection();
 			for (int i = 0; i < Mask.Length; i++)
 			{
-				string t = Mask.Substring(i,1);
-				switch (t)
+				string maskChar = Mask.Substring(i,1);
+				switch (maskChar)
 				{
 					#region \
 					case @"\":
@@ -1311,27 +1311,27 @@ namespace Caltanex
 						// A backslash as the last character has nothing to escape.
 						if (i >= Mask.Length) 
 							throw new Exception("The Mask passed: '" + Mask + "' is not valid.");
-						sc.Add(@"\" + Mask.Substring(i,1));
+						elements.Add(@"\" + Mask.Substring(i,1));
 						break;
 					#endregion
 					#region /
 					case "/":
-						sc.Add("\\/");
+						elements.Add("\\/");
 						break;
 					#endregion
 					#region .
 					case ".":
-						sc.Add("\\.");
+						elements.Add("\\.");
 						break;
 					#endregion
 					#region :
 					case ":":
-						sc.Add("\\:");
+						elements.Add("\\:");
 						break;
 					#endregion
 					#region ,
 					case ",":
-						sc.Add("\\,");
+						elements.Add("\\,");
 						break;
 					#endregion
 					#region Mask Characters
@@ -1345,18 +1345,18 @@ namespace Caltanex
 					case "L":
 					case "?":
 					case "\n":
-						sc.Add(Mask.Substring(i,1));
+						elements.Add(Mask.Substring(i,1));
 						break;
 					#endregion
 					#region All Other Characters are Literals
 					default:
-						sc.Add(@"\" + Mask.Substring(i,1));
+						elements.Add(@"\" + Mask.Substring(i,1));
 						break;
 					#endregion
 				}
 			}
-			string[] outMask = new string[sc.Count];
-			sc.CopyTo(outMask,0);
+			string[] outMask = new string[elements.Count];
+			elements.CopyTo(outMask,0);
 			return outMask;
 		}
 		#endregion
