@@ -21,13 +21,13 @@ namespace HTMLAPI
 		{
 			// Starts as null so the method still returns a defined value if the call leaves the
 			// out parameter untouched.
-			object x = null;
+			object value = null;
 
 			// The flags argument 0 asks for the default lookup; any other value changes how the
 			// engine matches the attribute name and how it converts the value.
-			e.GetAttribute ( Attribute, 0, out x);
+			e.GetAttribute ( Attribute, 0, out value);
 
-			return x;
+			return value;
 		}
 		#region MSHTML Interop interface
 		/// <summary>

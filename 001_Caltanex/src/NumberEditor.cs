@@ -290,7 +290,7 @@ namespace Caltanex
 		protected override bool isValid(object Value)
 		{
 			if (Value == DBNull.Value || Value == null) return true;
-			object temp;
+			object number;
 			if (Value is string)
 			{
 				if (Value.ToString() == String.Empty || Value.ToString() == NullText)
@@ -300,9 +300,9 @@ namespace Caltanex
 					// The percent sign is only stripped here and never divided out, so "150%" is
 					// range-checked as 150.
 					if (pAllowDecimals)
-						temp = decimal.Parse(Value.ToString().Replace("%", ""), System.Globalization.NumberStyles.AllowTrailingSign | System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowThousands | System.Globalization.NumberStyles.AllowLeadingWhite | System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowTrailingWhite);
+						number = decimal.Parse(Value.ToString().Replace("%", ""), System.Globalization.NumberStyles.AllowTrailingSign | System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowThousands | System.Globalization.NumberStyles.AllowLeadingWhite | System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowTrailingWhite);
 					else
-						temp = Int32.Parse(Value.ToString().Replace("%", ""), System.Globalization.NumberStyles.AllowTrailingSign | System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowThousands | System.Globalization.NumberStyles.AllowLeadingWhite | System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowTrailingWhite);
+						number = Int32.Parse(Value.ToString().Replace("%", ""), System.Globalization.NumberStyles.AllowTrailingSign | System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowThousands | System.Globalization.NumberStyles.AllowLeadingWhite | System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowTrailingWhite);
 						
 				}
 				catch
@@ -319,25 +319,25 @@ namespace Caltanex
 				try
 				{
 					if (pAllowDecimals)
-						temp = Convert.ToDecimal(Value);
+						number = Convert.ToDecimal(Value);
 					else
-						temp = Convert.ToInt32(Value);
+						number = Convert.ToInt32(Value);
 				}
 				catch
 				{
 					return false;
 				}
 			}
-			if (temp != DBNull.Value)
+			if (number != DBNull.Value)
 				if (pAllowDecimals)
 				{
-					if (Convert.ToDecimal(temp) < Minimum) return false;
-					if (Convert.ToDecimal(temp) > Maximum) return false;
+					if (Convert.ToDecimal(number) < Minimum) return false;
+					if (Convert.ToDecimal(number) > Maximum) return false;
 				}
 				else
 				{
-					if (Convert.ToInt32(temp) < Minimum) return false;
-					if (Convert.ToInt32(temp) > Maximum) return false;
+					if (Convert.ToInt32(number) < Minimum) return false;
+					if (Convert.ToInt32(number) > Maximum) return false;
 				}
 			return true;
 		}
