@@ -80,7 +80,7 @@ namespace Caltanex
 		protected override void WndProc(ref Message m)
 		{
 			base.WndProc (ref m);
-			if ((m.Msg == 0x031A))
+			if ((m.Msg == Messages.WM_THEMECHANGED))
 			{
 				pSupportsThemes = XPThemes.SupportsThemes;
 				Invalidate();

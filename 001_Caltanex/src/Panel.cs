@@ -160,7 +160,7 @@ namespace Caltanex
 
 			// This message is sent when the visual style changes, so theme support is read again
 			// and the panel repainted.
-			if (m.Msg == System.Convert.ToInt32(0x031A))
+			if (m.Msg == Messages.WM_THEMECHANGED)
 			{
 				pSupportsThemes = XPThemes.SupportsThemes;
 				this.Invalidate();

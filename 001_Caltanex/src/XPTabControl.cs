@@ -201,7 +201,7 @@ namespace Caltanex
 					control.Focus();
 				}
 			}
-			else if (m.Msg == 794)
+			else if (m.Msg == Messages.WM_THEMECHANGED)
 			{
 				// On this message the theme support flag is read again and the control is
 				// repainted. Drawing can then switch between the themed path and the classic path
