@@ -234,7 +234,7 @@ namespace Caltanex
 					// zero, in steps of 30 pixels.
 					if (this.pTabOffset < 0)
 					{
-						this.pTabOffset = this.pTabOffset + 30;
+						this.pTabOffset = this.pTabOffset + ArrowMoveAmount;
 						this.CalculateTabs();
 					}
 					return;
@@ -260,7 +260,7 @@ namespace Caltanex
 					// -60 and the back arrow at x=268, 340 > 268, so the offset moves to -90.
 					if ((((this.pAlignment == TabAlignment.Top || this.pAlignment == TabAlignment.Bottom) & ((tabsLength + this.pTabOffset) > this.ReturnBackArrowRect().X)) || ((this.pAlignment == TabAlignment.Left || this.pAlignment == TabAlignment.Right) & ((tabsLength + this.pTabOffset) > this.ReturnBackArrowRect().Y))))
 					{
-						this.pTabOffset -= 30;
+						this.pTabOffset -= ArrowMoveAmount;
 						this.CalculateTabs();
 					}
 					return;
@@ -327,13 +327,13 @@ namespace Caltanex
 			switch (this.pAlignment)
 			{
 			case TabAlignment.Top:
-				return new Rectangle(base.ClientRectangle.Width - 32, 0, 16, 16);
+				return new Rectangle(base.ClientRectangle.Width - ArrowEdge, 0, 16, 16);
 			case TabAlignment.Bottom:
-				return new Rectangle(base.ClientRectangle.Width - 32, base.ClientRectangle.Height - 16, 16, 16);
+				return new Rectangle(base.ClientRectangle.Width - ArrowEdge, base.ClientRectangle.Height - 16, 16, 16);
 			case TabAlignment.Left:
-				return new Rectangle(0, base.ClientRectangle.Height - 32, 16, 16);
+				return new Rectangle(0, base.ClientRectangle.Height - ArrowEdge, 16, 16);
 			case TabAlignment.Right:
-				return new Rectangle(base.ClientRectangle.Width - 16, base.ClientRectangle.Height - 32, 16, 16);
+				return new Rectangle(base.ClientRectangle.Width - 16, base.ClientRectangle.Height - ArrowEdge, 16, 16);
 			default:
 				return Rectangle.Empty;
 			}
@@ -348,13 +348,13 @@ namespace Caltanex
 			switch (this.pAlignment)
 			{
 			case TabAlignment.Top:
-				return new Rectangle(base.ClientRectangle.Width - 32 + 16, 0, 16, 16);
+				return new Rectangle(base.ClientRectangle.Width - ArrowEdge + 16, 0, 16, 16);
 			case TabAlignment.Bottom:
-				return new Rectangle(base.ClientRectangle.Width - 32 + 16, base.ClientRectangle.Height - 16, 16, 16);
+				return new Rectangle(base.ClientRectangle.Width - ArrowEdge + 16, base.ClientRectangle.Height - 16, 16, 16);
 			case TabAlignment.Left:
-				return new Rectangle(0, base.ClientRectangle.Height - 32 + 16, 16, 16);
+				return new Rectangle(0, base.ClientRectangle.Height - ArrowEdge + 16, 16, 16);
 			case TabAlignment.Right:
-				return new Rectangle(base.ClientRectangle.Width - 16, base.ClientRectangle.Height - 32 + 16, 16, 16);
+				return new Rectangle(base.ClientRectangle.Width - 16, base.ClientRectangle.Height - ArrowEdge + 16, 16, 16);
 			default:
 				return Rectangle.Empty;
 			}
