@@ -24,9 +24,9 @@ namespace Caltanex
 			System.ComponentModel.ExtenderProvidedPropertyAttribute att =
 				(System.ComponentModel.ExtenderProvidedPropertyAttribute)(context.PropertyDescriptor.Attributes[typeof(System.ComponentModel.ExtenderProvidedPropertyAttribute)]);
 
-			DataBinding db = (DataBinding)att.Provider;
+			DataBinding binding = (DataBinding)att.Provider;
 
-			return new StandardValuesCollection( db.scFields );
+			return new StandardValuesCollection( binding.scFields );
 		}
 
 		public override bool GetStandardValuesExclusive(ITypeDescriptorContext context)
@@ -48,9 +48,9 @@ namespace Caltanex
 	{
 		public override TypeConverter.StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
 		{
-			DataBinding pot = (DataBinding)context.Instance;
+			DataBinding binding = (DataBinding)context.Instance;
 
-			return new StandardValuesCollection( pot.scFields );
+			return new StandardValuesCollection( binding.scFields );
 		}
 
 		public override bool GetStandardValuesExclusive(ITypeDescriptorContext context)
@@ -79,9 +79,9 @@ namespace Caltanex
 
 			if (context.Instance.GetType() == typeof(object[]))
 			{
-				object[] temp = (object[])context.Instance;
+				object[] controls = (object[])context.Instance;
 
-				foreach (Control c in temp)
+				foreach (Control c in controls)
 				{
 					Type ctrlType = c.GetType();
 
@@ -129,21 +129,21 @@ namespace Caltanex
 	{
 		public override TypeConverter.StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
 		{
-			DataBinding pot = (DataBinding)context.Instance;
+			DataBinding binding = (DataBinding)context.Instance;
 
-			if (pot.pCon != null)
+			if (binding.pCon != null)
 			{
-				SqlDataReader sdr = Caltanex.Common.ReturnDataReader("sp_tables @table_type = \"'Table'\"",pot.pCon);
+				SqlDataReader sdr = Caltanex.Common.ReturnDataReader("sp_tables @table_type = \"'Table'\"",binding.pCon);
 
-				System.Collections.Specialized.StringCollection sc = new System.Collections.Specialized.StringCollection();
+				System.Collections.Specialized.StringCollection tableNames = new System.Collections.Specialized.StringCollection();
 				
 				while  (sdr.Read() )
 				{
-					sc.Add(sdr["TABLE_NAME"].ToString());
+					tableNames.Add(sdr["TABLE_NAME"].ToString());
 				}
 				sdr.Close();
 
-				return new StandardValuesCollection( sc );
+				return new StandardValuesCollection( tableNames );
 			}
 			else
 			{
@@ -172,14 +172,14 @@ namespace Caltanex
 		{
 			Wizard ctrl = (Wizard)context.Instance;
 
-			ArrayList al = new ArrayList();
+			ArrayList pages = new ArrayList();
 			
 			//select controls that are panels
 			foreach (System.Windows.Forms.Control c in ctrl.Controls)
 				if (c is Panel)
-					al.Add(c);
+					pages.Add(c);
 
-			return new StandardValuesCollection(al);
+			return new StandardValuesCollection(pages);
 		}
 
 		public override bool GetStandardValuesExclusive(ITypeDescriptorContext context)
@@ -278,14 +278,14 @@ namespace Caltanex
 		{
 			XPTabControl ctrl = (XPTabControl)context.Instance;
 
-			ArrayList al = new ArrayList();
+			ArrayList pages = new ArrayList();
 			
 			//select controls that are panels
 			foreach (System.Windows.Forms.Control c in ctrl.Controls)
 				if (c is Panel)
-					al.Add(c);
+					pages.Add(c);
 
-			return new StandardValuesCollection(al);
+			return new StandardValuesCollection(pages);
 		}
 
 		public override bool GetStandardValuesExclusive(ITypeDescriptorContext context)
