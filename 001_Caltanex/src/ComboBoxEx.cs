@@ -467,9 +467,9 @@ namespace Caltanex
 						((IBindingList)pDataSource).ListChanged +=new ListChangedEventHandler(DefaultView_ListChanged);									
 					else if(pDataSource is IDictionary)
 					{
-						IDictionary sn = (IDictionary)pDataSource;
+						IDictionary dictionary = (IDictionary)pDataSource;
 
-						foreach(DictionaryEntry de in sn)
+						foreach(DictionaryEntry de in dictionary)
 						{
 							if(de.Value != null && de.Value != DBNull.Value)
 								pItems.Add(de.Key,de.Value.ToString());
@@ -477,12 +477,12 @@ namespace Caltanex
 					}					
 					else if(pDataSource is ArrayList)
 					{
-						ArrayList sn = (ArrayList)pDataSource;
+						ArrayList list = (ArrayList)pDataSource;
 
-						for(int i=0;i<sn.Count;i++)
+						for(int i=0;i<list.Count;i++)
 						{
-							if(sn[i] != null && sn[i] != DBNull.Value)
-								pItems.Add(sn[i],sn[i].ToString());								
+							if(list[i] != null && list[i] != DBNull.Value)
+								pItems.Add(list[i],list[i].ToString());								
 						}						
 					}
 					else

@@ -441,7 +441,7 @@ namespace Caltanex {
 						StringBuilder sb = new StringBuilder();
 						// A row created by AddNew is inserted; a row loaded by ID is updated.
 						if(pDT.Rows[0].RowState == DataRowState.Added) {
-							StringBuilder sb2 = new StringBuilder();
+							StringBuilder valueList = new StringBuilder();
 							foreach(DataColumn col in pDT.Columns) {
 								// The key is sent separately as @__ID, and the timestamp column is
 								// left for the server to fill.
@@ -458,14 +458,14 @@ namespace Caltanex {
 												sb.Append("[" + col.ColumnName + "]");
 											else
 												sb.Append(col.ColumnName);
-											sb2.Append("@" + col.ColumnName);
+											valueList.Append("@" + col.ColumnName);
 										}
 										else {
 											if (col.ColumnName.ToUpper() == "DEFAULT" || col.ColumnName.ToUpper() == "TO" || col.ColumnName.ToUpper() == "FROM")
 												sb.Append(", [" + col.ColumnName + "]");
 											else
 												sb.Append(", " + col.ColumnName);
-											sb2.Append(", @" + col.ColumnName);
+											valueList.Append(", @" + col.ColumnName);
 										}
 										cmd.Parameters.Add("@" + col.ColumnName, currow[col]);
 									}
@@ -478,7 +478,7 @@ namespace Caltanex {
 							else if(currow.RowState == DataRowState.Unchanged)
 								return true;
 							else {
-								cmd.CommandText = "INSERT INTO " + pTable + " (" + pIDField + ", " + sb.ToString() + ") VALUES (@__ID, " + sb2.ToString() + ")";
+								cmd.CommandText = "INSERT INTO " + pTable + " (" + pIDField + ", " + sb.ToString() + ") VALUES (@__ID, " + valueList.ToString() + ")";
 								cmd.Parameters.Add("@__ID", currow[pIDField]);
 								try {
 									cmd.ExecuteNonQuery();
