@@ -91,7 +91,7 @@ namespace Caltanex
 		{
 			// This is the inset margin, scaled for DPI. At 120 DPI, 2 × 1.25 = 2.5, and
 			// Convert.ToInt32 rounds half to even, giving 2. At 144 DPI it gives 3.
-			int X2 = Convert.ToInt32(2 * pDPIWidthMult);
+			int inset = Convert.ToInt32(2 * pDPIWidthMult);
 			bool pThemedDraw = false;
 
 			// Theme drawing is used only when the ThemeAware property allows it and the system
@@ -267,14 +267,14 @@ namespace Caltanex
 					{
 						// In ButtonToIcon mode the icon rectangle is scaled by DPI. A 32-pixel
 						// icon at 120 DPI gives 32 × 1.25 − 2 = 38.
-						ForegroundIconRect = new Rectangle(X2, X2, Convert.ToInt32(Convert.ToSingle(pIcon.Width) * pDPIWidthMult - X2), Convert.ToInt32(Convert.ToSingle(pIcon.Height) * pDPIHeightMult - X2));
-						TextRect = new Rectangle(X2, X2, Width - X2, Convert.ToInt32(Convert.ToSingle(pIcon.Height) * pDPIHeightMult - X2));
+						ForegroundIconRect = new Rectangle(inset, inset, Convert.ToInt32(Convert.ToSingle(pIcon.Width) * pDPIWidthMult - inset), Convert.ToInt32(Convert.ToSingle(pIcon.Height) * pDPIHeightMult - inset));
+						TextRect = new Rectangle(inset, inset, Width - inset, Convert.ToInt32(Convert.ToSingle(pIcon.Height) * pDPIHeightMult - inset));
 						break;
 					}
 					case AutoSizeTypes.IconToButton:
 					{
-						ForegroundIconRect = new Rectangle(X2, X2, Width - X2, Height - X2);
-						TextRect = new Rectangle(X2, X2, Width - X2, pIcon.Height - X2);
+						ForegroundIconRect = new Rectangle(inset, inset, Width - inset, Height - inset);
+						TextRect = new Rectangle(inset, inset, Width - inset, pIcon.Height - inset);
 						break;
 					}
 					case AutoSizeTypes.None:
@@ -283,12 +283,12 @@ namespace Caltanex
 						{
 							case ContentAlignment.TopLeft://1
 							{
-								ForegroundIconRect = new Rectangle(X2, X2, pIcon.Width, pIcon.Height);
+								ForegroundIconRect = new Rectangle(inset, inset, pIcon.Width, pIcon.Height);
 								// When the icon leaves no horizontal room, TextRect is left empty
 								// and the caption is suppressed.
-								if (pIcon.Width < Width - X2 * 2)
+								if (pIcon.Width < Width - inset * 2)
 								{
-									TextRect = new Rectangle(ForegroundIconRect.Right, X2, Width - X2 - ForegroundIconRect.Right, Height - X2);
+									TextRect = new Rectangle(ForegroundIconRect.Right, inset, Width - inset - ForegroundIconRect.Right, Height - inset);
 								}
 								else
 								{
@@ -298,10 +298,10 @@ namespace Caltanex
 							}
 							case ContentAlignment.MiddleLeft://16
 							{
-								ForegroundIconRect = new Rectangle(X2, (Height - pIcon.Height) / 2, pIcon.Width, pIcon.Height);
-								if (pIcon.Width < (Width - X2) * 2)
+								ForegroundIconRect = new Rectangle(inset, (Height - pIcon.Height) / 2, pIcon.Width, pIcon.Height);
+								if (pIcon.Width < (Width - inset) * 2)
 								{
-									TextRect = new Rectangle(ForegroundIconRect.Right, X2, Width - X2 - ForegroundIconRect.Right, Height - X2);
+									TextRect = new Rectangle(ForegroundIconRect.Right, inset, Width - inset - ForegroundIconRect.Right, Height - inset);
 								}
 								else
 								{
@@ -311,10 +311,10 @@ namespace Caltanex
 							}
 							case ContentAlignment.BottomLeft://256
 							{
-								ForegroundIconRect = new Rectangle(0, Height - X2 - pIcon.Height, pIcon.Width, pIcon.Height);
-								if (pIcon.Width < Width - X2 * 2)
+								ForegroundIconRect = new Rectangle(0, Height - inset - pIcon.Height, pIcon.Width, pIcon.Height);
+								if (pIcon.Width < Width - inset * 2)
 								{
-									TextRect = new Rectangle(ForegroundIconRect.Right, X2, Width - X2 - ForegroundIconRect.Right, Height - X2);
+									TextRect = new Rectangle(ForegroundIconRect.Right, inset, Width - inset - ForegroundIconRect.Right, Height - inset);
 								}
 								else
 								{
@@ -324,12 +324,12 @@ namespace Caltanex
 							}
 							case ContentAlignment.TopCenter://2
 							{
-								ForegroundIconRect = new Rectangle((Width - X2 * 2 - pIcon.Width) / 2, X2, pIcon.Width, pIcon.Height);
+								ForegroundIconRect = new Rectangle((Width - inset * 2 - pIcon.Width) / 2, inset, pIcon.Width, pIcon.Height);
 								// For the top-centred layout, the caption goes below the icon, but
 								// only if the icon is shorter than the inner height.
-								if (pIcon.Height < Height - X2 * 2)
+								if (pIcon.Height < Height - inset * 2)
 								{
-									TextRect = new Rectangle(X2, ForegroundIconRect.Bottom, Width - X2, Height - X2 - ForegroundIconRect.Bottom);
+									TextRect = new Rectangle(inset, ForegroundIconRect.Bottom, Width - inset, Height - inset - ForegroundIconRect.Bottom);
 								}
 								else
 								{
@@ -340,33 +340,33 @@ namespace Caltanex
 							case ContentAlignment.MiddleCenter://32
 							{
 								ForegroundIconRect = new Rectangle((Width - pIcon.Width) / 2, (Height - pIcon.Height) / 2, pIcon.Width, pIcon.Height);
-								TextRect = new Rectangle(X2, X2, Width - X2, Height - X2);
+								TextRect = new Rectangle(inset, inset, Width - inset, Height - inset);
 								break;
 							}
 							case ContentAlignment.BottomCenter://512
 							{
-								ForegroundIconRect = new Rectangle((Width - pIcon.Width) / 2, Height - X2 - pIcon.Height, pIcon.Width, pIcon.Height);
+								ForegroundIconRect = new Rectangle((Width - pIcon.Width) / 2, Height - inset - pIcon.Height, pIcon.Width, pIcon.Height);
 								// For the bottom-centred layout, the caption is confined to the
 								// space above the icon.
-								TextRect = new Rectangle(X2, X2, Width - X2, ForegroundIconRect.Top - X2);
+								TextRect = new Rectangle(inset, inset, Width - inset, ForegroundIconRect.Top - inset);
 								break;
 							}
 							case ContentAlignment.TopRight://4
 							{
-								ForegroundIconRect = new Rectangle(Width - X2 - pIcon.Width, X2, pIcon.Width, pIcon.Height);
-								TextRect = new Rectangle(X2, X2, ForegroundIconRect.Left - X2, Height - X2);
+								ForegroundIconRect = new Rectangle(Width - inset - pIcon.Width, inset, pIcon.Width, pIcon.Height);
+								TextRect = new Rectangle(inset, inset, ForegroundIconRect.Left - inset, Height - inset);
 								break;
 							}
 							case ContentAlignment.MiddleRight://64
 							{
-								ForegroundIconRect = new Rectangle(Width - X2 - pIcon.Width, (Height - pIcon.Height) / 2, pIcon.Width, pIcon.Height);
-								TextRect = new Rectangle(X2, X2, ForegroundIconRect.Left - X2, Height - X2);
+								ForegroundIconRect = new Rectangle(Width - inset - pIcon.Width, (Height - pIcon.Height) / 2, pIcon.Width, pIcon.Height);
+								TextRect = new Rectangle(inset, inset, ForegroundIconRect.Left - inset, Height - inset);
 								break;
 							}
 							case ContentAlignment.BottomRight://1024
 							{
-								ForegroundIconRect = new Rectangle(Width - X2 - pIcon.Width, Height - X2 - pIcon.Height, pIcon.Width, pIcon.Height);
-								TextRect = new Rectangle(X2, X2, ForegroundIconRect.Left - X2, Height - X2);
+								ForegroundIconRect = new Rectangle(Width - inset - pIcon.Width, Height - inset - pIcon.Height, pIcon.Width, pIcon.Height);
+								TextRect = new Rectangle(inset, inset, ForegroundIconRect.Left - inset, Height - inset);
 								break;
 							}
 						}
@@ -407,14 +407,14 @@ namespace Caltanex
 				{
 					case AutoSizeTypes.ButtonToIcon:
 					{
-						ForegroundIconRect = new Rectangle(X2, X2, Image.Width - X2 * 2, Image.Height - X2 * 2);
-						TextRect = new Rectangle(1, 1, Width - X2, Image.Height - X2);
+						ForegroundIconRect = new Rectangle(inset, inset, Image.Width - inset * 2, Image.Height - inset * 2);
+						TextRect = new Rectangle(1, 1, Width - inset, Image.Height - inset);
 						break;
 					}
 					case AutoSizeTypes.IconToButton:
 					{
-						ForegroundIconRect = new Rectangle(X2, X2, Width - X2 * 2, Height - X2 * 2);
-						TextRect = new Rectangle(1, 1, Width - X2, Image.Height - X2);
+						ForegroundIconRect = new Rectangle(inset, inset, Width - inset * 2, Height - inset * 2);
+						TextRect = new Rectangle(1, 1, Width - inset, Image.Height - inset);
 						break;
 					}
 					case AutoSizeTypes.None:
@@ -423,10 +423,10 @@ namespace Caltanex
 						{
 							case ContentAlignment.TopLeft://1
 							{
-								ForegroundIconRect = new Rectangle(X2, X2, Image.Width, Image.Height);
-								if (Image.Width < Width - X2 * 2)
+								ForegroundIconRect = new Rectangle(inset, inset, Image.Width, Image.Height);
+								if (Image.Width < Width - inset * 2)
 								{
-									TextRect = new Rectangle(ForegroundIconRect.Right, 1, Width - X2 - ForegroundIconRect.Right, Height - X2);
+									TextRect = new Rectangle(ForegroundIconRect.Right, 1, Width - inset - ForegroundIconRect.Right, Height - inset);
 								}
 								else
 								{
@@ -436,10 +436,10 @@ namespace Caltanex
 							}
 							case ContentAlignment.MiddleLeft://16
 							{
-								ForegroundIconRect = new Rectangle(X2, (Height - Image.Height) / 2, Image.Width, Image.Height);
-								if (Image.Width < (Width - X2) * 2)
+								ForegroundIconRect = new Rectangle(inset, (Height - Image.Height) / 2, Image.Width, Image.Height);
+								if (Image.Width < (Width - inset) * 2)
 								{
-									TextRect = new Rectangle(ForegroundIconRect.Right, 1, Width - X2 - ForegroundIconRect.Right, Height - X2);
+									TextRect = new Rectangle(ForegroundIconRect.Right, 1, Width - inset - ForegroundIconRect.Right, Height - inset);
 								}
 								else
 								{
@@ -449,10 +449,10 @@ namespace Caltanex
 							}
 							case ContentAlignment.BottomLeft://256
 							{
-								ForegroundIconRect = new Rectangle(0, Height - X2 - Image.Height, Image.Width, Image.Height);
-								if (Image.Width < Width - X2 * 2)
+								ForegroundIconRect = new Rectangle(0, Height - inset - Image.Height, Image.Width, Image.Height);
+								if (Image.Width < Width - inset * 2)
 								{
-									TextRect = new Rectangle(ForegroundIconRect.Right, 1, Width - X2 - ForegroundIconRect.Right, Height - X2);
+									TextRect = new Rectangle(ForegroundIconRect.Right, 1, Width - inset - ForegroundIconRect.Right, Height - inset);
 								}
 								else
 								{
@@ -462,10 +462,10 @@ namespace Caltanex
 							}
 							case ContentAlignment.TopCenter://2
 							{
-								ForegroundIconRect = new Rectangle((Width - X2 * 2 - Image.Width) / 2, X2, Image.Width, Image.Height);
-								if (Image.Height < Height - X2 * 2)
+								ForegroundIconRect = new Rectangle((Width - inset * 2 - Image.Width) / 2, inset, Image.Width, Image.Height);
+								if (Image.Height < Height - inset * 2)
 								{
-									TextRect = new Rectangle(1, ForegroundIconRect.Bottom, Width - X2, Height - X2 - ForegroundIconRect.Bottom);
+									TextRect = new Rectangle(1, ForegroundIconRect.Bottom, Width - inset, Height - inset - ForegroundIconRect.Bottom);
 								}
 								else
 								{
@@ -476,31 +476,31 @@ namespace Caltanex
 							case ContentAlignment.MiddleCenter://32
 							{
 								ForegroundIconRect = new Rectangle((Width - Image.Width) / 2, (Height - Image.Height) / 2, Image.Width, Image.Height);
-								TextRect = new Rectangle(1, 1, Width - X2, Height - X2);
+								TextRect = new Rectangle(1, 1, Width - inset, Height - inset);
 								break;
 							}
 							case ContentAlignment.BottomCenter://512
 							{
-								ForegroundIconRect = new Rectangle((Width - Image.Width) / 2, Height - X2 - Image.Height, Image.Width, Image.Height);
-								TextRect = new Rectangle(1, 1, Width - X2, ForegroundIconRect.Top - X2);
+								ForegroundIconRect = new Rectangle((Width - Image.Width) / 2, Height - inset - Image.Height, Image.Width, Image.Height);
+								TextRect = new Rectangle(1, 1, Width - inset, ForegroundIconRect.Top - inset);
 								break;
 							}
 							case ContentAlignment.TopRight://4
 							{
-								ForegroundIconRect = new Rectangle(Width - X2 - Image.Width, X2, Image.Width, Image.Height);
-								TextRect = new Rectangle(1, 1, ForegroundIconRect.Left - X2, Height - X2);
+								ForegroundIconRect = new Rectangle(Width - inset - Image.Width, inset, Image.Width, Image.Height);
+								TextRect = new Rectangle(1, 1, ForegroundIconRect.Left - inset, Height - inset);
 								break;
 							}
 							case ContentAlignment.MiddleRight://64
 							{
-								ForegroundIconRect = new Rectangle(Width - X2 - Image.Width, (Height - Image.Height) / 2, Image.Width, Image.Height);
-								TextRect = new Rectangle(1, 1, ForegroundIconRect.Left - X2, Height - X2);
+								ForegroundIconRect = new Rectangle(Width - inset - Image.Width, (Height - Image.Height) / 2, Image.Width, Image.Height);
+								TextRect = new Rectangle(1, 1, ForegroundIconRect.Left - inset, Height - inset);
 								break;
 							}
 							case ContentAlignment.BottomRight://1024
 							{
-								ForegroundIconRect = new Rectangle(Width - X2 - Image.Width, Height - X2 - Image.Height, Image.Width, Image.Height);
-								TextRect = new Rectangle(1, 1, ForegroundIconRect.Left - X2, Height - X2);
+								ForegroundIconRect = new Rectangle(Width - inset - Image.Width, Height - inset - Image.Height, Image.Width, Image.Height);
+								TextRect = new Rectangle(1, 1, ForegroundIconRect.Left - inset, Height - inset);
 								break;
 							}
 						}
@@ -529,7 +529,7 @@ namespace Caltanex
 			else
 			{
 				// With no icon or image, the caption uses the whole client area minus the margins.
-				TextRect = new Rectangle(1, 1, Width - X2, Height - X2);
+				TextRect = new Rectangle(1, 1, Width - inset, Height - inset);
 			}
 
 			// A caption is drawn only when there is text and the layout left room for it.
