@@ -95,8 +95,7 @@ namespace Caltanex
             if (con.State == System.Data.ConnectionState.Closed)
                 con.Open();
             SqlCommand Cmd = new SqlCommand(QueryString, con);
-            SqlDataReader dReader = Cmd.ExecuteReader();
-            return dReader;
+            return Cmd.ExecuteReader();
         }
         catch (Exception E)
         {
