@@ -77,7 +77,7 @@ namespace Caltanex
 			if (value == DBNull.Value || value == null)
 				return true;
 
-			DateTime d;
+			DateTime date;
 
 			if (value is string )
 			{
@@ -86,7 +86,7 @@ namespace Caltanex
 
 				try
 				{
-					d = DateTime.Parse(value.ToString());
+					date = DateTime.Parse(value.ToString());
 				}
 				catch
 				{
@@ -97,7 +97,7 @@ namespace Caltanex
 			{
 				try
 				{
-					d = Convert.ToDateTime(value);
+					date = Convert.ToDateTime(value);
 				}
 				catch
 				{
@@ -107,12 +107,12 @@ namespace Caltanex
 
 			// The no-date value is never range-checked; any other date must lie within
 			// Minimum..Maximum inclusive.
-			if (d != NullDate)
+			if (date != NullDate)
 			{
-				if (d < Minimum)
+				if (date < Minimum)
 					return false;
 
-				if (d > Maximum)
+				if (date > Maximum)
 					return false;
 			}
 
@@ -167,42 +167,42 @@ namespace Caltanex
 		/// <returns>An object to store in Selected Value.</returns>
 		protected override object ValidateValue(object value)
 		{
-			DateTime d;
+			DateTime date;
 			
 			// Unlike isValid, this never rejects input. An unparsable string becomes the no-date
 			// value, and an out-of-range date is clamped, so with Minimum 1/1/2000 an input of
 			// 5/5/1990 is stored as 1/1/2000.
 			if (value == DBNull.Value || value == null)
-				d = NullDate;
+				date = NullDate;
 			else if (value is string )
 			{
 				if (value.ToString() == String.Empty || value.ToString() == NullText)
-					d = NullDate;
+					date = NullDate;
 				else
 				{
 					try
 					{
-						d = DateTime.Parse(value.ToString());
+						date = DateTime.Parse(value.ToString());
 					}
 					catch
 					{
-						d = NullDate;
+						date = NullDate;
 					}
 				}
 			}
 			else
-				d = Convert.ToDateTime(value);
+				date = Convert.ToDateTime(value);
 
-			if (d != NullDate)
+			if (date != NullDate)
 			{
-				if (d < Minimum)
-					d = Minimum;
+				if (date < Minimum)
+					date = Minimum;
 
-				if (d > Maximum)
-					d = Maximum;
+				if (date > Maximum)
+					date = Maximum;
 			}
 
-			return d;
+			return date;
 		}
 
 		#region Designer-generated code
