@@ -235,10 +235,10 @@ namespace Caltanex
 		// Get a list of all possible values
 		public override System.ComponentModel.TypeConverter.StandardValuesCollection GetStandardValues(ITypeDescriptorContext context) 
 		{
-			PropertyTable pd = (PropertyTable)context.Instance;
+			PropertyTable propertyTable = (PropertyTable)context.Instance;
 			// Expects context.Instance to be a PropertyTable and the property name to be in its
 			// Properties list; otherwise the cast or the index lookup fails.
-			return new TypeConverter.StandardValuesCollection(pd.Properties[pd.Properties.IndexOf(context.PropertyDescriptor.Name)].Enums);
+			return new TypeConverter.StandardValuesCollection(propertyTable.Properties[propertyTable.Properties.IndexOf(context.PropertyDescriptor.Name)].Enums);
 		}
 		public override bool GetStandardValuesExclusive(ITypeDescriptorContext context) 
 		{
@@ -546,9 +546,9 @@ namespace Caltanex
 			else
 			{
 				retVal = value.ToString();
-				PropertyTable pd = (PropertyTable)context.Instance;
+				PropertyTable propertyTable = (PropertyTable)context.Instance;
 				if (retVal.Trim().Length > 0)
-					if (pd.Properties[pd.Properties.IndexOf(context.PropertyDescriptor.Name)].isMetric)
+					if (propertyTable.Properties[propertyTable.Properties.IndexOf(context.PropertyDescriptor.Name)].isMetric)
 					{
 						// Unit checks are suffix-only and ignore case: "M" is accepted and also
 						// covers MM, CM, DM and KM, and nothing checks the number before the unit.
@@ -577,10 +577,10 @@ namespace Caltanex
 			else
 			{
 				retVal = value.ToString();
-				PropertyTable pd = (PropertyTable)context.Instance;
+				PropertyTable propertyTable = (PropertyTable)context.Instance;
 				// Blank or whitespace-only text becomes string.Empty without validation.
 				if (retVal.Trim().Length > 0)
-					if (pd.Properties[pd.Properties.IndexOf(context.PropertyDescriptor.Name)].isMetric)
+					if (propertyTable.Properties[propertyTable.Properties.IndexOf(context.PropertyDescriptor.Name)].isMetric)
 					{
 						if ((!retVal.ToUpper().EndsWith("MM")) && (!retVal.ToUpper().EndsWith("M")) && (!retVal.ToUpper().EndsWith("CM")) && (!retVal.ToUpper().EndsWith("DM")) && (!retVal.ToUpper().EndsWith("KM")) && (!retVal.ToUpper().EndsWith("H")))
 							throw (new System.FormatException("You must enter a valid measurement in Metric units before continuing."));
@@ -611,9 +611,9 @@ namespace Caltanex
 			else
 			{
 				retVal = value.ToString();
-				PropertyTable pd = (PropertyTable)context.Instance;
+				PropertyTable propertyTable = (PropertyTable)context.Instance;
 				if (retVal.Trim().Length > 0)
-					if (pd.Properties[pd.Properties.IndexOf(context.PropertyDescriptor.Name)].isMetric)
+					if (propertyTable.Properties[propertyTable.Properties.IndexOf(context.PropertyDescriptor.Name)].isMetric)
 					{
 						// "L" is accepted as a suffix, which also covers LITRE, and "M3" covers
 						// CM3 and MM3.

@@ -18,11 +18,11 @@ namespace Caltanex
 			else
 			{
 				string pasString = value.ToString();
-				PropertyTable pt = (PropertyTable) context.Instance;
+				PropertyTable propertyTable = (PropertyTable) context.Instance;
 
 				// A blank entry returns an empty string without checking units.
 				if (pasString.Trim().Length > 0)
-					if (pt.Properties[pt.Properties.IndexOf(context.PropertyDescriptor.Name)].isMetric)
+					if (propertyTable.Properties[propertyTable.Properties.IndexOf(context.PropertyDescriptor.Name)].isMetric)
 					{
 						// The test is a case-insensitive suffix match only. For example, "5 kg"
 						// and "5KG" pass, and the amount itself is never read.
@@ -80,12 +80,12 @@ namespace Caltanex
 			else
 			{
 				string pasString = value.ToString();
-				PropertyTable pt = (PropertyTable) context.Instance;
+				PropertyTable propertyTable = (PropertyTable) context.Instance;
 
 			// Display applies the same check as entry, so a saved value that lacks a unit for the
 			// current system throws when it is shown.
 			if (pasString.Trim().Length > 0)
-				if (pt.Properties[pt.Properties.IndexOf(context.PropertyDescriptor.Name)].isMetric)
+				if (propertyTable.Properties[propertyTable.Properties.IndexOf(context.PropertyDescriptor.Name)].isMetric)
 				{
 					if (
 						! pasString.ToUpper().EndsWith("G") &&

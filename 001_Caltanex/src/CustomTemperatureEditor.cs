@@ -17,12 +17,12 @@ namespace Caltanex
 			else
 			{
 				string pasString = value.ToString();
-				PropertyTable pt = (PropertyTable) context.Instance;
+				PropertyTable propertyTable = (PropertyTable) context.Instance;
 
 				// Whitespace-only input is stored as an empty string, so clearing the field always
 				// passes the unit check.
 				if (pasString.Trim().Length > 0)
-					if (pt.Properties[pt.Properties.IndexOf(context.PropertyDescriptor.Name)].isMetric)
+					if (propertyTable.Properties[propertyTable.Properties.IndexOf(context.PropertyDescriptor.Name)].isMetric)
 					{
 						// Only the unit suffix is checked, ignoring case; the number before it is
 						// not parsed, so "abc C" passes.
@@ -61,12 +61,12 @@ namespace Caltanex
 			else
 			{
 				string pasString = value.ToString();
-				PropertyTable pt = (PropertyTable) context.Instance;
+				PropertyTable propertyTable = (PropertyTable) context.Instance;
 
 			// Display runs the same unit check, so a stored value whose unit no longer fits the
 			// chosen system throws here too.
 			if (pasString.Trim().Length > 0)
-				if (pt.Properties[pt.Properties.IndexOf(context.PropertyDescriptor.Name)].isMetric)
+				if (propertyTable.Properties[propertyTable.Properties.IndexOf(context.PropertyDescriptor.Name)].isMetric)
 				{
 					if (
 						! pasString.ToUpper().EndsWith("C") &&
