@@ -208,7 +208,7 @@ namespace Caltanex.Forms{
 
 		private void btnSave_Click(object sender, System.EventArgs e){
 			bool Conflicts = false;
-			bool AllMine = false;
+			bool AnyMine = false;
 			// Commits an edit still open in the current row so the loop below sees the last
 			// checkbox ticked.
 			dgConflicts.BindingContext[dgConflicts.DataSource, dgConflicts.DataMember].EndCurrentEdit();
@@ -220,12 +220,12 @@ namespace Caltanex.Forms{
 					Conflicts = true;
 					drowConflicts.RowError = "You must select whether to use your change or the other user's change.";
 				}
-				else if (Common.ReturnBool(drowConflicts["AcceptYours"])) AllMine = true;
+				else if (Common.ReturnBool(drowConflicts["AcceptYours"])) AnyMine = true;
 			}
 			if (Conflicts) return;
 			// OK means at least one row keeps your change. If every row keeps theirs, the result
 			// is Cancel, the same as the Cancel button.
-			if (AllMine) this.DialogResult = DialogResult.OK;
+			if (AnyMine) this.DialogResult = DialogResult.OK;
 			else this.DialogResult = DialogResult.Cancel;
 			this.Close();
 		}
