@@ -112,10 +112,10 @@ namespace IXVIZO.Forms
 			// A null cache leaves the list empty rather than failing.
 			if (SupportAreas.mSupportAreas != null)
 			{
-				SupportArea[] mSupportAreas = SupportAreas.mSupportAreas;
-				for (int i = 0; i < mSupportAreas.Length; i++)
+				SupportArea[] supportAreas = SupportAreas.mSupportAreas;
+				for (int i = 0; i < supportAreas.Length; i++)
 				{
-					SupportArea supportArea = mSupportAreas[i];
+					SupportArea supportArea = supportAreas[i];
 					ListViewItem listViewItem = new ListViewItem(supportArea.Name);
 					// Edit, double-click and delete all unbox this Tag with (int), so it must stay
 					// the int SupportAreaID.
