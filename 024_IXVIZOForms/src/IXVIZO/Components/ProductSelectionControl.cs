@@ -85,11 +85,8 @@ namespace IXVIZO.Components
             mSelectedProducts = new List<string>();
             if (ProductListView.CheckedItems.Count >= 0)
             {
-                int i;
-
-                foreach (int i_loopVariable in Enumerable.Range(0, ProductListView.CheckedItems.Count))
+                foreach (int i in Enumerable.Range(0, ProductListView.CheckedItems.Count))
                 {
-                    i = i_loopVariable;
                     mSelectedProducts.Add(ProductListView.CheckedItems[i].Tag.ToString());
                 }
             }
