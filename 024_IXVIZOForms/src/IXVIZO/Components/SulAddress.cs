@@ -112,18 +112,18 @@ namespace IXVIZO.Components
                         ProvincecomboBox.Items.Add(division);
                     }
 
-                    var tempProvince = mAddress.Province;
+                    var storedProvince = mAddress.Province;
                     // FindStringExact returns -1 when nothing matches, which clears the selection;
                     // a match fires the province handler and loads its cities.
-                    ProvincecomboBox.SelectedIndex = ProvincecomboBox.FindStringExact(tempProvince);
+                    ProvincecomboBox.SelectedIndex = ProvincecomboBox.FindStringExact(storedProvince);
 
                     //Add unknown division (ex: IRELAND) to Divisions list
-                    if (ProvincecomboBox.SelectedIndex == -1 && !string.IsNullOrEmpty(tempProvince))
+                    if (ProvincecomboBox.SelectedIndex == -1 && !string.IsNullOrEmpty(storedProvince))
                     {
                         SdlDivision newDivision = new SdlDivision();
-                        newDivision.Name = tempProvince;
+                        newDivision.Name = storedProvince;
                         ProvincecomboBox.Items.Add(newDivision);
-                        ProvincecomboBox.SelectedIndex = ProvincecomboBox.FindStringExact(tempProvince);
+                        ProvincecomboBox.SelectedIndex = ProvincecomboBox.FindStringExact(storedProvince);
                     }
                 }
                 else
@@ -144,11 +144,11 @@ namespace IXVIZO.Components
                 {
                     // The stored city is appended when the list lacks it, so a value typed by hand
                     // or missing from the list is still shown and selected.
-                    string tempCity = mAddress.City;
-                    if (!string.IsNullOrEmpty(tempCity))
+                    string storedCity = mAddress.City;
+                    if (!string.IsNullOrEmpty(storedCity))
                     {
-                        CitycomboBox.Items.Add(tempCity);
-                        CitycomboBox.SelectedIndex = CitycomboBox.FindStringExact(tempCity);
+                        CitycomboBox.Items.Add(storedCity);
+                        CitycomboBox.SelectedIndex = CitycomboBox.FindStringExact(storedCity);
                     }
                 }
             }
@@ -196,11 +196,11 @@ namespace IXVIZO.Components
             //Add unknown City to City list if no matching city is selected
             if (CitycomboBox.SelectedIndex == -1)
             {
-                string tempCity = mAddress.City;
-                if (!string.IsNullOrEmpty(tempCity))
+                string storedCity = mAddress.City;
+                if (!string.IsNullOrEmpty(storedCity))
                 {
-                    CitycomboBox.Items.Add(tempCity);
-                    CitycomboBox.SelectedIndex = CitycomboBox.FindStringExact(tempCity);
+                    CitycomboBox.Items.Add(storedCity);
+                    CitycomboBox.SelectedIndex = CitycomboBox.FindStringExact(storedCity);
                 }
             }
         }
