@@ -41,7 +41,7 @@ namespace IXVIZO.Forms
 
 		// The client as edited, and as last loaded or saved (CheckChangedFields compares the two).
 		private LanteLio.Client mClient;
-		private LanteLio.Client mTempClient;
+		private LanteLio.Client mStoredClient;
 		private bool mIgnoreEvents;
 		private bool mMessageDue;
 
@@ -70,7 +70,7 @@ namespace IXVIZO.Forms
 				mClient.ResponsibleUserID = DBCommands.ActiveUserID;
 				if (VenueStatuses.mVenueStatuses.Length > 0) mClient.VenueStatusID = VenueStatuses.mVenueStatuses[0].VenueStatusID;
 			}
-			mTempClient = copy(mClient);
+			mStoredClient = copy(mClient);
 
 			createContactsGridColumns();
 			showClient();
@@ -303,7 +303,7 @@ namespace IXVIZO.Forms
 			if (LANBERIX.LoadClient(lClientID, out lClientData)) {
 				mClient = (LanteLio.Client)deserialize(lClientData);
 			}
-			mTempClient = copy(mClient);
+			mStoredClient = copy(mClient);
 			showClient();
 			MessageBox.Show(this, "The client was saved successfully !", "Lordalia", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			return true;
@@ -425,7 +425,7 @@ namespace IXVIZO.Forms
 			byte[] lClientData;
 			if (LANBERIX.LoadClient(mClient.ClientID, out lClientData)) {
 				mClient.Remarks = ((LanteLio.Client)deserialize(lClientData)).Remarks;
-				mTempClient.Remarks = copy(mClient).Remarks;
+				mStoredClient.Remarks = copy(mClient).Remarks;
 			}
 		}
 
@@ -575,7 +575,7 @@ namespace IXVIZO.Forms
 			DebitOrderForm lForm = new DebitOrderForm();
 			lForm.mClient = mClient;
 			lForm.ShowDialog(this);
-			if (lForm.Saved) mTempClient = copy(mClient);
+			if (lForm.Saved) mStoredClient = copy(mClient);
 		}
 
 		/// <summary>
