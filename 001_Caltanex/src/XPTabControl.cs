@@ -696,17 +696,17 @@ namespace Caltanex
 				// content shows between the tabs.
 				e.Graphics.FillRectangle(brush, -1, -1, base.Width + 1, base.Height + 1);
 			}
-			Brush brush2 = null;
+			Brush textBrush = null;
 			if (base.Enabled)
 			{
-				brush2 = new SolidBrush(this.ForeColor);
+				textBrush = new SolidBrush(this.ForeColor);
 			}
 			else
 			{
-				brush2 = new SolidBrush(Color.DimGray);
+				textBrush = new SolidBrush(Color.DimGray);
 			}
-			Brush brush3 = null;
-			brush3 = new SolidBrush(Color.DimGray);
+			Brush disabledTextBrush = null;
+			disabledTextBrush = new SolidBrush(Color.DimGray);
 			StringFormat stringFormat = new StringFormat();
 			stringFormat.Alignment = StringAlignment.Center;
 			stringFormat.LineAlignment = StringAlignment.Center;
@@ -788,7 +788,7 @@ namespace Caltanex
 								case TabAlignment.Top:
 								case TabAlignment.Bottom:
 									tabRect.Offset(-1, 0);
-									e.Graphics.DrawString(this.pTabPages[i].Text, font, this.pTabPages[i].Enabled ? brush2 : brush3, tabRect, stringFormat);
+									e.Graphics.DrawString(this.pTabPages[i].Text, font, this.pTabPages[i].Enabled ? textBrush : disabledTextBrush, tabRect, stringFormat);
 									break;
 								case TabAlignment.Left:
 								case TabAlignment.Right:
@@ -796,7 +796,7 @@ namespace Caltanex
 									// stays set for every tab drawn after this one in the same
 									// paint.
 									stringFormat.FormatFlags = StringFormatFlags.DirectionVertical;
-									e.Graphics.DrawString(this.pTabPages[i].Text, font, this.pTabPages[i].Enabled ? brush2 : brush3, tabRect, stringFormat);
+									e.Graphics.DrawString(this.pTabPages[i].Text, font, this.pTabPages[i].Enabled ? textBrush : disabledTextBrush, tabRect, stringFormat);
 									break;
 								}
 								break;
@@ -819,12 +819,12 @@ namespace Caltanex
 								{
 								case TabAlignment.Top:
 								case TabAlignment.Bottom:
-									e.Graphics.DrawString(this.pTabPages[i].Text, font, this.pTabPages[i].Enabled ? brush2 : brush3, tabRect, stringFormat);
+									e.Graphics.DrawString(this.pTabPages[i].Text, font, this.pTabPages[i].Enabled ? textBrush : disabledTextBrush, tabRect, stringFormat);
 									break;
 								case TabAlignment.Left:
 								case TabAlignment.Right:
 									stringFormat.FormatFlags = StringFormatFlags.DirectionVertical;
-									e.Graphics.DrawString(this.pTabPages[i].Text, font, this.pTabPages[i].Enabled ? brush2 : brush3, tabRect, stringFormat);
+									e.Graphics.DrawString(this.pTabPages[i].Text, font, this.pTabPages[i].Enabled ? textBrush : disabledTextBrush, tabRect, stringFormat);
 									break;
 								}
 								break;
@@ -857,10 +857,10 @@ namespace Caltanex
 				{
 					// This rectangle is only a placeholder. It is replaced by the selected tab's
 					// rectangle before it is used.
-					Rectangle rectangle = new Rectangle(0, 0, base.Width, base.Height);
-					rectangle.Inflate(0, 2);
+					Rectangle selectedRect = new Rectangle(0, 0, base.Width, base.Height);
+					selectedRect.Inflate(0, 2);
 					Bitmap bitmap = null;
-					ControlState state2 = ControlState.Normal;
+					ControlState tabState = ControlState.Normal;
 					for (int i = this.TabPages.Count - 1; i >= 0; i--)
 					{
 						Rectangle tabRect = this.GetTabRect(i);
@@ -870,17 +870,17 @@ namespace Caltanex
 						{
 							return;
 						}
-						Font font4 = null;
+						Font tabFont = null;
 						try
 						{
 							//当前tab
 							if (this.SelectedIndex == i)
 							{
-								font4 = new Font(this.Font.FontFamily, this.Font.Size, FontStyle.Bold);
+								tabFont = new Font(this.Font.FontFamily, this.Font.Size, FontStyle.Bold);
 							}
 							else
 							{
-								font4 = new Font(this.Font.FontFamily, this.Font.Size, FontStyle.Regular);
+								tabFont = new Font(this.Font.FontFamily, this.Font.Size, FontStyle.Regular);
 							}
 							switch (this.pAlignment)
 							{
@@ -896,46 +896,46 @@ namespace Caltanex
 								bitmap = new Bitmap(tabRect.Height, tabRect.Width, e.Graphics);
 								break;
 							}
-							Graphics graphics3 = Graphics.FromImage(bitmap);
+							Graphics tabGraphics = Graphics.FromImage(bitmap);
 							try
 							{
-								state2 = ControlState.Normal;
+								tabState = ControlState.Normal;
 								switch (this.Appearance)
 								{
 								case TabAppearance.Normal:
 									if (i == this.SelectedIndex && i == this.pMouseOverTab)
 									{
-										state2 = ControlState.ButtonCheckBoxCheckedNormal;
+										tabState = ControlState.ButtonCheckBoxCheckedNormal;
 									}
 									else if (i == this.pSelectedIndex)
 									{
-										state2 = ControlState.ButtonCheckBoxUncheckedPressed;
+										tabState = ControlState.ButtonCheckBoxUncheckedPressed;
 									}
 									else if (i == this.pMouseOverTab)
 									{
-										state2 = ControlState.ButtonCheckBoxCheckedNormal;
+										tabState = ControlState.ButtonCheckBoxCheckedNormal;
 									}
 									else
 									{
-										state2 = ControlState.Normal;
+										tabState = ControlState.Normal;
 									}
-									XPThemes.DrawXPControl(base.Handle, graphics3, ControlClass.Tab, ControlPart.ExplorerBarNormalGroupHeader, state2, new Rectangle(0, 0, bitmap.Width, bitmap.Height));
+									XPThemes.DrawXPControl(base.Handle, tabGraphics, ControlClass.Tab, ControlPart.ExplorerBarNormalGroupHeader, tabState, new Rectangle(0, 0, bitmap.Width, bitmap.Height));
 									break;
 								case TabAppearance.Buttons:
 								case TabAppearance.FlatButtons:
 									if (i == this.pMouseOverTab)
 									{
-										state2 = ControlState.ButtonCheckBoxUncheckedHot;
+										tabState = ControlState.ButtonCheckBoxUncheckedHot;
 									}
 									else if (i == this.SelectedIndex)
 									{
-										state2 = ControlState.ButtonCheckBoxUncheckedPressed;
+										tabState = ControlState.ButtonCheckBoxUncheckedPressed;
 									}
 									else
 									{
-										state2 = ControlState.Normal;
+										tabState = ControlState.Normal;
 									}
-									XPThemes.DrawXPControl(base.Handle, graphics3, ControlClass.Button, ControlPart.ButtonPushButton, state2, new Rectangle(0, 0, bitmap.Width, bitmap.Height));
+									XPThemes.DrawXPControl(base.Handle, tabGraphics, ControlClass.Button, ControlPart.ButtonPushButton, tabState, new Rectangle(0, 0, bitmap.Width, bitmap.Height));
 									break;
 								}
 								switch (this.pAlignment)
@@ -943,11 +943,11 @@ namespace Caltanex
 								case TabAlignment.Top:
 									if (this.pTabPages[i].Enabled)
 									{
-										graphics3.DrawString(this.pTabPages[i].Text, font4, brush2, new Rectangle(-1, 0, bitmap.Width, bitmap.Height), stringFormat);
+										tabGraphics.DrawString(this.pTabPages[i].Text, tabFont, textBrush, new Rectangle(-1, 0, bitmap.Width, bitmap.Height), stringFormat);
 									}
 									else
 									{
-										graphics3.DrawString(this.pTabPages[i].Text, font4, brush3, new Rectangle(-1, 0, bitmap.Width, bitmap.Height), stringFormat);
+										tabGraphics.DrawString(this.pTabPages[i].Text, tabFont, disabledTextBrush, new Rectangle(-1, 0, bitmap.Width, bitmap.Height), stringFormat);
 									}
 									break;
 								case TabAlignment.Bottom:
@@ -957,32 +957,32 @@ namespace Caltanex
 									bitmap.RotateFlip(RotateFlipType.RotateNoneFlipY);
 									if (this.pTabPages[i].Enabled)
 									{
-										graphics3.DrawString(this.pTabPages[i].Text, font4, brush2, new Rectangle(-1, 0, bitmap.Width, bitmap.Height), stringFormat);
+										tabGraphics.DrawString(this.pTabPages[i].Text, tabFont, textBrush, new Rectangle(-1, 0, bitmap.Width, bitmap.Height), stringFormat);
 									}
 									else
 									{
-										graphics3.DrawString(this.pTabPages[i].Text, font4, brush3, new Rectangle(-1, 0, bitmap.Width, bitmap.Height), stringFormat);
+										tabGraphics.DrawString(this.pTabPages[i].Text, tabFont, disabledTextBrush, new Rectangle(-1, 0, bitmap.Width, bitmap.Height), stringFormat);
 									}
 									break;
 								case TabAlignment.Left:
 									if (this.pTabPages[i].Enabled)
 									{
-										graphics3.DrawString(this.pTabPages[i].Text, font4, brush2, new Rectangle(0, 0, bitmap.Width, bitmap.Height), stringFormat);
+										tabGraphics.DrawString(this.pTabPages[i].Text, tabFont, textBrush, new Rectangle(0, 0, bitmap.Width, bitmap.Height), stringFormat);
 									}
 									else
 									{
-										graphics3.DrawString(this.pTabPages[i].Text, font4, brush3, new Rectangle(0, 0, bitmap.Width, bitmap.Height), stringFormat);
+										tabGraphics.DrawString(this.pTabPages[i].Text, tabFont, disabledTextBrush, new Rectangle(0, 0, bitmap.Width, bitmap.Height), stringFormat);
 									}
 									bitmap.RotateFlip(RotateFlipType.Rotate270FlipNone);
 									break;
 								case TabAlignment.Right:
 									if (this.pTabPages[i].Enabled)
 									{
-										graphics3.DrawString(this.pTabPages[i].Text, font4, brush2, new Rectangle(0, 0, bitmap.Width, bitmap.Height), stringFormat);
+										tabGraphics.DrawString(this.pTabPages[i].Text, tabFont, textBrush, new Rectangle(0, 0, bitmap.Width, bitmap.Height), stringFormat);
 									}
 									else
 									{
-										graphics3.DrawString(this.pTabPages[i].Text, font4, brush3, new Rectangle(0, 0, bitmap.Width, bitmap.Height), stringFormat);
+										tabGraphics.DrawString(this.pTabPages[i].Text, tabFont, disabledTextBrush, new Rectangle(0, 0, bitmap.Width, bitmap.Height), stringFormat);
 									}
 									bitmap.RotateFlip(RotateFlipType.Rotate90FlipNone);
 									break;
@@ -990,9 +990,9 @@ namespace Caltanex
 							}
 							finally
 							{
-								if (graphics3 != null)
+								if (tabGraphics != null)
 								{
-									graphics3.Dispose();
+									tabGraphics.Dispose();
 								}
 							}
 							// DrawImageUnscaled copies the bitmap at the tab's location at its own
@@ -1005,9 +1005,9 @@ namespace Caltanex
 							{
 								bitmap.Dispose();
 							}
-							if (font4 != null)
+							if (tabFont != null)
 							{
-								font4.Dispose();
+								tabFont.Dispose();
 							}
 						}
 					}
@@ -1031,88 +1031,88 @@ namespace Caltanex
 					if(this.pSelectedIndex > -1 && this.pSelectedIndex < this.pTabPages.Count)
 					{
 						//当前选中的Tab是选中状态的图片
-						rectangle = this.GetTabRect(this.pSelectedIndex);
+						selectedRect = this.GetTabRect(this.pSelectedIndex);
 						switch (this.pAlignment)
 						{
 						case TabAlignment.Top:
 						case TabAlignment.Bottom:
-							bitmap = new Bitmap(rectangle.Width, rectangle.Height, e.Graphics);
+							bitmap = new Bitmap(selectedRect.Width, selectedRect.Height, e.Graphics);
 							break;
 						case TabAlignment.Left:
 						case TabAlignment.Right:
-							bitmap = new Bitmap(rectangle.Height, rectangle.Width, e.Graphics);
+							bitmap = new Bitmap(selectedRect.Height, selectedRect.Width, e.Graphics);
 							break;
 						}
 						try
 						{
-							Graphics graphics4 = System.Drawing.Graphics.FromImage(bitmap);
+							Graphics selectedGraphics = System.Drawing.Graphics.FromImage(bitmap);
 							try
 							{
-								state2 = ControlState.ButtonCheckBoxUncheckedPressed;
+								tabState = ControlState.ButtonCheckBoxUncheckedPressed;
 								switch (this.Appearance)
 								{
 								case TabAppearance.Normal:
 									if (this.pMouseOverTab == this.pSelectedIndex)
 									{
-										state2 = ControlState.ButtonCheckBoxCheckedNormal;
+										tabState = ControlState.ButtonCheckBoxCheckedNormal;
 									}
 									else
 									{
-										state2 = ControlState.ButtonCheckBoxUncheckedPressed;
+										tabState = ControlState.ButtonCheckBoxUncheckedPressed;
 									}
-									XPThemes.DrawXPControl(base.Handle, graphics4, ControlClass.Tab, ControlPart.ExplorerBarNormalGroupHeader, state2, new Rectangle(0, 0, bitmap.Width, bitmap.Height));
+									XPThemes.DrawXPControl(base.Handle, selectedGraphics, ControlClass.Tab, ControlPart.ExplorerBarNormalGroupHeader, tabState, new Rectangle(0, 0, bitmap.Width, bitmap.Height));
 									break;
 								case TabAppearance.Buttons:
 								case TabAppearance.FlatButtons:
 									if (this.pMouseOverTab == this.pSelectedIndex)
 									{
-										state2 = ControlState.ButtonCheckBoxUncheckedHot;
+										tabState = ControlState.ButtonCheckBoxUncheckedHot;
 									}
 									else
 									{
-										state2 = ControlState.ButtonCheckBoxUncheckedPressed;
+										tabState = ControlState.ButtonCheckBoxUncheckedPressed;
 									}
-									XPThemes.DrawXPControl(base.Handle, graphics4, ControlClass.Button, ControlPart.ButtonPushButton, state2, new Rectangle(0, 0, bitmap.Width, bitmap.Height));
+									XPThemes.DrawXPControl(base.Handle, selectedGraphics, ControlClass.Button, ControlPart.ButtonPushButton, tabState, new Rectangle(0, 0, bitmap.Width, bitmap.Height));
 									break;
 								}
-								Font font5 = new Font(this.Font.FontFamily, this.Font.Size, FontStyle.Bold);
+								Font selectedFont = new Font(this.Font.FontFamily, this.Font.Size, FontStyle.Bold);
 								try
 								{
 									switch (this.pAlignment)
 									{
 									case TabAlignment.Top:
-										graphics4.DrawString(this.pTabPages[this.pSelectedIndex].Text, font5, brush2, new Rectangle(-1, 0, bitmap.Width, bitmap.Height), stringFormat);
+										selectedGraphics.DrawString(this.pTabPages[this.pSelectedIndex].Text, selectedFont, textBrush, new Rectangle(-1, 0, bitmap.Width, bitmap.Height), stringFormat);
 										break;
 									case TabAlignment.Bottom:
 										bitmap.RotateFlip(RotateFlipType.RotateNoneFlipY);
-										graphics4.DrawString(this.pTabPages[this.pSelectedIndex].Text, font5, brush2, new Rectangle(-1, 0, bitmap.Width, bitmap.Height), stringFormat);
+										selectedGraphics.DrawString(this.pTabPages[this.pSelectedIndex].Text, selectedFont, textBrush, new Rectangle(-1, 0, bitmap.Width, bitmap.Height), stringFormat);
 										break;
 									case TabAlignment.Left:
-										graphics4.DrawString(this.pTabPages[this.pSelectedIndex].Text, font5, brush2, new Rectangle(0, 0, bitmap.Width, bitmap.Height), stringFormat);
+										selectedGraphics.DrawString(this.pTabPages[this.pSelectedIndex].Text, selectedFont, textBrush, new Rectangle(0, 0, bitmap.Width, bitmap.Height), stringFormat);
 										bitmap.RotateFlip(RotateFlipType.Rotate270FlipNone);
 										break;
 									case TabAlignment.Right:
-										graphics4.DrawString(this.pTabPages[this.pSelectedIndex].Text, font5, brush2, new Rectangle(0, 0, bitmap.Width, bitmap.Height), stringFormat);
+										selectedGraphics.DrawString(this.pTabPages[this.pSelectedIndex].Text, selectedFont, textBrush, new Rectangle(0, 0, bitmap.Width, bitmap.Height), stringFormat);
 										bitmap.RotateFlip(RotateFlipType.Rotate90FlipNone);
 										break;
 									}
 								}
 								finally
 								{
-									if (font5 != null)
+									if (selectedFont != null)
 									{
-										font5.Dispose();
+										selectedFont.Dispose();
 									}
 								}
 							}
 							finally
 							{
-								if (graphics4 != null)
+								if (selectedGraphics != null)
 								{
-									graphics4.Dispose();
+									selectedGraphics.Dispose();
 								}
 							}
-							e.Graphics.DrawImageUnscaled(bitmap, rectangle);
+							e.Graphics.DrawImageUnscaled(bitmap, selectedRect);
 						}
 						finally
 						{
@@ -1138,9 +1138,9 @@ namespace Caltanex
 			{
 				// These are disposed in finally, so the brushes and the format are released even
 				// when an early return or an exception leaves the painting loops.
-				brush2.Dispose();
+				textBrush.Dispose();
 				stringFormat.Dispose();
-				brush3.Dispose();
+				disabledTextBrush.Dispose();
 			}
 		}
 
