@@ -45,9 +45,9 @@ namespace Caltanex
 				short l, r;
 				try 
 				{
-					string[] params1 = value.ToString().Split(",".ToCharArray());
-					l = Convert.ToInt16(params1[0]);
-					r = Convert.ToInt16(params1[1]);
+					string[] parts = value.ToString().Split(",".ToCharArray());
+					l = Convert.ToInt16(parts[0]);
+					r = Convert.ToInt16(parts[1]);
 				} 
 				catch 
 				{
@@ -94,9 +94,9 @@ namespace Caltanex
 					short x, y;
 					try 
 					{
-						string[] params1 = value.ToString().Split(",".ToCharArray());
-						x = Convert.ToInt16(params1[0]);
-						y = Convert.ToInt16(params1[1]);
+						string[] parts = value.ToString().Split(",".ToCharArray());
+						x = Convert.ToInt16(parts[0]);
+						y = Convert.ToInt16(parts[1]);
 					} 
 					catch 
 					{
