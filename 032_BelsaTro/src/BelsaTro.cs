@@ -189,8 +189,8 @@ namespace BelsaTro
                                         {
                                             // The flag is set only after the encoder answered "0"
                                             // to the encode request.
-                                            string z = "UPDATE SdReservations SET KeyCardCreated=" + SdlDB.SQLBoolean(true) + " WHERE ReservationID = " + iciRes.ReservationID.ToString();
-                                            SdlDB.DBServer.SetDataSet1(z);
+                                            string sql = "UPDATE SdReservations SET KeyCardCreated=" + SdlDB.SQLBoolean(true) + " WHERE ReservationID = " + iciRes.ReservationID.ToString();
+                                            SdlDB.DBServer.SetDataSet1(sql);
                                         }
 
                                         // Reached whenever Register succeeded, whether or not
@@ -349,7 +349,7 @@ namespace BelsaTro
         /// </summary>
         private static string getVingCardID()
         {
-            string functionReturnValue = string.Empty;
+            string vingCardID = string.Empty;
 
             // The key is opened read-only and created when absent; only creating it needs write
             // access to HKLM.
@@ -358,17 +358,17 @@ namespace BelsaTro
             if (iciKey != null)
             {
                 object iciValue = iciKey.GetValue("VingCardID");
-                if (iciValue != null) functionReturnValue = iciValue.ToString();
+                if (iciValue != null) vingCardID = iciValue.ToString();
             }
 
-            if (string.IsNullOrEmpty(functionReturnValue))
+            if (string.IsNullOrEmpty(vingCardID))
             {
-                if (string.IsNullOrEmpty(SdlCache.Interfaces.KeyCardDeviceID) == false) functionReturnValue = SdlCache.Interfaces.KeyCardDeviceID;
+                if (string.IsNullOrEmpty(SdlCache.Interfaces.KeyCardDeviceID) == false) vingCardID = SdlCache.Interfaces.KeyCardDeviceID;
             }
 
-            if (string.IsNullOrEmpty(functionReturnValue)) functionReturnValue = "00";
+            if (string.IsNullOrEmpty(vingCardID)) vingCardID = "00";
 
-            return functionReturnValue;
+            return vingCardID;
         }
 
         /// <summary>
@@ -377,7 +377,7 @@ namespace BelsaTro
         /// </summary>
         private static bool track3Only()
         {
-            bool functionReturnValue = true;
+            bool isTrack3Only = true;
 
             Microsoft.Win32.RegistryKey iciKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Semper\\LO" + SdlCache.ActiveVenueID.ToString(), false);
             if (iciKey == null)
@@ -392,12 +392,12 @@ namespace BelsaTro
                 object iciValue = iciKey.GetValue("VingCardTrack3Only");
                 // Convert.ToBoolean accepts a stored string only if it is "True" or "False" (any
                 // case). Any other text throws FormatException.
-                if (iciValue != null) functionReturnValue = Convert.ToBoolean(iciValue);
-                else functionReturnValue = SdlCache.Interfaces.KeyCardTrackOnly;
+                if (iciValue != null) isTrack3Only = Convert.ToBoolean(iciValue);
+                else isTrack3Only = SdlCache.Interfaces.KeyCardTrackOnly;
             }
-            else functionReturnValue = SdlCache.Interfaces.KeyCardTrackOnly;
+            else isTrack3Only = SdlCache.Interfaces.KeyCardTrackOnly;
 
-            return functionReturnValue;
+            return isTrack3Only;
         }
 
         /// <summary>
@@ -663,87 +663,87 @@ namespace BelsaTro
         /// </summary>
         private static string getFunction(Functions pFunction)
         {
-            string functionReturnValue = "";
+            string code = "";
 
             switch (pFunction)
             {
                 case Functions.Connect:
                     {
-                        functionReturnValue = "connect";
+                        code = "connect";
                         break;
                     }
                 case Functions.Disconnect:
                     {
-                        functionReturnValue = "disconnect";
+                        code = "disconnect";
                         break;
                     }
                 case Functions.Wait:
                     {
-                        functionReturnValue = "wait";
+                        code = "wait";
                         break;
                     }
                 case Functions.Register:
                     {
-                        functionReturnValue = "1";
+                        code = "1";
                         break;
                     }
                 case Functions.Unregister:
                     {
-                        functionReturnValue = "2";
+                        code = "2";
                         break;
                     }
                 case Functions.EncodeLocal:
                     {
-                        functionReturnValue = "3";
+                        code = "3";
                         break;
                     }
                 case Functions.EncodeRemote:
                     {
-                        functionReturnValue = "4";
+                        code = "4";
                         break;
                     }
                 case Functions.ReturnKeycode:
                     {
-                        functionReturnValue = "5";
+                        code = "5";
                         break;
                     }
                 case Functions.GetUsergroups:
                     {
-                        functionReturnValue = "6";
+                        code = "6";
                         break;
                     }
                 case Functions.GetDefaultUsergroup:
                     {
-                        functionReturnValue = "7";
+                        code = "7";
                         break;
                     }
                 case Functions.GetKeycardtypes:
                     {
-                        functionReturnValue = "8";
+                        code = "8";
                         break;
                     }
                 case Functions.GetDefaultKeycardtype:
                     {
-                        functionReturnValue = "9";
+                        code = "9";
                         break;
                     }
                 case Functions.GetPMSAddress:
                     {
-                        functionReturnValue = "10";
+                        code = "10";
                         break;
                     }
                 case Functions.ShutdownVision:
                     {
-                        functionReturnValue = "11";
+                        code = "11";
                         break;
                     }
                 case Functions.VerifyKeycode:
                     {
-                        functionReturnValue = "12";
+                        code = "12";
                         break;
                     }
             }
-            return functionReturnValue;
+            return code;
         }
 
         /// <summary>
@@ -751,67 +751,67 @@ namespace BelsaTro
         /// </summary>
         private static string getCommand(Commands pCommand)
         {
-            string functionReturnValue = "";
+            string code = "";
 
             switch (pCommand)
             {
                 case Commands.CheckInGuest:
                     {
-                        functionReturnValue = "A";
+                        code = "A";
                         break;
                     }
                 case Commands.CheckOutGuest:
                     {
-                        functionReturnValue = "B";
+                        code = "B";
                         break;
                     }
                 case Commands.ChangeGuestStatus:
                     {
-                        functionReturnValue = "C";
+                        code = "C";
                         break;
                     }
                 case Commands.ReplaceGuestCard:
                     {
-                        functionReturnValue = "D";
+                        code = "D";
                         break;
                     }
                 case Commands.VerifyGuestCard:
                     {
-                        functionReturnValue = "E";
+                        code = "E";
                         break;
                     }
                 case Commands.ReplaceGuesUserID:
                     {
-                        functionReturnValue = "F";
+                        code = "F";
                         break;
                     }
                 case Commands.PreCheckInGuest:
                     {
-                        functionReturnValue = "G";
+                        code = "G";
                         break;
                     }
                 case Commands.AddGuest:
                     {
-                        functionReturnValue = "H";
+                        code = "H";
                         break;
                     }
                 case Commands.CheckOutOldCheckInNew:
                     {
-                        functionReturnValue = "I";
+                        code = "I";
                         break;
                     }
                 case Commands.WriteToCard:
                     {
-                        functionReturnValue = "W";
+                        code = "W";
                         break;
                     }
                 case Commands.CheckOutAll:
                     {
-                        functionReturnValue = "!";
+                        code = "!";
                         break;
                     }
             }
-            return functionReturnValue;
+            return code;
         }
 
         private static void SetHeader(MessageCommands pCommand, ref SPMSifHdr hdr)
@@ -835,27 +835,27 @@ namespace BelsaTro
         /// </summary>
         private static int GetSize(MessageCommands pCommand)
         {
-            int functionReturnValue = 0;
+            int size = 0;
 
             switch (pCommand)
             {
                 case MessageCommands.PMSifRegister:
                     {
-                        functionReturnValue = Marshal.SizeOf(new SPMSifRegisterMsg());
+                        size = Marshal.SizeOf(new SPMSifRegisterMsg());
                         break;
                     }
                 case MessageCommands.PMSifUnregister:
                     {
-                        functionReturnValue = Marshal.SizeOf(new SPMSifUnregisterMsg());
+                        size = Marshal.SizeOf(new SPMSifUnregisterMsg());
                         break;
                     }
                 case MessageCommands.PMSifEncodeKcdRmt:
                     {
-                        functionReturnValue = Marshal.SizeOf(new SPMSifEncodeKcdRmtMsg());
+                        size = Marshal.SizeOf(new SPMSifEncodeKcdRmtMsg());
                         break;
                     }
             }
-            return functionReturnValue;
+            return size;
         }
 
         /// <summary>
@@ -866,7 +866,7 @@ namespace BelsaTro
         /// </summary>
         private static unsafe string sendDataToSocket(Functions pFunction, string pData)
         {
-            string functionReturnValue = "";
+            string result = "";
             string[] fields = pData.Split(Convert.ToChar(0x1E));
 
             switch (pFunction)
@@ -875,7 +875,7 @@ namespace BelsaTro
                     {
                         mSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                         mSocket.Connect(SdlCache.Interfaces.KeyCardHostName, SdlCache.Interfaces.KeyCardPortNumber);
-                        functionReturnValue = "0";
+                        result = "0";
                         break;
                     }
                 case Functions.Disconnect:
@@ -886,7 +886,7 @@ namespace BelsaTro
                             mSocket.Close();
                             mSocket = null;
                         }
-                        functionReturnValue = "0";
+                        result = "0";
                         break;
                     }
                 case Functions.Register:
@@ -897,7 +897,7 @@ namespace BelsaTro
                         setText(msg.szLisence, 20, fields.Length > 1 ? fields[1] : "");
                         setText(msg.szApplName, 20, fields.Length > 2 ? fields[2] : "");
                         msg = (SPMSifRegisterMsg)ByteArrayToStructure(sendMessage(StructureToByteArray(msg)), msg);
-                        functionReturnValue = msg.nRet.ToString();
+                        result = msg.nRet.ToString();
                         break;
                     }
                 case Functions.Unregister:
@@ -905,7 +905,7 @@ namespace BelsaTro
                         SPMSifUnregisterMsg msg = new SPMSifUnregisterMsg();
                         SetHeader(MessageCommands.PMSifUnregister, ref msg.Header);
                         msg = (SPMSifUnregisterMsg)ByteArrayToStructure(sendMessage(StructureToByteArray(msg)), msg);
-                        functionReturnValue = msg.nRet.ToString();
+                        result = msg.nRet.ToString();
                         break;
                     }
                 case Functions.EncodeRemote:
@@ -916,11 +916,11 @@ namespace BelsaTro
                         SetHeader(MessageCommands.PMSifEncodeKcdRmt, ref msg.Header);
                         setText(msg.Data, 512, pData);
                         msg = (SPMSifEncodeKcdRmtMsg)ByteArrayToStructure(sendMessage(StructureToByteArray(msg)), msg);
-                        functionReturnValue = new string((sbyte*)msg.Status, 0, 3).TrimEnd(Convert.ToChar(0x0));
+                        result = new string((sbyte*)msg.Status, 0, 3).TrimEnd(Convert.ToChar(0x0));
                         break;
                     }
             }
-            return functionReturnValue;
+            return result;
         }
 
         /// <summary>

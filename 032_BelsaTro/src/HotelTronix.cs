@@ -85,20 +85,20 @@ namespace BelsaTro
                     // '|'-separated field of what follows. For "STX" + "abcd0|x" + "ETX", the code
                     // is "0".
                     sData = sData.Length >= 4 ? sData.Substring(4) : string.Empty;
-                    string[] s1 = sData.Split('|');
-                    if (s1 != null && s1.Length > 0)
+                    string[] sFields = sData.Split('|');
+                    if (sFields != null && sFields.Length > 0)
                     {
                         // Only "0" counts as success. Any code not listed here, "9" included,
                         // shows "Unknown error".
-                        switch (s1[0])
+                        switch (sFields[0])
                         {
                             case "0":
                                 // Writes the flag only on the first successful encoding. A re-cut
                                 // ("G" request) leaves the row as it is.
                                 if (res.KeyCardCreated == false)
                                 {
-                                    string s2 = "UPDATE SdReservations SET KeyCardCreated=" + SdlDB.SQLBoolean(true) + " WHERE ReservationID = " + res.ReservationID.ToString();
-                                    SdlDB.DBServer.SetDataSet1(s2);
+                                    string sSQL = "UPDATE SdReservations SET KeyCardCreated=" + SdlDB.SQLBoolean(true) + " WHERE ReservationID = " + res.ReservationID.ToString();
+                                    SdlDB.DBServer.SetDataSet1(sSQL);
                                 }
                                 break;
                             case "1":
@@ -801,19 +801,19 @@ namespace BelsaTro
         /// </summary>
         private static byte createByte(int pUpperBits, int pLowerBits, string pLowerBits2 = "")
         {
-            byte b1 = 0;
+            byte result = 0;
             if (pLowerBits > 0)
-                b1 = (byte)pLowerBits;
+                result = (byte)pLowerBits;
             else
             {
-                byte[] b2 = GetBytes(pLowerBits2);
-                b1 = (b2 != null && b2.Length > 0 ? b2[0] : (byte)0);
+                byte[] lowerBytes = GetBytes(pLowerBits2);
+                result = (lowerBytes != null && lowerBytes.Length > 0 ? lowerBytes[0] : (byte)0);
             }
 
             // The OR keeps any high bits of the low value. A letter byte such as 0x41 keeps its
             // 0x40 bit.
-            b1 = (byte)(b1 | (byte)(pUpperBits << 4));
-            return b1;
+            result = (byte)(result | (byte)(pUpperBits << 4));
+            return result;
         }
 
         /// <summary>
