@@ -414,12 +414,12 @@ namespace BelsaTro
             data.Add(getFunction(pFunction));
             // data[0] holds the code from getFunction. Connect, Disconnect and Wait give words
             // that match no branch, so they are sent alone as that word.
-            if (data[0].ToString() == "1")
+            if (data[0] == "1")
             {
                 data.Add(SdlCache.Interfaces.KeyCardLicenseCode);
                 data.Add(SdlCache.Interfaces.KeyCardApplicationName);
             }
-            else if (data[0].ToString() == "3" || data[0].ToString() == "4" || data[0].ToString() == "5")
+            else if (data[0] == "3" || data[0] == "4" || data[0] == "5")
             {
                 // The dialog is modal and shown for codes 3, 4 and 5 before any field is built.
                 // Copies is read only after it closes.
@@ -469,19 +469,19 @@ namespace BelsaTro
                 // letter-prefixed fields and the three "semper" entries are sent.
                 data[0] = "";
             }
-            else if (data[0].ToString() == "6" || data[0].ToString() == "7")
+            else if (data[0] == "6" || data[0] == "7")
             {
                 data.Add("");
             }
-            else if (data[0].ToString() == "8" || data[0].ToString() == "9")
+            else if (data[0] == "8" || data[0] == "9")
             {
                 data.Add("");
             }
-            else if (data[0].ToString() == "10")
+            else if (data[0] == "10")
             {
                 data.Add("");
             }
-            else if (data[0].ToString() == "12")
+            else if (data[0] == "12")
             {
                 // With no active user, three empty entries are added. The join drops them, so no
                 // operator fields are sent.
@@ -506,12 +506,12 @@ namespace BelsaTro
             string text = "";
             for (int x = 0; x < data.Count; x++)
             {
-                if (data[x].ToString().Length > 0)
+                if (data[x].Length > 0)
                 {
                     // 0x1E is written only between two non-empty entries, so the text never has a
                     // leading, trailing or doubled separator.
                     if (text.Length > 0) text += Convert.ToChar(0x1E).ToString();
-                    text += data[x].ToString();
+                    text += data[x];
                 }
             }
 
