@@ -114,11 +114,11 @@ namespace BelraBex
                         // the running total appears on the payment rows that follow.
                         if ((pDebtor.PaymentAllocations == null) || (pDebtor.PaymentAllocations.Length <= 0) || pDebtor.PaymentAllocations.All(D => (D.mInvoiceID != lDInv.mInvoiceID)))
                         {
-                            DateTime dt1 = lDInv.mDate;
-                            DateTime dt2 = DateTime.Now;
+                            DateTime lInvoiceDate = lDInv.mDate;
+                            DateTime lNow = DateTime.Now;
                             // TimeSpan.Days counts whole days only. An invoice dated 36 hours ago
                             // shows as 1.
-                            TimeSpan countDay = dt2.Subtract(dt1);
+                            TimeSpan countDay = lNow.Subtract(lInvoiceDate);
                             sTable2 += getTableData(lCumulative.CurrenceyFormat(), true, "right");
                             sTable2 += getTableData(countDay.Days.ToString(), true, "right");
                         }
@@ -159,9 +159,9 @@ namespace BelraBex
                                 string[] lPaymentItem = { lParts[0], lParts[1], lParts[2], string.Join(",", lParts, 3, lParts.Length - 6), lParts[lParts.Length - 3], lParts[lParts.Length - 2], lParts[lParts.Length - 1] };
                                 // The age on a payment row is counted from the invoice date, not
                                 // the payment date.
-                                DateTime dt1 = lDInv.mDate;
-                                DateTime dt2 = DateTime.Now;
-                                TimeSpan countDay = dt2.Subtract(dt1);
+                                DateTime lInvoiceDate = lDInv.mDate;
+                                DateTime lNow = DateTime.Now;
+                                TimeSpan countDay = lNow.Subtract(lInvoiceDate);
                                 sTable2 += lPaymentItem[0];
                                 sTable2 += getTableData(lPaymentItem[1], true, "left");
                                 sTable2 += getTableData(lPaymentItem[2], true, "center");
