@@ -423,15 +423,15 @@ namespace BelraBex
                 // genTrans returns unit prices; for the invoice each line is turned into a line
                 // total before levies are worked out. For example, 3 nights at 500 with tax 70
                 // becomes Amount 1500 and Tax1 210.
-                for (int z = 0; z < (int)lResult.Count; z++)
+                for (int z = 0; z < lResult.Count; z++)
                 {
                     lResult[z].Tax1 = lResult[z].Tax1 * lResult[z].Quantity;
                     lResult[z].Amount = lResult[z].Amount * lResult[z].Quantity;
                 }
                 // The count is taken before the loop, so levy lines added to lResult inside it are
                 // not themselves sent through GenerateLevyTrans.
-                int c = lResult.Count;
-                for (int x = 0; x < c; x++)
+                int lChargeCount = lResult.Count;
+                for (int x = 0; x < lChargeCount; x++)
                 {
                     decimal lNewPrice = 0;
                     decimal lNewTax = 0;
