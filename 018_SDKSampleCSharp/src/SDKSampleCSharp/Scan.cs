@@ -169,10 +169,10 @@ namespace SDKSampleCSharp
 
                 // Enroll returns 0 on failure and a nonzero value otherwise. The result mod 6
                 // picks the feature index, e.g. 7 gives 1 and 12 gives 0.
-                int a = 0;
-                a = ret % 6;
-                byte[] temp = bioNetACSEnroll.GetFeat(a);
-                AddFinger(temp);
+                int featureIndex = 0;
+                featureIndex = ret % 6;
+                byte[] enrolledFeature = bioNetACSEnroll.GetFeat(featureIndex);
+                AddFinger(enrolledFeature);
             }
             catch
             { 

@@ -146,32 +146,32 @@ namespace iScannerInterface
 		/// </summary>
 		public byte[] GetImage(int index)
 		{
-			byte[] tmp = new byte[BioNetACSLib.BioNetACSDLL._GetImgSize()];
+			byte[] imageCopy = new byte[BioNetACSLib.BioNetACSDLL._GetImgSize()];
 			try
 			{	
-				Array.Copy(FingerImage[index-1],0, tmp, 0, BioNetACSLib.BioNetACSDLL._GetImgSize());
+				Array.Copy(FingerImage[index-1],0, imageCopy, 0, BioNetACSLib.BioNetACSDLL._GetImgSize());
 			}
 			catch(System.Exception ex)
 			{
 				Trace.WriteLine(ex);
 				MessageBox.Show(ex.Message, "Lordalia", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
-			return tmp;
+			return imageCopy;
 		}
 
 		public byte[] GetFeat(int index)
 		{
-			byte[] tmp = new byte[BioNetACSLib.BioNetACSDLL._GetFeatSize()];
+			byte[] featureCopy = new byte[BioNetACSLib.BioNetACSDLL._GetFeatSize()];
 			try
 			{	
-				Array.Copy(FingerFeat[index-1],0, tmp, 0, BioNetACSLib.BioNetACSDLL._GetFeatSize());
+				Array.Copy(FingerFeat[index-1],0, featureCopy, 0, BioNetACSLib.BioNetACSDLL._GetFeatSize());
 			}
 			catch(System.Exception ex)
 			{
 				Trace.WriteLine(ex);
 				MessageBox.Show(ex.Message, "Lordalia", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
-			return tmp;
+			return featureCopy;
 		}
 
 		public void SetSecurityLevel(int newSecurityLevel)
@@ -189,17 +189,17 @@ namespace iScannerInterface
 		/// </summary>
 		public byte[] ExtractFeatures(byte[] pImg)
 		{
-			byte[] tmp = new byte[BioNetACSLib.BioNetACSDLL._GetFeatSize()];
+			byte[] feature = new byte[BioNetACSLib.BioNetACSDLL._GetFeatSize()];
 			try
 			{	
-				BioNetACSLib.BioNetACSDLL._ExtractFt(pImg, tmp);
+				BioNetACSLib.BioNetACSDLL._ExtractFt(pImg, feature);
 			}
 			catch(System.Exception ex)
 			{
 				Trace.WriteLine(ex);
 				MessageBox.Show(ex.Message, "Lordalia", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
-			return tmp;
+			return feature;
 		}
 
 		/// <summary>
