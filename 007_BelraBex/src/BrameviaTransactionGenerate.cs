@@ -619,7 +619,7 @@ namespace BelraBex
             // totals. This path does not generate levy lines.
             if (pForInvoice && lResult != null)
             {
-                for (int z = 0; z < (int)lResult.Count; z++)
+                for (int z = 0; z < lResult.Count; z++)
                 {
                     lResult[z].Tax1 = lResult[z].Tax1 * lResult[z].Quantity;
                     lResult[z].Amount = lResult[z].Amount * lResult[z].Quantity;

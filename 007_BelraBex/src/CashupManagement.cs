@@ -1173,7 +1173,7 @@ namespace BelraBex
             string sqlString = "";
             CashUpManagementDetailedModel tModel;
 
-            int cashUpNum = (int)pcashUpID;
+            int cashUpNum = pcashUpID;
 
             if (cashUpNum <= 0)
                 return tDataList;
@@ -1181,7 +1181,7 @@ namespace BelraBex
             try
             {
                 //POSTED CHARGES
-                sqlString = "SELECT GarletorProducts.ProductID, GarletorProducts.Name, GarletorProducts.Description,SdTransactions.Amount FROM SdTransactions INNER JOIN GarletorProducts ON GarletorProducts.ProductID=SdTransactions.ProductID WHERE SdTransactions.ProductID IS NOT NULL AND SdTransactions.CashUpNumber="+(int)cashUpNum +
+                sqlString = "SELECT GarletorProducts.ProductID, GarletorProducts.Name, GarletorProducts.Description,SdTransactions.Amount FROM SdTransactions INNER JOIN GarletorProducts ON GarletorProducts.ProductID=SdTransactions.ProductID WHERE SdTransactions.ProductID IS NOT NULL AND SdTransactions.CashUpNumber="+cashUpNum +
                             " ORDER BY GarletorProducts.Name";
 
                 // The same handler is reused for each query in turn. Each reader is disposed
@@ -1209,7 +1209,7 @@ namespace BelraBex
                         }
                     }
                     //POSTED LEVIES
-                    sqlString = "SELECT GarletorLevies.LevyID, GarletorLevies.Name, GarletorLevies.Description,SdTransactions.Amount FROM SdTransactions INNER JOIN GarletorLevies ON GarletorLevies.LevyID=SdTransactions.LevyID WHERE SdTransactions.LevyID IS NOT NULL AND SdTransactions.CashUpNumber="+(int)cashUpNum +
+                    sqlString = "SELECT GarletorLevies.LevyID, GarletorLevies.Name, GarletorLevies.Description,SdTransactions.Amount FROM SdTransactions INNER JOIN GarletorLevies ON GarletorLevies.LevyID=SdTransactions.LevyID WHERE SdTransactions.LevyID IS NOT NULL AND SdTransactions.CashUpNumber="+cashUpNum +
                                 " ORDER BY GarletorLevies.Name";
 
                     cmd.CreateCommand(sqlString, null);
@@ -1232,7 +1232,7 @@ namespace BelraBex
                         }
                     }
                     //ALTERED CHARGES
-                    sqlString = "SELECT GarletorProducts.ProductID, GarletorProducts.Name, GarletorProducts.Description,SdTransactions.Amount FROM SdTransactions INNER JOIN GarletorProducts ON GarletorProducts.ProductID=SdTransactions.ProductID WHERE SdTransactions.ProductID IS NOT NULL AND SdTransactions.Reversed_CashUpNumber="+(int)cashUpNum +
+                    sqlString = "SELECT GarletorProducts.ProductID, GarletorProducts.Name, GarletorProducts.Description,SdTransactions.Amount FROM SdTransactions INNER JOIN GarletorProducts ON GarletorProducts.ProductID=SdTransactions.ProductID WHERE SdTransactions.ProductID IS NOT NULL AND SdTransactions.Reversed_CashUpNumber="+cashUpNum +
                                 " ORDER BY GarletorProducts.Name";
 
                     cmd.CreateCommand(sqlString, null);
@@ -1259,7 +1259,7 @@ namespace BelraBex
                         }
                     }
                     //ALTERED LEVIES
-                    sqlString = "SELECT GarletorLevies.LevyID, GarletorLevies.Name, GarletorLevies.Description,SdTransactions.Amount FROM SdTransactions INNER JOIN GarletorLevies ON GarletorLevies.LevyID=SdTransactions.LevyID WHERE SdTransactions.LevyID IS NOT NULL AND SdTransactions.Reversed_CashUpNumber="+(int)cashUpNum +
+                    sqlString = "SELECT GarletorLevies.LevyID, GarletorLevies.Name, GarletorLevies.Description,SdTransactions.Amount FROM SdTransactions INNER JOIN GarletorLevies ON GarletorLevies.LevyID=SdTransactions.LevyID WHERE SdTransactions.LevyID IS NOT NULL AND SdTransactions.Reversed_CashUpNumber="+cashUpNum +
                                 " ORDER BY GarletorLevies.Name"; 
 
                     cmd.CreateCommand(sqlString, null);
@@ -1288,7 +1288,7 @@ namespace BelraBex
                         tDataList.Add(tModel);
                     }
                     //POSTED EXPENSES
-                    sqlString = "SELECT SdTransactions.ExpenseTypeID, GarletorExpenseTypes.Name, GarletorExpenseTypes.Description,SdTransactions.Amount FROM SdTransactions INNER JOIN GarletorExpenseTypes ON GarletorExpenseTypes.ExpenseTypeID=SdTransactions.ExpenseTypeID WHERE SdTransactions.ExpenseTypeID IS NOT NULL AND SdTransactions.ExpenseTypeID NOT IN "+ GarletorCache.GetExpensePayments() +" AND SdTransactions.CashUpNumber=" + (int)cashUpNum +
+                    sqlString = "SELECT SdTransactions.ExpenseTypeID, GarletorExpenseTypes.Name, GarletorExpenseTypes.Description,SdTransactions.Amount FROM SdTransactions INNER JOIN GarletorExpenseTypes ON GarletorExpenseTypes.ExpenseTypeID=SdTransactions.ExpenseTypeID WHERE SdTransactions.ExpenseTypeID IS NOT NULL AND SdTransactions.ExpenseTypeID NOT IN "+ GarletorCache.GetExpensePayments() +" AND SdTransactions.CashUpNumber=" + cashUpNum +
                                 " ORDER BY GarletorExpenseTypes.Name";
 
                     cmd.CreateCommand(sqlString, null);
@@ -1311,7 +1311,7 @@ namespace BelraBex
                         }
                     }
                     //ALTERED EXPENSES
-                    sqlString = "SELECT SdTransactions.ExpenseTypeID, GarletorExpenseTypes.Name, GarletorExpenseTypes.Description,SdTransactions.Amount FROM SdTransactions INNER JOIN GarletorExpenseTypes ON GarletorExpenseTypes.ExpenseTypeID=SdTransactions.ExpenseTypeID WHERE SdTransactions.ExpenseTypeID IS NOT NULL AND SdTransactions.ExpenseTypeID NOT IN "+ GarletorCache.GetExpensePayments() +" AND SdTransactions.Reversed_CashUpNumber="+(int)cashUpNum +
+                    sqlString = "SELECT SdTransactions.ExpenseTypeID, GarletorExpenseTypes.Name, GarletorExpenseTypes.Description,SdTransactions.Amount FROM SdTransactions INNER JOIN GarletorExpenseTypes ON GarletorExpenseTypes.ExpenseTypeID=SdTransactions.ExpenseTypeID WHERE SdTransactions.ExpenseTypeID IS NOT NULL AND SdTransactions.ExpenseTypeID NOT IN "+ GarletorCache.GetExpensePayments() +" AND SdTransactions.Reversed_CashUpNumber="+cashUpNum +
                                 " ORDER BY GarletorExpenseTypes.Name";
 
                     cmd.CreateCommand(sqlString, null);
@@ -1342,7 +1342,7 @@ namespace BelraBex
                     tDataList.Add(tModel);
 
                     //POSTED PAYMENTS
-                    sqlString = "SELECT SdTransactions.PaymentTypeID, isnull(GarletorPaymentTypes.Name,GarletorExpenseTypes.Name), isnull(GarletorPaymentTypes.Description,GarletorExpenseTypes.Description),SdTransactions.Amount FROM SdTransactions LEFT JOIN GarletorPaymentTypes ON GarletorPaymentTypes.PaymentTypeID=SdTransactions.PaymentTypeID LEFT JOIN GarletorExpenseTypes ON GarletorExpenseTypes.ExpenseTypeID=SdTransactions.ExpenseTypeID WHERE (SdTransactions.PaymentTypeID IS NOT NULL OR (SdTransactions.ExpenseTypeID IS NOT NULL AND SdTransactions.ExpenseTypeID IN "+ GarletorCache.GetExpensePayments() +")) AND SdTransactions.CashUpNumber="+(int)cashUpNum +
+                    sqlString = "SELECT SdTransactions.PaymentTypeID, isnull(GarletorPaymentTypes.Name,GarletorExpenseTypes.Name), isnull(GarletorPaymentTypes.Description,GarletorExpenseTypes.Description),SdTransactions.Amount FROM SdTransactions LEFT JOIN GarletorPaymentTypes ON GarletorPaymentTypes.PaymentTypeID=SdTransactions.PaymentTypeID LEFT JOIN GarletorExpenseTypes ON GarletorExpenseTypes.ExpenseTypeID=SdTransactions.ExpenseTypeID WHERE (SdTransactions.PaymentTypeID IS NOT NULL OR (SdTransactions.ExpenseTypeID IS NOT NULL AND SdTransactions.ExpenseTypeID IN "+ GarletorCache.GetExpensePayments() +")) AND SdTransactions.CashUpNumber="+cashUpNum +
                                 " ORDER BY GarletorPaymentTypes.Name,GarletorExpenseTypes.Name";
 
                     cmd.CreateCommand(sqlString, null);
@@ -1365,7 +1365,7 @@ namespace BelraBex
                         }
                     }
                     //ALTERED PAYMENTS
-                    sqlString = "SELECT SdTransactions.PaymentTypeID, isnull(GarletorPaymentTypes.Name,GarletorExpenseTypes.Name), isnull(GarletorPaymentTypes.Description,GarletorExpenseTypes.Description),SdTransactions.Amount FROM SdTransactions LEFT JOIN GarletorPaymentTypes ON GarletorPaymentTypes.PaymentTypeID=SdTransactions.PaymentTypeID LEFT JOIN GarletorExpenseTypes ON GarletorExpenseTypes.ExpenseTypeID=SdTransactions.ExpenseTypeID WHERE (SdTransactions.PaymentTypeID IS NOT NULL OR (SdTransactions.ExpenseTypeID IS NOT NULL AND SdTransactions.ExpenseTypeID IN "+ GarletorCache.GetExpensePayments() +")) AND SdTransactions.Reversed_CashUpNumber="+(int)cashUpNum +
+                    sqlString = "SELECT SdTransactions.PaymentTypeID, isnull(GarletorPaymentTypes.Name,GarletorExpenseTypes.Name), isnull(GarletorPaymentTypes.Description,GarletorExpenseTypes.Description),SdTransactions.Amount FROM SdTransactions LEFT JOIN GarletorPaymentTypes ON GarletorPaymentTypes.PaymentTypeID=SdTransactions.PaymentTypeID LEFT JOIN GarletorExpenseTypes ON GarletorExpenseTypes.ExpenseTypeID=SdTransactions.ExpenseTypeID WHERE (SdTransactions.PaymentTypeID IS NOT NULL OR (SdTransactions.ExpenseTypeID IS NOT NULL AND SdTransactions.ExpenseTypeID IN "+ GarletorCache.GetExpensePayments() +")) AND SdTransactions.Reversed_CashUpNumber="+cashUpNum +
                                 " ORDER BY GarletorPaymentTypes.Name,GarletorExpenseTypes.Name";
 
                     cmd.CreateCommand(sqlString, null);
@@ -1428,7 +1428,7 @@ namespace BelraBex
                             // Rows with an ID of zero or less are skipped.
                             if (tSalesReconID > 0)
                             {
-                                DateTime tSalesReconDate = (DateTime)cmd.SQLGetDateTime(reader, 1);
+                                DateTime tSalesReconDate = cmd.SQLGetDateTime(reader, 1);
                                 tDayEndList.Add(new DayEndInfo() { SalesReconID = tSalesReconID, SalesReconDate = tSalesReconDate });
                             }
                         }

@@ -486,7 +486,7 @@ namespace BelraBex
                                 }
                                 else
                                 {
-                                    G = Convert.ToInt32(DB.SQLGetId(Records, 1));
+                                    G = DB.SQLGetId(Records, 1);
                                 }
                                 if (G > 0)
                                 {
@@ -549,7 +549,7 @@ namespace BelraBex
                     {
                         if (Records.Read())
                         {
-                            if (Convert.ToInt32(DB.SQLGetId(Records, 0)) > 0)
+                            if (DB.SQLGetId(Records, 0) > 0)
                             {
                                 response = new Structs.ResponseStruct { ID = 1, Result = true, MessageText = "There are Provisional, Confirmed and/or No-show reservation that will be included in this month-end (" + pCompareMonthDate.ToString("MMMM yyyy") + ").\n\nWould you like to process these reservations now ? ", CaptionText = "Information" };
                                 return response;
