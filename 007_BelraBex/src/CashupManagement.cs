@@ -196,7 +196,7 @@ namespace BelraBex
                 DateTime transDate = new DateTime();
                 DateTime transDateHolder = new DateTime();
                 List<int> users = new List<int>();
-                CashupManagementUsers dt;
+                CashupManagementUsers entry;
 
                 // Each result row is one cash-up: the day, the user's AuthApps flags and the
                 // UserID. Grouping by CashUpNumber means a user with two cash-ups on one day gives
@@ -215,7 +215,7 @@ namespace BelraBex
 
                         while (reader.Read())
                         {
-                            dt = new CashupManagementUsers();
+                            entry = new CashupManagementUsers();
                              
                             // Rows are filtered by module only when every option is available and
                             // "show all" is off. A row is kept if its user has at least one of the
@@ -242,14 +242,14 @@ namespace BelraBex
                                 if (!cashupIsThisModule) continue;
                             }    
 
-                            int id2;
-                            id2 = cmd.SQLGetId(reader, 2);
+                            int userID;
+                            userID = cmd.SQLGetId(reader, 2);
                             // One users list is shared by every day entry, so each entry's
                             // Employees holds the distinct users seen so far, not just that day's
                             // users.
-                            if (!users.Contains(id2))
+                            if (!users.Contains(userID))
                             {
-                                users.Add(id2);
+                                users.Add(userID);
                             }
 
                             transDate = cmd.SQLGetDateTime(reader, 0);
@@ -268,10 +268,10 @@ namespace BelraBex
                             }
                             else
                             {
-                                dt.Employees = users;
-                                dt.EmployeeCount = empCount.ToString();
-                                dt.Date = transDateHolder.ToString("yyyy/MM/dd");
-                                tDataList.Add(dt);
+                                entry.Employees = users;
+                                entry.EmployeeCount = empCount.ToString();
+                                entry.Date = transDateHolder.ToString("yyyy/MM/dd");
+                                tDataList.Add(entry);
                                 transDateHolder = transDate;
                                 empCount = 1;
                             }
@@ -280,11 +280,11 @@ namespace BelraBex
                         // is still MinValue and the list stays empty.
                         if (transDate != DateTime.MinValue)
                         {                             
-                            dt = new CashupManagementUsers();
-                            dt.Employees = users;
-                            dt.EmployeeCount = empCount.ToString();
-                            dt.Date = transDate.ToString("yyyy/MM/dd");
-                            tDataList.Add(dt);
+                            entry = new CashupManagementUsers();
+                            entry.Employees = users;
+                            entry.EmployeeCount = empCount.ToString();
+                            entry.Date = transDate.ToString("yyyy/MM/dd");
+                            tDataList.Add(entry);
                         }
                     }
                 }
@@ -310,7 +310,7 @@ namespace BelraBex
             {
                 int empCount = 0;
                 List<int> users = new List<int>();
-                CashupManagementUsers dt;
+                CashupManagementUsers entry;
 
                 string sqlString = "SELECT CAST(datediff(d,0,DateCashedUp) as datetime),(SELECT AuthApps FROM SdUsers WHERE SdUsers.UserID=SdTransactions.UserID),UserID FROM SdTransactions WHERE DateCashedUp IS NOT NULL AND DateCashedUp >= @DateStart AND DateCashedUp <= @EndDate" + (pData.UserDesc != "< ALL >" ? " AND UserID=" + (SBase.Utils.SQLSetIdParm(pData.UserID)) : "")
                                         + " GROUP BY CAST(datediff(d,0,DateCashedUp) as datetime), CashUpNumber, UserID ORDER BY CAST(datediff(d,0,DateCashedUp) as datetime)";
@@ -352,24 +352,24 @@ namespace BelraBex
                                 if (!cashupIsThisModule) continue;
                             }    
 
-                            int id2;
+                            int userID;
                             
-                            id2 = cmd.SQLGetId(reader, 2);
+                            userID = cmd.SQLGetId(reader, 2);
                             // Here the count is of distinct users, unlike loadCashUpManagement,
                             // which counts cash-ups.
-                            if (!users.Contains(id2))
+                            if (!users.Contains(userID))
                             {
-                                users.Add(id2);
+                                users.Add(userID);
                                 empCount = empCount + 1;
                             }
                         }
 
                         UserDesc = pData.FromDate.Date.ToString("dd/MM/yyyy") + " - " + pData.ToDate.Date.ToString("dd/MM/yyyy");
-                        dt = new CashupManagementUsers();
-                        dt.Employees = users;
-                        dt.EmployeeCount = empCount.ToString();
-                        dt.Date = UserDesc;
-                        tDataList.Add(dt);
+                        entry = new CashupManagementUsers();
+                        entry.Employees = users;
+                        entry.EmployeeCount = empCount.ToString();
+                        entry.Date = UserDesc;
+                        tDataList.Add(entry);
                     }
                 }
                 return tDataList;

@@ -40,7 +40,7 @@ namespace BelraBex
             int mMonthEndID = -1;
             decimal openBalance = 0;
             decimal closeBalance = 0;
-            string By = "";
+            string closedBy = "";
             string SQL;
             List<MonthEndDataTableModel> monthEnds = new List<MonthEndDataTableModel>();
 
@@ -74,9 +74,9 @@ namespace BelraBex
                             mMonthEndID = DB.SQLGetId(MonthEnds, 0);
                             openBalance = DB.SQLGetDecimal(MonthEnds, 4);
                             closeBalance = DB.SQLGetDecimal(MonthEnds, 5);
-                            By = SdlCache.GetUserFirstLastName(DB.SQLGetId(MonthEnds, 3));
+                            closedBy = SdlCache.GetUserFirstLastName(DB.SQLGetId(MonthEnds, 3));
 
-                            monthEnd.Details = mMonthEndID.ToString() + " - " + DB.SQLGetDateTime(MonthEnds, 1).ToString("MMMM yyyy") + "    /    " + By + "  -  " + DB.SQLGetDateTime(MonthEnds, 2).ToString("dd MMMM yyyy");
+                            monthEnd.Details = mMonthEndID.ToString() + " - " + DB.SQLGetDateTime(MonthEnds, 1).ToString("MMMM yyyy") + "    /    " + closedBy + "  -  " + DB.SQLGetDateTime(MonthEnds, 2).ToString("dd MMMM yyyy");
                             monthEnd.OpeningBalance = openBalance.ToString("0.00");
                             // The month total is derived as close minus open, e.g. open 1000.00
                             // and close 1250.50 give 250.50.
@@ -478,17 +478,17 @@ namespace BelraBex
                                     return response;
                                 }
 
-                                int G = 0;
+                                int unpaidTipCount = 0;
                                 // An ID of -1 from the count is treated as zero tips.
                                 if (DB.SQLGetId(Records, 1) == -1)
                                 {
-                                    G = 0;
+                                    unpaidTipCount = 0;
                                 }
                                 else
                                 {
-                                    G = DB.SQLGetId(Records, 1);
+                                    unpaidTipCount = DB.SQLGetId(Records, 1);
                                 }
-                                if (G > 0)
+                                if (unpaidTipCount > 0)
                                 {
                                     response = new Structs.ResponseStruct { ID = 1, Result = false, MessageText = "Please process all gratuities before closing the month", CaptionText = "Error" };
                                     return response;

@@ -147,10 +147,10 @@ namespace BelraBex
                             if (!string.IsNullOrEmpty(result))
                             {
                                 //filter the chargeroom payments
-                                List<JObject> jv = JArray.Parse(result).Where(o => o["paymentMethodCode"] != null && o["paymentMethodCode"].ToString().ToLower().Contains("chargeroom")).Select(token => (JObject)token).ToList();
-                                if (jv != null)
+                                List<JObject> chargeRoomPayments = JArray.Parse(result).Where(o => o["paymentMethodCode"] != null && o["paymentMethodCode"].ToString().ToLower().Contains("chargeroom")).Select(token => (JObject)token).ToList();
+                                if (chargeRoomPayments != null)
                                 {
-                                    foreach (JObject objPayment in jv)
+                                    foreach (JObject objPayment in chargeRoomPayments)
                                     {
                                         #region Process Transactions
                                         // Reset for every payment so that a booking matched for
@@ -224,10 +224,10 @@ namespace BelraBex
                                                     mTableTotalTax = 0;
                                                     mGratuityTotal = 0;
                                                     //main transaction lines
-                                                    List<JToken> arr = ((JArray)jdata["transactionLines"]).ToList();
-                                                    if(arr != null)
+                                                    List<JToken> transactionLines = ((JArray)jdata["transactionLines"]).ToList();
+                                                    if(transactionLines != null)
                                                     {
-                                                        foreach(JToken jtoken in arr)
+                                                        foreach(JToken jtoken in transactionLines)
                                                         {
                                                             saveTran(jtoken);
                                                         }
