@@ -224,14 +224,12 @@ namespace SDKSampleCSharp
             {
                 if(!u.IsActive)
                     continue;
-                if (((int)u.AuthApps & 2048) == 0)
+                if ((u.AuthApps & (int)GarletorLib.Enums.Users.Modules.POS) == 0)
                     continue;
                 if (BioNetACSLib.BioNetACSDLL._CompareFt9052vs9052(testFeature, u.Fingerprint3) > 0)
                 {
                     userID = u.UserID;
-                    int Im1;
-                    Im1 = userID;
-                    if (callerOnReturn2 != null) callerOnReturn2(Im1);
+                    if (callerOnReturn2 != null) callerOnReturn2(userID);
                     return true;
                 }
             }
