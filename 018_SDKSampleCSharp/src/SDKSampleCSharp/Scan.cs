@@ -48,7 +48,7 @@ namespace SDKSampleCSharp
 
      
         public delegate void OnReturn1(byte[] img1, byte[] img2, byte[] img3);
-        public delegate void OnReturn2(int Img1);
+        public delegate void OnReturn2(int userID);
        
 
         public static event OnReturn1 callerOnReturn1;
