@@ -311,7 +311,7 @@ namespace BelsaTro
         /// </summary>
         private static int getVingCardID()
         {
-            int rtn = 0  ;
+            int vingCardID = 0  ;
           
             RegistryKey key;
             key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Semper\\LO" + SdlCache.ActiveVenueID.ToString(), false);
@@ -321,9 +321,9 @@ namespace BelsaTro
             {
                 object keyValue0 = key.GetValue("VingCardID");
                 if (keyValue0 != null)
-                    int.TryParse(keyValue0.ToString(), out rtn);
+                    int.TryParse(keyValue0.ToString(), out vingCardID);
             }
-            return rtn;
+            return vingCardID;
         }
     }
 }
