@@ -13,8 +13,7 @@ namespace SDKSampleCSharp
 
         private static string DataSavePath()
         {
-            string sdkFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\IntegratedBiometrics";
-            return sdkFolder;
+            return Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\IntegratedBiometrics";
         }
 
         public static void LoadDataFromXMLFile(FPSDKDataSet ds)
