@@ -10,11 +10,11 @@ namespace SDKSampleCSharp
         public FPSDKDataSet()
         {
             DataSetName = "FPSDKDataSet";
-            DataTable t = Tables.Add("Fingerprints");
-            t.Columns.Add("UserID", typeof(int));
-            t.Columns.Add("Feature", typeof(byte[]));
-            t.Columns.Add("Image1", typeof(byte[]));
-            t.Columns.Add("Image2", typeof(byte[]));
+            DataTable fingerprints = Tables.Add("Fingerprints");
+            fingerprints.Columns.Add("UserID", typeof(int));
+            fingerprints.Columns.Add("Feature", typeof(byte[]));
+            fingerprints.Columns.Add("Image1", typeof(byte[]));
+            fingerprints.Columns.Add("Image2", typeof(byte[]));
         }
     }
 }

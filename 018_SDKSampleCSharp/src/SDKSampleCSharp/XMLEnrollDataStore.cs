@@ -46,9 +46,9 @@ namespace SDKSampleCSharp
                 // Serializes as the base DataSet type. Errors are shown in a message box and are
                 // not rethrown.
                 XmlSerializer mySerializer = new XmlSerializer(typeof(DataSet));
-                TextWriter f = new StreamWriter(sdkdatafile);
-                mySerializer.Serialize(f, ds);
-                f.Close();
+                TextWriter writer = new StreamWriter(sdkdatafile);
+                mySerializer.Serialize(writer, ds);
+                writer.Close();
             }
             catch (Exception err)
             {
