@@ -106,16 +106,16 @@ namespace BelsaTro
                     return;
 
                 Int64 cardno = 0;
-                int rRetrunValue = -1;
+                int resultCode = -1;
                 SdlUser lUser = SdlCache.ActiveUser;
                 if (lUser == null || lUser.Lastname == null)
                     return;
 
                 // The active user's last name goes to Init as its username argument. A missing
                 // user stops the method before any native call is made.
-                rRetrunValue = Init(getVingCardID(), pActiveVenue.KeyCardHostName.ToCharArray(), SdlCache.ActiveUser.Lastname.ToCharArray(), pActiveVenue.KeyCardPortNumber,
+                resultCode = Init(getVingCardID(), pActiveVenue.KeyCardHostName.ToCharArray(), SdlCache.ActiveUser.Lastname.ToCharArray(), pActiveVenue.KeyCardPortNumber,
                     getPublisherID(pActiveVenue.KeyCardUserType), getTMPublisherID(pActiveVenue.KeyCardUserGroup));
-                if (rRetrunValue == 0)
+                if (resultCode == 0)
                 {
                     // Builds one string of arrival date and time followed by departure date and
                     // time. For example, arrival 2024-05-01 at 14:00 and departure 2024-05-03 at
@@ -134,9 +134,9 @@ namespace BelsaTro
                     char[] Track2 = "".ToCharArray();
                     // The overwrite question is asked once, before the first card is written.
                     // Copies made later always pass 1 as overflag.
-                    rRetrunValue = NewKey(upgradeflag, room, Time, guestname, guestid, MessageBox.Show("OverWrite current card", "Semper", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes ? 1 : 0, out cardno, Track1, Track2, 0);
+                    resultCode = NewKey(upgradeflag, room, Time, guestname, guestid, MessageBox.Show("OverWrite current card", "Semper", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes ? 1 : 0, out cardno, Track1, Track2, 0);
 
-                    if (rRetrunValue == 0)
+                    if (resultCode == 0)
                     {
                         KeyCardCopies lCopies = new KeyCardCopies();
                         lCopies.ShowDialog();
@@ -150,12 +150,12 @@ namespace BelsaTro
                             // remaining copies.
                             for (int i = 1; i < lCopies.Copies; i++)
                             {
-                                rRetrunValue = Dupkey(upgradeflag, room, Time, guestname, guestid, 1, out cardno, Track1, Track2);
-                                if (rRetrunValue != 0)
+                                resultCode = Dupkey(upgradeflag, room, Time, guestname, guestid, 1, out cardno, Track1, Track2);
+                                if (resultCode != 0)
                                 {
-                                    MessageBox.Show(getFailReason(rRetrunValue) + " !", "Semper",  MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                                    MessageBox.Show(getFailReason(resultCode) + " !", "Semper",  MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                     bool lRetry = false;
-                                    switch (rRetrunValue)
+                                    switch (resultCode)
                                     {
                                         case 1:
                                         case 2:
@@ -185,12 +185,12 @@ namespace BelsaTro
                     }
                     else
                     {
-                        MessageBox.Show(getFailReason(rRetrunValue) + " !", "Semper",  MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        MessageBox.Show(getFailReason(resultCode) + " !", "Semper",  MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     }
                 }
                 else
                 {
-                    MessageBox.Show(getFailReason(rRetrunValue) + " !", "Semper",  MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    MessageBox.Show(getFailReason(resultCode) + " !", "Semper",  MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }
                 // endsession runs only when no exception is thrown. An exception skips it and goes
                 // straight to logging.
@@ -319,9 +319,9 @@ namespace BelsaTro
                 key = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Semper\\LO" + SdlCache.ActiveVenueID.ToString());
             if (key != null)
             {
-                object keyValue0 = key.GetValue("VingCardID");
-                if (keyValue0 != null)
-                    int.TryParse(keyValue0.ToString(), out vingCardID);
+                object value = key.GetValue("VingCardID");
+                if (value != null)
+                    int.TryParse(value.ToString(), out vingCardID);
             }
             return vingCardID;
         }
