@@ -313,15 +313,15 @@ namespace BelsaTro
         /// </summary>
         private static byte GetBCC(byte[] inputStream)
         {
-            byte bbc = 0;    /* BCC initial val shall be 0 */
+            byte bcc = 0;    /* BCC initial val shall be 0 */
             if (inputStream != null && inputStream.Length > 0)
             {
                 for (int i = 1; i < inputStream.Length; i++)
                 {
-                    bbc ^= (byte)inputStream[i];
+                    bcc ^= (byte)inputStream[i];
                 }
             }
-            return bbc;
+            return bcc;
         }
 
         /// <summary>
@@ -387,8 +387,8 @@ namespace BelsaTro
                     sBytes += "NAK";
                 else
                 {
-                    byte[] Temp = { bytes[i] };
-                    sBytes += Encoding.ASCII.GetString(Temp);
+                    byte[] singleByte = { bytes[i] };
+                    sBytes += Encoding.ASCII.GetString(singleByte);
                 }
             }
             return sBytes;
