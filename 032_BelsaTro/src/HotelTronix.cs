@@ -318,7 +318,7 @@ namespace BelsaTro
             {
                 for (int i = 1; i < inputStream.Length; i++)
                 {
-                    bcc ^= (byte)inputStream[i];
+                    bcc ^= inputStream[i];
                 }
             }
             return bcc;
