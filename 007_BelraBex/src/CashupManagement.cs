@@ -771,8 +771,8 @@ namespace BelraBex
                     //Get individual user's cashup numbers
                     foreach (int userid in pUsers)
                     {
-                        string tempSelectedCashupNumbers = "";
-                        DisplaySummarizedCashupModel temp = new DisplaySummarizedCashupModel();
+                        string selectedCashupNumbers = "";
+                        DisplaySummarizedCashupModel userSummary = new DisplaySummarizedCashupModel();
                         data = new ManagementUsersData();
                         List<int> cashupNumbers = new List<int>();
                         // userid comes from pUsers as an int, so it goes into the SQL text as a
@@ -903,77 +903,77 @@ namespace BelraBex
                                         data.SubRow = true;
                                         details.Add(data);
                                         //get DisplayRow info
-                                        temp.userID = cmdSummed.SQLGetId(readerSummed, 0);
-                                        temp.displayName = GarletorCache.UserDisplayName(cmdSummed.SQLGetId(readerSummed, 0));
-                                        temp.time = "N/A";
-                                        temp.salesIncl += CashSales;
-                                        temp.expenses += Expenses;
-                                        temp.returns += CashedUpSalesReturns;
-                                        temp.revenue += Total;
-                                        temp.postedSales += PostedSalesAmount;
-                                        temp.postedExpense += PostedExpenses;
-                                        temp.cash += CashPaymentAmount;
-                                        temp.payoutPayments += PayoutPayment;
-                                        temp.cashOnHand += CashOnHand;
-                                        temp.creditCard += CreditCardPaymentAmount;
-                                        temp.transfers += Transfer;
-                                        temp.otherPayments += OtherPaymentAmount;
-                                        temp.totalPayments = temp.totalPayments + OtherPaymentAmount + CashPaymentAmount + CreditCardPaymentAmount + Transfer;
-                                        temp.postedPayments += PostedPayments;
-                                        temp.gratuities += Gratuities;
-                                        temp.gratuitiesPosted += GratuitiesPosted;
-                                        temp.Balance += Total + (OtherPaymentAmount + CashPaymentAmount + CreditCardPaymentAmount + Transfer) + Gratuities - (PostedSalesAmount + PostedExpenses + PostedPayments + GratuitiesPosted);
-                                        temp.employeeCommissions += employeeComissions;
-                                        temp.floatReceived += falotReceived;
-                                        temp.cashupTotal += cashupTotal;
-                                        temp.shortOver += over;
+                                        userSummary.userID = cmdSummed.SQLGetId(readerSummed, 0);
+                                        userSummary.displayName = GarletorCache.UserDisplayName(cmdSummed.SQLGetId(readerSummed, 0));
+                                        userSummary.time = "N/A";
+                                        userSummary.salesIncl += CashSales;
+                                        userSummary.expenses += Expenses;
+                                        userSummary.returns += CashedUpSalesReturns;
+                                        userSummary.revenue += Total;
+                                        userSummary.postedSales += PostedSalesAmount;
+                                        userSummary.postedExpense += PostedExpenses;
+                                        userSummary.cash += CashPaymentAmount;
+                                        userSummary.payoutPayments += PayoutPayment;
+                                        userSummary.cashOnHand += CashOnHand;
+                                        userSummary.creditCard += CreditCardPaymentAmount;
+                                        userSummary.transfers += Transfer;
+                                        userSummary.otherPayments += OtherPaymentAmount;
+                                        userSummary.totalPayments = userSummary.totalPayments + OtherPaymentAmount + CashPaymentAmount + CreditCardPaymentAmount + Transfer;
+                                        userSummary.postedPayments += PostedPayments;
+                                        userSummary.gratuities += Gratuities;
+                                        userSummary.gratuitiesPosted += GratuitiesPosted;
+                                        userSummary.Balance += Total + (OtherPaymentAmount + CashPaymentAmount + CreditCardPaymentAmount + Transfer) + Gratuities - (PostedSalesAmount + PostedExpenses + PostedPayments + GratuitiesPosted);
+                                        userSummary.employeeCommissions += employeeComissions;
+                                        userSummary.floatReceived += falotReceived;
+                                        userSummary.cashupTotal += cashupTotal;
+                                        userSummary.shortOver += over;
                                     }
                                 }
-                                temp.cashupNumbers = cashupNumbers;
+                                userSummary.cashupNumbers = cashupNumbers;
                                 // Joins the numbers as "12, 15, 19", with no separator after the
                                 // last one.
-                                for (int n = 0; n < temp.cashupNumbers.Count; n++)
+                                for (int n = 0; n < userSummary.cashupNumbers.Count; n++)
                                 {
-                                    if (n == temp.cashupNumbers.Count - 1)
+                                    if (n == userSummary.cashupNumbers.Count - 1)
                                     {
-                                        tempSelectedCashupNumbers = tempSelectedCashupNumbers + temp.cashupNumbers[n];
+                                        selectedCashupNumbers = selectedCashupNumbers + userSummary.cashupNumbers[n];
                                     }
                                     else
                                     {
-                                        tempSelectedCashupNumbers = tempSelectedCashupNumbers + temp.cashupNumbers[n] + ", ";
+                                        selectedCashupNumbers = selectedCashupNumbers + userSummary.cashupNumbers[n] + ", ";
                                     }
                                 }
                             }
                         }
                         //generate the DisplayRow
-                        if (!String.IsNullOrEmpty(tempSelectedCashupNumbers))
+                        if (!String.IsNullOrEmpty(selectedCashupNumbers))
                         {
                             data = new ManagementUsersData();
-                            data.UserID = temp.userID;
-                            data.User = temp.displayName;
-                            data.CashupNumberIDs = tempSelectedCashupNumbers;
-                            data.CashupDate = temp.time;
-                            data.Sales = temp.salesIncl.ToString("0.00");
-                            data.Expenses = temp.expenses.ToString("0.00");
-                            data.Returns = temp.returns.ToString("0.00");
-                            data.Revenue = temp.revenue.ToString("0.00");
-                            data.PostedExpenses = temp.postedExpense.ToString("0.00");
-                            data.Posting = (-temp.postedSales).ToString("0.00");
-                            data.Cash = temp.cash.ToString("0.00");
-                            data.Payout = temp.payoutPayments.ToString("0.00");
-                            data.CashOnHand = temp.cashOnHand.ToString("0.00");
-                            data.CreditCard = temp.creditCard.ToString("0.00");
-                            data.Transfer = temp.transfers.ToString("0.00");
-                            data.OtherTotalPayment = temp.otherPayments.ToString("0.00");
-                            data.TotalPayments = temp.totalPayments.ToString("0.00");
-                            data.PostedPayments = temp.postedPayments.ToString("0.00");
-                            data.Grautities = temp.gratuities.ToString("0.00");
-                            data.GratuitiesPosted = temp.gratuitiesPosted.ToString("0.00");
-                            data.Balance = temp.Balance.ToString("0.00");
-                            data.EmployeeCommissions = temp.employeeCommissions.ToString("0.00");
-                            data.floatReceived = temp.floatReceived.ToString("0.00");
-                            data.cashupTotal = temp.cashupTotal.ToString("0.00");
-                            data.Over = temp.shortOver.ToString("0.00");
+                            data.UserID = userSummary.userID;
+                            data.User = userSummary.displayName;
+                            data.CashupNumberIDs = selectedCashupNumbers;
+                            data.CashupDate = userSummary.time;
+                            data.Sales = userSummary.salesIncl.ToString("0.00");
+                            data.Expenses = userSummary.expenses.ToString("0.00");
+                            data.Returns = userSummary.returns.ToString("0.00");
+                            data.Revenue = userSummary.revenue.ToString("0.00");
+                            data.PostedExpenses = userSummary.postedExpense.ToString("0.00");
+                            data.Posting = (-userSummary.postedSales).ToString("0.00");
+                            data.Cash = userSummary.cash.ToString("0.00");
+                            data.Payout = userSummary.payoutPayments.ToString("0.00");
+                            data.CashOnHand = userSummary.cashOnHand.ToString("0.00");
+                            data.CreditCard = userSummary.creditCard.ToString("0.00");
+                            data.Transfer = userSummary.transfers.ToString("0.00");
+                            data.OtherTotalPayment = userSummary.otherPayments.ToString("0.00");
+                            data.TotalPayments = userSummary.totalPayments.ToString("0.00");
+                            data.PostedPayments = userSummary.postedPayments.ToString("0.00");
+                            data.Grautities = userSummary.gratuities.ToString("0.00");
+                            data.GratuitiesPosted = userSummary.gratuitiesPosted.ToString("0.00");
+                            data.Balance = userSummary.Balance.ToString("0.00");
+                            data.EmployeeCommissions = userSummary.employeeCommissions.ToString("0.00");
+                            data.floatReceived = userSummary.floatReceived.ToString("0.00");
+                            data.cashupTotal = userSummary.cashupTotal.ToString("0.00");
+                            data.Over = userSummary.shortOver.ToString("0.00");
                             data.SubRow = false;
                             details.Add(data);
                         }
@@ -983,8 +983,8 @@ namespace BelraBex
                 {
                     // Single-user path. This produces the same totals as the loop above but
                     // without the SubRows.
-                    string tempSelectedCashupNumbers = "";
-                    DisplaySummarizedCashupModel temp = new DisplaySummarizedCashupModel();
+                    string selectedCashupNumbers = "";
+                    DisplaySummarizedCashupModel userSummary = new DisplaySummarizedCashupModel();
                     data = new ManagementUsersData();
                     List<int> cashupNumbers = new List<int>();
                     string sqlString = getCashupTotalFields(true, pUserID, pUserDesc, -1, csUserDesc);
@@ -1070,48 +1070,48 @@ namespace BelraBex
                                         }
                                     }
                                     //get DisplayRow info
-                                    temp.userID = cmdSummed.SQLGetId(readerSummed, 0);
-                                    temp.displayName = GarletorCache.UserDisplayName(cmdSummed.SQLGetId(readerSummed, 0));
-                                    temp.time = "N/A";
-                                    temp.salesIncl += (CashedUpSalesAmount + PostedSalesAmount);
-                                    temp.expenses += Expenses;
-                                    temp.returns += CashedUpSalesReturns;
+                                    userSummary.userID = cmdSummed.SQLGetId(readerSummed, 0);
+                                    userSummary.displayName = GarletorCache.UserDisplayName(cmdSummed.SQLGetId(readerSummed, 0));
+                                    userSummary.time = "N/A";
+                                    userSummary.salesIncl += (CashedUpSalesAmount + PostedSalesAmount);
+                                    userSummary.expenses += Expenses;
+                                    userSummary.returns += CashedUpSalesReturns;
                                     // Revenue is written out in full here rather than taken from a
                                     // local variable, but the formula is the same: cashed-up plus
                                     // posted plus expenses.
-                                    temp.revenue += (CashedUpSalesAmount + PostedSalesAmount + Expenses);
-                                    temp.postedSales += PostedSalesAmount;
-                                    temp.postedExpense += PostedExpenses;
-                                    temp.cash += CashPaymentAmount;
-                                    temp.payoutPayments += PayoutPayment;
-                                    temp.cashOnHand += (CashPaymentAmount + PayoutPayment);
-                                    temp.creditCard += CreditCardPaymentAmount;
-                                    temp.transfers += Transfer;
-                                    temp.otherPayments += OtherPaymentAmount;
-                                    temp.totalPayments = temp.totalPayments + OtherPaymentAmount + CashPaymentAmount + CreditCardPaymentAmount + Transfer;
-                                    temp.postedPayments += PostedPayments;
-                                    temp.gratuities += Gratuities;
-                                    temp.gratuitiesPosted += GratuitiesPosted;
-                                    temp.Balance += (CashedUpSalesAmount + PostedSalesAmount + Expenses) + (OtherPaymentAmount + CashPaymentAmount + CreditCardPaymentAmount + Transfer) + Gratuities - (PostedSalesAmount + PostedExpenses + PostedPayments + GratuitiesPosted);
-                                    temp.employeeCommissions += employeeComissions;
-                                    temp.floatReceived += falotReceived;
-                                    temp.cashupTotal += cashupTotal;
+                                    userSummary.revenue += (CashedUpSalesAmount + PostedSalesAmount + Expenses);
+                                    userSummary.postedSales += PostedSalesAmount;
+                                    userSummary.postedExpense += PostedExpenses;
+                                    userSummary.cash += CashPaymentAmount;
+                                    userSummary.payoutPayments += PayoutPayment;
+                                    userSummary.cashOnHand += (CashPaymentAmount + PayoutPayment);
+                                    userSummary.creditCard += CreditCardPaymentAmount;
+                                    userSummary.transfers += Transfer;
+                                    userSummary.otherPayments += OtherPaymentAmount;
+                                    userSummary.totalPayments = userSummary.totalPayments + OtherPaymentAmount + CashPaymentAmount + CreditCardPaymentAmount + Transfer;
+                                    userSummary.postedPayments += PostedPayments;
+                                    userSummary.gratuities += Gratuities;
+                                    userSummary.gratuitiesPosted += GratuitiesPosted;
+                                    userSummary.Balance += (CashedUpSalesAmount + PostedSalesAmount + Expenses) + (OtherPaymentAmount + CashPaymentAmount + CreditCardPaymentAmount + Transfer) + Gratuities - (PostedSalesAmount + PostedExpenses + PostedPayments + GratuitiesPosted);
+                                    userSummary.employeeCommissions += employeeComissions;
+                                    userSummary.floatReceived += falotReceived;
+                                    userSummary.cashupTotal += cashupTotal;
                                     decimal id, fc, cs, ps;
                                     getComputerUserValues(cashupNumberID, false, out id, out fc, out cs, out ps);
                                     var over = Math.Abs(id + fc) - Math.Abs(cs + ps);
-                                    temp.shortOver += over;
+                                    userSummary.shortOver += over;
                                 }
                             }
-                            temp.cashupNumbers = cashupNumbers;
-                            for (int n = 0; n < temp.cashupNumbers.Count; n++)
+                            userSummary.cashupNumbers = cashupNumbers;
+                            for (int n = 0; n < userSummary.cashupNumbers.Count; n++)
                             {
-                                if (n == temp.cashupNumbers.Count - 1)
+                                if (n == userSummary.cashupNumbers.Count - 1)
                                 {
-                                    tempSelectedCashupNumbers = tempSelectedCashupNumbers + temp.cashupNumbers[n];
+                                    selectedCashupNumbers = selectedCashupNumbers + userSummary.cashupNumbers[n];
                                 }
                                 else
                                 {
-                                    tempSelectedCashupNumbers = tempSelectedCashupNumbers + temp.cashupNumbers[n] + ", ";
+                                    selectedCashupNumbers = selectedCashupNumbers + userSummary.cashupNumbers[n] + ", ";
                                 }
                             }
                         }
@@ -1120,31 +1120,31 @@ namespace BelraBex
                     // This row is added even when no cash-up matched. In that case UserID is 0,
                     // the user text is null and every amount is 0.00.
                     data = new ManagementUsersData();
-                    data.UserID = temp.userID;
-                    data.User = temp.displayName;
-                    data.CashupNumberIDs = tempSelectedCashupNumbers;
-                    data.CashupDate = temp.time;
-                    data.Sales = temp.salesIncl.ToString("0.00");
-                    data.Expenses = temp.expenses.ToString("0.00");
-                    data.Returns = temp.returns.ToString("0.00");
-                    data.Revenue = temp.revenue.ToString("0.00");
-                    data.PostedExpenses = temp.postedExpense.ToString("0.00");
-                    data.Posting = (-temp.postedSales).ToString("0.00");
-                    data.Cash = temp.cash.ToString("0.00");
-                    data.Payout = temp.payoutPayments.ToString("0.00");
-                    data.CashOnHand = temp.cashOnHand.ToString("0.00");
-                    data.CreditCard = temp.creditCard.ToString("0.00");
-                    data.Transfer = temp.transfers.ToString("0.00");
-                    data.OtherTotalPayment = temp.otherPayments.ToString("0.00");
-                    data.TotalPayments = temp.totalPayments.ToString("0.00");
-                    data.PostedPayments = temp.postedPayments.ToString("0.00");
-                    data.Grautities = temp.gratuities.ToString("0.00");
-                    data.GratuitiesPosted = temp.gratuitiesPosted.ToString("0.00");
-                    data.Balance = temp.Balance.ToString("0.00");
-                    data.EmployeeCommissions = temp.employeeCommissions.ToString("0.00");
-                    data.floatReceived = temp.floatReceived.ToString("0.00");
-                    data.cashupTotal = temp.cashupTotal.ToString("0.00");
-                    data.Over = temp.shortOver.ToString("0.00");
+                    data.UserID = userSummary.userID;
+                    data.User = userSummary.displayName;
+                    data.CashupNumberIDs = selectedCashupNumbers;
+                    data.CashupDate = userSummary.time;
+                    data.Sales = userSummary.salesIncl.ToString("0.00");
+                    data.Expenses = userSummary.expenses.ToString("0.00");
+                    data.Returns = userSummary.returns.ToString("0.00");
+                    data.Revenue = userSummary.revenue.ToString("0.00");
+                    data.PostedExpenses = userSummary.postedExpense.ToString("0.00");
+                    data.Posting = (-userSummary.postedSales).ToString("0.00");
+                    data.Cash = userSummary.cash.ToString("0.00");
+                    data.Payout = userSummary.payoutPayments.ToString("0.00");
+                    data.CashOnHand = userSummary.cashOnHand.ToString("0.00");
+                    data.CreditCard = userSummary.creditCard.ToString("0.00");
+                    data.Transfer = userSummary.transfers.ToString("0.00");
+                    data.OtherTotalPayment = userSummary.otherPayments.ToString("0.00");
+                    data.TotalPayments = userSummary.totalPayments.ToString("0.00");
+                    data.PostedPayments = userSummary.postedPayments.ToString("0.00");
+                    data.Grautities = userSummary.gratuities.ToString("0.00");
+                    data.GratuitiesPosted = userSummary.gratuitiesPosted.ToString("0.00");
+                    data.Balance = userSummary.Balance.ToString("0.00");
+                    data.EmployeeCommissions = userSummary.employeeCommissions.ToString("0.00");
+                    data.floatReceived = userSummary.floatReceived.ToString("0.00");
+                    data.cashupTotal = userSummary.cashupTotal.ToString("0.00");
+                    data.Over = userSummary.shortOver.ToString("0.00");
                     details.Add(data);
                 }                
 
