@@ -946,25 +946,25 @@ namespace LANREVO {
 				Nights = (pEndDate.Date - pStartDate.Date).Days + 1;	// +1 because reservation includes last night.
 			}
 			if (pInfo.UnitRate > 0) {
-				accomTotal = (decimal)pInfo.UnitRate * Nights;
+				accomTotal = pInfo.UnitRate * Nights;
 			} else {
 				if (pInfo.SingleRate > 0) {
-					accomTotal = (decimal)pInfo.SingleRate * pInfo.Adults * Nights;
+					accomTotal = pInfo.SingleRate * pInfo.Adults * Nights;
 				} else if (pInfo.SharingRate > 0) {
-					accomTotal = (decimal)pInfo.SharingRate * pInfo.Adults * Nights;
+					accomTotal = pInfo.SharingRate * pInfo.Adults * Nights;
 				} else if (pInfo.ExtraRate > 0) {
-					accomTotal = (decimal)pInfo.ExtraRate * pInfo.Adults * Nights;
+					accomTotal = pInfo.ExtraRate * pInfo.Adults * Nights;
 				}
 
-				accomTotal += (decimal)pInfo.Child1Rate * pInfo.Child1 * Nights;
-				accomTotal += (decimal)pInfo.Child2Rate * pInfo.Child2 * Nights;
-				accomTotal += (decimal)pInfo.Child3Rate * pInfo.Child3 * Nights;
+				accomTotal += pInfo.Child1Rate * pInfo.Child1 * Nights;
+				accomTotal += pInfo.Child2Rate * pInfo.Child2 * Nights;
+				accomTotal += pInfo.Child3Rate * pInfo.Child3 * Nights;
 			}
 
 			return accomTotal;
 		}	// getReportAccomAmount
 		private static decimal getReportVATAmount(decimal pAccomTotal) {
-			return ((decimal)pAccomTotal * (decimal)14) / (decimal)114;
+			return (pAccomTotal * 14) / 114;
 		}	// getReportVATAmount
 		public static System.Data.DataSet ReservationsByStatus(int pVenueID, int pStatusID) {
 			System.Data.DataSet result = new System.Data.DataSet();

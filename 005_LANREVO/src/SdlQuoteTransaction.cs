@@ -1246,21 +1246,21 @@ namespace LANREVO
 
             //** One must cater for when you don't charge the deposit in the master room...
             //Only if there is a deposit total...
-            if (!((decimal)(lTran.Amount * -1)).Equals(0))
+            if (!(lTran.Amount * -1).Equals(0))
             {
                 if (!pRes.DepositTotal.Equals(0))
                 {
                     // This path runs only when the agent deducts the commission from the deposit
                     // and a deposit exists. The deposit is compared with the positive commission.
-                    if (!((decimal)(lTran.Amount * -1)).Equals(0) && lComm.CommissionDeducted)
+                    if (!(lTran.Amount * -1).Equals(0) && lComm.CommissionDeducted)
                     {
                         lTran.DateEffective = DateTime.Now.Date;
 
-                        if (pRes.DepositTotal < (decimal)(lTran.Amount * -1))
+                        if (pRes.DepositTotal < (lTran.Amount * -1))
                         {
                             // Compared to the cent through a "0.00" string round trip, so amounts
                             // that differ only past the second decimal count as equal.
-                            if (decimal.Parse(((decimal)(lTran.Amount * -1)).ToString("0.00")) != decimal.Parse((pRes.DepositTotal * -1).ToString("0.00")))
+                            if (decimal.Parse((lTran.Amount * -1).ToString("0.00")) != decimal.Parse((pRes.DepositTotal * -1).ToString("0.00")))
                             {
                                 // When the deposit is smaller than the commission, the part
                                 // covered by the deposit is booked first. Example: commission
@@ -1290,7 +1290,7 @@ namespace LANREVO
                             // than replacing the first.
                             lTran.UnitPrice = lTran.Amount = (lCommAmount - pRes.DepositTotal) * -1;
                         }
-                        else if (pRes.DepositTotal == (decimal)(lTran.Amount * -1))
+                        else if (pRes.DepositTotal == (lTran.Amount * -1))
                         {
                             anotherLTran = new SdlQuoteTransaction();
                             anotherLTran.DateEffective = DateTime.Now;
@@ -1307,7 +1307,7 @@ namespace LANREVO
                             anotherLTran.UnitPrice = anotherLTran.Amount = (lTran.Amount * -1);
                             anotherLTran.Save(pCommTax);
                         }
-                        else if (pRes.DepositTotal > (decimal)(lTran.Amount * -1))
+                        else if (pRes.DepositTotal > (lTran.Amount * -1))
                         {
                             anotherLTran = new SdlQuoteTransaction();
                             anotherLTran.DateEffective = DateTime.Now;

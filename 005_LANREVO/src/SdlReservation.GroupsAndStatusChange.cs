@@ -153,7 +153,7 @@ namespace LANREVO
                 SqlConnection lConn = SdlDB.newConnection();
                 SqlCommand lCmd = new SqlCommand("UPDATE SdReservations SET Remarks=@Remarks WHERE Row_ReservationID=@Row_ReservationID", lConn);
                 lConn.Open();
-                lCmd.Parameters.Add("@Remarks", System.Data.SqlDbType.VarChar).Value = (object)SdlDB.setStringPar(pRemarks, true);
+                lCmd.Parameters.Add("@Remarks", System.Data.SqlDbType.VarChar).Value = SdlDB.setStringPar(pRemarks, true);
                 lCmd.Parameters.Add("@Row_ReservationID", System.Data.SqlDbType.Int).Value = pRow_ResID;
                 lCmd.ExecuteNonQuery();
                 lConn.Close();
@@ -191,10 +191,10 @@ namespace LANREVO
                 // keeps its own booker and payer.
                 SqlCommand lCmd = new SqlCommand("UPDATE SdReservations SET BookedByName=@BookedByName, PayByName=@PayByName WHERE CRS_GroupReservationID=@CRS_GroupReservationID AND Row_ReservationID <> CRS_GroupReservationID", lConn);
                 lConn.Open();
-                lCmd.Parameters.Add("@BookedByName", System.Data.SqlDbType.VarChar).Value = (object)SdlDB.setStringPar(pBookedBy, true);
+                lCmd.Parameters.Add("@BookedByName", System.Data.SqlDbType.VarChar).Value = SdlDB.setStringPar(pBookedBy, true);
                 // A guest-paid group stores the literal "<Guest>", which AccountPays treats as "no
                 // account pays".
-                lCmd.Parameters.Add("@PayByName", System.Data.SqlDbType.VarChar).Value = (object)SdlDB.setStringPar(pPayByIsGuest ? "<Guest>" : pBookedBy, true);
+                lCmd.Parameters.Add("@PayByName", System.Data.SqlDbType.VarChar).Value = SdlDB.setStringPar(pPayByIsGuest ? "<Guest>" : pBookedBy, true);
                 lCmd.Parameters.Add("@CRS_GroupReservationID", System.Data.SqlDbType.Int).Value = pCRS_GroupID;
                 // If no member rows were updated, the repricing and transfer below are skipped but
                 // the method still returns true.

@@ -1206,7 +1206,7 @@ namespace LANREVO
             }
             // True only when exactly one row matched. No match and several matches both give
             // false.
-            return (load("WHERE Row_ReservationID = " + pRow_ReservationID.ToString(), (List<SqlParameter>)null).Count == 1);
+            return (load("WHERE Row_ReservationID = " + pRow_ReservationID.ToString()).Count == 1);
         }
     }
 }

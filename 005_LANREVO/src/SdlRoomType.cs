@@ -3493,7 +3493,7 @@ namespace LANREVO
 
                             // Inserting stops at the first row that affects nothing, and rows
                             // inserted before it remain.
-                            valid = ((int)cmd.ExecuteNonQuery() > 0 ? true : false);
+                            valid = (cmd.ExecuteNonQuery() > 0 ? true : false);
                             if (!valid)
                                 break;
                         }
@@ -3627,7 +3627,7 @@ namespace LANREVO
 
                             // Inserting stops at the first row that affects nothing, and rows
                             // already inserted remain.
-                            valid = ((int)cmd.ExecuteNonQuery() > 0 ? true : false);
+                            valid = (cmd.ExecuteNonQuery() > 0 ? true : false);
                             if (!valid)
                                 break;
                         }

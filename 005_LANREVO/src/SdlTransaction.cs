@@ -589,7 +589,7 @@ namespace LANREVO {
 			}
 
 			set {
-				mTax = (decimal)value;
+				mTax = value;
 			}
 		}
 
@@ -760,18 +760,18 @@ namespace LANREVO {
 					mTax = (myReader.IsDBNull(19) ? 0 : myReader.GetDecimal(19));
 					mExpenseTypeID = SdlDB.SQLGetId(myReader, 21);
 					mCancelTransactionID = SdlDB.SQLGetId(myReader, 22);
-					mAdults = Convert.ToInt16(myReader.IsDBNull(23) ? (int)0 : myReader.GetInt16(23));
-					mChild1 = Convert.ToInt16(myReader.IsDBNull(24) ? (int)0 : myReader.GetInt16(24));
-					mChild2=Convert.ToInt16(myReader.IsDBNull(25) ? (int)0 : myReader.GetInt16(25));
-					mChild3=Convert.ToInt16(myReader.IsDBNull(26) ? (int)0 : myReader.GetInt16(26));
-					mTaxPerc = Convert.ToDouble(myReader.IsDBNull(27) ? (double)0 : myReader.GetDouble(27));
+					mAdults = Convert.ToInt16(myReader.IsDBNull(23) ? 0 : myReader.GetInt16(23));
+					mChild1 = Convert.ToInt16(myReader.IsDBNull(24) ? 0 : myReader.GetInt16(24));
+					mChild2=Convert.ToInt16(myReader.IsDBNull(25) ? 0 : myReader.GetInt16(25));
+					mChild3=Convert.ToInt16(myReader.IsDBNull(26) ? 0 : myReader.GetInt16(26));
+					mTaxPerc = Convert.ToDouble(myReader.IsDBNull(27) ? 0 : myReader.GetDouble(27));
 					mIsAccommodation = (!myReader.IsDBNull(28) && myReader.GetBoolean(28));
 					mInvoiceID = SdlDB.SQLGetId(myReader, 29);
 					mLevy1Total = SdlDB.SQLGetDecimal(myReader, 31);
 					mLevy2Total = SdlDB.SQLGetDecimal(myReader, 32);
 					mOriginal_Row_ReservationID = SdlDB.SQLGetId(myReader, 33);
 					mRateNameID = SdlDB.SQLGetId(myReader, 34);
-					mNights = Convert.ToInt16(myReader.IsDBNull(35) ? (int)1 : myReader.GetInt16(35));
+					mNights = Convert.ToInt16(myReader.IsDBNull(35) ? 1 : myReader.GetInt16(35));
 
 					mExtraProductName = (myReader.IsDBNull(36) ? "Unknown" :myReader.GetString(36).Trim());
 					mExtraProductDescription = (myReader.IsDBNull(37) ? "Unknown" :myReader.GetString(37).Trim());
@@ -859,17 +859,17 @@ namespace LANREVO {
 					pTransLoad[i].Tax = (myReader.IsDBNull(19) ? 0 : myReader.GetDecimal(19));
 					pTransLoad[i].ExpenseTypeID = SdlDB.SQLGetId(myReader, 21);
 					pTransLoad[i].CancelTransactionID = SdlDB.SQLGetId(myReader, 22);
-					pTransLoad[i].Adults = Convert.ToInt16(myReader.IsDBNull(23) ? (int)0 : myReader.GetInt16(23));
-					pTransLoad[i].Child1 = Convert.ToInt16(myReader.IsDBNull(24) ? (int)0 : myReader.GetInt16(24));
-					pTransLoad[i].Child2 = Convert.ToInt16(myReader.IsDBNull(25) ? (int)0 : myReader.GetInt16(25));
-					pTransLoad[i].Child3 = Convert.ToInt16(myReader.IsDBNull(26) ? (int)0 : myReader.GetInt16(26));
-					pTransLoad[i].TaxPerc = Convert.ToDouble(myReader.IsDBNull(27) ? (double)0 : myReader.GetDouble(27));
+					pTransLoad[i].Adults = Convert.ToInt16(myReader.IsDBNull(23) ? 0 : myReader.GetInt16(23));
+					pTransLoad[i].Child1 = Convert.ToInt16(myReader.IsDBNull(24) ? 0 : myReader.GetInt16(24));
+					pTransLoad[i].Child2 = Convert.ToInt16(myReader.IsDBNull(25) ? 0 : myReader.GetInt16(25));
+					pTransLoad[i].Child3 = Convert.ToInt16(myReader.IsDBNull(26) ? 0 : myReader.GetInt16(26));
+					pTransLoad[i].TaxPerc = Convert.ToDouble(myReader.IsDBNull(27) ? 0 : myReader.GetDouble(27));
 					pTransLoad[i].IsAccommodation = (!myReader.IsDBNull(28) && myReader.GetBoolean(28));
 					pTransLoad[i].Levy1Total = SdlDB.SQLGetDecimal(myReader, 29);
 					pTransLoad[i].Levy2Total = SdlDB.SQLGetDecimal(myReader, 30);
 					pTransLoad[i].Original_Row_ReservationID = SdlDB.SQLGetId(myReader, 31);
 					pTransLoad[i].RateNameID = SdlDB.SQLGetId(myReader, 32);
-					pTransLoad[i].Nights = Convert.ToInt16(myReader.IsDBNull(33) ? (int)1 : myReader.GetInt16(33));
+					pTransLoad[i].Nights = Convert.ToInt16(myReader.IsDBNull(33) ? 1 : myReader.GetInt16(33));
 
 					pTransLoad[i].ExtraProductName = (myReader.IsDBNull(34) ? "Unknown" :myReader.GetString(34).Trim());
 					pTransLoad[i].ExtraProductDescription = (myReader.IsDBNull(35) ? "Unknown" :myReader.GetString(35).Trim());
