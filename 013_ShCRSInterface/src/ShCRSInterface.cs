@@ -1180,7 +1180,7 @@ namespace ShCRSInterface
                             if (unit > 0 || CRSRes.NoChargeUnitPrice)
                             {
                                 customRate.Unit = CRSRes.NoChargeUnitPrice ? 0 : unit;
-                                customRate.RateType = (short)0;
+                                customRate.RateType = 0;
                             }
                             else
                             {
@@ -1194,7 +1194,7 @@ namespace ShCRSInterface
                                 if (child1 > 0 || CRSRes.NoChargeChild1) customRate.Child1pp = CRSRes.NoChargeChild1 ? 0 : child1;
                                 if (child2 > 0 || CRSRes.NoChargeChild2) customRate.Child2pp = CRSRes.NoChargeChild2 ? 0 : child2;
                                 if (child3 > 0 || CRSRes.NoChargeChild3) customRate.Child3pp = CRSRes.NoChargeChild3 ? 0 : child3;
-                                customRate.RateType = (short)1;
+                                customRate.RateType = 1;
                             }
 
 
