@@ -829,7 +829,7 @@ namespace LANREVO
           {
             if (!dr.IsDBNull(0))
             {
-              rtn.Image = getBitmap((Byte[])(byte[])dr.GetValue(0));
+              rtn.Image = getBitmap((byte[])dr.GetValue(0));
             }
           }
           dr.Close();
@@ -841,7 +841,7 @@ namespace LANREVO
             {
               if (!dr.IsDBNull(0))
               {
-                rtn.Image = getBitmap((Byte[])(byte[])dr.GetValue(0));
+                rtn.Image = getBitmap((byte[])dr.GetValue(0));
               }
             }
             dr.Close();
