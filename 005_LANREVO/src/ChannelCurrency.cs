@@ -26,8 +26,7 @@ namespace LANREVO
             using (StreamReader r = File.OpenText(System.AppDomain.CurrentDomain.BaseDirectory + "\\Currencies.json"))
             {
                 var serializer = new JsonSerializer();
-                var currencies = serializer.Deserialize(r, typeof(List<ChannelCurrency>)) as List<ChannelCurrency>;
-                return currencies;
+                return serializer.Deserialize(r, typeof(List<ChannelCurrency>)) as List<ChannelCurrency>;
             }
         }
 

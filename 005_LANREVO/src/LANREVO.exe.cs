@@ -299,8 +299,7 @@ namespace LANREVO
         }
         public static SdlBilkers[] loadAll()
         {
-            SdlBilkers[] res = search("", "", "", "", "", "", "", "");
-            return res;
+            return search("", "", "", "", "", "", "", "");
         }
         public static SdlBilkers[] search(string pFirstName, string pLastName, string pIDNumber, string pPassportNumber, string pNationality, string pOffenceDescription, string pCategory, string pCaseNumber)
         {
