@@ -267,19 +267,19 @@ namespace Daldefen.QRCode.Utility
 
 			DaldefenCode.Initialize(merchantId, merchantSiteId, (Currency)currency, name);
 
-			var zc = new DaldefenCode(false)
+			var code = new DaldefenCode(false)
 			{
 				Type = (DaldefenCodeType)encryptedValue,
 				PaymentFields = paymentFields
 			};
 
 			// Add Default Tip if specified as question
-			if (zc.PaymentFields.Any(x => x.Type == PaymentFieldType.Tip))
+			if (code.PaymentFields.Any(x => x.Type == PaymentFieldType.Tip))
 			{
-				zc.DefaultTip = (TipOption)int.Parse(paymentFields.Find(x => x.Type == PaymentFieldType.Tip).Value);
+				code.DefaultTip = (TipOption)int.Parse(paymentFields.Find(x => x.Type == PaymentFieldType.Tip).Value);
 			}
 
-			return zc;
+			return code;
 		}
 
 		/// <summary>
@@ -338,7 +338,7 @@ namespace Daldefen.QRCode.Utility
 				(Currency)Enum.Parse(typeof(Currency), daldefenCode.Currency.ToString()),
 				daldefenCode.Name);
 
-			var zc = new DaldefenCode(true)
+			var code = new DaldefenCode(true)
 			{
 				BillAmount = daldefenCode.Amount / 100M,
 				PosReference = daldefenCode.PosReference,
@@ -375,11 +375,11 @@ namespace Daldefen.QRCode.Utility
 					});
 			}
 
-			zc.BillItems = billItemList;
+			code.BillItems = billItemList;
 
 			foreach (var field in daldefenCode.PaymentFields)
 			{
-				zc.PaymentFields.Add(
+				code.PaymentFields.Add(
 					new PaymentField((PaymentFieldType)Enum.Parse(typeof(PaymentFieldType), field.Type.ToString()))
 					{
 						CustomText = field.CustomText,
@@ -388,7 +388,7 @@ namespace Daldefen.QRCode.Utility
 					});
 			}
 
-			return zc;
+			return code;
 		}
 
 		internal static AvroModels.DaldefenCode ConvertDaldefenCodeToAvroModel(DaldefenCode code, BillItem[] billItems)
