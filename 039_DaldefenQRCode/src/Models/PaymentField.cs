@@ -25,17 +25,17 @@ namespace Daldefen.QRCode.Models
 
 			if (Type == PaymentFieldType.Custom)
 			{
-				questionType = 1;
+				questionType = (int)QuestionDataType.Text;
 			}
 
 			switch (State)
 			{
 				case PaymentFieldState.Hidden:
-					questionType = 10;
+					questionType = (int)QuestionDataType.Hidden;
 					break;
 
 				case PaymentFieldState.ReadOnly:
-					questionType = 11;
+					questionType = (int)QuestionDataType.ReadOnly;
 					break;
 			}
 

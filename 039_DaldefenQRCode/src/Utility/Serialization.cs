@@ -472,10 +472,10 @@ namespace Daldefen.QRCode.Utility
 
 			switch (question.Type)
 			{
-				case 10:
+				case (int)QuestionDataType.Hidden:
 					state = PaymentFieldState.Hidden;
 					break;
-				case 11:
+				case (int)QuestionDataType.ReadOnly:
 					state = PaymentFieldState.ReadOnly;
 					break;
 			}
