@@ -477,7 +477,7 @@ namespace LANREVO
             // Saving replaces all product rows for the quote. Every product row is deleted, then
             // each list entry is inserted under a freshly drawn QuoteProductID, so row IDs change
             // on every save.
-            Int32 i = -1;
+            Int32 quoteProductID = -1;
             String sqlText;
             SqlCommand cmd = null;
 
@@ -494,20 +494,20 @@ namespace LANREVO
                 // lists to null removes every product of the quote.
                 if (mAccProducts != null)
                 {
-                    for (var i2 = 0; i2 < mAccProducts.Count; i2++)
+                    for (var accIndex = 0; accIndex < mAccProducts.Count; accIndex++)
                     {
                         // Each product row draws its ID from the same per-venue sequence as the
                         // quote, on the already open connection.
-                        i = SdlDB.getNextValue(conn, "QuoteProductID", "SdQuoteProducts", mVenueID);
+                        quoteProductID = SdlDB.getNextValue(conn, "QuoteProductID", "SdQuoteProducts", mVenueID);
                         sqlText = "INSERT INTO SdQuoteProducts (QuoteProductID,QuoteID,ProductID,Adults,Child1,Child2,Child3,Accommodation) VALUES (" +
-                            SdlDB.SQLSetIdStr(i) +
+                            SdlDB.SQLSetIdStr(quoteProductID) +
                             "," + SdlDB.SQLSetIdStr(mQuoteID) +
-                            "," + SdlDB.SQLSetIdStr(mAccProducts[i2].ProductID) +
-                            "," + mAccProducts[i2].Adults.ToString() +
-                            "," + mAccProducts[i2].Child1.ToString() +
-                            "," + mAccProducts[i2].Child2.ToString() +
-                            "," + mAccProducts[i2].Child3.ToString() +
-                            "," + SdlDB.SQLBoolean(mAccProducts[i2].Accommodation) +
+                            "," + SdlDB.SQLSetIdStr(mAccProducts[accIndex].ProductID) +
+                            "," + mAccProducts[accIndex].Adults.ToString() +
+                            "," + mAccProducts[accIndex].Child1.ToString() +
+                            "," + mAccProducts[accIndex].Child2.ToString() +
+                            "," + mAccProducts[accIndex].Child3.ToString() +
+                            "," + SdlDB.SQLBoolean(mAccProducts[accIndex].Accommodation) +
                             ")";
                         cmd = new SqlCommand(sqlText, conn);
                         cmd.ExecuteNonQuery();
@@ -516,18 +516,18 @@ namespace LANREVO
 
                 if (mProducts != null)
                 {
-                    for (var i3 = 0; i3 < mProducts.Count; i3++)
+                    for (var productIndex = 0; productIndex < mProducts.Count; productIndex++)
                     {
-                        i = SdlDB.getNextValue(conn, "QuoteProductID", "SdQuoteProducts", mVenueID);
+                        quoteProductID = SdlDB.getNextValue(conn, "QuoteProductID", "SdQuoteProducts", mVenueID);
                         sqlText = "INSERT INTO SdQuoteProducts (QuoteProductID,QuoteID,ProductID,Adults,Child1,Child2,Child3,Accommodation) VALUES (" +
-                            SdlDB.SQLSetIdStr(i) +
+                            SdlDB.SQLSetIdStr(quoteProductID) +
                             "," + SdlDB.SQLSetIdStr(mQuoteID) +
-                            "," + SdlDB.SQLSetIdStr(mProducts[i3].ProductID) +
-                            "," + mProducts[i3].Adults.ToString() +
-                            "," + mProducts[i3].Child1.ToString() +
-                            "," + mProducts[i3].Child2.ToString() +
-                            "," + mProducts[i3].Child3.ToString() +
-                            "," + SdlDB.SQLBoolean(mProducts[i3].Accommodation) +
+                            "," + SdlDB.SQLSetIdStr(mProducts[productIndex].ProductID) +
+                            "," + mProducts[productIndex].Adults.ToString() +
+                            "," + mProducts[productIndex].Child1.ToString() +
+                            "," + mProducts[productIndex].Child2.ToString() +
+                            "," + mProducts[productIndex].Child3.ToString() +
+                            "," + SdlDB.SQLBoolean(mProducts[productIndex].Accommodation) +
                             ")";
                         cmd = new SqlCommand(sqlText, conn);
                         cmd.ExecuteNonQuery();
