@@ -218,11 +218,11 @@ namespace LANREVO
                                 lRates = new BrameviaRate(pVenueID, pChannelID, lItem.DateArrival.Month, lItem.DateArrival.Year, pRateNameID);
                                 if (lRates.mRateVals != null && lRates.mRateVals.Length > 0)
                                 {
-                                    foreach (BrameviaRate.RateValues lItem1 in lRates.mRateVals)
+                                    foreach (BrameviaRate.RateValues lRateVal in lRates.mRateVals)
                                     {
-                                        if (lItem1.mProductTypeID == lItem.ProductTypeID)
+                                        if (lRateVal.mProductTypeID == lItem.ProductTypeID)
                                         {
-                                            switch (lItem1.mRateType)
+                                            switch (lRateVal.mRateType)
                                             {
                                                 // Each rate type zeroes the fields it does not use,
                                                 // so a room switching between per-person and
@@ -233,29 +233,29 @@ namespace LANREVO
                                                     // Rate arrays are indexed by day of month, so day 1
                                                     // maps to index 0; for example, arrival on the 15th
                                                     // reads element 14.
-                                                    lItem.PricePerDaySingle = lItem.PricePerDaySharing = lItem.PricePerDayExtraAdult = lItem1.mAdultpp[lItem.DateArrival.Day - 1];
-                                                    lItem.PricePerDayChild1 = lItem1.mChild1pp[lItem.DateArrival.Day - 1];
-                                                    lItem.PricePerDayChild2 = lItem1.mChild2pp[lItem.DateArrival.Day - 1];
-                                                    lItem.PricePerDayChild3 = lItem1.mChild3pp[lItem.DateArrival.Day - 1];
+                                                    lItem.PricePerDaySingle = lItem.PricePerDaySharing = lItem.PricePerDayExtraAdult = lRateVal.mAdultpp[lItem.DateArrival.Day - 1];
+                                                    lItem.PricePerDayChild1 = lRateVal.mChild1pp[lItem.DateArrival.Day - 1];
+                                                    lItem.PricePerDayChild2 = lRateVal.mChild2pp[lItem.DateArrival.Day - 1];
+                                                    lItem.PricePerDayChild3 = lRateVal.mChild3pp[lItem.DateArrival.Day - 1];
                                                     lItem.PricePerDayUnit = decimal.Zero;
                                                     break;
                                                 case (int)SdlEnums.RateType.PerUnit:
                                                     lItem.PricePerDaySingle = lItem.PricePerDaySharing = lItem.PricePerDayExtraAdult = lItem.PricePerDayChild1 = lItem.PricePerDayChild2 = lItem.PricePerDayChild3 = decimal.Zero;
-                                                    lItem.PricePerDayUnit = lItem1.mUnit[lItem.DateArrival.Day - 1];
+                                                    lItem.PricePerDayUnit = lRateVal.mUnit[lItem.DateArrival.Day - 1];
                                                     break;
                                                 case (int)SdlEnums.RateType.PerRoomOccupa:
-                                                    lItem.PricePerDaySingle = lItem1.mSingle[lItem.DateArrival.Day - 1];
-                                                    lItem.PricePerDaySharing = lItem1.mSharing[lItem.DateArrival.Day - 1];
-                                                    lItem.PricePerDayExtraAdult = lItem1.mExtraAdult[lItem.DateArrival.Day - 1];
-                                                    lItem.PricePerDayAdult4 = lItem1.mAdult4[lItem.DateArrival.Day - 1];
-                                                    lItem.PricePerDayAdult5 = lItem1.mAdult5[lItem.DateArrival.Day - 1];
-                                                    lItem.PricePerDayAdult6 = lItem1.mAdult6[lItem.DateArrival.Day - 1];
-                                                    lItem.PricePerDayAdult7 = lItem1.mAdult7[lItem.DateArrival.Day - 1];
-                                                    lItem.PricePerDayAdult8 = lItem1.mAdult8[lItem.DateArrival.Day - 1];
-                                                    lItem.PricePerDayAdult9p = lItem1.mAdult9p[lItem.DateArrival.Day - 1];
-                                                    lItem.PricePerDayChild1 = lItem1.mChild1[lItem.DateArrival.Day - 1];
-                                                    lItem.PricePerDayChild2 = lItem1.mChild2[lItem.DateArrival.Day - 1];
-                                                    lItem.PricePerDayChild3 = lItem1.mChild3[lItem.DateArrival.Day - 1];
+                                                    lItem.PricePerDaySingle = lRateVal.mSingle[lItem.DateArrival.Day - 1];
+                                                    lItem.PricePerDaySharing = lRateVal.mSharing[lItem.DateArrival.Day - 1];
+                                                    lItem.PricePerDayExtraAdult = lRateVal.mExtraAdult[lItem.DateArrival.Day - 1];
+                                                    lItem.PricePerDayAdult4 = lRateVal.mAdult4[lItem.DateArrival.Day - 1];
+                                                    lItem.PricePerDayAdult5 = lRateVal.mAdult5[lItem.DateArrival.Day - 1];
+                                                    lItem.PricePerDayAdult6 = lRateVal.mAdult6[lItem.DateArrival.Day - 1];
+                                                    lItem.PricePerDayAdult7 = lRateVal.mAdult7[lItem.DateArrival.Day - 1];
+                                                    lItem.PricePerDayAdult8 = lRateVal.mAdult8[lItem.DateArrival.Day - 1];
+                                                    lItem.PricePerDayAdult9p = lRateVal.mAdult9p[lItem.DateArrival.Day - 1];
+                                                    lItem.PricePerDayChild1 = lRateVal.mChild1[lItem.DateArrival.Day - 1];
+                                                    lItem.PricePerDayChild2 = lRateVal.mChild2[lItem.DateArrival.Day - 1];
+                                                    lItem.PricePerDayChild3 = lRateVal.mChild3[lItem.DateArrival.Day - 1];
                                                     lItem.PricePerDayUnit = decimal.Zero;
                                                     break;
                                             }
