@@ -218,14 +218,14 @@ namespace ShCRSInterface
                                 this.binFormatter.Serialize(this.memStream, CRSRes);
                                 this.memStream.Close();
 
-                                byte[] b1 = this.memStream.ToArray();
+                                byte[] reservationBytes = this.memStream.ToArray();
 
 
-                                if (JalvaVel.SdlDB.PMS2WEB.UploadReservationInfo(b1, ref msgID))
+                                if (JalvaVel.SdlDB.PMS2WEB.UploadReservationInfo(reservationBytes, ref msgID))
                                 {
                                     JalvaVel.SdlDB.DBServer.SetSRSID(pRes.ReservationID, msgID);
                                     JalvaVel.SdlDB.DBServer.RemoveSRSAvailability(pRes.ReservationID);
-                                    this.writeLog("Uploaded Reservation" + this.getDataUsed(b1.Length), null);
+                                    this.writeLog("Uploaded Reservation" + this.getDataUsed(reservationBytes.Length), null);
                                 }
                                  
                             }
