@@ -157,8 +157,8 @@ namespace Everlytic
                 response = request.GetResponse();
                 if (response != null)
                 {
-                    Stream stream3 = response.GetResponseStream();
-                    if (stream3 != null) pResponse = new StreamReader(stream3).ReadToEnd();
+                    Stream responseStream = response.GetResponseStream();
+                    if (responseStream != null) pResponse = new StreamReader(responseStream).ReadToEnd();
                     response.Close(); // frees the connection: two left open stall every later request
                 }
             }
