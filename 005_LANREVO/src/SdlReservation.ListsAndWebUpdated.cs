@@ -12,7 +12,7 @@ namespace LANREVO
     {
         public static int countReservationsOnProduct(DateTime pArrive, DateTime pDepart, int pVenueID, int pProdID, int pIgnoreResID)
         {
-            int num = 0;
+            int count = 0;
 
             SqlDataReader dataReader; // = null;
             SqlConnection objConn = SdlDB.newConnection();
@@ -31,7 +31,7 @@ namespace LANREVO
                 // Read the records from database
                 if (dataReader.Read())
                 {
-                    num = dataReader.GetInt32(0);
+                    count = dataReader.GetInt32(0);
                 }
                 dataReader.Close();
                 objConn.Close();
@@ -42,7 +42,7 @@ namespace LANREVO
                 SdlDB.WriteLog(Ex, pVenueID, SdlDB.LogType.System);
                 throw new Exception("Could not get reservations for ProductID=" + pProdID, Ex);
             }
-            return num;
+            return count;
         }
 
         /// <summary>
