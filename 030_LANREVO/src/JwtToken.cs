@@ -99,15 +99,15 @@ namespace LANREVO
                     break;
             }
 
-            var imageBytes = Convert.FromBase64String(lPayload);
-            string lBody = System.Text.Encoding.UTF8.GetString(imageBytes, 0, imageBytes.Length);
+            var payloadBytes = Convert.FromBase64String(lPayload);
+            string lBody = System.Text.Encoding.UTF8.GetString(payloadBytes, 0, payloadBytes.Length);
             var jsonObject = JObject.Parse(lBody);
-            var payloderserialized = JsonConvert.DeserializeObject<Dictionary<string, object>>(jsonObject.ToString());
+            var payloadClaims = JsonConvert.DeserializeObject<Dictionary<string, object>>(jsonObject.ToString());
 
             var now = DateTime.Now.GetUnixEpoch();
 
             
-            return (Convert.ToDouble(payloderserialized["exp"]) > now) && (Convert.ToDouble(payloderserialized["nbf"]) < now);
+            return (Convert.ToDouble(payloadClaims["exp"]) > now) && (Convert.ToDouble(payloadClaims["nbf"]) < now);
         }
 
         
