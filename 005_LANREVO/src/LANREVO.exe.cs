@@ -527,8 +527,7 @@ namespace LANREVO
                 {
                     MemoryStream im1 = new MemoryStream();
                     Photo1.Save(im1, System.Drawing.Imaging.ImageFormat.Jpeg);
-                    byte[] imageBytes1 = new byte[im1.Length];
-                    imageBytes1 = im1.ToArray();
+                    byte[] imageBytes1 = im1.ToArray();
                     cm.Parameters.Add("@Photo1", System.Data.SqlDbType.VarBinary).Value = imageBytes1;
                 }
                 else
@@ -539,8 +538,7 @@ namespace LANREVO
                 {
                     MemoryStream im2 = new MemoryStream();
                     Photo2.Save(im2, System.Drawing.Imaging.ImageFormat.Jpeg);
-                    byte[] imageBytes2 = new byte[im2.Length];
-                    imageBytes2 = im2.ToArray();
+                    byte[] imageBytes2 = im2.ToArray();
                     cm.Parameters.Add("@Photo2", System.Data.SqlDbType.VarBinary).Value = imageBytes2;
                 }
                 else

@@ -883,8 +883,7 @@ namespace LANREVO
             // The reference is split on '|' and its first part serves as the group key. Bookings
             // of one group share that prefix, like "X|1" and "X|2". A null pResRef throws before
             // the try block and is not logged.
-            string[] sResRefParts = new string[2];
-            sResRefParts = pResRef.Split('|');
+            string[] sResRefParts = pResRef.Split('|');
 
             pGroupFolio = -1;
             pGroupname = "";
