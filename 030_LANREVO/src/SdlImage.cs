@@ -78,8 +78,7 @@ namespace LANREVO
               {
                 MemoryStream stream = new MemoryStream();
                 pImage.Image.Save(stream,System.Drawing.Imaging.ImageFormat.Jpeg);
-                byte[] imgData = new byte[stream.Length];
-                imgData = stream.ToArray();
+                byte[] imgData = stream.ToArray();
                 sel.Parameters.Add("@Image",System.Data.SqlDbType.VarBinary).Value = imgData;
               }
               else
@@ -364,8 +363,7 @@ namespace LANREVO
             Bitmap bm = new Bitmap(ms);
             MemoryStream stream = new MemoryStream();
             bm.Save(stream,System.Drawing.Imaging.ImageFormat.Jpeg);
-            byte[] imgData = new byte[stream.Length];
-            imgData = stream.ToArray();
+            byte[] imgData = stream.ToArray();
             ms.Close();
             stream.Close();
             sel.Parameters.Add("@Image",System.Data.SqlDbType.VarBinary).Value = imgData;
