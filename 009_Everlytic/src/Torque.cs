@@ -25,12 +25,12 @@ namespace Everlytic
                 if ((pVenueID != 9464) && (pVenueID != 15837) && (pVenueID != 15904)) return false;
                 JArray ja = new JArray();
                 JObject jo;
-                int diff;
+                int nights;
                 string response = "";
 
                 foreach (Everlytic.SurveyInfo si in pSurveyInfo)
                 {
-                    diff = (si.Departure - si.Arrival).Days;
+                    nights = (si.Departure - si.Arrival).Days;
                     jo = new JObject();
                     jo["RESORT"] = pVenueID;
                     jo["GUEST_NAME_ID"] = si.ContactID;
@@ -52,12 +52,12 @@ namespace Everlytic
 
                     jo["ARRIVAL"] = si.Arrival.ToString("yyyyMMdd");
                     jo["DEPART"] = si.Departure.ToString("yyyyMMdd");
-                    jo["NIGHTS"] = diff;
+                    jo["NIGHTS"] = nights;
                     jo["ADULTS"] = si.Adults;
                     jo["CHILDREN"] = si.Children;
                     jo["RATE_CODE"] = si.RateName;
                     jo["ROOM_CLASS"] = si.RoomType;
-                    jo["RATE_AMOUNT"] = (diff > 0 ? si.RateTotal / diff : si.RateTotal).ToString("0.00");
+                    jo["RATE_AMOUNT"] = (nights > 0 ? si.RateTotal / nights : si.RateTotal).ToString("0.00");
                     jo["RESERVATION_STATUS"] = si.ReservationStatus;
                     jo["MARKET_CODE"] = si.ReservationReason;
                     jo["SOURCE"] = si.BusinessSource;
