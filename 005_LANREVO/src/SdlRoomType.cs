@@ -842,7 +842,7 @@ namespace LANREVO
                 // insert later fails.
                 if (mProductTypeID <= 0)
                 {
-                    mProductTypeID = (int)SdlDB.getNextValue(dbc, "ProductTypeID", "SdRoomTypes", mVenueID);
+                    mProductTypeID = SdlDB.getNextValue(dbc, "ProductTypeID", "SdRoomTypes", mVenueID);
                 }
                 if (mProductTypeID < 0)
                 {
@@ -1006,7 +1006,7 @@ namespace LANREVO
                 // As in save(), a new ProductTypeID is allocated before the row is known to exist.
                 if (mProductTypeID <= 0)
                 {
-                    mProductTypeID = (int)SdlDB.getNextValue(dbc, "ProductTypeID", "SdRoomTypes", mVenueID);
+                    mProductTypeID = SdlDB.getNextValue(dbc, "ProductTypeID", "SdRoomTypes", mVenueID);
                 }
                 if (mProductTypeID < 0)
                 {
