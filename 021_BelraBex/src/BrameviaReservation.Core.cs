@@ -323,7 +323,6 @@ namespace BelraBex
 			// stored. That default is what gets saved afterwards.
 			get 
 			{
-				// 31/08/2009
 				// Check rateNameID assigned, if not set it to venues defualt
 
 				if (mRateNameID <= 0)
@@ -987,7 +986,7 @@ namespace BelraBex
 
 		public decimal AccommodationTotal
 		{
-			// 13/08/2008 returns the balance of reservation net not total accomodation amount
+			// returns the balance of reservation net not total accomodation amount
 			get { return BalanceTotal; }
 			set { mAccommodationTotal = value; }
 		}
@@ -1023,7 +1022,6 @@ namespace BelraBex
 			this.mDateArrival = DateTime.Now;
 			this.mDateDeparture = DateTime.Now;
 			this.mCancelDate = DateTime.Now;
-			// 12/08/2008 -- NET 2.0
 			this.mHoldExpire = DateTime.MaxValue;
 			this.mCancelReason = "";
 			this.mCancelByUserID = mNullInt;
@@ -1214,7 +1212,6 @@ namespace BelraBex
 					this.mReferalID = GarletorDB.SQLGetId(dr, 9);
 					this.mRateNameID = GarletorDB.SQLGetId(dr, 10);
 
-					// 31/08/2009
 					// Check RateNameID assigned, if not set it to Venues default
 
 					if (mRateNameID <= 0)
@@ -1598,7 +1595,6 @@ namespace BelraBex
 				}
 				cmd.Parameters.Add("DateArrival", OleDbType.Date).Value = mDateArrival.Date;
 				cmd.Parameters.Add("DateDepart", OleDbType.Date).Value = mDateDeparture.Date;
-				// 12/08/2008 -- NET 2.0
 				if (mHoldExpire == DateTime.MaxValue) cmd.Parameters.Add("HoldExpire", OleDbType.Date).Value = System.DBNull.Value; else cmd.Parameters.Add("HoldExpire", OleDbType.Date).Value = mHoldExpire;
 				cmd.Parameters.Add("CancelDate", OleDbType.Date).Value = mCancelDate.Date;
 				cmd.Parameters.Add("ResDepositDate", OleDbType.Date).Value = mResDepositDate.Date;
@@ -1643,7 +1639,6 @@ namespace BelraBex
 
 				con.Close();
 				//===============================
-				// 30/10/2008 -- Added for new reservation move methods
 				// if the item has been saved notify the listeners
 				//===============================
 				if (toReturn == true)
@@ -1662,7 +1657,7 @@ namespace BelraBex
 					// succeeded.
 					this.saveReservationContacts();
 				}
-				// 02/03/2011 app notification
+				// app notification
 				GarletorDB.appsBookingsChanged(mVenueID);	
 			}
 			catch (Exception e)
@@ -1679,7 +1674,6 @@ namespace BelraBex
 			recalcDeposit(new BrameviaReservation(GarletorVenues.ActiveVenue, pResD), forceRecalc);
 		}
 
-		// 09/03/2009 -- NET 2.0
 		public static void recalcDeposit(BrameviaReservation pRes)
 		{
 			recalcDeposit(pRes, false);
@@ -1743,7 +1737,6 @@ namespace BelraBex
 			return dRet;
 		}
 
-		//28/03/2003
 		private bool willChangeAvailability(int oldReservationID)
 		{
 			if (!(oldReservationID > 0)) return true;
@@ -1834,7 +1827,6 @@ namespace BelraBex
 			try
 			{
 				//========================
-				// 21/03/2008
 				// if no mContacts then make it one
 				//========================
 				if (mContacts == null)
@@ -1912,7 +1904,6 @@ namespace BelraBex
 			this.mContacts = newContacts;
 
 			//========================================
-			// 21/03/2008
 			// Main Guest
 			//========================================
 			if (mContacts != null)
@@ -1931,7 +1922,6 @@ namespace BelraBex
 
 
 		//========================
-		// 21/03/2008
 		// if only one contact then it is the reservation's main guest
 		// so main guest ID = contactID
 		//========================
@@ -1997,7 +1987,6 @@ namespace BelraBex
 				this.mContacts = newContacts;
 
 				//========================================
-				// 21/03/2008
 				// Main Guest
 				//========================================
 				if (mContacts != null)
@@ -2516,7 +2505,6 @@ namespace BelraBex
 		}
 
 		//=============================
-		// 12/06/2008 -- NET 2.0
 		// Make static so it can be used by the conference manager
 		//=============================
 		public static string getConferenceName(int pConfID)
@@ -2578,9 +2566,6 @@ namespace BelraBex
 			return toRet;
 		}
 
-		//========================
-		// 30/01/2009 -- NET 2.0
-		//========================
 		public static int getProductID(int reservationID)
 		{
 			int toRet = -1;
@@ -2752,7 +2737,7 @@ namespace BelraBex
 		}
 
 		//========================
-		// 22/06/2009 -- Added ability to lock the ad dates
+		// The ad dates' lock
 		// These 2 methods found in reservation manager event
 		//========================
 		public static bool IsDatesLockedFromConferences(int ConfferenceId)
@@ -3352,7 +3337,6 @@ namespace BelraBex
 			try
 			{
 				//======================================
-				// 10/06/2010
 				// if a 24 hour room you cannot book thru transfer rates in a non full day reservation
 				// Moved because of auto transfers.
 				//======================================
@@ -3392,7 +3376,6 @@ namespace BelraBex
 			try
 			{
 				//======================================
-				// 10/06/2010
 				// if a 24 hour room you cannot book thru transfer rates in a non full day reservation
 				// Moved because of auto transfers.
 				//======================================
@@ -3559,9 +3542,6 @@ namespace BelraBex
 			}
 		}
 
-		//=============================
-		// 28/10/2008 made static added parameter
-		//=============================
 		public static bool moveReservationTo(BrameviaReservation moveRes, int prodID, bool doRates)
 		{
 			if (moveRes == null) return false;
@@ -3586,7 +3566,7 @@ namespace BelraBex
 					MessageBox.Show("System does not allow you to have two InHouse reservations in the same room !", "Move Booking", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					return false;
 				}
-			}	// 28/10/2008
+			}
 			// No move filter
 			if (moveRes.NoMove)
 			{
@@ -3658,10 +3638,6 @@ namespace BelraBex
 				{
 					if (roomTypeChange)
 					{
-						//================================
-						// 28/10/2008 
-						// ReversAccom revisioned
-						//================================
 						if (!BrameviaInvoice.isResTransInvoiced(moveRes))
 						{
 							if (MessageBox.Show("The rate of the target room may differ.\n\nDo you want to apply the target room rate ?", "Move Booking", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
@@ -3747,7 +3723,6 @@ namespace BelraBex
 		}
 
 		//===============================================
-		// 28/10/2008
 		// change transactions that are room specific
 		//===============================================
 
@@ -3833,7 +3808,6 @@ namespace BelraBex
 			return dates;
 		}
 
-		// 12/07/2009
 		// CRS reservations still to be sent
 		public static BrameviaReservation[] getCRSReservations()
 		{
@@ -4044,9 +4018,7 @@ namespace BelraBex
 			try
 			{
 				//==================================
-				// 02/10/2008 -- NET 2.0
-				// i)  32 bit promotion bug removal (2 ints now quoted instead of a single int).
-				// ii) Do not display cancelled groups.
+				// Do not display cancelled groups.
 				//==================================
 				sqlStr = "SELECT Group_ReservationID,GroupName,DateArrival,DateDepart FROM SdReservations WHERE ReservationID=Group_ReservationID" +
 					" AND IsActive=" + GarletorDB.SQLBoolean(true) + " AND ReservationStatusID<>" + 3;	// don't select cancelled
@@ -4250,7 +4222,6 @@ namespace BelraBex
 			try
 			{
 				con.Open();
-				// 12/08/2008 -- NET 2.0
 				sqlStr = "DELETE FROM SdReservations WHERE ReservationStatusID=" + 5 + " AND (HoldExpire<=? ";
 				if (pResID > 0)
 					sqlStr = sqlStr + " OR ReservationID=" + pResID.ToString();
@@ -4263,7 +4234,7 @@ namespace BelraBex
 				con.Close();
 				if ((any) && (issueRedraw))
 				{
-					GarletorDB.appsBookingsChanged(GarletorVenues.ActiveVenueID);	//02/03/2011
+					GarletorDB.appsBookingsChanged(GarletorVenues.ActiveVenueID);
 				}
 			}
 			catch (Exception er)
