@@ -470,12 +470,12 @@ namespace BelraBex
                         {
                             // A line with fewer than four colon-separated fields throws
                             // IndexOutOfRange here and is reported as a load failure.
-                            mSupport.mName = splitString[0].Trim().ToString();
-                            mSupport.mTelNumber = splitString[1].Trim().ToString();
+                            mSupport.mName = splitString[0].Trim();
+                            mSupport.mTelNumber = splitString[1].Trim();
                             // Unlike the other fields, the merchant ID is not trimmed, so spaces
                             // around it are kept.
-                            mMerchantInfo.mMerchantID = splitString[2].ToString();
-                            mMerchantInfo.mTerminalID = splitString[3].Trim().ToString();
+                            mMerchantInfo.mMerchantID = splitString[2];
+                            mMerchantInfo.mTerminalID = splitString[3].Trim();
                             mMessage.mSuccessfull = true;
                             mMessage.mMessage = "Merchant details loaded successfully...\r\n\r\n";
                         }
@@ -582,7 +582,7 @@ namespace BelraBex
                 // session ID.
                 if (fReceiveMessage[1].ToString() == "00")
                 {
-                    mSessID = fReceiveMessage[2].Trim().ToString();
+                    mSessID = fReceiveMessage[2].Trim();
                     fMessage.mSuccessfull = true;
                     fMessage.mMessage = "Connected successfully... Sending Transaction Details\r\n\r\n";
                     fMessage.mMessage += "Please check the PIN Pad and swipe the card when prompted\r\n\r\n";
@@ -681,7 +681,7 @@ namespace BelraBex
             fMessageToSend += mSessID.ToString() + "|||";
             // Transaction type 30 is always used for manual entry, whatever pTranType holds. Card
             // number, expiry and CVV fill the fields that a swiped sale leaves empty.
-            fMessageToSend += mMerchantInfo.mMerchantID.ToString() + "|" + mMerchantInfo.mTerminalID.ToString() + "|" + mRefNum + "|30|" + mAmount + "|" + pPanNum.Trim().ToString() + "|" + pExpDate.Trim().ToString() + "|" + pCVV.Trim().ToString() + "||||||||||||";
+            fMessageToSend += mMerchantInfo.mMerchantID.ToString() + "|" + mMerchantInfo.mTerminalID.ToString() + "|" + mRefNum + "|30|" + mAmount + "|" + pPanNum.Trim() + "|" + pExpDate.Trim() + "|" + pCVV.Trim() + "||||||||||||";
             byte[] fByteArray = new byte[fMessageToSend.Length];
             fByteArray = EncodeText(fMessageToSend);
             byte[] finalByteArray = copyToByteArray(fByteArray.Length, fByteArray);
@@ -777,7 +777,7 @@ namespace BelraBex
             //--------
             // Compose the confirmation message
             //--------
-            string fMessageToSend = "E0202|" + mResponseCode.Trim().ToString() + "|" + mSessID.ToString() + "||" + mAmount.ToString() + "||";
+            string fMessageToSend = "E0202|" + mResponseCode.Trim() + "|" + mSessID.ToString() + "||" + mAmount.ToString() + "||";
 
             messageInitialise();
 

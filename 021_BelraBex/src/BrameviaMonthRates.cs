@@ -795,7 +795,7 @@ namespace BelraBex
 
 				while(myReader.Read())
 				{
-					dt = new DateTime((int)myReader.GetInt16(0), (int)myReader.GetByte(1), 1);
+					dt = new DateTime(myReader.GetInt16(0), myReader.GetByte(1), 1);
 
 					if(DateTime.Now.Year > dt.Year) continue;
 					if(DateTime.Now.Year == dt.Year && DateTime.Now.Month > dt.Month) continue;

@@ -4094,14 +4094,14 @@ namespace BelraBex
 			{
 				if (transList[loop].ExpenseTypeID == 2) //Commission transaction...
 				{
-					if ((int)reser.OtherAccID>0)
+					if (reser.OtherAccID>0)
 					{
 						if (transList[loop].AccountID != reser.OtherAccID)
 						{
 							if (!tempTranObj.isInvoiced(transList[loop].TransactionID))
 							{
-								transList[loop].AccountID = (int)reser.OtherAccID;
-								transList[loop].updateAccountID((int)reser.OtherAccID);
+								transList[loop].AccountID = reser.OtherAccID;
+								transList[loop].updateAccountID(reser.OtherAccID);
 							}
 						}
 					}

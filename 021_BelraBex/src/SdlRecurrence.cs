@@ -338,7 +338,7 @@ namespace BelraBex
 		/// </summary>
 		DateTime firstDayOfWeek(DateTime date)
 		{
-			return date.AddDays((int)-1*((int)(date.DayOfWeek)));
+			return date.AddDays(-1*((int)(date.DayOfWeek)));
 		}
 
 		/// <summary>

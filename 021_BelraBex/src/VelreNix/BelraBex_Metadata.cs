@@ -220,7 +220,7 @@ namespace VelreNix{
 		/// </summary>
 		public int getDisplayCol(int displayOrder)
 		{
-			for(int i = 0; i < (int)mColumns.Count; ++i)
+			for(int i = 0; i < mColumns.Count; ++i)
 			{
 				if((mColumns[i]).mColOrder == displayOrder)
 					return(i);

@@ -38,7 +38,7 @@ namespace VelreNix {
         }
         // Public methods.
         public int Add( Column value ) {
-            return( List.Add( (object) value ) );
+            return( List.Add( value ) );
         }
 
         public int IndexOf( Column value ) {
