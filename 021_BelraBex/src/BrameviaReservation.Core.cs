@@ -3559,9 +3559,9 @@ namespace BelraBex
 			}
 
 			//system does not allow 2x inhouse reservations in the same room
-			if (moveRes.ReservationStatusID == 2)
+			if (moveRes.ReservationStatusID == (int)Statuses.Checkedin)
 			{
-				if (GarletorVenues.ActiveVenue.countReservationStatusOnProduct(prodID, 2, moveRes.ReservationID) > 0)
+				if (GarletorVenues.ActiveVenue.countReservationStatusOnProduct(prodID, (int)Statuses.Checkedin, moveRes.ReservationID) > 0)
 				{
 					MessageBox.Show("System does not allow you to have two InHouse reservations in the same room !", "Move Booking", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					return false;

@@ -26,7 +26,7 @@ namespace BelraBex {
             String SharedAccTable = SdlCache.GetSharedTableName("SdAccounts");
             String SharedConTable = SdlCache.GetSharedTableName("SdContacts");
             try {
-                Boolean AllowOpBalDateEdit = SdlCache.ActiveVenue.AccountingSystem == 1 && !SdlCache.ActiveVenue.PostSummaryTotals;
+                Boolean AllowOpBalDateEdit = SdlCache.ActiveVenue.AccountingSystem == (int)Enums.AccountingSystems.Pastel && !SdlCache.ActiveVenue.PostSummaryTotals;
                 IDatabase DBI = DatabaseHandlers.DatabaseHandler.GetDatabaseHandler("");
                 try {
                     //opening balances
@@ -372,9 +372,9 @@ namespace BelraBex {
                         DBI.Dispose();
                     }
                 }
-                // Posting is skipped for accounting system 2; there the objects are only returned
+                // Posting is skipped for pastelODBC; there the objects are only returned
                 // to the caller.
-                if (pDoPost && SdlCache.ActiveVenue.AccountingSystem != 2) {
+                if (pDoPost && SdlCache.ActiveVenue.AccountingSystem != (int)Enums.AccountingSystems.pastelODBC) {
                     foreach (JObject obj2 in pObjList) {
                         // Invoices with no lines are never sent.
                         if (((JArray)obj2["Lines"]).Count <= 0) {
