@@ -449,23 +449,23 @@ namespace BelraBex
         public ReturnMessage loadMerchantDetails()
         {
             // The config file holds lines of the form name:telephone:merchantID:terminalID.
-            string strLine = "C:\\term.conf";
-            string s1 = "";
+            string configPath = "C:\\term.conf";
+            string line = "";
 
             messageInitialise();
 
-            if (System.IO.File.Exists(strLine) == true)
+            if (System.IO.File.Exists(configPath) == true)
             {
-                System.IO.StreamReader str1 = new System.IO.StreamReader(strLine);
+                System.IO.StreamReader reader = new System.IO.StreamReader(configPath);
                 try
                 {
                     string[] splitString;
                     // Each line overwrites the previous one, so the last line decides both the
                     // details and the result message.
-                    while ((s1 = str1.ReadLine()) != null)
+                    while ((line = reader.ReadLine()) != null)
                     {
-                        s1.Trim();
-                        splitString = s1.Split(':');
+                        line.Trim();
+                        splitString = line.Split(':');
                         try
                         {
                             // A line with fewer than four colon-separated fields throws
@@ -488,7 +488,7 @@ namespace BelraBex
                 }
                 finally
                 {
-                    if (str1 != null) str1.Dispose();
+                    if (reader != null) reader.Dispose();
                 }
             }
             else

@@ -271,7 +271,7 @@ namespace BelraBex
 		public static RateLevyInfo[] getLevies(int rateNameID)
 		{
 			RateLevyInfo[] levyInfos = null;
-			int count, index, index2;
+			int count, index, cacheIndex;
 
 			System.Data.OleDb.OleDbConnection DBconnection = JalvaVel.SdlDB.newConnection();
 			
@@ -317,12 +317,12 @@ namespace BelraBex
 							// 
 							for (index = 0; index < count; index++)
 							{
-								for (index2 = 0; index2 < mLevies.Length; index2++)
-									if (mLevies[index2].mLevyID == levyInfos[index].mLevyInfo.mLevyID)
+								for (cacheIndex = 0; cacheIndex < mLevies.Length; cacheIndex++)
+									if (mLevies[cacheIndex].mLevyID == levyInfos[index].mLevyInfo.mLevyID)
 								{
 									// This copy overwrites the whole nested LevyInfo; a linked ID
 									// missing from the cache keeps only its ID and default values.
-									levyInfos[index].mLevyInfo = mLevies[index2];
+									levyInfos[index].mLevyInfo = mLevies[cacheIndex];
 									break;
 								}
 								//

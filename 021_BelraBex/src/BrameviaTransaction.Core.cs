@@ -2414,8 +2414,8 @@ namespace BelraBex
 
 		public static bool isOnInvoice(int pTranID, bool pDeleteProforma)
 		{
-			int tmp;
-			return isOnInvoice(pTranID,pDeleteProforma,out tmp);
+			int invoiceID;
+			return isOnInvoice(pTranID,pDeleteProforma,out invoiceID);
 		}
 
 		public bool isOnInvoiceNumber(int pTranID, out int invoiceID)
@@ -2431,8 +2431,8 @@ namespace BelraBex
 		public bool isOnInvoice()
 		{
 			if (TransactionID<=0) return false;
-			int tmp;
-			return isOnInvoice(TransactionID,false,out tmp);
+			int invoiceID;
+			return isOnInvoice(TransactionID,false,out invoiceID);
 		}
 
 		/// <summary>

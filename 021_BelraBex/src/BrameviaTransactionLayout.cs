@@ -506,8 +506,8 @@ namespace BelraBex {
 		/// </summary>
 		public static bool showCommsOnGuest(int pExpID, BrameviaReservation pRes, int pContactID) {
 			if (pExpID == 2) {
-				bool c = BrameviaAccountRates.getCommDeducted(pRes.OtherAccID, pRes.RateNameID);
-				return showCommsOnGuest(pExpID, c, pRes.ContactID, pContactID);
+				bool commDeducted = BrameviaAccountRates.getCommDeducted(pRes.OtherAccID, pRes.RateNameID);
+				return showCommsOnGuest(pExpID, commDeducted, pRes.ContactID, pContactID);
 			}
 			return false;
 		}

@@ -375,26 +375,26 @@ namespace BelraBex {
                 // Posting is skipped for pastelODBC; there the objects are only returned
                 // to the caller.
                 if (pDoPost && SdlCache.ActiveVenue.AccountingSystem != (int)Enums.AccountingSystems.pastelODBC) {
-                    foreach (JObject obj2 in pObjList) {
+                    foreach (JObject invoice in pObjList) {
                         // Invoices with no lines are never sent.
-                        if (((JArray)obj2["Lines"]).Count <= 0) {
+                        if (((JArray)invoice["Lines"]).Count <= 0) {
                             continue;
                         }
                         string response = "";
                         // The first failed save stops the run and returns the service response as
                         // the message; invoices already saved keep their links.
-                        if (!getWebResponse("TaxInvoice/Save", fixSageQTYBug(obj2), ref response, pExportID, false)) {
+                        if (!getWebResponse("TaxInvoice/Save", fixSageQTYBug(invoice), ref response, pExportID, false)) {
                             pMessage = response;
                             return false;
                         }
                         obj = JObject.Parse(response);
-                        AddLinkStruct l = initStruct();
-                        l.UpdateFieldName = "Pastel_InternalID";
+                        AddLinkStruct link = initStruct();
+                        link.UpdateFieldName = "Pastel_InternalID";
                         // The returned ID is stored against the invoice as Pastel_InternalID, so
                         // later runs can exclude or update it.
-                        l.Pastel_InternalID = (long)obj["ID"];
-                        l.InvoiceID = (int)obj2["InvoiceID"];
-                        if (!addLink(l)) {
+                        link.Pastel_InternalID = (long)obj["ID"];
+                        link.InvoiceID = (int)invoice["InvoiceID"];
+                        if (!addLink(link)) {
                             pMessage = "Could not map object"; //object not mapped
                             return false;
                         }

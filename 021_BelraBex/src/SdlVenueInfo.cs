@@ -2391,7 +2391,7 @@ namespace BelraBex {
 			public int ProductTypeID;
 		}
 		public ArrayList getAvailProductTypes(System.DateTime startDate, System.DateTime endDate) {
-			int c = 0;
+			int productTypeID = 0;
 			ArrayList pts = new ArrayList();
 			availProdType prod;
 
@@ -2430,11 +2430,11 @@ namespace BelraBex {
 				conn.Open();
 				sqlRdr = sqlCmnd.ExecuteReader();
 				while (sqlRdr.Read()) {
-					c = SdlDB.SQLGetId(sqlRdr,0);
+					productTypeID = SdlDB.SQLGetId(sqlRdr,0);
 					// Rows are ordered by type, so a change of id closes the previous group. The
 					// struct is boxed into the ArrayList as a copy, so resetting it afterwards
 					// does not change the stored entry. Type ids of 0 or less are never added.
-					if (prod.ProductTypeID > 0 && prod.ProductTypeID != c)
+					if (prod.ProductTypeID > 0 && prod.ProductTypeID != productTypeID)
 					{
 						pts.Add(prod);
 						prod.Count = 0;
@@ -2442,7 +2442,7 @@ namespace BelraBex {
 					}
 					
 					prod.Count++;
-					prod.ProductTypeID = c;
+					prod.ProductTypeID = productTypeID;
 				}
 				// Adds the final group, which the loop only closes when a different id follows.
 				if (prod.ProductTypeID > 0)

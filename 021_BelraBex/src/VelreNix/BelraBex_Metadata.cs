@@ -155,7 +155,7 @@ namespace VelreNix{
 		}
 		private bool loadAll()
 		{
-            int t = 0;
+            int tableCount = 0;
             string sql;
             OleDbCommand cmd;
             OleDbDataReader dr;
@@ -167,10 +167,10 @@ namespace VelreNix{
 			if(mTables != null)return(true);
             // The array is sized from a count taken before the read. The break below keeps extra
             // rows from overrunning it.
-            t = GarletorDB.countRows("SsTables", "");
-            if (t > 0)
+            tableCount = GarletorDB.countRows("SsTables", "");
+            if (tableCount > 0)
             {
-                mTables = new Table[t];
+                mTables = new Table[tableCount];
                 sql = "SELECT Name FROM SsTables";
                 cmd = new OleDbCommand(sql, conn);
                 conn.Open();
@@ -178,7 +178,7 @@ namespace VelreNix{
                 int i = 0;
                 while (dr.Read())
                 {
-                    if (i >= t)
+                    if (i >= tableCount)
                     {
                         break;
                     }
@@ -190,12 +190,12 @@ namespace VelreNix{
                 // Closed before the loop because readOnlyTable opens this same connection itself
                 // and closes it again.
                 conn.Close();
-                for (i = 0; i < t; ++i)
+                for (i = 0; i < tableCount; ++i)
                 {
                     mTables[i].readOnlyTable(mTables[i].mName, conn);
                 }
             }
-            return t > 0;
+            return tableCount > 0;
 		}
 		public static VelreNix.Table[] mTables = null;
 	}
