@@ -1266,8 +1266,8 @@ namespace BelraBex
             bool fResult = false;
 
             // True if any process named "java" is running, whatever program it is.
-            Process[] pl3 = Process.GetProcessesByName("java");
-            if (pl3.Length > 0)
+            Process[] javaProcesses = Process.GetProcessesByName("java");
+            if (javaProcesses.Length > 0)
             {
                 fResult = true;
             }

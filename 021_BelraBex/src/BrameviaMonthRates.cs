@@ -662,7 +662,7 @@ namespace BelraBex
 			int product;
 			int ptypeID = -1;
 			int monthIdx = 0;
-			string val;
+			string warning;
 
 			foreach(int prod in products)
 			{
@@ -699,8 +699,8 @@ namespace BelraBex
 
 				if(!isFound)
 				{
-					val = "Warning!\n\nThe room(s) selected (" + BrameviaProducts.getProductName(product) + ") is not defined in the rate table (" + BrameviaRateNames.getRateName(rateNameID) + ") for this company.\n\nThe (" + BrameviaRateNames.getRateName(SdlVenues.ActiveVenue.DefaultRateNameID) + ") will be used.\n\nYou may:\n\n1. Correct the rate table and re-generate your transactions.\n\n2. Select a different room that is defined and re-generate your transactions\n\n3. Keep (" + BrameviaRateNames.getRateName(SdlVenues.ActiveVenue.DefaultRateNameID) + ") as selected";
-					if(showMessage) MessageBox.Show(val, "Rate Table", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+					warning = "Warning!\n\nThe room(s) selected (" + BrameviaProducts.getProductName(product) + ") is not defined in the rate table (" + BrameviaRateNames.getRateName(rateNameID) + ") for this company.\n\nThe (" + BrameviaRateNames.getRateName(SdlVenues.ActiveVenue.DefaultRateNameID) + ") will be used.\n\nYou may:\n\n1. Correct the rate table and re-generate your transactions.\n\n2. Select a different room that is defined and re-generate your transactions\n\n3. Keep (" + BrameviaRateNames.getRateName(SdlVenues.ActiveVenue.DefaultRateNameID) + ") as selected";
+					if(showMessage) MessageBox.Show(warning, "Rate Table", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					break;
 				}
 			}

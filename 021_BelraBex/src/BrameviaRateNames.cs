@@ -171,8 +171,8 @@ namespace BelraBex
 				if(j>0)
 				{
 					mRateNames = new BrameviaRateName[j];
-					string s = "SELECT RateNameID,VenueID,Name,IsActive,IsPackage,IsInternet,HasChanged,Description,WebGUIDno,IsMonthRate FROM SdlRateNames WHERE VenueID=" + SdlVenues.ActiveVenueID + " ORDER BY Name";
-					OleDbCommand command = new OleDbCommand(s, conn);
+					string sql = "SELECT RateNameID,VenueID,Name,IsActive,IsPackage,IsInternet,HasChanged,Description,WebGUIDno,IsMonthRate FROM SdlRateNames WHERE VenueID=" + SdlVenues.ActiveVenueID + " ORDER BY Name";
+					OleDbCommand command = new OleDbCommand(sql, conn);
 					conn.Open();
 					OleDbDataReader reader= command.ExecuteReader();
 					i=0;

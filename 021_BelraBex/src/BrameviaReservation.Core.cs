@@ -2878,7 +2878,7 @@ namespace BelraBex
 		public BrameviaReservation[] getGroupResers(BrameviaReservation res)
 		{
 			BrameviaReservation[] groupResers = null;
-			BrameviaReservation temp = null;
+			BrameviaReservation groupRes = null;
 			string sqlStr;
 			OleDbConnection con = GarletorDB.newConnection();
 
@@ -2892,8 +2892,8 @@ namespace BelraBex
 				while (dr.Read())
 				{
 					//now load the reservation and add it to the vector
-					temp = new BrameviaReservation(GarletorVenues.ActiveVenue, GarletorDB.SQLGetId(dr, 0));
-					this.addGroupRes(temp, ref groupResers);
+					groupRes = new BrameviaReservation(GarletorVenues.ActiveVenue, GarletorDB.SQLGetId(dr, 0));
+					this.addGroupRes(groupRes, ref groupResers);
 				}
 				dr.Close();
 				con.Close();

@@ -966,12 +966,12 @@ namespace BelraBex {
 			{
 				foreach (object transaction in translist)
 				{
-					BrameviaTransaction x = ((BrameviaTransaction)transaction);
+					BrameviaTransaction tran = ((BrameviaTransaction)transaction);
 					count = 0;
-					foreach(object y in translist)
+					foreach(object other in translist)
 					{
-						BrameviaTransaction z = ((BrameviaTransaction)y);
-						if (x.ProductID == z.ProductID)
+						BrameviaTransaction otherTran = ((BrameviaTransaction)other);
+						if (tran.ProductID == otherTran.ProductID)
 						{
 							count++;
 						}

@@ -462,7 +462,7 @@ namespace BelraBex
       tData.mDescription = "<root>";
       tData.mSeq = mSeq;
       newNode = rootNode;
-      string s1 = "SELECT " +
+      string selectFrom = "SELECT " +
         "TreeNodeID," +
         "VenueID," +
         "ParentNode," +
@@ -471,7 +471,7 @@ namespace BelraBex
         "AppsNotAllowed," +
         "Name,Description " +
         "FROM SdTreeNodes WHERE ";
-      s = s1 + "VenueID=" + mVenueID + " AND "
+      s = selectFrom + "VenueID=" + mVenueID + " AND "
         + "TreeNumber=" + treeID
         + " ORDER BY VenueID,Sequence,TreeNodeID";
 
@@ -887,13 +887,13 @@ namespace BelraBex
     public bool save()
     {
       bool savedOk = false;
-      string s = "DELETE FROM SdTreeNodes WHERE TreeNumber=" + mTreeID + " AND VenueID=" + mVenueID;
+      string sql = "DELETE FROM SdTreeNodes WHERE TreeNumber=" + mTreeID + " AND VenueID=" + mVenueID;
       OleDbConnection conDel = SdlDB.newConnection();
       if ( mTreeID < 0 ) return false;
       if ( !mMaySave ) return false;
       if ( !SdlDB.Active ) return false;
       conDel.Open();
-      OleDbCommand cmdDel = new OleDbCommand( s, conDel );
+      OleDbCommand cmdDel = new OleDbCommand( sql, conDel );
       cmdDel.ExecuteNonQuery();
       conDel.Close();
       try
@@ -1034,15 +1034,15 @@ namespace BelraBex
     public bool load( int venueID, int layoutNum )
     {
       bool retVal = false;
-      string s;
+      string sql;
       OleDbConnection con = SdlDB.newConnection();
       mTreeLayoutID = -1;
       mDescription = "";
       mLayoutString = "";
       try
       {
-        s = "SELECT TOP 1 TreeLayoutID,Description,LayoutStr FROM SdTreeLayouts WHERE VenueID=" + venueID + " AND LayoutNum=" + layoutNum;
-        OleDbCommand cmd = new OleDbCommand( s, con );
+        sql = "SELECT TOP 1 TreeLayoutID,Description,LayoutStr FROM SdTreeLayouts WHERE VenueID=" + venueID + " AND LayoutNum=" + layoutNum;
+        OleDbCommand cmd = new OleDbCommand( sql, con );
         con.Open();
         OleDbDataReader reader = cmd.ExecuteReader();
         if ( reader.Read() )
@@ -1073,14 +1073,14 @@ namespace BelraBex
     public bool save( int venueID, int layoutNum )
     {
       bool retVal = false;
-      string s;
+      string sql;
       OleDbConnection con = SdlDB.newConnection();
-      s = "DELETE FROM SdTreeLayouts WHERE LayoutNum=" + layoutNum
+      sql = "DELETE FROM SdTreeLayouts WHERE LayoutNum=" + layoutNum
         + " AND VenueID=" + venueID;
       try
       {
         con.Open();
-        OleDbCommand cmd = new OleDbCommand( s, con );
+        OleDbCommand cmd = new OleDbCommand( sql, con );
         cmd.ExecuteNonQuery();
         con.Close();
       }
@@ -1091,7 +1091,7 @@ namespace BelraBex
       if ( mLayoutString.Length <= 0 ) return true;
       mTreeLayoutID = SdlSequence.getNextValue( con, "SdTreeLayouts" );
 
-      s = "INSERT INTO SdTreeLayouts ("
+      sql = "INSERT INTO SdTreeLayouts ("
         + "TreeLayoutID,"
         + "VenueID,"
         + "LayoutNum,"
@@ -1107,7 +1107,7 @@ namespace BelraBex
       try
       {
         con.Open();
-        OleDbCommand cmd = new OleDbCommand( s, con );
+        OleDbCommand cmd = new OleDbCommand( sql, con );
         retVal = (cmd.ExecuteNonQuery() == 1);
         con.Close();
       }

@@ -62,8 +62,8 @@ namespace BelraBex
 		{
 			if(this.list.Length>0)
 			{
-				GarletorLookupElement l = (GarletorLookupElement)mList.GetValue(0);
-				if(l.ID == ID)
+				GarletorLookupElement first = (GarletorLookupElement)mList.GetValue(0);
+				if(first.ID == ID)
 					return;
 			}
 			System.Array temp = System.Array.CreateInstance(typeof(GarletorLookupElement),mList.Length+1);

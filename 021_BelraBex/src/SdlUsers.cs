@@ -139,8 +139,8 @@ namespace BelraBex
 				{
 					mUsers = new SdlContact[j];
 					contactIDs = new int[j];
-					string s = "SELECT SdUsers.ContactID FROM SdUsers INNER JOIN SdContacts ON SdUsers.ContactID = SdContacts.ContactID ORDER BY SdContacts.LastName";
-					OleDbCommand command = new OleDbCommand(s, conn);
+					string sql = "SELECT SdUsers.ContactID FROM SdUsers INNER JOIN SdContacts ON SdUsers.ContactID = SdContacts.ContactID ORDER BY SdContacts.LastName";
+					OleDbCommand command = new OleDbCommand(sql, conn);
 					conn.Open();
 					OleDbDataReader reader= command.ExecuteReader();
 					i=0;

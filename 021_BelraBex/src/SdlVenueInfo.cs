@@ -937,8 +937,8 @@ namespace BelraBex {
 					mBOSinCMS = sqlrdr.GetBoolean(79);
 					mHasSupport1 = sqlrdr.GetBoolean(80);
 
-					byte sk = sqlrdr.GetByte(81);
-					switch (sk) {
+					byte skinType = sqlrdr.GetByte(81);
+					switch (skinType) {
 						case 1:
 							mSkinType = SdlDB.SkinTypes.Standard;
 							break;
