@@ -4231,9 +4231,7 @@ namespace BelraBex
 									}
 									else
 									{
-										ArrayList al = messages;
-										al.Add ("Transaction '" + _tran.Comments + "' on " + _tran.DateEffective.ToShortDateString() + " is on an invoice #" + invoiceID + ".\nCannot reverse invoiced transactions!");
-										messages = al;
+										messages.Add ("Transaction '" + _tran.Comments + "' on " + _tran.DateEffective.ToShortDateString() + " is on an invoice #" + invoiceID + ".\nCannot reverse invoiced transactions!");
 									}
 								}
 								else
@@ -4257,9 +4255,7 @@ namespace BelraBex
 								if (!_tran.isOnInvoiceNumber(_tran.TransactionID,out invoiceID)) _tran.cancelTransaction(reason);
 								else
 								{
-									ArrayList al = messages;
-									al.Add ("Transaction '" + _tran.Comments + "' on " + _tran.DateEffective.ToShortDateString() + " is on an invoice #" + invoiceID + ".\nCannot reverse invoiced transactions!");
-									messages = al;
+									messages.Add ("Transaction '" + _tran.Comments + "' on " + _tran.DateEffective.ToShortDateString() + " is on an invoice #" + invoiceID + ".\nCannot reverse invoiced transactions!");
 								}
 							}
 							else

@@ -2114,8 +2114,8 @@ namespace BelraBex {
 						+" AND ProductID="+prodID
 						+" AND ReservationID<>"+ignoreResID;
 					sqlCmnd = new OleDbCommand(sql, conn);
-					((OleDbParameter)sqlCmnd.Parameters.Add("DateDepart", OleDbType.Date)).Value = arrive.Date;
-					((OleDbParameter)sqlCmnd.Parameters.Add("DateArrival", OleDbType.Date)).Value = depart.AddDays(-1).Date;
+					sqlCmnd.Parameters.Add("DateDepart", OleDbType.Date).Value = arrive.Date;
+					sqlCmnd.Parameters.Add("DateArrival", OleDbType.Date).Value = depart.AddDays(-1).Date;
 				} else {
 					if (arrive.Date==depart.Date) {
 						sql = "SELECT COUNT(ReservationID) FROM SdReservations WHERE SdReservations.IsActive="
@@ -2130,7 +2130,7 @@ namespace BelraBex {
 							+" AND ProductID="+prodID
 							+" AND ReservationID<>"+ignoreResID;
 						sqlCmnd = new OleDbCommand(sql, conn);
-						((OleDbParameter)sqlCmnd.Parameters.Add("DateArrival", OleDbType.Date)).Value = arrive.Date;
+						sqlCmnd.Parameters.Add("DateArrival", OleDbType.Date).Value = arrive.Date;
 					} else {
 						// Timed bookings spanning several days are counted by availProducts on its
 						// own connection, and the connection passed in is not used for that case.
@@ -2198,8 +2198,8 @@ namespace BelraBex {
 				if (success) { conn.Close(); return false; }
 				tdate = new DateTime(year,month,1);
 				sqlCmnd = new OleDbCommand(sql, conn);
-				((OleDbParameter)sqlCmnd.Parameters.Add("DateDepart", OleDbType.Date)).Value = tdate;
-				((OleDbParameter)sqlCmnd.Parameters.Add("DateArrival", OleDbType.Date)).Value= tdate.AddMonths(1).AddDays(-1);
+				sqlCmnd.Parameters.Add("DateDepart", OleDbType.Date).Value = tdate;
+				sqlCmnd.Parameters.Add("DateArrival", OleDbType.Date).Value= tdate.AddMonths(1).AddDays(-1);
 				OleDbDataReader sqlRdr = sqlCmnd.ExecuteReader();
 				while (sqlRdr.Read()) {
 					arr = sqlRdr.GetDateTime(0);
@@ -2271,8 +2271,8 @@ namespace BelraBex {
 					+" AND ProductID="+prodID
 					+" AND ReservationID<>"+ignoreResID;
 				sqlCmnd = new OleDbCommand(sql, conn);
-				((OleDbParameter)sqlCmnd.Parameters.Add("DateDepart", OleDbType.Date)).Value = arrive.Date;
-				((OleDbParameter)sqlCmnd.Parameters.Add("DateArrival", OleDbType.Date)).Value = depart.Date;
+				sqlCmnd.Parameters.Add("DateDepart", OleDbType.Date).Value = arrive.Date;
+				sqlCmnd.Parameters.Add("DateArrival", OleDbType.Date).Value = depart.Date;
 				OleDbDataReader sqlRdr = sqlCmnd.ExecuteReader();
 				while (sqlRdr.Read())	{
 					arr = DateTime.Parse(sqlRdr.GetDateTime(0).ToShortDateString()+" "+SdlDB.SQLGetString(sqlRdr,1)+":00");
@@ -2322,8 +2322,8 @@ namespace BelraBex {
 						+" AND ReservationID<>"+ignoreResID
 						+" ORDER BY ProductID";
 					sqlCmnd = new OleDbCommand(sql, conn);
-					((OleDbParameter)sqlCmnd.Parameters.Add("DateDepart", OleDbType.Date)).Value = arrive.Date;
-					((OleDbParameter)sqlCmnd.Parameters.Add("DateArrival", OleDbType.Date)).Value = depart.AddDays(-1).Date;
+					sqlCmnd.Parameters.Add("DateDepart", OleDbType.Date).Value = arrive.Date;
+					sqlCmnd.Parameters.Add("DateArrival", OleDbType.Date).Value = depart.AddDays(-1).Date;
 				} else {
 					// This compares full values, time included, unlike the .Date comparison in
 					// countReservationsOnProduct. Two equal dates with different times go to the
@@ -2341,7 +2341,7 @@ namespace BelraBex {
 							+" AND ReservationID<>"+ignoreResID
 							+" ORDER BY ProductID";
 						sqlCmnd = new OleDbCommand(sql, conn);
-						((OleDbParameter)sqlCmnd.Parameters.Add("DateArrival", OleDbType.Date)).Value = arrive.Date;
+						sqlCmnd.Parameters.Add("DateArrival", OleDbType.Date).Value = arrive.Date;
 					} else {
 						for (x=0; x <BrameviaProducts.mProducts.Length; x++) {
 							// The per-product fallback passes -1 as the ignore id, so in this path
@@ -2425,8 +2425,8 @@ namespace BelraBex {
 					+" AND IsActive = "+SdlDB.SQLBoolean(true)+")"
 					+" ORDER BY ProductTypeID";
 				sqlCmnd = new OleDbCommand(sql, conn);
-				((OleDbParameter)sqlCmnd.Parameters.Add("DateDepart", OleDbType.Date)).Value = startDate.Date;
-				((OleDbParameter)sqlCmnd.Parameters.Add("DateArrival", OleDbType.Date)).Value = endDate.AddDays(-1).Date;
+				sqlCmnd.Parameters.Add("DateDepart", OleDbType.Date).Value = startDate.Date;
+				sqlCmnd.Parameters.Add("DateArrival", OleDbType.Date).Value = endDate.AddDays(-1).Date;
 				conn.Open();
 				sqlRdr = sqlCmnd.ExecuteReader();
 				while (sqlRdr.Read()) {
