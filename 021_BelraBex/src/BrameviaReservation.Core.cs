@@ -3051,7 +3051,7 @@ namespace BelraBex
 		/// Change group reservation status
 		/// </summary>
 		/// <returns></returns>
-		public static bool changeReservationStatus(int resID, int groupResID, int val)
+		public static bool changeReservationStatus(int resID, int groupResID, int statusID)
 		{
 			bool toReturn = false;
 			string sqlStr;
@@ -3060,7 +3060,7 @@ namespace BelraBex
 			{
 				// Changes the status of every active group member except resID, which the caller
 				// saves separately.
-				sqlStr = "UPDATE SdReservations SET ReservationStatusID=" + GarletorDB.SQLSetIdStr(val) +
+				sqlStr = "UPDATE SdReservations SET ReservationStatusID=" + GarletorDB.SQLSetIdStr(statusID) +
 					" WHERE Group_ReservationID=" + groupResID + " AND ReservationID<>" +
 					resID + " AND IsActive=" + GarletorDB.SQLBoolean(true);
 					

@@ -74,20 +74,20 @@ namespace BelraBex
 			this.dataBind(cb);
        }
 
-        public void setValue(object o, int position)
+        public void setValue(object element, int position)
 		{
-			mList.SetValue(o,position);
+			mList.SetValue(element,position);
 		}
 
 		public object getValue(int ID)
 		{
 			// Going through the list property loads the list on first use; search() reads mList
 			// directly and does not.
-			foreach(GarletorLookupElement l in this.list)
+			foreach(GarletorLookupElement element in this.list)
 			{
-				if(l.ID == ID)
+				if(element.ID == ID)
 				{
-					return l;
+					return element;
 				}
 			}
 			return null;
