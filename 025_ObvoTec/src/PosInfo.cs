@@ -265,14 +265,14 @@ namespace ObvoTec {
 				return false;
 			}
 			try {
-				int outID = 0;
+				int existingVenueID = 0;
 				string sql = "SELECT VenueID FROM SdPosSetup WHERE VenueID="+this.VenueID;
-				DataTable row = JalvaVel.SdlDB.GetDataSetTable(JalvaVel.SdlDB.DBServer.GetDataSet1(sql));
+				DataTable table = JalvaVel.SdlDB.GetDataSetTable(JalvaVel.SdlDB.DBServer.GetDataSet1(sql));
 				// An existing row for the venue means UPDATE; otherwise a new PosSetupID is drawn
 				// from the sequence and a row is inserted.
-				if (row.Rows.Count > 0)
-					outID = JalvaVel.SdlDB.SQLGetId(row.Rows[0].ItemArray[0]);
-				if (outID == 0) {
+				if (table.Rows.Count > 0)
+					existingVenueID = JalvaVel.SdlDB.SQLGetId(table.Rows[0].ItemArray[0]);
+				if (existingVenueID == 0) {
 					//INSERT
 					this.mPosSetupID = JalvaVel.SdlDB.DBServer.GetnextValueSequence("SdPosSetup");
 					// The column list and the value list must stay in the same order; the Len/Col
@@ -339,39 +339,39 @@ namespace ObvoTec {
 				String sql = "SELECT PosFileType,ProductID,Directory,Delimiter,DateCol,DateLen,AccountCol,AccountLen,SplitLen,"+
 					"SplitCol,RoomLen,RoomCol,TermCol,TermLen,TipCol,TipLen,VatCol,VatLen,ExcLen,ExcCol,RecLen,RecCol,Port "+
 					"FROM SdPosSetup WHERE VenueID=" + JalvaVel.SdlCache.ActiveVenueID;
-				DataTable row = JalvaVel.SdlDB.GetDataSetTable(JalvaVel.SdlDB.DBServer.GetDataSet1(sql));
+				DataTable table = JalvaVel.SdlDB.GetDataSetTable(JalvaVel.SdlDB.DBServer.GetDataSet1(sql));
 				// Only the first row is read; columns are taken by position, so this order must
 				// match the SELECT list above exactly.
-				if (row.Rows.Count > 0) {
-					FileTypeID = JalvaVel.SdlDB.SQLGetId(row.Rows[0].ItemArray[0]);
-					ProductID = JalvaVel.SdlDB.SQLGetId(row.Rows[0].ItemArray[1]);
-					Directory = JalvaVel.SdlDB.SQLGetString(row.Rows[0].ItemArray[2]);
-					Delimiter = JalvaVel.SdlDB.SQLGetString(row.Rows[0].ItemArray[3]);
-					DateCol = Convert.ToInt32(row.Rows[0].ItemArray[4]);
-					DateLen = Convert.ToInt32(row.Rows[0].ItemArray[5]);
-					AccountCol = Convert.ToInt32(row.Rows[0].ItemArray[6]);
-					AccountLen = Convert.ToInt32(row.Rows[0].ItemArray[7]);
-					SplitLen = Convert.ToInt32(row.Rows[0].ItemArray[8]);
-					SplitCol = Convert.ToInt32(row.Rows[0].ItemArray[9]);
-					RoomLen = Convert.ToInt32(row.Rows[0].ItemArray[10]);
-					RoomCol = Convert.ToInt32(row.Rows[0].ItemArray[11]);
-					TermCol = Convert.ToInt32(row.Rows[0].ItemArray[12]);
-					TermLen = Convert.ToInt32(row.Rows[0].ItemArray[13]);
-					TipCol = Convert.ToInt32(row.Rows[0].ItemArray[14]);
-					TipLen = Convert.ToInt32(row.Rows[0].ItemArray[15]);
-					VatCol = Convert.ToInt32(row.Rows[0].ItemArray[16]);
-					VatLen = Convert.ToInt32(row.Rows[0].ItemArray[17]);
-					ExcLen = Convert.ToInt32(row.Rows[0].ItemArray[18]);
-					ExcCol = Convert.ToInt32(row.Rows[0].ItemArray[19]);
-					RecLen = Convert.ToInt32(row.Rows[0].ItemArray[20]);
-					RecCol = Convert.ToInt32(row.Rows[0].ItemArray[21]);
+				if (table.Rows.Count > 0) {
+					FileTypeID = JalvaVel.SdlDB.SQLGetId(table.Rows[0].ItemArray[0]);
+					ProductID = JalvaVel.SdlDB.SQLGetId(table.Rows[0].ItemArray[1]);
+					Directory = JalvaVel.SdlDB.SQLGetString(table.Rows[0].ItemArray[2]);
+					Delimiter = JalvaVel.SdlDB.SQLGetString(table.Rows[0].ItemArray[3]);
+					DateCol = Convert.ToInt32(table.Rows[0].ItemArray[4]);
+					DateLen = Convert.ToInt32(table.Rows[0].ItemArray[5]);
+					AccountCol = Convert.ToInt32(table.Rows[0].ItemArray[6]);
+					AccountLen = Convert.ToInt32(table.Rows[0].ItemArray[7]);
+					SplitLen = Convert.ToInt32(table.Rows[0].ItemArray[8]);
+					SplitCol = Convert.ToInt32(table.Rows[0].ItemArray[9]);
+					RoomLen = Convert.ToInt32(table.Rows[0].ItemArray[10]);
+					RoomCol = Convert.ToInt32(table.Rows[0].ItemArray[11]);
+					TermCol = Convert.ToInt32(table.Rows[0].ItemArray[12]);
+					TermLen = Convert.ToInt32(table.Rows[0].ItemArray[13]);
+					TipCol = Convert.ToInt32(table.Rows[0].ItemArray[14]);
+					TipLen = Convert.ToInt32(table.Rows[0].ItemArray[15]);
+					VatCol = Convert.ToInt32(table.Rows[0].ItemArray[16]);
+					VatLen = Convert.ToInt32(table.Rows[0].ItemArray[17]);
+					ExcLen = Convert.ToInt32(table.Rows[0].ItemArray[18]);
+					ExcCol = Convert.ToInt32(table.Rows[0].ItemArray[19]);
+					RecLen = Convert.ToInt32(table.Rows[0].ItemArray[20]);
+					RecCol = Convert.ToInt32(table.Rows[0].ItemArray[21]);
 					// A NULL Port falls back to 1600, while the other numeric columns go through
 					// Convert.ToInt32, which throws on DBNull, so they must be non-null in the
 					// table.
-					if (row.Rows[0].ItemArray[22] == System.DBNull.Value)
+					if (table.Rows[0].ItemArray[22] == System.DBNull.Value)
 						Port = 1600;
 					else
-						Port = Convert.ToInt32(row.Rows[0].ItemArray[22]);
+						Port = Convert.ToInt32(table.Rows[0].ItemArray[22]);
 				}
 			} catch (Exception e) {
 				JalvaVel.SdlDB.WriteLog(e, JalvaVel.SdlDB.LogType.Sample);
