@@ -86,7 +86,7 @@ namespace BelraBex {
 			bool wSaved = false;
 			int wLoop;
 			string wSQL;
-			OleDbCommand oleDbCommand1;
+			OleDbCommand wCommand;
 			OleDbTransaction wTrans;
 			OleDbConnection wConn = SdlDB.newConnection();
 			if (! SdlDB.Active)	return false;
@@ -104,8 +104,8 @@ namespace BelraBex {
 					}
 				}
 				wTrans = wConn.BeginTransaction();
-				oleDbCommand1	= new OleDbCommand(wSQL,wConn,wTrans);
-				oleDbCommand1.ExecuteNonQuery();
+				wCommand	= new OleDbCommand(wSQL,wConn,wTrans);
+				wCommand.ExecuteNonQuery();
 
 
 				if (mAccountRates != null){
@@ -118,8 +118,8 @@ namespace BelraBex {
 							+ ","+ SdlDB.SQLBoolean(mAccountRates[wLoop].mCommDeducted)
 							+ "," + mAccountRates[wLoop].mCommission.ToString(System.Globalization.CultureInfo.InvariantCulture)
 							+ ")";
-						oleDbCommand1	= new OleDbCommand(wSQL,wConn,wTrans);
-						wSaved = oleDbCommand1.ExecuteNonQuery() > 0;;
+						wCommand	= new OleDbCommand(wSQL,wConn,wTrans);
+						wSaved = wCommand.ExecuteNonQuery() > 0;;
 
 					}
 				}
@@ -299,8 +299,8 @@ namespace BelraBex {
 
 			if (mAccountRates == null) return false;
 			AccountRatesInfo wARI;
-			foreach (AccountRatesInfo wARI1 in mAccountRates){
-				wARI = wARI1;
+			foreach (AccountRatesInfo wEntry in mAccountRates){
+				wARI = wEntry;
 				if (wARI.mRateNameID == rateNameID){
 					wFound = true;
 					break;

@@ -2312,7 +2312,7 @@ namespace BelraBex
 		public static bool cancelAllTransactions(int reservationID, bool isGroup, string pReason)
 		{
 			string cmdStr;
-			string cmdStr2="";
+			string fromWhereStr="";
 			if (reservationID<=0) return false;
 
 			OleDbCommand cmd;
@@ -2321,14 +2321,14 @@ namespace BelraBex
 
 			if (!isGroup)
 			{
-				cmdStr2 = " FROM SdTransactions WHERE (SdTransactions.ReservationID=" + reservationID + " OR SdTransactions.TransferedFrom_ReservationID=" + reservationID + ")";
+				fromWhereStr = " FROM SdTransactions WHERE (SdTransactions.ReservationID=" + reservationID + " OR SdTransactions.TransferedFrom_ReservationID=" + reservationID + ")";
 			}
 			else
 			{
-				cmdStr2 = " FROM SdReservations JOIN SdTransactions ON SdTransactions.ReservationID=SdReservations.ReservationID WHERE SdReservations.Group_ReservationID=" + reservationID;
+				fromWhereStr = " FROM SdReservations JOIN SdTransactions ON SdTransactions.ReservationID=SdReservations.ReservationID WHERE SdReservations.Group_ReservationID=" + reservationID;
 			}
 
-			cmdStr2 = cmdStr2 + " AND (AccountID IS NULL OR AccountID<>" + SdlVenues.ActiveVenue.AccountID + ")";
+			fromWhereStr = fromWhereStr + " AND (AccountID IS NULL OR AccountID<>" + SdlVenues.ActiveVenue.AccountID + ")";
 
 			trans = new BrameviaTransaction(BrameviaTransaction.TransactionTypes.Income);
 
@@ -2338,7 +2338,7 @@ namespace BelraBex
 			{
 				connection.Open();
 
-				cmdStr = "SELECT TransactionID" + cmdStr2 + " AND Cancel_TransactionID IS NULL";
+				cmdStr = "SELECT TransactionID" + fromWhereStr + " AND Cancel_TransactionID IS NULL";
 
 				cmd = new OleDbCommand(cmdStr,connection);
 				reader = cmd.ExecuteReader();

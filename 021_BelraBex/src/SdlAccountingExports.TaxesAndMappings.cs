@@ -181,32 +181,32 @@ namespace BelraBex
                 // the IsActive test.
                 lSql += ")";
 
-                using (var lDb1 = DatabaseHandler.GetDatabaseHandler(""))
+                using (var lDb = DatabaseHandler.GetDatabaseHandler(""))
                 {
-                    lDb1.CreateCommand(lSql);
-                    lDb1.SetCommandTimeout();
-                    using (var lrs = lDb1.ExecuteReader())
+                    lDb.CreateCommand(lSql);
+                    lDb.SetCommandTimeout();
+                    using (var lrs = lDb.ExecuteReader())
                     {
                         while (lrs.Read())
                         {
-                            lObj = new JObject {["TaxID"] = lDb1.SQLGetId(lrs, 0)};
+                            lObj = new JObject {["TaxID"] = lDb.SQLGetId(lrs, 0)};
                             lTaxPercentage = lrs.GetDouble(1);
                             lObj["Percentage"] = lTaxPercentage / 100.0;
-                            lObj["Name"] = lDb1.SQLGetString(lrs, 2) + " - " + lTaxPercentage;
+                            lObj["Name"] = lDb.SQLGetString(lrs, 2) + " - " + lTaxPercentage;
                             lObj["IsDefault"] = false;
                             lObj["IsManualTax"] = false;
                             lObj["ZeroTaxItem"] = false;
                             lObj["PurchasesTaxItem"] = false;
                             lObj["AccommodationTaxItem"] = false;
 
-                            lTaxID = lDb1.SQLGetLongId(lrs, 3);
+                            lTaxID = lDb.SQLGetLongId(lrs, 3);
                             // A missing or non-positive mapped ID is sent as 0. The cast to long
                             // keeps both branches of the conditional the same type.
                             lObj["ID"] = lTaxID > 0 ? lTaxID : (long) 0;
-                            var lpastelInternalCode = lDb1.SQLGetString(lrs, 7);
+                            var lpastelInternalCode = lDb.SQLGetString(lrs, 7);
                             lObj["InternalCode"] = String.IsNullOrEmpty(lpastelInternalCode)
                                 ? ""
-                                : lDb1.SQLGetString(lrs, 7);
+                                : lDb.SQLGetString(lrs, 7);
 
                             lArray.Add(lObj);
                             // When RuleActive is set, a second long-stay entry is added under the
@@ -215,22 +215,22 @@ namespace BelraBex
                             // query.
                             if (lrs.GetBoolean(4))
                             {
-                                lObj = new JObject {["TaxID"] = lDb1.SQLGetId(lrs, 0) * -1};
+                                lObj = new JObject {["TaxID"] = lDb.SQLGetId(lrs, 0) * -1};
                                 lTaxPercentage = lrs.GetDouble(5);
                                 lObj["Percentage"] = lTaxPercentage / 100;
-                                lObj["Name"] = lDb1.SQLGetString(lrs, 2) + " - Long Stay - " + lTaxPercentage;
+                                lObj["Name"] = lDb.SQLGetString(lrs, 2) + " - Long Stay - " + lTaxPercentage;
                                 lObj["IsDefault"] = false;
                                 lObj["IsManualTax"] = false;
                                 lObj["ZeroTaxItem"] = false;
                                 lObj["PurchasesTaxItem"] = false;
                                 lObj["AccommodationTaxItem"] = false;
 
-                                lTaxID = lDb1.SQLGetLongId(lrs, 6);
+                                lTaxID = lDb.SQLGetLongId(lrs, 6);
                                 lObj["ID"] = lTaxID > 0 ? lTaxID : (long) 0;
-                                var lpastelInternalCode2 = lDb1.SQLGetString(lrs, 8);
-                                lObj["InternalCode"] = String.IsNullOrEmpty(lpastelInternalCode2)
+                                var lLongStayInternalCode = lDb.SQLGetString(lrs, 8);
+                                lObj["InternalCode"] = String.IsNullOrEmpty(lLongStayInternalCode)
                                     ? ""
-                                    : lDb1.SQLGetString(lrs, 8);
+                                    : lDb.SQLGetString(lrs, 8);
                                 lArray.Add(lObj);
                             }
                         }
@@ -324,27 +324,27 @@ namespace BelraBex
             String lSql = "SELECT TaxID,Percentage,Name,RuleActive,RulePercentage,(SELECT TOP 1 SdlPastelMappings.InternalCode FROM SdlPastelMappings WHERE SdlPastelMappings.TaxID=SdlTaxes.TaxID),(SELECT TOP 1 SdlPastelMappings.InternalCode FROM SdlPastelMappings WHERE SdlPastelMappings.TaxID=(SdlTaxes.TaxID * -1)),IsActive FROM SdlTaxes WHERE (IsActive="
                           + SQLBoolean(true) + " OR ((IsActive=" + SQLBoolean(false) +
                           ") AND ((SELECT COUNT(*) FROM SdTransactions WITH (NOLOCK) WHERE Tax1_TaxID=SdlTaxes.TaxID AND (SalesReconID IS NOT NULL OR MonthEndID IS NOT NULL OR Pastel_ExportID IS NOT NULL)) > 0)))";
-            using (IDatabase lDB1 = DatabaseHandler.GetDatabaseHandler())
+            using (IDatabase lDB = DatabaseHandler.GetDatabaseHandler())
             {
-                lDB1.CreateCommand(lSql);
-                lDB1.SetCommandTimeout();
-                using (DbDataReader lrs = lDB1.ExecuteReader())
+                lDB.CreateCommand(lSql);
+                lDB.SetCommandTimeout();
+                using (DbDataReader lrs = lDB.ExecuteReader())
                 {
                     while (lrs.Read())
                     {
                         lMapping = new TaxMappings();
-                        lMapping.TaxID = lDB1.SQLGetId(lrs, 0);
+                        lMapping.TaxID = lDB.SQLGetId(lrs, 0);
                         lMapping.Percentage = lrs.GetDouble(1);
-                        lMapping.Name = lDB1.SQLGetString(lrs, 2) + " - " + lMapping.Percentage;
+                        lMapping.Name = lDB.SQLGetString(lrs, 2) + " - " + lMapping.Percentage;
 
-                        String lpastelInternalCode = lDB1.SQLGetString(lrs, 5);
+                        String lpastelInternalCode = lDB.SQLGetString(lrs, 5);
                         lMapping.InternalCode = String.IsNullOrEmpty(lpastelInternalCode)
                             ? ""
-                            : lDB1.SQLGetString(lrs, 5);
+                            : lDB.SQLGetString(lrs, 5);
                         // Columns are 0 TaxID, 1 Percentage, 2 Name, 3 RuleActive, 4
                         // RulePercentage, 5 InternalCode, 6 long-stay InternalCode and 7 IsActive.
                         lMapping.IsLongStay = false;
-                        lMapping.IsActive = lDB1.SQLGetBoolean(lrs, 7);
+                        lMapping.IsActive = lDB.SQLGetBoolean(lrs, 7);
 
                         lRetVal.Add(lMapping);
                         if (lrs.GetBoolean(3))
@@ -352,16 +352,16 @@ namespace BelraBex
                             lMapping = new TaxMappings();
                             // The long-stay row uses the negated TaxID, the same key that the
                             // query and Taxes use for the long-stay mapping.
-                            lMapping.TaxID = lDB1.SQLGetId(lrs, 0) * -1;
+                            lMapping.TaxID = lDB.SQLGetId(lrs, 0) * -1;
                             lMapping.IsLongStay = true;
                             lMapping.Percentage = lrs.GetDouble(4);
-                            lMapping.Name = lDB1.SQLGetString(lrs, 2) + " - Long Stay - " + lMapping.Percentage;
-                            String lpastelInternalCode2 = lDB1.SQLGetString(lrs, 6);
+                            lMapping.Name = lDB.SQLGetString(lrs, 2) + " - Long Stay - " + lMapping.Percentage;
+                            String lLongStayInternalCode = lDB.SQLGetString(lrs, 6);
 
-                            lMapping.InternalCode = String.IsNullOrEmpty(lpastelInternalCode2)
+                            lMapping.InternalCode = String.IsNullOrEmpty(lLongStayInternalCode)
                                 ? ""
-                                : lDB1.SQLGetString(lrs, 6);
-                            lMapping.IsActive = lDB1.SQLGetBoolean(lrs, 7);
+                                : lDB.SQLGetString(lrs, 6);
+                            lMapping.IsActive = lDB.SQLGetBoolean(lrs, 7);
                             lRetVal.Add(lMapping);
                         }
                     }
@@ -576,21 +576,21 @@ namespace BelraBex
                         SQLBoolean(false) + "))) AND (EXISTS (SELECT (SdTransactions.ProductID) FROM SdTransactions WITH (NOLOCK) WHERE ((" +
                         lSQLAccExports + ") OR (" + lSQLDayEnds + ") OR (" + lSQLMonthEnds + ")) AND RC.POSRevenueID=" +
                         GetPosRevIDString() + "))))";
-                    using (IDatabase lDB1 = DatabaseHandler.GetDatabaseHandler())
+                    using (IDatabase lDB = DatabaseHandler.GetDatabaseHandler())
                     {
-                        lDB1.CreateCommand(lSQL);
-                        lDB1.SetCommandTimeout();
-                        using (DbDataReader lrs = lDB1.ExecuteReader())
+                        lDB.CreateCommand(lSQL);
+                        lDB.SetCommandTimeout();
+                        using (DbDataReader lrs = lDB.ExecuteReader())
                         {
                             while (lrs.Read())
                             {
                                 RevCentreMapping lMapping = new RevCentreMapping();
-                                lMapping.PosRevenueID = lDB1.SQLGetId(lrs, 0);
-                                lMapping.Name = lDB1.SQLGetString(lrs, 1);
-                                lMapping.GLAccount = lDB1.SQLGetString(lrs, 2);
-                                lMapping.AccountingID = lDB1.SQLGetLongId(lrs, 3);
-                                lMapping.InternalGUID = lDB1.SQLGetGuid(lrs, 4).ToString();
-                                lMapping.IsActive = lDB1.SQLGetBoolean(lrs, 5);
+                                lMapping.PosRevenueID = lDB.SQLGetId(lrs, 0);
+                                lMapping.Name = lDB.SQLGetString(lrs, 1);
+                                lMapping.GLAccount = lDB.SQLGetString(lrs, 2);
+                                lMapping.AccountingID = lDB.SQLGetLongId(lrs, 3);
+                                lMapping.InternalGUID = lDB.SQLGetGuid(lrs, 4).ToString();
+                                lMapping.IsActive = lDB.SQLGetBoolean(lrs, 5);
                                 list.Add(lMapping);
                             }
                         }

@@ -101,14 +101,14 @@ namespace BelraBex {
 		/// </summary>
 		public bool Save() {
 			string sql;
-			OleDbCommand oleDbCommand1;
-			OleDbConnection oleDbConnection1 = SdlDB.newConnection();
+			OleDbCommand command;
+			OleDbConnection connection = SdlDB.newConnection();
 			if (! SdlDB.Active)	return false;
 
 			if (this.mReservationStatusID == -1) {
 				// The new ID is taken from the sequence table before the insert, so a failed
 				// insert still consumes that number.
-				mReservationStatusID = SdlSequence.getNextValue(oleDbConnection1,"SdlReservationStatuses");
+				mReservationStatusID = SdlSequence.getNextValue(connection,"SdlReservationStatuses");
 				// New statuses are always inserted as active, whatever IsActive holds, and VenueID
 				// is always 0.
 				sql = "INSERT INTO SdlReservationStatuses "
@@ -139,13 +139,13 @@ namespace BelraBex {
 					+ " WHERE ReservationStatusID =" + this.mReservationStatusID.ToString();
 			}
 			try {
-				oleDbConnection1.Open();
-				oleDbCommand1	= new OleDbCommand(sql,oleDbConnection1);
-				oleDbCommand1.ExecuteNonQuery();
-				oleDbConnection1.Close();
+				connection.Open();
+				command	= new OleDbCommand(sql,connection);
+				command.ExecuteNonQuery();
+				connection.Close();
 
 			} catch {
-				oleDbConnection1.Close();
+				connection.Close();
 				throw;
 
 			}
