@@ -1705,7 +1705,7 @@ namespace BelraBex
 		/// </summary>
 		private static decimal getDepositReceived (int pResID)
 		{
-			object utility;
+			object sum;
 			decimal dRet = 0;
 
 			string sql;
@@ -1721,12 +1721,12 @@ namespace BelraBex
 					" AND Cancel_TransactionID IS NULL AND PaymentTypeID IS NOT NULL "+ 
 					"AND IsDeposit=" + GarletorDB.SQLBoolean(true);
 				cmd = new OleDbCommand(sql, con);
-				utility = cmd.ExecuteScalar();
+				sum = cmd.ExecuteScalar();
 				con.Close();
 
-				if (!(utility == DBNull.Value))
+				if (!(sum == DBNull.Value))
 				{
-					dRet = (decimal)utility;
+					dRet = (decimal)sum;
 				}
 			}
 			catch (Exception e)
@@ -2472,7 +2472,7 @@ namespace BelraBex
 
 		public static decimal calcChargesOnConference(int confID)
 		{
-			object utility;
+			object sum;
 			decimal dRet = 0;
 
 			string sql;
@@ -2488,12 +2488,12 @@ namespace BelraBex
 					" AND VenueID=" + GarletorVenues.ActiveVenueID.ToString() + 
 					" AND Cancel_TransactionID IS NULL AND PaymentTypeID IS NULL";
 				cmd = new OleDbCommand(sql, con);
-				utility = cmd.ExecuteScalar();
+				sum = cmd.ExecuteScalar();
 				con.Close();
 
-				if (!(utility == DBNull.Value))
+				if (!(sum == DBNull.Value))
 				{
-					dRet = (decimal)utility;
+					dRet = (decimal)sum;
 				}
 			}
 			catch (Exception e)
