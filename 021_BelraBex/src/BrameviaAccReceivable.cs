@@ -448,7 +448,7 @@ namespace BelraBex {
 				totalAmt = OleCmd.ExecuteScalar();
 				// total stays 0 when the reservation has no matching transactions or the database
 				// is inactive.
-				if (totalAmt != DBNull.Value) total = (decimal)totalAmt;;
+				if (totalAmt != DBNull.Value) total = (decimal)totalAmt;
 				OleCon.Close();
 			}	catch (Exception OleExc)	{
 				OleCon.Close();
@@ -660,7 +660,7 @@ namespace BelraBex {
 			BrameviaTransaction acctTran = null;
 			OleDbConnection OleCon;
 			OleDbCommand OleCmd;
-			OleDbDataReader OleRead;;
+			OleDbDataReader OleRead;
 			string query;
 			decimal unAllocAmt = 0;
 			decimal amt = 0;
@@ -709,7 +709,7 @@ namespace BelraBex {
 			UnallocatedPayment[] unallocPaymArray = null;
 			OleDbConnection OleCon;
 			OleDbCommand OleCmd;
-			OleDbDataReader OleRead;;
+			OleDbDataReader OleRead;
 			string query;
 			decimal unAllocAmt = 0;
 			decimal amt = 0;

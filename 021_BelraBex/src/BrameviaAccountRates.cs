@@ -119,7 +119,7 @@ namespace BelraBex {
 							+ "," + mAccountRates[wLoop].mCommission.ToString(System.Globalization.CultureInfo.InvariantCulture)
 							+ ")";
 						wCommand	= new OleDbCommand(wSQL,wConn,wTrans);
-						wSaved = wCommand.ExecuteNonQuery() > 0;;
+						wSaved = wCommand.ExecuteNonQuery() > 0;
 
 					}
 				}

@@ -116,7 +116,7 @@ namespace BelraBex
             debtorTran.mCreditNotePaid = false;
             debtorTran.mType = TransType.Unspecified;
             debtorTran.mDate = System.DateTime.Now;
-            debtorTran.mDescription = string.Empty; ;
+            debtorTran.mDescription = string.Empty;
             debtorTran.mAmount = 0;
             return debtorTran;
         }
@@ -130,7 +130,7 @@ namespace BelraBex
             debtorTran.mTransactionID = -1;
             debtorTran.mType = TransType.Unspecified;
             debtorTran.mDate = System.DateTime.Now;
-            debtorTran.mDescription = string.Empty; ;
+            debtorTran.mDescription = string.Empty;
             debtorTran.mAmount = 0;
             return debtorTran;
         }

@@ -148,11 +148,11 @@ namespace BelraBex {
         if (dbReader.Read()) {
           isOK = true;
           // The double semicolons are empty statements and do nothing.
-          mQuoteID = JalvaVel.SdlDB.SQLGetId(dbReader, 0); ;					// :QuoteID
-          mContactID = JalvaVel.SdlDB.SQLGetId(dbReader, 1); ;				// :ContactID
-          mOtherAccID = JalvaVel.SdlDB.SQLGetId(dbReader, 2); ;			// :OtherAccID
-          mRateNameID = JalvaVel.SdlDB.SQLGetId(dbReader, 3); ;			// :RateNameID
-          mUserID = JalvaVel.SdlDB.SQLGetId(dbReader, 4); ;					// :UserID
+          mQuoteID = JalvaVel.SdlDB.SQLGetId(dbReader, 0);					// :QuoteID
+          mContactID = JalvaVel.SdlDB.SQLGetId(dbReader, 1);				// :ContactID
+          mOtherAccID = JalvaVel.SdlDB.SQLGetId(dbReader, 2);			// :OtherAccID
+          mRateNameID = JalvaVel.SdlDB.SQLGetId(dbReader, 3);			// :RateNameID
+          mUserID = JalvaVel.SdlDB.SQLGetId(dbReader, 4);					// :UserID
           if (dbReader.IsDBNull(5)) {						// :GroupName
             mGroupName = "";
           } else {
@@ -290,7 +290,7 @@ namespace BelraBex {
         while (dbReader.Read()) {
           // qp is a value type that is filled field by field and boxed into the ArrayList, so each
           // Add stores its own copy.
-          qp.ProductID = JalvaVel.SdlDB.SQLGetId(dbReader, 0); ;
+          qp.ProductID = JalvaVel.SdlDB.SQLGetId(dbReader, 0);
           // The four count columns are read as 16-bit integers without a null check, so a null
           // count throws.
           qp.Adults = dbReader.GetInt16(1);

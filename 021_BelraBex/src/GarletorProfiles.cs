@@ -233,7 +233,7 @@ namespace BelraBex
             cn.Open();
 
             //Build query
-            queryStr = "UPDATE GarletorProfileClasses SET [Name] = ? WHERE ProfileClassID = " + classID.ToString(); ;
+            queryStr = "UPDATE GarletorProfileClasses SET [Name] = ? WHERE ProfileClassID = " + classID.ToString();
 
             //Create command
             cmd = new OleDbCommand(queryStr, cn);
@@ -267,7 +267,7 @@ namespace BelraBex
             cn.Open();
 
             //Build query
-            queryStr = "UPDATE GarletorProfileClasses SET MultipleSelect = ? WHERE ProfileClassID = " + classID.ToString(); ;
+            queryStr = "UPDATE GarletorProfileClasses SET MultipleSelect = ? WHERE ProfileClassID = " + classID.ToString();
 
             //Create command
             cmd = new OleDbCommand(queryStr, cn);
