@@ -1668,10 +1668,10 @@ namespace BelraBex
 			return toReturn;
 		}
 
-		public static void recalcDeposit(int pResD, bool forceRecalc)
+		public static void recalcDeposit(int pResID, bool forceRecalc)
 		{
-			if (!(pResD > 0)) return;
-			recalcDeposit(new BrameviaReservation(GarletorVenues.ActiveVenue, pResD), forceRecalc);
+			if (!(pResID > 0)) return;
+			recalcDeposit(new BrameviaReservation(GarletorVenues.ActiveVenue, pResID), forceRecalc);
 		}
 
 		public static void recalcDeposit(BrameviaReservation pRes)

@@ -97,11 +97,11 @@ namespace BelraBex
         {
             if (mList != null)
             {
-                foreach (GarletorLookupElement l in mList)
+                foreach (GarletorLookupElement element in mList)
                 {
-                    if (l.ID == ID)
+                    if (element.ID == ID)
                     {
-                        return l.name;
+                        return element.name;
                     }
                 }
             }

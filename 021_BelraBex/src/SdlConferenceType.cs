@@ -92,8 +92,8 @@ namespace BelraBex
 				throw;
 			}
             // Reload the type list after every save so later lookups see the change.
-            SdlConferenceTypes d=new SdlConferenceTypes();
-            d.LoadAll();
+            SdlConferenceTypes types=new SdlConferenceTypes();
+            types.LoadAll();
 			return rtn;
 		}
 		public static string getName(int pConfTypeID)
