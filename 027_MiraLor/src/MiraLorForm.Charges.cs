@@ -769,7 +769,7 @@ namespace MiraLor
                     var tList = new List<ListViewItem>();
                     if (mSelectedPosTabID > 0)
                     {
-                        int pOnlineOrderID = geobleNorOrderID();
+                        int pOnlineOrderID = getOnlineOrderID();
 
                         ListViewItem lItem;
                         DataTable dt;

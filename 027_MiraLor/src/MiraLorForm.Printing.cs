@@ -28,7 +28,7 @@ namespace MiraLor
         {
             if (pTrans != null && pTrans.Count > 0 && SdlCache.ProductTypes != null)
             {
-                var tmpPrintText = new List<string>();
+                var seenPrinters = new List<string>();
                 var processWithMessage = false;
                 var posProductsPerPrinterList = new List<POSProductsPerPrinter>();
                 var tmpPosProductsPerPrinter = new POSProductsPerPrinter();
@@ -79,7 +79,7 @@ namespace MiraLor
                                 //Creates a list of the product types that have not been processed to be used to create the process messages.
                                 if (SdlCache.ProductTypes != null)
                                 {
-                                    // The outer loop picks each printer once, using tmpPrintText
+                                    // The outer loop picks each printer once, using seenPrinters
                                     // as the seen-set. The inner loop then gathers the lines of
                                     // every category routed to that same printer. Entries with no
                                     // printer or a "<None>" printer, in either spelling, are
@@ -93,9 +93,9 @@ namespace MiraLor
                                             continue;
                                         if (pTrans.All(T => T.CategoryID != CS1.CategoryID)) 
                                             continue;
-                                        if (!tmpPrintText.Contains(CS1.Printer))
+                                        if (!seenPrinters.Contains(CS1.Printer))
                                         {
-                                            tmpPrintText.Add(CS1.Printer);
+                                            seenPrinters.Add(CS1.Printer);
                                             foreach (var CS2 in mPosTerm.CategoryStoragePrinterList)
                                             {
                                                 if (string.IsNullOrEmpty(CS2.Printer)) 
@@ -108,29 +108,29 @@ namespace MiraLor
                                                     continue;
                                                 for (var x = 0; x < pTrans.Count; x++)
                                                 {
-                                                    var T = pTrans[x];
+                                                    var tran = pTrans[x];
                                                     // Lines whose comment starts with "*" are skipped
                                                     // here unless voiding. printModifiers prints them
                                                     // under their parent line instead.
-                                                    if (!pIsVoid && T.Comments.StartsWith("*"))
+                                                    if (!pIsVoid && tran.Comments.StartsWith("*"))
                                                         continue;
-                                                    if (CS2.CategoryID != T.CategoryID) 
+                                                    if (CS2.CategoryID != tran.CategoryID) 
                                                         continue;
-                                                    tmpPosProductPerPrinter.ProductID = T.ProductID;
-                                                    tmpPosProductPerPrinter.CategoryID = T.CategoryID;
+                                                    tmpPosProductPerPrinter.ProductID = tran.ProductID;
+                                                    tmpPosProductPerPrinter.CategoryID = tran.CategoryID;
                                                     // The item text is "qty X comment", with the comment
                                                     // cut to 34 characters. Each POS comment line below
                                                     // is cut to 37 characters and prefixed "VOID " when
                                                     // voiding. Example: quantity 2 and "Steak" give "2 X
                                                     // Steak".
-                                                    if (T.Comments.Trim().Length > 34)
-                                                        tmpPosProductPerPrinter.Comment = T.Quantity + " X " + T.Comments.Trim().Substring(0, 34);
+                                                    if (tran.Comments.Trim().Length > 34)
+                                                        tmpPosProductPerPrinter.Comment = tran.Quantity + " X " + tran.Comments.Trim().Substring(0, 34);
                                                     else
-                                                        tmpPosProductPerPrinter.Comment = T.Quantity + " X " + T.Comments.Trim();
+                                                        tmpPosProductPerPrinter.Comment = tran.Quantity + " X " + tran.Comments.Trim();
 
-                                                    if (SdlDB.SQLGetString(T.POSComment) != "")
+                                                    if (SdlDB.SQLGetString(tran.POSComment) != "")
                                                     {
-                                                        var lines = SdlDB.SQLGetString(T.POSComment).Split('\n');
+                                                        var lines = SdlDB.SQLGetString(tran.POSComment).Split('\n');
                                                         foreach (var line in lines)
                                                         {
                                                             if (line.Trim().Length > 37)
@@ -143,10 +143,10 @@ namespace MiraLor
                                                     var printText = tmpPosProductPerPrinter.Comment;
                                                     // Appends this line's modifiers, and their modifiers
                                                     // in turn, under the item text.
-                                                    printModifiers(pTrans, ref printText, T.TransactionID);
+                                                    printModifiers(pTrans, ref printText, tran.TransactionID);
                                                     tmpPosProductPerPrinter.Comment = printText;
 
-                                                    tmpPosProductPerPrinter.Quantity = (int) T.Quantity;
+                                                    tmpPosProductPerPrinter.Quantity = (int) tran.Quantity;
                                                     tmpPosProductsPerPrinter.mPrinter = CS1.Printer;
                                                     // A second printer of "< None >" or empty is stored
                                                     // as "" so that later code sees no second printer.
@@ -182,11 +182,11 @@ namespace MiraLor
 
                                 if (posProductsPerPrinterList.Count > 0)
                                 {
-                                    var pRealForm = new SuhPrinterTextMessageForm(posProductsPerPrinterList);
-                                    pRealForm.ShowDialog(this);
-                                    if (pRealForm.Cancel == false)
+                                    var messageForm = new SuhPrinterTextMessageForm(posProductsPerPrinterList);
+                                    messageForm.ShowDialog(this);
+                                    if (messageForm.Cancel == false)
                                     {
-                                        var tmpTextMessageList = pRealForm.PosProductsPerPrinterList;
+                                        var tmpTextMessageList = messageForm.PosProductsPerPrinterList;
                                         // The dialog's list is read by the same index, so its
                                         // order and length must match posProductsPerPrinterList. A
                                         // comment is copied only where both the printer and mId
@@ -226,8 +226,8 @@ namespace MiraLor
                         }
                     }
                 }
-                var pRealPosForm = false;
-                var pCombinedPosForm = false;
+                var categoryPrinterMissing = false;
+                var combinedPrinterMissing = false;
                 //passes the whole List on the form to be save to the database , using a separate struct to save memory
                 var transactionListViewDetails = new List<PosTransactionListViewDetails>();
                 // Snapshot of the visible ticket for the server. Beige rows count as not
@@ -267,7 +267,7 @@ namespace MiraLor
                 // The server does the actual order printing. It reports through the two flags
                 // whether category printers or the combined printer were missing. With local
                 // printing on, it also returns text for the local printer.
-                SdlDB.DBServer.PosPrintOrders(ref pRealPosForm, ref pCombinedPosForm, ref localText, pPrintDetails);
+                SdlDB.DBServer.PosPrintOrders(ref categoryPrinterMissing, ref combinedPrinterMissing, ref localText, pPrintDetails);
                 // A void does not mark the tab as POS-printed. Only a normal send does.
                 if (!pPrintDetails.IsVoid)
                     SdlDB.DBServer.UpdatePOSPrinted(pPrintDetails.PosTabId);
@@ -277,15 +277,15 @@ namespace MiraLor
                 }
 
                 // Combines both missing-printer messages into one box when both flags are set.
-                if (pRealPosForm | pCombinedPosForm)
+                if (categoryPrinterMissing | combinedPrinterMissing)
                 {
-                    var text1 = "One or more categories needs to be linked to a printer !";
-                    var text2 = "Could not find combined printer " + SdlCache.ActiveTerminal.CombinedPrinter + " !";
-                    if (pRealPosForm & pCombinedPosForm)
-                        text2 = text1 + "\n\n" + text2;
-                    else if (pRealPosForm)
-                        text2 = text1;
-                    var errorBox = new ErrorAlertBox(text2, "Semper", "OK", ErrorAlertBox.Type.Information);
+                    var missingCategoryPrinterText = "One or more categories needs to be linked to a printer !";
+                    var message = "Could not find combined printer " + SdlCache.ActiveTerminal.CombinedPrinter + " !";
+                    if (categoryPrinterMissing & combinedPrinterMissing)
+                        message = missingCategoryPrinterText + "\n\n" + message;
+                    else if (categoryPrinterMissing)
+                        message = missingCategoryPrinterText;
+                    var errorBox = new ErrorAlertBox(message, "Semper", "OK", ErrorAlertBox.Type.Information);
                     errorBox.ShowDialog();
                 }
                 buttonBack.Enabled = true;
@@ -335,86 +335,86 @@ namespace MiraLor
             {
                 var found = false;
                 var start = 0;
-                var value = 0;
-                var addition = 0;
-                var partialString = "";
-                var partialString2 = "";
-                string modifier1 = "";
-                string modifier2 = "";
-                var testArray2 = new List<string>();
+                var quantity = 0;
+                var addedQuantity = 0;
+                var entryLine = "";
+                var mergedLine = "";
+                string modifiers = "";
+                string mergedModifiers = "";
+                var mergedEntries = new List<string>();
                 // Entry separators are turned into "|" so they can be split. Text that already
                 // holds "|" would split there as well.
-                var testArray = pText.Replace("\n\n", "|").Split('|');
-                for (var i = 0; i < testArray.Length; i++)
+                var entries = pText.Replace("\n\n", "|").Split('|');
+                for (var i = 0; i < entries.Length; i++)
                 {
-                    if (string.IsNullOrEmpty(testArray[i]))
+                    if (string.IsNullOrEmpty(entries[i]))
                         continue;
 
                     found = false;
-                    for (var b = 0; b < testArray2.Count; b++)
+                    for (var j = 0; j < mergedEntries.Count; j++)
                     {
-                        modifier1 = "";
-                        partialString = testArray[i];
+                        modifiers = "";
+                        entryLine = entries[i];
 
-                        if (testArray[i].Contains("\n"))
+                        if (entries[i].Contains("\n"))
                         {
-                            start = testArray[i].IndexOf("\n");
-                            modifier1 = testArray[i].Substring(start);
-                            partialString = testArray[i].Substring(0, start);
+                            start = entries[i].IndexOf("\n");
+                            modifiers = entries[i].Substring(start);
+                            entryLine = entries[i].Substring(0, start);
                         }
                         // The compare key is the text before the last " X " plus the modifier
                         // lines, so only the quantity may differ. An entry without " X " throws
                         // here and ends in the catch.
-                        string checkString1 = partialString.Substring(0, partialString.LastIndexOf(" X ")) + modifier1;
-                        modifier2 = "";
-                        partialString2 = testArray2[b].Replace("\n\n", "");
+                        string entryKey = entryLine.Substring(0, entryLine.LastIndexOf(" X ")) + modifiers;
+                        mergedModifiers = "";
+                        mergedLine = mergedEntries[j].Replace("\n\n", "");
 
-                        if (testArray2[b].Replace("\n\n", "").Contains("\n"))
+                        if (mergedEntries[j].Replace("\n\n", "").Contains("\n"))
                         {
-                            start = testArray2[b].Replace("\n\n", "").IndexOf("\n");
-                            modifier2 = testArray2[b].Replace("\n\n", "").Substring(start);
-                            partialString2 = testArray2[b].Replace("\n\n", "").Substring(0, start);
+                            start = mergedEntries[j].Replace("\n\n", "").IndexOf("\n");
+                            mergedModifiers = mergedEntries[j].Replace("\n\n", "").Substring(start);
+                            mergedLine = mergedEntries[j].Replace("\n\n", "").Substring(0, start);
                         }
-                        string checkString2 = partialString2.Substring(0, partialString2.LastIndexOf(" X ")) + modifier2;
-                        if (checkString2 == checkString1)
+                        string mergedKey = mergedLine.Substring(0, mergedLine.LastIndexOf(" X ")) + mergedModifiers;
+                        if (mergedKey == entryKey)
                         {
                             found = true;
                             // The quantity is parsed from after the last " X " on the first line.
                             // The stored quantity is recovered by stripping the name, modifiers, "
                             // X " and separators from the existing entry, so it must be left with
                             // digits only.
-                            addition = Convert.ToInt32(partialString.Substring(partialString.LastIndexOf(" X ") + 3));
-                            partialString = partialString.Substring(0, partialString.LastIndexOf(" X "));
-                            partialString2 = testArray2[b];
-                            if (!string.IsNullOrEmpty(modifier1)) partialString2 = partialString2.Replace(modifier1, "");
-                            partialString2 = partialString2.Replace(partialString, "");
-                            partialString2 = partialString2.Replace(" X ", "");
-                            partialString2 = partialString2.Replace("\n\n", "");
-                            value = Convert.ToInt32(partialString2);
-                            value += addition;
-                            testArray2[b] = "\n\n" + partialString + " X " + value + modifier1;
+                            addedQuantity = Convert.ToInt32(entryLine.Substring(entryLine.LastIndexOf(" X ") + 3));
+                            entryLine = entryLine.Substring(0, entryLine.LastIndexOf(" X "));
+                            mergedLine = mergedEntries[j];
+                            if (!string.IsNullOrEmpty(modifiers)) mergedLine = mergedLine.Replace(modifiers, "");
+                            mergedLine = mergedLine.Replace(entryLine, "");
+                            mergedLine = mergedLine.Replace(" X ", "");
+                            mergedLine = mergedLine.Replace("\n\n", "");
+                            quantity = Convert.ToInt32(mergedLine);
+                            quantity += addedQuantity;
+                            mergedEntries[j] = "\n\n" + entryLine + " X " + quantity + modifiers;
                         }
                     }
                     if (!found)
                     {
-                        testArray2.Add(testArray[i]);
+                        mergedEntries.Add(entries[i]);
                     }
                 }
                 string newPrintText = "";
-                foreach (var t in testArray2)
+                foreach (var entry in mergedEntries)
                 {
-                    partialString2 = t.Replace("\n\n", "");
-                    modifier2 = "";
-                    partialString = t;
-                    if (partialString2.Contains("\n"))
+                    mergedLine = entry.Replace("\n\n", "");
+                    mergedModifiers = "";
+                    entryLine = entry;
+                    if (mergedLine.Contains("\n"))
                     {
-                        start = partialString2.IndexOf("\n");
+                        start = mergedLine.IndexOf("\n");
                         // In the output, " X 1" is dropped from modifier lines, so a single
                         // modifier prints without its quantity.
-                        modifier2 = partialString2.Substring(start).Replace(" X 1", "");
-                        partialString = partialString2.Substring(0, start);
+                        mergedModifiers = mergedLine.Substring(start).Replace(" X 1", "");
+                        entryLine = mergedLine.Substring(0, start);
                     }
-                    newPrintText = newPrintText + "\n\n" + partialString + modifier2;
+                    newPrintText = newPrintText + "\n\n" + entryLine + mergedModifiers;
                 }
 
                 return newPrintText;
@@ -432,38 +432,38 @@ namespace MiraLor
         /// "*No onion" gives "*1 X No onion", because the quantity goes after the leading "*" part.
         /// Without a "*" it goes at the start.
         /// </summary>
-        private void printModifiers(List<BrameviaTransaction> tmpTrans, ref string printText, int pTranID)
+        private void printModifiers(List<BrameviaTransaction> pTrans, ref string printText, int pTranID)
         {
-            if (tmpTrans != null)
+            if (pTrans != null)
             {
                 var start = 0;
-                string tmp;
-                var tmp2 = "";
-                for (var b = 0; b < tmpTrans.Count; b++)
+                string modifierText;
+                var quantityText = "";
+                for (var i = 0; i < pTrans.Count; i++)
                 {
-                    if (tmpTrans[b].Modifier_TransactionID != pTranID) continue;
+                    if (pTrans[i].Modifier_TransactionID != pTranID) continue;
 
-                    tmp = tmpTrans[b].Comments.Trim();
-                    tmp2 = tmpTrans[b].Quantity + " X ";
+                    modifierText = pTrans[i].Comments.Trim();
+                    quantityText = pTrans[i].Quantity + " X ";
                     start = 0;
-                    if (tmp.Contains("*"))
-                        start = tmp.IndexOf("*") + 1;
+                    if (modifierText.Contains("*"))
+                        start = modifierText.IndexOf("*") + 1;
 
                     // Modifier text is cut to 34 characters before the quantity is inserted. Its
                     // comment lines are cut to 37, matching the item limits in sendOrders.
-                    if (tmp.Length > 34)
+                    if (modifierText.Length > 34)
                     {
-                        tmp = tmp.Substring(0, 34);
-                        printText = printText + "\n" + tmp.Insert(start, tmp2);
+                        modifierText = modifierText.Substring(0, 34);
+                        printText = printText + "\n" + modifierText.Insert(start, quantityText);
                     }
                     else
                     {
-                        printText = printText + "\n" + tmp.Insert(start, tmp2);
+                        printText = printText + "\n" + modifierText.Insert(start, quantityText);
                     }
 
-                    if (tmpTrans[b].POSComment != "")
+                    if (pTrans[i].POSComment != "")
                     {
-                        var lines = tmpTrans[b].POSComment.Split('\n');
+                        var lines = pTrans[i].POSComment.Split('\n');
                         foreach (var line in lines)
                         {
                             if (line.Trim().Length > 37)
@@ -473,7 +473,7 @@ namespace MiraLor
                         }
                     }
 
-                    printModifiers(tmpTrans, ref printText, tmpTrans[b].TransactionID);
+                    printModifiers(pTrans, ref printText, pTrans[i].TransactionID);
                 }
             }
         }

@@ -162,7 +162,7 @@ namespace MiraLor {
       packListViewTrans(aItems, false);
     }
     private
-    int geobleNorOrderID() {
+    int getOnlineOrderID() {
       int aID = 0;
       try {
         string sql = "SELECT OnlineOrderID FROM SdPosTabs (NOLOCK) WHERE PosTabID=" + this.mSelectedPosTabID.ToString();
