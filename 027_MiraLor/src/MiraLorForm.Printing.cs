@@ -146,7 +146,7 @@ namespace MiraLor
                                                     printModifiers(pTrans, ref printText, tran.TransactionID);
                                                     tmpPosProductPerPrinter.Comment = printText;
 
-                                                    tmpPosProductPerPrinter.Quantity = (int) tran.Quantity;
+                                                    tmpPosProductPerPrinter.Quantity = tran.Quantity;
                                                     tmpPosProductsPerPrinter.mPrinter = CS1.Printer;
                                                     // A second printer of "< None >" or empty is stored
                                                     // as "" so that later code sees no second printer.

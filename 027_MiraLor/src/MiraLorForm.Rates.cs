@@ -348,7 +348,7 @@ namespace MiraLor
                                         chargeProduct(pProductID, 1, lTrans.Amount, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
                                 }
                                 else
-                                    chargeProduct(pProductID, (int)lTrans.Adults, lTrans.Amount * lTrans.Adults, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
+                                    chargeProduct(pProductID, lTrans.Adults, lTrans.Amount * lTrans.Adults, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
                             }
                             else if (lTrans.Child1 > 0)
                             {
@@ -358,7 +358,7 @@ namespace MiraLor
                                         chargeProduct(pProductID, 1, lTrans.Amount, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
                                 }
                                 else
-                                    chargeProduct(pProductID, (int)lTrans.Child1, lTrans.Amount * lTrans.Child1, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
+                                    chargeProduct(pProductID, lTrans.Child1, lTrans.Amount * lTrans.Child1, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
                             }
                             else if (lTrans.Child2 > 0)
                             {
@@ -368,7 +368,7 @@ namespace MiraLor
                                         chargeProduct(pProductID, 1, lTrans.Amount, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
                                 }
                                 else
-                                    chargeProduct(pProductID, (int)lTrans.Child2, lTrans.Amount * lTrans.Child2, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
+                                    chargeProduct(pProductID, lTrans.Child2, lTrans.Amount * lTrans.Child2, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
                             }
                             else if (lTrans.Child3 > 0)
                             {
@@ -378,7 +378,7 @@ namespace MiraLor
                                         chargeProduct(pProductID, 1, lTrans.Amount, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
                                 }
                                 else
-                                    chargeProduct(pProductID, (int)lTrans.Child3, lTrans.Amount * lTrans.Child3, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
+                                    chargeProduct(pProductID, lTrans.Child3, lTrans.Amount * lTrans.Child3, pStorageAreaID, pRoomProductID, -1, lTrans.Modifier_TransactionID, pCategoryID, -1, "", pAskChargeAsDouble, pSubCategoryID: pSubCategoryID);
                             }
                         }
                     }

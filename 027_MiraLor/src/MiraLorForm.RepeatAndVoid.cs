@@ -462,7 +462,7 @@ namespace MiraLor
                                         {
                                             if (product.IsRecipe)
                                             {
-                                                UpdateRecipeStockOnHand(tran.StorageAreaID, (int)tran.Quantity, product.ProductID, false, tran.TransactionID);
+                                                UpdateRecipeStockOnHand(tran.StorageAreaID, tran.Quantity, product.ProductID, false, tran.TransactionID);
                                             }
                                             else
                                             {
@@ -496,7 +496,7 @@ namespace MiraLor
                                         {
                                             if (product.IsRecipe)
                                             {
-                                                UpdateRecipeStockOnHand(mTran.StorageAreaID, (int)mTran.Quantity, product.ProductID, false, mTran.TransactionID);
+                                                UpdateRecipeStockOnHand(mTran.StorageAreaID, mTran.Quantity, product.ProductID, false, mTran.TransactionID);
                                             }
                                             else
                                             {

@@ -816,8 +816,7 @@ namespace MiraLor
         //processed on our terminal. Hence the need for to check.
         private int setChargedByUserID(ref BrameviaTransaction refTran, bool pIsCancelling=false)
         {
-            int chargedByUserID = SetChargedByUserID(ref refTran, mSelectedPosTabID, pIsCancelling);
-            return chargedByUserID;
+            return SetChargedByUserID(ref refTran, mSelectedPosTabID, pIsCancelling);
         }
     }
 }

@@ -146,12 +146,12 @@ namespace MiraLor
                     // override; otherwise the charging user is named.
                     if (mSuperVisorUserID > 0 & proceed)
                     {
-                        SdlUser user = SdlCache.GetUserFromUserID((int)mSuperVisorUserID);
+                        SdlUser user = SdlCache.GetUserFromUserID(mSuperVisorUserID);
                         addActivity("Discount added. Supervisor Override by " + user.Firstname + " " + user.Lastname, mSelectedPosTabID);
                     }
                     else
                     {
-                        SdlUser user = SdlCache.GetUserFromUserID((int)chargeUserID);
+                        SdlUser user = SdlCache.GetUserFromUserID(chargeUserID);
                         addActivity("Discount added by " + user.Firstname + " " + user.Lastname, mSelectedPosTabID);
                     }
                 }

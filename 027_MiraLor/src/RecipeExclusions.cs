@@ -229,7 +229,7 @@ namespace MiraLor
 
             int User = MiraLorForm.SetChargedByUserID(ref creditTran, this.mRecipeTransaction.PosTabID, false);
 
-            SdlDB.DBServer.SaveNewTransaction(ref creditTran, -1, -1, creditTran.ProductID, -1, true, (int)User);
+            SdlDB.DBServer.SaveNewTransaction(ref creditTran, -1, -1, creditTran.ProductID, -1, true, User);
             return creditTran.TransactionID;
         }
 

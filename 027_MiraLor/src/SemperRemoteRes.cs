@@ -228,7 +228,7 @@ namespace MiraLor
                 if (!postTable(pPosTab, -1, remoteAccount.AccountNumber)) return false;
 
                 addActivity(pPosTab.Name, "Table Posted to remote system account : " + remoteAccount.AccountNumber
-                            + " - " + remoteAccount.AccountName, (int)pPosTab.PosTabID);
+                            + " - " + remoteAccount.AccountName, pPosTab.PosTabID);
 
                 tmpMsgBox = new PosMessageBox("Print slip?",
                                               "Semper",
@@ -458,7 +458,7 @@ namespace MiraLor
                     pPosTab.ExternalAccountID = Convert.ToInt32(pAccountNumber);
                 }
 
-                addActivity(pPosTab.Name, addActivityMessage, (int)pPosTab.PosTabID);
+                addActivity(pPosTab.Name, addActivityMessage, pPosTab.PosTabID);
 
                 // The remote posting has already succeeded at this point, so a false here comes
                 // only from the local close.
