@@ -72,9 +72,9 @@ namespace PrintingService.SlipPrinters
         /// Returns null when the printer name or text is null or empty. The caller then fails on
         /// the null document and reports that as its error message.
         /// </summary>
-        private PrintDocument formatSlip(Enums.SlipTypes pSlipType, string pPrinterName, string pPintText)
+        private PrintDocument formatSlip(Enums.SlipTypes pSlipType, string pPrinterName, string pPrintText)
         {
-            if (string.IsNullOrEmpty(pPrinterName) || string.IsNullOrEmpty(pPintText))
+            if (string.IsNullOrEmpty(pPrinterName) || string.IsNullOrEmpty(pPrintText))
             {
                 return null;
             }
@@ -94,7 +94,7 @@ namespace PrintingService.SlipPrinters
                 var smoothingMode = SmoothingMode.HighSpeed;
 
                 //Set up string to print
-                pPintText += "\n\n\n-- End of Report --";
+                pPrintText += "\n\n\n-- End of Report --";
 
                 //Setup Printer and Print Document Object
                 PrintDocument thePrintDocument = new PrintDocument();
@@ -119,15 +119,15 @@ namespace PrintingService.SlipPrinters
                     graphics.SmoothingMode = smoothingMode;
 
                     // Measures how much will fit on a page
-                    graphics.MeasureString(pPintText, printFont, args.MarginBounds.Size, StringFormat.GenericTypographic, out chars, out lines);
+                    graphics.MeasureString(pPrintText, printFont, args.MarginBounds.Size, StringFormat.GenericTypographic, out chars, out lines);
                     // Draws what will fit on the current page
-                    graphics.DrawString(pPintText, printFont, Brushes.Black, args.MarginBounds, StringFormat.GenericTypographic);
+                    graphics.DrawString(pPrintText, printFont, Brushes.Black, args.MarginBounds, StringFormat.GenericTypographic);
 
                     // Removes the parts that did fit on the current page
-                    pPintText = pPintText.Substring(chars);
+                    pPrintText = pPrintText.Substring(chars);
 
                     // Stops printing when no more is to be printed
-                    args.HasMorePages = (pPintText.Length > 0);
+                    args.HasMorePages = (pPrintText.Length > 0);
                 });
 
                 return thePrintDocument;

@@ -45,22 +45,22 @@ namespace PrintingService.SlipPrinters
         /// thread, so its errors are set after this method has already returned "" and never reach
         /// the caller.
         /// </summary>
-        public string Print(string pPrinterName, string pPintText)
+        public string Print(string pPrinterName, string pPrintText)
         {
-            string pErrorMsg = "";
+            string errorMessage = "";
 
-            if (string.IsNullOrEmpty(pPrinterName) || string.IsNullOrEmpty(pPintText))
+            if (string.IsNullOrEmpty(pPrinterName) || string.IsNullOrEmpty(pPrintText))
             {
                 if (string.IsNullOrEmpty(pPrinterName))
                 {
-                    pErrorMsg = "No Printer Connected to terminal";
+                    errorMessage = "No Printer Connected to terminal";
                 }
-                else if (string.IsNullOrEmpty(pPintText))
+                else if (string.IsNullOrEmpty(pPrintText))
                 {
-                    pErrorMsg = "No Text to print on slip";
+                    errorMessage = "No Text to print on slip";
                 }
 
-                return pErrorMsg;
+                return errorMessage;
             }
 
             var printingThread = new Thread(() =>
@@ -94,7 +94,7 @@ namespace PrintingService.SlipPrinters
                         StartPagePrinter(hPrinter);
 
                         //SEND THE TEXT TO THE PRINTER
-                        var textLines = pPintText.Split('\n');
+                        var textLines = pPrintText.Split('\n');
 
                         for (var i = 0; i < textLines.Length; i++)
                         {
@@ -107,13 +107,13 @@ namespace PrintingService.SlipPrinters
                             WritePrinter(hPrinter, textLines[i], textLines[i].Length, ref dwWritten);
                         }
 
-                        pPintText = "\n\r ";
+                        pPrintText = "\n\r ";
 
                         // Eleven blank lines advance the slip past the cutter before the cut code
                         // is sent.
                         for (var i = 1; i <= 11; i++)
                         {
-                            WritePrinter(hPrinter, pPintText, pPintText.Length, ref dwWritten);
+                            WritePrinter(hPrinter, pPrintText, pPrintText.Length, ref dwWritten);
                         }
 
 
@@ -124,21 +124,21 @@ namespace PrintingService.SlipPrinters
                         EndDocPrinter(hPrinter);
                         ClosePrinter(hPrinter);
 
-                        pErrorMsg = "";
+                        errorMessage = "";
                     }
                 }
                 catch(Exception ex)
                 {
                     ClosePrinter(hPrinter);
 
-                    pErrorMsg = ex.InnerException != null ? ex.InnerException.Message : ex.Message;
+                    errorMessage = ex.InnerException != null ? ex.InnerException.Message : ex.Message;
                 }
             })
             { IsBackground = true, Priority = ThreadPriority.BelowNormal };
 
             printingThread.Start();
 
-            return pErrorMsg;
+            return errorMessage;
         }
 
         private string getDefaultPrinter()
@@ -157,11 +157,11 @@ namespace PrintingService.SlipPrinters
             try
             {
                 var byteCodes = "27,64,29,86,1";
-                var url = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "poscut.txt");
+                var cutFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "poscut.txt");
 
-                if (File.Exists(url))
+                if (File.Exists(cutFilePath))
                 {
-                    using (var file = new StreamReader(url))
+                    using (var file = new StreamReader(cutFilePath))
                     {
                         byteCodes = file.ReadLine();
 
