@@ -19,7 +19,7 @@ namespace MiraLor
         {
             // Superusers and holders of right 1000 pass without a prompt. Otherwise right 1018 is
             // checked with pPromptParent as the owner window for any prompt.
-            if (SdlCache.ActiveUser.IsSuperUser || SdlCache.ActiveUserMayExecute(1000))
+            if (SdlCache.ActiveUser.IsSuperUser || SdlCache.ActiveUserMayExecute(AccessLevel.SupportManagerFunctions))
                 return true;
 
             return SdlCache.ActiveUserMayExecute(1018, pPromptParent);

@@ -200,7 +200,7 @@ namespace MiraLor
                                 return;
                             if (VoidOptionForm.ButtonTag == 2)
                             {
-                                if (!isPosAdmin() && !SdlCache.ActiveUserMayExecute(1007) && !SdlCache.ActiveUserMayExecute(1000))
+                                if (!isPosAdmin() && !SdlCache.ActiveUserMayExecute(1007) && !SdlCache.ActiveUserMayExecute(AccessLevel.SupportManagerFunctions))
                                 {
                                     if (!getSupervisor()) { return; }
                                 }
@@ -235,7 +235,7 @@ namespace MiraLor
                                 return;
                             if (VoidOptionForm.ButtonTag == 2)
                             {
-                                if (!isPosAdmin() && !SdlCache.ActiveUserMayExecute(1007) && !SdlCache.ActiveUserMayExecute(1000))
+                                if (!isPosAdmin() && !SdlCache.ActiveUserMayExecute(1007) && !SdlCache.ActiveUserMayExecute(AccessLevel.SupportManagerFunctions))
                                 {
                                     if (!getSupervisor())
                                     {

@@ -116,10 +116,10 @@ namespace MiraLor
 
             // Admins always pass these rights checks; the cash drawer also needs a drawer on this
             // terminal.
-            buttonCashUp.Enabled = isPosAdmin() || (SdlCache.ActiveUserMayExecute(1011));
+            buttonCashUp.Enabled = isPosAdmin() || (SdlCache.ActiveUserMayExecute(AccessLevel.SupportCashUp));
             buttonClosed.Enabled = SdlCache.ActiveUserMayExecute(1009) || isPosAdmin();
             buttonSettings.Enabled = isPosAdmin();
-            buttonCashDrawer.Enabled = (isPosAdmin() || (SdlCache.ActiveUserMayExecute(1002)))
+            buttonCashDrawer.Enabled = (isPosAdmin() || (SdlCache.ActiveUserMayExecute((int)ShSecurity.Medium.POSCashDrawer)))
                 && SdlCache.ActiveTerminal.CashDrawerExist;
         }
 

@@ -273,7 +273,7 @@ namespace MiraLor
         {
             if (SdlCache.ActiveTerminal.CashDrawerExist == false) return false;
             if (pCheckUserMayOpen)
-                if (SdlCache.ActiveUserMayExecute(1002) == false) return false;
+                if (SdlCache.ActiveUserMayExecute((int)ShSecurity.Medium.POSCashDrawer) == false) return false;
             try
             {
                 // The USB drawer is tried first and any failure is swallowed, so the

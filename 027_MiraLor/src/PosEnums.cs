@@ -4,8 +4,7 @@ namespace MiraLor
 {
     /// <summary>
     /// The POS rights (SxUserAppSecurity.AppSecuretyID) the screens ask SdlCache.ActiveUserMayExecute for,
-    /// beside the numbered ones the code passes as they are (1000 POS administrator, 1002 cash drawer,
-    /// 1009 closed tables, 1011 cash-up ...).
+    /// beside the numbered ones the code passes as they are (1009 closed tables, 1024 repeat ...).
     /// </summary>
     public static class AccessLevel
     {

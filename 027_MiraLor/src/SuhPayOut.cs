@@ -377,7 +377,7 @@ namespace MiraLor
         /// </summary>
         public static bool MayMakePayOut
         {
-            get { return (SdlCache.ActiveUser.IsSuperUser || SdlCache.ActiveUserMayExecute(1000) || SdlCache.ActiveUserMayExecute(1014)); }
+            get { return (SdlCache.ActiveUser.IsSuperUser || SdlCache.ActiveUserMayExecute(AccessLevel.SupportManagerFunctions) || SdlCache.ActiveUserMayExecute(1014)); }
         }
 
         /// <summary>
@@ -385,7 +385,7 @@ namespace MiraLor
         /// </summary>
         public static bool MayReversePayOut
         {
-            get { return (SdlCache.ActiveUser.IsSuperUser || SdlCache.ActiveUserMayExecute(1000) || SdlCache.ActiveUserMayExecute(1015)); }
+            get { return (SdlCache.ActiveUser.IsSuperUser || SdlCache.ActiveUserMayExecute(AccessLevel.SupportManagerFunctions) || SdlCache.ActiveUserMayExecute(1015)); }
         }
 
         /// <summary>
