@@ -40,7 +40,7 @@ namespace MiraLor
             // form shrinks to the same 201-pixel height.
             if(pPosTab.Closed)
             {
-                if(JalvaVel.SdlCache.Interfaces.ESDDeviceID != 4)
+                if(JalvaVel.SdlCache.Interfaces.ESDDeviceID != (int)PosESDDevices.ThermalPrinter)
                 {
                     labelIsPrivilaged.Visible = comboBoxIsPrivilaged.Visible = textBoxLPONumber.Visible = labelLPONumber.Visible = false;
                     Size = new Size(Width, 201);
@@ -54,8 +54,8 @@ namespace MiraLor
 
             // Device 4 alone uses the TPIN service, so the Validate button and buyer-type list
             // exist only there.
-            buttonValidate.Visible = JalvaVel.SdlCache.Interfaces.ESDDeviceID == 4;
-            if (JalvaVel.SdlCache.Interfaces.ESDDeviceID == 4)
+            buttonValidate.Visible = JalvaVel.SdlCache.Interfaces.ESDDeviceID == (int)PosESDDevices.ThermalPrinter;
+            if (JalvaVel.SdlCache.Interfaces.ESDDeviceID == (int)PosESDDevices.ThermalPrinter)
             {
                 labelLPONumber.Visible = textBoxLPONumber.Visible = labelTaxAccName.Visible = textBoxTaxAccName.Visible = false;
                 Size = new Size(Width, 201);
@@ -96,13 +96,13 @@ namespace MiraLor
         /// </summary>
         private void comboBoxIsPrivilaged_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (JalvaVel.SdlCache.Interfaces.ESDDeviceID != 4)
+            if (JalvaVel.SdlCache.Interfaces.ESDDeviceID != (int)PosESDDevices.ThermalPrinter)
                 textBoxLPONumber.Enabled = labelLPONumber.Enabled = comboBoxIsPrivilaged.SelectedIndex == 1;
         }
 
         private void buttonOK_Click(object sender, EventArgs e)
         {
-            if (JalvaVel.SdlCache.Interfaces.ESDDeviceID == 4)
+            if (JalvaVel.SdlCache.Interfaces.ESDDeviceID == (int)PosESDDevices.ThermalPrinter)
             {
                 if(comboBoxIsPrivilaged.SelectedIndex < 0)
                 {
@@ -166,7 +166,7 @@ namespace MiraLor
             {
                 PosTab.BuyerAddress = textBoxAddress.Text.Trim();
 
-                if (JalvaVel.SdlCache.Interfaces.ESDDeviceID == 4)
+                if (JalvaVel.SdlCache.Interfaces.ESDDeviceID == (int)PosESDDevices.ThermalPrinter)
                 {
                     // Device 4 never keeps an LPO number; buyer type is stored in its place.
                     PosTab.BuyerLPONumber = string.Empty;

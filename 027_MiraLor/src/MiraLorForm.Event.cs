@@ -125,7 +125,7 @@ namespace MiraLor
                 buttonClosed.Text = @"Open Tables";
                 // ESD device IDs 2 and 4 relabel Void as Credit Note in the closed-table view
                 // only; the caption is reset to Void / Change at the top of every toggle.
-                if (SdlCache.Interfaces.ESDDeviceID == 2 || SdlCache.Interfaces.ESDDeviceID == 4)
+                if (SdlCache.Interfaces.ESDDeviceID == (int)PosESDDevices.SmartCash || SdlCache.Interfaces.ESDDeviceID == (int)PosESDDevices.ThermalPrinter)
                     buttonVoid.Text = "Credit Note";
                 mShowDeletedTables = true;
                 loadTabs();

@@ -35,7 +35,7 @@ namespace MiraLor
 
                 // Rules with ID 1 are always dropped here, before the selection dialog, so they
                 // are never offered to the user or charged.
-                if (mPOSRateRules != null && mPOSRateRules.Count > 0) mPOSRateRules.RemoveAll(new Predicate<SdlPOSRateRules>(R => R.POSRateRuleID == 1));
+                if (mPOSRateRules != null && mPOSRateRules.Count > 0) mPOSRateRules.RemoveAll(new Predicate<SdlPOSRateRules>(R => R.POSRateRuleID == (int)POSRateRuleList.Rate));
                 if (mPOSRateRules != null && mPOSRateRules.Count > 0) {
                     string pText = String.Empty;
                     int ruleCount = mPOSRateRules.Count;

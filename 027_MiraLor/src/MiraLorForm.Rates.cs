@@ -473,7 +473,7 @@ namespace MiraLor
                 {
                     // Only the first valid rule 1 applies. It switches the terminal rate and
                     // resets the notification once the loaded month rate no longer matches.
-                    List<SdlPOSRateRules> mRules = SdlCache.PosRateRules.Where(R => R.POSRateRuleID == 1 && posRateRuleValid(R)).ToList();
+                    List<SdlPOSRateRules> mRules = SdlCache.PosRateRules.Where(R => R.POSRateRuleID == (int)POSRateRuleList.Rate && posRateRuleValid(R)).ToList();
                     if (mRules != null && mRules.Count > 0)
                     {
                         if (mMonthRate != null && mMonthRate.mRateVals != null && mMonthRate.mRateVals.Count > 0)
@@ -601,7 +601,7 @@ namespace MiraLor
                         }
                     }
                 }
-                if (lValid && pPOSRateRule.POSRateRuleID != 1)
+                if (lValid && pPOSRateRule.POSRateRuleID != (int)POSRateRuleList.Rate)
                 {
                     if (pPOSRateRule.POSRateRuleID == 2)
                     {

@@ -425,7 +425,7 @@ namespace MiraLor
             BrameviaPosTab tab = new BrameviaPosTab();
             SdlDB.DBServer.LoadPosTab1(ref tab, mSelectedPosTabID);
             // Tables of type 4 cannot be renamed.
-            if (tab.TableTypeID == 4) return;
+            if (tab.TableTypeID == (int)PosTableType.Room) return;
             SuhAmountTendered frm = new SuhAmountTendered("Change Table Name", SuhAmountTendered.FormType.TableName);
             frm.ShowDialog(this);
             if (string.IsNullOrEmpty(frm.TableName))
