@@ -12,19 +12,19 @@ namespace MiraLor {
         private void loadLayout() {
             WaiterLabel.Visible = JalvaVel.SdlCache.ActiveTerminal.Layout == JalvaVel.TerminalLayoutEnum.UITouchPortrait;
             if (JalvaVel.SdlCache.ActiveTerminal.Layout == JalvaVel.TerminalLayoutEnum.UITouchLandscape) {
-                foreach (Control C in ActionsPanel.Controls) {
+                foreach (Control control in ActionsPanel.Controls) {
                     // Sizing comes before the grid below, because each button's position is taken
                     // from its neighbour's Right or Bottom, which depend on Size.
-                    C.Size = new Size(130, 89);
+                    control.Size = new Size(130, 89);
                     // mOriginalButtons is searched by control name; FirstOrDefault yields a
                     // default pair with a null Key when no entry matches, so the Key check skips
                     // unsaved controls.
-                    var Keyvp = (from a in
+                    var savedLocation = (from a in
                                     mOriginalButtons
-                                 where a.Key == C.Name
+                                 where a.Key == control.Name
                                  select a).FirstOrDefault();
-                    if (Keyvp.Key != null) {
-                        C.Location = Keyvp.Value;
+                    if (savedLocation.Key != null) {
+                        control.Location = savedLocation.Value;
                     }
                 }
                 ActionsPanel.Location = new Point(490, 12);
@@ -77,8 +77,8 @@ namespace MiraLor {
 
                 // With 120-wide buttons the rows run 4, 124, 244, 364 and end at 484, inside the
                 // 491 panel width.
-                foreach (Control C in ActionsPanel.Controls) {
-                    C.Size = new System.Drawing.Size(120, 80);
+                foreach (Control control in ActionsPanel.Controls) {
+                    control.Size = new System.Drawing.Size(120, 80);
                 }
 
                 buttonSendOrder.Location = new Point(4, 0);

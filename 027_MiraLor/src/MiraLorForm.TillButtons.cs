@@ -314,38 +314,38 @@ namespace MiraLor
                     }
                 }
 
-                String[] strArray = poscmd.Split(',');
-                byte[] array1 = new byte[strArray.Length];
-                for (int i = 0; i < strArray.Length; i++)
+                String[] byteCodeList = poscmd.Split(',');
+                byte[] byteList = new byte[byteCodeList.Length];
+                for (int i = 0; i < byteCodeList.Length; i++)
                 {
-                    array1[i] = byte.Parse(strArray[i]);
+                    byteList[i] = byte.Parse(byteCodeList[i]);
 
                 }
 
-                if (array1 == null || array1.Length == 0)
+                if (byteList == null || byteList.Length == 0)
                     return false;
 
 
                 // The unmanaged buffer is sized from the count of comma-separated fields, which
-                // always equals array1.Length, so Marshal.Copy never overruns it.
+                // always equals byteList.Length, so Marshal.Copy never overruns it.
                 IntPtr pBytes = new System.IntPtr(0);
                 // Allocate some unmanaged memory for those bytes.
-                pBytes = Marshal.AllocCoTaskMem((strArray).Length);
+                pBytes = Marshal.AllocCoTaskMem((byteCodeList).Length);
                 // Copy the bytes.
-                Marshal.Copy(array1, 0, pBytes, (strArray).Length);
+                Marshal.Copy(byteList, 0, pBytes, (byteCodeList).Length);
                 Int32 dwWritten = 0;
                 DOCINFO di = new DOCINFO();
                 di.pDocName = "";
                 di.pDataType = "RAW";
-                string s = "";
+                string printerName = "";
                 if (mPosTerm.Printer != null)
-                    s = mPosTerm.Printer.Normalize();
+                    printerName = mPosTerm.Printer.Normalize();
                 // An empty terminal printer name falls back to the default printer; the bytes go
                 // to the spooler as a RAW document so the printer receives them unchanged.
-                OpenPrinter(s == "" ? getDefaultPrinter().Normalize() : s, ref pPrinter, 0);
+                OpenPrinter(printerName == "" ? getDefaultPrinter().Normalize() : printerName, ref pPrinter, 0);
                 StartDocPrinter(pPrinter, 1, ref di);
                 StartPagePrinter(pPrinter);
-                WritePrinter(pPrinter, pBytes, array1.Length, out dwWritten);
+                WritePrinter(pPrinter, pBytes, byteList.Length, out dwWritten);
                 EndPagePrinter(pPrinter);
                 EndDocPrinter(pPrinter);
                 ClosePrinter(pPrinter);
@@ -382,25 +382,25 @@ namespace MiraLor
                     }
                 }
 
-                String[] strArray = poscmd.Split(',');
-                byte[] array1 = new byte[strArray.Length];
-                for (int i = 0; i < strArray.Length; i++)
+                String[] byteCodeList = poscmd.Split(',');
+                byte[] byteList = new byte[byteCodeList.Length];
+                for (int i = 0; i < byteCodeList.Length; i++)
                 {
-                    array1[i] = byte.Parse(strArray[i]);
+                    byteList[i] = byte.Parse(byteCodeList[i]);
 
                 }
 
-                if (array1 == null || array1.Length == 0)
+                if (byteList == null || byteList.Length == 0)
                     return;
 
                 IntPtr pBytes = new System.IntPtr(0);
                 // Allocate some unmanaged memory for those bytes.
-                pBytes = Marshal.AllocCoTaskMem((strArray).Length);
+                pBytes = Marshal.AllocCoTaskMem((byteCodeList).Length);
                 // Copy the bytes.
-                Marshal.Copy(array1, 0, pBytes, (strArray).Length);
+                Marshal.Copy(byteList, 0, pBytes, (byteCodeList).Length);
                 Int32 dwWritten = 0;
 
-                WritePrinter(pPrinter, pBytes, array1.Length, out dwWritten);
+                WritePrinter(pPrinter, pBytes, byteList.Length, out dwWritten);
                 Marshal.FreeCoTaskMem(pBytes);
             }
             catch
