@@ -252,45 +252,45 @@ namespace MiraLor
                 buf = resultbuff;
             }
 
-            List<byte> data1 = new List<byte>();
-            List<byte> data2 = new List<byte>();
-            byte[] n;
+            List<byte> body = new List<byte>();
+            List<byte> frame = new List<byte>();
+            byte[] intBytes;
             // Only the low byte of each integer is kept. The size byte is the data length plus 36,
             // so the data must stay short enough for the size to fit in one byte.
-            n = BitConverter.GetBytes(buf.Length + 36);     //add size befoe stx
-            data1.Add(n[0]);
-            n = BitConverter.GetBytes(pSeq);                //add seq
-            data1.Add(n[0]);
-            n = BitConverter.GetBytes(pCommand);            //add command
-            data1.Add(n[0]);
+            intBytes = BitConverter.GetBytes(buf.Length + 36);     //add size befoe stx
+            body.Add(intBytes[0]);
+            intBytes = BitConverter.GetBytes(pSeq);                //add seq
+            body.Add(intBytes[0]);
+            intBytes = BitConverter.GetBytes(pCommand);            //add command
+            body.Add(intBytes[0]);
 
             for (int i = 0; i < buf.Length; i++)
-                data1.Add(buf[i]);
+                body.Add(buf[i]);
 
-            n = BitConverter.GetBytes(0x05);
-            data1.Add(n[0]);
+            intBytes = BitConverter.GetBytes(0x05);
+            body.Add(intBytes[0]);
 
-            n = BitConverter.GetBytes(0x01);
-            data2.Add(n[0]);
-            for (int i = 0; i < data1.Count; i++)
-                data2.Add(data1[i]);
+            intBytes = BitConverter.GetBytes(0x01);
+            frame.Add(intBytes[0]);
+            for (int i = 0; i < body.Count; i++)
+                frame.Add(body[i]);
 
             // The checksum is computed over size through 0x05, not over the leading 0x01.
-            byte[] lrc = cal_BCC(data1.ToArray(), data1.ToArray().Length);
+            byte[] lrc = cal_BCC(body.ToArray(), body.ToArray().Length);
             for (int i = 0; i < lrc.Length; i++)
-                data2.Add(lrc[i]);
+                frame.Add(lrc[i]);
 
-            n = BitConverter.GetBytes(0x03);
-            data2.Add(n[0]);
+            intBytes = BitConverter.GetBytes(0x03);
+            frame.Add(intBytes[0]);
 
 
             string hexChar = "";
-            hexChar = BitConverter.ToString(data2.ToArray()).Replace("-", " ");
+            hexChar = BitConverter.ToString(frame.ToArray()).Replace("-", " ");
 
             string log = "Post data - " + pCommand.ToString() + ",\"" + pData + "\" - " + hexChar;
             SdlDB.WriteLog(log, SdlDB.LogType.Sockets);
 
-            pSerialPort.Write(data2.ToArray(), 0, data2.ToArray().Length);
+            pSerialPort.Write(frame.ToArray(), 0, frame.ToArray().Length);
 
 
             Stopwatch timer = new Stopwatch();
@@ -325,21 +325,21 @@ namespace MiraLor
             }
 
 
-            byte[] b = BitConverter.GetBytes(total);
+            byte[] totalBytes = BitConverter.GetBytes(total);
             if (BitConverter.IsLittleEndian)
-                Array.Reverse(b);
+                Array.Reverse(totalBytes);
 
-            string result = BitConverter.ToString(b).Replace("-", "");
+            string result = BitConverter.ToString(totalBytes).Replace("-", "");
             result = result.Substring(result.Length - 4);
 
             byte[] lrc = new byte[4];
-            char[] json = result.ToCharArray();
+            char[] hexDigits = result.ToCharArray();
             for (int i = 0; i < 4; i++)
             {
-                if (Char.IsDigit(json[i]))
-                    lrc[i] = BitConverter.GetBytes(json[i])[0];
+                if (Char.IsDigit(hexDigits[i]))
+                    lrc[i] = BitConverter.GetBytes(hexDigits[i])[0];
                 else
-                    lrc[i] = getByte("3" + json[i]);
+                    lrc[i] = getByte("3" + hexDigits[i]);
             }
 
 

@@ -52,16 +52,16 @@ namespace MiraLor
             if (pAccID <= 0)
                 return false;
 
-            foreach (AccountsStruct s in SdlCache.Accounts)
-                if (s.mAccountID == pAccID)
-                    return (s.mAccountTypeID == 7);
+            foreach (AccountsStruct account in SdlCache.Accounts)
+                if (account.mAccountID == pAccID)
+                    return (account.mAccountTypeID == 7);
 
             // If the ID is not in the cache, the accounts are reloaded once so a newly created
             // account is still found. An ID missing after the reload counts as not staff.
             SdlCache.ReloadAccounts();
-            foreach (AccountsStruct s in SdlCache.Accounts)
-                if (s.mAccountID == pAccID)
-                    return (s.mAccountTypeID == 7);
+            foreach (AccountsStruct account in SdlCache.Accounts)
+                if (account.mAccountID == pAccID)
+                    return (account.mAccountTypeID == 7);
 
             return false;
         }

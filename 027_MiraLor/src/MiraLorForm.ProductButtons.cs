@@ -59,15 +59,15 @@ namespace MiraLor
                 buttonMoreSubCategories.Visible = false;
                 buttonMoreProducts.Visible = false;
                 addedButtonExtra = 130;
-                int minCategory = JalvaVel.SdlCache.ActiveTerminal.Layout == LayoutMode.Full ? 4 : 8;
-                int minCategory2 = JalvaVel.SdlCache.ActiveTerminal.Layout == LayoutMode.Full ? 3 : 7;
+                int categoryPadThreshold = JalvaVel.SdlCache.ActiveTerminal.Layout == LayoutMode.Full ? 4 : 8;
+                int categoryPadMultiple = JalvaVel.SdlCache.ActiveTerminal.Layout == LayoutMode.Full ? 3 : 7;
 
                 // Padding makes the item count a whole multiple of the row width. For example, in
                 // the Full layout with 10 categories and a row width of 3, 10 % 3 = 1, so 2 blank
                 // buttons are added and 12 are drawn. A list of 4 or fewer in Full, or 8 or fewer
                 // in Compact, gets no padding.
-                if (tnumber > minCategory)
-                    if (tnumber % minCategory2 > 0) toAdd = minCategory2 - tnumber % minCategory2;
+                if (tnumber > categoryPadThreshold)
+                    if (tnumber % categoryPadMultiple > 0) toAdd = categoryPadMultiple - tnumber % categoryPadMultiple;
             }
             //SubCategory
             else if (pButtonType == ButtonTypes.SubCategory)
@@ -87,22 +87,22 @@ namespace MiraLor
                 //new;2/7/12:added separator button
                 if (JalvaVel.SdlCache.ActiveTerminal.ShowSeparator)
                 {
-                    int minProd = JalvaVel.SdlCache.ActiveTerminal.Layout == LayoutMode.Full ? 22 : 17;
-                    int minProd2 = JalvaVel.SdlCache.ActiveTerminal.Layout == LayoutMode.Full ? 21 : 17;
+                    int productPadThreshold = JalvaVel.SdlCache.ActiveTerminal.Layout == LayoutMode.Full ? 22 : 17;
+                    int productPadMultiple = JalvaVel.SdlCache.ActiveTerminal.Layout == LayoutMode.Full ? 21 : 17;
 
                     // With the separator in the Full layout, 30 products give 30 % 21 = 9, so 12
                     // blank buttons are added and 42 are drawn. An exact multiple, such as 42,
                     // adds none.
-                    if (tnumber > minProd)
-                        if (tnumber % minProd2 > 0) toAdd = minProd2 - tnumber % minProd2;
+                    if (tnumber > productPadThreshold)
+                        if (tnumber % productPadMultiple > 0) toAdd = productPadMultiple - tnumber % productPadMultiple;
                 }
                 else
                 {
-                    int minProd = JalvaVel.SdlCache.ActiveTerminal.Layout == LayoutMode.Full ? 23 : 18;
-                    int minProd2 = JalvaVel.SdlCache.ActiveTerminal.Layout == LayoutMode.Full ? 22 : 18;
+                    int productPadThreshold = JalvaVel.SdlCache.ActiveTerminal.Layout == LayoutMode.Full ? 23 : 18;
+                    int productPadMultiple = JalvaVel.SdlCache.ActiveTerminal.Layout == LayoutMode.Full ? 22 : 18;
 
-                    if (tnumber > minProd)
-                        if (tnumber % minProd2 > 0) toAdd = minProd2 - tnumber % minProd2;
+                    if (tnumber > productPadThreshold)
+                        if (tnumber % productPadMultiple > 0) toAdd = productPadMultiple - tnumber % productPadMultiple;
                 }
             }
 

@@ -268,7 +268,7 @@ namespace MiraLor
 
                 List<BrameviaTransaction> pVoidTrans = new List<BrameviaTransaction>();
                 List<BrameviaTransaction> TransList = new List<BrameviaTransaction>();
-                string pComments2 = "";
+                string voidedComments = "";
                 int pPosTabUserID = getPosTabUserID();
                 List<int> pTranList = getSelectedTrans();
                 if (!(pTranList.Count > 0))
@@ -303,7 +303,7 @@ namespace MiraLor
                         // approval. Only printed lines go on to the supervisor void.
                         if (!T.IsPOSPrinted)
                         {
-                            pComments2 = pComments2 + T.Comments + ", ";
+                            voidedComments = voidedComments + T.Comments + ", ";
                             if (SdlCache.ActiveUserID != pPosTabUserID) T.ChargedByUserID = pPosTabUserID;
                             DBServer.CancelTransaction(T, "Cancelled (Unprocessed)", SdlCache.ActiveUserID);
                             // A line that is itself a modifier cancels its linked modifier
@@ -330,12 +330,12 @@ namespace MiraLor
                     if (pVoidTrans != null && pVoidTrans.Count > 0)
                     {
                         foreach (BrameviaTransaction ModifierTran in pVoidTrans)
-                            pComments2 = pComments2 + ModifierTran.Comments + ", ";
+                            voidedComments = voidedComments + ModifierTran.Comments + ", ";
                     }
                     // The trailing ", " is removed from the joined comments. Anything of two
                     // characters or less is treated as empty.
                     addActivity(@"Void Unprocessed Transaction(s)" +
-                                ((pComments2.Length > 2) ? @": " + pComments2.Remove(pComments2.Length - 2) : ""),
+                                ((voidedComments.Length > 2) ? @": " + voidedComments.Remove(voidedComments.Length - 2) : ""),
                                 mSelectedPosTabID > 0 ? mSelectedPosTabID : -1);
                     chargePosRateRules(true, false);
                     loadTransactions(true);
@@ -354,9 +354,9 @@ namespace MiraLor
                             pRequirePin = true;
                         }
                     }
-                    var Msg1 = new PosMessageBox("Void selected transaction(s) ?", "Semper", "Yes", "No", HorizontalAlignment.Left);
-                    Msg1.ShowDialog();
-                    if (Msg1.DialogResult == DialogResult.Yes)
+                    var confirmVoid = new PosMessageBox("Void selected transaction(s) ?", "Semper", "Yes", "No", HorizontalAlignment.Left);
+                    confirmVoid.ShowDialog();
+                    if (confirmVoid.DialogResult == DialogResult.Yes)
                     {
 
                         string pReason = string.Empty;
@@ -418,9 +418,9 @@ namespace MiraLor
                             // recipe or small product that is not a recipe-exclusion credit.
                             if (TransList.Any(T => reEnterStock(T.TransactionID, T.ProductID)))
                             {
-                                var Msg2 = new PosMessageBox("Re-enter processed items into stock ?", "Semper", "Yes", "No", HorizontalAlignment.Left);
-                                Msg2.ShowDialog();
-                                pReEnterStock = (Msg2.DialogResult == DialogResult.Yes);
+                                var confirmReEnterStock = new PosMessageBox("Re-enter processed items into stock ?", "Semper", "Yes", "No", HorizontalAlignment.Left);
+                                confirmReEnterStock.ShowDialog();
+                                pReEnterStock = (confirmReEnterStock.DialogResult == DialogResult.Yes);
                             }
                         }
                         foreach (BrameviaTransaction tran in TransList)
@@ -432,7 +432,7 @@ namespace MiraLor
                             // lines is then moved only by the restock or stock-loss steps below.
                             tran.StockUpdated = true;
                             tran.StockExcluded = true;
-                            pComments2 = pComments2 + tran.Comments + ", ";
+                            voidedComments = voidedComments + tran.Comments + ", ";
                             // When someone other than the tab owner voids a line, the line stays
                             // attributed to the tab owner.
                             if (SdlCache.ActiveUserID != pPosTabUserID) tran.ChargedByUserID = pPosTabUserID;
@@ -514,7 +514,7 @@ namespace MiraLor
                         {
                             foreach (BrameviaTransaction ModifierTran in pVoidTrans)
                             {
-                                pComments2 = pComments2 + ModifierTran.Comments + ", ";
+                                voidedComments = voidedComments + ModifierTran.Comments + ", ";
                                 // Modifiers are added only if they are not already in the list, so
                                 // each voided line is sent once.
                                 if (!TransList.Any(T => T.TransactionID == ModifierTran.TransactionID))
@@ -529,12 +529,12 @@ namespace MiraLor
                             SdlUser mSuperVisor = SdlCache.GetUserFromUserID(mSuperVisorUserID);
 
                             addActivity(@"Void Transaction(s)" +
-                                        ((pComments2.Length > 2) ? @" : " + pComments2.Remove(pComments2.Length - 2) : "") +
+                                        ((voidedComments.Length > 2) ? @" : " + voidedComments.Remove(voidedComments.Length - 2) : "") +
                                         @". Supervisor Override by " + mSuperVisor.Firstname + @" " + mSuperVisor.Lastname, mSelectedPosTabID);
                         }
                         else
-                            addActivity(@"Void Transaction(s)" + ((pComments2.Length > 2) ?
-                                                                    @" : " + pComments2.Remove(pComments2.Length - 2) : ""),
+                            addActivity(@"Void Transaction(s)" + ((voidedComments.Length > 2) ?
+                                                                    @" : " + voidedComments.Remove(voidedComments.Length - 2) : ""),
                                         mSelectedPosTabID > 0 ? mSelectedPosTabID : -1);
                         chargePosRateRules(true, pReEnterStock);
                         loadTransactions(true);

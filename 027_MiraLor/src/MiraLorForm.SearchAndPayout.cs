@@ -45,9 +45,9 @@ namespace MiraLor
                     var rooms = mRemoteRes.InHouseBtn(buttonNewInHouseTables.Tag);
                     if (rooms != null)
                     {
-                        foreach (var r in rooms)
+                        foreach (var room in rooms)
                         {
-                            var pTab = createTable(r.RoomName + " - " + r.GuestName, 0, r.ReservationID, new List<ReservationProductDetails>(), -1, -1, PosTableType.Room, r);
+                            var pTab = createTable(room.RoomName + " - " + room.GuestName, 0, room.ReservationID, new List<ReservationProductDetails>(), -1, -1, PosTableType.Room, room);
                         }
                     }
                     loadTabs();
@@ -67,9 +67,9 @@ namespace MiraLor
 
                 var selectrooms = new SuhAddTab(true, true);
                 selectrooms.ShowDialog(this);
-                foreach (var r in selectrooms.Rooms)
+                foreach (var room in selectrooms.Rooms)
                 {
-                    int pTabId = createTable(r.RoomName + " - " + r.GuestName, 0, r.ReservationID, r.UnProcessedProductsDetail, r.ContactID, r.AccountID, PosTableType.Room);
+                    int pTabId = createTable(room.RoomName + " - " + room.GuestName, 0, room.ReservationID, room.UnProcessedProductsDetail, room.ContactID, room.AccountID, PosTableType.Room);
                 }
                 loadTabs();
             }
@@ -101,8 +101,8 @@ namespace MiraLor
 
                 if (table.TableTypeID == (int)PosTableType.TakeOut)
                 {
-                    var tko = new TakeOutForm(table);
-                    tko.ShowDialog();
+                    var takeOutForm = new TakeOutForm(table);
+                    takeOutForm.ShowDialog();
                     return;
                 }
             }

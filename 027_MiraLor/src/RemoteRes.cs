@@ -121,9 +121,9 @@ namespace MiraLor
         public static decimal GetDebtorBalance(int pAccID)
         {
             SulWaitDiag wait = new SulWaitDiag("Fetching Remote Account Balance...", "Please Wait");
-            decimal r = SdlDB.DBServer.GetPosRemoteAccountBalance(pAccID);
+            decimal balance = SdlDB.DBServer.GetPosRemoteAccountBalance(pAccID);
             wait.kill();
-            return r;
+            return balance;
         }
 
 
@@ -241,11 +241,11 @@ namespace MiraLor
             if (pPosTab.ExternalReservationID > 0) //Reservation already selected...
             {
                 var guests = GetInHouseGuests();
-                foreach (var g in guests)
+                foreach (var inHouseGuest in guests)
                 {
-                    if (g.ReservationID == pPosTab.ExternalReservationID)
+                    if (inHouseGuest.ReservationID == pPosTab.ExternalReservationID)
                     {
-                        guest = g;
+                        guest = inHouseGuest;
                         break;
                     }
                 }
