@@ -29,13 +29,11 @@ namespace MiraLor
         /// </summary>
         private void addButtons(ButtonTypes pButtonType, List<ButtonInfo> pButtonList)
         {
-            //58632;need to place member var outside of for loop;10/5/12
+            //need to place member var outside of for loop
             clearButtons(pButtonType);//reset buttons if any
 
-            //55456:add separator button;4/9/12 
+            //separator button
             SeparatorButton.Visible = SdlCache.ActiveTerminal.ShowSeparator;
-            //end 55456
-            //56364
             PosButton buttonToCharge = null;
             int tabIndex = 1;
             int row = 0;
@@ -84,7 +82,7 @@ namespace MiraLor
                 buttonMoreProducts.Visible = false;
                 addedButtonExtra = productButtonWidth;
 
-                //new;2/7/12:added separator button
+                //separator button
                 if (JalvaVel.SdlCache.ActiveTerminal.ShowSeparator)
                 {
                     int productPadThreshold = JalvaVel.SdlCache.ActiveTerminal.Layout == LayoutMode.Full ? 22 : 17;
@@ -106,17 +104,15 @@ namespace MiraLor
                 }
             }
 
-            //new;7/7/12 : moved out of for loop for dat-driven
+            //outside the for loop, for data-driven layouts
             //protoSkins
             buttonMoreCategories.Location = new Point(panelCategories.Left + 390, panelCategories.Top +
                 (JalvaVel.SdlCache.ActiveTerminal.Layout == LayoutMode.Full ? 0 : 80));
             buttonMoreSubCategories.Location = new Point(panelSubCategories.Left + 390, panelSubCategories.Top + 80);
-            //new;7/7/12
             buttonMoreProducts.Location = JalvaVel.SdlCache.ActiveTerminal.ShowSeparator ?
                 new Point(SeparatorButton.Left - productButtonWidth, SeparatorButton.Top) :
                 new Point(buttonBack.Left - productButtonWidth, buttonBack.Top);
 
-            //end 56364
 
             //createing buttons with names
             int calVal = tnumber + toAdd;
@@ -275,12 +271,10 @@ namespace MiraLor
                         //selecting first category
                         if (pButtonType == ButtonTypes.Category)
                         {
-                            //new:63527
                             if (pButtonList.Count == 1)
                             {
                                 buttonToCharge = buttonAdd;
                             }
-                            //end 63527
                         }
                     }//end showing button
                     #endregion
@@ -290,7 +284,7 @@ namespace MiraLor
                     #region show empty space here with no borders, no mouse event, no click event 
                     else
                     {
-                        buttonAdd.BackColor = panelProducts.BackColor; //new;2/7/12
+                        buttonAdd.BackColor = panelProducts.BackColor;
                         buttonAdd.ForeColor = panelProducts.ForeColor;
                         buttonAdd.FlatStyle = FlatStyle.Flat;
                         buttonAdd.FlatAppearance.BorderSize = 0;
@@ -317,7 +311,7 @@ namespace MiraLor
                 int widthLimit = 0;
                 if (pButtonType == ButtonTypes.Category)
                 {
-                    //56364:remove more as not required for categories.
+                    //no More button, as it is not required for categories.
                     buttonMoreCategories.Visible = tnumber > (JalvaVel.SdlCache.ActiveTerminal.Layout == LayoutMode.Full ? 4 : 8);
                     // Categories fill 4 per row when they all fit on one screen. Otherwise rows
                     // hold 3 so the More button fits at the right end. In the Compact layout,
@@ -332,7 +326,6 @@ namespace MiraLor
                 }
                 else if (pButtonType == ButtonTypes.SubCategory)
                 {
-                    //56221
                     buttonMoreSubCategories.Visible = tnumber > 8;
                     if (!(tnumber > 8)) widthLimit = 4;
                     else
@@ -347,7 +340,7 @@ namespace MiraLor
                 else if (pButtonType == ButtonTypes.Product)
                 {
                     int lim = 0;
-                    //56364:Tab more product
+                    //Tab more product
                     if (JalvaVel.SdlCache.ActiveTerminal.Layout == LayoutMode.Full)
                         lim = JalvaVel.SdlCache.ActiveTerminal.ShowSeparator ? 22 : 23;
                     else
@@ -355,12 +348,10 @@ namespace MiraLor
 
                     buttonMoreProducts.Visible = tnumber > lim;
                     widthLimit = 8;
-                    //end 56364
                 }
 
                 //if product then it is slightly different
                 //first row 8/9 is different then rest
-                //new;10/7/12;zig-zag button fix - major change
                 if (pButtonType == ButtonTypes.Product)
                 {
                     if (JalvaVel.SdlCache.ActiveTerminal.Layout == LayoutMode.Full)
@@ -405,8 +396,6 @@ namespace MiraLor
                     }
                     
                 }
-                //end 55455
-                //end fix:10/7/12
                 if (tabIndex < widthLimit)
                     tabIndex++;//button in same line
                 else
@@ -480,7 +469,7 @@ namespace MiraLor
 
         private void loadCategories()
         {
-            //if volgende lijn weggehaald, kreeg ik de message omdat SdlCache.ActiveTerminal.TerminalNo null is. 29/09/2012
+            //if volgende lijn weggehaald, kreeg ik de message omdat SdlCache.ActiveTerminal.TerminalNo null is.
             if (string.IsNullOrEmpty(SdlCache.ActiveTerminal.TerminalNo)) return;
 
             List<ButtonInfo> categories = new List<ButtonInfo>();
@@ -492,14 +481,14 @@ namespace MiraLor
 
             if (SdlCache.ProductTypes.Count > 0)
             {
-                //new:15/5/12:if there is no containment production type in terminalsettings then no buttons should be shown;5/6/12
+                //if there is no containment production type in terminalsettings then no buttons should be shown
                 if (mPosTerm.ProductTypes == null) return;
                 List<BrameviaProductType> catList = SdlDB.DBServer.GetCategoryDisplaySequences(SdlCache.ActiveTerminal.POSTerminalID);
                 if (SdlCache.ActiveTerminal.DescendingOrder) catList.Reverse();
                 foreach (BrameviaProductType PT in catList)
                 {
                     if (!PT.IsActive || PT.BlockPOS) continue;
-                    //new:7/7/12:storagearea storing with category
+                    //storagearea storing with category
                     //may be a category is not utilized in any printer then we show it selectable but while charging again we check the storage area from local cache;
                     List<CategoryStoragePrinter> catprinters = mPosTerm.CategoryStoragePrinterList.Where(row => row.CategoryID == PT.ProductTypeID).ToList();
                     // One button is made per storage-area mapping of the category. The same
@@ -512,18 +501,16 @@ namespace MiraLor
                         ButtonInfo b = new ButtonInfo();
                         b.ProductTypeID = PT.ProductTypeID;
                         b.Name = PT.Name;
-                        if (item.StorageAreaID > 0) //6/6/12:Storing createable category buttons based on storage area
+                        if (item.StorageAreaID > 0) //Storing createable category buttons based on storage area
                             b.StorageAreaID = item.StorageAreaID;
                         if (!categories.Contains(b)) categories.Add(b);
                     }
-                    //end 7/7/12
                 }
 
                 addButtons(ButtonTypes.Category, categories);
             }
         }
 
-        //57618/57886;16/10/12
         private bool categoryHasSomethingToSell(int pProductTypeID)
         {
             if (SdlCache.Products.Count > 0)
@@ -541,10 +528,8 @@ namespace MiraLor
             }
             return false;//nothing to sell
         }
-        //end 57618
         #endregion
 
-        //end 55456
         private void button_Click(object sender, EventArgs e)
         {
             #region get info store in tag
@@ -569,7 +554,7 @@ namespace MiraLor
                 //fetch saved sub categories and add buttons
                 if (SdlCache.SubCategories.Count > 0)
                 {
-                    //new;6/8/12:display subcategory from next screen;calling the latest rather than using sdlcache
+                    //display subcategory from next screen;calling the latest rather than using sdlcache
                     List<SubCategory> subCatList = SdlDB.DBServer.GetSubCategoryDisplaySequences(SdlCache.ActiveTerminal.POSTerminalID, bii.ProductTypeID);
                     if (SdlCache.ActiveTerminal.DescendingOrder) subCatList.Reverse();
                     foreach (SubCategory sub in subCatList)
@@ -581,9 +566,7 @@ namespace MiraLor
                         bi.ProductID = bii.ProductID;
                         bi.SubCategoryID = sub.SubCategoryID;
                         bi.ProductTypeID = bii.ProductTypeID;
-                        //new;7/7/12
                         bi.StorageAreaID = bii.StorageAreaID;
-                        //end 7/7/12
                         bi.Name = sub.Name;
                         if (!BIList.Contains(bi)) BIList.Add(bi);
                     }
@@ -595,11 +578,11 @@ namespace MiraLor
                 #region Display stored Product (Category only) in Category
                 //existing screen fetching product for selected category from cache includes 'Product Display Sequence in Terminals'
                 //create a function to fetch prooduct from cache with this settings
-                //new;5/58/12:show category only products
+                //show category only products
                 //if just category products
                 if (SdlCache.Products.Count > 0 && !SdlCache.ActiveTerminal.ShowCategoryProductsOnly)
                 {
-                    //new;6/8/12:display subcategory from next screen;calling the latest rather than using sdlcache
+                    //display subcategory from next screen;calling the latest rather than using sdlcache
                     BIList = new List<ButtonInfo>();
                     List<BrameviaProduct> prodList = SdlDB.DBServer.GetProductDisplaySequences(SdlCache.ActiveTerminal.POSTerminalID, bii.ProductTypeID, -1);
                     if (SdlCache.ActiveTerminal.DescendingOrder) prodList.Reverse();
@@ -651,21 +634,17 @@ namespace MiraLor
                         bi.ProductID = prod.ProductID;
                         bi.SubCategoryID = bii.SubCategoryID;//-1
                         bi.ProductTypeID = bii.ProductTypeID;
-                        //new;7/7/12
                         bi.StorageAreaID = bii.StorageAreaID;
                         bi.IsStockItem = false;
-                        //end 7/7/12
                         bi.Name =
                             ((SdlCache.ActiveTerminal.ShowProductsCode ? prod.Name : prod.Description) +
-                            (SdlCache.ActiveTerminal.ShowStock && (prod.IsStockItem || prod.IsSmallProduct) ? " (" + stock.ToString() + ")" : "")); //56000:square brackets replaced with parenthesis
+                            (SdlCache.ActiveTerminal.ShowStock && (prod.IsStockItem || prod.IsSmallProduct) ? " (" + stock.ToString() + ")" : "")); //stock in parentheses
                         bi.StockOnHand = stock;
                         bi.IsStockItem = prod.IsStockItem || prod.IsSmallProduct;
-                        //57479;17/10/12
                         if (SdlCache.ActiveTerminal.ShowStock)
                         {
                             if (prod.IsStockItem)
                             {
-                                //57866;16/10/12
                                 if ((stock < prod.SalesQuantity && prod.MeasurementTypeID == 0) ||
                                     stock == decimal.Zero)
                                 {
@@ -694,12 +673,10 @@ namespace MiraLor
                                     bi.BackColor = Color.Red;
                                 }
                             }
-                            //end 57479
 
-                            //end 57866
                         }
                         if (SdlCache.ActiveTerminal.ShowProductsPrice) getProductPrice(ref bi);
-                        if (!BIList.Contains(bi)) BIList.Add(bi);//check new:5/7/12:available=true?
+                        if (!BIList.Contains(bi)) BIList.Add(bi);//check: available=true?
                     }
                     addButtons(ButtonTypes.Product, BIList);
                 }
@@ -723,7 +700,7 @@ namespace MiraLor
                 //fetch saved products and add to buttons
                 if (SdlCache.Products.Count > 0)
                 {
-                    //new;6/8/12:display subcategory from next screen;calling the latest rather than using sdlcache
+                    //display subcategory from next screen;calling the latest rather than using sdlcache
                     List<BrameviaProduct> prodList = SdlDB.DBServer.GetProductDisplaySequences(SdlCache.ActiveTerminal.POSTerminalID, bii.ProductTypeID, bii.SubCategoryID);
                     if (SdlCache.ActiveTerminal.DescendingOrder) prodList.Reverse();
                     foreach (BrameviaProduct prod in prodList)
@@ -748,21 +725,17 @@ namespace MiraLor
                         bi.ProductID = prod.ProductID;
                         bi.SubCategoryID = bii.SubCategoryID;
                         bi.ProductTypeID = bii.ProductTypeID;
-                        //new;7/7/12
                         bi.StorageAreaID = bii.StorageAreaID;
                         bi.IsStockItem = false;
-                        //end 7/7/12
                         bi.Name = (SdlCache.ActiveTerminal.ShowProductsCode ? prod.Name : prod.Description) +
-                            (SdlCache.ActiveTerminal.ShowStock && (prod.IsStockItem || prod.IsSmallProduct) ? " (" + stock.ToString() + ")" : "");  //56000:square brackets replaced with parenthesis
+                            (SdlCache.ActiveTerminal.ShowStock && (prod.IsStockItem || prod.IsSmallProduct) ? " (" + stock.ToString() + ")" : "");  //stock in parentheses
                         bi.StockOnHand = stock;
                         bi.IsStockItem = prod.IsStockItem || prod.IsSmallProduct;
 
-                        //57479;17/10/12
                         if (SdlCache.ActiveTerminal.ShowStock)
                         {
                             if (prod.IsStockItem)
                             {
-                                //57866;16/10/12
                                 if ((stock < prod.SalesQuantity && prod.MeasurementTypeID == 0) ||
                                     stock == decimal.Zero)
                                 {
@@ -791,13 +764,11 @@ namespace MiraLor
                                     bi.BackColor = Color.Red;
                                 }
                             }
-                            //end 57479
 
-                            //end 57866
                         }
 
                         if (SdlCache.ActiveTerminal.ShowProductsPrice) getProductPrice(ref bi);
-                        if (!BIList.Contains(bi)) BIList.Add(bi);//check new:5/7/12:available=true?
+                        if (!BIList.Contains(bi)) BIList.Add(bi);//check: available=true?
                     }
                     addButtons(ButtonTypes.Product, BIList);
                 }
@@ -808,22 +779,20 @@ namespace MiraLor
             #region Product Click
             else if (b.Name.StartsWith("Products"))
             {
-                //new;5/7/12:Shisha Discount Applying
+                //Shisha Discount Applying
                 mProductCharged = DateTime.Now;
                 BrameviaPosTab posTab = new BrameviaPosTab();
-                SdlDB.DBServer.LoadPosTab1(ref posTab, mSelectedPosTabID);       //50205, 23-08-2012
-                //end 5/7/12
+                SdlDB.DBServer.LoadPosTab1(ref posTab, mSelectedPosTabID);
                 int resID;
 
                 BrameviaProduct productInfo;
-                //new;5/7/12:Never sell out of stock;
+                //Never sell out of stock;
                 if (SdlCache.ActiveTerminal.DisableSales && getStockUnits(bii.ProductID, bii.StorageAreaID) <= decimal.Zero && bii.IsStockItem)
                 {
                     ErrorAlertBox popup = new ErrorAlertBox("Out of Stock!\n\nTerminal Settings do not allow you to charge a product with no stock on hand.",
                         "Semper - Out of Stock", "OK", ErrorAlertBox.Type.Information, HorizontalAlignment.Left);
                     popup.ShowDialog();
                 }
-                //end 5/7/12
                 else
                 {
                     resID = -1; //defauling resource ID
@@ -835,7 +804,7 @@ namespace MiraLor
                     }
                     else if (posTab.Rooms.Count > 1)
                     {
-                        SuhSellingOptions sso = new SuhSellingOptions(posTab.PosTabID, SuhSellingOptions.FormType.Rooms);//;5/6/12:show  only selection for selected POS Tab
+                        SuhSellingOptions sso = new SuhSellingOptions(posTab.PosTabID, SuhSellingOptions.FormType.Rooms);//show  only selection for selected POS Tab
                         sso.ShowDialog(this);
                         if (sso.SelectedIDs.Count == 0) return;
                         resID = sso.SelectedIDs[0];
@@ -853,7 +822,7 @@ namespace MiraLor
                     else chargeProduct(bii.ProductID, bii.StorageAreaID, resID, 1, -1, -1, bii.ProductTypeID, canBeChargedAsDouble(bii.ProductID), bii.SubCategoryID);
                     // Only stock items get their button refreshed after charging, since only they
                     // show a stock count.
-                    if (bii.IsStockItem)//ony for stock products//new;15/5/12
+                    if (bii.IsStockItem)//ony for stock products
                         resetButton(b);
                     mResID = -1;
                     mProductCharged = DateTime.MinValue;
@@ -879,13 +848,13 @@ namespace MiraLor
 
 
         //60543
-        //new;5/7/12:asking if to charge a product as double or single
+        //asking if to charge a product as double or single
         private bool askChargeDouble(BrameviaProduct pProduct, ref bool pChargeAsDouble)
         {
             pChargeAsDouble = false;
             if (pProduct.CanBeSoldAsDouble)
             {
-                //new;10/9/12:fit text in one line
+                //fit text in one line
                 SuhSelectionForm mSelectionForm = new SuhSelectionForm("Single", "Double", "Cancel", true, new List<int>() { (int)SuhSelectionForm.SelectionTheme.HighlightCancelButton });
                 mSelectionForm.Text = "Charge product : " + pProduct.Name + " - " + pProduct.Description;
                 mSelectionForm.ShowDialog();
@@ -901,9 +870,8 @@ namespace MiraLor
             }
             return true;
         }
-        //end 60543
 
-        //new;27/4/12:attaching product price to button;define formate;19/5/12
+        //attaching product price to button;define formate
         private void getProductPrice(ref ButtonInfo pButtonInfo)
         {
             bool todisplay = false;

@@ -608,7 +608,7 @@ namespace MiraLor
                         if (pPOSRateRule.ProductID <= 0 || pPOSRateRule.ProductTypeID <= 0)
                             return false;
                     }
-                    if (pPOSRateRule.POSRateRuleID == 5 || pPOSRateRule.POSRateRuleID == 6 || pPOSRateRule.POSRateRuleID == 7)//2014/10/09 added 7 for series of 6
+                    if (pPOSRateRule.POSRateRuleID == 5 || pPOSRateRule.POSRateRuleID == 6 || pPOSRateRule.POSRateRuleID == 7)//7 for series of 6
                     {
                         if (pPOSRateRule.ProductTypeID <= 0)
                             return false;
