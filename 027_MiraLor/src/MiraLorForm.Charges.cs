@@ -533,12 +533,12 @@ namespace MiraLor
                     modifierRules != null && modifierRules.Count > 0 &&
                     pMDlist != null && pMDlist.Count > 0)
                 {
-                    int tmp = pMDlist.Count;
+                    int modifierCount = pMDlist.Count;
                     // Rules 4 and 5 apply only when more modifiers were chosen than the rule's
                     // ReplaceValueX. Example: X=3 needs at least 4 modifiers. If more than one
                     // rule qualifies, the user picks which ones apply.
                     buyQty = modifierRules.Where(R => (R.ModifierRuleID == 4 || R.ModifierRuleID == 5)
-                                                        && tmp > Convert.ToInt32(R.ReplaceValueX)).ToList();
+                                                        && modifierCount > Convert.ToInt32(R.ReplaceValueX)).ToList();
 
                     if (buyQty != null && buyQty.Count > 0)
                     {

@@ -111,10 +111,10 @@ namespace MiraLor
                     if (JalvaVel.SdlCache.ExpenseTypes != null)
                     {
                         List<SdlExpenseType> lst = (from SdlExpenseType a in JalvaVel.SdlCache.ExpenseTypes where a.ExpenseTypeID == tran.ExpenseTypeID select a).ToList();
-                        foreach (SdlExpenseType e1 in lst)
+                        foreach (SdlExpenseType expenseType in lst)
                         {
                             List<TaxInfo> lstRates = JalvaVel.SdlCache.GetExpenseTaxInfos(tran.ExpenseTypeID);
-                            if (e1.IsTaxable)
+                            if (expenseType.IsTaxable)
                             {
                                 if (lstRates != null)
                                 {

@@ -182,9 +182,9 @@ namespace MiraLor
             Boolean mValue = Convert.ToBoolean(ResProductsDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].EditedFormattedValue);
             if (mValue)
             {
-                foreach (DataGridViewRow T in ResProductsDataGridView.Rows)
+                foreach (DataGridViewRow row in ResProductsDataGridView.Rows)
                 {
-                    T.Cells["hdrResCbx"].Value = (T.Index == e.RowIndex);
+                    row.Cells["hdrResCbx"].Value = (row.Index == e.RowIndex);
                 }
             }
             calculateBalance();
@@ -195,15 +195,15 @@ namespace MiraLor
             Decimal mPosTotal = 0;
             Decimal mResTotal = 0;
 
-            foreach (DataGridViewRow T in PosProductsDataGridView.Rows)
+            foreach (DataGridViewRow row in PosProductsDataGridView.Rows)
             {
-                if (Convert.ToBoolean(T.Cells["hdrCbx"].EditedFormattedValue))
-                    mPosTotal += Convert.ToDecimal(T.Cells["hdrAmount"].Value);
+                if (Convert.ToBoolean(row.Cells["hdrCbx"].EditedFormattedValue))
+                    mPosTotal += Convert.ToDecimal(row.Cells["hdrAmount"].Value);
             }
-            foreach (DataGridViewRow T in ResProductsDataGridView.Rows)
+            foreach (DataGridViewRow row in ResProductsDataGridView.Rows)
             {
-                if (Convert.ToBoolean(T.Cells["hdrResCbx"].EditedFormattedValue))
-                    mResTotal += Convert.ToDecimal(T.Cells["hdrResAmount"].Value);
+                if (Convert.ToBoolean(row.Cells["hdrResCbx"].EditedFormattedValue))
+                    mResTotal += Convert.ToDecimal(row.Cells["hdrResAmount"].Value);
             }
             // From here on the labels show only the ticked rows, replacing the full totals shown
             // at load.
@@ -229,14 +229,14 @@ namespace MiraLor
 
             // Get the Selected POS Products
             List<ReservationProductDetails> mPosProds = new List<ReservationProductDetails>();
-            foreach (DataGridViewRow T in PosProductsDataGridView.Rows)
+            foreach (DataGridViewRow row in PosProductsDataGridView.Rows)
             {
-                if (!Convert.ToBoolean(T.Cells["hdrCbx"].Value))
+                if (!Convert.ToBoolean(row.Cells["hdrCbx"].Value))
                     continue;
 
                 ReservationProductDetails mPosProd = new ReservationProductDetails() 
-                { TransactionID = Convert.ToInt32(T.Cells["hdrTransactionID"].Value), Quantity = Convert.ToInt32(T.Cells["hdrQty"].Value),
-                  UnitPrice = Convert.ToDecimal(T.Cells["hdrUnit"].Value), TotalPrice = Convert.ToDecimal(T.Cells["hdrAmount"].Value) };
+                { TransactionID = Convert.ToInt32(row.Cells["hdrTransactionID"].Value), Quantity = Convert.ToInt32(row.Cells["hdrQty"].Value),
+                  UnitPrice = Convert.ToDecimal(row.Cells["hdrUnit"].Value), TotalPrice = Convert.ToDecimal(row.Cells["hdrAmount"].Value) };
                 mPosProds.Add(mPosProd);
             }
             if (mPosProds.Count <= 0)
@@ -248,14 +248,14 @@ namespace MiraLor
             // Get the Selected Reservation Product + Reservation Details
             BrameviaTransaction mResTrans = new BrameviaTransaction();
             int mResTransId = -1;
-            foreach (DataGridViewRow T in ResProductsDataGridView.Rows)
+            foreach (DataGridViewRow row in ResProductsDataGridView.Rows)
             {
-                if (!Convert.ToBoolean(T.Cells["hdrResCbx"].Value))
+                if (!Convert.ToBoolean(row.Cells["hdrResCbx"].Value))
                     continue;
 
                 // Only the first ticked reservation row is used. An ID of zero or less is rejected
                 // below.
-                mResTransId = Convert.ToInt32(T.Cells["hdrResTransactionID"].Value);
+                mResTransId = Convert.ToInt32(row.Cells["hdrResTransactionID"].Value);
                 break;
             }
             if (mResTransId <= 0)
@@ -387,11 +387,11 @@ namespace MiraLor
                 // failed stay listed.
                 if (JalvaVel.SdlDB.DBServer.EditTransaction3(ref mPosTrans, "Swopped for Pre-Charged Reservation Product", JalvaVel.SdlCache.ActiveUserID, false))
                 {
-                    foreach (DataGridViewRow T1 in PosProductsDataGridView.Rows)
+                    foreach (DataGridViewRow row in PosProductsDataGridView.Rows)
                     {
-                        if (Convert.ToInt32(T1.Cells["hdrTransactionID"].Value) == T.TransactionID)
+                        if (Convert.ToInt32(row.Cells["hdrTransactionID"].Value) == T.TransactionID)
                         {
-                            PosProductsDataGridView.Rows.Remove(T1);
+                            PosProductsDataGridView.Rows.Remove(row);
                             break;
                         }
                     }
@@ -405,11 +405,11 @@ namespace MiraLor
                 return;
             }
             // Remove the Item from Reservation Products
-            foreach (DataGridViewRow T in ResProductsDataGridView.Rows)
+            foreach (DataGridViewRow row in ResProductsDataGridView.Rows)
             {
-                if (Convert.ToInt32(T.Cells["hdrResTransactionID"].Value) == mResTrans.TransactionID)
+                if (Convert.ToInt32(row.Cells["hdrResTransactionID"].Value) == mResTrans.TransactionID)
                 {
-                    ResProductsDataGridView.Rows.Remove(T);
+                    ResProductsDataGridView.Rows.Remove(row);
                     break;
                 }
             }
