@@ -279,13 +279,13 @@ namespace MiraLor
                 string.Join(",", pTranList.Select(x => x.ToString()).ToArray()) +
                 @")");
 
-                foreach (BrameviaTransaction T in transList)
+                foreach (BrameviaTransaction tran in transList)
                 {
-                    if (T.TransactionID > 0)
+                    if (tran.TransactionID > 0)
                     {
                         // Lines whose gratuity has already been paid are skipped with a notice,
                         // and the rest of the selection is still processed.
-                        if (T.TipPaid)
+                        if (tran.TipPaid)
                         {
                             var AlertBox = new ErrorAlertBox("Gratuity has been processed and may not be changed.", "Semper", "OK", ErrorAlertBox.Type.Information);
                             AlertBox.ShowDialog();
@@ -294,33 +294,33 @@ namespace MiraLor
                         }
                         // Only lines with a non-zero amount add their category for the rate-rule
                         // recalculation.
-                        if(T.Amount != 0)
+                        if(tran.Amount != 0)
                         {
-                            if (T.CategoryID > 0)
-                                if (!mChargedCategoryIDs.Contains(T.CategoryID)) mChargedCategoryIDs.Add(T.CategoryID);
+                            if (tran.CategoryID > 0)
+                                if (!mChargedCategoryIDs.Contains(tran.CategoryID)) mChargedCategoryIDs.Add(tran.CategoryID);
                         }
                         // Lines not yet printed to the POS are cancelled straight away, without
                         // approval. Only printed lines go on to the supervisor void.
-                        if (!T.IsPOSPrinted)
+                        if (!tran.IsPOSPrinted)
                         {
-                            voidedComments = voidedComments + T.Comments + ", ";
-                            if (SdlCache.ActiveUserID != pPosTabUserID) T.ChargedByUserID = pPosTabUserID;
-                            DBServer.CancelTransaction(T, "Cancelled (Unprocessed)", SdlCache.ActiveUserID);
+                            voidedComments = voidedComments + tran.Comments + ", ";
+                            if (SdlCache.ActiveUserID != pPosTabUserID) tran.ChargedByUserID = pPosTabUserID;
+                            DBServer.CancelTransaction(tran, "Cancelled (Unprocessed)", SdlCache.ActiveUserID);
                             // A line that is itself a modifier cancels its linked modifier
                             // expense. Otherwise, any modifiers hanging off it are voided
                             // recursively.
-                            if (T.Modifier_TransactionID > 0)
+                            if (tran.Modifier_TransactionID > 0)
                             {
                                 List<BrameviaTransaction> pModifiers = DBServer.CancelModifierExpenseTransaction(
-                                    T.Modifier_TransactionID, "Cancelled (Unprocessed)", SdlCache.ActiveUserID);
+                                    tran.Modifier_TransactionID, "Cancelled (Unprocessed)", SdlCache.ActiveUserID);
                                 if (pModifiers != null && pModifiers.Count > 0)
                                     pVoidTrans.AddRange(pModifiers.ToArray());
                             }
                             else
-                                voidModifierTransactions(T.TransactionID, "Cancelled (Unprocessed)", ref pVoidTrans);
+                                voidModifierTransactions(tran.TransactionID, "Cancelled (Unprocessed)", ref pVoidTrans);
                         }
                         else
-                            TransList.Add(T);
+                            TransList.Add(tran);
                     }
                 }
                 // When every selected line was unprocessed, there is nothing left to approve. The

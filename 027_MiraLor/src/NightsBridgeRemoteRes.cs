@@ -65,9 +65,9 @@ namespace MiraLor
         {
             //Non modal wait diag to show fetching rooms
             SulWaitDiag wd = new SulWaitDiag("Fetching Remote Reservations...", "Please Wait");
-            List<POSNightsBridgeInHouseRoom> tmp=JalvaVel.SdlDB.DBServer.GetNightsBridgeGuests();
-            List<T> airbyrdrooms = (object)tmp as List<T>;
-            List<T> newRooms = airbyrdrooms.Cast<T>().ToList();
+            List<POSNightsBridgeInHouseRoom> guestRooms=JalvaVel.SdlDB.DBServer.GetNightsBridgeGuests();
+            List<T> rooms = (object)guestRooms as List<T>;
+            List<T> newRooms = rooms.Cast<T>().ToList();
 
             wd.kill();
 
