@@ -553,34 +553,34 @@ namespace MiraLor
                         {
                             for (int i = 0; i < buyQty.Count; i++)
                             {
-                                BrameviaTransaction tmpTRn =
+                                BrameviaTransaction discountTran =
                                     SdlDB.DBServer.LoadTransaction(TransactionTypes.OtherExpense);
-                                tmpTRn.ExpenseTypeID = 5;
-                                tmpTRn.DateEffective = DateTime.Now;
-                                tmpTRn.Comments = "Discount on modifiers";
-                                tmpTRn.ModifierRuleID = buyQty[i].ModifierRuleID;
-                                tmpTRn.PosTabID = mSelectedPosTabID;
-                                tmpTRn.POSTerminalID = SdlCache.ActiveTerminal.TerminalNo;
-                                tmpTRn.IsPOSPrinted = true;
-                                tmpTRn.Quantity = 1;
+                                discountTran.ExpenseTypeID = 5;
+                                discountTran.DateEffective = DateTime.Now;
+                                discountTran.Comments = "Discount on modifiers";
+                                discountTran.ModifierRuleID = buyQty[i].ModifierRuleID;
+                                discountTran.PosTabID = mSelectedPosTabID;
+                                discountTran.POSTerminalID = SdlCache.ActiveTerminal.TerminalNo;
+                                discountTran.IsPOSPrinted = true;
+                                discountTran.Quantity = 1;
 
                                 // Rule 4 is a fixed discount of ReplaceValueY. Rule 5 is a
                                 // percentage of the product's own price. Example: price 80 and
                                 // Y=10 give an amount of -8. The discount is always stored as a
                                 // negative amount and carries no tax.
                                 if (buyQty[i].ModifierRuleID == 4)
-                                    tmpTRn.Amount = -1 * (Convert.ToDecimal(buyQty[i].ReplaceValueY));
+                                    discountTran.Amount = -1 * (Convert.ToDecimal(buyQty[i].ReplaceValueY));
                                 else
                                 {
-                                    decimal tmpPrice = getProductPrice(
+                                    decimal productPrice = getProductPrice(
                                         getRateType(prod.ProductID), prod.ProductID);
-                                    tmpTRn.Amount = -1 * tmpPrice *
+                                    discountTran.Amount = -1 * productPrice *
                                                     Convert.ToDecimal(buyQty[i].ReplaceValueY) / 100;
                                 }
-                                tmpTRn.Tax1 = 0m;
-                                tmpTRn.Tax1Perc = 0;
-                                int overwriteUserID = setChargedByUserID(ref tmpTRn);
-                                pTrans.Add(tmpTRn);
+                                discountTran.Tax1 = 0m;
+                                discountTran.Tax1Perc = 0;
+                                int overwriteUserID = setChargedByUserID(ref discountTran);
+                                pTrans.Add(discountTran);
                             }
                         }
                     }
