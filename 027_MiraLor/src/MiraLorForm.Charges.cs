@@ -555,7 +555,7 @@ namespace MiraLor
                             {
                                 BrameviaTransaction discountTran =
                                     SdlDB.DBServer.LoadTransaction(TransactionTypes.OtherExpense);
-                                discountTran.ExpenseTypeID = 5;
+                                discountTran.ExpenseTypeID = (int)ExpenseTypesIDs.POSDiscounts;
                                 discountTran.DateEffective = DateTime.Now;
                                 discountTran.Comments = "Discount on modifiers";
                                 discountTran.ModifierRuleID = buyQty[i].ModifierRuleID;
