@@ -39,15 +39,15 @@ namespace MiraLor
 
             for (int i = 0; i < pPOSRateRules.Count; i++)
             {
-                ListViewItem tmp = new ListViewItem(pPOSRateRules[i].Description);
+                ListViewItem item = new ListViewItem(pPOSRateRules[i].Description);
 
                 if (!string.IsNullOrEmpty(pPOSRateRules[i].Description) && pPOSRateRules[i].Description.Length > maxChars)
                     maxChars = pPOSRateRules[i].Description.Length;
 
                 // The tag holds ActiveRuleID, which OKButton_Click uses to map checked rows back
                 // to their rules.
-                tmp.Tag = pPOSRateRules[i].ActiveRuleID;
-                RateRuleListView.Items.Add(tmp);
+                item.Tag = pPOSRateRules[i].ActiveRuleID;
+                RateRuleListView.Items.Add(item);
             }
 
             // About 11 pixels per character is allowed at this font size. The list is fixed at 860
@@ -75,13 +75,13 @@ namespace MiraLor
 
             for (int i = 0; i < mModifierRules.Count; i++)
             {
-                ListViewItem tmp = new ListViewItem(mModifierRules[i].Description);
+                ListViewItem item = new ListViewItem(mModifierRules[i].Description);
 
                 if (!string.IsNullOrEmpty(mModifierRules[i].Description) && mModifierRules[i].Description.Length > maxChars)
                     maxChars = mModifierRules[i].Description.Length;
 
-                tmp.Tag = mModifierRules[i].ActiveRuleID;
-                RateRuleListView.Items.Add(tmp);
+                item.Tag = mModifierRules[i].ActiveRuleID;
+                RateRuleListView.Items.Add(item);
             }
 
             if (maxChars * 11 > RateRuleListView.Width - 5)
@@ -108,22 +108,22 @@ namespace MiraLor
                         // decides which kind of rule is returned.
                         if (mPOSRateRules != null && mPOSRateRules.Count > 0)
                         {
-                            List<SdlPOSRateRules> tmp = mPOSRateRules.Where(R => R.ActiveRuleID == (int)RateRuleListView.CheckedItems[i].Tag).ToList();
-                            if (tmp != null && tmp.Count > 0)
+                            List<SdlPOSRateRules> checkedRules = mPOSRateRules.Where(R => R.ActiveRuleID == (int)RateRuleListView.CheckedItems[i].Tag).ToList();
+                            if (checkedRules != null && checkedRules.Count > 0)
                             {
                                 // A Rate-type rule sets RateNameID instead of joining the list. If
                                 // several are checked, the last one wins.
-                                if (tmp[0].POSRateRuleID == (int)POSRateRuleList.Rate)
-                                    RateNameID = tmp[0].RateID;
+                                if (checkedRules[0].POSRateRuleID == (int)POSRateRuleList.Rate)
+                                    RateNameID = checkedRules[0].RateID;
                                 else
-                                    POSRateRules.Add(tmp[0]);
+                                    POSRateRules.Add(checkedRules[0]);
                             }
                         }
                         else if (mModifierRules != null && mModifierRules.Count > 0)
                         {
-                            List<SdlModifierRules> tmp = mModifierRules.Where(R => R.ActiveRuleID == (int)RateRuleListView.CheckedItems[i].Tag).ToList();
-                            if (tmp != null && tmp.Count > 0)
-                                ModifierRules.AddRange(tmp);
+                            List<SdlModifierRules> checkedRules = mModifierRules.Where(R => R.ActiveRuleID == (int)RateRuleListView.CheckedItems[i].Tag).ToList();
+                            if (checkedRules != null && checkedRules.Count > 0)
+                                ModifierRules.AddRange(checkedRules);
                         }
                     }
                     this.Close();

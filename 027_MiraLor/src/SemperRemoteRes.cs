@@ -120,8 +120,8 @@ namespace MiraLor
             {
                 ReservationDetails roomInfo = (ReservationDetails)pInHouseTablesTag;
                 POSRemoteResInHouseGuests tmpInHouse = inHouseGuests.FirstOrDefault(r => r.ReservationID == roomInfo.ReservationID);
-                SuhProductsOnReservation tmp = new SuhProductsOnReservation(tmpInHouse.Products);
-                tmp.ShowDialog();
+                SuhProductsOnReservation productsForm = new SuhProductsOnReservation(tmpInHouse.Products);
+                productsForm.ShowDialog();
 
                 return null;
             }

@@ -259,13 +259,13 @@ namespace MiraLor
                 textBoxAmount.Text = "0.00";
             else
             {
-                Decimal numA = new Decimal(0);
-                Decimal.TryParse(textBoxAmount.Text, out numA);
-                string strA = numA.ToString();
-                Decimal numB = new Decimal(0);
-                string strB = strA + pNumber;
-                Decimal.TryParse(strB, out numB);
-                textBoxAmount.Text = (numB * (new Decimal(10))).ToString("0.00");
+                Decimal currentAmount = new Decimal(0);
+                Decimal.TryParse(textBoxAmount.Text, out currentAmount);
+                string currentText = currentAmount.ToString();
+                Decimal enteredAmount = new Decimal(0);
+                string enteredText = currentText + pNumber;
+                Decimal.TryParse(enteredText, out enteredAmount);
+                textBoxAmount.Text = (enteredAmount * (new Decimal(10))).ToString("0.00");
             }
         }
         #endregion

@@ -494,10 +494,10 @@ namespace MiraLor
                                 case 0:
                                     if (!taxList[p].mIsActive) continue;
                                     trans.Tax1ID = taxList[p].mTaxID;
-                                    bool longStay1 = false; string taxLabel = trans.TaxLabel;
-                                    trans.Tax1 = SdlCache.CalculateTax(ref longStay1, trans.Amount, taxList[p].mTaxID, trans.ProductID, trans.DateEffective, trans.RateNameID, ref taxLabel, trans.Quantity);
+                                    bool isLongStay = false; string taxLabel = trans.TaxLabel;
+                                    trans.Tax1 = SdlCache.CalculateTax(ref isLongStay, trans.Amount, taxList[p].mTaxID, trans.ProductID, trans.DateEffective, trans.RateNameID, ref taxLabel, trans.Quantity);
                                     trans.Tax1Perc = taxList[p].mPercentage;
-                                    trans.IsLongStay = longStay1;
+                                    trans.IsLongStay = isLongStay;
                                     trans.TaxLabel = taxLabel;
                                     break;
                             }
@@ -720,9 +720,9 @@ namespace MiraLor
                 itemchecked = true;
 
                 decimal qty = Convert.ToDecimal(dr.Cells["Qty"].Value);
-                decimal prc = Convert.ToDecimal(dr.Cells["Unit"].Value);
+                decimal unitPrice = Convert.ToDecimal(dr.Cells["Unit"].Value);
 
-                total += (qty * prc);
+                total += (qty * unitPrice);
             }
 
             this.BalancePriceLabel.Text = total.ToString("0.00");

@@ -96,12 +96,12 @@ namespace MiraLor
             aKeypad.ShowDialog(this);
             if (!aKeypad.AddClicked)
                 return;
-            var aWaring = new ErrorAlertBox("Split Qty may not be bigger than Qty !", "Semper");
+            var aWarning = new ErrorAlertBox("Split Qty may not be bigger than Qty !", "Semper");
             // The keypad returns the entered quantity in Percentage. It must not exceed the row's
             // current Qty.
             if (aKeypad.Percentage > Convert.ToInt32(FromDataGridView.Rows[e.RowIndex].Cells[QtyFromHdr.Index].Value))
             {
-                aWaring.ShowDialog();
+                aWarning.ShowDialog();
                 return;
             }
             FromDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = aKeypad.Percentage;
