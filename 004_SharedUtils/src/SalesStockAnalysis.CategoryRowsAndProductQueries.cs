@@ -154,25 +154,25 @@ namespace SharedUtils
         {
             // Categories is a comma-joined list of up to five category names, built with FOR XML
             // PATH.
-            string text = "SELECT P.ProductID,(SELECT SdlProductTypes.Name + ', ' as [text()] FROM SdlProductTypes WHERE (SdlProductTypes.ProductTypeID = P.ProductTypeID OR SdlProductTypes.ProductTypeID = P.CategoryID2 OR SdlProductTypes.ProductTypeID = P.CategoryID3 OR SdlProductTypes.ProductTypeID = P.CategoryID4 OR SdlProductTypes.ProductTypeID = P.CategoryID5) for xml path('')) AS Categories";
+            string sql = "SELECT P.ProductID,(SELECT SdlProductTypes.Name + ', ' as [text()] FROM SdlProductTypes WHERE (SdlProductTypes.ProductTypeID = P.ProductTypeID OR SdlProductTypes.ProductTypeID = P.CategoryID2 OR SdlProductTypes.ProductTypeID = P.CategoryID3 OR SdlProductTypes.ProductTypeID = P.CategoryID4 OR SdlProductTypes.ProductTypeID = P.CategoryID5) for xml path('')) AS Categories";
             if (this.mDayEndAnalysisDetails.PreviousSalesReconID <= 0)
             {
-                text += ((this.mDayEndAnalysisDetails.FirstSalesReconID <= 1) ? ",0" : (",ISNULL((SELECT SUM(BalanceAvail) FROM SdlGoodsOnHand WHERE SdlGoodsOnHand.ProductID=(CAST(CASE WHEN P.IsSmallProduct=" + SdlDB.SQLBoolean(true) + " THEN P.MasterProductID ELSE P.ProductID END AS INT))),0)")) + " AS OpeningStock";
+                sql += ((this.mDayEndAnalysisDetails.FirstSalesReconID <= 1) ? ",0" : (",ISNULL((SELECT SUM(BalanceAvail) FROM SdlGoodsOnHand WHERE SdlGoodsOnHand.ProductID=(CAST(CASE WHEN P.IsSmallProduct=" + SdlDB.SQLBoolean(true) + " THEN P.MasterProductID ELSE P.ProductID END AS INT))),0)")) + " AS OpeningStock";
             }
             else
             {
-                text += ",ISNULL((SELECT SUM(SdClosingStock.UnitsAvailable) FROM SdClosingStock WHERE SdClosingStock.DayEndID=@PreviousSalesReconID AND SdClosingStock.ProductID=(CAST(CASE WHEN P.IsSmallProduct=" + SdlDB.SQLBoolean(true) + " THEN P.MasterProductID ELSE P.ProductID END AS INT))),0) AS OpeningStock";
+                sql += ",ISNULL((SELECT SUM(SdClosingStock.UnitsAvailable) FROM SdClosingStock WHERE SdClosingStock.DayEndID=@PreviousSalesReconID AND SdClosingStock.ProductID=(CAST(CASE WHEN P.IsSmallProduct=" + SdlDB.SQLBoolean(true) + " THEN P.MasterProductID ELSE P.ProductID END AS INT))),0) AS OpeningStock";
             }
             // Sales counts reversed transactions as negative. Goods-received orders whose number
             // starts with 'LORDALIA VARIANCE' are left out of purchases. IssuedStock is selected
             // twice; the second one is the issued cost total.
-            text = string.Concat(new object[] { text, ",ISNULL((SELECT SUM(SdClosingStock.UnitsAvailable) FROM SdClosingStock WHERE DayEndID = @LastSalesReconID AND SdClosingStock.ProductID = (CAST(CASE WHEN P.IsSmallProduct =", SdlDB.SQLBoolean(true), " THEN P.MasterProductID ELSE P.ProductID END AS INT))),0) AS ClosingStock,(SELECT SUM(SdlGoodsReceivedDetail.NumUnitsReceived - SdlGoodsReceivedDetail.NumUnitsReturned) FROM SdlGoodsReceivedDetail WHERE SdlGoodsReceivedDetail.ProductID = (CAST(CASE WHEN P.IsSmallProduct=", SdlDB.SQLBoolean(true), " THEN P.MasterProductID ELSE P.ProductID END AS INT)) AND SdlGoodsReceivedDetail.OrderNumber IN (SELECT SdlGoodsReceivedHeader.OrderNumber FROM SdlGoodsReceivedHeader WHERE SdlGoodsReceivedHeader.DateTimeReceived > @StartDate AND SdlGoodsReceivedHeader.DateTimeReceived <= @EndDate AND SdlGoodsReceivedHeader.OrderNumber NOT LIKE 'LORDALIA VARIANCE%')) AS PurchasedUnits,CAST(SUM(T.Quantity * (CASE WHEN T.Reversed_SalesReconID IS NOT NULL THEN -1 ELSE 1 END)) AS DECIMAL) AS Sales,CAST((SELECT SUM(T2.Quantity) FROM SdTransactions T2 WHERE T2.ProductID = T.ProductID AND T2.StockUpdated = ", SdlDB.SQLBoolean(false), " AND T2.SalesReconID >= @FirstSalesReconID AND T2.SalesReconID <= @LastSalesReconID AND T2.Cancel_TransactionID IS NULL AND T2.StorageAreaID IS NOT NULL) AS DECIMAL) AS NonStockSales,(SELECT SUM(SdlIssuedStock.Quantity) FROM SdlIssuedStock WHERE SdlIssuedStock.ProductID = P.ProductID AND SdlIssuedStock.DateIssued > @StartDate AND SdlIssuedStock.DateIssued <= @EndDate) AS IssuedStock,(SELECT SUM(STV.UnitsRecorded - STV.BalanceAvailable) FROM SdlStockTake STV WHERE STV.StockTakeDateTime > @StartDate AND STV.StockTakeDateTime <= @EndDate AND STV.ProductID = P.ProductID ) AS Variance,(SELECT ST.Reason + ', ' as [text()] FROM SdlStockTake ST WHERE ST.StockTakeDateTime > @StartDate AND ST.StockTakeDateTime <= @EndDate AND ST.ProductID = P.ProductID FOR XML PATH('')) AS VarianceReason,(SELECT AVG(STC.CostPrice) FROM SdlStockTake STC WHERE STC.StockTakeDateTime > @StartDate AND STC.StockTakeDateTime <= @EndDate AND STC.ProductID = P.ProductID) AS VarianceCostUnit,(SELECT AVG(CS.CostPrice) FROM SdClosingStock CS WHERE CS.ProductID = (CAST(CASE WHEN P.IsSmallProduct=", SdlDB.SQLBoolean(true), " THEN P.MasterProductID ELSE P.ProductID END AS INT)) AND (CS.DayEndID >= @FirstSalesReconID) AND (CS.DayEndID <= @LastSalesReconID)) AS AvgCostPriceUnit,(SUM(T.Amount) / SUM(T.Quantity)) AS AverageSellingPrice,CAST((CASE WHEN P.IsSmallProduct = ", SdlDB.SQLBoolean(true), " THEN ", SdlDB.SQLBoolean(true), " ELSE P.StockItem END) AS INT) AS IsStockItem,P.IsSmallProduct AS SmallerUnit,P.MasterProductID AS MaterProductID,P.SmallUnitProductID AS SmallUnitProductID,P.IsRecipe AS IsRecipe", pUpdatedStock ? ("," + SdlDB.SQLBoolean(true)) : ("," + SdlDB.SQLBoolean(false)), " AS StockUpdated,COUNT(T.CostPrice) AS CountTrans ,P.Name AS ProductName,(SELECT CAST(SUM(SLT.Quantity) AS DECIMAL) FROM SdTransactions SLT WHERE SLT.DateEffective > @StartDate AND SLT.DateEffective <= @EndDate AND SLT.PosTabID IS NOT NULL AND SLT.Cancel_TransactionID IS NOT NULL AND SLT.ProductID=P.ProductID AND SLT.TransactionID IN (SELECT SL.TransactionID FROM SdlStockLoss SL WHERE SLT.ProductID= SL.ProductID AND SLT.StorageAreaID= SL.StorageAreaID AND SLT.PosTabID= SL.PosTabID))  AS StockLoss,CAST(SUM(T.Amount * (CASE WHEN T.Reversed_SalesReconID IS NOT NULL THEN -1 ELSE 1 END)) AS DECIMAL) AS SalesAmount,(SELECT SUM(SdlIssuedStock.CostPrice * SdlIssuedStock.Quantity) FROM SdlIssuedStock WHERE SdlIssuedStock.ProductID = P.ProductID AND SdlIssuedStock.DateIssued > @StartDate AND SdlIssuedStock.DateIssued <= @EndDate) AS IssuedStock" });
+            sql = string.Concat(new object[] { sql, ",ISNULL((SELECT SUM(SdClosingStock.UnitsAvailable) FROM SdClosingStock WHERE DayEndID = @LastSalesReconID AND SdClosingStock.ProductID = (CAST(CASE WHEN P.IsSmallProduct =", SdlDB.SQLBoolean(true), " THEN P.MasterProductID ELSE P.ProductID END AS INT))),0) AS ClosingStock,(SELECT SUM(SdlGoodsReceivedDetail.NumUnitsReceived - SdlGoodsReceivedDetail.NumUnitsReturned) FROM SdlGoodsReceivedDetail WHERE SdlGoodsReceivedDetail.ProductID = (CAST(CASE WHEN P.IsSmallProduct=", SdlDB.SQLBoolean(true), " THEN P.MasterProductID ELSE P.ProductID END AS INT)) AND SdlGoodsReceivedDetail.OrderNumber IN (SELECT SdlGoodsReceivedHeader.OrderNumber FROM SdlGoodsReceivedHeader WHERE SdlGoodsReceivedHeader.DateTimeReceived > @StartDate AND SdlGoodsReceivedHeader.DateTimeReceived <= @EndDate AND SdlGoodsReceivedHeader.OrderNumber NOT LIKE 'LORDALIA VARIANCE%')) AS PurchasedUnits,CAST(SUM(T.Quantity * (CASE WHEN T.Reversed_SalesReconID IS NOT NULL THEN -1 ELSE 1 END)) AS DECIMAL) AS Sales,CAST((SELECT SUM(T2.Quantity) FROM SdTransactions T2 WHERE T2.ProductID = T.ProductID AND T2.StockUpdated = ", SdlDB.SQLBoolean(false), " AND T2.SalesReconID >= @FirstSalesReconID AND T2.SalesReconID <= @LastSalesReconID AND T2.Cancel_TransactionID IS NULL AND T2.StorageAreaID IS NOT NULL) AS DECIMAL) AS NonStockSales,(SELECT SUM(SdlIssuedStock.Quantity) FROM SdlIssuedStock WHERE SdlIssuedStock.ProductID = P.ProductID AND SdlIssuedStock.DateIssued > @StartDate AND SdlIssuedStock.DateIssued <= @EndDate) AS IssuedStock,(SELECT SUM(STV.UnitsRecorded - STV.BalanceAvailable) FROM SdlStockTake STV WHERE STV.StockTakeDateTime > @StartDate AND STV.StockTakeDateTime <= @EndDate AND STV.ProductID = P.ProductID ) AS Variance,(SELECT ST.Reason + ', ' as [text()] FROM SdlStockTake ST WHERE ST.StockTakeDateTime > @StartDate AND ST.StockTakeDateTime <= @EndDate AND ST.ProductID = P.ProductID FOR XML PATH('')) AS VarianceReason,(SELECT AVG(STC.CostPrice) FROM SdlStockTake STC WHERE STC.StockTakeDateTime > @StartDate AND STC.StockTakeDateTime <= @EndDate AND STC.ProductID = P.ProductID) AS VarianceCostUnit,(SELECT AVG(CS.CostPrice) FROM SdClosingStock CS WHERE CS.ProductID = (CAST(CASE WHEN P.IsSmallProduct=", SdlDB.SQLBoolean(true), " THEN P.MasterProductID ELSE P.ProductID END AS INT)) AND (CS.DayEndID >= @FirstSalesReconID) AND (CS.DayEndID <= @LastSalesReconID)) AS AvgCostPriceUnit,(SUM(T.Amount) / SUM(T.Quantity)) AS AverageSellingPrice,CAST((CASE WHEN P.IsSmallProduct = ", SdlDB.SQLBoolean(true), " THEN ", SdlDB.SQLBoolean(true), " ELSE P.StockItem END) AS INT) AS IsStockItem,P.IsSmallProduct AS SmallerUnit,P.MasterProductID AS MaterProductID,P.SmallUnitProductID AS SmallUnitProductID,P.IsRecipe AS IsRecipe", pUpdatedStock ? ("," + SdlDB.SQLBoolean(true)) : ("," + SdlDB.SQLBoolean(false)), " AS StockUpdated,COUNT(T.CostPrice) AS CountTrans ,P.Name AS ProductName,(SELECT CAST(SUM(SLT.Quantity) AS DECIMAL) FROM SdTransactions SLT WHERE SLT.DateEffective > @StartDate AND SLT.DateEffective <= @EndDate AND SLT.PosTabID IS NOT NULL AND SLT.Cancel_TransactionID IS NOT NULL AND SLT.ProductID=P.ProductID AND SLT.TransactionID IN (SELECT SL.TransactionID FROM SdlStockLoss SL WHERE SLT.ProductID= SL.ProductID AND SLT.StorageAreaID= SL.StorageAreaID AND SLT.PosTabID= SL.PosTabID))  AS StockLoss,CAST(SUM(T.Amount * (CASE WHEN T.Reversed_SalesReconID IS NOT NULL THEN -1 ELSE 1 END)) AS DECIMAL) AS SalesAmount,(SELECT SUM(SdlIssuedStock.CostPrice * SdlIssuedStock.Quantity) FROM SdlIssuedStock WHERE SdlIssuedStock.ProductID = P.ProductID AND SdlIssuedStock.DateIssued > @StartDate AND SdlIssuedStock.DateIssued <= @EndDate) AS IssuedStock" });
             // The LEFT JOIN keeps products with no sales in the range. The filter is limited to
             // non-recipe products with ID 1000 or above and category type 1. The stock-updated
             // filter treats minibar categories as always updated.
-            text = string.Concat(new object[]
+            sql = string.Concat(new object[]
 			{
-				text,
+				sql,
 				" FROM SdlProducts P LEFT JOIN SdTransactions T ON ((T.SalesReconID >= @FirstSalesReconID AND T.SalesReconID <= @LastSalesReconID) OR (T.Reversed_SalesReconID >= @FirstSalesReconID AND T.Reversed_SalesReconID <= @LastSalesReconID)) AND T.ProductID = P.ProductID AND T.ProductID IS NOT NULL AND T.StorageAreaID IS NOT NULL WHERE P.ProductID >= 1000 AND P.IsRecipe=",
 				SdlDB.SQLBoolean(false),
 				" AND (SELECT SdlProductTypes.ProductTypeType FROM SdlProductTypes WHERE SdlProductTypes.ProductTypeID = P.ProductTypeID) = ",
@@ -189,14 +189,14 @@ namespace SharedUtils
             // When a product is picked, the recipes that contain it are also included.
             if (this.getSelectedComboBoxItem(0) > 0)
             {
-                text += " AND ((P.ProductID=@ProductID) OR (P.ProductID IN (SELECT RPQ.RecipeID FROM SdlRecipeProductsQty RPQ WHERE RPQ.ProductID=@ProductID)))";
+                sql += " AND ((P.ProductID=@ProductID) OR (P.ProductID IN (SELECT RPQ.RecipeID FROM SdlRecipeProductsQty RPQ WHERE RPQ.ProductID=@ProductID)))";
             }
             if (this.checkBoxExcludeNonStock.Checked)
             {
-                text = text + " AND CAST((CASE WHEN P.IsSmallProduct = " + SdlDB.SQLBoolean(true) + " THEN " + SdlDB.SQLBoolean(true) + " ELSE P.StockItem END) AS INT)=" + SdlDB.SQLBoolean(true);
+                sql = sql + " AND CAST((CASE WHEN P.IsSmallProduct = " + SdlDB.SQLBoolean(true) + " THEN " + SdlDB.SQLBoolean(true) + " ELSE P.StockItem END) AS INT)=" + SdlDB.SQLBoolean(true);
             }
             // The GROUP BY must list every non-aggregated P column used in the SELECT.
-            return text + " GROUP BY P.Name,P.ProductID,P.IsSmallProduct,P.MasterProductID,P.SmallUnitProductID,P.ProductTypeID,P.CategoryID2,P.CategoryID3,P.CategoryID4,P.CategoryID5,T.ProductID,P.StockItem,P.IsRecipe ORDER BY P.IsRecipe DESC,IsStockItem DESC,StockUpdated DESC,Sales DESC,P.Name";
+            return sql + " GROUP BY P.Name,P.ProductID,P.IsSmallProduct,P.MasterProductID,P.SmallUnitProductID,P.ProductTypeID,P.CategoryID2,P.CategoryID3,P.CategoryID4,P.CategoryID5,T.ProductID,P.StockItem,P.IsRecipe ORDER BY P.IsRecipe DESC,IsStockItem DESC,StockUpdated DESC,Sales DESC,P.Name";
         }
         private string getByProductRecipesSQL(bool pUpdatedStock)
         {
@@ -204,14 +204,14 @@ namespace SharedUtils
             // report zero sales and cost, and report their stock loss instead. Transactions linked
             // to stock-loss records in the date range are joined even when they fall outside the
             // day-end range.
-            string text = "SELECT P.ProductID,(SELECT SdlProductTypes.Name + ', ' as [text()] FROM SdlProductTypes WHERE (SdlProductTypes.ProductTypeID = P.ProductTypeID OR SdlProductTypes.ProductTypeID = P.CategoryID2 OR SdlProductTypes.ProductTypeID = P.CategoryID3 OR SdlProductTypes.ProductTypeID = P.CategoryID4 OR SdlProductTypes.ProductTypeID = P.CategoryID5) for xml path('')) AS Categories,(CASE WHEN T.Cancel_TransactionID IS NULL THEN CAST(T.Quantity * (CASE WHEN T.Reversed_SalesReconID IS NOT NULL THEN -1 ELSE 1 END) AS DECIMAL) ELSE 0 END) AS Sales,(CASE WHEN T.Cancel_TransactionID IS NULL THEN CAST((SELECT SUM(T2.Quantity) FROM SdTransactions T2 WHERE T2.ProductID = T.ProductID AND T2.StockUpdated = 0 AND T2.SalesReconID >= @FirstSalesReconID AND T2.SalesReconID <= @LastSalesReconID AND T2.Cancel_TransactionID IS NULL AND T2.StorageAreaID IS NOT NULL) AS DECIMAL) ELSE 0 END) AS NonStockSales ,(CASE WHEN T.Cancel_TransactionID IS NULL THEN T.CostPrice ELSE 0 END) AS AvgCostPriceUnit,(CASE WHEN T.Cancel_TransactionID IS NULL THEN (T.Amount / T.Quantity) ELSE 0 END) AS SellingPrice,(CASE WHEN (SELECT PT.IsMiniBar FROM SdlProductTypes PT WHERE PT.ProductTypeID = T.CategoryID) = " + SdlDB.SQLBoolean(true) + " THEN " + SdlDB.SQLBoolean(true) + " ELSE ISNULL(T.StockUpdated, " + SdlDB.SQLBoolean(false) + ") END) AS StockUpdated,P.Name AS ProductName,(CASE WHEN T.Cancel_TransactionID IS NULL THEN 0 ELSE (SELECT CAST(SUM(SLT.Quantity)/COUNT(SLT.Quantity) AS DECIMAL) FROM SdTransactions SLT WHERE SLT.DateEffective > @StartDate AND SLT.DateEffective <= @EndDate AND SLT.PosTabID IS NOT NULL AND SLT.Cancel_TransactionID IS NOT NULL AND SLT.ProductID=P.ProductID AND SLT.TransactionID IN (SELECT SL.TransactionID FROM SdlStockLoss SL WHERE SLT.ProductID= SL.ProductID AND SLT.StorageAreaID= SL.StorageAreaID AND SLT.PosTabID= SL.PosTabID)) END) AS StockLoss,T.DateCreated,T.TransactionID,T.StorageAreaID,CAST(SUM(T.Amount * (CASE WHEN T.Reversed_SalesReconID IS NOT NULL THEN -1 ELSE 1 END)) AS DECIMAL) AS SalesAmount FROM SdlProducts P INNER JOIN SdTransactions T ON (  ((T.SalesReconID >= @FirstSalesReconID AND T.SalesReconID <= @LastSalesReconID) OR(T.Reversed_SalesReconID >= @FirstSalesReconID AND T.Reversed_SalesReconID <= @LastSalesReconID)) OR (T.TransactionID IN(SELECT SL.TransactionID FROM SdlStockLoss SL WHERE SL.StorageAreaID = T.StorageAreaID AND SL.ProductID = T.ProductID AND SL.DateCreated >= @StartDate AND SL.DateCreated <= @EndDate)) ) AND T.ProductID = P.ProductID AND T.ProductID IS NOT NULL AND T.StorageAreaID IS NOT NULL WHERE P.ProductID >= 1000 AND P.IsRecipe=" + SdlDB.SQLBoolean(true) + " AND (SELECT SdlProductTypes.ProductTypeType FROM SdlProductTypes WHERE SdlProductTypes.ProductTypeID = P.ProductTypeID) = " + 1 + " AND (CASE WHEN T.Cancel_TransactionID IS NULL THEN (CASE WHEN (SELECT PT.IsMiniBar FROM SdlProductTypes PT WHERE PT.ProductTypeID = T.CategoryID) = " + SdlDB.SQLBoolean(true) + " THEN " + SdlDB.SQLBoolean(true) + " ELSE ISNULL(T.StockUpdated, " + SdlDB.SQLBoolean(false) + ") END) ELSE " + SdlDB.SQLBoolean(false) + " END)=" + (pUpdatedStock ? SdlDB.SQLBoolean(true) : SdlDB.SQLBoolean(false));
+            string sql = "SELECT P.ProductID,(SELECT SdlProductTypes.Name + ', ' as [text()] FROM SdlProductTypes WHERE (SdlProductTypes.ProductTypeID = P.ProductTypeID OR SdlProductTypes.ProductTypeID = P.CategoryID2 OR SdlProductTypes.ProductTypeID = P.CategoryID3 OR SdlProductTypes.ProductTypeID = P.CategoryID4 OR SdlProductTypes.ProductTypeID = P.CategoryID5) for xml path('')) AS Categories,(CASE WHEN T.Cancel_TransactionID IS NULL THEN CAST(T.Quantity * (CASE WHEN T.Reversed_SalesReconID IS NOT NULL THEN -1 ELSE 1 END) AS DECIMAL) ELSE 0 END) AS Sales,(CASE WHEN T.Cancel_TransactionID IS NULL THEN CAST((SELECT SUM(T2.Quantity) FROM SdTransactions T2 WHERE T2.ProductID = T.ProductID AND T2.StockUpdated = 0 AND T2.SalesReconID >= @FirstSalesReconID AND T2.SalesReconID <= @LastSalesReconID AND T2.Cancel_TransactionID IS NULL AND T2.StorageAreaID IS NOT NULL) AS DECIMAL) ELSE 0 END) AS NonStockSales ,(CASE WHEN T.Cancel_TransactionID IS NULL THEN T.CostPrice ELSE 0 END) AS AvgCostPriceUnit,(CASE WHEN T.Cancel_TransactionID IS NULL THEN (T.Amount / T.Quantity) ELSE 0 END) AS SellingPrice,(CASE WHEN (SELECT PT.IsMiniBar FROM SdlProductTypes PT WHERE PT.ProductTypeID = T.CategoryID) = " + SdlDB.SQLBoolean(true) + " THEN " + SdlDB.SQLBoolean(true) + " ELSE ISNULL(T.StockUpdated, " + SdlDB.SQLBoolean(false) + ") END) AS StockUpdated,P.Name AS ProductName,(CASE WHEN T.Cancel_TransactionID IS NULL THEN 0 ELSE (SELECT CAST(SUM(SLT.Quantity)/COUNT(SLT.Quantity) AS DECIMAL) FROM SdTransactions SLT WHERE SLT.DateEffective > @StartDate AND SLT.DateEffective <= @EndDate AND SLT.PosTabID IS NOT NULL AND SLT.Cancel_TransactionID IS NOT NULL AND SLT.ProductID=P.ProductID AND SLT.TransactionID IN (SELECT SL.TransactionID FROM SdlStockLoss SL WHERE SLT.ProductID= SL.ProductID AND SLT.StorageAreaID= SL.StorageAreaID AND SLT.PosTabID= SL.PosTabID)) END) AS StockLoss,T.DateCreated,T.TransactionID,T.StorageAreaID,CAST(SUM(T.Amount * (CASE WHEN T.Reversed_SalesReconID IS NOT NULL THEN -1 ELSE 1 END)) AS DECIMAL) AS SalesAmount FROM SdlProducts P INNER JOIN SdTransactions T ON (  ((T.SalesReconID >= @FirstSalesReconID AND T.SalesReconID <= @LastSalesReconID) OR(T.Reversed_SalesReconID >= @FirstSalesReconID AND T.Reversed_SalesReconID <= @LastSalesReconID)) OR (T.TransactionID IN(SELECT SL.TransactionID FROM SdlStockLoss SL WHERE SL.StorageAreaID = T.StorageAreaID AND SL.ProductID = T.ProductID AND SL.DateCreated >= @StartDate AND SL.DateCreated <= @EndDate)) ) AND T.ProductID = P.ProductID AND T.ProductID IS NOT NULL AND T.StorageAreaID IS NOT NULL WHERE P.ProductID >= 1000 AND P.IsRecipe=" + SdlDB.SQLBoolean(true) + " AND (SELECT SdlProductTypes.ProductTypeType FROM SdlProductTypes WHERE SdlProductTypes.ProductTypeID = P.ProductTypeID) = " + 1 + " AND (CASE WHEN T.Cancel_TransactionID IS NULL THEN (CASE WHEN (SELECT PT.IsMiniBar FROM SdlProductTypes PT WHERE PT.ProductTypeID = T.CategoryID) = " + SdlDB.SQLBoolean(true) + " THEN " + SdlDB.SQLBoolean(true) + " ELSE ISNULL(T.StockUpdated, " + SdlDB.SQLBoolean(false) + ") END) ELSE " + SdlDB.SQLBoolean(false) + " END)=" + (pUpdatedStock ? SdlDB.SQLBoolean(true) : SdlDB.SQLBoolean(false));
             if (this.getSelectedComboBoxItem(0) > 0)
             {
-                text += " AND ((P.ProductID=@ProductID) OR (P.ProductID IN (SELECT RPQ.RecipeID FROM SdlRecipeProductsQty RPQ WHERE RPQ.ProductID=@ProductID)))";
+                sql += " AND ((P.ProductID=@ProductID) OR (P.ProductID IN (SELECT RPQ.RecipeID FROM SdlRecipeProductsQty RPQ WHERE RPQ.ProductID=@ProductID)))";
             }
             // Grouping by transaction fields keeps each sale as its own row, so the ingredients
             // can be dated per sale.
-            return text + " GROUP BY P.Name,P.ProductID,T.ProductID,T.CategoryID,T.StockUpdated,P.ProductTypeID,P.CategoryID2,P.CategoryID3,P.CategoryID4,P.CategoryID5,T.Quantity,T.Amount,T.Reversed_SalesReconID,T.DateCreated,T.CostPrice,T.TransactionID,T.StorageAreaID,T.Cancel_TransactionID ORDER BY StockUpdated DESC,Sales DESC,P.Name";
+            return sql + " GROUP BY P.Name,P.ProductID,T.ProductID,T.CategoryID,T.StockUpdated,P.ProductTypeID,P.CategoryID2,P.CategoryID3,P.CategoryID4,P.CategoryID5,T.Quantity,T.Amount,T.Reversed_SalesReconID,T.DateCreated,T.CostPrice,T.TransactionID,T.StorageAreaID,T.Cancel_TransactionID ORDER BY StockUpdated DESC,Sales DESC,P.Name";
         }
         /// <summary>
         /// Adds the ingredients used by sold recipes to the product rows. Each recipe row is
@@ -230,47 +230,47 @@ namespace SharedUtils
                 RecipeStruct recipeStruct = SdlDB.DBServer.LoadRecipe(Convert.ToInt32(dataRow[0]), Convert.ToDateTime(dataRow[9]));
                 if (recipeStruct.Products.Count > 0)
                 {
-                    foreach (RecipeProductDetails current in recipeStruct.Products)
+                    foreach (RecipeProductDetails ingredient in recipeStruct.Products)
                     {
-                        bool flag = false;
+                        bool foundRow = false;
                         for (int j = 0; j < pDataTableProducts.Rows.Count; j++)
                         {
                             SalesStockAnalysis.StockCloseByPoductStruct stockCloseByPoductStruct = this.mapToByProductStruct(pDataTableProducts.Rows[j]);
-                            if (stockCloseByPoductStruct.ProductID == current.ProductId)
+                            if (stockCloseByPoductStruct.ProductID == ingredient.ProductId)
                             {
                                 // Ingredient units sold are recipe units per serving times recipe
                                 // quantity. For example 0.5 units per serving and 4 servings sold
                                 // add 2 to Sales. The recipe quantity is already negated for
                                 // reversed transactions.
                                 decimal previousSales = stockCloseByPoductStruct.Sales;
-                                stockCloseByPoductStruct.Sales += current.Units * SdlDB.SQLGetDecimal(dataRow[2]);
+                                stockCloseByPoductStruct.Sales += ingredient.Units * SdlDB.SQLGetDecimal(dataRow[2]);
                                 // The recipe transaction's ID and storage area are used to find
                                 // this ingredient's cost within that sale, not the product's
                                 // general cost.
-                                object[] array = this.getRecipeProductCostSellingPrice(SdlDB.SQLGetId(dataRow[10]), current.ProductId, stockCloseByPoductStruct.Sales, SdlDB.SQLGetId(dataRow[11]));
-                                // The cost from array[0] is added to the row's cost so far (its
+                                object[] costSellingPrice = this.getRecipeProductCostSellingPrice(SdlDB.SQLGetId(dataRow[10]), ingredient.ProductId, stockCloseByPoductStruct.Sales, SdlDB.SQLGetId(dataRow[11]));
+                                // The cost from costSellingPrice[0] is added to the row's cost so far (its
                                 // per-unit CostPrice times the previous Sales). It is then divided
                                 // by the new Sales total, so the row ends up holding a cost per unit.
-                                stockCloseByPoductStruct.CostPrice = (previousSales > 0m ? stockCloseByPoductStruct.CostPrice * previousSales : stockCloseByPoductStruct.CostPrice) + Convert.ToDecimal(array[0]);
-                                decimal d = Convert.ToDecimal(stockCloseByPoductStruct.Sales);
+                                stockCloseByPoductStruct.CostPrice = (previousSales > 0m ? stockCloseByPoductStruct.CostPrice * previousSales : stockCloseByPoductStruct.CostPrice) + Convert.ToDecimal(costSellingPrice[0]);
+                                decimal sales = Convert.ToDecimal(stockCloseByPoductStruct.Sales);
                                 // A zero or negative Sales total, for example after reversals,
                                 // leaves the summed cost undivided so there is no division by
                                 // zero.
-                                if (d > 0m)
+                                if (sales > 0m)
                                 {
-                                    stockCloseByPoductStruct.CostPrice = stockCloseByPoductStruct.CostPrice / d;
+                                    stockCloseByPoductStruct.CostPrice = stockCloseByPoductStruct.CostPrice / sales;
                                 }
                                 // Ingredient rows get a selling price of zero, because the sale
                                 // price belongs to the recipe and not to its ingredients.
                                 stockCloseByPoductStruct.AverageSellingPrice = 0m;
                                 // Stock loss is scaled by recipe units the same way as sales.
-                                stockCloseByPoductStruct.StockLoss += current.Units * SdlDB.SQLGetDecimal(dataRow[8]);
-                                object[] array2 = this.mapToByProductDataRow(stockCloseByPoductStruct);
+                                stockCloseByPoductStruct.StockLoss += ingredient.Units * SdlDB.SQLGetDecimal(dataRow[8]);
+                                object[] rowValues = this.mapToByProductDataRow(stockCloseByPoductStruct);
                                 // The row is re-mapped from the struct and written back in place.
                                 // This keeps the DataTable in step with mapToByProductStruct's
                                 // column layout.
-                                pDataTableProducts.Rows[j].ItemArray = array2;
-                                flag = true;
+                                pDataTableProducts.Rows[j].ItemArray = rowValues;
+                                foundRow = true;
                                 // Only the first product row with this ID gets the ingredient's
                                 // figures.
                                 break;
@@ -278,30 +278,30 @@ namespace SharedUtils
                         }
                         // An ingredient that had no direct sale in the range has no product row
                         // yet, so a new row is built for it from the recipe transaction.
-                        if (!flag)
+                        if (!foundRow)
                         {
                             SalesStockAnalysis.ProductDetails ProductDetails = new SalesStockAnalysis.ProductDetails
                             {
-                                ProductID = current.ProductId,
+                                ProductID = ingredient.ProductId,
                                 TransactionID = SdlDB.SQLGetId(dataRow[10])
                             };
                             SalesStockAnalysis.StockCloseByPoductStruct stockCloseByPoductStruct = this.createByProductProduct(ProductDetails, pParams);
-                            stockCloseByPoductStruct.ProductName = SdlCache.GetProductName(current.ProductId);
+                            stockCloseByPoductStruct.ProductName = SdlCache.GetProductName(ingredient.ProductId);
                             // The new row takes its stock flags from the recipe transaction's
                             // StockUpdated column. It does not use the product's own stock-item
                             // setting.
                             stockCloseByPoductStruct.StockUpdated = (stockCloseByPoductStruct.IsStockItem = SdlDB.SQLGetBoolean(dataRow[6]));
-                            stockCloseByPoductStruct.Sales += current.Units * SdlDB.SQLGetDecimal(dataRow[2]);
+                            stockCloseByPoductStruct.Sales += ingredient.Units * SdlDB.SQLGetDecimal(dataRow[2]);
                             // When the per-transaction query finds no positive cost, the product's
                             // current cost for that quantity and storage area is used instead.
                             if (stockCloseByPoductStruct.CostPrice <= 0m)
                             {
-                                stockCloseByPoductStruct.CostPrice = SdlDB.DBServer.GetProductCurrentCostPrice(SdlCache.GetProduct(current.ProductId), stockCloseByPoductStruct.Sales, SdlDB.SQLGetId(dataRow[11]));
+                                stockCloseByPoductStruct.CostPrice = SdlDB.DBServer.GetProductCurrentCostPrice(SdlCache.GetProduct(ingredient.ProductId), stockCloseByPoductStruct.Sales, SdlDB.SQLGetId(dataRow[11]));
                             }
                             stockCloseByPoductStruct.AverageSellingPrice = 0m;
-                            stockCloseByPoductStruct.StockLoss += current.Units * SdlDB.SQLGetDecimal(dataRow[8]);
-                            object[] array2 = this.mapToByProductDataRow(stockCloseByPoductStruct);
-                            pDataTableProducts.Rows.Add(array2);
+                            stockCloseByPoductStruct.StockLoss += ingredient.Units * SdlDB.SQLGetDecimal(dataRow[8]);
+                            object[] rowValues = this.mapToByProductDataRow(stockCloseByPoductStruct);
+                            pDataTableProducts.Rows.Add(rowValues);
                         }
                     }
                     // Changes are accepted after each recipe, so later recipes see rows that were

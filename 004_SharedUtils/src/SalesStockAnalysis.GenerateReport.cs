@@ -722,7 +722,7 @@ namespace SharedUtils
                     break;
 
                 case reportType.SalesCategory:
-                    DataSet dataSet2;
+                    DataSet byCategoryDataSet;
                     DataTable bySalesCategory = new DataTable();
 
                     mExcelView = new ClosedXML("Sales & Stock Analysis - By Sales Category");
@@ -788,11 +788,11 @@ namespace SharedUtils
                     // pairs with 3. The rows of the second set are appended without any merging,
                     // so a product can appear more than once.
                     sql = getByCategorySQL(true) + " " + getByCategorySQL(false) + " " + getByCategoryRecipesSQL(true) + " " + getByCategoryRecipesSQL(false);
-                    dataSet2 = SdlDB.DBServer.GetDataSet2(sql, dbParamList);
-                    if (dataSet2 != null && dataSet2.Tables.Count > 0)
+                    byCategoryDataSet = SdlDB.DBServer.GetDataSet2(sql, dbParamList);
+                    if (byCategoryDataSet != null && byCategoryDataSet.Tables.Count > 0)
                     {
-                        bySalesCategory = mergeByCategoryRecipesToProducts(setSmallerUnitCostPrices(dataSet2.Tables[0]), dataSet2.Tables[2], dbParamList);
-                        DataTable bySalesCategoryStorage = mergeByCategoryRecipesToProducts(setSmallerUnitCostPrices(dataSet2.Tables[1]), dataSet2.Tables[3], dbParamList);
+                        bySalesCategory = mergeByCategoryRecipesToProducts(setSmallerUnitCostPrices(byCategoryDataSet.Tables[0]), byCategoryDataSet.Tables[2], dbParamList);
+                        DataTable bySalesCategoryStorage = mergeByCategoryRecipesToProducts(setSmallerUnitCostPrices(byCategoryDataSet.Tables[1]), byCategoryDataSet.Tables[3], dbParamList);
                         for (int r = 0; r < bySalesCategoryStorage.Rows.Count; r++)
                         {
                             bySalesCategory.Rows.Add(bySalesCategoryStorage.Rows[r].ItemArray);
@@ -843,10 +843,10 @@ namespace SharedUtils
                         }
                     }
 
-                    DataTable dataTable1 = bySalesCategory.Clone();
-                    dataTable1.Rows.Clear();
-                    foreach (DataRow row in rows) dataTable1.Rows.Add(row.ItemArray);
-                    DataView defaultView = dataTable1.DefaultView;
+                    DataTable sortedByCategory = bySalesCategory.Clone();
+                    sortedByCategory.Rows.Clear();
+                    foreach (DataRow row in rows) sortedByCategory.Rows.Add(row.ItemArray);
+                    DataView defaultView = sortedByCategory.DefaultView;
                     // Recipes come first, then deducted before not-deducted rows, then category
                     // (and optionally sub-category) and product name. The section and category
                     // header logic below depends on this order.
@@ -854,10 +854,10 @@ namespace SharedUtils
                         defaultView.Sort = "IsRecipe DESC, StockUpdated DESC, CategoryID, SubCategory, ProductName, ProductID";
                     else
                         defaultView.Sort = "IsRecipe DESC, StockUpdated DESC, CategoryID, ProductName, ProductID";
-                    dataTable1 = defaultView.ToTable();
+                    sortedByCategory = defaultView.ToTable();
                     rows.Clear();
 
-                    foreach (DataRow row in dataTable1.Rows)
+                    foreach (DataRow row in sortedByCategory.Rows)
                     {
                         // Rows are dropped when the values in columns 5 and 21 are both zero or
                         // less. The positions must match the category query's column order.
@@ -992,16 +992,16 @@ namespace SharedUtils
 
                         // Sales of the same product booked under other categories, taken from the
                         // sorted table so the figure sits next to this category's sales.
-                        var unitQty2 = getSalesInOtherCategories(dataTable1, product.ProductID, product1.CategoryID);
+                        var otherCategorySales = getSalesInOtherCategories(sortedByCategory, product.ProductID, product1.CategoryID);
                         unitQtyWhole = 0.00M;
                         unitQtyProduct = null;
-                        if (unitQty2 >= product.SalesQuantity)
+                        if (otherCategorySales >= product.SalesQuantity)
                         {
-                            SdlCache.doStockProductFractionUnits(product, ref unitQty2, ref unitQtyWhole, ref unitQtyProduct);
+                            SdlCache.doStockProductFractionUnits(product, ref otherCategorySales, ref unitQtyWhole, ref unitQtyProduct);
                         }
                         if (inclSales)
                         {
-                            mExcelView.setCellValue(xlH, xlY++, unitQty2.ToString("0.####") + measurementType);
+                            mExcelView.setCellValue(xlH, xlY++, otherCategorySales.ToString("0.####") + measurementType);
                         }
 
                         unitQty = product1.IssuedStock;

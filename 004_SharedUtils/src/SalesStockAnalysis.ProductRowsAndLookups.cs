@@ -105,9 +105,9 @@ namespace SharedUtils
             lProduct = pDatatable.AsEnumerable().Where(row => row.Field<int>("ProductID") == pProductID && row.Field<int>("CategoryID") != pNotInCategoryID).ToList();
             if (lProduct != null)
             {
-                foreach (DataRow iteratorVariable0 in lProduct)
+                foreach (DataRow productRow in lProduct)
                 {
-                    lResult = lResult + Convert.ToDecimal(iteratorVariable0["Sales"]);
+                    lResult = lResult + Convert.ToDecimal(productRow["Sales"]);
                 }
             }
 
