@@ -116,12 +116,12 @@ namespace SharedUtils
 
                     // The date controls move 20 px left and become 20 px wider, to fit the longer
                     // date-and-time format.
-                    int num4 = StartDatePicker.Location.X - 20;
-                    StartDatePicker.Location = new System.Drawing.Point(num4, StartDatePicker.Location.Y);
-                    EndDatePicker.Location = new System.Drawing.Point(num4, EndDatePicker.Location.Y);
-                    num4 = StartDateLabel.Location.X - 20;
-                    StartDateLabel.Location = new System.Drawing.Point(num4, StartDateLabel.Location.Y);
-                    EndDateLabel.Location = new System.Drawing.Point(num4, EndDateLabel.Location.Y);
+                    int grossProfitDateX = StartDatePicker.Location.X - 20;
+                    StartDatePicker.Location = new System.Drawing.Point(grossProfitDateX, StartDatePicker.Location.Y);
+                    EndDatePicker.Location = new System.Drawing.Point(grossProfitDateX, EndDatePicker.Location.Y);
+                    grossProfitDateX = StartDateLabel.Location.X - 20;
+                    StartDateLabel.Location = new System.Drawing.Point(grossProfitDateX, StartDateLabel.Location.Y);
+                    EndDateLabel.Location = new System.Drawing.Point(grossProfitDateX, EndDateLabel.Location.Y);
                     StartDatePicker.CustomFormat = "dd MMMM yyyy HH:mm";
                     EndDatePicker.CustomFormat = "dd MMMM yyyy HH:mm";
                     EndDatePicker.Width = StartDatePicker.Width = StartDatePicker.Width + 20;
@@ -233,12 +233,12 @@ namespace SharedUtils
                         base.Height = 325;
                         base.Width = 301;
 
-                        int num5 = StartDatePicker.Location.X - 20;
-                        StartDatePicker.Location = new System.Drawing.Point(num5, StartDatePicker.Location.Y);
-                        EndDatePicker.Location = new System.Drawing.Point(num5, EndDatePicker.Location.Y);
-                        num5 = StartDateLabel.Location.X - 20;
-                        StartDateLabel.Location = new System.Drawing.Point(num5, StartDateLabel.Location.Y);
-                        EndDateLabel.Location = new System.Drawing.Point(num5, EndDateLabel.Location.Y);
+                        int incomeAnalysisDateX = StartDatePicker.Location.X - 20;
+                        StartDatePicker.Location = new System.Drawing.Point(incomeAnalysisDateX, StartDatePicker.Location.Y);
+                        EndDatePicker.Location = new System.Drawing.Point(incomeAnalysisDateX, EndDatePicker.Location.Y);
+                        incomeAnalysisDateX = StartDateLabel.Location.X - 20;
+                        StartDateLabel.Location = new System.Drawing.Point(incomeAnalysisDateX, StartDateLabel.Location.Y);
+                        EndDateLabel.Location = new System.Drawing.Point(incomeAnalysisDateX, EndDateLabel.Location.Y);
                         StartDatePicker.CustomFormat = "dd MMMM yyyy HH:mm";
                         EndDatePicker.CustomFormat = "dd MMMM yyyy HH:mm";
                         EndDatePicker.Width = StartDatePicker.Width = StartDatePicker.Width + 20;
@@ -266,12 +266,12 @@ namespace SharedUtils
                         base.Height = 220;
                         base.Width = 301;
 
-                        int width3 = StartDatePicker.Location.X - 20;
-                        StartDatePicker.Location = new System.Drawing.Point(width3, StartDatePicker.Location.Y);
-                        EndDatePicker.Location = new System.Drawing.Point(width3, EndDatePicker.Location.Y);
-                        width3 = StartDateLabel.Location.X - 20;
-                        StartDateLabel.Location = new System.Drawing.Point(width3, StartDateLabel.Location.Y);
-                        EndDateLabel.Location = new System.Drawing.Point(width3, EndDateLabel.Location.Y);
+                        int incomeByCategoryDateX = StartDatePicker.Location.X - 20;
+                        StartDatePicker.Location = new System.Drawing.Point(incomeByCategoryDateX, StartDatePicker.Location.Y);
+                        EndDatePicker.Location = new System.Drawing.Point(incomeByCategoryDateX, EndDatePicker.Location.Y);
+                        incomeByCategoryDateX = StartDateLabel.Location.X - 20;
+                        StartDateLabel.Location = new System.Drawing.Point(incomeByCategoryDateX, StartDateLabel.Location.Y);
+                        EndDateLabel.Location = new System.Drawing.Point(incomeByCategoryDateX, EndDateLabel.Location.Y);
                         StartDatePicker.CustomFormat = "dd MMMM yyyy HH:mm";
                         EndDatePicker.CustomFormat = "dd MMMM yyyy HH:mm";
                         EndDatePicker.Width = StartDatePicker.Width = StartDatePicker.Width + 20;
@@ -453,12 +453,12 @@ namespace SharedUtils
                     base.Width = 301;
                     StartDateLabel.Text = "Start Date :";
                     EndDateLabel.Text = "End Date :";
-                    int num6 = StartDatePicker.Location.X - 30;
-                    StartDatePicker.Location = new System.Drawing.Point(num6, StartDatePicker.Location.Y);
-                    EndDatePicker.Location = new System.Drawing.Point(num6, EndDatePicker.Location.Y);
-                    num6 = StartDateLabel.Location.X - 30;
-                    StartDateLabel.Location = new System.Drawing.Point(num6, StartDateLabel.Location.Y);
-                    EndDateLabel.Location = new System.Drawing.Point(num6, EndDateLabel.Location.Y);
+                    int promotionalLossDateX = StartDatePicker.Location.X - 30;
+                    StartDatePicker.Location = new System.Drawing.Point(promotionalLossDateX, StartDatePicker.Location.Y);
+                    EndDatePicker.Location = new System.Drawing.Point(promotionalLossDateX, EndDatePicker.Location.Y);
+                    promotionalLossDateX = StartDateLabel.Location.X - 30;
+                    StartDateLabel.Location = new System.Drawing.Point(promotionalLossDateX, StartDateLabel.Location.Y);
+                    EndDateLabel.Location = new System.Drawing.Point(promotionalLossDateX, EndDateLabel.Location.Y);
                     StartDatePicker.CustomFormat = "dd MMMM yyyy HH:mm:ss";
                     EndDatePicker.CustomFormat = "dd MMMM yyyy HH:mm:ss";
                     // This type shifts and widens by 30 px rather than 20, for the format that
