@@ -1081,14 +1081,14 @@ namespace SharedUtils
 						row ++;
 					}
 
-					ListViewItem lvi1 = new ListViewItem("Expenses",row);
-					lvi1.SubItems.Add("Total Gratuities");
-					lvi1.SubItems.Add("");
-					lvi1.SubItems.Add(total.ToString("0.00").Trim());
+					ListViewItem gratuitiesTotalItem = new ListViewItem("Expenses",row);
+					gratuitiesTotalItem.SubItems.Add("Total Gratuities");
+					gratuitiesTotalItem.SubItems.Add("");
+					gratuitiesTotalItem.SubItems.Add(total.ToString("0.00").Trim());
 
-					lvi1.ForeColor = System.Drawing.Color.White;
-					lvi1.BackColor = System.Drawing.Color.Orange;
-					transactionList.Add(lvi1);
+					gratuitiesTotalItem.ForeColor = System.Drawing.Color.White;
+					gratuitiesTotalItem.BackColor = System.Drawing.Color.Orange;
+					transactionList.Add(gratuitiesTotalItem);
 					row ++;
 				}
 				else
@@ -1174,14 +1174,14 @@ namespace SharedUtils
 						row ++;
 					}
 
-					ListViewItem lvi0 = new ListViewItem("Sales",row);
-					lvi0.SubItems.Add("Total Sales Made");
-					lvi0.SubItems.Add("");
-					lvi0.SubItems.Add(totalP.ToString("0.00").Trim());
+					ListViewItem salesTotalItem = new ListViewItem("Sales",row);
+					salesTotalItem.SubItems.Add("Total Sales Made");
+					salesTotalItem.SubItems.Add("");
+					salesTotalItem.SubItems.Add(totalP.ToString("0.00").Trim());
 
-					lvi0.ForeColor = System.Drawing.Color.White;
-					lvi0.BackColor = System.Drawing.Color.Green;
-					transactionList.Add(lvi0);
+					salesTotalItem.ForeColor = System.Drawing.Color.White;
+					salesTotalItem.BackColor = System.Drawing.Color.Green;
+					transactionList.Add(salesTotalItem);
 					row ++;
 
 
@@ -1218,14 +1218,14 @@ namespace SharedUtils
 						row ++;
 					}
 
-					ListViewItem lvi1 = new ListViewItem("Expenses",row);
-					lvi1.SubItems.Add("Total Expenses Made");
-					lvi1.SubItems.Add("");
-					lvi1.SubItems.Add(total.ToString("0.00").Trim());
+					ListViewItem expensesTotalItem = new ListViewItem("Expenses",row);
+					expensesTotalItem.SubItems.Add("Total Expenses Made");
+					expensesTotalItem.SubItems.Add("");
+					expensesTotalItem.SubItems.Add(total.ToString("0.00").Trim());
 
-					lvi1.ForeColor = System.Drawing.Color.White;
-					lvi1.BackColor = System.Drawing.Color.Orange;
-					transactionList.Add(lvi1);
+					expensesTotalItem.ForeColor = System.Drawing.Color.White;
+					expensesTotalItem.BackColor = System.Drawing.Color.Orange;
+					transactionList.Add(expensesTotalItem);
 					row ++;
 				}
 
@@ -1247,9 +1247,9 @@ namespace SharedUtils
 				// Payments are always grouped and totalled per type, even in detail mode.
 				sql += " GROUP BY SdTransactions.PaymentTypeID, SdlPaymentTypes.Name, SdlPaymentTypes.Description, SdTransactions.ExpenseTypeID, SdlExpenseTypes.Name, SdlExpenseTypes.Description";
 
-				DataTable dt1 = SdlDB.GetDataSetTable(SdlDB.DBServer.GetDataSet1(sql));
+				DataTable paymentTypeTotals = SdlDB.GetDataSetTable(SdlDB.DBServer.GetDataSet1(sql));
 
-				foreach (DataRow dr in dt1.Rows)
+				foreach (DataRow dr in paymentTypeTotals.Rows)
 				{
 					int pID = SdlDB.SQLGetId(dr[0]);
 					int eID = SdlDB.SQLGetId(dr[1]);
@@ -1271,14 +1271,14 @@ namespace SharedUtils
 					row ++;
 				}
 
-				ListViewItem lvi2 = new ListViewItem("Payments",row);
-				lvi2.SubItems.Add("Total Payments Received");
-				lvi2.SubItems.Add("");
-				lvi2.SubItems.Add(totalF.ToString("0.00").Trim());
+				ListViewItem paymentsTotalItem = new ListViewItem("Payments",row);
+				paymentsTotalItem.SubItems.Add("Total Payments Received");
+				paymentsTotalItem.SubItems.Add("");
+				paymentsTotalItem.SubItems.Add(totalF.ToString("0.00").Trim());
 
-				lvi2.ForeColor = System.Drawing.Color.White;
-				lvi2.BackColor = System.Drawing.Color.Blue;
-				transactionList.Add(lvi2);
+				paymentsTotalItem.ForeColor = System.Drawing.Color.White;
+				paymentsTotalItem.BackColor = System.Drawing.Color.Blue;
+				transactionList.Add(paymentsTotalItem);
 				row ++;
 
 				// Altered Transactions by User
@@ -1318,14 +1318,14 @@ namespace SharedUtils
 					}
 				}
 
-				ListViewItem lvi3 = new ListViewItem("Altered Transactions" ,row);
-				lvi3.SubItems.Add("Total Altered Transactions");
-				lvi3.SubItems.Add("");
-				lvi3.SubItems.Add(totalA.ToString("0.00").Trim());
+				ListViewItem alteredTotalItem = new ListViewItem("Altered Transactions" ,row);
+				alteredTotalItem.SubItems.Add("Total Altered Transactions");
+				alteredTotalItem.SubItems.Add("");
+				alteredTotalItem.SubItems.Add(totalA.ToString("0.00").Trim());
 
-				lvi3.ForeColor = System.Drawing.Color.White;
-				lvi3.BackColor = System.Drawing.Color.Red;
-				transactionList.Add(lvi3);
+				alteredTotalItem.ForeColor = System.Drawing.Color.White;
+				alteredTotalItem.BackColor = System.Drawing.Color.Red;
+				transactionList.Add(alteredTotalItem);
 				row ++;
 
 			}
@@ -3636,12 +3636,12 @@ namespace SharedUtils
 					        case (int)PaymentMethod.PayOut:
 						        //Get the Payouts
 						        DataTable dtP = getSummaryReportPayOuts(pUserID,pCashUpID);
-						        foreach (DataRow dr1 in dtP.Rows)
+						        foreach (DataRow payOutRow in dtP.Rows)
 						        {
-							        amount = SdlDB.SQLGetDecimal(dr1[3]);
+							        amount = SdlDB.SQLGetDecimal(payOutRow[3]);
 
 							        totalCashPayOuts += amount;
-							        lines.Add(GetPosCashupLine(SdlDB.SQLGetString(dr1[1]),amount,false));
+							        lines.Add(GetPosCashupLine(SdlDB.SQLGetString(payOutRow[1]),amount,false));
 						        }
 						        cashUpPos = lines.Count;
 						        break;
@@ -3698,15 +3698,15 @@ namespace SharedUtils
                 {
 
                     string sql = "SELECT SUM(Amount) FROM SdTransactions WHERE CashUpNumber=" + pCashUpID + " AND ExpenseTypeID  IN (" + (int)ExpenseTypeConsts.PosCommission + "," + (int)ExpenseTypeConsts.ConferenceCommission + "," + (int)ExpenseTypeConsts.ReservationCommission + ")";
-                    DataTable dt1 = SdlDB.GetDataSetTable(SdlDB.DBServer.GetDataSet1(sql));
+                    DataTable commissionSum = SdlDB.GetDataSetTable(SdlDB.DBServer.GetDataSet1(sql));
 
-                    if (dt1.Rows != null)
+                    if (commissionSum.Rows != null)
                     {
 
-                        foreach (DataRow dr1 in dt1.Rows)
+                        foreach (DataRow sumRow in commissionSum.Rows)
                         {
 
-                            totalComms += SdlDB.SQLGetDecimal(dr1.ItemArray[0]);
+                            totalComms += SdlDB.SQLGetDecimal(sumRow.ItemArray[0]);
                             lines.Add(GetPosCashupLine("Commission Due", totalComms, false));
                             pTotals.TotalCommissionDue += totalComms;
                         }
@@ -3785,7 +3785,7 @@ namespace SharedUtils
 						
 						// Charges without a category are grouped by product type and get
 						// CategoryID -1, so they merge into the category table's shape.
-						string sql1 = "SELECT -1 AS 'CategoryID', SdlProductTypes.Name, SdlProductTypes.Description, SUM(Amount) FROM SdTransactions" 
+						string uncategorisedSql = "SELECT -1 AS 'CategoryID', SdlProductTypes.Name, SdlProductTypes.Description, SUM(Amount) FROM SdTransactions" 
 							+ " LEFT JOIN SdlProducts ON SdlProducts.ProductID=SdTransactions.ProductID"
 							+ " LEFT JOIN SdlProductTypes ON SdlProductTypes.ProductTypeID=SdlProducts.ProductTypeID"
 							+ " WHERE SdTransactions.ProductID IS NOT NULL AND SdTransactions.UserID=" + pUserID 
@@ -3796,16 +3796,16 @@ namespace SharedUtils
 
 						dt = SdlDB.GetDataSetTable(SdlDB.DBServer.GetDataSet1(sql));
 
-						DataTable dt1 = SdlDB.GetDataSetTable(SdlDB.DBServer.GetDataSet1(sql1));
+						DataTable uncategorisedCharges = SdlDB.GetDataSetTable(SdlDB.DBServer.GetDataSet1(uncategorisedSql));
 
 						// If either query returns nothing, the other table is used alone rather
 						// than merged.
-						if (dt1.Rows.Count > 0)
+						if (uncategorisedCharges.Rows.Count > 0)
 						{
 							if (dt.Rows.Count > 0)
-								dt.Merge(dt1,true,MissingSchemaAction.Ignore);
+								dt.Merge(uncategorisedCharges,true,MissingSchemaAction.Ignore);
 							else
-								dt = dt1;
+								dt = uncategorisedCharges;
 						}
 
 						return dt;
