@@ -228,9 +228,9 @@ namespace SharedUtils
             try
             {
                 // Deletion is a soft delete: the row is kept and marked inactive.
-                string mySQLTrans2 = "UPDATE SdPosTerminals SET IsActive=" + SdlDB.SQLBoolean(false) +
+                string deactivateSql = "UPDATE SdPosTerminals SET IsActive=" + SdlDB.SQLBoolean(false) +
                                      " WHERE PosTerminalID=" + SdlDB.SQLSetIdStr(pTerminalID);
-                SdlDB.DBServer.SetDataSet1(mySQLTrans2); 
+                SdlDB.DBServer.SetDataSet1(deactivateSql); 
 
             }
             catch (Exception dbError)
