@@ -194,12 +194,12 @@ namespace DorraVan
             object mergeField;
             object findText = "";
             object replaceText = "";
-            // In the Execute calls below, this value goes in as both Wrap and Replace. As Replace
-            // it means wdReplaceAll, so every occurrence of a name is filled.
-            object replace2 = 2;
-            object trueObject = false;
-            object falseObject = true;
-            object find1 = 2;
+            // In the Execute calls below, wrap goes in as Wrap and replaceAll as Replace. As Replace
+            // 2 means wdReplaceAll, so every occurrence of a name is filled.
+            object wrap = 2;
+            object falseObject = false;
+            object trueObject = true;
+            object replaceAll = 2;
 
             // A read-only document cannot take replacements, so the template is left as opened.
             if (mOutput.ReadOnly) return;
@@ -212,9 +212,9 @@ namespace DorraVan
                 {
                     replaceText = "";
                     findText = mWordArray[pos].nameString.Trim();
-                    mWordApp.Selection.Find.Execute(ref findText, ref trueObject, ref falseObject, ref trueObject, ref trueObject, ref trueObject,
-                                                   ref falseObject, ref replace2, ref trueObject, ref replaceText, ref find1, ref trueObject,
-                                                   ref trueObject, ref trueObject, ref trueObject);
+                    mWordApp.Selection.Find.Execute(ref findText, ref falseObject, ref trueObject, ref falseObject, ref falseObject, ref falseObject,
+                                                   ref trueObject, ref wrap, ref falseObject, ref replaceText, ref replaceAll, ref falseObject,
+                                                   ref falseObject, ref falseObject, ref falseObject);
                     continue;
                 }
 
@@ -234,9 +234,9 @@ namespace DorraVan
                     replaceText = replaceText.ToString().Substring(0, 197) + "#|#";
                 }
 
-                Boolean success = mWordApp.Selection.Find.Execute(ref findText, ref trueObject, ref falseObject, ref trueObject, ref trueObject, ref trueObject,
-                                                               ref falseObject, ref replace2, ref trueObject, ref replaceText, ref find1, ref trueObject,
-                                                               ref trueObject, ref trueObject, ref trueObject);
+                Boolean success = mWordApp.Selection.Find.Execute(ref findText, ref falseObject, ref trueObject, ref falseObject, ref falseObject, ref falseObject,
+                                                               ref trueObject, ref wrap, ref falseObject, ref replaceText, ref replaceAll, ref falseObject,
+                                                               ref falseObject, ref falseObject, ref falseObject);
 
                 // Continuation runs only if the name was found. Otherwise no marker exists to
                 // replace.
@@ -251,18 +251,18 @@ namespace DorraVan
                         {
                             replaceText = bodyRest.ToString().Substring(0, 197) + "#|#";
 
-                            mWordApp.Selection.Find.Execute(ref findText, ref trueObject, ref falseObject, ref trueObject, ref trueObject, ref trueObject,
-                                                   ref falseObject, ref replace2, ref trueObject, ref replaceText, ref find1, ref trueObject,
-                                                   ref trueObject, ref trueObject, ref trueObject);
+                            mWordApp.Selection.Find.Execute(ref findText, ref falseObject, ref trueObject, ref falseObject, ref falseObject, ref falseObject,
+                                                   ref trueObject, ref wrap, ref falseObject, ref replaceText, ref replaceAll, ref falseObject,
+                                                   ref falseObject, ref falseObject, ref falseObject);
 
                             bodyRest = bodyRest.Substring(197, bodyRest.Length - 197);
                         }
                         else
                         {
                             replaceText = bodyRest.ToString();
-                            mWordApp.Selection.Find.Execute(ref findText, ref trueObject, ref falseObject, ref trueObject, ref trueObject, ref trueObject,
-                                                   ref falseObject, ref replace2, ref trueObject, ref replaceText, ref find1, ref trueObject,
-                                                   ref trueObject, ref trueObject, ref trueObject);
+                            mWordApp.Selection.Find.Execute(ref findText, ref falseObject, ref trueObject, ref falseObject, ref falseObject, ref falseObject,
+                                                   ref trueObject, ref wrap, ref falseObject, ref replaceText, ref replaceAll, ref falseObject,
+                                                   ref falseObject, ref falseObject, ref falseObject);
                             bodyRest = "";
                         }
                     }

@@ -201,12 +201,12 @@ namespace DorraVan
             object mergeField;
             object findText = "";
             object replaceText = "";
-            // The Execute calls pass this as both Wrap and Replace. As Replace it is wdReplaceAll,
-            // so all copies of a merge name are filled.
-            object replace2 = 2;
-            object trueObject = false;
-            object falseObject = true;
-            object find1 = 2;
+            // In the Execute calls below, wrap goes in as Wrap and replaceAll as Replace. As Replace
+            // 2 means wdReplaceAll, so every occurrence of a name is filled.
+            object wrap = 2;
+            object falseObject = false;
+            object trueObject = true;
+            object replaceAll = 2;
             if (mOutput.ReadOnly) return;
             if (mWordArray == null) return;
             for (pos = 0; pos < mWordArray.Count; pos++)
@@ -216,9 +216,9 @@ namespace DorraVan
                 {
                     replaceText = "";
                     findText = mWordArray[pos].nameString.Trim();
-                    mWordApp.Selection.Find.Execute(ref findText, ref trueObject, ref falseObject, ref trueObject, ref trueObject, ref trueObject,
-                                                   ref falseObject, ref replace2, ref trueObject, ref replaceText, ref find1, ref trueObject,
-                                                   ref trueObject, ref trueObject, ref trueObject);
+                    mWordApp.Selection.Find.Execute(ref findText, ref falseObject, ref trueObject, ref falseObject, ref falseObject, ref falseObject,
+                                                   ref trueObject, ref wrap, ref falseObject, ref replaceText, ref replaceAll, ref falseObject,
+                                                   ref falseObject, ref falseObject, ref falseObject);
                     continue;
                 }
 
@@ -237,9 +237,9 @@ namespace DorraVan
                     replaceText = replaceText.ToString().Substring(0, 197) + "#|#";
                 }
 
-                Boolean success = mWordApp.Selection.Find.Execute(ref findText, ref trueObject, ref falseObject, ref trueObject, ref trueObject, ref trueObject,
-                                                               ref falseObject, ref replace2, ref trueObject, ref replaceText, ref find1, ref trueObject,
-                                                               ref trueObject, ref trueObject, ref trueObject);
+                Boolean success = mWordApp.Selection.Find.Execute(ref findText, ref falseObject, ref trueObject, ref falseObject, ref falseObject, ref falseObject,
+                                                               ref trueObject, ref wrap, ref falseObject, ref replaceText, ref replaceAll, ref falseObject,
+                                                               ref falseObject, ref falseObject, ref falseObject);
 
                 // Continuation chunks are written only if the first replace found the name.
                 if (success && longbody)
@@ -252,17 +252,17 @@ namespace DorraVan
                         if (bodyRest.Length > 200)
                         {
                             replaceText = bodyRest.ToString().Substring(0, 197) + "#|#";
-                            mWordApp.Selection.Find.Execute(ref findText, ref trueObject, ref falseObject, ref trueObject, ref trueObject, ref trueObject,
-                                                   ref falseObject, ref replace2, ref trueObject, ref replaceText, ref find1, ref trueObject,
-                                                   ref trueObject, ref trueObject, ref trueObject);
+                            mWordApp.Selection.Find.Execute(ref findText, ref falseObject, ref trueObject, ref falseObject, ref falseObject, ref falseObject,
+                                                   ref trueObject, ref wrap, ref falseObject, ref replaceText, ref replaceAll, ref falseObject,
+                                                   ref falseObject, ref falseObject, ref falseObject);
                             bodyRest = bodyRest.Substring(197, bodyRest.Length - 197);
                         }
                         else
                         {
                             replaceText = bodyRest.ToString();
-                            mWordApp.Selection.Find.Execute(ref findText, ref trueObject, ref falseObject, ref trueObject, ref trueObject, ref trueObject,
-                                                   ref falseObject, ref replace2, ref trueObject, ref replaceText, ref find1, ref trueObject,
-                                                   ref trueObject, ref trueObject, ref trueObject);
+                            mWordApp.Selection.Find.Execute(ref findText, ref falseObject, ref trueObject, ref falseObject, ref falseObject, ref falseObject,
+                                                   ref trueObject, ref wrap, ref falseObject, ref replaceText, ref replaceAll, ref falseObject,
+                                                   ref falseObject, ref falseObject, ref falseObject);
                             bodyRest = "";
                         }
                     }
