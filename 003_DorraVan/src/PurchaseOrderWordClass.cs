@@ -352,13 +352,13 @@ namespace DorraVan
             try
             {
                 object missing = System.Type.Missing;
-                object missing2 = WdSaveFormat.wdFormatPDF;
+                object format = WdSaveFormat.wdFormatPDF;
                 // Every ".doc" in the full path becomes ".pdf", e.g.
                 // Temp\PurchaseOrder_PO-12_...doc gives Temp\PurchaseOrder_PO-12_...pdf.
-                object missing3 = mWordApp.ActiveDocument.FullName.Replace(".doc", ".pdf");
-                pPath = missing3.ToString();
-                mWordApp.ActiveDocument.SaveAs(ref missing3,
-                                                    ref missing2,
+                object pdfPath = mWordApp.ActiveDocument.FullName.Replace(".doc", ".pdf");
+                pPath = pdfPath.ToString();
+                mWordApp.ActiveDocument.SaveAs(ref pdfPath,
+                                                    ref format,
                                                     ref missing,
                                                     ref missing,
                                                     ref missing,
@@ -525,10 +525,10 @@ namespace DorraVan
         /// </summary>
         public string cleanFileName(string pFileName)
         {
-            string fgh = new string(System.IO.Path.GetInvalidFileNameChars())
+            string invalidChars = new string(System.IO.Path.GetInvalidFileNameChars())
                     + new string(System.IO.Path.GetInvalidPathChars());
             System.Text.RegularExpressions.Regex rCleanFileCharacters = new System.Text.RegularExpressions.Regex(string.Format("[{0}]",
-                System.Text.RegularExpressions.Regex.Escape(fgh)));
+                System.Text.RegularExpressions.Regex.Escape(invalidChars)));
 
             pFileName = rCleanFileCharacters.Replace(pFileName, "-");
             return pFileName;
