@@ -1470,13 +1470,13 @@ namespace DorraVan
                                         lvlID = lvlTr.LevyID;
                                         totalLvls = 0;
                                         lstLvl.Add(lvlTr.LevyID);
-                                        foreach (var T1 in pTrans)
+                                        foreach (var otherTran in pTrans)
                                         {
-                                            foreach (var lvlTr1 in T1.mTransacts)
+                                            foreach (var otherLvlTr in otherTran.mTransacts)
                                             {
-                                                if (lvlTr1.LevyID == lvlTr.LevyID)
+                                                if (otherLvlTr.LevyID == lvlTr.LevyID)
                                                 {
-                                                    totalLvls = totalLvls + lvlTr1.Amount;
+                                                    totalLvls = totalLvls + otherLvlTr.Amount;
                                                 }
                                             }
                                         }

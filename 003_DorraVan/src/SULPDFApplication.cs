@@ -140,19 +140,19 @@ namespace DorraVan
                     mTrans = lyt.Transactions;
                 }
 
-                string liWord1 = string.Empty;
+                string documentTitle = string.Empty;
                 // A document type not listed here keeps an empty title, and that becomes both the
                 // PDF title and the heading.
                 switch (mHTMLDocType)
                 {
-                    case HTMLDocType.Deposit: liWord1 = mActiveVenue.DepositHeader; break;
+                    case HTMLDocType.Deposit: documentTitle = mActiveVenue.DepositHeader; break;
                     case HTMLDocType.Invoice:
-                    case HTMLDocType.CashSale: liWord1 = mActiveVenue.InvoiceHeader; break;
+                    case HTMLDocType.CashSale: documentTitle = mActiveVenue.InvoiceHeader; break;
                     case HTMLDocType.Proforma:
-                    case HTMLDocType.eMail: liWord1 = mActiveVenue.ProFormaHeader; break;
-                    case HTMLDocType.Waitlist: liWord1 = mActiveVenue.WaitlistHeader; break;
-                    case HTMLDocType.Quotation: liWord1 = mActiveVenue.QuotationHeader; break;
-                    case HTMLDocType.RateQuote: liWord1 = "Quotation"; break;
+                    case HTMLDocType.eMail: documentTitle = mActiveVenue.ProFormaHeader; break;
+                    case HTMLDocType.Waitlist: documentTitle = mActiveVenue.WaitlistHeader; break;
+                    case HTMLDocType.Quotation: documentTitle = mActiveVenue.QuotationHeader; break;
+                    case HTMLDocType.RateQuote: documentTitle = "Quotation"; break;
                 }
 
                 string liExcel;
@@ -211,13 +211,13 @@ namespace DorraVan
 
                 // The page must exist before the fonts are fetched and before any text is added,
                 // because addText and the tables draw on mPage.
-                mDoc = new pdfDocument(liWord1, "Lordalia");
+                mDoc = new pdfDocument(documentTitle, "Lordalia");
                 createNewPage();
 
                 mFont = mDoc.getFontReference(predefinedFont.csHelvetica);
                 mFontBold = mDoc.getFontReference(predefinedFont.csHelveticaBold);
 
-                addInvoiceText(liWord1, pContact, pAccount);
+                addInvoiceText(documentTitle, pContact, pAccount);
 
                 // The document references are cleared after writing so they are not reused once
                 // the file exists.
@@ -238,11 +238,11 @@ namespace DorraVan
                         }
                         else
                         {
-                            String pMailBody1 = "Dear " + SdlCache.DisplayName(sc) + ",\n\nPlease review the attached file(s).";
+                            String mailBody = "Dear " + SdlCache.DisplayName(sc) + ",\n\nPlease review the attached file(s).";
                             String[] pTo = { sc.EmailAddress };
                             String[] pFiles = { liExcel };
                             SdlMapiEmail objSendMail = new SdlMapiEmail();
-                            objSendMail.sendClient(pMailBody1, pTo, null, null, pFiles);
+                            objSendMail.sendClient(mailBody, pTo, null, null, pFiles);
                         }
                     }
                     else

@@ -1075,7 +1075,7 @@ namespace DorraVan
 			if (EmailRadioButton.Checked) mSendFormat = SendFormatEnum.Email ;
 			else mSendFormat = SendFormatEnum.Print ;
 
-			string str = "" ;
+			string mailBody = "" ;
 			bool bIsHTML = false ;
 			ReportInfo report ;
 			Cursor tmpCursor = Cursor.Current ;
@@ -1089,7 +1089,7 @@ namespace DorraVan
 				if (report.mIsHTML)
 				{
 					bIsHTML = true;
-					str += FindAndReplaceHTML(report.mHTMLText) ;
+					mailBody += FindAndReplaceHTML(report.mHTMLText) ;
 				}
 				else
 				{
@@ -1114,19 +1114,19 @@ namespace DorraVan
                 {
                     // HTML output sends the merged HTML as the body, while Word output sends a
                     // short text body.
-                    if (!bIsHTML) str = "Dear " + SC.DisplayName(mContact) + ",\n\n"
+                    if (!bIsHTML) mailBody = "Dear " + SC.DisplayName(mContact) + ",\n\n"
                                       + "Please review the attached file(s).";
                     string[] recipients = { mContact.EmailAddress };
-                    if (!bIsHTML) tMail.sendClient(str, recipients, null, null, files);
-                    else tMail.sendClientOutlook(str, recipients, null, null, files);
+                    if (!bIsHTML) tMail.sendClient(mailBody, recipients, null, null, files);
+                    else tMail.sendClientOutlook(mailBody, recipients, null, null, files);
                 }
                 else
                 {
-                    if (!bIsHTML) str = "Dear " + SC.DisplayName(mEmailContact) + ",\n\n"
+                    if (!bIsHTML) mailBody = "Dear " + SC.DisplayName(mEmailContact) + ",\n\n"
                                       + "Please review the attached file(s).";
                     string[] recipients = { mEmailContact.EmailAddress };
-                    if (!bIsHTML) tMail.sendClient(str, recipients, null, null, files);
-                    else tMail.sendClientOutlook(str, recipients, null, null, files);
+                    if (!bIsHTML) tMail.sendClient(mailBody, recipients, null, null, files);
+                    else tMail.sendClientOutlook(mailBody, recipients, null, null, files);
                 }
             }
             else if (DisplayRadioButton.Checked & bIsHTML)
@@ -1217,9 +1217,9 @@ namespace DorraVan
 			// list is empty and the statement is invalid.
 			var lst = string.Join(",", input.Where(n => n > 0).Select(n => n.ToString()).ToArray()) ;
 
-			string str = "DELETE FROM SdHTMLDocs WHERE HTMLDocID IN (" + lst + ")" ;
+			string deleteSql = "DELETE FROM SdHTMLDocs WHERE HTMLDocID IN (" + lst + ")" ;
 			// The delete counts as a success only when at least one row was affected.
-			bool success = SD.DBServer.SetDataSet1(str) > 0;
+			bool success = SD.DBServer.SetDataSet1(deleteSql) > 0;
 			loadReports() ;
 			MessageBox.Show("HTML Documents Removed " + (success ? "Successfully !" : "Unsuccessfully !"),
 				"Semper", MessageBoxButtons.OK, success ? MessageBoxIcon.Asterisk : MessageBoxIcon.Error) ;
