@@ -710,19 +710,19 @@ namespace DorraVan
 							object includeFootnotesAndEndnotes = false;
 							// Counts pages without footnotes and endnotes, after all message text
 							// has been inserted.
-							int numpages1 = docu.ComputeStatistics(WdStatistic.wdStatisticPages, ref includeFootnotesAndEndnotes);
+							int pageCount = docu.ComputeStatistics(WdStatistic.wdStatisticPages, ref includeFootnotesAndEndnotes);
 
 							// On short Template6 and Template7 documents, a page break character
 							// is typed at the start of the bookmark, ahead of the messages written
 							// into it, so the messages move onto a new page.
-							if (numpages1 <= 2 && pDocName == "Template6.doc")
+							if (pageCount <= 2 && pDocName == "Template6.doc")
 							{
 								Bm.Select();
 								pWordApp.Selection.End = pWordApp.Selection.Start;
 								pWordApp.Selection.TypeText("\f");
 							}
 
-							if (numpages1 <= 2 && pDocName == "Template7.doc")
+							if (pageCount <= 2 && pDocName == "Template7.doc")
 							{
 								Bm.Select();
 								pWordApp.Selection.End = pWordApp.Selection.Start;
@@ -1551,13 +1551,13 @@ namespace DorraVan
 										levyAmount = 0;
 										levyDic.Add(trx.LevyID);
 
-										foreach (var trx2 in pTrans)
+										foreach (var otherTran in pTrans)
 										{
-											foreach (var trx3 in trx2.mTransacts)
+											foreach (var otherTrx in otherTran.mTransacts)
 											{
-												if (trx3.LevyID == trx.LevyID)
+												if (otherTrx.LevyID == trx.LevyID)
 												{
-													levyAmount = levyAmount + trx3.Amount;
+													levyAmount = levyAmount + otherTrx.Amount;
 												}
 											}
 										}//Second foreach to check for all trans relating to a levy type

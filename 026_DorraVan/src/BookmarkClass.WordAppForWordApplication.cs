@@ -19,8 +19,8 @@ namespace DorraVan
             object unit = wd.WdUnits.wdCell;
             object count = 1;
             object move = wd.WdMovementType.wdMove;
-            object count1 = 1;
-            object unit1 = wd.WdUnits.wdLine;
+            object rowsToInsert = 1;
+            object lineUnit = wd.WdUnits.wdLine;
 
             // This is true only when the venue does not summarise packages and the running app is
             // not Conference. It sends package rows down the summarised description path below.
@@ -159,7 +159,7 @@ namespace DorraVan
                                 // InsertRowsBelow adds an empty row after the one just filled. The
                                 // following MoveRight puts the selection in that row, so the next
                                 // reservation starts there.
-                                pWordApp.Selection.InsertRowsBelow(ref count1);
+                                pWordApp.Selection.InsertRowsBelow(ref rowsToInsert);
                                 pWordApp.Selection.MoveRight(ref unit, ref count, ref move);
                             }
                         }
@@ -275,7 +275,7 @@ namespace DorraVan
                                     // Each extra takes four cells: date, description, quantity and
                                     // amount. A new row is added after each extra, as in GR_List2.
                                     pWordApp.Selection.InsertAfter(T.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "0.00"));
-                                    pWordApp.Selection.InsertRowsBelow(ref count1);
+                                    pWordApp.Selection.InsertRowsBelow(ref rowsToInsert);
                                     pWordApp.Selection.MoveRight(ref unit, ref count, ref move);
                                 }
                             }
@@ -625,7 +625,7 @@ namespace DorraVan
                                     // The alignment is set on the current cell before the new row
                                     // is added below it.
                                     pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
-                                    pWordApp.Selection.InsertRowsBelow(ref count1);
+                                    pWordApp.Selection.InsertRowsBelow(ref rowsToInsert);
                                     pWordApp.Selection.MoveRight(ref unit, ref count, ref move);
                                 }
 
@@ -722,7 +722,7 @@ namespace DorraVan
                                         // This moves down one line, past the newline that was just
                                         // inserted, so the details start on the next line of the
                                         // same cell.
-                                        pWordApp.Selection.MoveDown(ref unit1, ref count, ref move);
+                                        pWordApp.Selection.MoveDown(ref lineUnit, ref count, ref move);
                                         pWordApp.Selection.Cells.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                         pWordApp.Selection.InsertAfter(vPackageDetails);
                                         pWordApp.Selection.Font.Bold = 0;
@@ -764,7 +764,7 @@ namespace DorraVan
 
                             // then add payments
                             if (vFirst)
-                                pWordApp.Selection.InsertRowsBelow(ref count1);
+                                pWordApp.Selection.InsertRowsBelow(ref rowsToInsert);
 
                             foreach (var T in pTrans)
                             {
@@ -778,7 +778,7 @@ namespace DorraVan
 
                                 if (vFirst)
                                 {
-                                    pWordApp.Selection.InsertRowsBelow(ref count1);
+                                    pWordApp.Selection.InsertRowsBelow(ref rowsToInsert);
                                     pWordApp.Selection.MoveRight(ref unit, ref count, ref move);
                                 }
 
@@ -857,7 +857,7 @@ namespace DorraVan
                                         pWordApp.Selection.Font.Bold = -1;
                                         pWordApp.Selection.InsertAfter(T.mDescription + "\n");
                                         pWordApp.Selection.Font.Bold = -1;
-                                        pWordApp.Selection.MoveDown(ref unit1, ref count, ref move);
+                                        pWordApp.Selection.MoveDown(ref lineUnit, ref count, ref move);
                                         pWordApp.Selection.InsertAfter(vPackageDetails);
                                         pWordApp.Selection.Font.Bold = 0;
                                     }
