@@ -1558,8 +1558,7 @@ namespace DorraVan
         {
             // Tables have no border and no padding, with white backgrounds. Body rows use
             // Helvetica 8 and header rows Courier 8, though every cell here sets its own font.
-            pdfTable returnTable = new pdfTable(mDoc, 0, getPDFColor(System.Drawing.Color.White), 0, new pdfTableStyle(mFont, 8, getPDFColor(System.Drawing.Color.Black), getPDFColor(System.Drawing.Color.White)), new pdfTableStyle(mDoc.getFontReference(predefinedFont.csCourier), 8, getPDFColor(System.Drawing.Color.Black), getPDFColor(System.Drawing.Color.White)));
-            return returnTable;
+            return new pdfTable(mDoc, 0, getPDFColor(System.Drawing.Color.White), 0, new pdfTableStyle(mFont, 8, getPDFColor(System.Drawing.Color.Black), getPDFColor(System.Drawing.Color.White)), new pdfTableStyle(mDoc.getFontReference(predefinedFont.csCourier), 8, getPDFColor(System.Drawing.Color.Black), getPDFColor(System.Drawing.Color.White)));
         }
 
         private pdfTableRow getTranHeader(pdfTable pTable, bool inclLevyCol)
