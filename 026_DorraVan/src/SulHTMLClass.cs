@@ -382,8 +382,7 @@ namespace DorraVan
         }
         private string insertEmpty()
         {
-            string tmp = "<td nowrap>&nbsp;</td>";
-            return tmp;
+            return "<td nowrap>&nbsp;</td>";
         }
         /// <summary>
         /// Concatenates every matching style with spaces, so row, column and cell styles all end up

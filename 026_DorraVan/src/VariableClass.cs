@@ -420,9 +420,7 @@ namespace DorraVan
 
             // Shared values follow; LoadVariables sees mRes set and loads the agent, booked-by and
             // pay-responsible accounts and contacts for it.
-            List<mergeStruct> RetTransfer = LoadVariables("", -1);
-
-            return RetTransfer;
+            return LoadVariables("", -1);
         }
 
         /// <summary>
