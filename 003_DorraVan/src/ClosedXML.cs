@@ -1192,43 +1192,43 @@ ProvisionalAmount1, ProvisionalAmount2, ProvisionalAmount3, ProvisionalAmount4, 
 
                     // Inserts are sent one by one with no transaction. A failure partway through
                     // leaves the earlier rows in the table.
-                    foreach (var u in data)
+                    foreach (var projection in data)
                     {
-                        var param2 = new System.Collections.Generic.List<SemperWCF.Structs.DBParam>();
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@RevenueID", Value = u.RevenueID, DBType = System.Data.SqlDbType.Int });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@Date", Value = u.RevenueDate, DBType = System.Data.SqlDbType.DateTime });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount1", Value = u.ConfirmedAmounts[0], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount2", Value = u.ConfirmedAmounts[1], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount3", Value = u.ConfirmedAmounts[2], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount4", Value = u.ConfirmedAmounts[3], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount5", Value = u.ConfirmedAmounts[4], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount6", Value = u.ConfirmedAmounts[5], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount7", Value = u.ConfirmedAmounts[6], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount8", Value = u.ConfirmedAmounts[7], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount9", Value = u.ConfirmedAmounts[8], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount10", Value = u.ConfirmedAmounts[9], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount11", Value = u.ConfirmedAmounts[10], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount12", Value = u.ConfirmedAmounts[11], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount1", Value = u.ProvisionalAmounts[0], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount2", Value = u.ProvisionalAmounts[1], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount3", Value = u.ProvisionalAmounts[2], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount4", Value = u.ProvisionalAmounts[3], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount5", Value = u.ProvisionalAmounts[4], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount6", Value = u.ProvisionalAmounts[5], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount7", Value = u.ProvisionalAmounts[6], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount8", Value = u.ProvisionalAmounts[7], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount9", Value = u.ProvisionalAmounts[8], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount10", Value = u.ProvisionalAmounts[9], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount11", Value = u.ProvisionalAmounts[10], DBType = System.Data.SqlDbType.Money });
-                        param2.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount12", Value = u.ProvisionalAmounts[11], DBType = System.Data.SqlDbType.Money });
+                        var revenueParams = new System.Collections.Generic.List<SemperWCF.Structs.DBParam>();
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@RevenueID", Value = projection.RevenueID, DBType = System.Data.SqlDbType.Int });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@Date", Value = projection.RevenueDate, DBType = System.Data.SqlDbType.DateTime });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount1", Value = projection.ConfirmedAmounts[0], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount2", Value = projection.ConfirmedAmounts[1], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount3", Value = projection.ConfirmedAmounts[2], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount4", Value = projection.ConfirmedAmounts[3], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount5", Value = projection.ConfirmedAmounts[4], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount6", Value = projection.ConfirmedAmounts[5], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount7", Value = projection.ConfirmedAmounts[6], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount8", Value = projection.ConfirmedAmounts[7], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount9", Value = projection.ConfirmedAmounts[8], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount10", Value = projection.ConfirmedAmounts[9], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount11", Value = projection.ConfirmedAmounts[10], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ConfirmedAmount12", Value = projection.ConfirmedAmounts[11], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount1", Value = projection.ProvisionalAmounts[0], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount2", Value = projection.ProvisionalAmounts[1], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount3", Value = projection.ProvisionalAmounts[2], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount4", Value = projection.ProvisionalAmounts[3], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount5", Value = projection.ProvisionalAmounts[4], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount6", Value = projection.ProvisionalAmounts[5], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount7", Value = projection.ProvisionalAmounts[6], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount8", Value = projection.ProvisionalAmounts[7], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount9", Value = projection.ProvisionalAmounts[8], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount10", Value = projection.ProvisionalAmounts[9], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount11", Value = projection.ProvisionalAmounts[10], DBType = System.Data.SqlDbType.Money });
+                        revenueParams.Add(new SemperWCF.Structs.DBParam { Name = "@ProvisionalAmount12", Value = projection.ProvisionalAmounts[11], DBType = System.Data.SqlDbType.Money });
 
-                        JalvaVel.SdlDB.DBServer.SetDataSet2(sqlcmd, param2);
+                        JalvaVel.SdlDB.DBServer.SetDataSet2(sqlcmd, revenueParams);
                     }
                     // After the loop, RevID is one past the last ID used. For example, 3 rows use
                     // 1000 to 1002 and the stored next value becomes 1003.
-                    var param3 = new System.Collections.Generic.List<SemperWCF.Structs.DBParam>();
-                    param3.Add(new SemperWCF.Structs.DBParam { Name = "@RevID", Value = RevID, DBType = System.Data.SqlDbType.Int });
-                    JalvaVel.SdlDB.DBServer.SetDataSet2("UPDATE SsSequences SET NextValue=@RevID WHERE TableName='SdlRevenue'", param3);
+                    var sequenceParams = new System.Collections.Generic.List<SemperWCF.Structs.DBParam>();
+                    sequenceParams.Add(new SemperWCF.Structs.DBParam { Name = "@RevID", Value = RevID, DBType = System.Data.SqlDbType.Int });
+                    JalvaVel.SdlDB.DBServer.SetDataSet2("UPDATE SsSequences SET NextValue=@RevID WHERE TableName='SdlRevenue'", sequenceParams);
 
                     MessageBox.Show("Revenue projections successfully imported into Semper !", "Semper", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
