@@ -466,7 +466,7 @@ namespace SharedUtils
 
                         product = SdlCache.GetProduct(SdlDB.SQLGetId(product1.ProductID));
                         measurementType = "";
-                        if (product.MeasurementTypeID != 0) measurementType = " x " + SdlCache.GetProductMeasurementString(product);
+                        if (product.MeasurementTypeID != (int)measurementTypes.piece) measurementType = " x " + SdlCache.GetProductMeasurementString(product);
                         // Recipes and products that are neither stock items nor smaller products
                         // have no stock, so their stock columns show "n/a".
                         isRecipe = product.IsRecipe || (!product.IsStockItem && !product.IsSmallProduct);
@@ -930,7 +930,7 @@ namespace SharedUtils
                         product = SdlCache.GetProduct(product1.ProductID);
                         isRecipe = product.IsRecipe || (!product.IsStockItem && !product.IsSmallProduct);
                         measurementType = "";
-                        if (product.MeasurementTypeID != 0) measurementType = " x " + SdlCache.GetProductMeasurementString(product);
+                        if (product.MeasurementTypeID != (int)measurementTypes.piece) measurementType = " x " + SdlCache.GetProductMeasurementString(product);
                         mExcelView.setCellValue(xlH, xlY++, product.IsRecipe ? product.Name + "(R)" : product.IsSmallProduct ? "---" + product.Name : product.Name);
                         mExcelView.setCellValue(xlH, xlY++, string.IsNullOrEmpty(measurementType) ? "Unit" : measurementType.Replace(" x ", ""));
                         unitQty = product1.OpeningStock;
@@ -1405,7 +1405,7 @@ namespace SharedUtils
                         product = SdlCache.GetProduct(product1.ProductID);
                         isRecipe = product.IsRecipe || (!product.IsStockItem && !product.IsSmallProduct);
                         measurementType = "";
-                        if (product.MeasurementTypeID != 0) measurementType = " x " + SdlCache.GetProductMeasurementString(product);
+                        if (product.MeasurementTypeID != (int)measurementTypes.piece) measurementType = " x " + SdlCache.GetProductMeasurementString(product);
                         mExcelView.setCellValue(xlH, xlY++, product.IsRecipe ? product.Name + "(R)" : product.IsSmallProduct ? "---" + product.Name : product.Name);
                         lclCategories = product1.Categories.Trim();
                         if (!string.IsNullOrEmpty(lclCategories))

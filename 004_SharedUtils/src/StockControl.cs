@@ -1008,12 +1008,12 @@ namespace SharedUtils
                 // shows as 2.5.
                 if (product.IsBulkProduct)
                 {
-                    if (product.MeasurementTypeID == 1) // kg
+                    if (product.MeasurementTypeID == (int)SemperWCF.Enums.MeasurementTypes.KG) // kg
                     {
                         Balance = Balance / 1000;
                         Units = Units / 1000;
                     }
-                    else if (product.MeasurementTypeID == 2) // l
+                    else if (product.MeasurementTypeID == (int)SemperWCF.Enums.MeasurementTypes.Litre) // l
                     {
                         Balance = Balance / 1000000;
                         Units = Units / 1000000;
@@ -1107,7 +1107,7 @@ namespace SharedUtils
                 {
                     // When the main SalesQuantity is 0 the divisor falls back to 1000 for kg,
                     // 1000000 for litres and 1 otherwise, to match the bulk conversion.
-                    pVariance += pSmallVariance * SdlCache.GetProduct(pProduct.SmallUnitsProductID).SalesQuantity / (pProduct.SalesQuantity > 0 ? pProduct.SalesQuantity : ((pProduct.MeasurementTypeID == 1) ? 1000 : (pProduct.MeasurementTypeID == 2) ? 1000000 : 1));
+                    pVariance += pSmallVariance * SdlCache.GetProduct(pProduct.SmallUnitsProductID).SalesQuantity / (pProduct.SalesQuantity > 0 ? pProduct.SalesQuantity : ((pProduct.MeasurementTypeID == (int)SemperWCF.Enums.MeasurementTypes.KG) ? 1000 : (pProduct.MeasurementTypeID == (int)SemperWCF.Enums.MeasurementTypes.Litre) ? 1000000 : 1));
                 }
             }
             catch
@@ -1220,7 +1220,7 @@ namespace SharedUtils
                 // same kg/litre divisor fallback as getTotalVariance.
                 if (displayUnitProduct != null)
                 {
-                    units += System.Convert.ToDecimal(fraction) * displayUnitProduct.SalesQuantity / (pProduct.SalesQuantity > 0 ? pProduct.SalesQuantity : ((pProduct.MeasurementTypeID == 1) ? 1000 : (pProduct.MeasurementTypeID == 2) ? 1000000 : 1));
+                    units += System.Convert.ToDecimal(fraction) * displayUnitProduct.SalesQuantity / (pProduct.SalesQuantity > 0 ? pProduct.SalesQuantity : ((pProduct.MeasurementTypeID == (int)SemperWCF.Enums.MeasurementTypes.KG) ? 1000 : (pProduct.MeasurementTypeID == (int)SemperWCF.Enums.MeasurementTypes.Litre) ? 1000000 : 1));
                 }
                 // Reaching the re-order level exactly counts as needing a re-order.
                 if ((openingStock + units) <= pProduct.ReOrderLevel)
@@ -1353,7 +1353,7 @@ namespace SharedUtils
                     if (!SdlCache.GetProduct(pProduct.ProductID).IsBulkProduct)
                         retVal = SdlDB.DBServer.GetProductBalanceInStorageArea(pProduct.ProductID, pStorageAreaID) / SdlCache.GetProduct(pProduct.ProductID).SalesQuantity;
                     else
-                        retVal = SdlDB.DBServer.GetProductBalanceInStorageArea(pProduct.ProductID, pStorageAreaID) / (SdlCache.GetProduct(pProduct.ProductID).MeasurementTypeID == 1 ? 1000 : 1000000);
+                        retVal = SdlDB.DBServer.GetProductBalanceInStorageArea(pProduct.ProductID, pStorageAreaID) / (SdlCache.GetProduct(pProduct.ProductID).MeasurementTypeID == (int)SemperWCF.Enums.MeasurementTypes.KG ? 1000 : 1000000);
                     break;
                 default:
                     retVal = SdlDB.DBServer.GetProductBalanceInStorageArea(pProduct.ProductID, pStorageAreaID);

@@ -127,7 +127,7 @@ namespace SharedUtils
             ProductsGridView.Rows[pIndex].Cells["hdrMeasurementType"].Value = getMeasurementName(mProduct.MeasurementTypeID, mProduct.SalesQuantity, mProduct.IsBulkProduct, mProduct.IsSmallProduct);
             
             //to aviod cell value type issue assign types to (Decimal OR Int32) :
-            bool isDecimal = (mProduct.IsBulkProduct || (mProduct.MeasurementTypeID != 0 /*Units*/));
+            bool isDecimal = (mProduct.IsBulkProduct || (mProduct.MeasurementTypeID != (int)Measurement.Units));
             // Bulk products and every measure other than Units accept fractions, while plain unit
             // counts accept whole numbers only. The ValueType also decides which DataError message
             // is shown.
