@@ -97,7 +97,7 @@ namespace SharedUtils
         /// </summary>
         public static decimal[] CashUpFigures(int pCashUpID)
         {
-            decimal[] f = new decimal[12];
+            decimal[] figures = new decimal[12];
             List<int> lExpensePayments = SdlCache.GetExpensePayments().Trim('(', ')').Split(',').Select(int.Parse).ToList();
             int[] lCommissions = { (int)ExpenseTypeConsts.PosCommission, (int)ExpenseTypeConsts.ReservationCommission, (int)ExpenseTypeConsts.ConferenceCommission };
             string sql = "SELECT ProductID, LevyID, PosTabID, ReservationID, AccountID, ExpenseTypeID, PaymentTypeID, Amount FROM SdTransactions WHERE CashUpNumber=@CashUpNumber";
@@ -108,23 +108,23 @@ namespace SharedUtils
                 decimal amount = SdlDB.SQLGetDecimal(r[7]);
                 int expense = SdlDB.SQLGetId(r[5]), payment = SdlDB.SQLGetId(r[6]);
                 if (SdlDB.SQLGetId(r[0]) > 0 || SdlDB.SQLGetId(r[1]) > 0)
-                    f[SdlDB.SQLGetId(r[2]) > 0 && (SdlDB.SQLGetId(r[3]) > 0 || SdlDB.SQLGetId(r[4]) > 0) ? 1 : 0] += amount;
+                    figures[SdlDB.SQLGetId(r[2]) > 0 && (SdlDB.SQLGetId(r[3]) > 0 || SdlDB.SQLGetId(r[4]) > 0) ? 1 : 0] += amount;
                 else if (payment > 0 || (expense >= 0 && lExpensePayments.Contains(expense)))
                 {
-                    if (payment <= 0 && expense == 6) f[6] += amount;
-                    else if (payment == (int)PaymentMethod.Cash) f[4] += amount;
-                    else if (payment == (int)PaymentMethod.CreditCard) f[5] += amount;
-                    else if (payment == (int)PaymentMethod.PayOut) f[8] += amount;
-                    else if (payment == 4 || payment == 8 || payment == 9) f[6] += amount;
-                    else f[7] += amount;
+                    if (payment <= 0 && expense == 6) figures[6] += amount;
+                    else if (payment == (int)PaymentMethod.Cash) figures[4] += amount;
+                    else if (payment == (int)PaymentMethod.CreditCard) figures[5] += amount;
+                    else if (payment == (int)PaymentMethod.PayOut) figures[8] += amount;
+                    else if (payment == 4 || payment == 8 || payment == 9) figures[6] += amount;
+                    else figures[7] += amount;
                 }
-                else if (expense == (int)ExpenseTypeConsts.Gratuity) f[9] += amount;
-                else if (lCommissions.Contains(expense)) f[11] += amount;
-                else if (expense >= 0) f[2] += amount;
+                else if (expense == (int)ExpenseTypeConsts.Gratuity) figures[9] += amount;
+                else if (lCommissions.Contains(expense)) figures[11] += amount;
+                else if (expense >= 0) figures[2] += amount;
             }
-            f[3] = f[0] + f[1] + f[2];
-            f[10] = f[3] + f[4] + f[5] + f[6] + f[7] + f[8] + f[9];
-            return f;
+            figures[3] = figures[0] + figures[1] + figures[2];
+            figures[10] = figures[3] + figures[4] + figures[5] + figures[6] + figures[7] + figures[8] + figures[9];
+            return figures;
         }
     }
 }
