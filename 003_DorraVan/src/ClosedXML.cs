@@ -1393,7 +1393,7 @@ ProvisionalAmount1, ProvisionalAmount2, ProvisionalAmount3, ProvisionalAmount4, 
                 }
             }
         }
-        public void setCellFormula1(int pRow, int pCol, string pFormula)
+        public void setCellFormulaA1(int pRow, int pCol, string pFormula)
         {
             if (pRow > 0 && pCol > 0)
             {

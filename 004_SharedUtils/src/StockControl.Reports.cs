@@ -73,7 +73,7 @@ namespace SharedUtils
             excelView.setCellValue(mRow, 1, "Totals");
             if (mRow > mFirstRow)
                 foreach (int c in pColumns)
-                    excelView.setCellFormula1(mRow, c, "=Sum(" + excelView.getCellName(mFirstRow, c) + ":" + excelView.getCellName(mRow - 1, c) + ")");
+                    excelView.setCellFormulaA1(mRow, c, "=Sum(" + excelView.getCellName(mFirstRow, c) + ":" + excelView.getCellName(mRow - 1, c) + ")");
             mRow++;
         }
 

@@ -849,15 +849,15 @@ namespace SharedUtils
                 mRow++;
                 excelView.setRowFontBold(mRow);
                 excelView.setCellValue(mRow, mCol++, "Totals:");
-                excelView.setCellFormula1(mRow, mCol, @"=Sum(" + excelView.getCellName(mRowStart, mCol) + ":" + excelView.getCellName(mRow - 1, mCol) + ")");
+                excelView.setCellFormulaA1(mRow, mCol, @"=Sum(" + excelView.getCellName(mRowStart, mCol) + ":" + excelView.getCellName(mRow - 1, mCol) + ")");
                 mCol++;
-                excelView.setCellFormula1(mRow, mCol, @"=Sum(" + excelView.getCellName(mRowStart, mCol) + ":" + excelView.getCellName(mRow - 1, mCol) + ")");
+                excelView.setCellFormulaA1(mRow, mCol, @"=Sum(" + excelView.getCellName(mRowStart, mCol) + ":" + excelView.getCellName(mRow - 1, mCol) + ")");
                 mCol++;
-                excelView.setCellFormula1(mRow, mCol, @"=Sum(" + excelView.getCellName(mRowStart, mCol) + ":" + excelView.getCellName(mRow - 1, mCol) + ")");
+                excelView.setCellFormulaA1(mRow, mCol, @"=Sum(" + excelView.getCellName(mRowStart, mCol) + ":" + excelView.getCellName(mRow - 1, mCol) + ")");
                 mCol++;
-                excelView.setCellFormula1(mRow, mCol, @"=Sum(" + excelView.getCellName(mRowStart, mCol) + ":" + excelView.getCellName(mRow - 1, mCol) + ")");
+                excelView.setCellFormulaA1(mRow, mCol, @"=Sum(" + excelView.getCellName(mRowStart, mCol) + ":" + excelView.getCellName(mRow - 1, mCol) + ")");
                 mCol++;
-                excelView.setCellFormula1(mRow, mCol, @"=Sum(" + excelView.getCellName(mRowStart, mCol) + ":" + excelView.getCellName(mRow - 1, mCol) + ")");
+                excelView.setCellFormulaA1(mRow, mCol, @"=Sum(" + excelView.getCellName(mRowStart, mCol) + ":" + excelView.getCellName(mRow - 1, mCol) + ")");
             }
         }
 

@@ -2045,7 +2045,7 @@ namespace SharedUtils
 								// Write the total of the previous payment type
 								mExcel.setRowFontBold(mRow);
 								mExcel.setCellValue(mRow,8,"Total " + paymentHead);
-								mExcel.setCellFormula1(mRow,9,"=Sum(" + mExcel.getCellName(start,9) + ":" + mExcel.getCellName(mRow-1,9) + ")");
+								mExcel.setCellFormulaA1(mRow,9,"=Sum(" + mExcel.getCellName(start,9) + ":" + mExcel.getCellName(mRow-1,9) + ")");
 
 								mRow ++;mRow++;
 
@@ -2131,7 +2131,7 @@ namespace SharedUtils
 						// Write the total of the last payment type
 						mExcel.setRowFontBold(mRow);
 						mExcel.setCellValue(mRow,8,"Total " + paymentHead);
-						mExcel.setCellFormula1(mRow,9,"=Sum(" + mExcel.getCellName(start,9) + ":" + mExcel.getCellName(mRow-1,9) + ")");
+						mExcel.setCellFormulaA1(mRow,9,"=Sum(" + mExcel.getCellName(start,9) + ":" + mExcel.getCellName(mRow-1,9) + ")");
 
 						mRow ++;mRow++;
 					}

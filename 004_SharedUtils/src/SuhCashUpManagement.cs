@@ -458,7 +458,7 @@ namespace SharedUtils
                     // Sums every data row in the column. For example, with DataStartRow 3 and
                     // three users, row 6 gets =Sum(D3:D5) under Sales. With no users, the range
                     // runs backwards from DataStartRow to the row above it.
-                    pCL.setCellFormula1(pRow, I, "=Sum(" + pCL.getCellName(DataStartRow, I) + ":" + pCL.getCellName(pRow - 1, I) + ")");
+                    pCL.setCellFormulaA1(pRow, I, "=Sum(" + pCL.getCellName(DataStartRow, I) + ":" + pCL.getCellName(pRow - 1, I) + ")");
                 }
 
                 // Posting (5), Payout (12) and Employee Comissions (15) are visible only to users
