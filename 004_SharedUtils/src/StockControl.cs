@@ -103,12 +103,10 @@ namespace SharedUtils
             // The length limit is the digit count of int.MaxValue, which is 10, and only digits
             // are accepted.
             SulValidateText.initialise(NumberTextBox, int.MaxValue.ToString().Length, "0-9", false);
-            // flag only receives the chained visibility assignments and is never read.
-            bool flag = false;
             switch (mReportType)
             {
                 case StockControl.reportType.GrossProfit:
-                    NumberLabel.Visible = (NumberTextBox.Visible = flag = false);
+                    NumberLabel.Visible = (NumberTextBox.Visible = false);
                     DateGroupBox.Visible = true;
                     DateGroupBox.Location = new System.Drawing.Point(132, 139);
                     base.Height = 250;
@@ -132,7 +130,7 @@ namespace SharedUtils
                     ReportNameLabel.Text = "Gross Profit";
                     break;
                 case StockControl.reportType.Top20:
-                    NumberLabel.Visible = (NumberTextBox.Visible = flag = false);
+                    NumberLabel.Visible = (NumberTextBox.Visible = false);
                     DateGroupBox.Visible = true;
                     DateGroupBox.Location = new System.Drawing.Point(132, 139);
                     base.Height = 250;
@@ -159,8 +157,8 @@ namespace SharedUtils
                     break;
                 case StockControl.reportType.IssuedStock:
                     {
-                        NumberLabel.Visible = (NumberTextBox.Visible = flag = false);
-                        UserLabel.Visible = (UsersComboBox.Visible = flag = true);
+                        NumberLabel.Visible = (NumberTextBox.Visible = false);
+                        UserLabel.Visible = (UsersComboBox.Visible = true);
                         loadUsers();
                         base.Width = 301;
                         base.Height = 240;
@@ -170,7 +168,7 @@ namespace SharedUtils
 
                 case StockControl.reportType.IssuedStockPerUsers:
                     {
-                        NumberLabel.Visible = NumberTextBox.Visible = flag = false;
+                        NumberLabel.Visible = NumberTextBox.Visible = false;
                         base.Width = 301;
                         base.Height = 210;
                         ReportNameLabel.Text = "Issued Stock Per User";
@@ -179,10 +177,10 @@ namespace SharedUtils
 
                 case StockControl.reportType.GoodsReceived:
                     {
-                        NumberLabel.Visible = (NumberTextBox.Visible = flag = false);
+                        NumberLabel.Visible = (NumberTextBox.Visible = false);
                         // The same chained value shows the user label, the combo and the variance
                         // checkbox together.
-                        UserLabel.Visible = UsersComboBox.Visible = checkBoxIncludeSemperVariance.Visible = flag = true;
+                        UserLabel.Visible = UsersComboBox.Visible = checkBoxIncludeSemperVariance.Visible = true;
                         loadUsers();
                         SortingGroupBox.Visible = true;
                         base.Height = 301;
@@ -193,8 +191,8 @@ namespace SharedUtils
                 case StockControl.reportType.GoodsReceivedPerSupplier:
                 case StockControl.reportType.GoodsReceivedPerCategory:
                     {
-                        NumberLabel.Visible = (NumberTextBox.Visible = flag = false);
-                        UserLabel.Visible = UsersComboBox.Visible = checkBoxIncludeSemperVariance.Visible = flag = true;
+                        NumberLabel.Visible = (NumberTextBox.Visible = false);
+                        UserLabel.Visible = UsersComboBox.Visible = checkBoxIncludeSemperVariance.Visible = true;
                         base.Height = 301;
                         base.Width = 301;
                         ReportNameLabel.Text = "Goods Received Per " + (mReportType == StockControl.reportType.GoodsReceivedPerCategory ? "Category" : "Supplier");
@@ -210,8 +208,8 @@ namespace SharedUtils
 
                 case StockControl.reportType.GoodsReturned:
                     {
-                        NumberLabel.Visible = (NumberTextBox.Visible = flag = false);
-                        UserLabel.Visible = (UsersComboBox.Visible = flag = true);
+                        NumberLabel.Visible = (NumberTextBox.Visible = false);
+                        UserLabel.Visible = (UsersComboBox.Visible = true);
                         loadUsers();
                         SortingGroupBox.Visible = true;
                         base.Height = 275;
@@ -221,7 +219,7 @@ namespace SharedUtils
                     }
 
                 case StockControl.reportType.PrepSheet:
-                    EndDateLabel.Visible = (EndDatePicker.Visible = (NumberLabel.Visible = (NumberTextBox.Visible = flag = false)));
+                    EndDateLabel.Visible = (EndDatePicker.Visible = (NumberLabel.Visible = (NumberTextBox.Visible = false)));
                     StartDateLabel.Text = "Date :";
                     base.Height = 185;
                     base.Width = 301;
@@ -229,7 +227,7 @@ namespace SharedUtils
                     break;
                 case StockControl.reportType.IncomeAnalysis:
                     {
-                        NumberLabel.Visible = (NumberTextBox.Visible = flag = false);
+                        NumberLabel.Visible = (NumberTextBox.Visible = false);
                         base.Height = 325;
                         base.Width = 301;
 
@@ -262,7 +260,7 @@ namespace SharedUtils
 
                 case StockControl.reportType.IncomeAnalysisByCategory:
                     {
-                        NumberLabel.Visible = (NumberTextBox.Visible = flag = false);
+                        NumberLabel.Visible = (NumberTextBox.Visible = false);
                         base.Height = 220;
                         base.Width = 301;
 
@@ -281,33 +279,33 @@ namespace SharedUtils
                     }
 
                 case StockControl.reportType.VoidTrans:
-                    NumberLabel.Visible = (NumberTextBox.Visible = flag = false);
+                    NumberLabel.Visible = (NumberTextBox.Visible = false);
                     base.Height = 204;
                     base.Width = 301;
                     ReportNameLabel.Text = "Voided / Changed POS Transactions";
                     break;
                 case StockControl.reportType.StockLoss:
-                    NumberLabel.Visible = (NumberTextBox.Visible = flag = false);
+                    NumberLabel.Visible = (NumberTextBox.Visible = false);
                     base.Height = 210;
                     base.Width = 301;
                     ReportNameLabel.Text = "Stock Loss";
                     break;
                 case StockControl.reportType.StockOnHand:
-                    StartDatePicker.Visible = EndDatePicker.Visible = EndDateLabel.Visible = DisplayGroupBox.Visible = StartDateLabel.Visible = flag = false;
+                    StartDatePicker.Visible = EndDatePicker.Visible = EndDateLabel.Visible = DisplayGroupBox.Visible = StartDateLabel.Visible = false;
                     base.Height = 145;
                     base.Width = 301;
                     ReportNameLabel.Text = "Stock on Hand";
                     break;
                 case StockControl.reportType.StockTakeStorageAreaVariance:
-                    StartDatePicker.Visible = StartDateLabel.Visible = EndDatePicker.Visible = EndDateLabel.Visible = groupBoxSort.Visible = flag = true;
-                    NumberLabel.Visible = NumberTextBox.Visible = flag = false;
+                    StartDatePicker.Visible = StartDateLabel.Visible = EndDatePicker.Visible = EndDateLabel.Visible = groupBoxSort.Visible = true;
+                    NumberLabel.Visible = NumberTextBox.Visible = false;
                     base.Height = 251;
                     base.Width = 301;
                     ReportNameLabel.Text = "Stock Take";
                     break;
                 case StockControl.reportType.StockTransfer:
-                    NumberLabel.Visible = NumberTextBox.Visible = flag = false;
-                    StorageGroupBox.Visible = FilterGroupBox.Visible = flag = true;
+                    NumberLabel.Visible = NumberTextBox.Visible = false;
+                    StorageGroupBox.Visible = FilterGroupBox.Visible = true;
                     StorageGroupBox.Location = new System.Drawing.Point(55, 139);
                     FilterGroupBox.Location = new System.Drawing.Point(55, 223);
                     base.Height = 404;
@@ -321,7 +319,7 @@ namespace SharedUtils
                 case StockControl.reportType.StockTakeVariance:
                     // The chained assignment leaves Generate disabled until a stock take is picked
                     // from the list.
-                    GenerateButton.Enabled = (NumberLabel.Visible = (NumberTextBox.Visible = flag = false));
+                    GenerateButton.Enabled = (NumberLabel.Visible = (NumberTextBox.Visible = false));
                     StockTakeListView.Visible = true;
                     base.Height = 325;
                     base.Width = 301;
@@ -340,7 +338,7 @@ namespace SharedUtils
                     {
                         // NumberLabel appears twice in the chain. The result is the same hidden
                         // state.
-                        EndDatePicker.Visible = EndDateLabel.Visible = StartDateLabel.Visible = StartDatePicker.Visible = NumberLabel.Visible = NumberTextBox.Visible = NumberLabel.Visible = flag = false;
+                        EndDatePicker.Visible = EndDateLabel.Visible = StartDateLabel.Visible = StartDatePicker.Visible = NumberLabel.Visible = NumberTextBox.Visible = NumberLabel.Visible = false;
                         ReportNameLabel.Text = "Stock On Hand";
                         FilterGroupBox.Location = new System.Drawing.Point(35, 80);
                         FilterGroupBox.Visible = true;
@@ -367,7 +365,7 @@ namespace SharedUtils
                 case reportType.StockMargins:
                     {
                         ReportNameLabel.Text = "Stock Margins";
-                        EndDatePicker.Visible = EndDateLabel.Visible = StartDateLabel.Visible = StartDatePicker.Visible = NumberLabel.Visible = NumberTextBox.Visible = NumberLabel.Visible = flag = false;
+                        EndDatePicker.Visible = EndDateLabel.Visible = StartDateLabel.Visible = StartDatePicker.Visible = NumberLabel.Visible = NumberTextBox.Visible = NumberLabel.Visible = false;
                         GoodsMarginGroupBox.Location = new System.Drawing.Point(35, 80);
                         GoodsMarginGroupBox.Visible = true;
                         base.Height = 280;
@@ -382,8 +380,8 @@ namespace SharedUtils
                         // Generate takes the place of the hidden Close button in this chooser
                         // layout.
                         Size = new Size(297, 228);
-                        CloseButton.Visible = flag = false;
-                        EndDatePicker.Visible = EndDateLabel.Visible = StartDateLabel.Visible = StartDatePicker.Visible = NumberLabel.Visible = NumberTextBox.Visible = flag = false;
+                        CloseButton.Visible = false;
+                        EndDatePicker.Visible = EndDateLabel.Visible = StartDateLabel.Visible = StartDatePicker.Visible = NumberLabel.Visible = NumberTextBox.Visible = false;
                         OrderByGroupBox.Location = new System.Drawing.Point(60, 80);
 
                         OrderByGroupBox.Visible = true;
@@ -394,15 +392,15 @@ namespace SharedUtils
                     }
 
                 case StockControl.reportType.RecipeProducts:
-                    StartDateLabel.Visible = EndDateLabel.Visible = StartDatePicker.Visible = EndDatePicker.Visible = NumberLabel.Visible = NumberTextBox.Visible = flag = false;
+                    StartDateLabel.Visible = EndDateLabel.Visible = StartDatePicker.Visible = EndDatePicker.Visible = NumberLabel.Visible = NumberTextBox.Visible = false;
                     base.Height = 150;
                     base.Width = 301;
                     ReportNameLabel.Text = "Recipe Products";
                     break;
                 case StockControl.reportType.IssuedStockByReason:
                     {
-                        NumberLabel.Visible = (NumberTextBox.Visible = flag = false);
-                        UserLabel.Visible = (UsersComboBox.Visible = flag = true);
+                        NumberLabel.Visible = (NumberTextBox.Visible = false);
+                        UserLabel.Visible = (UsersComboBox.Visible = true);
                         base.Width = 301;
                         base.Height = 240;
                         loadReasons(UsersComboBox);
@@ -413,8 +411,8 @@ namespace SharedUtils
 
                 case StockControl.reportType.IssuedStockByStorageArea:
                     {
-                        NumberLabel.Visible = NumberTextBox.Visible = flag = false;
-                        UserLabel.Visible = UsersComboBox.Visible = flag = true;
+                        NumberLabel.Visible = NumberTextBox.Visible = false;
+                        UserLabel.Visible = UsersComboBox.Visible = true;
                         base.Width = 301;
                         base.Height = 240;
                         UserLabel.Text = "Storage Area :";
@@ -426,17 +424,17 @@ namespace SharedUtils
                     ReportNameLabel.Text = "Pricelist";
                     base.Height = 250;
                     base.Width = 300;
-                    NumberLabel.Visible = NumberTextBox.Visible = label5.Visible = SubCategoryComboBox.Visible = StartDatePicker.Visible = EndDatePicker.Visible = flag = false;
-                    priceListGroupBox.Visible = flag = true;
+                    NumberLabel.Visible = NumberTextBox.Visible = label5.Visible = SubCategoryComboBox.Visible = StartDatePicker.Visible = EndDatePicker.Visible = false;
+                    priceListGroupBox.Visible = true;
                     priceListGroupBox.Location = new System.Drawing.Point(38, 90);
                     loadPricelistRates(rateComboBox);
                     break;
 
                 case StockControl.reportType.IncomeByType:
                     ReportNameLabel.Text = "Income by Type";
-                    NumberLabel.Visible = NumberTextBox.Visible = flag = false;
+                    NumberLabel.Visible = NumberTextBox.Visible = false;
                     // The chain sets the date controls visible. It does not hide them.
-                    EndDatePicker.Visible = StartDatePicker.Visible = EndDateLabel.Visible = StartDateLabel.Visible = flag = true;
+                    EndDatePicker.Visible = StartDatePicker.Visible = EndDateLabel.Visible = StartDateLabel.Visible = true;
                     base.Height = 213;
                     base.Width = 301;
                     StartDateLabel.Text = "Start Date :";
@@ -447,8 +445,8 @@ namespace SharedUtils
 
                     ReportNameLabel.Text = @"Promotional Loss";
 
-                    NumberLabel.Visible = NumberTextBox.Visible = flag = false;
-                    EndDatePicker.Visible = StartDatePicker.Visible = EndDateLabel.Visible = StartDateLabel.Visible = flag = true;
+                    NumberLabel.Visible = NumberTextBox.Visible = false;
+                    EndDatePicker.Visible = StartDatePicker.Visible = EndDateLabel.Visible = StartDateLabel.Visible = true;
                     base.Height = 325;
                     base.Width = 301;
                     StartDateLabel.Text = "Start Date :";
