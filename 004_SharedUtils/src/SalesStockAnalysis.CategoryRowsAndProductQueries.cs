@@ -280,12 +280,12 @@ namespace SharedUtils
                         // yet, so a new row is built for it from the recipe transaction.
                         if (!foundRow)
                         {
-                            SalesStockAnalysis.ProductDetails ProductDetails = new SalesStockAnalysis.ProductDetails
+                            SalesStockAnalysis.ProductDetails productDetails = new SalesStockAnalysis.ProductDetails
                             {
                                 ProductID = ingredient.ProductId,
                                 TransactionID = SdlDB.SQLGetId(dataRow[10])
                             };
-                            SalesStockAnalysis.StockCloseByPoductStruct stockCloseByPoductStruct = this.createByProductProduct(ProductDetails, pParams);
+                            SalesStockAnalysis.StockCloseByPoductStruct stockCloseByPoductStruct = this.createByProductProduct(productDetails, pParams);
                             stockCloseByPoductStruct.ProductName = SdlCache.GetProductName(ingredient.ProductId);
                             // The new row takes its stock flags from the recipe transaction's
                             // StockUpdated column. It does not use the product's own stock-item

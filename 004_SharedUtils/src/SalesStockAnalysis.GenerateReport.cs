@@ -1491,14 +1491,14 @@ namespace SharedUtils
                         }
 
                         //Check: Did this product alter the issued quantity above?If so, the issued quantity must be returned to some value above zero, In case it was rounded down to zero.
-                        decimal temp = unitQty;
+                        decimal qtyBeforeRounding = unitQty;
 
                         unitQtyWhole = 0.00M;
                         unitQtyProduct = null;
                         SdlCache.doStockProductFractionUnits(product, ref unitQty, ref unitQtyWhole, ref unitQtyProduct);
 
-                        if (temp > 0.00M && unitQty <= 0.00M)
-                            unitQty = temp;
+                        if (qtyBeforeRounding > 0.00M && unitQty <= 0.00M)
+                            unitQty = qtyBeforeRounding;
 
                         if (inclIssues)
                         {
@@ -1828,14 +1828,14 @@ namespace SharedUtils
                             }
 
                             //Check: Did this product alter the issued quantity above?If so, the issued quantity must be returned to some value above zero, In case it was rounded down to zero.
-                            decimal temp = unitQty;
+                            decimal qtyBeforeRounding = unitQty;
 
                             unitQtyWhole = 0.00M;
                             unitQtyProduct = null;
                             SdlCache.doStockProductFractionUnits(product, ref unitQty, ref unitQtyWhole, ref unitQtyProduct);
 
-                            if (temp > 0.00M && unitQty <= 0.00M)
-                                unitQty = temp;
+                            if (qtyBeforeRounding > 0.00M && unitQty <= 0.00M)
+                                unitQty = qtyBeforeRounding;
 
                             // Issued stock is valued at its issued cost price.
                             summaryReportData.IssuedStock += unitQty * product1.IssuedCostPrice;
