@@ -22,11 +22,10 @@ namespace DorraVan
             // Passed by reference to every Word move and insert call. It means one unit and one
             // row per call.
             object o_count = 1;
-            // Reused later as the include-footnotes flag for the page count, which is why it is
-            // set to false there.
-            object o_missing = 1;
-            // Despite its name, this is the unit for MoveDown calls, one line at a time.
-            object o_extend = WdUnits.wdLine;
+            // The include-footnotes flag of the page count, which sets it to false first.
+            object o_includeFootnotes = 1;
+            // The unit for MoveDown calls, one line at a time.
+            object o_lineUnit = WdUnits.wdLine;
             // MoveRight and MoveLeft step one table cell at a time. At the last cell of a row,
             // Word wraps to the next row, which the layout code relies on.
             object o_target = WdUnits.wdCell;
@@ -42,11 +41,10 @@ namespace DorraVan
             decimal sum_Levies = 0;
             decimal sum_Expenses = 0;
             decimal sum_Payments = 0;
-            // Despite its name, this holds the sum of amounts without tax. The Sales Excl row
-            // prints it.
-            decimal taxAmount = 0;
-            // Despite its name, this holds the sum of tax. The default tax row prints it.
-            decimal amountAmount = 0;
+            // The sum of amounts without tax. The Sales Excl row prints it.
+            decimal amountExclTax = 0;
+            // The sum of tax. The default tax row prints it.
+            decimal taxTotal = 0;
             // Holds the rounded column total for the VAT-split tables. Each of those bookmarks
             // resets it to zero.
             decimal columnAmount = 0;
@@ -110,8 +108,8 @@ namespace DorraVan
                                     sum_Income = sum_Income + T.mAmount;
                                     // This adds the amount without tax. For example, amount 115.00
                                     // with tax 15.00 adds 100.00 here and 15.00 to amountAmount.
-                                    taxAmount = taxAmount + (T.mAmount - T.mTax);
-                                    amountAmount = amountAmount + T.mTax;
+                                    amountExclTax = amountExclTax + (T.mAmount - T.mTax);
+                                    taxTotal = taxTotal + T.mTax;
                                 }
 
                                 // Template4 shows product rows only. Levy rows are still skipped
@@ -237,7 +235,7 @@ namespace DorraVan
                                         pWordApp.Selection.Font.Bold = -1;
                                         // This moves down one line so that the details go under
                                         // the description inside the same cell.
-                                        pWordApp.Selection.MoveDown(ref o_extend, ref o_count, ref o_movement);
+                                        pWordApp.Selection.MoveDown(ref o_lineUnit, ref o_count, ref o_movement);
                                         pWordApp.Selection.Cells.VerticalAlignment =
                                             WdCellVerticalAlignment.wdCellAlignVerticalTop;
                                         pWordApp.Selection.InsertAfter(tgtRate);
@@ -436,7 +434,7 @@ namespace DorraVan
                                             pWordApp.Selection.Font.Bold = -1;
                                             pWordApp.Selection.InsertAfter(T.mDescription + "\n");
                                             pWordApp.Selection.Font.Bold = -1;
-                                            pWordApp.Selection.MoveDown(ref o_extend, ref o_count, ref o_movement);
+                                            pWordApp.Selection.MoveDown(ref o_lineUnit, ref o_count, ref o_movement);
                                             pWordApp.Selection.InsertAfter(tgtRate);
                                             pWordApp.Selection.Font.Bold = 0;
                                         }
@@ -671,10 +669,10 @@ namespace DorraVan
                         // Counts pages after the messages have been inserted.
                         var doc = pWordApp.ActiveDocument;
                         var pWrdStatistc = WdStatistic.wdStatisticPages;
-                        o_missing = false;
+                        o_includeFootnotes = false;
                         // When the document is short, a page break is typed at the Messages
                         // bookmark for Template6 only. This pushes the messages onto a new page.
-                        int? pgcount = doc.ComputeStatistics(pWrdStatistc, ref o_missing);
+                        int? pgcount = doc.ComputeStatistics(pWrdStatistc, ref o_includeFootnotes);
                         if (pgcount <= 2)
                         {
                             if(pDocName == "Template6.doc")
@@ -726,8 +724,8 @@ namespace DorraVan
                                     sum_TaxCost = sum_TaxCost + T.mTax;
                                     sum_Income = sum_Income + T.mAmount;
                                     columnAmount += Math.Round(T.mAmount, 2, MidpointRounding.AwayFromZero);
-                                    taxAmount = taxAmount + (T.mAmount - T.mTax);
-                                    amountAmount = amountAmount + T.mTax;
+                                    amountExclTax = amountExclTax + (T.mAmount - T.mTax);
+                                    taxTotal = taxTotal + T.mTax;
                                 }
                                 else if (T.mLevyID > 0)
                                 {
@@ -819,7 +817,7 @@ namespace DorraVan
                                         pWordApp.Selection.Font.Bold = -1;
                                         pWordApp.Selection.InsertAfter(T.mDescription + "\n");
                                         pWordApp.Selection.Font.Bold = -1;
-                                        pWordApp.Selection.MoveDown(ref o_extend, ref o_count, ref o_movement);
+                                        pWordApp.Selection.MoveDown(ref o_lineUnit, ref o_count, ref o_movement);
                                         pWordApp.Selection.InsertAfter(tgtRate);
                                         pWordApp.Selection.Font.Bold = 0;
                                     }
@@ -948,7 +946,7 @@ namespace DorraVan
                                             pWordApp.Selection.Font.Bold = -1;
                                             pWordApp.Selection.InsertAfter(T.mDescription + "\n");
                                             pWordApp.Selection.Font.Bold = -1;
-                                            pWordApp.Selection.MoveDown(ref o_extend, ref o_count, ref o_movement);
+                                            pWordApp.Selection.MoveDown(ref o_lineUnit, ref o_count, ref o_movement);
                                             pWordApp.Selection.InsertAfter(tgtRate);
                                             pWordApp.Selection.Font.Bold = 0;
                                         }
@@ -1039,8 +1037,8 @@ namespace DorraVan
                                     sum_TaxCost = sum_TaxCost + T.mTax;
                                     sum_Income = sum_Income + T.mAmount;
                                     columnAmount += Math.Round(T.mAmount, 2, MidpointRounding.AwayFromZero);
-                                    taxAmount = taxAmount + (T.mAmount - T.mTax);
-                                    amountAmount = amountAmount + T.mTax;
+                                    amountExclTax = amountExclTax + (T.mAmount - T.mTax);
+                                    taxTotal = taxTotal + T.mTax;
                                 }
                                 else if (T.mLevyID > 0)
                                 {
@@ -1127,7 +1125,7 @@ namespace DorraVan
                                         pWordApp.Selection.Font.Bold = -1;
                                         pWordApp.Selection.InsertAfter(T.mDescription + "\n");
                                         pWordApp.Selection.Font.Bold = -1;
-                                        pWordApp.Selection.MoveDown(ref o_extend, ref o_count, ref o_movement);
+                                        pWordApp.Selection.MoveDown(ref o_lineUnit, ref o_count, ref o_movement);
                                         pWordApp.Selection.InsertAfter(tgtRate);
                                         pWordApp.Selection.Font.Bold = 0;
                                     }
@@ -1253,7 +1251,7 @@ namespace DorraVan
                                             pWordApp.Selection.Font.Bold = -1;
                                             pWordApp.Selection.InsertAfter(T.mDescription + "\n");
                                             pWordApp.Selection.Font.Bold = -1;
-                                            pWordApp.Selection.MoveDown(ref o_extend, ref o_count, ref o_movement);
+                                            pWordApp.Selection.MoveDown(ref o_lineUnit, ref o_count, ref o_movement);
                                             pWordApp.Selection.InsertAfter(tgtRate);
                                             pWordApp.Selection.Font.Bold = 0;
                                         }
@@ -1308,7 +1306,7 @@ namespace DorraVan
                         decimal leviesTaxFree = 0;
                         decimal taxFree = 0;
                         decimal taxAble = 0;
-                        decimal taxVAT = 0;
+                        decimal exclTaxTotal = 0;
                         decimal balance = 0;
                         decimal subTotal = 0;
 
@@ -1333,10 +1331,10 @@ namespace DorraVan
                             if (T.mTax > 0)
                             {
                                 taxAble += Math.Round(T.mAmount, 2, MidpointRounding.AwayFromZero);
-                                // Despite the name, taxVAT adds the amount minus the tax, each
+                                // exclTaxTotal adds the amount minus the tax, each
                                 // rounded to cents, which is the value without tax. For example,
                                 // 115.00 and 15.00 add 100.00.
-                                taxVAT += Math.Round(T.mAmount, 2, MidpointRounding.AwayFromZero) - Math.Round(T.mTax, 2, MidpointRounding.AwayFromZero);
+                                exclTaxTotal += Math.Round(T.mAmount, 2, MidpointRounding.AwayFromZero) - Math.Round(T.mTax, 2, MidpointRounding.AwayFromZero);
                             }
                         }
                         taxFree = taxFree - leviesTaxFree;
@@ -1345,7 +1343,7 @@ namespace DorraVan
                         balance = taxAble + taxFree + leviesTaxFree;
                         // This is the taxable amount minus the value without tax, so subtotal
                         // equals the tax portion. For example, 115 − 100 = 15.
-                        subTotal = taxAble - taxVAT;
+                        subTotal = taxAble - exclTaxTotal;
 
                         // Only these four document types fill the block. Other types leave the
                         // cells blank.
@@ -1354,7 +1352,7 @@ namespace DorraVan
                             case HTMLDocType.ProForma:
                             case HTMLDocType.Tax:
 
-                                pWordApp.Selection.InsertAfter(taxVAT.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                pWordApp.Selection.InsertAfter(exclTaxTotal.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
@@ -1390,7 +1388,7 @@ namespace DorraVan
                             case HTMLDocType.RateCard:
                             case HTMLDocType.Quote:
 
-                                pWordApp.Selection.InsertAfter(taxVAT.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
+                                pWordApp.Selection.InsertAfter(exclTaxTotal.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                                 pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
@@ -1438,13 +1436,13 @@ namespace DorraVan
 
                         // Moves to the next row and back to its label cell. The label and the
                         // value sit in adjacent cells.
-                        pWordApp.Selection.MoveDown(ref o_extend, ref o_count, ref o_movement);
+                        pWordApp.Selection.MoveDown(ref o_lineUnit, ref o_count, ref o_movement);
                         pWordApp.Selection.MoveLeft(ref o_target, ref o_count, ref o_movement);
                         pWordApp.Selection.InsertAfter("Sales Excl");
                         pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
-                        pWordApp.Selection.InsertAfter(getAmountString(taxAmount));
+                        pWordApp.Selection.InsertAfter(getAmountString(amountExclTax));
 
-                        pWordApp.Selection.MoveDown(ref o_extend, ref o_count, ref o_movement);
+                        pWordApp.Selection.MoveDown(ref o_lineUnit, ref o_count, ref o_movement);
                         pWordApp.Selection.MoveLeft(ref o_target, ref o_count, ref o_movement);
                         pWordApp.Selection.InsertAfter("Expenses Excl");
                         pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
@@ -1513,7 +1511,7 @@ namespace DorraVan
                         pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                         pWordApp.Selection.InsertAfter(SdlCache.GetDefaultTaxName());
                         pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
-                        pWordApp.Selection.InsertAfter(getAmountString(amountAmount));
+                        pWordApp.Selection.InsertAfter(getAmountString(taxTotal));
 
 
                         pWordApp.Selection.InsertRowsBelow(ref o_count);
@@ -1526,7 +1524,7 @@ namespace DorraVan
                         pWordApp.Selection.MoveRight(ref o_target, ref o_count, ref o_movement);
                         // Subtotal is the amount without tax, plus expenses, plus tax, plus
                         // levies.
-                        pWordApp.Selection.InsertAfter(getAmountString(taxAmount + sum_Expenses + amountAmount + sum_Levies));
+                        pWordApp.Selection.InsertAfter(getAmountString(amountExclTax + sum_Expenses + taxTotal + sum_Levies));
 
 
                         pWordApp.Selection.InsertRowsBelow(ref o_count);
@@ -1641,7 +1639,7 @@ namespace DorraVan
                                         pWordApp.Selection.Font.Bold = -1;
                                         pWordApp.Selection.InsertAfter(T.mDescription + "\n");
                                         pWordApp.Selection.Font.Bold = -1;
-                                        pWordApp.Selection.MoveDown(ref o_extend, ref o_count, ref o_movement);
+                                        pWordApp.Selection.MoveDown(ref o_lineUnit, ref o_count, ref o_movement);
                                         pWordApp.Selection.InsertAfter(tgtRate);
                                         pWordApp.Selection.Font.Bold = 0;
                                     }
