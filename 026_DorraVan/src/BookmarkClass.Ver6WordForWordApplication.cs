@@ -50,9 +50,9 @@ namespace DorraVan
 
 			string packageSummarisedByDayDescription = string.Empty;
 			bool packagesSummarisedByDay = false;
-			// Despite its name, this flag only records whether a block has already been written
+			// Records whether a block has already been written
 			// under "Messages". Every later block is preceded by two paragraph marks.
-			bool addDueTotals = false;
+			bool messageBlockWritten = false;
 			// True only in the conference application, when the conference invoice setup exists
 			// and has a negative ConfPackagesSummariseBy.
 			bool confPackagesSummarised = ((mActiveVenue.ConfInvoiceSetup != null) && (mActiveVenue.ConfInvoiceSetup.ConfPackagesSummariseBy < 0) && ((int)SdlDB.CurrentApp == runningFromConference));
@@ -566,12 +566,12 @@ namespace DorraVan
 									// empty message still counts as a block.
 									if (mActiveVenue.InvoiceMessage != null)
 									{
-										if (addDueTotals)
+										if (messageBlockWritten)
 										{
 											pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
 											pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
 										}
-										addDueTotals = true;
+										messageBlockWritten = true;
 										pWordApp.Selection.InsertAfter(mActiveVenue.InvoiceMessage);
 									}
 									break;
@@ -582,12 +582,12 @@ namespace DorraVan
 								case HTMLDocType.proforma:
 									if (mActiveVenue.ProFormaMessage != null)
 									{
-										if (addDueTotals)
+										if (messageBlockWritten)
 										{
 											pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
 											pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
 										}
-										addDueTotals = true;
+										messageBlockWritten = true;
 										pWordApp.Selection.InsertAfter(mActiveVenue.ProFormaMessage);
 									}
 									break;
@@ -605,36 +605,36 @@ namespace DorraVan
 										var dep = mActiveVenue.DepositMessage;
 										dep = dep.Replace("#amount#", outstandingDeposit.ToString(SdlCache.ActiveVenueCurrencySymbol + " 0.00"));
 										dep = dep.Replace("#date#", depositDate.ToString("dddd dd MMMM yyyy"));
-										if (addDueTotals)
+										if (messageBlockWritten)
 										{
 											pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
 											pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
 										}
-										addDueTotals = true;
+										messageBlockWritten = true;
 										pWordApp.Selection.InsertAfter(dep);
 									}
 									break;
 								case HTMLDocType.waitlist:
 									if (mActiveVenue.WaitlistMessage != null)
 									{
-										if (addDueTotals)
+										if (messageBlockWritten)
 										{
 											pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
 											pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
 										}
-										addDueTotals = true;
+										messageBlockWritten = true;
 										pWordApp.Selection.InsertAfter(mActiveVenue.WaitlistMessage);
 									}
 									break;
 								case HTMLDocType.quotation:
 									if (mActiveVenue.QuotationMessage != null)
 									{
-										if (addDueTotals)
+										if (messageBlockWritten)
 										{
 											pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
 											pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
 										}
-										addDueTotals = true;
+										messageBlockWritten = true;
 										pWordApp.Selection.InsertAfter(mActiveVenue.QuotationMessage);
 									}
 									break;
@@ -645,12 +645,12 @@ namespace DorraVan
 							// still adds the two paragraph marks and writes an empty string.
 							if (mayShowBankingDetails(pHTMLDocType))
 							{
-								if (addDueTotals)
+								if (messageBlockWritten)
 								{
 									pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
 									pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
 								}
-								addDueTotals = true;
+								messageBlockWritten = true;
 								string bDetails = "Banking Details";
 								// Only non-empty fields are listed, each on its own line as a
 								// label and value separated by a tab.
@@ -681,12 +681,12 @@ namespace DorraVan
 								{
 									if (!(mActiveVenue.CancellationPolicyConference == null))
 									{
-										if (addDueTotals)
+										if (messageBlockWritten)
 										{
 											pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
 											pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
 										}
-										addDueTotals = true;
+										messageBlockWritten = true;
 										pWordApp.Selection.InsertAfter("Cancellation Policy\n" + mActiveVenue.CancellationPolicyConference);
 									}
 								}
@@ -694,12 +694,12 @@ namespace DorraVan
 								{
 									if (!(mActiveVenue.CancellationPolicy == null))
 									{
-										if (addDueTotals)
+										if (messageBlockWritten)
 										{
 											pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
 											pWordApp.Selection.InsertAfter(Convert.ToChar(13).ToString());
 										}
-										addDueTotals = true;
+										messageBlockWritten = true;
 										pWordApp.Selection.InsertAfter("Cancellation Policy\n" + mActiveVenue.CancellationPolicy);
 									}
 								}

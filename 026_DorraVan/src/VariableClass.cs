@@ -800,7 +800,7 @@ namespace DorraVan
             decimal iExpTotal = 0;
             decimal iExpExclTotal = 0;
             decimal iExpIncTotal = 0;
-            decimal iExpVatTotal = 0;
+            decimal iExpExclVatTotal = 0;
 
             if (mTransDispInfo != null)
             {
@@ -826,9 +826,9 @@ namespace DorraVan
                     if (ti.mExpenseTypeID > 0)
                     {
                         iExpIncTotal += ti.mAmount;
-                        // iExpVatTotal holds the amount excluding tax, despite its name; it feeds
+                        // iExpExclVatTotal holds the amount excluding tax; it feeds
                         // vExclVatExpenses.
-                        iExpVatTotal += (ti.mAmount - ti.mTax);
+                        iExpExclVatTotal += (ti.mAmount - ti.mTax);
                     }
 
 
@@ -931,7 +931,7 @@ namespace DorraVan
 
             mergeValue = new mergeStruct();
             mergeValue.nameString = "vExclVatExpenses";
-            mergeValue.valueObject = (iExpVatTotal).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00");
+            mergeValue.valueObject = (iExpExclVatTotal).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00");
             mVariables.Add(mergeValue);
 
             mergeValue = new mergeStruct();
@@ -942,7 +942,7 @@ namespace DorraVan
             mergeValue = new mergeStruct();
             mergeValue.nameString = "vExpenseChargesExcl";
             // Expenses excluding tax plus charges excluding tax.
-            mergeValue.valueObject = (iExpVatTotal + iChargesExclTotal).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00");
+            mergeValue.valueObject = (iExpExclVatTotal + iChargesExclTotal).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00");
             mVariables.Add(mergeValue);
 
             mergeValue = new mergeStruct();
@@ -1445,7 +1445,7 @@ namespace DorraVan
             decimal iExpTotal = 0;
             decimal iExpExclTotal = 0;
             decimal iExpIncTotal = 0;
-            decimal iExpVatTotal = 0;
+            decimal iExpExclVatTotal = 0;
 
             if (mTransDispInfo != null)
             {
@@ -1469,7 +1469,7 @@ namespace DorraVan
                     if (ti.mExpenseTypeID > 0)
                     {
                         iExpIncTotal += ti.mAmount;
-                        iExpVatTotal += (ti.mAmount - ti.mTax);
+                        iExpExclVatTotal += (ti.mAmount - ti.mTax);
                     }
 
                     iTotal += ti.mAmount;
@@ -1537,7 +1537,7 @@ namespace DorraVan
 
             mergeValue = new mergeStruct();
             mergeValue.nameString = "vExclVatExpenses";
-            mergeValue.valueObject = (iExpVatTotal).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00");
+            mergeValue.valueObject = (iExpExclVatTotal).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00");
             mVariables.Add(mergeValue);
 
             mergeValue = new mergeStruct();
@@ -1547,7 +1547,7 @@ namespace DorraVan
 
             mergeValue = new mergeStruct();
             mergeValue.nameString = "vExpenseChargesExcl";
-            mergeValue.valueObject = (iExpVatTotal + iChargesExclTotal).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00");
+            mergeValue.valueObject = (iExpExclVatTotal + iChargesExclTotal).ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00");
             mVariables.Add(mergeValue);
 
             mergeValue = new mergeStruct();
