@@ -33,10 +33,10 @@ namespace DorraVan
         public MSOffice.Word.ApplicationClass LoadPurchaseOrderBookMarks(MSOffice.Word.ApplicationClass pWordApp, List<PurchaseOrderDetailsStruct> pProductDetailsList, decimal pTaxPercentage, decimal pDeliveryTaxAmount, decimal pDiscountTaxAmount, decimal pDiscountAmount, decimal pDeliveryAmount, string pOrderNo)
         {
 
-            object lType = 1;
+            object lCount = 1;
             object lentries = 1;
-            object lSkipRecord = MSOffice.Word.WdUnits.wdCell;
-            object lMissing = MSOffice.Word.WdMovementType.wdMove;
+            object lCellUnit = MSOffice.Word.WdUnits.wdCell;
+            object lMove = MSOffice.Word.WdMovementType.wdMove;
 
             foreach (MSOffice.Word.Bookmark lBookMarks in pWordApp.ActiveDocument.Bookmarks)
             {
@@ -64,16 +64,16 @@ namespace DorraVan
                             lPItemTax = pDetails.ExcludeTax == true ? 0.0M : pDetails.PriceIncl - (pDetails.PriceIncl / (1.0M + (pTaxPercentage / 100.0M)));
 
                             pWordApp.Selection.InsertAfter(GarletorCache.GetProductName(pDetails.ProductID));
-                            pWordApp.Selection.MoveRight(ref lSkipRecord, ref lType, ref lMissing);
+                            pWordApp.Selection.MoveRight(ref lCellUnit, ref lCount, ref lMove);
 
                             pWordApp.Selection.InsertAfter(GarletorCache.GetProductDescription(pDetails.ProductID));
-                            pWordApp.Selection.MoveRight(ref lSkipRecord, ref lType, ref lMissing);
+                            pWordApp.Selection.MoveRight(ref lCellUnit, ref lCount, ref lMove);
 
                             pWordApp.Selection.InsertAfter(pDetails.UnitsOrdered.ToString());
-                            pWordApp.Selection.MoveRight(ref lSkipRecord, ref lType, ref lMissing);
+                            pWordApp.Selection.MoveRight(ref lCellUnit, ref lCount, ref lMove);
 
                             pWordApp.Selection.InsertAfter(lPItemTax.ToString(GarletorCache.ActiveVenueCurrencySymbol + "##,###0.00"));
-                            pWordApp.Selection.MoveRight(ref lSkipRecord, ref lType, ref lMissing);
+                            pWordApp.Selection.MoveRight(ref lCellUnit, ref lCount, ref lMove);
 
                             pWordApp.Selection.InsertAfter(pDetails.PriceIncl.ToString(GarletorCache.ActiveVenueCurrencySymbol + "##,###0.00"));
 
@@ -82,15 +82,15 @@ namespace DorraVan
                                 pWordApp.Selection.InsertRowsBelow(ref lentries);//creating new row for Delivery Remark
                                 // Two moves skip the name cell so the remark lands in the
                                 // description column of the new row.
-                                pWordApp.Selection.MoveRight(ref lSkipRecord, ref lType, ref lMissing);
-                                pWordApp.Selection.MoveRight(ref lSkipRecord, ref lType, ref lMissing);
+                                pWordApp.Selection.MoveRight(ref lCellUnit, ref lCount, ref lMove);
+                                pWordApp.Selection.MoveRight(ref lCellUnit, ref lCount, ref lMove);
                                 pWordApp.Selection.InsertAfter(" ** " + pDetails.Remarks);
                             }
 
                             // A blank row is always added after each product, so the cursor ends
                             // on an empty row where the next product or the total walk starts.
                             pWordApp.Selection.InsertRowsBelow(ref lentries);//creating new row for next products
-                            pWordApp.Selection.MoveRight(ref lSkipRecord, ref lType, ref lMissing);
+                            pWordApp.Selection.MoveRight(ref lCellUnit, ref lCount, ref lMove);
 
                             lTotal += pDetails.PriceIncl; //total of Transaction prices
                             lTaxTotal += lPItemTax; //total of Transaction Taxes
@@ -111,7 +111,7 @@ namespace DorraVan
                 // inserted row to the subtotal cell; changing the table's columns or rows shifts
                 // every total below into the wrong cell.
                 for (int i = 0; i < 13; i++)
-                    pWordApp.Selection.MoveRight(ref lSkipRecord, ref lType, ref lMissing);//Skipping to "Value" column and "Allocated" row for totals
+                    pWordApp.Selection.MoveRight(ref lCellUnit, ref lCount, ref lMove);//Skipping to "Value" column and "Allocated" row for totals
 
                 // Subtotal is the tax-exclusive amount: e.g. total 230.00 with tax 30.00 prints
                 // 200.00.
@@ -120,23 +120,23 @@ namespace DorraVan
                 // Each label and value pair sits four cells apart, so every total after the
                 // subtotal is four moves on.
                 for (int i = 0; i < 4; i++)
-                    pWordApp.Selection.MoveRight(ref lSkipRecord, ref lType, ref lMissing);//Skipping to "Delivery" column
+                    pWordApp.Selection.MoveRight(ref lCellUnit, ref lCount, ref lMove);//Skipping to "Delivery" column
 
                 pWordApp.Selection.InsertAfter(pDeliveryAmount.ToString(GarletorCache.ActiveVenueCurrencySymbol + "##,###0.00"));//Total Delivery AMOUNT
 
                 for (int i = 0; i < 4; i++)
-                    pWordApp.Selection.MoveRight(ref lSkipRecord, ref lType, ref lMissing);//Skipping to "Budget" column
+                    pWordApp.Selection.MoveRight(ref lCellUnit, ref lCount, ref lMove);//Skipping to "Budget" column
 
                 // The discount is negated so it prints as a deduction.
                 pWordApp.Selection.InsertAfter((-pDiscountAmount).ToString(GarletorCache.ActiveVenueCurrencySymbol + "##,###0.00"));//Total Discount AMOUNT
 
                 for (int i = 0; i < 4; i++)
-                    pWordApp.Selection.MoveRight(ref lSkipRecord, ref lType, ref lMissing);//Skipping to "Tax" column
+                    pWordApp.Selection.MoveRight(ref lCellUnit, ref lCount, ref lMove);//Skipping to "Tax" column
 
                 pWordApp.Selection.InsertAfter(lTaxTotal.ToString(GarletorCache.ActiveVenueCurrencySymbol + "##,###0.00"));//Total Tax AMOUNT
 
                 for (int i = 0; i < 4; i++)
-                    pWordApp.Selection.MoveRight(ref lSkipRecord, ref lType, ref lMissing);//Skipping to "TOTAL" column
+                    pWordApp.Selection.MoveRight(ref lCellUnit, ref lCount, ref lMove);//Skipping to "TOTAL" column
 
                 pWordApp.Selection.InsertAfter(lTotal.ToString(GarletorCache.ActiveVenueCurrencySymbol + "##,###0.00"));//Grandtotal AMOUNT
 

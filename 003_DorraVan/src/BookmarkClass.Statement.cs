@@ -18,15 +18,6 @@ namespace DorraVan
 		/// </summary>
 		public ApplicationClass LoadStatementBookMarks(ApplicationClass pWordApp, decimal pBalance,decimal pUnAllocated,BrameviaDebtor pDebtor,SulWordStatementClass.StatementType pStatementType, DateTime pStartDate, DateTime pEndDate)
 		{
-			#region Setting Up Comm Cells From Bookmarks Requiring Features
-
-			//Setting Formating and variables
-			object what = 1;
-			object count = WdUnits.wdCell;
-			object after = WdMovementType.wdMove;
-
-			#endregion
-
 			// Both totals are rebuilt from zero on every call, so the values passed in are never
 			// used.
 			pBalance = 0;

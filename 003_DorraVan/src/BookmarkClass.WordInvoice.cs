@@ -20,12 +20,12 @@ namespace DorraVan
         /// </summary>
         public ApplicationClass LoadWordInvoiceBookMarks(ApplicationClass pWordApp, List<BrameviaTransaction.sTransDispInfo> pTrans, List <BrameviaReservation> pReses)
         {
-            // Unit, Extend and ActiveDoc are objects because the Word interop MoveRight takes its
+            // Unit, Extend and Count are objects because the Word interop MoveRight takes its
             // arguments by reference as objects. They mean: move by one cell, without extending
             // the selection.
             object Unit;
             object Extend;
-            object ActiveDoc;
+            object Count;
 
             // ResDesc is shared by all rows and cases, but it is always reassigned before it is
             // printed.
@@ -33,7 +33,7 @@ namespace DorraVan
 
             Unit = Microsoft.Office.Interop.Word.WdUnits.wdCell;
             Extend = Microsoft.Office.Interop.Word.WdMovementType.wdMove;
-            ActiveDoc = 1;
+            Count = 1;
 
             // Each bookmark is handled on its own by exact, case-sensitive name, and names not
             // listed below are ignored. One document can therefore hold the bookmarks of any
@@ -846,22 +846,22 @@ namespace DorraVan
                                     // columns are reached by moving one cell right rather than by
                                     // typing tabs. The row's six cells are filled in order: date,
                                     // description, quantity, unit price, tax, amount.
-                                    pWordApp.Selection.MoveRight(ref Unit, ref ActiveDoc, ref Extend);
+                                    pWordApp.Selection.MoveRight(ref Unit, ref Count, ref Extend);
 
                                     pWordApp.Selection.InsertAfter(oTrans.mDescription);
-                                    pWordApp.Selection.MoveRight(ref Unit, ref ActiveDoc, ref Extend);
+                                    pWordApp.Selection.MoveRight(ref Unit, ref Count, ref Extend);
 
                                     pWordApp.Selection.InsertAfter(oTrans.mQuantity.ToString(""));
-                                    pWordApp.Selection.MoveRight(ref Unit, ref ActiveDoc, ref Extend);
+                                    pWordApp.Selection.MoveRight(ref Unit, ref Count, ref Extend);
 
                                     // "##,###0.00" groups thousands and keeps two decimals, e.g.
                                     // 1234.5 prints as the symbol followed by 1,234.50 under an
                                     // English culture.
                                     pWordApp.Selection.InsertAfter(oTrans.mUnitPrice.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
-                                    pWordApp.Selection.MoveRight(ref Unit, ref ActiveDoc, ref Extend);
+                                    pWordApp.Selection.MoveRight(ref Unit, ref Count, ref Extend);
 
                                     pWordApp.Selection.InsertAfter(oTrans.mTax.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
-                                    pWordApp.Selection.MoveRight(ref Unit, ref ActiveDoc, ref Extend);
+                                    pWordApp.Selection.MoveRight(ref Unit, ref Count, ref Extend);
 
                                     pWordApp.Selection.InsertAfter(oTrans.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                     // oRow is the count of rows to add, boxed as an object because
@@ -869,7 +869,7 @@ namespace DorraVan
                                     // cell, one row is added below so the next charge has a row to
                                     // go into.
                                     pWordApp.Selection.InsertRowsBelow(ref oRow);
-                                    pWordApp.Selection.MoveRight(ref Unit, ref ActiveDoc, ref Extend);
+                                    pWordApp.Selection.MoveRight(ref Unit, ref Count, ref Extend);
                                     InsertedRow = true;
       
                                 }
@@ -893,7 +893,7 @@ namespace DorraVan
                                     if (InsertedRow == true)
                                     {
                                         pWordApp.Selection.InsertRowsBelow(ref oRow);
-                                        pWordApp.Selection.MoveRight(ref Unit, ref ActiveDoc, ref Extend);
+                                        pWordApp.Selection.MoveRight(ref Unit, ref Count, ref Extend);
 
                                     }
                                     // Payment rows show the bank date and expense rows the
@@ -908,19 +908,19 @@ namespace DorraVan
                                         pWordApp.Selection.InsertAfter(oTrans.mDateEffectiveShort);
                                     }
                                     
-                                    pWordApp.Selection.MoveRight(ref Unit, ref ActiveDoc, ref Extend);
+                                    pWordApp.Selection.MoveRight(ref Unit, ref Count, ref Extend);
 
                                     pWordApp.Selection.InsertAfter(oTrans.mDescription);
-                                    pWordApp.Selection.MoveRight(ref Unit, ref ActiveDoc, ref Extend);
+                                    pWordApp.Selection.MoveRight(ref Unit, ref Count, ref Extend);
 
                                     pWordApp.Selection.InsertAfter(oTrans.mQuantity.ToString(""));
-                                    pWordApp.Selection.MoveRight(ref Unit, ref ActiveDoc, ref Extend);
+                                    pWordApp.Selection.MoveRight(ref Unit, ref Count, ref Extend);
 
                                     pWordApp.Selection.InsertAfter(oTrans.mUnitPrice.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
-                                    pWordApp.Selection.MoveRight(ref Unit, ref ActiveDoc, ref Extend);
+                                    pWordApp.Selection.MoveRight(ref Unit, ref Count, ref Extend);
 
                                     pWordApp.Selection.InsertAfter(oTrans.mTax.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
-                                    pWordApp.Selection.MoveRight(ref Unit, ref ActiveDoc, ref Extend);
+                                    pWordApp.Selection.MoveRight(ref Unit, ref Count, ref Extend);
 
                                     pWordApp.Selection.InsertAfter(oTrans.mAmount.ToString(SdlCache.ActiveVenueCurrencySymbol + "##,###0.00"));
                                     InsertedRow = true;
