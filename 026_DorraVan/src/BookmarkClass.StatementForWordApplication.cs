@@ -22,10 +22,6 @@ namespace DorraVan
         
         {
 
-            Object start = 1;
-            Object end = Microsoft.Office.Interop.Word.WdUnits.wdCell;
-            Object movUnit = Microsoft.Office.Interop.Word.WdMovementType.wdMove;
-
             // Any values passed in are discarded. Both totals are accumulated from zero over the
             // rows actually written, and the final pBalance goes to addHyperlinks.
             pBalance = 0;
