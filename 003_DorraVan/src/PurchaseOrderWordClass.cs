@@ -218,13 +218,13 @@ namespace DorraVan
             string toFind = "";
             object valueToFind = "";
             object valueToReplace = "";
-            object matchMaxWords = 2;
+            object wrap = 2;
 
-            object missing = false;
+            object falseObject = false;
             //Find forward
             object forward = true;
             //Replace All
-            object none = 2;
+            object replaceAll = 2;
 
             if (mOutput.ReadOnly) return;
             if (mWordArray == null) return;
@@ -234,7 +234,7 @@ namespace DorraVan
                 if (mWordArray[i].valueObject == null)
                 {
                     valueToFind = "";
-                    mWordApp.Selection.Find.Execute(mWordArray[i].nameString.Trim(), missing, forward, missing, missing, missing, forward, matchMaxWords, missing, valueToFind, none, missing, missing, missing, missing);
+                    mWordApp.Selection.Find.Execute(mWordArray[i].nameString.Trim(), falseObject, forward, falseObject, falseObject, falseObject, forward, wrap, falseObject, valueToFind, replaceAll, falseObject, falseObject, falseObject, falseObject);
                     continue;
                 }
                 else
@@ -260,20 +260,20 @@ namespace DorraVan
                     // only as a whole word. missing is false here, so matching ignores case.
                     if (mWordApp.Selection.Find.Execute(
                                         toFind,
-                                        missing,
+                                        falseObject,
                                         forward,
-                                        missing,
-                                        missing,
-                                        missing,
+                                        falseObject,
+                                        falseObject,
+                                        falseObject,
                                         forward,
-                                        matchMaxWords,
-                                        missing,
+                                        wrap,
+                                        falseObject,
                                         valueToFind,
-                                        none,
-                                        missing,
-                                        missing,
-                                        missing,
-                                        missing))
+                                        replaceAll,
+                                        falseObject,
+                                        falseObject,
+                                        falseObject,
+                                        falseObject))
                     {
                         // The remaining pieces are written only when the placeholder itself was
                         // found.
@@ -288,20 +288,20 @@ namespace DorraVan
                                 {
                                     valueToFind = restOfValue.ToString().Substring(0, 197) + "#|#";
                                     mWordApp.Selection.Find.Execute(toFind,
-                                                                        missing,
+                                                                        falseObject,
                                                                         forward,
-                                                                        missing,
-                                                                        missing,
-                                                                        missing,
+                                                                        falseObject,
+                                                                        falseObject,
+                                                                        falseObject,
                                                                         forward,
-                                                                        matchMaxWords,
-                                                                        missing,
+                                                                        wrap,
+                                                                        falseObject,
                                                                         valueToFind,
-                                                                        none,
-                                                                        missing,
-                                                                        missing,
-                                                                        missing,
-                                                                        missing);
+                                                                        replaceAll,
+                                                                        falseObject,
+                                                                        falseObject,
+                                                                        falseObject,
+                                                                        falseObject);
 
                                     restOfValue = restOfValue.Substring(197, restOfValue.Length - 197);
                                 }
@@ -309,20 +309,20 @@ namespace DorraVan
                                 {
                                     valueToFind = restOfValue.ToString();
                                     mWordApp.Selection.Find.Execute(toFind,
-                                                                        missing,
+                                                                        falseObject,
                                                                         forward,
-                                                                        missing,
-                                                                        missing,
-                                                                        missing,
+                                                                        falseObject,
+                                                                        falseObject,
+                                                                        falseObject,
                                                                         forward,
-                                                                        matchMaxWords,
-                                                                        missing,
+                                                                        wrap,
+                                                                        falseObject,
                                                                         valueToFind,
-                                                                        none,
-                                                                        missing,
-                                                                        missing,
-                                                                        missing,
-                                                                        missing);
+                                                                        replaceAll,
+                                                                        falseObject,
+                                                                        falseObject,
+                                                                        falseObject,
+                                                                        falseObject);
 
                                     restOfValue = "";
                                 }

@@ -926,11 +926,11 @@ namespace DorraVan
 			object findText = "" ;
 			object replaceText = "" ;
 			// These are the positional arguments to Word's Find.Execute. Here the integers 2 are
-			// passed through unchanged as the replace and match arguments.
-			object replace = 2 ;
-			object missing = false ;
-			object find = true ;
-			object match = 2 ;
+			// passed through unchanged as the Wrap and Replace arguments.
+			object wrap = 2 ;
+			object falseObject = false ;
+			object trueObject = true ;
+			object replaceAll = 2 ;
 
             // A read-only document cannot be changed, so the merge is skipped and the fields are
             // left as they are.
@@ -947,8 +947,8 @@ namespace DorraVan
 				{
 					replaceText = "" ;
 					findText = mWordArray[a].nameString.Trim() ;
-					mWordApp.Selection.Find.Execute(ref findText, ref missing, ref find, ref missing, ref missing, ref missing,
-						ref find, ref replace, ref missing, ref replaceText, ref match, ref missing, ref missing, ref missing, ref missing);
+					mWordApp.Selection.Find.Execute(ref findText, ref falseObject, ref trueObject, ref falseObject, ref falseObject, ref falseObject,
+						ref trueObject, ref wrap, ref falseObject, ref replaceText, ref replaceAll, ref falseObject, ref falseObject, ref falseObject, ref falseObject);
 				}
 				else
 				{
@@ -972,8 +972,8 @@ namespace DorraVan
 
 					// The chunk loop runs only when the first replace found the field. If the
 					// field is absent, the leftover text is dropped and no marker stays behind.
-					if (mWordApp.Selection.Find.Execute(ref findText, ref missing, ref find, ref missing, ref missing, ref missing,
-						ref find, ref replace, ref missing, ref replaceText, ref match, ref missing, ref missing, ref missing, ref missing) && bObjectSafe)
+					if (mWordApp.Selection.Find.Execute(ref findText, ref falseObject, ref trueObject, ref falseObject, ref falseObject, ref falseObject,
+						ref trueObject, ref wrap, ref falseObject, ref replaceText, ref replaceAll, ref falseObject, ref falseObject, ref falseObject, ref falseObject) && bObjectSafe)
 					{
 						findText = "#|#" ;
 						// Each pass except the last adds a fresh "#|#" after its chunk. The last
@@ -984,15 +984,15 @@ namespace DorraVan
 							if (valueString.Length > 200)
 							{
 								replaceText = valueString.ToString().Substring(0, 197) + "#|#" ;
-								mWordApp.Selection.Find.Execute(ref findText, ref missing, ref find, ref missing, ref missing, ref missing,
-									ref find, ref replace, ref missing, ref replaceText, ref match, ref missing, ref missing, ref missing, ref missing);
+								mWordApp.Selection.Find.Execute(ref findText, ref falseObject, ref trueObject, ref falseObject, ref falseObject, ref falseObject,
+									ref trueObject, ref wrap, ref falseObject, ref replaceText, ref replaceAll, ref falseObject, ref falseObject, ref falseObject, ref falseObject);
 								valueString = valueString.Substring(197, valueString.Length - 197);
 							}
 							else
 							{
 								replaceText = valueString.ToString(); ;
-								mWordApp.Selection.Find.Execute(ref findText, ref missing, ref find, ref missing, ref missing, ref missing,
-									ref find, ref replace, ref missing, ref replaceText, ref match, ref missing, ref missing, ref missing, ref missing);
+								mWordApp.Selection.Find.Execute(ref findText, ref falseObject, ref trueObject, ref falseObject, ref falseObject, ref falseObject,
+									ref trueObject, ref wrap, ref falseObject, ref replaceText, ref replaceAll, ref falseObject, ref falseObject, ref falseObject, ref falseObject);
 								valueString = "" ;
 							}
 						}

@@ -271,8 +271,8 @@ namespace DorraVan
             // Moving the selection to the start of the document leaves the view at the top after
             // the merge.
             mergeField = Word.WdUnits.wdStory;
-            object missing = Word.WdMovementType.wdMove;
-            mWordApp.Selection.HomeKey(ref mergeField, ref missing);
+            object move = Word.WdMovementType.wdMove;
+            mWordApp.Selection.HomeKey(ref mergeField, ref move);
         }
 
         private void findAndReplaceHeaderFooter()

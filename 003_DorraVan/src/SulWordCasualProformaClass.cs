@@ -270,8 +270,8 @@ namespace DorraVan
             }
             // The selection is returned to the start of the document after all replacements.
             mergeField = Word.WdUnits.wdStory;
-            object missing = Word.WdMovementType.wdMove;
-            mWordApp.Selection.HomeKey(ref mergeField, ref missing);
+            object move = Word.WdMovementType.wdMove;
+            mWordApp.Selection.HomeKey(ref mergeField, ref move);
         }
 
         private void findAndReplaceHeaderFooter()

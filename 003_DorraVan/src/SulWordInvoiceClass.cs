@@ -419,7 +419,7 @@ namespace DorraVan
             Object strReplace = "";
             // wdFindAsk wrapping sends each search through the entire selection scope.
             Object whatWhere = Microsoft.Office.Interop.Word.WdFindWrap.wdFindAsk;
-            Object Missing = false;
+            Object False = false;
             Object True = true;
             Object ReplaceAll = Microsoft.Office.Interop.Word.WdReplace.wdReplaceAll;
 
@@ -455,7 +455,7 @@ namespace DorraVan
 
                     // The remaining pieces are written only if the first replacement found the
                     // field.
-                    if (mWordApp.Selection.Find.Execute(ref strSearch, ref Missing, ref True, ref Missing, ref Missing, ref Missing, ref True, ref whatWhere, ref Missing, ref strReplace, ref ReplaceAll, ref Missing, ref Missing, ref Missing, ref Missing) && blnLongAlturaValue)
+                    if (mWordApp.Selection.Find.Execute(ref strSearch, ref False, ref True, ref False, ref False, ref False, ref True, ref whatWhere, ref False, ref strReplace, ref ReplaceAll, ref False, ref False, ref False, ref False) && blnLongAlturaValue)
                     {
                         strSearch = "#|#";
 
@@ -464,13 +464,13 @@ namespace DorraVan
                             if (strLongAlturaValue.Length > 200)
                             {
                                 strReplace = strLongAlturaValue.ToString().Substring(0, 197) + "#|#";
-                                mWordApp.Selection.Find.Execute(ref strSearch, ref Missing, ref True, ref Missing, ref Missing, ref Missing, ref True, ref whatWhere, ref Missing, ref strReplace, ref ReplaceAll, ref Missing, ref Missing, ref Missing, ref Missing);
+                                mWordApp.Selection.Find.Execute(ref strSearch, ref False, ref True, ref False, ref False, ref False, ref True, ref whatWhere, ref False, ref strReplace, ref ReplaceAll, ref False, ref False, ref False, ref False);
                                 strLongAlturaValue = strLongAlturaValue.Substring(197, strLongAlturaValue.Length - 197);
                             }
                             else
                             {
                                 strReplace = strLongAlturaValue.ToString();
-                                mWordApp.Selection.Find.Execute(ref strSearch, ref Missing, ref True, ref Missing, ref Missing, ref Missing, ref True, ref whatWhere, ref Missing, ref strReplace, ref ReplaceAll, ref Missing, ref Missing, ref Missing, ref Missing);
+                                mWordApp.Selection.Find.Execute(ref strSearch, ref False, ref True, ref False, ref False, ref False, ref True, ref whatWhere, ref False, ref strReplace, ref ReplaceAll, ref False, ref False, ref False, ref False);
                                 strLongAlturaValue = "";
                             }
                         }

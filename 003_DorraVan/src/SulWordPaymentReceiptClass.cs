@@ -155,7 +155,7 @@ namespace DorraVan
             Object strSearch = "";
             Object strReplace = "";
             Object whatWhere = Microsoft.Office.Interop.Word.WdFindWrap.wdFindAsk;
-            Object Missing = false;
+            Object False = false;
             Object True = true;
             Object ReplaceAll = Microsoft.Office.Interop.Word.WdReplace.wdReplaceAll;
 
@@ -172,7 +172,7 @@ namespace DorraVan
                 {
                     strReplace = "";
                     strSearch = mWordArray[i].nameString.Trim();
-                    mWordApp.Selection.Find.Execute(ref strSearch, ref Missing, ref True, ref Missing, ref Missing, ref Missing, ref True, ref whatWhere, ref Missing, ref strReplace, ref ReplaceAll, ref Missing, ref Missing, ref Missing, ref Missing);
+                    mWordApp.Selection.Find.Execute(ref strSearch, ref False, ref True, ref False, ref False, ref False, ref True, ref whatWhere, ref False, ref strReplace, ref ReplaceAll, ref False, ref False, ref False, ref False);
                 }
                 else
                 {
@@ -194,7 +194,7 @@ namespace DorraVan
                     }
 
                     // The remaining pieces are written only if the first Find found the field.
-                    if (mWordApp.Selection.Find.Execute(ref strSearch, ref Missing, ref True, ref Missing, ref Missing, ref Missing, ref True, ref whatWhere, ref Missing, ref strReplace, ref ReplaceAll, ref Missing, ref Missing, ref Missing, ref Missing) && blnLongAlturaValue)
+                    if (mWordApp.Selection.Find.Execute(ref strSearch, ref False, ref True, ref False, ref False, ref False, ref True, ref whatWhere, ref False, ref strReplace, ref ReplaceAll, ref False, ref False, ref False, ref False) && blnLongAlturaValue)
                     {
                         strSearch = "#|#";
 
@@ -203,13 +203,13 @@ namespace DorraVan
                             if (strLongAlturaValue.Length > 200)
                             {
                                 strReplace = strLongAlturaValue.ToString().Substring(0, 197) + "#|#";
-                                mWordApp.Selection.Find.Execute(ref strSearch, ref Missing, ref True, ref Missing, ref Missing, ref Missing, ref True, ref whatWhere, ref Missing, ref strReplace, ref ReplaceAll, ref Missing, ref Missing, ref Missing, ref Missing);
+                                mWordApp.Selection.Find.Execute(ref strSearch, ref False, ref True, ref False, ref False, ref False, ref True, ref whatWhere, ref False, ref strReplace, ref ReplaceAll, ref False, ref False, ref False, ref False);
                                 strLongAlturaValue = strLongAlturaValue.Substring(197, strLongAlturaValue.Length - 197);
                             }
                             else
                             {
                                 strReplace = strLongAlturaValue.ToString();
-                                mWordApp.Selection.Find.Execute(ref strSearch, ref Missing, ref True, ref Missing, ref Missing, ref Missing, ref True, ref whatWhere, ref Missing, ref strReplace, ref ReplaceAll, ref Missing, ref Missing, ref Missing, ref Missing);
+                                mWordApp.Selection.Find.Execute(ref strSearch, ref False, ref True, ref False, ref False, ref False, ref True, ref whatWhere, ref False, ref strReplace, ref ReplaceAll, ref False, ref False, ref False, ref False);
                                 strLongAlturaValue = "";
                             }
                         }
