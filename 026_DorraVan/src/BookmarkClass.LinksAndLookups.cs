@@ -22,7 +22,7 @@ namespace DorraVan
         private void addHyperlinks(Microsoft.Office.Interop.Word.Application pWordApp, JalvaVel.LordaliaWCF.BrameviaReservation pRes, decimal pSelectedBalance, int pAccID, int pCntID)
         {
             object missing = System.Reflection.Missing.Value;
-            object mRange;
+            object placeholder;
             object mFindText = "";
             object mTextAfter = "";
             object mWrap = 2;
@@ -38,7 +38,7 @@ namespace DorraVan
 
             Hyperlinks hyperlinks = pWordApp.ActiveDocument.Hyperlinks;
             Range range;
-            mRange = missing;
+            placeholder = missing;
             object start = 0;
             object end = 0;
             range = pWordApp.ActiveDocument.Range(ref start, ref end);
@@ -54,8 +54,8 @@ namespace DorraVan
             //Deposit make payment hyperlink
             start = 0; end = 0;
             range = pWordApp.ActiveDocument.Range(ref start, ref end);
-            mRange = "PayDeposit";
-            if (range.Find.Execute(ref mRange, ref missing, ref missing, ref missing, ref missing,
+            placeholder = "PayDeposit";
+            if (range.Find.Execute(ref placeholder, ref missing, ref missing, ref missing, ref missing,
                        ref missing, ref missing, ref missing, ref missing,
                        ref missing, ref missing, ref missing, ref missing,
                        ref missing, ref missing))
@@ -94,8 +94,8 @@ namespace DorraVan
             //Account balance payment hyperlink
             start = 0; end = 0;
             range = pWordApp.ActiveDocument.Range(ref start, ref end);
-            mRange = "PayAccount";
-            if (range.Find.Execute(ref mRange, ref missing, ref missing, ref missing, ref missing,
+            placeholder = "PayAccount";
+            if (range.Find.Execute(ref placeholder, ref missing, ref missing, ref missing, ref missing,
                        ref missing, ref missing, ref missing, ref missing,
                        ref missing, ref missing, ref missing, ref missing,
                        ref missing, ref missing))
