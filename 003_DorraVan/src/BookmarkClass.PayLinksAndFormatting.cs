@@ -28,12 +28,12 @@ namespace DorraVan
             // Find.Execute order they give MatchCase false, MatchWholeWord true, Forward true,
             // Format false, ReplaceWith "" and Replace 2 (wdReplaceAll). Every whole-word
             // occurrence of the placeholder is therefore replaced with nothing.
-            object objReplace = "";
-            object objMatchCase = "";
-            object objMatchAccentBalanceheck = 2;
-            object objMatchWildcards = false;
-            object objMatchSounds = true;
-            object objMatchAllWordForms = 2;
+            object objFindText = "";
+            object objReplaceWith = "";
+            object objReplaceAll = 2;
+            object objFalse = false;
+            object objTrue = true;
+            object objWrap = 2;
 
             if (pRes != null)
             {
@@ -72,10 +72,10 @@ namespace DorraVan
                     {
                         // The delete call is whole-word, so removing "PayDeposit" does not touch
                         // any other placeholder name.
-                        objReplace = "PayDeposit";
-                        objRange.Find.Execute(ref objReplace, ref objMatchWildcards, ref objMatchSounds, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards, ref objMatchSounds,
-                            ref objMatchAllWordForms, ref objMatchWildcards, ref objMatchCase, ref objMatchAccentBalanceheck, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards,
-                            ref objMatchWildcards);
+                        objFindText = "PayDeposit";
+                        objRange.Find.Execute(ref objFindText, ref objFalse, ref objTrue, ref objFalse, ref objFalse, ref objFalse, ref objTrue,
+                            ref objWrap, ref objFalse, ref objReplaceWith, ref objReplaceAll, ref objFalse, ref objFalse, ref objFalse,
+                            ref objFalse);
                     }
                     else
                     {
@@ -127,10 +127,10 @@ namespace DorraVan
                     // the reservation.
                     if (pSelectedBalance <= 0)
                     {
-                        objReplace = "PaySelected";
-                        objRange.Find.Execute(ref objReplace, ref objMatchWildcards, ref objMatchSounds, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards, ref objMatchSounds,
-                            ref objMatchAllWordForms, ref objMatchWildcards, ref objMatchCase, ref objMatchAccentBalanceheck, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards,
-                            ref objMatchWildcards);
+                        objFindText = "PaySelected";
+                        objRange.Find.Execute(ref objFindText, ref objFalse, ref objTrue, ref objFalse, ref objFalse, ref objFalse, ref objTrue,
+                            ref objWrap, ref objFalse, ref objReplaceWith, ref objReplaceAll, ref objFalse, ref objFalse, ref objFalse,
+                            ref objFalse);
                     }
                     else
                     {
@@ -171,10 +171,10 @@ namespace DorraVan
                     // deletes the placeholder.
                     if (pRes.BalanceCompany + pRes.BalanceGuest <= 0)
                     {
-                        objReplace = "PayReservationBalance";
-                        objRange.Find.Execute(ref objReplace, ref objMatchWildcards, ref objMatchSounds, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards, ref objMatchSounds,
-                            ref objMatchAllWordForms, ref objMatchWildcards, ref objMatchCase, ref objMatchAccentBalanceheck, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards,
-                            ref objMatchWildcards);
+                        objFindText = "PayReservationBalance";
+                        objRange.Find.Execute(ref objFindText, ref objFalse, ref objTrue, ref objFalse, ref objFalse, ref objFalse, ref objTrue,
+                            ref objWrap, ref objFalse, ref objReplaceWith, ref objReplaceAll, ref objFalse, ref objFalse, ref objFalse,
+                            ref objFalse);
                     }
                     else
                     {
@@ -198,14 +198,14 @@ namespace DorraVan
                     if (pCheckAccounts)
                     {
                         objRange = pWordApp.ActiveDocument.Content;
-                        objReplace = "PayGuestBalance";
-                        objRange.Find.Execute(ref objReplace, ref objMatchWildcards, ref objMatchSounds, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards, ref objMatchSounds,
-                            ref objMatchAllWordForms, ref objMatchWildcards, ref objMatchCase, ref objMatchAccentBalanceheck, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards,
-                            ref objMatchWildcards);
-                        objReplace = "PayGuest";
-                        objRange.Find.Execute(ref objReplace, ref objMatchWildcards, ref objMatchSounds, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards, ref objMatchSounds,
-                            ref objMatchAllWordForms, ref objMatchWildcards, ref objMatchCase, ref objMatchAccentBalanceheck, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards,
-                            ref objMatchWildcards);
+                        objFindText = "PayGuestBalance";
+                        objRange.Find.Execute(ref objFindText, ref objFalse, ref objTrue, ref objFalse, ref objFalse, ref objFalse, ref objTrue,
+                            ref objWrap, ref objFalse, ref objReplaceWith, ref objReplaceAll, ref objFalse, ref objFalse, ref objFalse,
+                            ref objFalse);
+                        objFindText = "PayGuest";
+                        objRange.Find.Execute(ref objFindText, ref objFalse, ref objTrue, ref objFalse, ref objFalse, ref objFalse, ref objTrue,
+                            ref objWrap, ref objFalse, ref objReplaceWith, ref objReplaceAll, ref objFalse, ref objFalse, ref objFalse,
+                            ref objFalse);
                     }
                     // PayCompanyBalance must be searched before PayCompany. Otherwise the
                     // non-whole-word search for "PayCompany" would land inside
@@ -235,10 +235,10 @@ namespace DorraVan
                         objRange.Select();
                         if (pRes.BalanceCompany <= 0)
                         {
-                            objReplace = "PayCompanyBalance";
-                            objRange.Find.Execute(ref objReplace, ref objMatchWildcards, ref objMatchSounds, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards, ref objMatchSounds,
-                                ref objMatchAllWordForms, ref objMatchWildcards, ref objMatchCase, ref objMatchAccentBalanceheck, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards,
-                                ref objMatchWildcards);
+                            objFindText = "PayCompanyBalance";
+                            objRange.Find.Execute(ref objFindText, ref objFalse, ref objTrue, ref objFalse, ref objFalse, ref objFalse, ref objTrue,
+                                ref objWrap, ref objFalse, ref objReplaceWith, ref objReplaceAll, ref objFalse, ref objFalse, ref objFalse,
+                                ref objFalse);
                         }
                         else
                         {
@@ -278,10 +278,10 @@ namespace DorraVan
                         // than a balance from the reservation.
                         if (pSelectedBalance <= 0)
                         {
-                            objReplace = "PayCompany";
-                            objRange.Find.Execute(ref objReplace, ref objMatchWildcards, ref objMatchSounds, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards, ref objMatchSounds,
-                                ref objMatchAllWordForms, ref objMatchWildcards, ref objMatchCase, ref objMatchAccentBalanceheck, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards,
-                                ref objMatchWildcards);
+                            objFindText = "PayCompany";
+                            objRange.Find.Execute(ref objFindText, ref objFalse, ref objTrue, ref objFalse, ref objFalse, ref objFalse, ref objTrue,
+                                ref objWrap, ref objFalse, ref objReplaceWith, ref objReplaceAll, ref objFalse, ref objFalse, ref objFalse,
+                                ref objFalse);
                         }
                         else
                         {
@@ -304,14 +304,14 @@ namespace DorraVan
                     if (pCheckAccounts)
                     {
                         objRange = pWordApp.ActiveDocument.Content;
-                        objReplace = "PayCompanyBalance";
-                        objRange.Find.Execute(ref objReplace, ref objMatchWildcards, ref objMatchSounds, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards, ref objMatchSounds,
-                            ref objMatchAllWordForms, ref objMatchWildcards, ref objMatchCase, ref objMatchAccentBalanceheck, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards,
-                            ref objMatchWildcards);
-                        objReplace = "PayCompany";
-                        objRange.Find.Execute(ref objReplace, ref objMatchWildcards, ref objMatchSounds, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards, ref objMatchSounds,
-                            ref objMatchAllWordForms, ref objMatchWildcards, ref objMatchCase, ref objMatchAccentBalanceheck, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards,
-                            ref objMatchWildcards);
+                        objFindText = "PayCompanyBalance";
+                        objRange.Find.Execute(ref objFindText, ref objFalse, ref objTrue, ref objFalse, ref objFalse, ref objFalse, ref objTrue,
+                            ref objWrap, ref objFalse, ref objReplaceWith, ref objReplaceAll, ref objFalse, ref objFalse, ref objFalse,
+                            ref objFalse);
+                        objFindText = "PayCompany";
+                        objRange.Find.Execute(ref objFindText, ref objFalse, ref objTrue, ref objFalse, ref objFalse, ref objFalse, ref objTrue,
+                            ref objWrap, ref objFalse, ref objReplaceWith, ref objReplaceAll, ref objFalse, ref objFalse, ref objFalse,
+                            ref objFalse);
                     }
                     // PayGuestBalance must be searched before PayGuest so that the shorter word is
                     // not found inside the longer one.
@@ -340,10 +340,10 @@ namespace DorraVan
                         objRange.Select();
                         if (pRes.BalanceGuest <= 0)
                         {
-                            objReplace = "PayGuestBalance";
-                            objRange.Find.Execute(ref objReplace, ref objMatchWildcards, ref objMatchSounds, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards, ref objMatchSounds,
-                                ref objMatchAllWordForms, ref objMatchWildcards, ref objMatchCase, ref objMatchAccentBalanceheck, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards,
-                                ref objMatchWildcards);
+                            objFindText = "PayGuestBalance";
+                            objRange.Find.Execute(ref objFindText, ref objFalse, ref objTrue, ref objFalse, ref objFalse, ref objFalse, ref objTrue,
+                                ref objWrap, ref objFalse, ref objReplaceWith, ref objReplaceAll, ref objFalse, ref objFalse, ref objFalse,
+                                ref objFalse);
                         }
                         else
                         {
@@ -381,10 +381,10 @@ namespace DorraVan
                         objRange.Select();
                         if (pSelectedBalance <= 0)
                         {
-                            objReplace = "PayGuest";
-                            objRange.Find.Execute(ref objReplace, ref objMatchWildcards, ref objMatchSounds, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards, ref objMatchSounds,
-                                ref objMatchAllWordForms, ref objMatchWildcards, ref objMatchCase, ref objMatchAccentBalanceheck, ref objMatchWildcards, ref objMatchWildcards, ref objMatchWildcards,
-                                ref objMatchWildcards);
+                            objFindText = "PayGuest";
+                            objRange.Find.Execute(ref objFindText, ref objFalse, ref objTrue, ref objFalse, ref objFalse, ref objFalse, ref objTrue,
+                                ref objWrap, ref objFalse, ref objReplaceWith, ref objReplaceAll, ref objFalse, ref objFalse, ref objFalse,
+                                ref objFalse);
                         }
                         else
                         {
