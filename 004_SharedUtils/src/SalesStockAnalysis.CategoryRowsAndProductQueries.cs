@@ -102,20 +102,20 @@ namespace SharedUtils
             // when no rows match. Columns 10 and 11 are read below as decimals.
             pSQL = pSQL + ",ISNULL((SELECT SUM(SdClosingStock.UnitsAvailable) FROM SdClosingStock WHERE DayEndID = @LastSalesReconID AND SdClosingStock.ProductID = (CAST(CASE WHEN SdlProducts.IsSmallProduct = " + SdlDB.SQLBoolean(true) + " THEN SdlProducts.MasterProductID ELSE SdlProducts.ProductID END AS INT))),0) AS ClosingStock,(SELECT SUM(SdlGoodsReceivedDetail.NumUnitsReceived - SdlGoodsReceivedDetail.NumUnitsReturned) FROM SdlGoodsReceivedDetail WHERE SdlGoodsReceivedDetail.ProductID = (CAST(CASE WHEN SdlProducts.IsSmallProduct = " + SdlDB.SQLBoolean(true) + " THEN SdlProducts.MasterProductID ELSE SdlProducts.ProductID END AS INT)) AND SdlGoodsReceivedDetail.OrderNumber IN (SELECT SdlGoodsReceivedHeader.OrderNumber FROM SdlGoodsReceivedHeader WHERE SdlGoodsReceivedHeader.DateTimeReceived > @StartDate AND SdlGoodsReceivedHeader.DateTimeReceived <= @EndDate)) AS PurchasedUnits,(SELECT SUM(SdlIssuedStock.Quantity) FROM SdlIssuedStock WHERE SdlIssuedStock.ProductID = SdlProducts.ProductID AND SdlIssuedStock.DateIssued > @StartDate AND SdlIssuedStock.DateIssued <= @EndDate) AS IssuedStock,(SELECT SUM(STV.UnitsRecorded - STV.BalanceAvailable) FROM SdlStockTake STV WHERE STV.StockTakeDateTime > @StartDate AND STV.StockTakeDateTime <= @EndDate AND STV.ProductID = SdlProducts.ProductID) AS Variance,(SELECT ST.Reason + ', ' as [text()] FROM SdlStockTake ST WHERE ST.StockTakeDateTime > @StartDate AND ST.StockTakeDateTime <= @EndDate AND ST.ProductID = SdlProducts.ProductID FOR XML PATH('')) AS VarianceReason,(SELECT AVG(STC.CostPrice) FROM SdlStockTake STC WHERE STC.StockTakeDateTime > @StartDate AND STC.StockTakeDateTime <= @EndDate AND STC.ProductID = SdlProducts.ProductID) AS VarianceCostUnit, SdlProducts.IsSmallProduct AS SmallerUnit,SdlProducts.MasterProductID AS MaterProductID,SdlProducts.SmallUnitProductID AS SmallUnitProductID,(SELECT AVG(CS.CostPrice) FROM SdClosingStock CS WHERE CS.ProductID = (CAST(CASE WHEN SdlProducts.IsSmallProduct=" + SdlDB.SQLBoolean(true) + " THEN SdlProducts.MasterProductID ELSE SdlProducts.ProductID END AS INT)) AND (CS.DayEndID >= @FirstSalesReconID) AND (CS.DayEndID <= @LastSalesReconID)) AS CostPrice,(SELECT AVG(SxTransactionRecipeProducts.SellingPrice) FROM SxTransactionRecipeProducts WHERE SxTransactionRecipeProducts.TransactionID=@TransactionID AND SxTransactionRecipeProducts.ProductID=SdlProducts.ProductID) AS SellingPrice FROM SdlProducts WHERE SdlProducts.ProductID = @ProductID";
             // Parameters are copied so the shared list passed in is not changed by this call.
-            List<DBParam> pParams2 = pParams.ToList<DBParam>();
-            pParams2.Add(new DBParam
+            List<DBParam> productParams = pParams.ToList<DBParam>();
+            productParams.Add(new DBParam
             {
                 Name = "@ProductID",
                 DBType = SqlDbType.Int,
                 Value = productDetails.ProductID
             });
-            pParams2.Add(new DBParam
+            productParams.Add(new DBParam
             {
                 Name = "@TransactionID",
                 DBType = SqlDbType.Int,
                 Value = productDetails.TransactionID
             });
-            DataTable dataSetTable = SdlDB.GetDataSetTable(SdlDB.DBServer.GetDataSet2(pSQL, pParams2));
+            DataTable dataSetTable = SdlDB.GetDataSetTable(SdlDB.DBServer.GetDataSet2(pSQL, productParams));
             // When the product is not found, the struct stays at its default and is returned with
             // all fields zeroed.
             if (dataSetTable.Rows.Count > 0)

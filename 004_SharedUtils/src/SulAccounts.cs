@@ -367,7 +367,7 @@ namespace SharedUtils
         /// </summary>
         private void changeAccount(int pAccountID, string pAccountName, bool pID)
         {
-            bool pFlag = false;
+            bool accountSelected = false;
 
             AccountStruct MemStruct;
 
@@ -387,7 +387,7 @@ namespace SharedUtils
                         // Selection works by value: the struct matches the item added in
                         // loadAccounts because both fields are equal.
                         AccountComboBox.SelectedItem = MemStruct;
-                        pFlag = true;
+                        accountSelected = true;
                     }
                     else if (mShowGuest)
                     {
@@ -395,7 +395,7 @@ namespace SharedUtils
                         MemStruct.mAccountID = -1;
 
                         AccountComboBox.SelectedItem = MemStruct;
-                        pFlag = true;
+                        accountSelected = true;
                     }
                 }
             }
@@ -409,7 +409,7 @@ namespace SharedUtils
                         MemStruct.mAccountID = -1;
 
                         AccountComboBox.SelectedItem = MemStruct;
-                        pFlag = true;
+                        accountSelected = true;
                     }
                     else if (mShowGuest)
                     {
@@ -417,13 +417,13 @@ namespace SharedUtils
                         MemStruct.mAccountID = -1;
 
                         AccountComboBox.SelectedItem = MemStruct;
-                        pFlag = true;
+                        accountSelected = true;
                     }
                 }
             }
 
             //Look in combo boxes
-            if (!pFlag)
+            if (!accountSelected)
             {
                 // An ID or name of zero or below with neither placeholder shown still searches
                 // here, and a blank name can match only a blank entry.
@@ -438,7 +438,7 @@ namespace SharedUtils
                             AccountComboBox.SelectedItem = MemStruct;
                             mAccountID = MemStruct.mAccountID;
                             mAccountName = MemStruct.mAccountName.Trim();
-                            pFlag = true;
+                            accountSelected = true;
                             break;
                         }
 
@@ -450,7 +450,7 @@ namespace SharedUtils
                             AccountComboBox.SelectedItem = MemStruct;
                             mAccountID = MemStruct.mAccountID;
                             mAccountName = MemStruct.mAccountName.Trim();
-                            pFlag = true;
+                            accountSelected = true;
                             break;
                         }
 
@@ -459,7 +459,7 @@ namespace SharedUtils
             }
 
             //Look in whole list
-            if (!pFlag)
+            if (!accountSelected)
             {
                 foreach (AccountsStruct mem in SdlCache.Accounts)
                 {
