@@ -313,8 +313,8 @@ namespace DorraVan
                     // When the extension is exactly ".csv" (case-sensitive), Excel may load each
                     // row into column A. Each row is then split on commas back into columns.
                     // Quoted fields containing commas are split as well.
-                    string temp = System.IO.Path.GetExtension(pFilePath);
-                    if (temp == ".csv")
+                    string extension = System.IO.Path.GetExtension(pFilePath);
+                    if (extension == ".csv")
                     {
                         for (int i = 1; i <= myvalues.GetLength(0); i++)
                         {
@@ -429,11 +429,11 @@ namespace DorraVan
 
                                     if (P1 != null)
                                     {
-                                        decimal amount1 = Convert.ToDecimal(getValue(myvalues.GetValue(i, 6)));
+                                        decimal smallUnitCount = Convert.ToDecimal(getValue(myvalues.GetValue(i, 6)));
                                         // The small product's count is converted through its own
                                         // sales quantity and added to the main amount. For
                                         // example, 4 × 330 adds 1320.
-                                        if (P1.SalesQuantity > 0) amount = amount + (amount1 * P1.SalesQuantity);
+                                        if (P1.SalesQuantity > 0) amount = amount + (smallUnitCount * P1.SalesQuantity);
                                     }
                                 }
                                 catch (Exception ex2)
@@ -978,12 +978,12 @@ namespace DorraVan
             try
             {
                 //mExcelApplication.Version is '14.0' for Excel 2010
-                string temp = mExcelApplication.Version;
+                string versionText = mExcelApplication.Version;
                 // Version is a string such as "14.0". Only the major part before the dot is
                 // parsed, giving 14.
-                if (temp.Contains("."))
-                    temp = temp.Substring(0, temp.IndexOf("."));
-                version = int.Parse(temp);
+                if (versionText.Contains("."))
+                    versionText = versionText.Substring(0, versionText.IndexOf("."));
+                version = int.Parse(versionText);
             }
             catch
             {
