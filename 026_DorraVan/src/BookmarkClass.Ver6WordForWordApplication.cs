@@ -24,7 +24,7 @@ namespace DorraVan
 			// The current application id is compared with this value. When they match, the code
 			// follows the conference rules: conference package summarising and the conference
 			// cancellation policy.
-			const int runningFromConference = 128;
+			const int runningFromConference = (int)ShAppTypes.Conferences;
 			decimal revenue = 0;
 			decimal expensesExcl = 0;
 			decimal taxTotal = 0;
