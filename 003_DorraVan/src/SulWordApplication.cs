@@ -439,7 +439,7 @@ namespace DorraVan
 
             switch (lQuoteFormat)
             {
-                case 3:
+                case SE.InvoiceConsts.HTML:
 					SE.HTMLDocType docType = SE.HTMLDocType.WaitlistAgent ;
 					if (pIsQuote) docType = SE.HTMLDocType.Quotation;
                     SulHTMLDocumentClass docHtml = new SulHTMLDocumentClass(docType,
@@ -453,7 +453,7 @@ namespace DorraVan
                                                          false,
                                                          true);
                     break;
-                case 1:
+                case SE.InvoiceConsts.WORD:
                     mWaitlistType = SP.Enums.WaitListTypeConsts.OnWaitlist;
                     SP.BrameviaTransactionLayout trans;
                     VariableClass lWordClass ;
@@ -521,7 +521,7 @@ namespace DorraVan
 					}
                     Cursor.Current = tempCursor;
                     break;
-                case 4:
+                case SE.InvoiceConsts.PDF:
 					SE.HTMLDocType pdfDocType = SE.HTMLDocType.WaitlistAgent ;
 					if (pIsQuote) pdfDocType = SE.HTMLDocType.Quotation;
                     SulPDFApplication pdfDoc = new SulPDFApplication(pdfDocType,
@@ -536,7 +536,7 @@ namespace DorraVan
                                                                                 true,
                                                                                 true);
                     break;
-                case 2:
+                case SE.InvoiceConsts.WORD_VER_6:
 					SE.HTMLDocType sulDocType = SE.HTMLDocType.WaitlistAgent;
 					if (pIsQuote) sulDocType = SE.HTMLDocType.Quotation;
                     SulVer6WordClass sulDoc = new SulVer6WordClass(sulDocType,
