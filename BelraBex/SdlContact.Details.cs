@@ -6,7 +6,7 @@ using DatabaseHandlers.DatabaseInterface;
 namespace BelraBex
 {
 	/// <summary>
-	/// The rest of a contact's details, as the LorreRex converter (035) fills them in: type, country, home
+	/// The rest of a contact's details, as the LorreRex converter (JalriTro) fills them in: type, country, home
 	/// address, comment, birth and anniversary dates, identity number, work telephone, car registrations and
 	/// credit card (SdContacts, SdCCards); and for a user, a contact with a login name, its SdUsers row with
 	/// venue, last venue, nickname and super user flag.

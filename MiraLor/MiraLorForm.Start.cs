@@ -88,7 +88,7 @@ namespace MiraLor
         }
 
         /// <summary>
-        /// Logs the user on by fingerprint: the finger on the reader (018's Scan) must be the one on record
+        /// Logs the user on by fingerprint: the finger on the reader (SDKSampleCSharp's Scan) must be the one on record
         /// for that user.
         /// </summary>
         private void FingerprintLogin(int pUserID)

@@ -2972,7 +2972,7 @@ CREATE TABLE SdlUserCashupPayments (
     Amount decimal(18,2) NULL
 );
 
--- JalriTro (035): the contact's further details and the user's venue, nickname and super user flag,
+-- JalriTro: the contact's further details and the user's venue, nickname and super user flag,
 -- which the LorreRex converter writes through SdlContact.
 ALTER TABLE SdContacts ADD CountryID int NULL;
 ALTER TABLE SdContacts ADD AddressHomeAddress nvarchar(max) NULL;
@@ -2984,7 +2984,7 @@ ALTER TABLE SdUsers ADD VenueID int NULL;
 ALTER TABLE SdUsers ADD LastVenueID int NULL;
 ALTER TABLE SdUsers ADD Nickname nvarchar(255) NULL;
 
--- POS (027): the tables' and lines' columns that MiraLor's table list, invoices and queries read.
+-- POS (MiraLor): the tables' and lines' columns that MiraLor's table list, invoices and queries read.
 ALTER TABLE SdPosTabs ADD DateCreated datetime NULL;
 ALTER TABLE SdPosTabs ADD TableTypeID int NULL;
 ALTER TABLE SdPosTabs ADD ContactID int NULL;
@@ -3007,7 +3007,7 @@ ALTER TABLE SdPosTabs ADD BuyerLPONumber nvarchar(255) NULL;
 ALTER TABLE SdTransactions ADD LevySource_TransactionID int NULL;
 ALTER TABLE SdTransactions ADD IsPrePaid bit NOT NULL DEFAULT 0;
 
--- WEBHOST (037): what the Web API's BelraBex classes store: a reservation's attachments, a guest's
+-- WEBHOST: what the Web API's BelraBex classes store: a reservation's attachments, a guest's
 -- check-in details and photo, users' recent folios and calendar settings, the devices the programs run on.
 -- SsScripts (above) is keyed by the IDs the update scripts carry.
 ALTER TABLE SdAttachments ADD ReservationID int NULL;
@@ -3033,7 +3033,7 @@ CREATE TABLE SdlUserCalendarProperties (
     DaysShown int NULL
 );
 
--- LordaliaServer (037 WEBHOST): the columns and tables behind the service's data contracts that the
+-- LordaliaServer (WEBHOST): the columns and tables behind the service's data contracts that the
 -- tables above lack (users' settings, POS tabs, invoices' buyer and fiscal details, the POS's lists), added to them.
 ALTER TABLE SdUsers ADD CommCalculateExclTaxes bit NULL;
 ALTER TABLE SdUsers ADD CommDeductCCPerc float NULL;

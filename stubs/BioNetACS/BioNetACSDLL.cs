@@ -1,5 +1,5 @@
 // Stand-in for BioNetACSLib, the wrapper of the fingerprint scanner's native library (BioNet ACS USB reader
-// and its 9052 feature algorithm), which no registry serves: the members the 018 sample calls. No reader is
+// and its 9052 feature algorithm), which no registry serves: the members the SDKSampleCSharp sample calls. No reader is
 // attached here: the device reports itself not connected, yields no image, and enrolment fails; a feature
 // matches only a byte-identical one.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for the web browser the suite starts by name, Internet Explorer (iexplore.exe): a host program that is
-// not on this machine. The documents (026 SulHTMLDocumentClass, SulHTMLClass) write a page and call
+// not on this machine. The documents (SulHTMLDocumentClass, SulHTMLClass) write a page and call
 // Process.Start("iexplore.exe", page); built as iexplore.exe beside every program, this program takes the place of
 // the browser: it records the page it was asked to show, one line per page, in $ENTERPRISE_BROWSER_FILE (default
 // /tmp/enterprise-browser.txt): the time, the page's full path (an address is kept as given) and, for a page that is

@@ -1,5 +1,5 @@
 // Stand-in base for the key-card encoders the suite drives over TCP (VingCard, Salto, Miwa, HotelTronix;
-// own code written from the callers in 032_BelsaTro): listens on 127.0.0.1 at the given port (0 takes a
+// own code written from the callers in BelsaTro/): listens on 127.0.0.1 at the given port (0 takes a
 // free one, see Port), serves each connection on its own thread and keeps the card requests it receives.
 // Status is the result the encoder gives a card request ("0" = card cut).
 using System;

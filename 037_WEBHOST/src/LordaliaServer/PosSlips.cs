@@ -10,7 +10,7 @@ namespace LordaliaServer
 {
     /// <summary>
     /// The slips the POS prints (orders, dockets, pay-outs, cash-ups, plating): 40-character lines sent raw to the
-    /// printer through 017's UnformattedPrinting, or handed back when the terminal prints them itself.
+    /// printer through PrintingService's UnformattedPrinting, or handed back when the terminal prints them itself.
     /// </summary>
     public partial class LordaliaServer
     {

@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
 using JalvaVel.LordaliaWCF.Enums;
 
-// The IDs the back-office forms (004, 031, 033, 034) compare with database columns or pass as
+// The IDs the back-office forms (SharedUtils, SuAccounting, SulUtils, SuReports) compare with database columns or pass as
 // security rights. Stock units and product type types follow the contract's MeasurementTypes and
 // ProductTypeTypes; security rights follow the suite's numbering (100 accounting, 300 front desk,
 // 400 general, 600 reservations, 900 stock control, 1000 POS).

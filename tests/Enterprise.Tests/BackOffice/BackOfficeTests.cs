@@ -1,4 +1,4 @@
-// The rules behind the back-office forms (004, 031, 033, 034), run through the forms' own code against
+// The rules behind the back-office forms (SharedUtils, SuAccounting, SulUtils, SuReports), run through the forms' own code against
 // LordaliaServer (ServerFixture): the venue's rows go in through the service's raw SQL, results are read back
 // through the service.
 using System;

@@ -1,6 +1,6 @@
 // BelraBex's newer layer against the SQL Server stand-in: charges priced from month rates with their levies
 // and taxes, the accounting export's summary ledger lines, a goods-received voucher saved through SBase, and
-// the credit-limit slip (016).
+// the credit-limit slip (POSSlipBuilder).
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;

@@ -25,7 +25,7 @@ namespace Enterprise.Tests.CRS
     }
 
     /// <summary>
-    /// ShCRSInterface (013) between LordaliaServer (ServerFixture's Hill Lodge, the PMS) and the PMS2WEB stand-in on its
+    /// ShCRSInterface between LordaliaServer (ServerFixture's Hill Lodge, the PMS) and the PMS2WEB stand-in on its
     /// setting's address (the channel): the PMS's reservations to the channel and the channel's into the PMS.
     /// </summary>
     public class CrsInterfaceTests : IClassFixture<CrsServer>, IDisposable

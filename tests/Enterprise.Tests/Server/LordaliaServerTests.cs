@@ -1,4 +1,4 @@
-// LordaliaServer (037 WEBHOST) as RES and POS reach it: hosted in a ServiceHost on the SQL Server stand-in, called
+// LordaliaServer (WEBHOST) as RES and POS reach it: hosted in a ServiceHost on the SQL Server stand-in, called
 // through the WCF client SdlDB.CreateChannelFactory builds, each test reading its results back through the service.
 using System;
 using System.Collections.Generic;
