@@ -74,14 +74,14 @@ namespace WEBHOST
               var doc = new XmlDocument();
               doc.XmlResolver = null;
               doc.Load(System.AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
-              var pageList = doc.GetElementsByTagName("baseAddresses");
-              if (pageList != null)
+              var baseAddresses = doc.GetElementsByTagName("baseAddresses");
+              if (baseAddresses != null)
               {
                 // When two or more base addresses exist, the first is dropped and the next one is
                 // rewritten with the new port.
-                if (pageList[0].ChildNodes.Count > 1)
-                  pageList[0].RemoveChild(pageList[0].ChildNodes[0]);
-                pageList[0].ChildNodes[0].Attributes.GetNamedItem("baseAddress").Value = "http://localhost:" + newPort.ToString() + "/LordaliaServer";
+                if (baseAddresses[0].ChildNodes.Count > 1)
+                  baseAddresses[0].RemoveChild(baseAddresses[0].ChildNodes[0]);
+                baseAddresses[0].ChildNodes[0].Attributes.GetNamedItem("baseAddress").Value = "http://localhost:" + newPort.ToString() + "/LordaliaServer";
               }
               doc.Save(System.AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
 
@@ -121,8 +121,8 @@ namespace WEBHOST
 
         config.Formatters.XmlFormatter.SupportedMediaTypes.Clear();
         
-        // Int32.MaxValue, the largest message size this setting accepts.
-        config.MaxReceivedMessageSize = 2147483647;
+        // The largest message size this setting accepts.
+        config.MaxReceivedMessageSize = Int32.MaxValue;
 
         config.Routes.MapHttpRoute("DefaultApiRoute", "LordaliaServer/{controller}/{action}/{id}", new { controller = "WEB", id = System.Web.Http.RouteParameter.Optional });
 
@@ -164,11 +164,11 @@ namespace WEBHOST
       {
         using (StreamReader sr = new StreamReader(System.AppDomain.CurrentDomain.BaseDirectory + "old.host"))
         {
-          var portSt = sr.ReadLine();
+          var portText = sr.ReadLine();
           // An empty, blank, missing or unparseable first line yields 0, which leaves WCF
           // unstarted.
-          if ((portSt != null) && (portSt.Trim() != ""))
-            return Convert.ToInt32(portSt);
+          if ((portText != null) && (portText.Trim() != ""))
+            return Convert.ToInt32(portText);
         }
       }
       catch
