@@ -537,20 +537,20 @@ namespace Caltanex {
 								// one, the WHERE clause requires the stored timestamp to equal the
 								// value loaded, so a row changed by someone else matches nothing.
 								if(pTimeStamp == null || pTimeStamp == String.Empty)
-									cmd.CommandText = "UPDATE " + pTable + " SET " + sb.ToString() + " WHERE ID = @__ID";
+									cmd.CommandText = "UPDATE " + pTable + " SET " + sb.ToString() + " WHERE " + pIDField + " = @__ID";
 								else {
 									// A DateTime timestamp is reset to the server's UTC time on
 									// every update. Any other timestamp type is left for the
 									// database to maintain.
 									if(pDT.Columns[pTimeStamp].DataType == typeof(DateTime))
 										if (currow.Table.Columns.Contains("ModifiedByID")) {
-											cmd.CommandText = "UPDATE " + pTable + " SET " + pTimeStamp + " = GETUTCDATE(), " + sb.ToString() + " WHERE ID = @__ID AND (" + pTimeStamp + " = @" + pTimeStamp + " OR ModifiedByID = @__ModifiedByID)";
+											cmd.CommandText = "UPDATE " + pTable + " SET " + pTimeStamp + " = GETUTCDATE(), " + sb.ToString() + " WHERE " + pIDField + " = @__ID AND (" + pTimeStamp + " = @" + pTimeStamp + " OR ModifiedByID = @__ModifiedByID)";
 											cmd.Parameters.Add("@__ModifiedByID", currow["ModifiedByID"]);
 										}
 										else
-											cmd.CommandText = "UPDATE " + pTable + " SET " + pTimeStamp + " = GETUTCDATE(), " + sb.ToString() + " WHERE ID = @__ID AND " + pTimeStamp + " = @" + pTimeStamp + "";
+											cmd.CommandText = "UPDATE " + pTable + " SET " + pTimeStamp + " = GETUTCDATE(), " + sb.ToString() + " WHERE " + pIDField + " = @__ID AND " + pTimeStamp + " = @" + pTimeStamp + "";
 									else 
-										cmd.CommandText = "UPDATE " + pTable + " SET " + sb.ToString() + " WHERE ID = @__ID AND " + pTimeStamp + " = @" + pTimeStamp + "";
+										cmd.CommandText = "UPDATE " + pTable + " SET " + sb.ToString() + " WHERE " + pIDField + " = @__ID AND " + pTimeStamp + " = @" + pTimeStamp + "";
 									// The Original version is used so the comparison is against
 									// the value as it was loaded, not any value edited since.
 									cmd.Parameters.Add("@" + pTimeStamp, currow[pTimeStamp, DataRowVersion.Original]);
@@ -568,7 +568,7 @@ namespace Caltanex {
 									else {
 										// A row that no longer exists is reported to the user and
 										// treated as done, dropping the local edits.
-										if(Convert.ToInt32(Common.ReturnValue("SELECT COUNT(*) FROM " + pTable + " WHERE ID = '" + pID.ToString().Replace("'", "''") + "'", pCon)) <= 0) {
+										if(Convert.ToInt32(Common.ReturnValue("SELECT COUNT(*) FROM " + pTable + " WHERE " + pIDField + " = '" + pID.ToString().Replace("'", "''") + "'", pCon)) <= 0) {
 											System.Windows.Forms.MessageBox.Show("This item has been deleted since you started to view it. As a result, your changes will be lost.");
 											return true;
 										}
@@ -581,7 +581,7 @@ namespace Caltanex {
 											cmd.Parameters.Clear();
 											bool HasConflict = false;
 											frmConflictResolver Resolve = new frmConflictResolver();
-											DataRow dbvalue = Common.ReturnDataTable("SELECT * FROM " + pTable + " WHERE ID = '" + pID.ToString().Replace("'", "''") + "'", pCon).Rows[0];
+											DataRow dbvalue = Common.ReturnDataTable("SELECT * FROM " + pTable + " WHERE " + pIDField + " = '" + pID.ToString().Replace("'", "''") + "'", pCon).Rows[0];
 											foreach(DataColumn col in dbvalue.Table.Columns) {
 												// Only columns edited locally are considered. A
 												// column is a conflict when the database value also
@@ -607,12 +607,12 @@ namespace Caltanex {
 											// asked about conflicts.
 											if(sb.ToString() != String.Empty) {
 												if(pTimeStamp == null || pTimeStamp == String.Empty)
-													cmd.CommandText = "UPDATE " + pTable + " SET " + sb.ToString() + " WHERE ID = @__ID";
+													cmd.CommandText = "UPDATE " + pTable + " SET " + sb.ToString() + " WHERE " + pIDField + " = @__ID";
 												else {
 													if(pDT.Columns[pTimeStamp].DataType == typeof(DateTime))
-														cmd.CommandText = "UPDATE " + pTable + " SET " + pTimeStamp + " = GETUTCDATE(), " + sb.ToString() + " WHERE ID = @__ID";
+														cmd.CommandText = "UPDATE " + pTable + " SET " + pTimeStamp + " = GETUTCDATE(), " + sb.ToString() + " WHERE " + pIDField + " = @__ID";
 													else 
-														cmd.CommandText = "UPDATE " + pTable + " SET " + sb.ToString() + " WHERE ID = @__ID";
+														cmd.CommandText = "UPDATE " + pTable + " SET " + sb.ToString() + " WHERE " + pIDField + " = @__ID";
 												}
 												cmd.Parameters.Add("@__ID", pID);
 												cmd.ExecuteNonQuery();
@@ -635,12 +635,12 @@ namespace Caltanex {
 													}
 												if(sb.Length != 0) {
 													if(pTimeStamp == null || pTimeStamp == String.Empty)
-														cmd.CommandText = "UPDATE " + pTable + " SET " + sb.ToString() + " WHERE ID = @__ID";
+														cmd.CommandText = "UPDATE " + pTable + " SET " + sb.ToString() + " WHERE " + pIDField + " = @__ID";
 													else {
 														if(pDT.Columns[pTimeStamp].DataType == typeof(DateTime))
-															cmd.CommandText = "UPDATE " + pTable + " SET " + pTimeStamp + " = GETUTCDATE(), " + sb.ToString() + " WHERE ID = @__ID";
+															cmd.CommandText = "UPDATE " + pTable + " SET " + pTimeStamp + " = GETUTCDATE(), " + sb.ToString() + " WHERE " + pIDField + " = @__ID";
 														else 
-															cmd.CommandText = "UPDATE " + pTable + " SET " + sb.ToString() + " WHERE ID = @__ID";
+															cmd.CommandText = "UPDATE " + pTable + " SET " + sb.ToString() + " WHERE " + pIDField + " = @__ID";
 													}
 													cmd.Parameters.Add("@__ID", pID);
 													cmd.ExecuteNonQuery();
@@ -693,7 +693,7 @@ namespace Caltanex {
 			if(pDT.Rows.Count == 0)
 				throw new Exception("You must have a current row loaded using the ID property before you can delete.");
 			try {
-				int result = Common.ExecuteCmd("DELETE FROM " + pTable + " WHERE ID = '" + pID.ToString().Replace("'", "''") + "'", pCon);
+				int result = Common.ExecuteCmd("DELETE FROM " + pTable + " WHERE " + pIDField + " = '" + pID.ToString().Replace("'", "''") + "'", pCon);
 				// False means the statement ran but no row with this ID was found.
 				if (result > 0) 
 					return true;
