@@ -586,10 +586,11 @@ namespace Caltanex {
 												// Only columns edited locally are considered. A
 												// column is a conflict when the database value also
 												// moved away from what was loaded and another
-												// ModifiedByID made that change. Otherwise the local
-												// value is written without asking.
+												// ModifiedByID (or, without that column, anyone) made
+												// that change. Otherwise the local value is written
+												// without asking.
 												if(!Common.CompareValues(currow[col.ColumnName, DataRowVersion.Original], currow[col.ColumnName]) && col.ColumnName != pTimeStamp && col.ColumnName != pIDField) {
-													if(!Common.CompareValues(dbvalue[col], currow[col.ColumnName, DataRowVersion.Original]) && !dbvalue["ModifiedByID"].Equals(currow["ModifiedByID"])) {
+													if(!Common.CompareValues(dbvalue[col], currow[col.ColumnName, DataRowVersion.Original]) && (!dbvalue.Table.Columns.Contains("ModifiedByID") || !dbvalue["ModifiedByID"].Equals(currow["ModifiedByID"]))) {
 														HasConflict = true;
 														Resolve.AddConflict(col.ColumnName, currow[col.ColumnName, DataRowVersion.Original], currow[col.ColumnName], dbvalue[col]);
 													}
