@@ -486,9 +486,9 @@ namespace MiraLor
             mMsg.ShowDialog();
 
             if (mMsg.DialogResult == DialogResult.Yes)
-                mIsClosed = false;
-            else
                 mIsClosed = true;
+            else
+                return;
 
             Close();
         }
