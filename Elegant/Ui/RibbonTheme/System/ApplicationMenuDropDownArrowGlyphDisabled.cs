@@ -17,11 +17,10 @@ namespace Elegant.Ui.RibbonTheme.System
 			global::System.IntPtr hTheme = UxThemeHandleCache.GetThemeHandle(control, "MENU");
 			if (hTheme != global::System.IntPtr.Zero)
 			{
-				// Although this glyph is for the disabled state, it draws the submenu arrow in the
-				// Hot theme state.
+				// Draws the submenu arrow in the disabled theme state.
 				UxThemeUtilities.DrawThemeBackground(hTheme, g,
 					global::System.Convert.ToInt32(UxThemePart.MENU_POPUPSUBMENU),
-					global::System.Convert.ToInt32(UxThemeState.Hot),
+					global::System.Convert.ToInt32(UxThemeState.MSM_DISABLED),
 					Control.RectangleToWindowfulParent(control, bounds));
 			}
 			else
