@@ -21,9 +21,9 @@ namespace Elegant.Ui.RibbonTheme.System {
         public override void Render(Control control, Graphics g, Rectangle bounds, bool rtlCorrection) {
             IntPtr themeHandle = UxThemeHandleCache.GetThemeHandle(control, "BUTTON");
             if (themeHandle != IntPtr.Zero) {
-                // The mirror flag is the inverse of rtlCorrection, so a caller that already
-                // corrected for right-to-left gets no second mirroring.
-                bool mirrorImage = !rtlCorrection;
+                // The mirror flag follows rtlCorrection, so the glyph is mirrored only when the
+                // caller asks for right-to-left correction.
+                bool mirrorImage = rtlCorrection;
                 UxThemeUtilities.DrawThemeBackground(control, themeHandle, g, Convert.ToInt32(UxThemePart.CheckBox), Convert.ToInt32(ThemeState), bounds, mirrorImage);
             } else {
                 RenderNonThemed(g, bounds);
