@@ -15,7 +15,7 @@ namespace Elegant.Ui.Common.Theme.System
 			{
 				// Bounds pass through RectangleToWindowfulParent before the themed draw. The
 				// return skips the classic fill.
-				UxThemeUtilities.DrawThemeBackground(hTheme, g, Convert.ToInt32(UxThemePart.SB_LEFTARROW), Convert.ToInt32(UxThemeState.Pressed), Control.RectangleToWindowfulParent(control, bounds));
+				UxThemeUtilities.DrawThemeBackground(hTheme, g, Convert.ToInt32(UxThemePart.SBP_LOWERTRACKHORZ), Convert.ToInt32(UxThemeState.Pressed), Control.RectangleToWindowfulParent(control, bounds));
 				return;
 			}
 
