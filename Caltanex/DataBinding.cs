@@ -627,7 +627,7 @@ namespace Caltanex {
 												cmd.CommandText = String.Empty;
 												cmd.Parameters.Clear();
 												foreach(DataRow row in resolution.Rows)
-													if(Convert.ToBoolean(row["AcceptYours"])) {
+													if(Common.ReturnBool(row["AcceptYours"])) {
 														if(sb.Length == 0)
 															sb.Append(row["FieldName"].ToString() + " = @" + row["FieldName"].ToString());
 														else
