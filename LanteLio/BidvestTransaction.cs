@@ -273,7 +273,9 @@ namespace LanteLio
             }
             catch (Exception ex)
             {
+                connection.Close();
                 DBCommands.WriteLog(ex, -1);
+                throw new Exception("Could not search transactions", ex);
             }
             return lstTrans;
         }
