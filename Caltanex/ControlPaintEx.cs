@@ -68,11 +68,11 @@ namespace Caltanex
 			else 
 			{
 				ControlState buttonState = ControlState.ButtonCheckBoxCheckedNormal;
-				// Only the Down button gets state-specific parts. Other buttons draw in the
-				// checked-normal state.
+				// The state is picked as the Down arrow's part (ABS_DOWNNORMAL 5 to
+				// ABS_DOWNDISABLED 8), then moved to the button's own arrow below.
 				switch(button)
 				{
-					case ScrollButton.Down:
+					default:
 					{
 						// This matches exact values, so combined flags fall to the normal state.
 						// Flat draws the same as Pushed.
@@ -95,6 +95,8 @@ namespace Caltanex
 						break;
 					}
 				}
+				// Up, Down, Left and Right arrows' states start at 1, 5, 9 and 13 (SBP_ARROWBTN).
+				buttonState = (ControlState)((int)buttonState + ((int)button - (int)ScrollButton.Down) * 4);
 				// The chosen state is drawn as a themed scroll-bar part using the window handle
 				// the caller passed in.
 				XPThemes.DrawXPControl(Handle, graphics, ControlClass.ScrollBar ,ControlPart.ButtonPushButton, buttonState, rectangle);
