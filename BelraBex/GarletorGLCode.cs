@@ -443,18 +443,20 @@ namespace BelraBex
         {
             string aSql;
             OleDbCommand aCommand;
+            OleDbTransaction aTransaction;
             OleDbConnection aConnection = GarletorDB.newConnection();
             // When the database is not active nothing is deleted or saved and no error is raised.
             if (!GarletorDB.Active) return;
             // open the database
             aConnection.Open();
+            aTransaction = aConnection.BeginTransaction();
             // Delete the existing Codes
             aSql = "DELETE FROM GarletorGLCodes";
             try
             {
-                aCommand = new OleDbCommand(aSql, aConnection);
-                // The delete and the inserts run without a transaction; a failure partway leaves
-                // the table emptied or partly refilled.
+                aCommand = new OleDbCommand(aSql, aConnection, aTransaction);
+                // The delete and the inserts run in one transaction, which closing the connection
+                // on a failure rolls back, so the existing codes stay.
                 aCommand.ExecuteNonQuery();
             }
             catch (Exception e)
@@ -476,8 +478,18 @@ namespace BelraBex
                             if (pGLCodes[i].GLAccount.Trim() != "")
                             {
                                 // Each saved entry gets a new ID written back into the object, so
-                                // the caller's array carries the stored IDs after the call.
-                                pGLCodes[i].mGLCodeID = GarletorSequence.getNextValue(aConnection,"GarletorGLCodes");
+                                // the caller's array carries the stored IDs after the call. The
+                                // sequence is taken on a connection of its own, outside the
+                                // transaction.
+                                try
+                                {
+                                    pGLCodes[i].mGLCodeID = GarletorSequence.getNextValue(GarletorDB.newConnection(),"GarletorGLCodes");
+                                }
+                                catch (Exception e)
+                                {
+                                    aConnection.Close();
+                                    throw new Exception("Could not save GLCodes", e);
+                                }
                                 aSql =  "INSERT INTO GarletorGLCodes (GLCodeID,GLAccount,GLAccountDescription,DefaultAccount,VenueID,ExpenseTypeID,ProductID,LevyID,PaymentTypeID,ReverseAccount,GenerateReversal) VALUES (" +
                                     GarletorDB.SQLSetIdStr(pGLCodes[i].mGLCodeID) + ",'"+
                                     pGLCodes[i].mGLAccount.Trim().Replace("'", "''") + "'," +
@@ -492,7 +504,7 @@ namespace BelraBex
                                     GarletorDB.SQLBoolean(pGLCodes[i].mGenerateReversal) + ")";
                                 try
                                 {
-                                    aCommand = new OleDbCommand(aSql, aConnection);
+                                    aCommand = new OleDbCommand(aSql, aConnection, aTransaction);
                                     aCommand.ExecuteNonQuery();
                                 }
                                 catch (Exception e)
@@ -505,6 +517,7 @@ namespace BelraBex
                     }
                 }
             }
+            aTransaction.Commit();
             // close the database
             aConnection.Close();
         }
