@@ -32,9 +32,14 @@ namespace BelraBex
         #endregion
 
         #region Constructors
-        public SdlDBMaint()
+        /// <summary>
+        /// Runs the pending scripts; pListener, when given, gets their output (mScriptMessage can
+        /// only be subscribed to after the constructor has run them).
+        /// </summary>
+        public SdlDBMaint(scriptMessage pListener = null)
         {
             mDBScripts = new JalvaVel.SdlDBScripts();
+            mScriptMessage += pListener;
 
             this.mVenueID = getVenueID();
             this.mLastScript = this.getLastScript();

@@ -28,9 +28,12 @@ namespace JalvaVel
 		private int mVenueID=-1;
 		private int mLastScript=-1;
 
-		public SdlDBMaint()
+		// pListener, when given, gets the output of the scripts the constructor runs (mScriptMessage
+		// can only be subscribed to after it has run them).
+		public SdlDBMaint( scriptMessage pListener=null )
 		{
 			mDBScripts = new SdlDBScripts();
+			mScriptMessage += pListener;
 			// The venue ID is -1 when SdVenues has no row with a positive VenueID, and that value
 			// is still put into the scripts.
 			mVenueID = this.getVenueID();
