@@ -46,6 +46,7 @@ namespace BelraBex
 
             JalvaVel.SdlDBScripts.mExecFunc += new JalvaVel.SdlDBScripts.showExecStringFunc(updateText);
 
+            mDBScripts.loadScripts();
             mDBScripts.executeScripts(mVenueID);
         }
         #endregion

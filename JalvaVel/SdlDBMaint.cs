@@ -39,8 +39,9 @@ namespace JalvaVel
 			mVenueID = this.getVenueID();
 			mLastScript = this.getLastScript();
 			SdlDBScripts.mExecFunc += new SdlDBScripts.showExecStringFunc( this.updateText );
-			// Pending scripts run from the constructor, which needs loadScripts to have filled the
-			// array first; otherwise executeScripts returns at once.
+			// Pending scripts run from the constructor, once loadScripts has filled the array
+			// (executeScripts returns at once on an empty one).
+			mDBScripts.loadScripts();
 			mDBScripts.executeScripts( mVenueID );
 		}
 
