@@ -600,12 +600,10 @@ namespace BrivaRa
                     }
                 }
             }
-            else
+            else if (SdlDB.DataBaseBackupLocal(SdlCache.ActiveVenueID))
             {
-                SdlDB.DataBaseBackupLocal(SdlCache.ActiveVenueID);
+                MessageBox.Show(this, SdlResources.getValue("strBackSuccess"), SdlResources.getValue("strBackUp"), MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
-
-            MessageBox.Show(this, SdlResources.getValue("strBackSuccess"), SdlResources.getValue("strBackUp"), MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
 
         private void Avail_Executed(object sender, CommandExecutedEventArgs e)

@@ -54,5 +54,12 @@ namespace Enterprise.Tests.RESSetup
             Form debtors = Application.OpenForms.Cast<Form>().Single(f => f.Text == "Debtors");
             debtors.Close();
         }
+
+        [Fact]
+        public void BackupToSupportWithoutSupportReportsNoSuccess()
+        {
+            // Yes sends the backup to support, which Hill Lodge (support on hold) does not have: no backup, only the question.
+            Assert.Equal(new[] { "Backup" }, run("Backup"));
+        }
     }
 }
