@@ -695,14 +695,14 @@ namespace Caltanex {
 				throw new Exception("You must have a current row loaded using the ID property before you can delete.");
 			try {
 				int result = Common.ExecuteCmd("DELETE FROM " + pTable + " WHERE " + pIDField + " = '" + pID.ToString().Replace("'", "''") + "'", pCon);
-				// False means the statement ran but no row with this ID was found.
+				// False means no row was deleted: none with this ID was found, or the statement failed.
 				if (result > 0) 
 					return true;
 			    else
 					return false;
 			}
 			catch {
-				return true;
+				return false;
 			}
 		}
 		
