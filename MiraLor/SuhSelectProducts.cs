@@ -584,6 +584,11 @@ namespace MiraLor
                 tranSelectedTableProd.IsCashSale = false;
 
                 bool nonAccSwopSaved = SdlDB.DBServer.EditTransaction3(ref tranSelectedTableProd, "Swapped for Pre-Charged Reservation Product", SdlCache.ActiveUserID);
+                if (!nonAccSwopSaved)
+                {
+                    new ErrorAlertBox("Could not save the swapped product !\nThe selected pre-charged product(s) have been cancelled.", "Semper", "OK", ErrorAlertBox.Type.Error).ShowDialog(this);
+                    return;
+                }
 
                 this.selectedProductCount = mSelectedProducts.Count;
                 Close();
