@@ -24,6 +24,29 @@ namespace ShCRSInterface
 {
     public class ShCRSInterface
     {
+        /// <summary>Lets the download poll's formatter make only what a downloaded reservation holds: this program's
+        /// own types, and mscorlib's primitives, strings, dates, enums, arrays and collections of them.</summary>
+        private sealed class DownloadInfoBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type lType = Type.GetType(typeName + ", " + assemblyName, true);
+                if (!isAllowed(lType))
+                    throw new System.Runtime.Serialization.SerializationException("A downloaded reservation may not hold a " + typeName + ".");
+                return lType;
+            }
+
+            private static bool isAllowed(Type pType)
+            {
+                if (pType.IsArray) return isAllowed(pType.GetElementType());
+                if (pType.Assembly == typeof(CRS.DownloadInfo).Assembly) return true;
+                if (pType.Assembly != typeof(object).Assembly) return false;
+                if (pType.IsGenericType && !pType.GetGenericArguments().All(isAllowed)) return false;
+                return pType.Namespace == "System.Collections" || pType.Namespace == "System.Collections.Generic" || Nullable.GetUnderlyingType(pType) != null
+                    || pType.IsPrimitive || pType.IsEnum || pType == typeof(string) || pType == typeof(DateTime) || pType == typeof(decimal) || pType == typeof(TimeSpan) || pType == typeof(Guid);
+            }
+        }
+
         #region Variables
         
         private bool mCRSIsBusy = false;
@@ -1438,6 +1461,7 @@ namespace ShCRSInterface
                 {
                     memStream = new MemoryStream(downInfo);
                     binFormatter = new BinaryFormatter();
+                    binFormatter.Binder = new DownloadInfoBinder();
                     dlInfo = (CRS.DownloadInfo)binFormatter.Deserialize(memStream);
                     memStream.Close();
 
