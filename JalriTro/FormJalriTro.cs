@@ -473,9 +473,10 @@ namespace JalriTro
 				if (Type.GetType("Mono.Runtime") != null)
 					throw new NotSupportedException("OLE DB connections are not available on this runtime.");
 				mConnection = new OleDbConnection();
-				mConnection.ConnectionString = "Data Source="+textBoxTSServer.Text+";"+
-					"Initial Catalog="+textBoxTSDB.Text+";Provider=SQLOLEDB.1;"+
-					"User ID=sa;Password=YOUR_PASSWORD";
+				OleDbConnectionStringBuilder connectionBuilder = new OleDbConnectionStringBuilder("Provider=SQLOLEDB.1;User ID=sa;Password=YOUR_PASSWORD");
+				connectionBuilder.DataSource = textBoxTSServer.Text;
+				connectionBuilder["Initial Catalog"] = textBoxTSDB.Text;
+				mConnection.ConnectionString = connectionBuilder.ConnectionString;
 				
 				mConnection.Open();
 				mConnection.Close();
