@@ -512,7 +512,11 @@ namespace MiraLor
                         break;
                     }
 
-                    SdlDB.DBServer.SaveNewTransaction(ref trans, mProductDetails.AccountID, trans.ReservationID, prodId, -1, false, SdlCache.ActiveUserID);
+                    if (!SdlDB.DBServer.SaveNewTransaction(ref trans, mProductDetails.AccountID, trans.ReservationID, prodId, -1, false, SdlCache.ActiveUserID))
+                    {
+                        new ErrorAlertBox("Could not save the replacement product !\nThe original product has been cancelled.", "Semper", "OK", ErrorAlertBox.Type.Error).ShowDialog(this);
+                        return;
+                    }
                     #endregion NEW
                 }
 
