@@ -350,6 +350,50 @@ namespace Enterprise.Tests.POS
         }
 
         [Fact]
+        public void KeepsTheProductSwapScreenOpenWhenItsCloseIsAnsweredNo()
+        {
+            f.Sql("INSERT INTO SdlProducts (ProductID,Name,Description,ProductTypeID,IsActive,Price) VALUES (1000,'WINE','House Wine',2,1,40)",
+                "INSERT INTO SdContacts (ContactID,FirstName,LastName,IsActive) VALUES (930,'Gil','Ross',1)",
+                "INSERT INTO SdReservations (ReservationID,VenueID,ContactID,ProductID,DateArrival,DateDepart,ReservationStatusID,IsActive,Adults,RateNameID) VALUES (930,1,930,11,'"
+                + DateTime.Today.ToString("yyyy-MM-dd") + "','" + DateTime.Today.AddDays(2).ToString("yyyy-MM-dd") + "',2,1,2,1)",
+                "INSERT INTO SdTransactions (ReservationID,ProductID,Quantity,UnitPrice,Amount,DateEffective) VALUES (930,101,1,85,85,GETDATE())");
+            try
+            {
+                f.Server.LoadCache();
+                SdlCache.Products = SdlDB.DBServer.LoadAllProducts();
+                logIn("anna", "1234");
+                then(d =>
+                {
+                    ((ListView)d.Controls.Find("listViewRooms", true)[0]).Items.Cast<ListViewItem>().Single(i => i.SubItems[1].Text == "Gil Ross").Checked = true;
+                    ((Button)d.Controls.Find("buttonOK", true)[0]).PerformClick();
+                });
+                click("buttonNewInHouseTables");
+                int tab = Convert.ToInt32(rows("SELECT PosTabID FROM SdPosTabs WHERE Name='101 - Gil Ross'").Rows[0][0]);
+                select(tab);
+                call("TabsListView_DoubleClick", mForm, EventArgs.Empty);
+                field<Panel>("panelCategories").Controls.OfType<Button>().Single(b => b.Text == "Bar").PerformClick();
+                field<Panel>("panelProducts").Controls.OfType<Button>().Single(b => b.Text == "House Wine").PerformClick();
+                click("buttonSendOrder");
+                select(tab);
+                ProductSwopScreen swap = null;
+                bool openAfterNo = false;
+                then(d =>
+                {
+                    swap = (ProductSwopScreen)d;
+                    Button close = (Button)d.Controls.Find("closeBtn", true)[0];
+                    close.PerformClick();
+                    openAfterNo = d.Visible && d.DialogResult == DialogResult.None;
+                    close.PerformClick();
+                }).press("buttonNo").press("buttonYes").press("buttonYes").press("buttonNo");
+                click("buttonCloseRoom");
+                Assert.Equal(2, mDialogs.Count(d => d.StartsWith("PosMessageBox: Close Table without swopping Products ?")));
+                Assert.True(openAfterNo);
+                Assert.True(swap.IsClosed);
+            }
+            finally { f.Sql("DELETE FROM SdlProducts WHERE ProductID=1000"); f.Server.LoadCache(); SdlCache.Products = SdlDB.DBServer.LoadAllProducts(); }
+        }
+
+        [Fact]
         public void AsksBeforePostingATableOfTwoRoomsAndPostsNothingOnNo()
         {
             string today = DateTime.Today.ToString("yyyy-MM-dd"), depart = DateTime.Today.AddDays(2).ToString("yyyy-MM-dd");
