@@ -32,15 +32,21 @@ namespace BelraBex
         #endregion
 
         #region Constructors
-        public SdlDBMaint()
+        /// <summary>
+        /// Runs the pending scripts; pListener, when given, gets their output (mScriptMessage can
+        /// only be subscribed to after the constructor has run them).
+        /// </summary>
+        public SdlDBMaint(scriptMessage pListener = null)
         {
             mDBScripts = new JalvaVel.SdlDBScripts();
+            mScriptMessage += pListener;
 
             this.mVenueID = getVenueID();
             this.mLastScript = this.getLastScript();
 
             JalvaVel.SdlDBScripts.mExecFunc += new JalvaVel.SdlDBScripts.showExecStringFunc(updateText);
 
+            mDBScripts.loadScripts();
             mDBScripts.executeScripts(mVenueID);
         }
         #endregion

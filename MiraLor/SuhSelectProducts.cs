@@ -512,7 +512,11 @@ namespace MiraLor
                         break;
                     }
 
-                    SdlDB.DBServer.SaveNewTransaction(ref trans, mProductDetails.AccountID, trans.ReservationID, prodId, -1, false, SdlCache.ActiveUserID);
+                    if (!SdlDB.DBServer.SaveNewTransaction(ref trans, mProductDetails.AccountID, trans.ReservationID, prodId, -1, false, SdlCache.ActiveUserID))
+                    {
+                        new ErrorAlertBox("Could not save the replacement product !\nThe original product has been cancelled.", "Semper", "OK", ErrorAlertBox.Type.Error).ShowDialog(this);
+                        return;
+                    }
                     #endregion NEW
                 }
 
@@ -584,6 +588,11 @@ namespace MiraLor
                 tranSelectedTableProd.IsCashSale = false;
 
                 bool nonAccSwopSaved = SdlDB.DBServer.EditTransaction3(ref tranSelectedTableProd, "Swapped for Pre-Charged Reservation Product", SdlCache.ActiveUserID);
+                if (!nonAccSwopSaved)
+                {
+                    new ErrorAlertBox("Could not save the swapped product !\nThe selected pre-charged product(s) have been cancelled.", "Semper", "OK", ErrorAlertBox.Type.Error).ShowDialog(this);
+                    return;
+                }
 
                 this.selectedProductCount = mSelectedProducts.Count;
                 Close();
