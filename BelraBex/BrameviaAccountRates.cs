@@ -168,18 +168,19 @@ namespace BelraBex {
 		public bool removeRate(int rateNameID){
 			bool wRemoved = false;
 			if (mAccountRates == null) return false;
-			// A single remaining entry is cleared whatever its rate name, and true is returned.
+			// A single remaining entry is cleared only when it holds the rate name.
 			if (mAccountRates.Length <= 1){
+				if (mAccountRates.Length == 1 && mAccountRates[0].mRateNameID != rateNameID) return false;
 				mAccountRates = null;
 				return true;
 			}
-			// The target is one shorter, so it assumes the rate name occurs at most once; a second
-			// match would overrun it.
+			// The target is one shorter, so it assumes the rate name occurs at most once; when it
+			// does not occur the copy stops at the target's end and nothing is removed.
 			AccountRatesInfo[] wTarget = new AccountRatesInfo[mAccountRates.Length-1];
 			int wSrc,wTar;
 			for (wSrc = wTar = 0; wSrc < mAccountRates.Length;wSrc++) {
 				if (mAccountRates[wSrc].mRateNameID != rateNameID){
-					wTarget[wTar] =  mAccountRates[wSrc];
+					if (wTar < wTarget.Length) wTarget[wTar] =  mAccountRates[wSrc];
 					wTar++;
 				} else {
 					wRemoved = true;

@@ -155,6 +155,19 @@ namespace Enterprise.Tests.BelraBexTests
         }
 
         [Fact]
+        public void Removing_a_rate_the_agent_does_not_hold_keeps_the_rates_it_holds()
+        {
+            var rates = new BrameviaAccountRates(0);
+            rates.insertRate(new BrameviaAccountRates.AccountRatesInfo { mRateNameID = 1, mCommission = 10 });
+
+            Assert.False(rates.removeRate(2));
+            Assert.Equal(new[] { 1 }, rates.AgentRates.Select(r => r.mRateNameID));
+            rates.insertRate(new BrameviaAccountRates.AccountRatesInfo { mRateNameID = 3, mCommission = 5 });
+            Assert.False(rates.removeRate(2));   // nor with two held
+            Assert.Equal(new[] { 1, 3 }, rates.AgentRates.Select(r => r.mRateNameID));
+        }
+
+        [Fact]
         public void Summary_totals_post_one_line_per_ledger_code_and_tax()
         {
             venue.PostPaymentsSummary = true;
