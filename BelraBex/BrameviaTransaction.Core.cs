@@ -3380,8 +3380,7 @@ namespace BelraBex
 				mAmount = ((decimal)((float)amount*percentage/100)*-1);
 
 				int[] venueTaxes = new int[1];
-				// Uses tax ID 1000 as given, and inclusive calcTax rather than calcCommTax.
-				venueTaxes[0] = 1000;
+				venueTaxes[0] = SdlVenues.ActiveVenue.DefaultTax.mTaxID;
 				BrameviaTaxes.TaxInfo[] taxes = BrameviaTaxes.getTaxInfos(venueTaxes);
 					
 				if (taxes != null)
@@ -3396,35 +3395,35 @@ namespace BelraBex
 									if (taxes[loop].mIsActive)
 									{
 										mTax1ID = taxes[loop].mTaxID;
-										mTax1 = calcTax(mAmount,taxes[loop],System.DateTime.Now);
+										mTax1 = calcCommTax(mAmount,taxes[loop]);
 									}
 									break;
 								case 1:
 									if (taxes[loop].mIsActive)
 									{
 										mTax2ID = taxes[loop].mTaxID;
-										mTax2 = calcTax(mAmount,taxes[loop],System.DateTime.Now);
+										mTax2 = calcCommTax(mAmount,taxes[loop]);
 									}
 									break;
 								case 2:
 									if (taxes[loop].mIsActive)
 									{
 										mTax3ID = taxes[loop].mTaxID;
-										mTax3 = calcTax(mAmount,taxes[loop],System.DateTime.Now);
+										mTax3 = calcCommTax(mAmount,taxes[loop]);
 									}
 									break;
 								case 3:
 									if (taxes[loop].mIsActive)
 									{
 										mTax4ID = taxes[loop].mTaxID;
-										mTax4 = calcTax(mAmount,taxes[loop],System.DateTime.Now);
+										mTax4 = calcCommTax(mAmount,taxes[loop]);
 									}
 									break;
 								case 4:
 									if (taxes[loop].mIsActive)
 									{
 										mTax5ID = taxes[loop].mTaxID;
-										mTax5 = calcTax(mAmount,taxes[loop],System.DateTime.Now);
+										mTax5 = calcCommTax(mAmount,taxes[loop]);
 									}
 									break;
 							}
