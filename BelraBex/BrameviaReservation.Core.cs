@@ -3878,16 +3878,14 @@ namespace BelraBex
 				}
 				else
 				{
-					// The folio is written as a literal, so the extra parameter added below has no
-					// matching ? marker.
-					if (pCRSResID > 0) sqlStr += ",CRSFolio=" + GarletorDB.SQLSetIdStr(pCRSResID);
+					if (pCRSResID > 0) sqlStr += ",CRSFolio=?";
 					sqlStr += " WHERE ReservationID=" + pResID;
 				}
 
 				con.Open();
 				OleDbCommand cmd = new OleDbCommand(sqlStr, con);
 				if (!(pResID > 0)) cmd.Parameters.Add("DateDepart", OleDbType.Date).Value = DateTime.Today.Date;
-				if (pCRSResID > 0) cmd.Parameters.Add("CRSFolio", OleDbType.Integer).Value = pCRSResID;
+				if (pResID > 0 && pCRSResID > 0) cmd.Parameters.Add("CRSFolio", OleDbType.Integer).Value = pCRSResID;
 				cmd.ExecuteNonQuery();
 				con.Close();
 			}
@@ -3920,8 +3918,7 @@ namespace BelraBex
 
 
 		/// <summary>
-		/// The two date parameters added below have no ? markers in this query, so they do not
-		/// filter the results.
+		/// Active reservations of the group (or in house) that stay between from and to.
 		/// </summary>
 		public static int[] getOtherReservations(int resID, int groupResID, DateTime from, DateTime to, bool groupOnly)
 		{
@@ -3943,6 +3940,7 @@ namespace BelraBex
 					//otherwise find all the inhouse reservations
 					sqlStr += " AND ReservationStatusID=" + 2;
 				}
+				sqlStr += " AND DateDepart>? AND DateArrival<?";
 				cmd = new OleDbCommand(sqlStr, con);
 				cmd.Parameters.Add("Arrival", OleDbType.Date).Value = from.Date;
 				cmd.Parameters.Add("Depart", OleDbType.Date).Value = to.Date;
