@@ -223,6 +223,7 @@ namespace BelraBex
 
 			mInvoiceID=pInvoiceID;
 			mComments=pComments;
+			mDateCreated=pDate;
 
 			// A user or venue ID of 0 or less falls back to the active user or venue.
 			if (pUserID <= 0)
@@ -246,6 +247,7 @@ namespace BelraBex
 			{
 				if (pCreditNoteID > 0)
 				{
+					mCreditNoteID = pCreditNoteID;
 					// The update takes the invoice and comments from the arguments, the user and venue
 					// as resolved above, and only the date is bound as a parameter.
 					vString = "UPDATE SdCreditNotes SET InvoiceID=" + GarletorDB.SQLSetIdStr(pInvoiceID) +
