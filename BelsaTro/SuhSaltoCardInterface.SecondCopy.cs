@@ -142,6 +142,9 @@ namespace BelsaTro
       try
       {
         s.Connect(ActiveVenue.KeyCardHostName, ActiveVenue.KeyCardPortNumber);
+        // A receive gives up after 1,800,000 ms (30 minutes, as the other copy allows) and throws, which returns "X".
+        s.ReceiveTimeout = 1800000;
+        var sw = System.Diagnostics.Stopwatch.StartNew();
 
         var reply = false;
         do
@@ -155,13 +158,14 @@ namespace BelsaTro
             {
               // buffer[0].ToString() gives the byte's decimal text, so this matches only a reply
               // byte of 6, not the character '6'. The handshake repeats, sending 0x05 each time,
-              // until that byte arrives.
+              // until that byte arrives or the same 30 minutes have passed; then no frame is sent
+              // and the empty result falls to the default message.
               if (buffer[0].ToString() == "6") reply = true;
             }
           }
-        } while (!reply);
+        } while (!reply && sw.ElapsedMilliseconds <= 1800000);
 
-        if (s.Send(Encoding.ASCII.GetBytes(Data)) > 0)
+        if (reply && s.Send(Encoding.ASCII.GetBytes(Data)) > 0)
         {
           var buffer = new byte[1024];
           // The whole reply is taken from a single Receive of up to 1024 bytes. Any extra

@@ -184,6 +184,8 @@ namespace BelsaTro
             try
             {
                 sender.Connect(SdlCache.Interfaces.KeyCardHostName, SdlCache.Interfaces.KeyCardPortNumber);
+                // A receive that waits 1,800,000 ms (30 minutes) throws, so a silent encoder ends as "X".
+                sender.ReceiveTimeout = 1800000;
 
 				bool startOK = false;
                 // The enquiry goes first, and the card command is sent only if the encoder answers
@@ -207,7 +209,8 @@ namespace BelsaTro
 						sw.Start();
 
 						// This allows up to 1,800,000 ms, which is 30 minutes. Receive blocks, so
-						// the limit is only checked between replies. Any reply containing "CN"
+						// the limit is checked between replies, and a single Receive gives up after
+						// the same time (ReceiveTimeout). Any reply containing "CN"
 						// counts as success; any other reply except a bare ACK ends the wait and
 						// its text is returned. A closed connection also ends the wait.
 						while (sw.ElapsedMilliseconds <= 1800000) {
