@@ -356,6 +356,13 @@ namespace iScannerInterface
 				}
 				BioNetACSLib.BioNetACSDLL._ControlTOUCH(false);
             }
+            else
+            {
+                // A device that does not open captures nothing: it is closed and, as for a status
+                // of -1, CaptureEnd is not fired.
+                BioNetACSLib.BioNetACSDLL._CloseNetAccessDevice();
+                return;
+            }
 
             BioNetACSLib.BioNetACSDLL._CloseNetAccessDevice();
 

@@ -17,8 +17,11 @@ namespace BioNetACSLib
         public static int _GetImgSize() { return ImgWidth * ImgHeight; }
         public static int _GetFeatSize() { return FeatSize; }
 
-        /// <summary>1 when a reader is connected; none is.</summary>
-        public static int _GetDeviceStatus() { return 0; }
+        /// <summary>What _GetDeviceStatus reports: 0, no reader; a test sets 1 for a reader that is connected but does not open.</summary>
+        public static int DeviceStatus = 0;
+
+        /// <summary>1 when a reader is connected.</summary>
+        public static int _GetDeviceStatus() { return DeviceStatus; }
         public static int _OpenNetAccessDevice() { return 0; }
         public static int _CloseNetAccessDevice() { return 1; }
         /// <summary>-1: no device to take an image from.</summary>

@@ -215,6 +215,18 @@ namespace Enterprise.Tests.POS
         }
 
         [Fact]
+        public void AReaderThatDoesNotOpenReportsNoCapturedImage()
+        {
+            var reader = new iScannerInterface.BioNetACS();
+            int captured = 0;
+            reader.CaptureEnd += (i, image) => captured++;
+            BioNetACSLib.BioNetACSDLL.DeviceStatus = 1;
+            try { reader.CaptureImage(); }
+            finally { BioNetACSLib.BioNetACSDLL.DeviceStatus = 0; }
+            Assert.Equal(0, captured);
+        }
+
+        [Fact]
         public void OpensANewTableAndChargesByButtonAndBarCode()
         {
             int tab = openTableWithOrder("ben", "5678", "Table 5", false);
