@@ -1157,7 +1157,7 @@ namespace LANREVO
                     + ((mChild1 >= 0) ? mChild1 : 0) + ","
                     + ((mChild2 >= 0) ? mChild2 : 0) + ","
                     + ((mChild3 >= 0) ? mChild3 : 0) + ","
-                    + mTaxPerc + ","
+                    + "@TaxPerc,"
                     + SdlDB.SQLBoolean(mIsAccommodation) + ","
                     + SdlDB.SQLSetIdStr(mOriginal_Row_ReservationID) + ","
                     + "@Levy1Total,@Levy2Total,"
@@ -1175,6 +1175,7 @@ namespace LANREVO
                     lCom.Parameters.Add("@Amount", System.Data.SqlDbType.Money).Value = mAmount;
                     lCom.Parameters.Add("@UnitPrice", System.Data.SqlDbType.Money).Value = mUnitPrice;
                     lCom.Parameters.Add("@Tax", System.Data.SqlDbType.Money).Value = mTax;
+                    lCom.Parameters.Add("@TaxPerc", System.Data.SqlDbType.Float).Value = mTaxPerc;
                     lCom.Parameters.Add("@Levy1Total", System.Data.SqlDbType.Money).Value = mLevy1Total;
                     lCom.Parameters.Add("@Levy2Total", System.Data.SqlDbType.Money).Value = mLevy2Total;
                     // The OUTPUT clause returns the new identity, so the id is known without a

@@ -1,6 +1,8 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using LANREVO;
 using Xunit;
 
@@ -130,6 +132,28 @@ namespace Enterprise.Tests.LANREVO
             var back = new SdlReservation();
             back.load(res.Row_ReservationID);
             Assert.Equal((0m, 0m), (back.BalanceGuest, back.BalanceCompany));
+        }
+
+        [Fact]
+        public void ChargesWithAFractionalTaxAreSavedUnderACommaCulture()
+        {
+            int venue = mDb.NewVenue();
+            CrsDatabase.AddVenue(venue, Channel, RoomType, 601);
+            var res = NewReservation(venue, 601, DateTime.Today.AddDays(3), 1);
+            Assert.True(res.save());
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.True(new SdlTransaction { Row_ReservationID = res.Row_ReservationID, VenueID = venue, ProductID = 601, Amount = 115.50m, Comments = "Dinner" }.Save(15.5f));
+                Assert.True(new SdlQuoteTransaction { Row_ReservationID = res.Row_ReservationID, VenueID = venue, ProductID = 601, Amount = 115.50m, Comments = "Quoted dinner" }.Save(15.5f));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            Assert.Equal(new[] { 15.5, 15.5 }, SdlTransaction.GetResTrans(res.Row_ReservationID).Select(t => t.TaxPerc));
         }
 
         [Fact]
