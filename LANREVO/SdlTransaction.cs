@@ -1348,6 +1348,8 @@ namespace LANREVO {
 
 			} catch (Exception ex) {
 				SdlDB.WriteLog(ex, pVenue.VenueID, SdlDB.LogType.System);
+				SdlTransaction.UpdateBalances(pRes.Row_ReservationID);
+				throw new Exception("Error charging integrator transactions", ex);
 			}
 
 			SdlTransaction.UpdateBalances(pRes.Row_ReservationID);
