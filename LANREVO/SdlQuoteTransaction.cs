@@ -1769,7 +1769,7 @@ namespace LANREVO
 
                                     // Quantities and prices are read for the day of the month of
                                     // arrival. A quantity of 0 means one per night.
-                                    lQty = (lRateVal.mQuantity[pRes.DateArrival.Day] == 0 ? (pRes.DateDeparture - pRes.DateArrival).Days : lRateVal.mQuantity[pRes.DateArrival.Day]);
+                                    lQty = (lRateVal.mQuantity[pRes.DateArrival.Day] == 0 ? (pRes.DateDeparture.Date - pRes.DateArrival.Date).Days : lRateVal.mQuantity[pRes.DateArrival.Day]);
                                     // Rate type 0 prices the product per unit; any other type
                                     // prices it per person group with its own per-head price.
                                     if (lRateVal.mRateType == 0)
@@ -2233,7 +2233,7 @@ namespace LANREVO
                                 {
                                     if (lRateVal.mIsActive && lRateVal.mIsPackage)
                                     {
-                                        lQty = (lRateVal.mQuantity[lRes.DateArrival.Day] == 0 ? (lRes.DateDeparture - lRes.DateArrival).Days : lRateVal.mQuantity[lRes.DateArrival.Day]);
+                                        lQty = (lRateVal.mQuantity[lRes.DateArrival.Day] == 0 ? (lRes.DateDeparture.Date - lRes.DateArrival.Date).Days : lRateVal.mQuantity[lRes.DateArrival.Day]);
 
                                         if (lRateVal.mRateType == 0)
                                         {

@@ -1494,7 +1494,7 @@ namespace LANREVO {
 					decimal price;
 					foreach (BrameviaRate.RateValues val in rateVals.mRateVals) {
 						if (val.mProductID > 0 && val.mIsActive && val.mIsPackage) {
-							qty = (val.mQuantity[pRes.DateArrival.Day - 1] == 0 ? (pRes.DateDeparture - pRes.DateArrival).Days : val.mQuantity[pRes.DateArrival.Day - 1]);
+							qty = (val.mQuantity[pRes.DateArrival.Day - 1] == 0 ? (pRes.DateDeparture.Date - pRes.DateArrival.Date).Days : val.mQuantity[pRes.DateArrival.Day - 1]);
 							if (val.mRateType == 0) {
 								price = val.mUnit[pRes.DateArrival.Day - 1];
 								s = "";
@@ -1925,7 +1925,7 @@ namespace LANREVO {
 						decimal price;
 						foreach (BrameviaRate.RateValues val in rateVals.mRateVals) {
 							if (val.mProductID > 0 && val.mIsActive && val.mIsPackage) {
-								qty = (val.mQuantity[res.DateArrival.Day - 1] == 0 ? (res.DateDeparture - res.DateArrival).Days : val.mQuantity[res.DateArrival.Day - 1]);
+								qty = (val.mQuantity[res.DateArrival.Day - 1] == 0 ? (res.DateDeparture.Date - res.DateArrival.Date).Days : val.mQuantity[res.DateArrival.Day - 1]);
 								if (val.mRateType == 0) {
 									price = val.mUnit[res.DateArrival.Day - 1];
 									s = "";
