@@ -453,9 +453,9 @@ namespace LANREVO
             
             if (mContacts != null)
             {
-                // A single contact is removed whatever its Row_ContactID is, and a row_contactID
-                // of zero or below does not stop the filtering below.
-                if (mContacts.Length == 1)
+                // A single contact is removed only when its Row_ContactID matches, and a
+                // row_contactID of zero or below does not stop the filtering below.
+                if (mContacts.Length == 1 && mContacts[0].Row_ContactID == row_contactID)
                 {
                     newContacts = null;
                 }
@@ -569,11 +569,10 @@ namespace LANREVO
             int counter = 0;
             SdlExtraProduct[] newExtraProducts = null;
 
-            // With zero or one extra product, the list becomes null whatever pCRSChargeNo is, even
-            // if the single item has a different number.
+            // With zero extra products, or one that carries pCRSChargeNo, the list becomes null.
             if (mExtraProducts == null)
                 newExtraProducts = null;
-            else if (mExtraProducts.Length == 1)
+            else if (mExtraProducts.Length == 1 && mExtraProducts[0].CRSChargeNo == pCRSChargeNo)
             {
                 newExtraProducts = null;
             }

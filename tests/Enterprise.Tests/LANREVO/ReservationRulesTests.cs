@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Enterprise.Tests.LANREVO
 {
-    /// <summary>Rules of the booking engine that need no database: status texts and colours, rate bundling.</summary>
+    /// <summary>Rules of the booking engine that need no database: status texts and colours, rate bundling, guest and extra lists.</summary>
     public class ReservationRulesTests
     {
         [Theory]
@@ -22,6 +22,28 @@ namespace Enterprise.Tests.LANREVO
             Assert.Equal(longText, SdlReservation.getStatusTextLong(status));
             Assert.Equal(Color.FromName(back), SdlReservation.getStatusBackColor(status));
             Assert.Equal(Color.FromName(fore), SdlReservation.getStatusForeColor(status));
+        }
+
+        [Fact]
+        public void RemovingAnotherContactKeepsTheOnlyContact()
+        {
+            var res = new SdlReservation();
+            res.addContact(new SdlContact { Row_ContactID = 5, FirstName = "Ann" });
+
+            res.removeContact(6);
+
+            Assert.Equal(5, Assert.Single(res.Contacts).Row_ContactID);
+        }
+
+        [Fact]
+        public void RemovingAnotherChargeNumberKeepsTheOnlyExtraProduct()
+        {
+            var res = new SdlReservation();
+            res.AddExtraProduct(new SdlExtraProduct { ProductID = 7, Description = "Breakfast" });
+
+            res.RemoveExtraProduct(2);
+
+            Assert.Equal("Breakfast", Assert.Single(res.ExtraProducts).Description);
         }
 
         static BrameviaRate.BundleMessage UnitRate(DateTime start, params decimal[] prices)
