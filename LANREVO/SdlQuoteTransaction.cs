@@ -1769,12 +1769,12 @@ namespace LANREVO
 
                                     // Quantities and prices are read for the day of the month of
                                     // arrival. A quantity of 0 means one per night.
-                                    lQty = (lRateVal.mQuantity[pRes.DateArrival.Day] == 0 ? (pRes.DateDeparture.Date - pRes.DateArrival.Date).Days : lRateVal.mQuantity[pRes.DateArrival.Day]);
+                                    lQty = (lRateVal.mQuantity[pRes.DateArrival.Day - 1] == 0 ? (pRes.DateDeparture.Date - pRes.DateArrival.Date).Days : lRateVal.mQuantity[pRes.DateArrival.Day - 1]);
                                     // Rate type 0 prices the product per unit; any other type
                                     // prices it per person group with its own per-head price.
                                     if (lRateVal.mRateType == 0)
                                     {
-                                        lPPPU = lRateVal.mUnit[pRes.DateArrival.Day];
+                                        lPPPU = lRateVal.mUnit[pRes.DateArrival.Day - 1];
                                         lExtraDesc = "";
                                         lAmt += chargePackageProduct(pRes, pUserID, pOnAccount, pAccomTax, pLevy1Percentage, pLevy2Percentage, pLevy1RateType, pLevy2RateType, lExtraDesc, lQty, lPPPU, lRateVal.mProductID);
                                     }
@@ -1783,7 +1783,7 @@ namespace LANREVO
                                         int lBaseQty = lQty;
                                         if (pRes.Adults > 0)
                                         {
-                                            lPPPU = (lRateVal.mAdultpp[pRes.DateArrival.Day]);
+                                            lPPPU = (lRateVal.mAdultpp[pRes.DateArrival.Day - 1]);
                                             lQty = (lBaseQty * pRes.Adults);
                                             lExtraDesc = " - per Adult";
                                             lAmt += chargePackageProduct(pRes, pUserID, pOnAccount, pAccomTax, pLevy1Percentage, pLevy2Percentage, pLevy1RateType, pLevy2RateType, lExtraDesc, lQty, lPPPU, lRateVal.mProductID);
@@ -1791,7 +1791,7 @@ namespace LANREVO
 
                                         if (pRes.Child1 > 0)
                                         {
-                                            lPPPU = (lRateVal.mChild1pp[pRes.DateArrival.Day]);
+                                            lPPPU = (lRateVal.mChild1pp[pRes.DateArrival.Day - 1]);
                                             lQty = (lBaseQty * pRes.Child1);
                                             lExtraDesc = " - per " + (string.IsNullOrEmpty(child1) ? "child" : child1);
                                             lAmt += chargePackageProduct(pRes, pUserID, pOnAccount, pAccomTax, pLevy1Percentage, pLevy2Percentage, pLevy1RateType, pLevy2RateType, lExtraDesc, lQty, lPPPU, lRateVal.mProductID);
@@ -1799,7 +1799,7 @@ namespace LANREVO
 
                                         if (pRes.Child2 > 0)
                                         {
-                                            lPPPU = (lRateVal.mChild2pp[pRes.DateArrival.Day]);
+                                            lPPPU = (lRateVal.mChild2pp[pRes.DateArrival.Day - 1]);
                                             lQty = (lBaseQty * pRes.Child2);
                                             lExtraDesc = " - per " + (string.IsNullOrEmpty(child2) ? "child" : child2);
                                             lAmt += chargePackageProduct(pRes, pUserID, pOnAccount, pAccomTax, pLevy1Percentage, pLevy2Percentage, pLevy1RateType, pLevy2RateType, lExtraDesc, lQty, lPPPU, lRateVal.mProductID);
@@ -1807,7 +1807,7 @@ namespace LANREVO
 
                                         if (pRes.Child3 > 0)
                                         {
-                                            lPPPU = (lRateVal.mChild3pp[pRes.DateArrival.Day]);
+                                            lPPPU = (lRateVal.mChild3pp[pRes.DateArrival.Day - 1]);
                                             lQty = (lBaseQty * pRes.Child3);
                                             lExtraDesc = " - per " + (string.IsNullOrEmpty(child3) ? "child" : child3);
                                             lAmt += chargePackageProduct(pRes, pUserID, pOnAccount, pAccomTax, pLevy1Percentage, pLevy2Percentage, pLevy1RateType, pLevy2RateType, lExtraDesc, lQty, lPPPU, lRateVal.mProductID);
@@ -2233,11 +2233,11 @@ namespace LANREVO
                                 {
                                     if (lRateVal.mIsActive && lRateVal.mIsPackage)
                                     {
-                                        lQty = (lRateVal.mQuantity[lRes.DateArrival.Day] == 0 ? (lRes.DateDeparture.Date - lRes.DateArrival.Date).Days : lRateVal.mQuantity[lRes.DateArrival.Day]);
+                                        lQty = (lRateVal.mQuantity[lRes.DateArrival.Day - 1] == 0 ? (lRes.DateDeparture.Date - lRes.DateArrival.Date).Days : lRateVal.mQuantity[lRes.DateArrival.Day - 1]);
 
                                         if (lRateVal.mRateType == 0)
                                         {
-                                            lPPPU = lRateVal.mUnit[lRes.DateArrival.Day];
+                                            lPPPU = lRateVal.mUnit[lRes.DateArrival.Day - 1];
                                             lExtraDesc = "";
 
                                             lQuoteTran = getPackageProductTrans(lRes, pUserID, false, pAccomTax, pLevy1Percentage, pLevy2Percentage, pLevy1RateType, pLevy2RateType, lExtraDesc, lQty, lPPPU, lRateVal.mProductID);
@@ -2248,7 +2248,7 @@ namespace LANREVO
                                             int lBaseQty = lQty;
                                             if (lRes.Adults > 0)
                                             {
-                                                lPPPU = (lRateVal.mAdultpp[lRes.DateArrival.Day]);
+                                                lPPPU = (lRateVal.mAdultpp[lRes.DateArrival.Day - 1]);
                                                 lQty = (lBaseQty * lRes.Adults);
                                                 lExtraDesc = " - per Adult";
 
@@ -2258,7 +2258,7 @@ namespace LANREVO
 
                                             if (lRes.Child1 > 0)
                                             {
-                                                lPPPU = (lRateVal.mChild1pp[lRes.DateArrival.Day]);
+                                                lPPPU = (lRateVal.mChild1pp[lRes.DateArrival.Day - 1]);
                                                 lQty = (lBaseQty * lRes.Child1);
                                                 lExtraDesc = " - per child";
 
@@ -2268,7 +2268,7 @@ namespace LANREVO
 
                                             if (lRes.Child2 > 0)
                                             {
-                                                lPPPU = (lRateVal.mChild2pp[lRes.DateArrival.Day]);
+                                                lPPPU = (lRateVal.mChild2pp[lRes.DateArrival.Day - 1]);
                                                 lQty = (lBaseQty * lRes.Child2);
                                                 lExtraDesc = " - per child";
 
@@ -2278,7 +2278,7 @@ namespace LANREVO
 
                                             if (lRes.Child3 > 0)
                                             {
-                                                lPPPU = (lRateVal.mChild3pp[lRes.DateArrival.Day]);
+                                                lPPPU = (lRateVal.mChild3pp[lRes.DateArrival.Day - 1]);
                                                 lQty = (lBaseQty * lRes.Child3);
                                                 lExtraDesc = " - per child";
 

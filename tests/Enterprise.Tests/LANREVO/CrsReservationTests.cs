@@ -177,6 +177,25 @@ namespace Enterprise.Tests.LANREVO
         }
 
         [Fact]
+        public void PackageIsPricedForTheDayOfArrival()
+        {
+            int venue = mDb.NewVenue();
+            DateTime arrival = new DateTime(DateTime.Today.Year + 1, 4, 10);
+            CrsDatabase.AddVenue(venue, Channel, RoomType, 801);
+            string days = string.Join(",", Enumerable.Range(1, 31).Select(d => d == arrival.Day ? "80" : "95")), zeros = string.Join(",", Enumerable.Repeat("0", 31));
+            CrsDatabase.Exec("INSERT INTO SdMonthRates (VenueID,ChannelID,RateNameID,ProductID,MonthVal,YearVal,RateType,IsActive,IsPackage,Single,Sharing,ExtraAdult," +
+                "Child1,Child2,Child3,Unit,Adultpp,Child1pp,Child2pp,Child3pp,Quantity) VALUES (@p0,@p1,@p2,900,@p3,@p4,0,1,1,@p5,@p5,@p5,@p5,@p5,@p5,@p6,@p5,@p5,@p5,@p5,@p5)",
+                venue, Channel, RateName, (byte)arrival.Month, (short)arrival.Year, zeros, days);
+            var res = NewReservation(venue, 801, arrival, 2);
+            res.PricePerDayUnit = 500;
+            Assert.True(res.save());
+
+            Assert.True(SdlQuoteTransaction.ChargeAccommodation(res, true, false, true, venue, Channel, 1, 0, 15, "", "", 0, 0, 0, 0, "R", out string msg));
+
+            Assert.Equal(160m, SdlTransaction.GetResTrans(res.Row_ReservationID).Single(t => t.ProductID == 900).Amount);
+        }
+
+        [Fact]
         public void StatusReportListsChargesAndPaymentsPerReservation()
         {
             int venue = mDb.NewVenue();
