@@ -933,9 +933,9 @@ namespace LANREVO
 
         /// <summary>
         /// Loads every booking in the group and emails the guest, then each venue. Nothing is sent
-        /// when no reservation in the group has a usable web reference line. The Emailed flag is
-        /// set after both calls return. Both calls log their own failures instead of throwing, so
-        /// the flag is set even when a message was not sent.
+        /// when no reservation in the group has a usable web reference line. Both calls log their
+        /// own failures instead of throwing and return false on one, and the Emailed flag is set
+        /// only when neither failed.
         /// </summary>
         public static void SendBookingEmail(string pReference, String pCurrencyFormat)
         {
@@ -960,9 +960,9 @@ namespace LANREVO
                     mBookingCol.Add(mTempBooking);
                 }
 
-                SendBookingEmailGuest(pReference, pCurrencyFormat, mBookingCol, mWebReferences);
-                SendBookingEmailVenue(pReference, pCurrencyFormat, mBookingCol, mWebReferences);
-                updateBookingEmailed(pReference);
+                bool wGuestSent = SendBookingEmailGuest(pReference, pCurrencyFormat, mBookingCol, mWebReferences);
+                if (SendBookingEmailVenue(pReference, pCurrencyFormat, mBookingCol, mWebReferences) && wGuestSent)
+                    updateBookingEmailed(pReference);
             }
             catch (Exception ex)
             {
@@ -974,10 +974,10 @@ namespace LANREVO
         /// <summary>
         /// Sends one HTML message covering every booking in the group. It can also send a
         /// confirmation SMS. Name, venue, remarks, activity flag and contact details all come from
-        /// the first booking. It returns quietly when there are no bookings, no web references, or
-        /// no guest email address.
+        /// the first booking. It returns true quietly when there are no bookings, no web references,
+        /// or no guest email address, and false when the message could not be sent.
         /// </summary>
-        public static void SendBookingEmailGuest(string pReference, String pCurrencyFormat, List<SdlTempBooking> pBookings, List<string> pWebResNums)
+        public static bool SendBookingEmailGuest(string pReference, String pCurrencyFormat, List<SdlTempBooking> pBookings, List<string> pWebResNums)
         {
             var mTempBooking = new SdlTempBooking();
 
@@ -997,13 +997,13 @@ namespace LANREVO
 
                 if (pBookings == null || pBookings.Count <= 0)
                 {
-                    return;
+                    return true;
                 }
                 mTempBooking = pBookings[0];
 
                 if (pWebResNums == null || pWebResNums.Count <= 0)
                 {
-                    return;
+                    return true;
                 }
 
                 // The address comes from the database, not from the loaded bookings.
@@ -1011,7 +1011,7 @@ namespace LANREVO
                 var wGuestEmail = GetBookingEmail(pReference);
                 if (string.IsNullOrEmpty(wGuestEmail))
                 {
-                    return;
+                    return true;
                 }
 
                 foreach (var mTempBook in pBookings)
@@ -1334,17 +1334,22 @@ namespace LANREVO
                 SdlDB.WriteLog("Guest Email could not be sent! VenueID: " + mTempBooking.VenueID +
                                " VCSReference: " + mTempBooking.mVCSRefNum + " Email: " + mTempBooking.Email + " | " + ex.Message, -1,
                     SdlDB.LogType.System, false);
+                return false;
             }
+            return true;
         }
 
         /// <summary>
         /// Sends one message per distinct venue in the group, in the order the venues first appear.
         /// Each message holds only that venue's lines. The guest name, remarks, activity flag and
         /// currency fallback still come from the first booking.
+        /// Returns false when the message to any venue could not be sent; the other venues are still
+        /// sent theirs.
         /// </summary>
-        public static void SendBookingEmailVenue(string pReference, String pCurrencyFormat, List<SdlTempBooking> pBookings, List<string> pWebResNums)
+        public static bool SendBookingEmailVenue(string pReference, String pCurrencyFormat, List<SdlTempBooking> pBookings, List<string> pWebResNums)
         {
             var mTempBooking = new SdlTempBooking();
+            bool wAllSent = true;
 
             try
             {
@@ -1356,7 +1361,7 @@ namespace LANREVO
                 string mRemarks = string.Empty;
                 if (pBookings == null || pBookings.Count <= 0)
                 {
-                    return;
+                    return true;
                 }
                 mTempBooking = pBookings[0];
 
@@ -1364,7 +1369,7 @@ namespace LANREVO
 
                 if (pWebResNums == null || pWebResNums.Count <= 0)
                 {
-                    return;
+                    return true;
                 }
 
                 foreach (SdlTempBooking mTempBook in pBookings)
@@ -1377,6 +1382,8 @@ namespace LANREVO
 
                 foreach (int mVenueID in mVenueIDs)
                 {
+                    try
+                    {
                     // The lists are rebuilt for each venue so one venue's lines and remarks do not
                     // leak into the next message.
                     mProducts = new ArrayList();
@@ -1681,16 +1688,27 @@ namespace LANREVO
                             SendConfirmationSMS(wNoDeposit, mVenueDetails.Name, mCellNumber, "Lordalia", mVenueBooking, mVenueDetails, pWebResNums, wTotal, wTotalDeposit);
                         }
                     }
+                    }
+                    catch (Exception ex)
+                    {
+                        // A failure at one venue is logged and the later venues in the group are
+                        // still sent their messages.
+                        wAllSent = false;
+                        SdlDB.WriteLog("Venue Email could not be sent! VenueID: " + mVenueID +
+                                        " VCSReference: " + mTempBooking.mVCSRefNum + " Email: " + mTempBooking.Email + " | " + ex.Message, -1,
+                            SdlDB.LogType.System, false);
+                    }
                 }
             }
             catch (Exception ex)
             {
-                // A failure at one venue ends the loop, so later venues in the group receive
-                // nothing. Only the first booking's details are logged.
+                // Only the first booking's details are logged.
                 SdlDB.WriteLog("Venue Email could not be sent! VenueID: " + mTempBooking.VenueID +
                                 " VCSReference: " + mTempBooking.mVCSRefNum + " Email: " + mTempBooking.Email + " | " + ex.Message, -1,
                     SdlDB.LogType.System, false);
+                return false;
             }
+            return wAllSent;
         }
 
         /// <summary>

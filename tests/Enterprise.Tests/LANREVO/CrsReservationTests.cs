@@ -196,6 +196,25 @@ namespace Enterprise.Tests.LANREVO
         }
 
         [Fact]
+        public void VenueAfterOneWithABadAddressIsStillMailed()
+        {
+            int first = mDb.NewVenue(), second = mDb.NewVenue();
+            CrsDatabase.AddVenue(first, Channel, RoomType);
+            CrsDatabase.AddVenue(second, Channel, RoomType);
+            CrsDatabase.Exec("UPDATE SdVenues SET AdminEmail='desk.venue.example' WHERE VenueID=@p0", first);
+            CrsDatabase.Exec("UPDATE SdVenues SET AdminEmail='front@second.example' WHERE VenueID=@p0", second);
+            var room = new SdlTempBooking.ProductInfo { IsAccom = true, Description = "Double", Amount = 500, DepositAmount = 100, DateArrive = DateTime.Today, DateDepart = DateTime.Today.AddDays(1), Adults = 2 };
+            var bookings = new[] { first, second }.Select(v => new SdlTempBooking { VenueID = v, LastName = "Smith", Products = new System.Collections.ArrayList { room } }).ToList();
+            string kept = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+
+            using (new MailServer.SmtpServer(25, kept))
+                SdlTempBooking.SendBookingEmailVenue("V1", "R", bookings, new System.Collections.Generic.List<string> { "Venue " + second + " - W2" });
+
+            Assert.Contains("front@second.example", System.IO.File.ReadAllText(System.IO.Directory.GetFiles(kept, "*.eml").Single()));
+            System.IO.Directory.Delete(kept, true);
+        }
+
+        [Fact]
         public void StatusReportListsChargesAndPaymentsPerReservation()
         {
             int venue = mDb.NewVenue();
