@@ -410,15 +410,19 @@ namespace Caltanex {
 							PropertyInfo pr = typ.GetProperty(info.ControlProperty);
 							// Image properties are always written back as JPEG bytes, even if
 							// unchanged, and the image taken from the control is disposed after
-							// saving.
+							// saving. A control showing no image writes NULL.
 							if(pr.PropertyType == typeof(Image)) {
 								Image img = (Image)pr.GetValue(boundControl, null);
-								MemoryStream imageStream = new MemoryStream();
-								img.Save(imageStream, ImageFormat.Jpeg);
-								byte[] ByteData = imageStream.ToArray();
-								currow[info.DataField] = ByteData;
-								imageStream.Close();
-								img.Dispose();
+								if(img == null)
+									currow[info.DataField] = System.DBNull.Value;
+								else {
+									MemoryStream imageStream = new MemoryStream();
+									img.Save(imageStream, ImageFormat.Jpeg);
+									byte[] ByteData = imageStream.ToArray();
+									currow[info.DataField] = ByteData;
+									imageStream.Close();
+									img.Dispose();
+								}
 							}
 							else if(!Common.CompareValues(pr.GetValue(boundControl, null), currow[info.DataField]))
 								currow[info.DataField] = pr.GetValue(boundControl, null);

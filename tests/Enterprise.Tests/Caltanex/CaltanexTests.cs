@@ -1,21 +1,29 @@
 using System;
 using System.ComponentModel;
 using System.Data;
+using System.Data.SqlClient;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Caltanex;
 using Caltanex.Forms;
+using Enterprise.Tests.SqlServer;
 using Xunit;
 
 namespace Enterprise.Tests.Caltanex
 {
-    public class CaltanexTests
+    public class CaltanexTests : IClassFixture<SqlServerFixture>
     {
-        public CaltanexTests()
+        private readonly SqlServerFixture server;
+
+        public CaltanexTests(SqlServerFixture server)
         {
+            this.server = server;
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
         }
 
@@ -153,6 +161,40 @@ namespace Enterprise.Tests.Caltanex
             {
                 form.Dispose();
             }
+        }
+
+        [Fact]
+        public void DataBinding_UpdateWithNoPictureShown_StoresNoImage()
+        {
+            var pic = new PictureBox();
+            DataBinding binder = ImageBinder(pic, out int id);
+            pic.Image = null;
+            Assert.True(binder.Update());
+            using (SqlConnection c = server.Open())
+                Assert.Equal(DBNull.Value, new SqlCommand("SELECT FileData FROM SdImages WHERE ImageID = " + id, c).ExecuteScalar());
+        }
+
+        /// <summary>
+        /// A binder on SdImages with the picture box bound to FileData, loaded with a new row holding a 4 x 3 JPEG.
+        /// </summary>
+        private DataBinding ImageBinder(PictureBox pic, out int id)
+        {
+            var jpeg = new MemoryStream();
+            using (var bitmap = new Bitmap(4, 3))
+                bitmap.Save(jpeg, ImageFormat.Jpeg);
+            using (SqlConnection c = server.Open())
+            {
+                var insert = new SqlCommand("INSERT INTO SdImages (FileData) VALUES (@Data); SELECT MAX(ImageID) FROM SdImages", c);
+                insert.Parameters.AddWithValue("@Data", jpeg.ToArray());
+                id = Convert.ToInt32(insert.ExecuteScalar());
+            }
+            var binder = new DataBinding { Connection = new SqlConnection(server.ConnectionString), Table = "SdImages", IDField = "ImageID" };
+            // The stand-in has no sp_columns, so the binder gets the empty table its schema step would build; the load fills it.
+            typeof(DataBinding).GetField("pDT", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(binder, new DataTable("SdImages"));
+            binder.SetDataField(pic, "FileData");
+            binder.SetControlProperty(pic, "Image");
+            binder.ID = id;
+            return binder;
         }
 
         private static void Raise(Control c, string method, EventArgs e)
