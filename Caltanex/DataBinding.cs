@@ -409,8 +409,8 @@ namespace Caltanex {
 							System.Type typ = boundControl.GetType();
 							PropertyInfo pr = typ.GetProperty(info.ControlProperty);
 							// Image properties are always written back as JPEG bytes, even if
-							// unchanged, and the image taken from the control is disposed after
-							// saving. A control showing no image writes NULL.
+							// unchanged; the image stays with the control, which still shows it.
+							// A control showing no image writes NULL.
 							if(pr.PropertyType == typeof(Image)) {
 								Image img = (Image)pr.GetValue(boundControl, null);
 								if(img == null)
@@ -421,7 +421,6 @@ namespace Caltanex {
 									byte[] ByteData = imageStream.ToArray();
 									currow[info.DataField] = ByteData;
 									imageStream.Close();
-									img.Dispose();
 								}
 							}
 							else if(!Common.CompareValues(pr.GetValue(boundControl, null), currow[info.DataField]))

@@ -174,6 +174,15 @@ namespace Enterprise.Tests.Caltanex
                 Assert.Equal(DBNull.Value, new SqlCommand("SELECT FileData FROM SdImages WHERE ImageID = " + id, c).ExecuteScalar());
         }
 
+        [Fact]
+        public void DataBinding_UpdateLeavesTheBoundPictureUsable()
+        {
+            var pic = new PictureBox();
+            DataBinding binder = ImageBinder(pic, out _);
+            Assert.True(binder.Update());
+            Assert.Equal(4, pic.Image.Width);
+        }
+
         /// <summary>
         /// A binder on SdImages with the picture box bound to FileData, loaded with a new row holding a 4 x 3 JPEG.
         /// </summary>
