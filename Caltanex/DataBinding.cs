@@ -944,12 +944,14 @@ namespace Caltanex {
 							else if(pr.PropertyType == typeof(System.Boolean))
 								pr.SetValue(boundControl,Common.ReturnBool(cur[info.DataField]),null);
 							else if(pr.PropertyType == typeof(System.Drawing.Image)) {
-								// Image columns are decoded from the stored bytes, and the stream
-								// is closed once the image has been set on the control.
+								// Image columns are decoded from the stored bytes and the control
+								// gets a copy that does not need the stream, so the stream can be
+								// closed once the image has been set on the control.
 								MemoryStream mem = null;
 								try {
 									mem = new MemoryStream((byte[])cur[info.DataField]);
-									pr.SetValue(boundControl,Image.FromStream(mem),null);
+									using(Image stored = Image.FromStream(mem))
+										pr.SetValue(boundControl,new Bitmap(stored),null);
 								}
 								finally {
 									mem.Close();
