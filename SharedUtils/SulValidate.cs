@@ -107,8 +107,9 @@ namespace SharedUtils
         }
 
         /// <summary>
-        /// Text with no dot gets ".00" appended, so "12" becomes "12.00" and empty becomes ".00".
-        /// Text with exactly one dot must hold only digits, so "-1.5" fails. Two or more dots fail.
+        /// Text with no dot must hold only digits and is trimmed with ".00" appended, so "12 " becomes
+        /// "12.00", empty becomes ".00" and "12a" fails. Text with exactly one dot must hold only
+        /// digits, so "-1.5" fails. Two or more dots fail.
         /// </summary>
         public void IsDouble(Control cntrl, ref bool okay)
         {
@@ -128,7 +129,15 @@ namespace SharedUtils
                 }
             }
             else if (matchCollection.Count < 1)
-                cntrl.Text = cntrl.Text + ".00";
+            {
+                if (Regex.IsMatch(cntrl.Text.Trim(), @"[^0-9]"))
+                {
+                    mErrProv.SetError(cntrl, "Value not valid");
+                    okay = false;
+                }
+                else
+                    cntrl.Text = cntrl.Text.Trim() + ".00";
+            }
             else
             {
                 mErrProv.SetError(cntrl, "Value not valid");

@@ -98,6 +98,19 @@ namespace Enterprise.Tests.BackOffice
         }
 
         [Fact]
+        public void DecimalCheckRefusesLettersWithoutADot()
+        {
+            var box = new TextBox { Text = "12a" };
+            bool okay = true;
+            new SulValidate().IsDouble(box, ref okay);
+            Assert.False(okay);
+            box.Text = "12 ";
+            new SulValidate().IsDouble(box, ref okay);
+            Assert.True(okay);
+            Assert.Equal("12.00", box.Text);
+        }
+
+        [Fact]
         public void RestoreUndoesADelete()
         {
             SdlDB.DataBaseBackupLocal(1);
