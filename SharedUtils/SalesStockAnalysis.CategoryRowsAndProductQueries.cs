@@ -247,11 +247,12 @@ namespace SharedUtils
                                 // The recipe transaction's ID and storage area are used to find
                                 // this ingredient's cost within that sale, not the product's
                                 // general cost.
-                                object[] costSellingPrice = this.getRecipeProductCostSellingPrice(SdlDB.SQLGetId(dataRow[10]), ingredient.ProductId, stockCloseByPoductStruct.Sales, SdlDB.SQLGetId(dataRow[11]));
-                                // The cost from costSellingPrice[0] is added to the row's cost so far (its
-                                // per-unit CostPrice times the previous Sales). It is then divided
-                                // by the new Sales total, so the row ends up holding a cost per unit.
-                                stockCloseByPoductStruct.CostPrice = (previousSales > 0m ? stockCloseByPoductStruct.CostPrice * previousSales : stockCloseByPoductStruct.CostPrice) + Convert.ToDecimal(costSellingPrice[0]);
+                                object[] costSellingPrice = this.getRecipeProductCostSellingPrice(SdlDB.SQLGetId(dataRow[10]), ingredient.ProductId, stockCloseByPoductStruct.Sales - previousSales, SdlDB.SQLGetId(dataRow[11]));
+                                // The per-unit cost from costSellingPrice[0] times the units this
+                                // sale used is added to the row's cost so far (its per-unit
+                                // CostPrice times the previous Sales). It is then divided by the
+                                // new Sales total, so the row ends up holding a cost per unit.
+                                stockCloseByPoductStruct.CostPrice = stockCloseByPoductStruct.CostPrice * previousSales + Convert.ToDecimal(costSellingPrice[0]) * (stockCloseByPoductStruct.Sales - previousSales);
                                 decimal sales = Convert.ToDecimal(stockCloseByPoductStruct.Sales);
                                 // A zero or negative Sales total, for example after reversals,
                                 // leaves the summed cost undivided so there is no division by

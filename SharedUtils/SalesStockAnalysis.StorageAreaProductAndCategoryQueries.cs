@@ -213,12 +213,12 @@ namespace SharedUtils
                                 // Cost is looked up per recipe transaction and storage area
                                 // (columns 11 and 12) for the units this recipe transaction used.
                                 var cpsp =  getRecipeProductCostSellingPrice(SdlDB.SQLGetId(rowRet[11]), rp.ProductId, stockByCategoryStruct.Sales - previousSales, SdlDB.SQLGetId(rowRet[12]));
-                                // The recipe cost is added to the row's existing total cost
-                                // (per-unit cost times previous sales) and then divided by total
-                                // sales to get a per-unit figure. For example, 10 + 6 over 8 units
-                                // gives 2. When sales are zero or negative the summed value is
-                                // left undivided.
-                                stockByCategoryStruct.CostPrice = stockByCategoryStruct.CostPrice * Convert.ToDecimal(previousSales) + Convert.ToDecimal(cpsp[0]);
+                                // The recipe's per-unit cost times the units it used is added to
+                                // the row's existing total cost (per-unit cost times previous
+                                // sales) and then divided by total sales to get a per-unit figure.
+                                // For example, 10 + 3 x 2 over 8 units gives 2. When sales are
+                                // zero or negative the summed value is left undivided.
+                                stockByCategoryStruct.CostPrice = stockByCategoryStruct.CostPrice * Convert.ToDecimal(previousSales) + Convert.ToDecimal(cpsp[0]) * (stockByCategoryStruct.Sales - previousSales);
                                 decimal sales=Convert.ToDecimal(stockByCategoryStruct.Sales);
                                 if(sales > 0)
                                     stockByCategoryStruct.CostPrice = stockByCategoryStruct.CostPrice / sales;

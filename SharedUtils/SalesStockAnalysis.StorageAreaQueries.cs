@@ -153,13 +153,13 @@ namespace SharedUtils
                             {
                                 // Ingredient sales are recipe units times recipe sales. For
                                 // example, 0.2 units per recipe with 3 recipes sold adds 0.6.
-                                // Sales is raised before the cost lookup so the lookup sees the
-                                // new total.
+                                // Sales is raised before the cost lookup, which is given the units
+                                // this recipe used; the per-unit cost found is weighted by them.
                                 var rPrevSales = Convert.ToDecimal(rDT.Sales);
                                 rDT.Sales = rDT.Sales + rPS.Units*SdlDB.SQLGetDecimal(rDR[1]);
                                 var rQuery = getRecipeProductCostSellingPrice(SdlDB.SQLGetId(rDR[9]), rPS.ProductId,
-                                    rDT.Sales, SdlDB.SQLGetId(rDR[4]));
-                                rDT.CostPrice = (rPrevSales > 0 ? rDT.CostPrice*rPrevSales : rDT.CostPrice) + Convert.ToDecimal(rQuery[0]);
+                                    rDT.Sales - rPrevSales, SdlDB.SQLGetId(rDR[4]));
+                                rDT.CostPrice = rDT.CostPrice*rPrevSales + Convert.ToDecimal(rQuery[0])*(rDT.Sales - rPrevSales);
                                 var rSales = Convert.ToDecimal(rDT.Sales);
                                 // The summed cost is divided by the running sales total. A zero or
                                 // negative total leaves it undivided, which avoids dividing by

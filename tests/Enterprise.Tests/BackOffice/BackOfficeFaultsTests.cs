@@ -111,6 +111,26 @@ namespace Enterprise.Tests.BackOffice
         }
 
         [Fact]
+        public void AnalysisCostsAnIngredientUsedInRecipesAtItsUnitCost()
+        {
+            sql("INSERT INTO SdlProducts (ProductID,Name,ProductTypeID,IsRecipe,StockItem,MeasurementTypeId) VALUES (1010,'Toast',1,1,0,0),(1011,'Bread',1,0,1,0);" +
+                "INSERT INTO SdlRecipeProductsQty (RecipeID,ProductID,Quantity,AppliedDate,IsActive) VALUES (1010,1011,1,@0,1); INSERT INTO SdClosingStock (DayEndID,ProductID,UnitsAvailable,CostPrice) VALUES (9,1011,10,4);" +
+                "INSERT INTO SdTransactions (TransactionID,ProductID,Quantity,Amount,SalesReconID,StorageAreaID,StockUpdated,DateCreated) VALUES (950,1010,4,80,9,1,'0',@1);" +
+                "INSERT INTO SxTransactionRecipeProducts (TransactionID,RecipeID,ProductID,CostPrice,QuantitySold) VALUES (950,1010,1011,4,1)", today.AddDays(-1), today);
+            try
+            {
+                new SdlCache(true);
+                new SalesStockAnalysis(SalesStockAnalysis.reportType.Product, new SalesStockAnalysis.StockAnalysisDayEndDetails { FirstSalesReconID = 9, LastSalesReconID = 9, StartDate = today, EndDate = today });
+                var r = workbook("*By Product").RowsUsed().Single(x => x.Cell(1).GetString() == "Bread");
+                Assert.Equal(4m, r.Cell(7).GetValue<decimal>());
+            }
+            finally
+            {
+                sql("DELETE FROM SdlProducts WHERE ProductID IN (1010,1011); DELETE FROM SdlRecipeProductsQty WHERE RecipeID=1010; DELETE FROM SdClosingStock WHERE ProductID=1011; DELETE FROM SdTransactions WHERE TransactionID=950; DELETE FROM SxTransactionRecipeProducts WHERE TransactionID=950");
+            }
+        }
+
+        [Fact]
         public void RestoreUndoesADelete()
         {
             SdlDB.DataBaseBackupLocal(1);
