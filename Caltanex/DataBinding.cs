@@ -752,6 +752,8 @@ namespace Caltanex {
 									pr.SetValue(boundControl, (System.Guid)cur[info.DataField], null);
 								else if(pr.PropertyType == typeof(System.Boolean))
 									pr.SetValue(boundControl,Common.ReturnBool(cur[info.DataField]),null);
+								else if(pr.PropertyType == typeof(System.Drawing.Image) && cur[info.DataField] == System.DBNull.Value)
+									pr.SetValue(boundControl, null, null);
 								else 
 									pr.SetValue(boundControl, cur[info.DataField], null);
 							}
@@ -943,6 +945,9 @@ namespace Caltanex {
 								pr.SetValue(boundControl, (System.Guid)cur[info.DataField], null);
 							else if(pr.PropertyType == typeof(System.Boolean))
 								pr.SetValue(boundControl,Common.ReturnBool(cur[info.DataField]),null);
+							// A row with no stored image clears the control's image.
+							else if(pr.PropertyType == typeof(System.Drawing.Image) && cur[info.DataField] == System.DBNull.Value)
+								pr.SetValue(boundControl, null, null);
 							else if(pr.PropertyType == typeof(System.Drawing.Image)) {
 								// Image columns are decoded from the stored bytes and the control
 								// gets a copy that does not need the stream, so the stream can be

@@ -183,6 +183,18 @@ namespace Enterprise.Tests.Caltanex
             Assert.Equal(4, pic.Image.Width);
         }
 
+        [Fact]
+        public void DataBinding_LoadingARowWithNoImageClearsThePicture()
+        {
+            var pic = new PictureBox();
+            DataBinding binder = ImageBinder(pic, out _);
+            int empty;
+            using (SqlConnection c = server.Open())
+                empty = Convert.ToInt32(new SqlCommand("INSERT INTO SdImages (FileSize) VALUES (0); SELECT MAX(ImageID) FROM SdImages", c).ExecuteScalar());
+            binder.ID = empty;
+            Assert.Null(pic.Image);
+        }
+
         /// <summary>
         /// A binder on SdImages with the picture box bound to FileData, loaded with a new row holding a 4 x 3 JPEG.
         /// </summary>
