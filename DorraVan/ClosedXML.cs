@@ -1133,11 +1133,12 @@ namespace DorraVan
         {
 
             List<RevenueStruct> data = new List<RevenueStruct>();
-            // IDs always start at 1000, not at the table's stored next value.
-            int RevID = 1000;
+            // IDs start at the table's stored next value (SsSequences).
+            int RevID;
             RevenueStruct rev;
             try
             {
+                RevID = JalvaVel.SdlDB.DBServer.GetnextValueSequence("SdlRevenue");
                 rev = new RevenueStruct();
                 rev.ConfirmedAmounts = new decimal[12];
                 rev.ProvisionalAmounts = new decimal[12];
@@ -1224,8 +1225,8 @@ ProvisionalAmount1, ProvisionalAmount2, ProvisionalAmount3, ProvisionalAmount4, 
 
                         JalvaVel.SdlDB.DBServer.SetDataSet2(sqlcmd, revenueParams);
                     }
-                    // After the loop, RevID is one past the last ID used. For example, 3 rows use
-                    // 1000 to 1002 and the stored next value becomes 1003.
+                    // After the loop, RevID is one past the last ID used. For example, 3 rows from a
+                    // stored next value of 1000 use 1000 to 1002 and the stored next value becomes 1003.
                     var sequenceParams = new System.Collections.Generic.List<SemperWCF.Structs.DBParam>();
                     sequenceParams.Add(new SemperWCF.Structs.DBParam { Name = "@RevID", Value = RevID, DBType = System.Data.SqlDbType.Int });
                     JalvaVel.SdlDB.DBServer.SetDataSet2("UPDATE SsSequences SET NextValue=@RevID WHERE TableName='SdlRevenue'", sequenceParams);

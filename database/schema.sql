@@ -2607,7 +2607,7 @@ INSERT INTO SsSequences (TableName,NextValue,Increment) VALUES
     ('SdlAgentRates',1,1),('SdlConferenceSetups',1,1),('SdlConferenceTypes',1,1),('SdlExpenseTypes',1,1),
     ('SdlGoodsReceivedDetail',1,1),('SdlLevies',1,1),('SdlMarketCategories',1,1),('SdlMonthEnds',1,1),
     ('SdlPaymentTypes',1,1),('SdlRateNames',1,1),('SdlRecipeProductsQty',1,1),('SdlReferals',1,1),
-    ('SdlReportFavorites',1,1),('SdlReservationStatuses',1,1),('SdlSemperApps',1,1),('SdlStockSchedule',1,1),
+    ('SdlReportFavorites',1,1),('SdlReservationStatuses',1,1),('SdlRevenue',1,1),('SdlSemperApps',1,1),('SdlStockSchedule',1,1),
     ('SdlStorageAreas',1,1),('SdlTaxes',1,1),('SxConferenceSetup',1,1),('SxConsCashup',1,1),
     ('SxContactProfileInstance',1,1),('SxInvoiceTransaction',1,1),('SxLevyTax',1,1),('SxProductTypeTax',1,1),
     ('SxRateNameLevy',1,1),('SxReservationBillAccounts',1,1),('SxReservationContacts',1,1),

@@ -89,6 +89,21 @@ namespace Enterprise.Tests.DorraVan
             throw new FileNotFoundException(pPrefix + "*" + pExtension + " holding " + pText + " was not made");
         }
 
+        /// <summary>A revenue projection sheet: a header row, then the row of 5 November 2026 with confirmed amounts 100 and provisional amounts 50.</summary>
+        string projections()
+        {
+            string file = reports + "Temp/projections-" + Guid.NewGuid().ToString("N") + ".xlsx";
+            using (var book = new XLWorkbook())
+            {
+                var sheet = book.AddWorksheet("Revenue");
+                sheet.Cell(1, 1).Value = "Date";
+                sheet.Cell(2, 1).SetValue("05/11/2026");
+                for (int c = 2; c <= 25; c++) sheet.Cell(2, c).Value = c <= 13 ? 100 : 50;
+                book.SaveAs(file);
+            }
+            return file;
+        }
+
         [Fact]
         public void CasualInvoiceAndProFormaInWordFillTheirRows()
         {
@@ -278,6 +293,19 @@ namespace Enterprise.Tests.DorraVan
             catch (System.ComponentModel.Win32Exception) { } // no program here opens a .csv
             finally { SulExcelApplication1.mReportFormatType = ReportFormatTypes.MSExcel; }
             Assert.Equal(new[] { "Ann Smith,,12" }, File.ReadAllLines(Directory.GetFiles(reports + "Custom/Temp", "Contacts_*.csv").Single()));
+        }
+
+        [Fact]
+        public void RevenueProjectionsImportedTwiceAreBothKept()
+        {
+            string file = projections();
+            int before = s.CountRows("SdlRevenue", "");
+            using (new Dialogs(System.Windows.Forms.DialogResult.OK))
+            {
+                new global::DorraVan.ClosedXML("Import").ImportRevenueProjections(file);
+                new global::DorraVan.ClosedXML("Import").ImportRevenueProjections(file);
+            }
+            Assert.Equal(before + 2, s.CountRows("SdlRevenue", ""));
         }
     }
 }
