@@ -721,9 +721,9 @@ namespace DorraVan
         public void ImportRevenueProjections(string pFilePath)
         {
             List<RevenueStruct> rev = new List<RevenueStruct>();
-            // New revenue IDs start at 1000. At the end, revID is one past the last ID used and is
-            // written back as the sequence's next value.
-            int revID = 1000;
+            // New revenue IDs start at the table's stored next value (SsSequences). At the end, revID
+            // is one past the last ID used and is written back as the sequence's next value.
+            int revID;
             RevenueStruct RS = new RevenueStruct
             {
                 ConfirmedAmounts = new decimal[12],
@@ -732,6 +732,7 @@ namespace DorraVan
 
             try
             {
+                revID = SdlDB.DBServer.GetnextValueSequence("SdlRevenue");
                 Workbook lWorkbook = mExcelApplication.Workbooks.Open(pFilePath, 0, true, 5, "", "", true, Microsoft.Office.Interop.Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, Type.Missing, Type.Missing);
                 Sheets lSheets = lWorkbook.Worksheets;
                 mExcelWorksheet = (Worksheet)lSheets[1];

@@ -307,5 +307,18 @@ namespace Enterprise.Tests.DorraVan
             }
             Assert.Equal(before + 2, s.CountRows("SdlRevenue", ""));
         }
+
+        [Fact]
+        public void RevenueProjectionsImportedTwiceThroughExcelAreBothKept()
+        {
+            string file = projections();
+            int before = s.CountRows("SdlRevenue", "");
+            using (new Dialogs(System.Windows.Forms.DialogResult.OK))
+            {
+                new SulExcelApplication1("Import").ImportRevenueProjections(file);
+                new SulExcelApplication1("Import").ImportRevenueProjections(file);
+            }
+            Assert.Equal(before + 2, s.CountRows("SdlRevenue", ""));
+        }
     }
 }
