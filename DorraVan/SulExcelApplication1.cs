@@ -258,15 +258,24 @@ namespace DorraVan
                                         SdlDB.DBServer.AddContact(ref R, C.ContactID);
                                         SdlDB.DBServer.SaveReservation(ref R, SdlCache.ActiveUserID);
                                     }
-                                    catch (Exception) { }
+                                    catch (Exception ex) { SdlDB.WriteLog(ex, SdlDB.LogType.Error); }
                                 }
                             }
                         }
-                        catch (Exception) { }
+                        catch (Exception ex)
+                        {
+                            System.Windows.Forms.MessageBox.Show("There was a problem importing the Contact", "Semper", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                            SdlDB.WriteLog(ex, SdlDB.LogType.Error);
+                        }
                     }
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                lWaitDiag.kill();
+                System.Windows.Forms.MessageBox.Show("There was a problem opening the document", "Semper", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                SdlDB.WriteLog(ex, SdlDB.LogType.Error);
+            }
 
             lWaitDiag.kill();
 

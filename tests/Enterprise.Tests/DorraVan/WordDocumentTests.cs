@@ -320,5 +320,17 @@ namespace Enterprise.Tests.DorraVan
             }
             Assert.Equal(before + 2, s.CountRows("SdlRevenue", ""));
         }
+
+        [Fact]
+        public void ContactImportOfAFileThatCannotBeOpenedSaysSo()
+        {
+            string name = "Contacts " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            using (var d = new Dialogs(System.Windows.Forms.DialogResult.OK))
+            {
+                new SulExcelApplication1(name).ImportContacts(reports + "Temp/contacts.xlsx");
+                Assert.Contains("There was a problem opening the document", d.Texts);
+            }
+            File.Delete(Path.Combine(Path.GetTempPath(), "Excel", name + ".xlsx"));
+        }
     }
 }
