@@ -549,11 +549,20 @@ namespace DorraVan
                             // see accounts saved by earlier ones.
                             SdlCache.Accounts = SdlDB.DBServer.LoadAllAccounts();
                         }
-                        catch (Exception) { }
+                        catch (Exception ex)
+                        {
+                            System.Windows.Forms.MessageBox.Show("There was a problem importing the Account", "Semper", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                            SdlDB.WriteLog(ex, SdlDB.LogType.Error);
+                        }
                     }
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                lWaitDiag.kill();
+                System.Windows.Forms.MessageBox.Show("There was a problem opening the document", "Semper", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                SdlDB.WriteLog(ex, SdlDB.LogType.Error);
+            }
 
             lWaitDiag.kill();
 
@@ -707,11 +716,20 @@ namespace DorraVan
                                 }
                             }
                         }
-                        catch (Exception) { }
+                        catch (Exception ex)
+                        {
+                            System.Windows.Forms.MessageBox.Show("There was a problem importing the products", "Semper", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                            SdlDB.WriteLog(ex, SdlDB.LogType.Error);
+                        }
                     }
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                lWaitDiag.kill();
+                System.Windows.Forms.MessageBox.Show("There was a problem opening the document", "Semper", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                SdlDB.WriteLog(ex, SdlDB.LogType.Error);
+            }
 
             lWaitDiag.kill();
 

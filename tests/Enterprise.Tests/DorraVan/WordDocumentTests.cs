@@ -332,5 +332,18 @@ namespace Enterprise.Tests.DorraVan
             }
             File.Delete(Path.Combine(Path.GetTempPath(), "Excel", name + ".xlsx"));
         }
+
+        [Fact]
+        public void AccountAndProductImportsOfAFileThatCannotBeOpenedSaySo()
+        {
+            string name = "Accounts " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            using (var d = new Dialogs(System.Windows.Forms.DialogResult.OK))
+            {
+                new SulExcelApplication1(name).ImportCompanies(reports + "Temp/accounts.xlsx");
+                new SulExcelApplication1(name).ImportProducts(reports + "Temp/products.xlsx");
+                Assert.Equal(2, d.Texts.Count(t => t == "There was a problem opening the document"));
+            }
+            File.Delete(Path.Combine(Path.GetTempPath(), "Excel", name + ".xlsx"));
+        }
     }
 }
