@@ -166,11 +166,11 @@ namespace DorraVan
                         SulHTMLDocumentClass l_Doc = new SulHTMLDocumentClass(type, pInvoiceID, pRes, pReses, l_PostedTrans, mContact, pAccount, pIsEmail, mIsGuest, true);
                         break;
                     }
-                // The Word path reads mRes directly, so it needs a reservation even though the
-                // checks above let an account stand in for one.
+                // The Word path reads mRes directly, so an account invoice without a reservation
+                // gets a default one, as the other generators do.
                 case Enums.InvoiceConsts.WORD:
                     mInvoiceID = pInvoiceID;
-                    mRes = pRes;
+                    mRes = pRes ?? DBServer.LoadReservation();
                     mReses = pReses;
                     mAccount = pAccount;
 
@@ -189,7 +189,7 @@ namespace DorraVan
                         mTrans = l_Layout.Transactions;
                     }
                     VariableClass l_Vars = new VariableClass();
-                    mWordArray = l_Vars.LoadWordClassVariables(pRes, pAccount, mContact, pInvoiceID, mTrans, mReses);
+                    mWordArray = l_Vars.LoadWordClassVariables(mRes, pAccount, mContact, pInvoiceID, mTrans, mReses);
                     // FOR_ACCOUNT and the group cases have no deposit template, so a deposit
                     // request for them gets the ordinary pro forma.
                     switch (pInvoiceType)

@@ -143,6 +143,15 @@ namespace Enterprise.Tests.DorraVan
         }
 
         [Fact]
+        public void AccountInvoiceWithoutAStayIsMergedInWord()
+        {
+            venue(v => v.InvoiceFormat = InvoiceConsts.WORD);
+            if (s.CountRows("SdAccounts", "WHERE AccountID=30") == 0) s.SetDataSet1("INSERT INTO SdAccounts (AccountID,Name,IsActive) VALUES (30,'Hill Travel',1)");
+            new SulWordInvoiceClass(78, false, false, null, 3, s.LoadAccount(30), sale("Boardroom hire", 1500m, 195m, 52), null, InvoiceTypeConsts.FOR_ACCOUNT, false, false);
+            Assert.Contains("Boardroom hire", Text(made("InvoiceAccount_", "Boardroom hire")));
+        }
+
+        [Fact]
         public void ReceiptIsMergedFromThePaymentWithItsNumber()
         {
             BrameviaTransaction pay = sale("Card payment", -300m, 0m, -1, 1)[0];
