@@ -480,17 +480,17 @@ namespace DorraVan
                                                     ref move);
 
                                                 // The amount for a venue is the sum of every
-                                                // transaction on the same ProductID. For example,
-                                                // two transactions of 1500.00 and 250.00 on that
-                                                // product print 1750.00. Two venues with the same
-                                                // product would both show, and both add to the
-                                                // total, the same combined sum.
+                                                // transaction on the same ProductID that came from
+                                                // this venue's booking. For example, two
+                                                // transactions of 1500.00 and 250.00 on it print
+                                                // 1750.00. Two venues with the same product each
+                                                // show only their own charges.
                                                 TotPrice = 0;
                                                 if (pTrans != null)
                                                 {
                                                     foreach (JalvaVel.LordaliaWCF.BrameviaTransaction.sTransDispInfo Ttrans in pTrans)
                                                     {
-                                                        if (Ttrans.mProductID == pVenues[i].ProductID)
+                                                        if (Ttrans.mProductID == pVenues[i].ProductID && Ttrans.mOriginalReservationID == pVenues[i].ReservationID)
                                                         {
                                                             TotPrice += Ttrans.mAmount;
                                                         }
@@ -617,8 +617,9 @@ namespace DorraVan
                                                     {
                                                         // Uses the same rule as for venues: every
                                                         // transaction on the accommodation's ProductID
-                                                        // counts, whatever its date or type.
-                                                        if (Ttrans.mProductID == pAccom[i].ProductID)
+                                                        // that came from its booking counts, whatever
+                                                        // its date or type.
+                                                        if (Ttrans.mProductID == pAccom[i].ProductID && Ttrans.mOriginalReservationID == pAccom[i].ReservationID)
                                                         {
                                                             TotPrice += Ttrans.mAmount;
                                                         }

@@ -179,6 +179,21 @@ namespace Enterprise.Tests.DorraVan
         }
 
         [Fact]
+        public void ConferenceQuotationShowsEachBookingOfOneVenueWithItsOwnCharge()
+        {
+            BrameviaReservation conf = stay(910);
+            BrameviaReservation[] halls = new[] { 4, 5 }.Select(d => { BrameviaReservation h = s.LoadReservation(); h.ReservationID = 910 + d; h.ProductID = 52; h.Adults = 20; h.DateArrival = new DateTime(2026, 5, d); return h; }).ToArray();
+            List<BrameviaTransaction> trans = sale("Boardroom hire", 1500m, 195m, 52).Concat(sale("Boardroom hire", 1000m, 130m, 52)).ToList();
+            for (int i = 0; i < 2; i++) { trans[i].OriginalReservationID = halls[i].ReservationID; trans[i].DateEffective = halls[i].DateArrival; }
+            new SulConferenceReports("Conference.doc", SulConferenceReports.ConfReports.confEnquiry, conf, halls, null, trans);
+
+            string doc = made("Conference_910_", "Venue Hire");
+            Assert.Contains(halls[0].DateArrival.ToShortDateString() + " - Boardroom  | 20  | R  | R1500.00 ", Text(doc));
+            Assert.Contains(halls[1].DateArrival.ToShortDateString() + " - Boardroom  | 20  | R  | R1000.00 ", Text(doc));
+            Assert.Equal("Total Due | R  | 2500.00 ", AtBookmark(doc, "tot"));
+        }
+
+        [Fact]
         public void Version6CasualInvoiceAndThePosPdfCopyFillTheTemplate()
         {
             venue(v => { v.InvoiceFormat = InvoiceFormatClass.InvVer6Word; v.WordInvoiceTemplate = 6; });
