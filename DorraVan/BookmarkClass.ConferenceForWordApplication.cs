@@ -312,11 +312,12 @@ namespace DorraVan {
                                         decimal tot = 0;
                                         if (pTrans != null)
                                             foreach (BrameviaTransaction.sTransDispInfo info in pTrans) {
-                                                // Matches by product only, not by reservation. Every
-                                                // transaction with the venue's ProductID is summed
-                                                // into this row. With no transactions, or a null
-                                                // list, the row shows zero.
-                                                if (info.mProductID == pVenues[i].ProductID)
+                                                // Matches by product and by the booking the charge
+                                                // came from. Every transaction of this venue's
+                                                // booking with its ProductID is summed into this
+                                                // row. With no transactions, or a null list, the
+                                                // row shows zero.
+                                                if (info.mProductID == pVenues[i].ProductID && info.mOriginalReservationID == pVenues[i].ReservationID)
                                                     tot += info.mAmount;
                                             }
                                         // The active venue currency symbol goes before the custom
@@ -412,7 +413,7 @@ namespace DorraVan {
                                         decimal tot = 0;
                                         if (pTrans != null)
                                             foreach (BrameviaTransaction.sTransDispInfo info in pTrans) {
-                                                if (info.mProductID == pAccom[i].ProductID)
+                                                if (info.mProductID == pAccom[i].ProductID && info.mOriginalReservationID == pAccom[i].ReservationID)
                                                     tot += info.mAmount;
                                             }
                                         pWordApp.Selection.InsertAfter(tot.ToString(JalvaVel.SdlCache.ActiveVenueCurrencySymbol + "0.00") + " ");

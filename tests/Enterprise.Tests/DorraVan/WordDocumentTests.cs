@@ -194,6 +194,26 @@ namespace Enterprise.Tests.DorraVan
         }
 
         [Fact]
+        public void ConferenceQuotationThroughTheWordApplicationShowsEachBookingOfOneVenueWithItsOwnCharge()
+        {
+            BrameviaReservation conf = stay(920);
+            BrameviaReservation[] halls = new[] { 4, 5 }.Select(d => { BrameviaReservation h = s.LoadReservation(); h.ReservationID = 920 + d; h.ProductID = 52; h.Adults = 20; h.DateArrival = new DateTime(2026, 5, d); return h; }).ToArray();
+            List<BrameviaTransaction> trans = sale("Boardroom hire", 1500m, 195m, 52).Concat(sale("Boardroom hire", 1000m, 130m, 52)).ToList();
+            for (int i = 0; i < 2; i++) { trans[i].OriginalReservationID = halls[i].ReservationID; trans[i].DateEffective = halls[i].DateArrival; }
+            object doc = reports + "Temp/Conference_920.doc", m = Type.Missing;
+            File.Copy(reports + "Conference.doc", (string)doc);
+            var word = new Microsoft.Office.Interop.Word.ApplicationClass();
+            word.Documents.Open(ref doc, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m);
+            new BookmarkClass().LoadConferenceBookMarks((Microsoft.Office.Interop.Word.Application)word, s.LoadTransactionLayout(TransactionViewConsts.TaxInvoice, conf, trans, HTMLDocType.WebConfirmation, true).Transactions,
+                halls, SulConferenceReports.ConfReports.confEnquiry, null, s.GetActiveVenue(), null, conf);
+            word.Visible = true;
+
+            Assert.Contains(halls[0].DateArrival.ToShortDateString() + " - Boardroom  | 20  | R  | R1500.00 ", Text((string)doc));
+            Assert.Contains(halls[1].DateArrival.ToShortDateString() + " - Boardroom  | 20  | R  | R1000.00 ", Text((string)doc));
+            Assert.Equal("Total Due | R  | 2500.00 ", AtBookmark((string)doc, "tot"));
+        }
+
+        [Fact]
         public void Version6CasualInvoiceAndThePosPdfCopyFillTheTemplate()
         {
             venue(v => { v.InvoiceFormat = InvoiceFormatClass.InvVer6Word; v.WordInvoiceTemplate = 6; });
