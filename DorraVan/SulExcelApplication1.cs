@@ -2459,9 +2459,9 @@ namespace DorraVan
                         SulHTMLClass.cellFormatting formatting = SulHTMLClass.initFormatting();
                         formatting.rowID = pRow;
                         formatting.colID = -1;
-                        // The HTML path writes a background colour, not a font colour, and uses
-                        // the known-colour name. A colour with no known name becomes "0".
-                        formatting.formatValue = "background-color: " + pColor.ToKnownColor() + ";";
+                        // The HTML path writes the font colour by its known-colour name. A colour
+                        // with no known name becomes "0".
+                        formatting.formatValue = "color: " + pColor.ToKnownColor() + ";";
                         addFormattingToArray(formatting);
                     }
                     break;
@@ -2498,9 +2498,9 @@ namespace DorraVan
                         SulHTMLClass.cellFormatting formatting = SulHTMLClass.initFormatting();
                         formatting.rowID = -1;
                         formatting.colID = pCol;
-                        // Same as setRowFontColor: the HTML path writes a background colour using
-                        // the known-colour name.
-                        formatting.formatValue = "background-color: " + pColor.ToKnownColor() + ";";
+                        // Same as setRowFontColor: the HTML path writes the font colour using the
+                        // known-colour name.
+                        formatting.formatValue = "color: " + pColor.ToKnownColor() + ";";
                         addFormattingToArray(formatting);
                     }
                     break;

@@ -379,10 +379,9 @@ namespace DorraVan
                         SulHTMLClass.cellFormatting t = SulHTMLClass.initFormatting();
                         t.rowID = pRow;
                         t.colID = -1;
-                        // Despite the method name this sets the background, not the text colour.
                         // The colour name comes from ToKnownColor, so a colour built from RGB
                         // values that is not a known colour gives the name 0.
-                        t.formatValue = "background-color: " + pColor.ToKnownColor().ToString() + ";";
+                        t.formatValue = "color: " + pColor.ToKnownColor().ToString() + ";";
                         addFormattingToArray(t);
                     }
                     break;
@@ -400,7 +399,7 @@ namespace DorraVan
                         SulHTMLClass.cellFormatting t = SulHTMLClass.initFormatting();
                         t.rowID = -1;
                         t.colID = pCol;
-                        t.formatValue = "background-color: " + pColor.ToKnownColor().ToString() + ";";
+                        t.formatValue = "color: " + pColor.ToKnownColor().ToString() + ";";
                         addFormattingToArray(t);
                     }
                     break;

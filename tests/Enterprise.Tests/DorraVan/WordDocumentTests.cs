@@ -270,6 +270,23 @@ namespace Enterprise.Tests.DorraVan
         }
 
         [Fact]
+        public void HtmlReportColoursTheTextOfARowGivenAFontColour()
+        {
+            SulHTMLApplication.mReportFormatType = ReportFormatTypes.HTML;
+            try
+            {
+                var report = new SulHTMLApplication("Arrears");
+                report.setCellValue(1, 1, "Hill Travel");
+                report.setRowFontColor(1, System.Drawing.Color.Red);
+                report.showExcel();
+            }
+            finally { SulHTMLApplication.mReportFormatType = ReportFormatTypes.CSV; }
+            string html = File.ReadAllText(made("Arrears", "Hill Travel", ".html"));
+            Assert.Contains("color: Red;", html);
+            Assert.DoesNotContain("background-color: Red;", html);
+        }
+
+        [Fact]
         public void PdfInvoiceIsWrittenInTempUnderItsOwnName()
         {
             venue(v => v.InvoiceFormat = InvoiceFormatClass.InvPDF);
