@@ -419,9 +419,9 @@ namespace DorraVan
         /// Imports counted stock from the first sheet, columns 1 to 8, into a stock-take schedule
         /// for one storage area. Problem rows are collected in pErrorMessage, one per line, and are
         /// not shown to the user. The schedule is marked complete after the loop, even if some rows
-        /// failed.
+        /// failed. Returns false when the document could not be read, which is logged.
         /// </summary>
-        public void ImportStockTake(string pFilePath, int pStockTakeScheduleID, int pStorageAreaID, out string pErrorMessage)
+        public bool ImportStockTake(string pFilePath, int pStockTakeScheduleID, int pStorageAreaID, out string pErrorMessage)
         {
             // The out parameter must be assigned on every path, so it starts empty and only grows.
             pErrorMessage = "";
@@ -432,8 +432,8 @@ namespace DorraVan
                 mWorkBook = new XLWorkbook(pFilePath);
                 var workSheets = mWorkBook.Worksheets;
                 mWorkSheet = workSheets.Worksheet(1);
-                // Throws on an empty sheet. The outer handler logs this, and pErrorMessage stays
-                // empty.
+                // Throws on an empty sheet. The outer handler logs this and returns false, and
+                // pErrorMessage stays empty.
                 int lastRowUsed = mWorkSheet.LastRowUsed().RowNumber();
 
                 DataTable dt = import(mWorkSheet.Range(1, 1, lastRowUsed, 8));
@@ -614,8 +614,11 @@ namespace DorraVan
             catch (Exception ex)
             {
                 SdlDB.WriteLog(ex, SdlDB.LogType.Error);
+                wait.kill();
+                return false;
             }
             wait.kill();
+            return true;
         }
 
         /// <summary>

@@ -530,7 +530,11 @@ namespace SharedUtils
             {
                 string pSKUString = "";
                 ClosedXML ClosedXML = new ClosedXML("Import");
-                ClosedXML.ImportStockTake(OpenFileDialog.FileName, (int)ScheduleListView.SelectedItems[0].Tag, SdlCache.GetStorageAreaID(ScheduleListView.SelectedItems[0].Text), out pSKUString);
+                if (!ClosedXML.ImportStockTake(OpenFileDialog.FileName, (int)ScheduleListView.SelectedItems[0].Tag, SdlCache.GetStorageAreaID(ScheduleListView.SelectedItems[0].Text), out pSKUString))
+                {
+                    MessageBox.Show("There was a problem opening the document", "Stock Take", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    return;
+                }
                 loadSchedules();
                 // Products removed by the import are listed, with the text broken into lines via
                 // GetCutOffLongString.

@@ -114,6 +114,24 @@ namespace Enterprise.Tests.BackOffice
         }
 
         [Fact]
+        public void StockTakeImportOfAFileThatCannotBeReadIsNotReportedAsCompleted()
+        {
+            sql("INSERT INTO SdlStockSchedule (ScheduleID,IsActive,StorageAreaID,ScheduledDateTime,IsCompleted) VALUES (9,1,1,@0,0)", today);
+            s.AddProductToStockList(9, 1, 40);
+            s.SaveStockTakeList(9, 1, 1);
+            File.WriteAllText(reports + "Temp/count.xlsx", "not a workbook");
+            using (var take = new StockTake())
+            using (var d = new Dialogs(DialogResult.OK))
+            {
+                take.Show();
+                field<ListView>(take, "ScheduleListView").Items.Cast<ListViewItem>().First(i => (int)i.Tag == 9).Selected = true;
+                field<OpenFileDialog>(take, "OpenFileDialog").FileName = reports + "Temp/count.xlsx";
+                typeof(StockTake).GetMethod("OpenFileDialog_FileOk", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(take, new object[] { null, new System.ComponentModel.CancelEventArgs() });
+                Assert.Equal(new[] { "There was a problem opening the document" }, d.Texts);
+            }
+        }
+
+        [Fact]
         public void StockTakeVarianceIsCostedAndAnAdjustmentRecordsTheNewCount()
         {
             sql("INSERT INTO SdlStockSchedule (ScheduleID, IsActive, StorageAreaID, ScheduledDateTime, IsCompleted) VALUES (5,1,1,@0,0)", today);
