@@ -409,16 +409,19 @@ namespace Caltanex {
 							System.Type typ = boundControl.GetType();
 							PropertyInfo pr = typ.GetProperty(info.ControlProperty);
 							// Image properties are always written back as JPEG bytes, even if
-							// unchanged, and the image taken from the control is disposed after
-							// saving.
+							// unchanged; the image stays with the control, which still shows it.
+							// A control showing no image writes NULL.
 							if(pr.PropertyType == typeof(Image)) {
 								Image img = (Image)pr.GetValue(boundControl, null);
-								MemoryStream imageStream = new MemoryStream();
-								img.Save(imageStream, ImageFormat.Jpeg);
-								byte[] ByteData = imageStream.ToArray();
-								currow[info.DataField] = ByteData;
-								imageStream.Close();
-								img.Dispose();
+								if(img == null)
+									currow[info.DataField] = System.DBNull.Value;
+								else {
+									MemoryStream imageStream = new MemoryStream();
+									img.Save(imageStream, ImageFormat.Jpeg);
+									byte[] ByteData = imageStream.ToArray();
+									currow[info.DataField] = ByteData;
+									imageStream.Close();
+								}
 							}
 							else if(!Common.CompareValues(pr.GetValue(boundControl, null), currow[info.DataField]))
 								currow[info.DataField] = pr.GetValue(boundControl, null);
@@ -749,6 +752,8 @@ namespace Caltanex {
 									pr.SetValue(boundControl, (System.Guid)cur[info.DataField], null);
 								else if(pr.PropertyType == typeof(System.Boolean))
 									pr.SetValue(boundControl,Common.ReturnBool(cur[info.DataField]),null);
+								else if(pr.PropertyType == typeof(System.Drawing.Image) && cur[info.DataField] == System.DBNull.Value)
+									pr.SetValue(boundControl, null, null);
 								else 
 									pr.SetValue(boundControl, cur[info.DataField], null);
 							}
@@ -940,13 +945,18 @@ namespace Caltanex {
 								pr.SetValue(boundControl, (System.Guid)cur[info.DataField], null);
 							else if(pr.PropertyType == typeof(System.Boolean))
 								pr.SetValue(boundControl,Common.ReturnBool(cur[info.DataField]),null);
+							// A row with no stored image clears the control's image.
+							else if(pr.PropertyType == typeof(System.Drawing.Image) && cur[info.DataField] == System.DBNull.Value)
+								pr.SetValue(boundControl, null, null);
 							else if(pr.PropertyType == typeof(System.Drawing.Image)) {
-								// Image columns are decoded from the stored bytes, and the stream
-								// is closed once the image has been set on the control.
+								// Image columns are decoded from the stored bytes and the control
+								// gets a copy that does not need the stream, so the stream can be
+								// closed once the image has been set on the control.
 								MemoryStream mem = null;
 								try {
 									mem = new MemoryStream((byte[])cur[info.DataField]);
-									pr.SetValue(boundControl,Image.FromStream(mem),null);
+									using(Image stored = Image.FromStream(mem))
+										pr.SetValue(boundControl,new Bitmap(stored),null);
 								}
 								finally {
 									mem.Close();

@@ -258,15 +258,24 @@ namespace DorraVan
                                         SdlDB.DBServer.AddContact(ref R, C.ContactID);
                                         SdlDB.DBServer.SaveReservation(ref R, SdlCache.ActiveUserID);
                                     }
-                                    catch (Exception) { }
+                                    catch (Exception ex) { SdlDB.WriteLog(ex, SdlDB.LogType.Error); }
                                 }
                             }
                         }
-                        catch (Exception) { }
+                        catch (Exception ex)
+                        {
+                            System.Windows.Forms.MessageBox.Show("There was a problem importing the Contact", "Semper", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                            SdlDB.WriteLog(ex, SdlDB.LogType.Error);
+                        }
                     }
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                lWaitDiag.kill();
+                System.Windows.Forms.MessageBox.Show("There was a problem opening the document", "Semper", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                SdlDB.WriteLog(ex, SdlDB.LogType.Error);
+            }
 
             lWaitDiag.kill();
 
@@ -540,11 +549,20 @@ namespace DorraVan
                             // see accounts saved by earlier ones.
                             SdlCache.Accounts = SdlDB.DBServer.LoadAllAccounts();
                         }
-                        catch (Exception) { }
+                        catch (Exception ex)
+                        {
+                            System.Windows.Forms.MessageBox.Show("There was a problem importing the Account", "Semper", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                            SdlDB.WriteLog(ex, SdlDB.LogType.Error);
+                        }
                     }
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                lWaitDiag.kill();
+                System.Windows.Forms.MessageBox.Show("There was a problem opening the document", "Semper", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                SdlDB.WriteLog(ex, SdlDB.LogType.Error);
+            }
 
             lWaitDiag.kill();
 
@@ -698,11 +716,20 @@ namespace DorraVan
                                 }
                             }
                         }
-                        catch (Exception) { }
+                        catch (Exception ex)
+                        {
+                            System.Windows.Forms.MessageBox.Show("There was a problem importing the products", "Semper", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                            SdlDB.WriteLog(ex, SdlDB.LogType.Error);
+                        }
                     }
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                lWaitDiag.kill();
+                System.Windows.Forms.MessageBox.Show("There was a problem opening the document", "Semper", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                SdlDB.WriteLog(ex, SdlDB.LogType.Error);
+            }
 
             lWaitDiag.kill();
 
@@ -721,9 +748,9 @@ namespace DorraVan
         public void ImportRevenueProjections(string pFilePath)
         {
             List<RevenueStruct> rev = new List<RevenueStruct>();
-            // New revenue IDs start at 1000. At the end, revID is one past the last ID used and is
-            // written back as the sequence's next value.
-            int revID = 1000;
+            // New revenue IDs start at the table's stored next value (SsSequences). At the end, revID
+            // is one past the last ID used and is written back as the sequence's next value.
+            int revID;
             RevenueStruct RS = new RevenueStruct
             {
                 ConfirmedAmounts = new decimal[12],
@@ -732,6 +759,7 @@ namespace DorraVan
 
             try
             {
+                revID = SdlDB.DBServer.GetnextValueSequence("SdlRevenue");
                 Workbook lWorkbook = mExcelApplication.Workbooks.Open(pFilePath, 0, true, 5, "", "", true, Microsoft.Office.Interop.Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, Type.Missing, Type.Missing);
                 Sheets lSheets = lWorkbook.Worksheets;
                 mExcelWorksheet = (Worksheet)lSheets[1];
@@ -2431,9 +2459,9 @@ namespace DorraVan
                         SulHTMLClass.cellFormatting formatting = SulHTMLClass.initFormatting();
                         formatting.rowID = pRow;
                         formatting.colID = -1;
-                        // The HTML path writes a background colour, not a font colour, and uses
-                        // the known-colour name. A colour with no known name becomes "0".
-                        formatting.formatValue = "background-color: " + pColor.ToKnownColor() + ";";
+                        // The HTML path writes the font colour by its known-colour name. A colour
+                        // with no known name becomes "0".
+                        formatting.formatValue = "color: " + pColor.ToKnownColor() + ";";
                         addFormattingToArray(formatting);
                     }
                     break;
@@ -2470,9 +2498,9 @@ namespace DorraVan
                         SulHTMLClass.cellFormatting formatting = SulHTMLClass.initFormatting();
                         formatting.rowID = -1;
                         formatting.colID = pCol;
-                        // Same as setRowFontColor: the HTML path writes a background colour using
-                        // the known-colour name.
-                        formatting.formatValue = "background-color: " + pColor.ToKnownColor() + ";";
+                        // Same as setRowFontColor: the HTML path writes the font colour using the
+                        // known-colour name.
+                        formatting.formatValue = "color: " + pColor.ToKnownColor() + ";";
                         addFormattingToArray(formatting);
                     }
                     break;

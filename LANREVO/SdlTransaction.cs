@@ -989,7 +989,7 @@ namespace LANREVO {
 				calcTax();
 				mTransactionID = -1;
 				mDateCreated = DateTime.Now;
-                string sql = "INSERT INTO SdTransactions ( SdTransactions.RatePriceTypeID,SdTransactions.ChannelID,SdTransactions.Row_ReservationID,SdTransactions.VenueID,SdTransactions.ProductID,SdTransactions.PaymentTypeID,SdTransactions.UserID,SdTransactions.OnAccount,SdTransactions.BankDate,SdTransactions.DateCreated,SdTransactions.DateEffective,SdTransactions.DateChanged,SdTransactions.ChangeReason,SdTransactions.Change_UserID,SdTransactions.Comments,SdTransactions.Quantity,SdTransactions.Amount,SdTransactions.UnitPrice,SdTransactions.Tax,SdTransactions.ExpenseTypeID,SdTransactions.Cancel_TransactionID,SdTransactions.Adults,SdTransactions.Child1,SdTransactions.Child2,SdTransactions.Child3,SdTransactions.TaxPerc,SdTransactions.IsAccommodation,SdTransactions.Original_Row_ReservationID,SdTransactions.Levy1Total,SdTransactions.Levy2Total,SdTransactions.RateNameID,SdTransactions.Nights,SdTransactions.LevyRule,SdTransactions.PMSProductID) OUTPUT inserted.TransactionID VALUES (" + SdlDB.SQLSetIdStr((int)mRatePriceType) + "," + SdlDB.SQLSetIdStr(mChannelID) + "," + SdlDB.SQLSetIdStr(mRow_ReservationID) + "," + SdlDB.SQLSetIdStr(mVenueID) + "," + SdlDB.SQLSetIdStr(mProductID) + "," + SdlDB.SQLSetIdStr(mPaymentTypeID) + "," + SdlDB.SQLSetIdStr(mUserID) + "," + SdlDB.SQLBoolean(mOnAccount) + ",@BankDate,@DateCreated,@DateEffective,@DateChanged," + SdlDB.setString(mChangeReason, true) + "," + SdlDB.SQLSetIdStr(mChangeByUserID) + "," + SdlDB.setString(mComments, true) + "," + mQuantity + ",@Amount,@UnitPrice,@Tax," + SdlDB.SQLSetIdStr(mExpenseTypeID) + "," + SdlDB.SQLSetIdStr(mCancelTransactionID) + "," + (mAdults >= 0 || mAdults == (int)Products.CancellationFee ? mAdults : 0) + "," + (mChild1 >= 0 ? mChild1 : 0) + "," + (mChild2 >= 0 ? mChild2 : 0) + "," + (mChild3 >= 0 ? mChild3 : 0) + "," + mTaxPerc + "," + SdlDB.SQLBoolean(mIsAccommodation) + "," + SdlDB.SQLSetIdStr(mOriginal_Row_ReservationID) + ",@Levy1Total,@Levy2Total," + SdlDB.SQLSetIdStr(mRateNameID) + "," + (mNights > 0 ? mNights : 1) + ",@LevyRule,@PMSProductID)";
+                string sql = "INSERT INTO SdTransactions ( SdTransactions.RatePriceTypeID,SdTransactions.ChannelID,SdTransactions.Row_ReservationID,SdTransactions.VenueID,SdTransactions.ProductID,SdTransactions.PaymentTypeID,SdTransactions.UserID,SdTransactions.OnAccount,SdTransactions.BankDate,SdTransactions.DateCreated,SdTransactions.DateEffective,SdTransactions.DateChanged,SdTransactions.ChangeReason,SdTransactions.Change_UserID,SdTransactions.Comments,SdTransactions.Quantity,SdTransactions.Amount,SdTransactions.UnitPrice,SdTransactions.Tax,SdTransactions.ExpenseTypeID,SdTransactions.Cancel_TransactionID,SdTransactions.Adults,SdTransactions.Child1,SdTransactions.Child2,SdTransactions.Child3,SdTransactions.TaxPerc,SdTransactions.IsAccommodation,SdTransactions.Original_Row_ReservationID,SdTransactions.Levy1Total,SdTransactions.Levy2Total,SdTransactions.RateNameID,SdTransactions.Nights,SdTransactions.LevyRule,SdTransactions.PMSProductID) OUTPUT inserted.TransactionID VALUES (" + SdlDB.SQLSetIdStr((int)mRatePriceType) + "," + SdlDB.SQLSetIdStr(mChannelID) + "," + SdlDB.SQLSetIdStr(mRow_ReservationID) + "," + SdlDB.SQLSetIdStr(mVenueID) + "," + SdlDB.SQLSetIdStr(mProductID) + "," + SdlDB.SQLSetIdStr(mPaymentTypeID) + "," + SdlDB.SQLSetIdStr(mUserID) + "," + SdlDB.SQLBoolean(mOnAccount) + ",@BankDate,@DateCreated,@DateEffective,@DateChanged," + SdlDB.setString(mChangeReason, true) + "," + SdlDB.SQLSetIdStr(mChangeByUserID) + "," + SdlDB.setString(mComments, true) + "," + mQuantity + ",@Amount,@UnitPrice,@Tax," + SdlDB.SQLSetIdStr(mExpenseTypeID) + "," + SdlDB.SQLSetIdStr(mCancelTransactionID) + "," + (mAdults >= 0 || mAdults == (int)Products.CancellationFee ? mAdults : 0) + "," + (mChild1 >= 0 ? mChild1 : 0) + "," + (mChild2 >= 0 ? mChild2 : 0) + "," + (mChild3 >= 0 ? mChild3 : 0) + ",@TaxPerc," + SdlDB.SQLBoolean(mIsAccommodation) + "," + SdlDB.SQLSetIdStr(mOriginal_Row_ReservationID) + ",@Levy1Total,@Levy2Total," + SdlDB.SQLSetIdStr(mRateNameID) + "," + (mNights > 0 ? mNights : 1) + ",@LevyRule,@PMSProductID)";
 
 				if (mPMSProductID <= 0 && ProductID > 0 && !this.IsAccommodation) {
 					mPMSProductID = SdlProduct.GetPMSPackageProductID(ProductID);
@@ -1009,6 +1009,7 @@ namespace LANREVO {
 				myCommand.Parameters.Add("@Amount", SqlDbType.Money).Value = mAmount;
 				myCommand.Parameters.Add("@UnitPrice", SqlDbType.Money).Value = mUnitPrice;
 				myCommand.Parameters.Add("@Tax", SqlDbType.Money).Value = mTax;
+				myCommand.Parameters.Add("@TaxPerc", SqlDbType.Float).Value = mTaxPerc;
 				myCommand.Parameters.Add("@Levy1Total", SqlDbType.Money).Value = mLevy1Total;
 				myCommand.Parameters.Add("@Levy2Total", SqlDbType.Money).Value = mLevy2Total;
 				myCommand.Parameters.Add("@LevyRule", SqlDbType.Int).Value = getLevyRateType(VenueID, true);
@@ -1347,6 +1348,8 @@ namespace LANREVO {
 
 			} catch (Exception ex) {
 				SdlDB.WriteLog(ex, pVenue.VenueID, SdlDB.LogType.System);
+				SdlTransaction.UpdateBalances(pRes.Row_ReservationID);
+				throw new Exception("Error charging integrator transactions", ex);
 			}
 
 			SdlTransaction.UpdateBalances(pRes.Row_ReservationID);
@@ -1491,7 +1494,7 @@ namespace LANREVO {
 					decimal price;
 					foreach (BrameviaRate.RateValues val in rateVals.mRateVals) {
 						if (val.mProductID > 0 && val.mIsActive && val.mIsPackage) {
-							qty = (val.mQuantity[pRes.DateArrival.Day - 1] == 0 ? (pRes.DateDeparture - pRes.DateArrival).Days : val.mQuantity[pRes.DateArrival.Day - 1]);
+							qty = (val.mQuantity[pRes.DateArrival.Day - 1] == 0 ? (pRes.DateDeparture.Date - pRes.DateArrival.Date).Days : val.mQuantity[pRes.DateArrival.Day - 1]);
 							if (val.mRateType == 0) {
 								price = val.mUnit[pRes.DateArrival.Day - 1];
 								s = "";
@@ -1922,7 +1925,7 @@ namespace LANREVO {
 						decimal price;
 						foreach (BrameviaRate.RateValues val in rateVals.mRateVals) {
 							if (val.mProductID > 0 && val.mIsActive && val.mIsPackage) {
-								qty = (val.mQuantity[res.DateArrival.Day - 1] == 0 ? (res.DateDeparture - res.DateArrival).Days : val.mQuantity[res.DateArrival.Day - 1]);
+								qty = (val.mQuantity[res.DateArrival.Day - 1] == 0 ? (res.DateDeparture.Date - res.DateArrival.Date).Days : val.mQuantity[res.DateArrival.Day - 1]);
 								if (val.mRateType == 0) {
 									price = val.mUnit[res.DateArrival.Day - 1];
 									s = "";

@@ -89,6 +89,21 @@ namespace Enterprise.Tests.DorraVan
             throw new FileNotFoundException(pPrefix + "*" + pExtension + " holding " + pText + " was not made");
         }
 
+        /// <summary>A revenue projection sheet: a header row, then the row of 5 November 2026 with confirmed amounts 100 and provisional amounts 50.</summary>
+        string projections()
+        {
+            string file = reports + "Temp/projections-" + Guid.NewGuid().ToString("N") + ".xlsx";
+            using (var book = new XLWorkbook())
+            {
+                var sheet = book.AddWorksheet("Revenue");
+                sheet.Cell(1, 1).Value = "Date";
+                sheet.Cell(2, 1).SetValue("05/11/2026");
+                for (int c = 2; c <= 25; c++) sheet.Cell(2, c).Value = c <= 13 ? 100 : 50;
+                book.SaveAs(file);
+            }
+            return file;
+        }
+
         [Fact]
         public void CasualInvoiceAndProFormaInWordFillTheirRows()
         {
@@ -128,6 +143,15 @@ namespace Enterprise.Tests.DorraVan
         }
 
         [Fact]
+        public void AccountInvoiceWithoutAStayIsMergedInWord()
+        {
+            venue(v => v.InvoiceFormat = InvoiceConsts.WORD);
+            if (s.CountRows("SdAccounts", "WHERE AccountID=30") == 0) s.SetDataSet1("INSERT INTO SdAccounts (AccountID,Name,IsActive) VALUES (30,'Hill Travel',1)");
+            new SulWordInvoiceClass(78, false, false, null, 3, s.LoadAccount(30), sale("Boardroom hire", 1500m, 195m, 52), null, InvoiceTypeConsts.FOR_ACCOUNT, false, false);
+            Assert.Contains("Boardroom hire", Text(made("InvoiceAccount_", "Boardroom hire")));
+        }
+
+        [Fact]
         public void ReceiptIsMergedFromThePaymentWithItsNumber()
         {
             BrameviaTransaction pay = sale("Card payment", -300m, 0m, -1, 1)[0];
@@ -152,6 +176,41 @@ namespace Enterprise.Tests.DorraVan
             string doc = made("Conference_900_", "Venue Hire");
             Assert.Contains("Venue Hire | " + hall.DateArrival.ToShortDateString() + " - Boardroom  | 20  | R  | R1500.00 ", AtBookmark(doc, "ven"));
             Assert.Equal("Total Due | R  | 1500.00 ", AtBookmark(doc, "tot"));
+        }
+
+        [Fact]
+        public void ConferenceQuotationShowsEachBookingOfOneVenueWithItsOwnCharge()
+        {
+            BrameviaReservation conf = stay(910);
+            BrameviaReservation[] halls = new[] { 4, 5 }.Select(d => { BrameviaReservation h = s.LoadReservation(); h.ReservationID = 910 + d; h.ProductID = 52; h.Adults = 20; h.DateArrival = new DateTime(2026, 5, d); return h; }).ToArray();
+            List<BrameviaTransaction> trans = sale("Boardroom hire", 1500m, 195m, 52).Concat(sale("Boardroom hire", 1000m, 130m, 52)).ToList();
+            for (int i = 0; i < 2; i++) { trans[i].OriginalReservationID = halls[i].ReservationID; trans[i].DateEffective = halls[i].DateArrival; }
+            new SulConferenceReports("Conference.doc", SulConferenceReports.ConfReports.confEnquiry, conf, halls, null, trans);
+
+            string doc = made("Conference_910_", "Venue Hire");
+            Assert.Contains(halls[0].DateArrival.ToShortDateString() + " - Boardroom  | 20  | R  | R1500.00 ", Text(doc));
+            Assert.Contains(halls[1].DateArrival.ToShortDateString() + " - Boardroom  | 20  | R  | R1000.00 ", Text(doc));
+            Assert.Equal("Total Due | R  | 2500.00 ", AtBookmark(doc, "tot"));
+        }
+
+        [Fact]
+        public void ConferenceQuotationThroughTheWordApplicationShowsEachBookingOfOneVenueWithItsOwnCharge()
+        {
+            BrameviaReservation conf = stay(920);
+            BrameviaReservation[] halls = new[] { 4, 5 }.Select(d => { BrameviaReservation h = s.LoadReservation(); h.ReservationID = 920 + d; h.ProductID = 52; h.Adults = 20; h.DateArrival = new DateTime(2026, 5, d); return h; }).ToArray();
+            List<BrameviaTransaction> trans = sale("Boardroom hire", 1500m, 195m, 52).Concat(sale("Boardroom hire", 1000m, 130m, 52)).ToList();
+            for (int i = 0; i < 2; i++) { trans[i].OriginalReservationID = halls[i].ReservationID; trans[i].DateEffective = halls[i].DateArrival; }
+            object doc = reports + "Temp/Conference_920.doc", m = Type.Missing;
+            File.Copy(reports + "Conference.doc", (string)doc);
+            var word = new Microsoft.Office.Interop.Word.ApplicationClass();
+            word.Documents.Open(ref doc, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m);
+            new BookmarkClass().LoadConferenceBookMarks((Microsoft.Office.Interop.Word.Application)word, s.LoadTransactionLayout(TransactionViewConsts.TaxInvoice, conf, trans, HTMLDocType.WebConfirmation, true).Transactions,
+                halls, SulConferenceReports.ConfReports.confEnquiry, null, s.GetActiveVenue(), null, conf);
+            word.Visible = true;
+
+            Assert.Contains(halls[0].DateArrival.ToShortDateString() + " - Boardroom  | 20  | R  | R1500.00 ", Text((string)doc));
+            Assert.Contains(halls[1].DateArrival.ToShortDateString() + " - Boardroom  | 20  | R  | R1000.00 ", Text((string)doc));
+            Assert.Equal("Total Due | R  | 2500.00 ", AtBookmark((string)doc, "tot"));
         }
 
         [Fact]
@@ -208,6 +267,23 @@ namespace Enterprise.Tests.DorraVan
             try { new SulWordCasualInvoiceClass(stay(503).ReservationID, 43, trans); }
             finally { venue(v => v.InvoicePackage = v.InvoiceSummarisePackages = false); }
             Assert.Contains("<td width=30% valign=middle><small>Dinner for two</small></td>", File.ReadAllText(made("", "Dinner for two", ".html")));
+        }
+
+        [Fact]
+        public void HtmlReportColoursTheTextOfARowGivenAFontColour()
+        {
+            SulHTMLApplication.mReportFormatType = ReportFormatTypes.HTML;
+            try
+            {
+                var report = new SulHTMLApplication("Arrears");
+                report.setCellValue(1, 1, "Hill Travel");
+                report.setRowFontColor(1, System.Drawing.Color.Red);
+                report.showExcel();
+            }
+            finally { SulHTMLApplication.mReportFormatType = ReportFormatTypes.CSV; }
+            string html = File.ReadAllText(made("Arrears", "Hill Travel", ".html"));
+            Assert.Contains("color: Red;", html);
+            Assert.DoesNotContain("background-color: Red;", html);
         }
 
         [Fact]
@@ -278,6 +354,57 @@ namespace Enterprise.Tests.DorraVan
             catch (System.ComponentModel.Win32Exception) { } // no program here opens a .csv
             finally { SulExcelApplication1.mReportFormatType = ReportFormatTypes.MSExcel; }
             Assert.Equal(new[] { "Ann Smith,,12" }, File.ReadAllLines(Directory.GetFiles(reports + "Custom/Temp", "Contacts_*.csv").Single()));
+        }
+
+        [Fact]
+        public void RevenueProjectionsImportedTwiceAreBothKept()
+        {
+            string file = projections();
+            int before = s.CountRows("SdlRevenue", "");
+            using (new Dialogs(System.Windows.Forms.DialogResult.OK))
+            {
+                new global::DorraVan.ClosedXML("Import").ImportRevenueProjections(file);
+                new global::DorraVan.ClosedXML("Import").ImportRevenueProjections(file);
+            }
+            Assert.Equal(before + 2, s.CountRows("SdlRevenue", ""));
+        }
+
+        [Fact]
+        public void RevenueProjectionsImportedTwiceThroughExcelAreBothKept()
+        {
+            string file = projections();
+            int before = s.CountRows("SdlRevenue", "");
+            using (new Dialogs(System.Windows.Forms.DialogResult.OK))
+            {
+                new SulExcelApplication1("Import").ImportRevenueProjections(file);
+                new SulExcelApplication1("Import").ImportRevenueProjections(file);
+            }
+            Assert.Equal(before + 2, s.CountRows("SdlRevenue", ""));
+        }
+
+        [Fact]
+        public void ContactImportOfAFileThatCannotBeOpenedSaysSo()
+        {
+            string name = "Contacts " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            using (var d = new Dialogs(System.Windows.Forms.DialogResult.OK))
+            {
+                new SulExcelApplication1(name).ImportContacts(reports + "Temp/contacts.xlsx");
+                Assert.Contains("There was a problem opening the document", d.Texts);
+            }
+            File.Delete(Path.Combine(Path.GetTempPath(), "Excel", name + ".xlsx"));
+        }
+
+        [Fact]
+        public void AccountAndProductImportsOfAFileThatCannotBeOpenedSaySo()
+        {
+            string name = "Accounts " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            using (var d = new Dialogs(System.Windows.Forms.DialogResult.OK))
+            {
+                new SulExcelApplication1(name).ImportCompanies(reports + "Temp/accounts.xlsx");
+                new SulExcelApplication1(name).ImportProducts(reports + "Temp/products.xlsx");
+                Assert.Equal(2, d.Texts.Count(t => t == "There was a problem opening the document"));
+            }
+            File.Delete(Path.Combine(Path.GetTempPath(), "Excel", name + ".xlsx"));
         }
     }
 }

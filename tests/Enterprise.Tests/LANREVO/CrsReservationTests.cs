@@ -1,6 +1,8 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using LANREVO;
 using Xunit;
 
@@ -130,6 +132,86 @@ namespace Enterprise.Tests.LANREVO
             var back = new SdlReservation();
             back.load(res.Row_ReservationID);
             Assert.Equal((0m, 0m), (back.BalanceGuest, back.BalanceCompany));
+        }
+
+        [Fact]
+        public void ChargesWithAFractionalTaxAreSavedUnderACommaCulture()
+        {
+            int venue = mDb.NewVenue();
+            CrsDatabase.AddVenue(venue, Channel, RoomType, 601);
+            var res = NewReservation(venue, 601, DateTime.Today.AddDays(3), 1);
+            Assert.True(res.save());
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.True(new SdlTransaction { Row_ReservationID = res.Row_ReservationID, VenueID = venue, ProductID = 601, Amount = 115.50m, Comments = "Dinner" }.Save(15.5f));
+                Assert.True(new SdlQuoteTransaction { Row_ReservationID = res.Row_ReservationID, VenueID = venue, ProductID = 601, Amount = 115.50m, Comments = "Quoted dinner" }.Save(15.5f));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            Assert.Equal(new[] { 15.5, 15.5 }, SdlTransaction.GetResTrans(res.Row_ReservationID).Select(t => t.TaxPerc));
+        }
+
+        [Fact]
+        public void PackageIsChargedForEveryRoomNightWhenDepartureIsEarlierInTheDay()
+        {
+            int venue = mDb.NewVenue();
+            DateTime arrival = new DateTime(DateTime.Today.Year + 1, 4, 10);
+            CrsDatabase.AddVenue(venue, Channel, RoomType, 701);
+            string days = string.Join(",", Enumerable.Repeat("80", 31)), zeros = string.Join(",", Enumerable.Repeat("0", 31));
+            CrsDatabase.Exec("INSERT INTO SdMonthRates (VenueID,ChannelID,RateNameID,ProductID,MonthVal,YearVal,RateType,IsActive,IsPackage,Single,Sharing,ExtraAdult," +
+                "Child1,Child2,Child3,Unit,Adultpp,Child1pp,Child2pp,Child3pp,Quantity) VALUES (@p0,@p1,@p2,900,@p3,@p4,0,1,1,@p5,@p5,@p5,@p5,@p5,@p5,@p6,@p5,@p5,@p5,@p5,@p5)",
+                venue, Channel, RateName, (byte)arrival.Month, (short)arrival.Year, zeros, days);
+            var res = NewReservation(venue, 701, arrival.AddHours(14), 2);
+            res.DateDeparture = arrival.AddDays(2).AddHours(10);
+            res.PricePerDayUnit = 500;
+            Assert.True(res.save());
+
+            Assert.True(SdlQuoteTransaction.ChargeAccommodation(res, true, false, true, venue, Channel, 1, 0, 15, "", "", 0, 0, 0, 0, "R", out string msg));
+
+            Assert.Equal((short)2, SdlTransaction.GetResTrans(res.Row_ReservationID).Single(t => t.ProductID == 900).Quantity);
+        }
+
+        [Fact]
+        public void PackageIsPricedForTheDayOfArrival()
+        {
+            int venue = mDb.NewVenue();
+            DateTime arrival = new DateTime(DateTime.Today.Year + 1, 4, 10);
+            CrsDatabase.AddVenue(venue, Channel, RoomType, 801);
+            string days = string.Join(",", Enumerable.Range(1, 31).Select(d => d == arrival.Day ? "80" : "95")), zeros = string.Join(",", Enumerable.Repeat("0", 31));
+            CrsDatabase.Exec("INSERT INTO SdMonthRates (VenueID,ChannelID,RateNameID,ProductID,MonthVal,YearVal,RateType,IsActive,IsPackage,Single,Sharing,ExtraAdult," +
+                "Child1,Child2,Child3,Unit,Adultpp,Child1pp,Child2pp,Child3pp,Quantity) VALUES (@p0,@p1,@p2,900,@p3,@p4,0,1,1,@p5,@p5,@p5,@p5,@p5,@p5,@p6,@p5,@p5,@p5,@p5,@p5)",
+                venue, Channel, RateName, (byte)arrival.Month, (short)arrival.Year, zeros, days);
+            var res = NewReservation(venue, 801, arrival, 2);
+            res.PricePerDayUnit = 500;
+            Assert.True(res.save());
+
+            Assert.True(SdlQuoteTransaction.ChargeAccommodation(res, true, false, true, venue, Channel, 1, 0, 15, "", "", 0, 0, 0, 0, "R", out string msg));
+
+            Assert.Equal(160m, SdlTransaction.GetResTrans(res.Row_ReservationID).Single(t => t.ProductID == 900).Amount);
+        }
+
+        [Fact]
+        public void VenueAfterOneWithABadAddressIsStillMailed()
+        {
+            int first = mDb.NewVenue(), second = mDb.NewVenue();
+            CrsDatabase.AddVenue(first, Channel, RoomType);
+            CrsDatabase.AddVenue(second, Channel, RoomType);
+            CrsDatabase.Exec("UPDATE SdVenues SET AdminEmail='desk.venue.example' WHERE VenueID=@p0", first);
+            CrsDatabase.Exec("UPDATE SdVenues SET AdminEmail='front@second.example' WHERE VenueID=@p0", second);
+            var room = new SdlTempBooking.ProductInfo { IsAccom = true, Description = "Double", Amount = 500, DepositAmount = 100, DateArrive = DateTime.Today, DateDepart = DateTime.Today.AddDays(1), Adults = 2 };
+            var bookings = new[] { first, second }.Select(v => new SdlTempBooking { VenueID = v, LastName = "Smith", Products = new System.Collections.ArrayList { room } }).ToList();
+            string kept = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+
+            using (new MailServer.SmtpServer(25, kept))
+                SdlTempBooking.SendBookingEmailVenue("V1", "R", bookings, new System.Collections.Generic.List<string> { "Venue " + second + " - W2" });
+
+            Assert.Contains("front@second.example", System.IO.File.ReadAllText(System.IO.Directory.GetFiles(kept, "*.eml").Single()));
+            System.IO.Directory.Delete(kept, true);
         }
 
         [Fact]
