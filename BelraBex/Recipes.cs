@@ -363,7 +363,8 @@ namespace BelraBex
                     // A failure on one recipe is swallowed so the rest are still saved. The method
                     // always returns true.
                     try {
-                        SaveRecipe(mRecipe);
+                        if (!SaveRecipe(mRecipe))
+                            continue;
 
                         BrameviaProduct mProduct = SdlCache.GetProduct(mRecipe.RecipeID);
                         mProduct.CostPrice = mRecipe.CostPrice;
@@ -673,7 +674,7 @@ namespace BelraBex
                 }
 
                 // Errors are logged and rolled back rather than rethrown, and the method returns
-                // true either way. Callers cannot detect a failed save from the return value.
+                // false.
                 mDbTrans.Commit();
 
             }
@@ -683,6 +684,7 @@ namespace BelraBex
                     mDbTrans.Rollback();
                 BaseClass.WriteLog("Error saving recipe " + pRecipe.Name, SBase.Utils.LogType.Error);
                 BaseClass.WriteLog(ex, SBase.Utils.LogType.Error);
+                return false;
             }
             finally
             {
@@ -746,13 +748,13 @@ namespace BelraBex
                 if (mDbTrans != null)
                     mDbTrans.Rollback();
                 BaseClass.WriteLog(ex, SBase.Utils.LogType.Error);
+                return false;
             }
             finally
             {
                 if (mDb != null)
                     mDb.Dispose();
             }
-            // Returns true even when the save failed. Errors are only logged.
             return true;
         }
 

@@ -182,6 +182,7 @@ namespace Enterprise.Tests.WEBHOST
 
             Assert.Equal("true", host.PostOk("SaveRecipe", "{\"RecipeID\":70,\"Name\":\"Punch\"}"));
             Assert.Equal("False", host.Row("SELECT IsActive FROM SdlRecipeProductsQty WHERE RecipeID=70"));
+            Assert.Equal("false", host.PostOk("SaveWEBRecipe?pRecipeID=70&pRecipeCostPrice=3", "[{\"ProductId\":71,\"Qty\":1}]"));   // a database error on the ingredients (the stand-in locks the numbering out of the transaction)
 
             var result = JArray.Parse(host.PostOk("UpdateRecipesRateTable", "[{\"RecipeName\":\"Punch\",\"CostPrice\":3,\"SellingPrice\":30,\"Profit\":27}]")).Single();
             Assert.Equal("Punch must be linked to the default rate\nbefore updating the master rate !", result.Value<string>("ResultMessage"));
