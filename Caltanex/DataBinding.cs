@@ -261,7 +261,7 @@ namespace Caltanex {
 			// With no row loaded the state reads as Detached; callers can use this to tell that
 			// nothing is bound.
 			get {
-				if(pDT.Rows.Count > 0)
+				if(pDT != null && pDT.Rows.Count > 0)
 					return pDT.Rows[0].RowState;
 				else
 					return DataRowState.Detached;

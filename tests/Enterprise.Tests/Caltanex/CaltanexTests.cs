@@ -210,6 +210,7 @@ namespace Enterprise.Tests.Caltanex
                 id = Convert.ToInt32(insert.ExecuteScalar());
             }
             var binder = new DataBinding { Connection = new SqlConnection(server.ConnectionString), Table = "SdImages", IDField = "ImageID" };
+            Assert.Equal(DataRowState.Detached, binder.RowState);   // no schema built yet
             // The stand-in has no sp_columns, so the binder gets the empty table its schema step would build; the load fills it.
             typeof(DataBinding).GetField("pDT", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(binder, new DataTable("SdImages"));
             binder.SetDataField(pic, "FileData");
