@@ -421,7 +421,7 @@ namespace JalvaVel
         {
             if (!IsConnectedToInternet()) return DateTime.Now;
 
-            DateTime ret = DateTime.MinValue;
+            DateTime ret = DateTime.Now;
             Random rand = new Random();
             try
             {
