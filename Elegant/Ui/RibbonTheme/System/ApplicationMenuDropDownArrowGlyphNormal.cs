@@ -17,7 +17,7 @@ namespace Elegant.Ui.RibbonTheme.System
         {
             IntPtr hTheme = UxThemeHandleCache.GetThemeHandle(control, "MENU");
             if (hTheme != IntPtr.Zero)
-                UxThemeUtilities.DrawThemeBackground(hTheme, g, Convert.ToInt32(UxThemePart.MENU_POPUPSUBMENU), Convert.ToInt32(UxThemeState.MSM_NORMAL), control.RectangleToWindowfulParent(bounds));
+                UxThemeUtilities.DrawThemeBackground(hTheme, g, Convert.ToInt32(UxThemePart.MENU_POPUPSUBMENU), Convert.ToInt32(UxThemeState.MSM_NORMAL), Control.RectangleToWindowfulParent(control, bounds));
             else
                 RenderNonThemed(g, bounds, control);
         }

@@ -20,7 +20,7 @@ namespace Elegant.Ui.RibbonTheme.System
             IntPtr hTheme = UxThemeHandleCache.GetThemeHandle(control, "MENU");
             // Uses the hot popup-item part of the MENU theme.
             if (hTheme != IntPtr.Zero)
-                UxThemeUtilities.DrawThemeBackground(hTheme, g, Convert.ToInt32(UxThemePart.MENU_POPUPITEM), Convert.ToInt32(UxThemeState.MPI_HOT), control.RectangleToWindowfulParent(bounds));
+                UxThemeUtilities.DrawThemeBackground(hTheme, g, Convert.ToInt32(UxThemePart.MENU_POPUPITEM), Convert.ToInt32(UxThemeState.MPI_HOT), Control.RectangleToWindowfulParent(control, bounds));
             else
                 RenderNonThemed(g, bounds);
         }

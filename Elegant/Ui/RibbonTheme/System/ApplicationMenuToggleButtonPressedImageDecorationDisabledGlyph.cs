@@ -20,7 +20,7 @@ namespace Elegant.Ui.RibbonTheme.System
         {
             IntPtr hTheme = UxThemeHandleCache.GetThemeHandle(control, "MENU");
             if (hTheme != IntPtr.Zero)
-                UxThemeUtilities.DrawThemeBackground(hTheme, g, Convert.ToInt32(UxThemePart.MENU_POPUPCHECKBACKGROUND), Convert.ToInt32(UxThemeState.MCB_DISABLED), control.RectangleToWindowfulParent(bounds));
+                UxThemeUtilities.DrawThemeBackground(hTheme, g, Convert.ToInt32(UxThemePart.MENU_POPUPCHECKBACKGROUND), Convert.ToInt32(UxThemeState.MCB_DISABLED), Control.RectangleToWindowfulParent(control, bounds));
             else
                 RenderNonThemed(g, bounds);
         }

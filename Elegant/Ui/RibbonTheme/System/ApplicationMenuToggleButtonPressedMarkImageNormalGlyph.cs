@@ -22,7 +22,7 @@ namespace Elegant.Ui.RibbonTheme.System
             // The theme API draws in window coordinates, so the bounds are mapped to the windowed
             // parent.
             if (hTheme != IntPtr.Zero)
-                UxThemeUtilities.DrawThemeBackground(hTheme, g, Convert.ToInt32(UxThemePart.MENU_POPUPCHECK), Convert.ToInt32(UxThemeState.MC_CHECKMARKNORMAL), control.RectangleToWindowfulParent(bounds));
+                UxThemeUtilities.DrawThemeBackground(hTheme, g, Convert.ToInt32(UxThemePart.MENU_POPUPCHECK), Convert.ToInt32(UxThemeState.MC_CHECKMARKNORMAL), Control.RectangleToWindowfulParent(control, bounds));
             else
                 RenderNonThemed(g, bounds, control);
         }

@@ -19,7 +19,7 @@ namespace Elegant.Ui.RibbonTheme.System
             base.FillBackground(control, g, bounds, rtlCorrection);
             IntPtr hTheme = UxThemeHandleCache.GetThemeHandle(control, "TOOLBAR");
             if (hTheme != IntPtr.Zero)
-                UxThemeUtilities.DrawThemeBackground(hTheme, g, Convert.ToInt32(UxThemePart.TP_BUTTON), Convert.ToInt32(ThemeState), control.RectangleToWindowfulParent(bounds));
+                UxThemeUtilities.DrawThemeBackground(hTheme, g, Convert.ToInt32(UxThemePart.TP_BUTTON), Convert.ToInt32(ThemeState), Control.RectangleToWindowfulParent(control, bounds));
             else
                 RenderNonThemed(g, bounds);
         }

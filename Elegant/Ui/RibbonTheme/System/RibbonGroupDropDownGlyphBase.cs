@@ -18,7 +18,7 @@ namespace Elegant.Ui.RibbonTheme.System
             // Bounds are mapped to the windowed parent because theme drawing works in window
             // coordinates.
             if (hTheme != IntPtr.Zero)
-                UxThemeUtilities.DrawThemeBackground(hTheme, g, Convert.ToInt32(UxThemePart.TP_DROPDOWNBUTTON), Convert.ToInt32(ThemeState), control.RectangleToWindowfulParent(bounds));
+                UxThemeUtilities.DrawThemeBackground(hTheme, g, Convert.ToInt32(UxThemePart.TP_DROPDOWNBUTTON), Convert.ToInt32(ThemeState), Control.RectangleToWindowfulParent(control, bounds));
             else
                 RenderNonThemed(g, bounds);
         }

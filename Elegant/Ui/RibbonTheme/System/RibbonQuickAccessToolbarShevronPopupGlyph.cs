@@ -21,8 +21,8 @@ namespace Elegant.Ui.RibbonTheme.System
             {
                 // The background is drawn before the borders so the borders stay visible. State 0
                 // is passed for both parts.
-                UxThemeUtilities.DrawThemeBackground(hTheme, g, Convert.ToInt32(UxThemePart.MENU_POPUPBACKGROUND), 0, control.RectangleToWindowfulParent(bounds));
-                UxThemeUtilities.DrawThemeBackground(hTheme, g, Convert.ToInt32(UxThemePart.MENU_POPUPBORDERS), 0, control.RectangleToWindowfulParent(bounds));
+                UxThemeUtilities.DrawThemeBackground(hTheme, g, Convert.ToInt32(UxThemePart.MENU_POPUPBACKGROUND), 0, Control.RectangleToWindowfulParent(control, bounds));
+                UxThemeUtilities.DrawThemeBackground(hTheme, g, Convert.ToInt32(UxThemePart.MENU_POPUPBORDERS), 0, Control.RectangleToWindowfulParent(control, bounds));
             }
             else
                 RenderNonThemed(control, g, bounds);

@@ -17,7 +17,7 @@ namespace Elegant.Ui.RibbonTheme.System
 
         protected override void RenderThemed(global::System.Windows.Forms.Control control, IntPtr themeHandle, Graphics g, Rectangle bounds, bool rtlCorrection)
         {
-            RibbonTabSkin skin = control.Skin as RibbonTabSkin;
+            RibbonTabSkin skin = ((Control)control).Skin as RibbonTabSkin;
             // The height grows by the skin's intersection height, so the tab overlaps the page
             // edge. Without the skin, the bounds stay as given.
             if (skin != null)
